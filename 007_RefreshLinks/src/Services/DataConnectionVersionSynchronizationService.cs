@@ -1,0 +1,18 @@
+using DataAdaptors.Common.Contracts;
+
+namespace RefreshLinks.Services
+{
+    /// <summary>
+    /// Binds the shared version-sync logic to generic data connections; the factory supplies new
+    /// instances.
+    /// </summary>
+    internal sealed class DataConnectionVersionSynchronizationService
+        : VersionSynchronizationServiceBase<IGenericDataConnection>,
+                    IDataConnectionVersionSynchronizationService
+    {
+        public DataConnectionVersionSynchronizationService(IGenericDataConnectionFactory genericDataConnectionFactory)
+            : base(genericDataConnectionFactory)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Data;
+using Data.Interfaces;
+
+namespace RefreshLinks.Services
+{
+    /// <summary>
+    /// Binds the shared version-sync logic to mapping tables through their factory.
+    /// </summary>
+    internal sealed class MappingTableVersionSynchronizationService
+        : VersionSynchronizationServiceBase<MappingTable>,
+                IMappingTableVersionSynchronizationService
+    {
+        public MappingTableVersionSynchronizationService(IMappingTableFactory mappingTableFactory)
+            : base(mappingTableFactory)
+        {
+        }
+    }
+}

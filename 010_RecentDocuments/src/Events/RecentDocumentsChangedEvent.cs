@@ -1,0 +1,13 @@
+using Common.Events;
+using Resharper.Annotations;
+
+namespace RecentDocuments.Events
+{
+    /// <summary>
+    /// Payload-free signal that the store's items changed; handled by RecentDocumentsMonitor.
+    /// </summary>
+    [UsedImplicitly]
+    internal sealed class RecentDocumentsChangedEvent : IDomainEvent
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using Services.Application.Contracts;
+
+namespace RecentDocuments.ViewModels
+{
+    /// <summary>
+    /// Exposes recent documents for binding and lets callers reload or clear them.
+    /// </summary>
+    internal interface IRecentDocumentCollectionViewModel
+    {
+        SyncObservableCollection<RecentDocumentViewModel> RecentDocuments { get; }   
+
+        void Refresh();
+
+        void Clear();
+    }
+}

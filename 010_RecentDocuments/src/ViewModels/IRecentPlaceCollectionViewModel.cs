@@ -1,0 +1,14 @@
+using Services.Application.Contracts;
+
+namespace RecentDocuments.ViewModels
+{
+    /// <summary>
+    /// Exposes recent places for binding and lets callers reload them.
+    /// </summary>
+    internal interface IRecentPlaceCollectionViewModel
+    {
+        SyncObservableCollection<RecentPlaceViewModel> RecentPlaces { get; }
+        
+        void Refresh();
+    }
+}

@@ -1,0 +1,14 @@
+namespace DocumentManagement.CloseFile.Services
+{
+
+	/// <summary>
+	/// Runs every document cleanup step when a report closes.
+	/// </summary>
+	internal interface IDocumentCleanupService
+	{
+
+		void Cleanup();
+
+	}
+
+}

@@ -1,0 +1,16 @@
+using Data;
+
+namespace DocumentManagement.SaveFile.Services
+{
+
+	/// <summary>
+	/// Derives the document type from a file path.
+	/// </summary>
+	internal interface IDocumentTypeDetector
+	{
+
+		DocumentType GetDocumentType(string filePath);
+
+	}
+
+}

@@ -1,0 +1,12 @@
+namespace RefreshLinks.Contracts
+{
+    /// <summary>
+    /// Per-item outcome recorded in a synchronisation result.
+    /// </summary>
+    public enum SynchronizationResult
+    {
+        Pass,
+
+        Fail
+    }
+}

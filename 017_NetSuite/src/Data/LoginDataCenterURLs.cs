@@ -1,0 +1,14 @@
+namespace NetSuite.Data
+{
+    /// <summary>
+    /// Service domains returned for the account's data center.
+    /// </summary>
+    public class LoginDataCenterURLs
+    {
+        public string webservicesDomain;
+
+        public string restDomain;
+
+        public string systemDomain;
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Xml.Serialization;
+
+namespace NetSuite.com.netsuite.webservices
+{
+    [SerializableAttribute]
+    [GeneratedCodeAttribute("System.Xml", "4.8.3752.0")]
+    [XmlTypeAttribute(Namespace = "urn:types.sales_2019_2.transactions.webservices.netsuite.com")]
+    public enum CashSalePaymentOperation
+    {
+        _authorization,
+
+        _capture,
+
+        _sale,
+
+        _refund,
+
+        _credit,
+
+        _refresh,
+
+        _void,
+    }
+}

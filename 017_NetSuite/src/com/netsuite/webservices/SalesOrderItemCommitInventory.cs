@@ -1,0 +1,17 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Serialization;
+
+namespace NetSuite.com.netsuite.webservices
+{
+    [GeneratedCodeAttribute("System.Xml", "4.8.3752.0")]
+    [Serializable]
+    [XmlTypeAttribute(Namespace="urn:types.sales_2019_2.transactions.webservices.netsuite.com")]
+    public enum SalesOrderItemCommitInventory
+    {
+        _availableQty,
+        _completeQty,
+        _doNotCommit,
+    }
+}

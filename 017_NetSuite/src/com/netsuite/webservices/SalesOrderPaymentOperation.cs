@@ -1,0 +1,21 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Serialization;
+
+namespace NetSuite.com.netsuite.webservices
+{
+    [GeneratedCodeAttribute("System.Xml", "4.8.3752.0")]
+    [Serializable]
+    [XmlTypeAttribute(Namespace="urn:types.sales_2019_2.transactions.webservices.netsuite.com")]
+    public enum SalesOrderPaymentOperation
+    {
+        _authorization,
+        _capture,
+        _sale,
+        _refund,
+        _credit,
+        _refresh,
+        _void,
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Enterprise.ServiceData.FaultTypes
+{
+    /// <summary>
+    /// Carries the message and stack trace of a failed read back to the client.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class DataReaderFault
+    {
+        #region Public Properties
+
+        [DataMember]
+        public String StackTrace { get; set; }
+
+        [DataMember]
+        public String Message { get; set; }
+
+        #endregion Public Properties
+
+    }
+}

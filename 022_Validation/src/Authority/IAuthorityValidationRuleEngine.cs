@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using GalveRia.Data;
+
+namespace Validation.Authority
+{
+    /// <summary>
+    /// Applies one authority rule to a document and yields its results.
+    /// </summary>
+    internal interface IAuthorityValidationRuleEngine
+    {
+        IEnumerable<AuthorityValidationResult> Validate(IAuthorityValidationRule rule, IRatDocument document);
+    }
+}

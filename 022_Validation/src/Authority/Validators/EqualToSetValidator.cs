@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using GalveRia.Common;
+using GalveRia.Common.Extensions;
+using GalveRia.Common.Helpers;
+using GalveRia.Data;
+using GalveRia.Services.Contracts.Validation;
+
+namespace Validation.Authority.Validators
+{
+	/// <summary>
+	/// Checks the document as a whole and always yields exactly one result, pass or fail.
+	/// </summary>
+	internal sealed class EqualToSetValidator : AuthorityValidatorBase
+	{
+		public EqualToSetValidator(IAuthorityValidationRule rule, IValidationService validationService)
+			: base(rule, validationService)
+		{
+		}
+		
+		protected override IEnumerable<AuthorityValidationResult> ValidateImpl(IEnumerable<object> items, IRatDocument document)
+		{
+			var result = GetBooleanResult(document);
+			
+			return new AuthorityValidationResult()
+			{
+				Category = Rule.Category,
+				Message = GetMessage(result),
+				PassOrFail = result
+			}.Yield();
+		}
+
+		protected override string GetValidatorPassMessage()
+		{
+			return string.Format(Properties.Resources.EqualToValidatorPassMessage, EnumHelper.GetDescription(Rule.XbrlItemTypeAndField), Rule.XbrlReadableName);
+		}
+
+		protected override string GetValidatorFailMessage()
+		{
+			return string.Format(Properties.Resources.EqualToValidatorFailMessage, EnumHelper.GetDescription(Rule.XbrlItemTypeAndField), Rule.XbrlReadableName);
+		}
+
+		private bool GetBooleanResult(IRatDocument document)
+		{
+			// Only the ElementName field is supported; a rule configured with any other field
+			// always fails.
+			if (Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.ElementName)
+			{
+				return false;
+			}
+
+			// Passes when at least one tag carries the configured element name.
+			var containsTagsWithElementName = document.XbrlTags.ContainsTagsWithElementName(Rule.XbrlFieldValue);
+			return containsTagsWithElementName;
+		}
+
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using GalveRia.Data;
+
+namespace Validation.Authority.Validators
+{
+    /// <summary>
+    /// Validates untyped items against a document, so implementations must cast them.
+    /// </summary>
+    internal interface IAuthorityValidator
+    {
+        IEnumerable<AuthorityValidationResult> Validate(IEnumerable<object> items, IRatDocument document);
+    }
+}

@@ -1,0 +1,14 @@
+using Validation.Contracts;
+using GalveRia.Data;
+using System.Collections.Generic;
+
+namespace Validation.Custom
+{
+    /// <summary>
+    /// Runs the custom expression rules over a whole document.
+    /// </summary>
+    internal interface ICustomRulesValidator
+    {
+        IEnumerable<IValidationResult> Validate(IRatDocument document);
+    }
+}

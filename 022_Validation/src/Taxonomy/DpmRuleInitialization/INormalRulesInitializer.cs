@@ -1,0 +1,17 @@
+using EnsureThat;
+using System.Collections.Generic;
+using GalveRia.Data.Exceptions;
+using GalveRia.Data.Interfaces;
+using Validation.Taxonomy.DpmRuleExplosion;
+using Validation.Taxonomy.DpmValidationRule;
+
+namespace Validation.Taxonomy.DpmRuleInitialization
+{
+    /// <summary>
+    /// Selects the rules that need no expansion.
+    /// </summary>
+    internal interface INormalRulesInitializer
+    {
+        IEnumerable<IDpmValidationRule> GetNormalRules(IEnumerable<IDpmValidationRule> rules);
+    }
+}

@@ -1,0 +1,17 @@
+using Data;
+using Telerik.Windows.Documents;
+
+namespace Services.Presentation.Contracts
+{
+    // ReSharper disable InconsistentNaming
+    public interface IDocumentPositionService
+    {
+        /// <summary>
+        /// Gets the document positions at the start and end of a data tag annotation range.
+        /// </summary>
+        DocumentPosition GetStart(DataTagAnnotationRangeStart inline);
+
+        DocumentPosition GetEnd(DataTagAnnotationRangeStart inline);
+    }
+    // ReSharper restore InconsistentNaming
+}

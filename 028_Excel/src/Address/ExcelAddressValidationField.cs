@@ -1,0 +1,13 @@
+namespace Excel.Address
+{
+    /// <summary>
+    /// Identifies which address field a validation result refers to.
+    /// </summary>
+    public enum ExcelAddressValidationField
+    {
+        Connection,
+        SheetName,
+        CellAddress,
+        LastReadValue
+    }
+}

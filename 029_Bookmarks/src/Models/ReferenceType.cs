@@ -1,0 +1,11 @@
+namespace Bookmarks.Models
+{
+    /// <summary>
+    /// Note marks a bookmark carrying the note prefix.
+    /// </summary>
+    internal enum ReferenceType
+    {
+        Bookmark,
+        Note
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Common.Commands;
+
+namespace Bookmarks.ViewModels.Commands
+{
+    internal interface ILoadReferencesCommand : IAsyncCommand<Guid>
+    {
+        /// <summary>
+        /// Sets the container whose References are filled on execute.
+        /// </summary>
+        void Attach(IReferenceContainer referenceContainer);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace OneStream.Models
+{
+    public sealed class DimensionMetadata
+    {
+        public List<OneStreamMemberInfo> DimensionTable { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace OneStream.Models
+{
+    public enum MemberSelectorDisplayItemType
+    {
+        ShowName,
+        ShowNameAndDescription
+    }
+}

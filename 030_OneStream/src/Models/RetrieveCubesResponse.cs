@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace OneStream.Models
+{
+    public class RetrieveCubesResponse
+    {
+        public List<OneStreamCube> ResultDataTableName { get; set; }
+    }
+}

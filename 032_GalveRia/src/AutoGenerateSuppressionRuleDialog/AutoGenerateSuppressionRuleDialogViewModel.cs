@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using FluentValidation;
+
+using MoreLinq;
+
+using GalveRia.Common.Interaction;
+using GalveRia.CustomValidation;
+
+namespace GalveRia.AutoGenerateSuppressionRuleDialog;
+
+/// <summary>
+/// Rule names are captured once at construction, so rules added later are not checked for
+/// uniqueness.
+/// </summary>
+internal sealed class AutoGenerateSuppressionRuleDialogViewModel : ConfirmationDialogViewModelBase, IInteractionAware
+{
+    private string _name;
+    private readonly ISet<string> _existingRuleNames;
+
+    public AutoGenerateSuppressionRuleDialogViewModel(CustomValidationViewModel customValidationViewModel)
+    {
+        _existingRuleNames = customValidationViewModel.CustomValidationRows.Select(r => r.RuleData.Name)
+            .ToHashSet();
+    }
+
+    public string Name
+    {
+        get => _name;
+        set => SetAndValidateValue(ref _name, value);
+    }
+
+    /// <summary>
+    /// A missing or wrong parameter type sets Name to null, which then fails the NotEmpty rule.
+    /// </summary>
+    public void OnInteractionRequested(IInteractionParams interactionParams)
+    {
+        var interactionParamsM = interactionParams as AutoGenerateSuppressionRuleDialogInteractionParams;
+        Name = interactionParamsM?.RuleName;
+    }
+
+    protected override IValidator GetValidator()
+    {
+        return new AutoGenerateSuppressionRuleDialogViewModelValidator(_existingRuleNames);
+    }
+}

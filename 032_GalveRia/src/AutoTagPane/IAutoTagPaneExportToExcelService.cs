@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+using GalveRia.Tagging.Contracts;
+
+namespace GalveRia.AutoTagPane;
+
+internal interface IAutoTagPaneExportToExcelService
+{
+    void Export(IDictionary<string, ObservableCollection<AutoTagRowViewModel>> rowsBySectionCode);
+}

@@ -1,0 +1,127 @@
+using System.Linq;
+
+using log4net;
+
+using Microsoft.Practices.Unity;
+
+using GalveRia.Common.ViewModelInfrastructure;
+using GalveRia.TaxonomyData;
+
+namespace GalveRia.Commands
+{
+	/// <summary>
+	/// Clears the Secondary Tags search and resets the highlighting on hypercubes, their dimensions
+	/// and their domain members.
+	/// </summary>
+	public class ClearSecondaryTagsCommand : Command
+	{
+		#region Fields
+		private IUnityContainer _container;
+		private TaxonomyViewModel _tvm;
+		#endregion
+
+		#region Constructor
+		public ClearSecondaryTagsCommand(IUnityContainer container, TaxonomyViewModel tvm)
+		{
+			_container = container;
+			_tvm = tvm;
+		}
+		#endregion
+
+		#region Public Methods
+
+		public override bool CanExecute(object parameter)
+		{
+			return true;
+		}
+
+		public override void Execute(object parameter)
+		{
+			_log.Info("Clear Secondary Tags search textbox.");
+			_tvm.SearchTextSecondaryTree = string.Empty;
+			_tvm.SetSearchTextInSecondaryTagsTaxonomyViewer();
+
+			foreach (var node in _tvm.SelectedTagsHypercubes)
+			{
+				node.SearchOpacity = 1.0;
+				node.GlowSize = 0;
+				node.GlowColor = System.Windows.Media.Colors.Transparent;
+				node.Dimensions.ToList().ForEach(t =>
+				{
+					// Exact type comparison is used, so a subclass of either node type is not
+					// reset.
+					if (t.GetType() == typeof(TypedDimensionNode))
+					{
+						var tn = (t as TypedDimensionNode);
+						ClearOpacity(tn);
+					}
+					if (t.GetType() == typeof(DimensionNode))
+					{
+						var tn = (t as DimensionNode);
+						ClearOpacity(tn);
+					}
+				});
+			}
+			// The header and search results are reset once, after all nodes are cleared.
+			_tvm.SecondaryTagsHeaderText = string.Empty;
+			_tvm.SearchLinkedListSecondary.Clear();
+			_tvm.SearchFoundValueSecondary = 0;
+		}
+
+		/// <summary>
+		/// Every domain and child of a typed dimension is cast to TypedDomainMemberNode. Any other
+		/// type throws InvalidCastException.
+		/// </summary>
+		private void ClearOpacity(TypedDimensionNode tn)
+		{
+			tn.SearchOpacity = 1.0;
+			tn.GlowSize = 0;
+			tn.GlowColor = System.Windows.Media.Colors.Transparent;
+			foreach (var tn1 in tn.Domains)
+			{
+				var DomainNode = ((TypedDomainMemberNode)tn1);
+				ClearOpacity(DomainNode);
+			}
+		}
+
+		private void ClearOpacity(TypedDomainMemberNode tn)
+		{
+			tn.SearchOpacity = 1.0;
+			tn.GlowSize = 0;
+			tn.GlowColor = System.Windows.Media.Colors.Transparent;
+			foreach (var tn1 in tn.Children)
+			{
+				var DomainNode = ((TypedDomainMemberNode)tn1);
+				ClearOpacity(DomainNode);
+			}
+		}
+
+		private void ClearOpacity(DimensionNode tn)
+		{
+			tn.SearchOpacity = 1.0;
+			tn.GlowSize = 0;
+			tn.GlowColor = System.Windows.Media.Colors.Transparent;
+			foreach (var tn1 in tn.Domains)
+			{
+				ClearOpacity(tn1);
+			}
+		}
+
+		private void ClearOpacity(DomainMemberNode tn)
+		{
+			tn.SearchOpacity = 1.0;
+			tn.GlowSize = 0;
+			tn.GlowColor = System.Windows.Media.Colors.Transparent;
+			foreach (var tn1 in tn.Children)
+			{
+				ClearOpacity(tn1);
+			}
+		}
+
+		#endregion
+
+		#region Fields
+		private static ILog _log = LogManager.GetLogger(typeof(ClearSecondaryTagsCommand));
+		#endregion
+	}
+}

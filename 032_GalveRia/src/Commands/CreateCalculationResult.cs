@@ -1,0 +1,8 @@
+namespace GalveRia.Commands;
+
+internal enum CreateCalculationResult
+{
+    Failure,
+    CircularReferenceFound,
+    Success
+}

@@ -1,0 +1,50 @@
+using GalveRia.Data;
+using GalveRia.Services.Application.Contracts;
+using GalveRia.Services.Application.Contracts.MessageService;
+using GalveRia.Services.Contracts;
+using GalveRia.Services.Contracts.CurrentDocument;
+using GalveRia.Services.Export.Commands;
+using GalveRia.Services.Export.Contracts;
+using GalveRia.Services.Interfaces;
+using Prism.Logging;
+using System;
+using EnsureThat;
+
+namespace GalveRia.Commands.Export
+{
+    /// <summary>
+    /// Word export command; adds a licence check on top of the shared non-XBRL export rules.
+    /// </summary>
+    internal sealed class ExportToDocxCommand : ExportToNonXbrlFormatCommandBase, IExportToDocxCommand
+    {
+        private readonly ILicensingService _licensingService;
+
+        public ExportToDocxCommand(ILoggerFacade logger,
+            ILicensingService licensingService,
+            IDocumentExportAssemblyService documentExportAssemblyService,
+            IMessageService messageService,
+            ICurrentDocumentService currentDocumentService,
+            IBusyService busyService,
+            Func<string, IDocumentExporter> documentNonXbrlExporterFactory,
+            IPathSelectionService pathSelectionService,
+            IExportedFileNameProvider exportedFileNameProvider,
+            ISuggestedFileNameService suggestedFileNameService)
+            : base(logger, documentExportAssemblyService, messageService,
+                currentDocumentService, busyService,
+                documentNonXbrlExporterFactory, pathSelectionService, exportedFileNameProvider,
+                suggestedFileNameService, Properties.Resources.ExportToWordCommandGetPathToSaveFromSaveDialogFilter,
+                "docx")
+        {
+            Ensure.That(licensingService, "licensingService").IsNotNull();
+            _licensingService = licensingService;
+        }
+
+        protected override bool CanExport()
+        {
+            // Export needs both the base conditions and Word export licence access; either failing
+            // disables the command.
+            return base.CanExport()
+                   && _licensingService.CheckAccess(LicenseType.WordExportLevel);
+        }
+    }
+}

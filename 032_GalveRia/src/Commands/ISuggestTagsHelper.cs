@@ -1,0 +1,6 @@
+namespace GalveRia.Commands;
+
+public interface ISuggestTagsHelper
+{
+    void FindTextInPrimaryTagsPane(string text);
+}

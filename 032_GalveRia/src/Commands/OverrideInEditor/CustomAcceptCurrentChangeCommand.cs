@@ -1,0 +1,29 @@
+using GalveRia.Common.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using GalveRia.Services.Contracts.Events;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+    /// <summary>
+    /// Accepting the current change alters the text, so the program is asked to resynchronise tags
+    /// afterwards.
+    /// </summary>
+    internal sealed class CustomAcceptCurrentChangeCommand : AcceptCurrentChangeCommand
+    {
+        public CustomAcceptCurrentChangeCommand(IRichEditControl control)
+            : base(control)
+        {
+        }
+
+        /// <summary>
+        /// Raised before the base end notification completes the command.
+        /// </summary>
+        protected override void NotifyEndCommandExecution(ICommandUIState state)
+        {
+            DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+            base.NotifyEndCommandExecution(state);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using GalveRia.Common.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using GalveRia.Services.Contracts.Events;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+    /// <summary>
+    /// Converting a note changes the document, so the program is asked to resynchronise tags
+    /// afterwards.
+    /// </summary>
+    internal sealed class CustomConvertNoteCommand : ConvertNoteCommand
+    {
+        public CustomConvertNoteCommand(IRichEditControl control)
+            : base(control)
+        {
+        }
+
+        /// <summary>
+        /// Raised before the base end notification completes the command.
+        /// </summary>
+        protected override void NotifyEndCommandExecution(ICommandUIState state)
+        {
+            DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+            base.NotifyEndCommandExecution(state);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using GalveRia.Common.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using GalveRia.Services.Contracts.Events;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+    /// <summary>
+    /// Creating a bookmark changes the document, so the program is asked to resynchronise tags
+    /// afterwards.
+    /// </summary>
+    internal sealed class CustomCreateBookmarkCommand : CreateBookmarkCommand
+    {
+        public CustomCreateBookmarkCommand(IRichEditControl control)
+            : base(control)
+        {
+        }
+
+        /// <summary>
+        /// Raised before the base end notification completes the command.
+        /// </summary>
+        protected override void NotifyEndCommandExecution(ICommandUIState state)
+        {
+            DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+            base.NotifyEndCommandExecution(state);
+        }
+    }
+}

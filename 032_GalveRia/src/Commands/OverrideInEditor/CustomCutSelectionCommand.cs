@@ -1,0 +1,28 @@
+using GalveRia.Common.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using GalveRia.Services.Contracts.Events;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+    /// <summary>
+    /// Cutting removes selected content, so the program is asked to resynchronise tags afterwards.
+    /// </summary>
+    internal sealed class CustomCutSelectionCommand : CutSelectionCommand
+    {
+        public CustomCutSelectionCommand(IRichEditControl control)
+            : base(control)
+        {
+        }
+
+        /// <summary>
+        /// Raised before the base end notification completes the command.
+        /// </summary>
+        protected override void NotifyEndCommandExecution(ICommandUIState state)
+        {
+            DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+            base.NotifyEndCommandExecution(state);
+        }
+    }
+}

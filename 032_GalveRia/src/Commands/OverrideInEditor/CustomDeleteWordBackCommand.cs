@@ -1,0 +1,37 @@
+using GalveRia.Common;
+using GalveRia.Common.Events;
+using GalveRia.Services.Contracts.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using DevExpress.XtraRichEdit.Model;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+	/// <summary>
+	/// Tags are resynchronised after the word before the caret has been deleted.
+	/// </summary>
+	internal sealed class CustomDeleteWordBackCommand : DeleteWordBackCommand
+	{
+		#region Construction
+
+		public CustomDeleteWordBackCommand(IRichEditControl control) : base(control)
+		{
+
+		}
+
+		#endregion
+
+		#region Protected Methods
+
+		protected override void NotifyEndCommandExecution(ICommandUIState state)
+		{
+			// Raised before the base end notification so that tags reflect the deletion.
+			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+
+			base.NotifyEndCommandExecution(state);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,38 @@
+using GalveRia.Common;
+using GalveRia.Common.Events;
+using GalveRia.Services.Contracts.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using DevExpress.XtraRichEdit.Model;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+	/// <summary>
+	/// Tags are resynchronised after the word after the caret has been deleted.
+	/// </summary>
+	internal sealed class CustomDeleteWordCommand : DeleteWordCommand
+	{
+		#region Construction
+
+		public CustomDeleteWordCommand(IRichEditControl control) : base(control)
+		{
+
+		}
+
+		#endregion
+
+		#region Protected Methods
+
+		protected override void NotifyEndCommandExecution(ICommandUIState state)
+		{
+			// Raised before the base end notification, the same order as the other delete
+			// overrides.
+			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+
+			base.NotifyEndCommandExecution(state);
+		}
+
+		#endregion
+	}
+}

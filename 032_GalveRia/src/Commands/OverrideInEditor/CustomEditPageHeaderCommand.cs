@@ -1,0 +1,37 @@
+using GalveRia.Common;
+using GalveRia.Common.Events;
+using GalveRia.Services.Contracts.Events;
+using DevExpress.Utils.Commands;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using DevExpress.XtraRichEdit.Model;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+	/// <summary>
+	/// Tags are resynchronised after the page header edit command runs.
+	/// </summary>
+	internal sealed class CustomEditPageHeaderCommand : EditPageHeaderCommand
+	{
+		#region Construction
+
+		public CustomEditPageHeaderCommand(IRichEditControl control) : base(control)
+		{
+
+		}
+
+		#endregion
+
+		#region Protected Methods
+
+		protected override void NotifyEndCommandExecution(ICommandUIState state)
+		{
+			// Raised before the base end notification, the same order as the other overrides.
+			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
+
+			base.NotifyEndCommandExecution(state);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,53 @@
+using GalveRia.Data;
+using GalveRia.Data.DocumentSegments;
+using DevExpress.Xpf.RichEdit;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.Commands;
+using GalveRia.DocumentSegments.Contracts;
+using GalveRia.DocumentSegments.Contracts.CommandsAndQueries;
+using EnsureThat;
+using GalveRia.Services.Contracts.CurrentDocument;
+
+namespace GalveRia.Commands.OverrideInEditor
+{
+    /// <summary>
+    /// Narrow margins command that stays available on a read-only editor only where the current
+    /// segment has no segment type.
+    /// </summary>
+    internal sealed class CustomSetNarrowSectionPageMarginsCommand : SetNarrowSectionPageMarginsCommand
+    {
+        private readonly ICurrentDocumentService _currentDocumentService;
+        private readonly IRaSegmentHierarchyService _segmentHierarchyService;
+
+        public CustomSetNarrowSectionPageMarginsCommand(IRichEditControl control, ICurrentDocumentService currentDocumentService, IRaSegmentHierarchyService segmentHierarchyService) : base(control)
+        {
+            Ensure.That(currentDocumentService).IsNotNull();
+            Ensure.That(segmentHierarchyService).IsNotNull();
+
+            _currentDocumentService = currentDocumentService;
+            _segmentHierarchyService = segmentHierarchyService;
+        }
+
+        protected override void UpdateUIStateCore(DevExpress.Utils.Commands.ICommandUIState state)
+        {
+            base.UpdateUIStateCore(state);
+
+            // When the control is not a RichEditControl, ReadOnly reads as null, which is not
+            // true, so the command is enabled. On a read-only editor, a non-IRatDocument gives
+            // null, not None.
+            state.Enabled = (Control as RichEditControl)?.ReadOnly != true || TryGetCurrentSegmentType() == SegmentType.None;
+        }
+
+        /// <summary>
+        /// Returns null when the current document is not an IRatDocument. Otherwise it asks the
+        /// hierarchy service for the current segment's type.
+        /// </summary>
+        private SegmentType? TryGetCurrentSegmentType()
+        {
+            if (!(_currentDocumentService.CurrentDocument is IRatDocument ratDocument))
+                return null;
+
+            return _segmentHierarchyService.Execute(new GetSegmentTypeQuery(ratDocument.Id, ratDocument.CurrentSegment.SegmentId));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalveRia.ContentSuppression;
+
+internal enum SelectSuppressionRuleMode
+{
+    Add,
+    Edit
+}

@@ -1,0 +1,8 @@
+namespace GalveRia.Controls.VirtualCanvas;
+
+public enum EdgeBehavior
+{
+    EaseIn,
+    EaseOut,
+    EaseInOut,
+};

@@ -1,0 +1,51 @@
+using System;
+using System.Windows.Data;
+using GalveRia.Common.Helpers;
+using TaxonomyData;
+
+namespace GalveRia.Converters
+{
+    public class IntegerExponentToDescriptionConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        /// <summary>
+        /// Value must be a boxed int; null or another type throws on the cast.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            string returnString = string.Empty;
+
+            var returnExponent = (int)value;
+
+            // 1 gives ones, 2 thousands, 3 millions; every other number, including 0 and
+            // negatives, falls through to billions.
+            if (returnExponent == 1)
+            {
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Ones);
+            }
+            else if (returnExponent == 2)
+            {
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Thousands);
+            }
+            else if (returnExponent == 3)
+            {
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Millions);
+            }
+            else
+            {
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Billions);
+            }
+
+            return returnString;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+
+        #endregion
+
+    }
+}

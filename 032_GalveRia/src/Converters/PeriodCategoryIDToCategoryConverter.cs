@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Data;
+using GalveRia.Properties;
+
+namespace GalveRia.Converters
+{
+    public class PeriodCategoryIDToCategoryConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+			if (value != null)
+			{
+				// A single int gives one caption; anything else is treated as a list of ints.
+				if (value.GetType() == typeof(int))
+				{
+					int alignValueInt = int.Parse(value.ToString());
+					if (alignValueInt == (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod)
+						return Resources.PeriodCategoryPreviousPeriod;
+						
+					if (alignValueInt == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod)
+						return Resources.PeriodCategoryCurrentPeriod;
+					
+					return string.Empty;
+				}
+				else
+				{
+					// A non-null value that is neither an int nor an int sequence makes this null
+					// and the loop throws.
+					IEnumerable<int> periodCategoryList = value as IEnumerable<int>;
+
+					List<string> list = new List<string>();
+					foreach (var p in periodCategoryList.ToList())
+					{
+						// Uses literal 1 and 2 for previous and current period, unlike the enum
+						// casts in the single-value branch; other values are skipped.
+						if (p == 1)
+							list.Add(Resources.PeriodCategoryPreviousPeriod);
+
+						if (p == 2)
+							list.Add(Resources.PeriodCategoryCurrentPeriod);
+					}
+					return list;
+				}
+			}
+			return null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+			if (value != null)
+			{
+				// Text matching neither caption converts back to 0.
+				int periodCategory = 0;
+
+				string returnValue = value.ToString();
+				if (returnValue == Resources.PeriodCategoryCurrentPeriod)
+				{
+					periodCategory = (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod;
+				}
+				if (returnValue == Resources.PeriodCategoryPreviousPeriod)
+				{
+					periodCategory = (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod;
+				}
+				return periodCategory;
+			}
+			else
+			{
+				// Leaves the source untouched when the target is cleared.
+				return Binding.DoNothing;
+			}
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Globalization;
+using GalveRia.Common.Converters;
+using GalveRia.Common.Helpers;
+using GalveRia.TaxonomyData.Enums;
+
+namespace GalveRia.Converters
+{
+    internal sealed class RollupTypeToImageConverter : ValueConverterBase<RollupTypeToImageConverter>
+    {
+        private const string ImageFolderUri = "/GalveRia.Professional;component/Images/Small/";
+
+        #region Implementation of IValueConverter
+
+        public override object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
+        {
+            // The value is matched by its string form, so both enum values and names work; unknown
+            // values show no image.
+            RollupType? rollupType = value?.ToString().ToEnum<RollupType>();
+            return rollupType == null ? null :
+                rollupType == RollupType.ExcludeChildren ? ImageFolderUri + "../Stop.png" :
+                rollupType == RollupType.RollupChildren ? ImageFolderUri + "Add.png" :
+                rollupType == RollupType.FlipChildrenSign ? ImageFolderUri + "Subtract.png" : (string) null;
+        }
+
+        #endregion
+    }
+}

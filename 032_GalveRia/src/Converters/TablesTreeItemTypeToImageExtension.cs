@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Markup;
+using GalveRia.Common.Converters;
+
+namespace GalveRia.Converters
+{
+	public sealed class TablesTreeItemTypeToImageExtension : MarkupExtension
+	{
+		/// <summary>
+		/// Every use in XAML returns the one shared converter instance.
+		/// </summary>
+		public override Object ProvideValue(IServiceProvider serviceProvider)
+		{
+			return SingletonBase<TablesTreeItemTypeToImageConverter>.Current;
+		}
+	}
+}

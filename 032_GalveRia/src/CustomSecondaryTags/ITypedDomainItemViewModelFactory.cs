@@ -1,0 +1,8 @@
+using GalveRia.Data;
+
+namespace GalveRia.CustomSecondaryTags;
+
+public interface ITypedDomainItemViewModelFactory
+{
+    TypedDomainItemViewModel Create(ITypedDomainItem typedDomainItem, CustomSecondaryTagsViewModel parent);
+}

@@ -1,0 +1,6 @@
+namespace GalveRia.CustomValidation;
+
+public interface ICustomValidationViewModel
+{
+    void Initialize();
+}

@@ -1,0 +1,10 @@
+using GalveRia.Data;
+using GalveRia.Data.Interfaces;
+using GalveRia.Interfaces;
+
+namespace GalveRia.DpmServices;
+#nullable enable
+public interface IClearTableService
+{
+    void ClearTable(ITableEditor targetTable, bool shouldDeleteUnusedTypedDomainItems);
+}

@@ -1,0 +1,6 @@
+namespace GalveRia.DpmServices;
+
+public interface IDataCellNameProvider
+{
+    string GetName(int yIndex, int xIndex);
+}

@@ -1,0 +1,8 @@
+using GalveRia.Data;
+
+namespace GalveRia.DpmServices;
+
+internal interface ITablesImportRowValidationDataFormatter
+{
+    string GetMessage(TablesImportRowValidationData data);
+}

@@ -1,0 +1,6 @@
+namespace GalveRia.DpmServices;
+
+public interface ITypedDomainItemLinkingService
+{
+    void RemoveTableReferences(string tableId);
+}

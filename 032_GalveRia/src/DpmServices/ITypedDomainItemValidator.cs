@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+using GalveRia.Data;
+using GalveRia.Data.Interfaces;
+
+namespace GalveRia.DpmServices;
+
+public interface ITypedDomainItemValidator
+{
+    bool ValidateTypedDomainItem(
+        ITypedDomainItemsRepository typedDomainItemsListToCheckAgainst,
+        ITypedDomainItem typedDomainItem,
+        IReadOnlyCollection<string> allItemsOfTypeStrings,
+        ref string result);
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace GalveRia.DpmServices;
+
+public interface ITypedDomainMemberRemovalService
+{
+    void DeleteAllUnusedTypedDomainMembers(IEnumerable<string> tablesIdsToExcludeChecking);
+}

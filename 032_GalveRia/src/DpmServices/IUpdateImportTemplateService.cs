@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+using GalveRia.Excel;
+
+using GalveRia.Data.Interfaces;
+
+namespace GalveRia.DpmServices;
+
+public interface IUpdateImportTemplateService
+{
+    Task UpdateAsync(IReadOnlyCollection<ITableEditor> tables, ExcelDataConnection connection);
+}

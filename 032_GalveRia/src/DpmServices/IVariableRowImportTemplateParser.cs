@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+using GalveRia.Data;
+using GalveRia.Data.Interfaces;
+using GalveRia.DpmServices.Models;
+
+namespace GalveRia.DpmServices;
+
+public interface IVariableRowImportTemplateParser
+{
+    VariableRowImportTemplateParsingResult Parse(
+        ExcelVariableRowSource source,
+        ApplicationTaxonomy? taxonomy,
+        ITableEditor targetTable,
+        IReadOnlyCollection<ITableEditor> allTables);
+}

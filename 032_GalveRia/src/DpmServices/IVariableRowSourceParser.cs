@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+using GalveRia.Data;
+using GalveRia.Data.Interfaces;
+using GalveRia.DpmServices.Models;
+
+namespace GalveRia.DpmServices;
+
+public interface IVariableRowSourceParser
+{
+    VariableRowImportTemplateParsingResult Parse(
+        IVariableRowSource source,
+        ApplicationTaxonomy? taxonomy,
+        ITableEditor targetTable,
+        IReadOnlyCollection<ITableEditor> allTables);
+}

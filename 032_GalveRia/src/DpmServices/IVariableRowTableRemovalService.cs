@@ -1,0 +1,8 @@
+using GalveRia.Data.Interfaces;
+
+namespace GalveRia.DpmServices;
+
+public interface IVariableRowTableRemovalService
+{
+    void DeleteAllVariableRows(ITableEditor table);
+}

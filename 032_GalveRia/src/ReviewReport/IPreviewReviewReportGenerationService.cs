@@ -1,0 +1,13 @@
+using Data;
+using GalveRia.Services.Presentation.Contracts;
+
+namespace GalveRia.ReviewReport
+{
+    /// <summary>
+    /// Builds a review-report preview with chosen bookmark highlighting and optional element names.
+    /// </summary>
+    public interface IPreviewReviewReportGenerationService
+    {
+        void GeneratePreviewReviewReport(IRatDocument document, BookmarkHighlightingMode bookmarkHighlightingMode, bool showXbrlElementNames);
+    }
+}

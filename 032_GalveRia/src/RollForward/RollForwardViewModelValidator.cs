@@ -1,0 +1,30 @@
+using FluentValidation;
+using GalveRia.Properties;
+using System;
+using Common.Date;
+
+
+#pragma warning disable 472
+
+namespace GalveRia.RollForward
+{
+    internal sealed class RollForwardViewModelValidator : AbstractValidator<RollForwardViewModel>
+    {
+        public RollForwardViewModelValidator()
+        {
+            // The end date must be strictly after the start date; an equal date fails.
+            IRuleBuilderOptions<RollForwardViewModel, DateTime> reportEndDateRule = RuleFor(vm => vm.ReportEndDate)
+                .GreaterThan(x => x.ReportStartDate)
+                .WithMessage(Resources.RollForwardViewModelEndDateMustBeGreaterThanStartDateMessage);
+
+            var minSupportedDateTime = DateTime.MaxValue;
+
+            // Keeps the end date more than two years below DateTime.MaxValue, so adding up to two
+            // years later cannot overflow.
+            reportEndDateRule
+                .LessThan(minSupportedDateTime.AddYears(-2))
+                .WithMessage(Resources.RollForwardViewModelEndDateInvalid);
+
+        }
+    }
+}

@@ -1,0 +1,72 @@
+namespace GalveRia.TaxonomyExtension.CreateTag
+{
+    using System.Collections.Generic;
+    using TaxonomyData.Enums;
+
+    /// <summary>
+    /// Orders balances so tags matching the selected balance come first.
+    /// </summary>
+    internal class TagBalanceComparator : IComparer<BalanceType>
+    {
+        private readonly BalanceType _selectedTagBalanceType;
+
+        public TagBalanceComparator(BalanceType selectedTagBalanceType)
+        {
+            _selectedTagBalanceType = selectedTagBalanceType;
+        }
+
+        public int Compare(BalanceType x, BalanceType y)
+        {
+            if (x == y)
+            {
+                return 0;
+            }
+
+            switch (_selectedTagBalanceType)
+            {
+                case BalanceType.Credit:
+                {
+                    // With Credit selected the enum order is reversed, for example Credit before
+                    // Debit when Credit is declared after Debit.
+                    return -x.CompareTo(y);
+                }
+
+                case BalanceType.Debit:
+                {
+                    // With Debit selected the order is Debit, Credit, Undefined.
+                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.Undefined))
+                    {
+                        return -1;
+                    }
+
+                    if (x == BalanceType.Undefined || (x == BalanceType.Credit && y == BalanceType.Debit))
+                    {
+                        return 1;
+                    }
+
+                    break;
+                }
+
+                case BalanceType.Undefined:
+                {
+                    // With Undefined selected the order is Undefined, Credit, Debit.
+                    if (x == BalanceType.Undefined || (x == BalanceType.Credit && y == BalanceType.Debit))
+                    {
+                        return -1;
+                    }
+
+                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.Undefined) )
+                    {
+                        return 1;
+                    }
+
+                    break;
+                }
+            }
+
+            // Other selected balances treat all values as equal, leaving the order to the
+            // following ThenBy.
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Common.Helpers;
+
+namespace TaxonomyData
+{
+    public enum ContextElementType
+    {
+        [IgnoreEnumMember]
+        NotSet,
+
+        Segment,
+        Scenario
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaxonomyData
+{
+    public enum ExportType
+    {
+        Simple, 
+        Complex,
+        ComplexUsingShortenedLabels
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaxonomyData
+{
+    public enum ExportableData
+    {
+        Presentation,
+        Definition,
+        Types
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaxonomyData.FormulaExtension
+{
+    public enum AspectModel
+    {
+        NotSet,
+        Dimensional,
+        NonDimensional
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaxonomyData.FormulaExtension
+{
+    public enum BoundaryToken
+    {
+        NotSet,
+        Start,
+        End
+    }
+}

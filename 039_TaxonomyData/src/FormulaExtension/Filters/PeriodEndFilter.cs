@@ -1,0 +1,9 @@
+namespace TaxonomyData.FormulaExtension.Filters
+{
+    /// <summary>
+    /// Date and time expressions come from PeriodModelFilterBase.
+    /// </summary>
+    internal class PeriodEndFilter : PeriodModelFilterBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaxonomyData.FormulaExtension.Filters
+{
+    /// <summary>
+    /// Test expression comes from SegmentScenarioFilterBase.
+    /// </summary>
+    internal class ScenarioFilter : SegmentScenarioFilterBase
+    {
+    }
+}

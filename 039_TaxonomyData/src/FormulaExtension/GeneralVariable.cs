@@ -1,0 +1,11 @@
+namespace TaxonomyData.FormulaExtension
+{
+    /// <summary>
+    /// Variable bound by a Select expression.
+    /// </summary>
+    class GeneralVariable : Variable
+    {
+        public Expression Select { get; set; }
+        public bool BindAsSequence { get; set; }
+    }
+}

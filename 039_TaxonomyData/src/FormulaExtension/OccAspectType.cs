@@ -1,0 +1,9 @@
+namespace TaxonomyData.FormulaExtension
+{
+    public enum OccAspectType
+    {
+        NotSet,
+        Segment,
+        Scenario,
+    }
+}

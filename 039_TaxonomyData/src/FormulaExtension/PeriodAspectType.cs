@@ -1,0 +1,10 @@
+namespace TaxonomyData.FormulaExtension
+{
+    public enum PeriodAspectType
+    {
+        NotSet,
+        Forever,
+        Instant,
+        Duration
+    }
+}

@@ -1,0 +1,11 @@
+namespace TaxonomyData
+{
+    public enum LinkbaseType
+    {
+        Presentation,
+        Reference,
+        Label,
+        Definition,
+        Calculation
+    }
+}

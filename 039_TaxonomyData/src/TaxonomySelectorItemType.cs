@@ -1,0 +1,15 @@
+using Common.Helpers;
+
+namespace TaxonomyData
+{
+    public enum TaxonomySelectorItemType
+    {
+        [IgnoreEnumMember]
+        NotSet,
+
+        Jurisdiction,
+        SubmittingAuthority,
+        TaxonomyGroup,
+        TaxonomyItem
+    }
+}

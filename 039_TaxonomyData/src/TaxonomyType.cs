@@ -1,0 +1,9 @@
+namespace TaxonomyData
+{
+    public enum TaxonomyType
+    {
+        FixedFormatEba,
+        FixedFormatEiopa,
+        FreeFormat
+    }
+}

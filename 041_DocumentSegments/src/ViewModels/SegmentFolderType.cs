@@ -1,0 +1,9 @@
+namespace DocumentSegments.ViewModels
+{
+    internal enum SegmentFolderType
+    {
+        Grouping,
+
+        Variation
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Windows.Input;
+using GalveRia.Common.Extensions;
+using GalveRia.Common.ViewModelInfrastructure;
+using GalveRia.Services.Application.Contracts;
+using GalveRia.Services.Application.Contracts.MessageService;
+using GalveRia.Services.Contracts.CurrentDocument;
+using GalveRia.Services.Serialization.Properties;
+using Prism.Logging;
+
+namespace GalveRia.Services.Serialization.TaxonomyLoading
+{
+    internal sealed class LoadTaxonomyPackageCommand : Contracts.TaxonomyLoading.ILoadTaxonomyPackageCommand
+    {
+        private readonly IPathSelectionService _pathSelectionService;
+        private readonly ITaxonomyPackageService _taxonomyPackageService;
+        private readonly IMessageService _messageService;
+        private readonly IInteractionDialogService _interactionDialogService;
+        private readonly ICurrentDocumentService _currentDocumentService;
+        private readonly ILoggerFacade _logger;
+
+        public LoadTaxonomyPackageCommand(
+            IPathSelectionService pathSelectionService, 
+            ITaxonomyPackageService taxonomyPackageService,
+            IMessageService messageService,
+            IInteractionDialogService interactionDialogService,
+            ICurrentDocumentService currentDocumentService,
+            ILoggerFacade logger)
+        {
+            _pathSelectionService = pathSelectionService;
+            _taxonomyPackageService = taxonomyPackageService;
+            _messageService = messageService;
+            _interactionDialogService = interactionDialogService;
+            _currentDocumentService = currentDocumentService;
+            _logger = logger;
+
+            this.Command = new DelegateCommand(Execute);
+        }
+
+        public ICommand Command { get; }
+
+        private void Execute(object _)
+        {
+            // Packages cannot be registered while a document is open; the user is warned and
+            // nothing is loaded.
+            if (_currentDocumentService.CurrentDocument != null)
+            {
+                _messageService.ShowWarning(Resources.TaxonomyRegisterCloseDocumentWarning);
+                return;
+            }
+
+            var path = this.TryGetPath();
+            // Null or empty means the user cancelled the file dialog.
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
+            }
+
+            // Any failure in Load or in building the dialog is logged in full, and the user sees
+            // only a generic invalid-package message.
+            try
+            {
+                _interactionDialogService.RaiseNotification(
+                    typeof(LoadTaxonomyPackageResultView).FullName, 
+                    new LoadTaxonomyPackageResultViewModel(_taxonomyPackageService.Load(path)), 
+                    Resources.LoadTaxonomyPackageResultTitle);
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e.ToString());
+                _messageService.ShowError(Resources.TaxonomyRegisterInvalidPackage);
+            }
+        }
+
+        private string TryGetPath()
+        {
+            return _pathSelectionService.TryGetOpenPath(null, PathFilter.TaxonomyPackage);
+        }
+    }
+}

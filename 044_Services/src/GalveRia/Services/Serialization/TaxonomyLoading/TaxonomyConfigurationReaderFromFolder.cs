@@ -1,0 +1,25 @@
+using JetBrains.Annotations;
+using Prism.Logging;
+using GalveRia.Common;
+
+namespace GalveRia.Services.Serialization.TaxonomyLoading
+{
+    [UsedImplicitly]
+    internal sealed class TaxonomyConfigurationReaderFromFolder : TaxonomyConfigurationReaderBase
+    {
+        public TaxonomyConfigurationReaderFromFolder(
+            ITaxonomyFileReader taxonomyFileReader, 
+            ILoggerFacade logger) 
+            : base(taxonomyFileReader, logger)
+        {
+        }
+
+        /// <summary>
+        /// Here path is a folder and the configuration file is opened directly inside it.
+        /// </summary>
+        public override StreamContainer GetStreamContainer(string path, string taxonomyConfigurationFileName)
+        {
+            return this.TaxonomyFileReader.ReadFromFolder(path, taxonomyConfigurationFileName);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Xml;
+
+using EnsureThat;
+
+using Data;
+using Data.Interfaces;
+using Services.Serialization.Contracts;
+
+namespace Services.Serialization.Readers
+{
+    internal sealed partial class FootnotesReader : RatDocumentReaderBase
+    {
+        private readonly IXbrlFootnoteFactory _xbrlFootnoteFactory;
+
+        public FootnotesReader(IXbrlFootnoteFactory xbrlFootnoteFactory)
+        {
+            Ensure.That(xbrlFootnoteFactory, nameof(xbrlFootnoteFactory)).IsNotNull();
+
+            _xbrlFootnoteFactory = xbrlFootnoteFactory;
+        }
+
+        protected override void ReadImpl(XmlTextReader xmlReader, IRatDocument document)
+        {
+            // Footnotes are appended to any the document already holds.
+            document.XbrlFootnotes.AddRange(ReadFootnotes(ReadElement(xmlReader)));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Services.Serialization.TaxonomyLoading.ExtensionTax
+{
+	/// <summary>
+	/// Shares every attribute with TaxonomyNodeReference.
+	/// </summary>
+	public sealed class HypercubeReference : TaxonomyNodeReferenceBase
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using Data;
+using System;
+
+namespace Services.AutomaticIncludes
+{
+    /// <summary>
+    /// Creates hidden tags for automatic includes, with or without their own anchor.
+    /// </summary>
+    internal interface ITagAutomaticIncludesFactory
+    {
+        ValueTuple<ITagAnchor, IXbrlTag> CreateTagAnchorWithTagFromAutomaticInclude(AutomaticInclude include, ApplicationTaxonomy taxonomy,
+            IRatDocument exportDocument);
+        IXbrlTag CreateTagFromAutomaticInclude(AutomaticInclude include, ApplicationTaxonomy taxonomy,
+            IRatDocument exportDocument);
+    }
+}

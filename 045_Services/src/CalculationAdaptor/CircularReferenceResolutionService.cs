@@ -1,0 +1,72 @@
+using Data;
+using Data.Interfaces;
+using EnsureThat;
+using Microsoft.Practices.ServiceLocation;
+using Services.Contracts.CalculationAdaptor;
+using Services.Contracts.Data;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Services.CalculationAdaptor
+{
+    internal sealed partial class CircularReferenceResolutionService : ICircularReferenceResolutionService
+    {
+        private readonly ITopologicalSortService _topologicalSortService;
+        private readonly ITableDataAdaptorResolutionService _tableDataAdaptorResolutionService;
+        private readonly ICalculationDataObjectRemovalService _calculationDataObjectRemovalService;
+        private readonly IDataService _dataService;
+
+        public CircularReferenceResolutionService(ITopologicalSortService topologicalSortService, ITableDataAdaptorResolutionService tableDataAdaptorResolutionService, ICalculationDataObjectRemovalService calculationDataObjectRemovalService, IDataService dataService)
+        {
+            Ensure.That(topologicalSortService, nameof(topologicalSortService)).IsNotNull();
+            Ensure.That(tableDataAdaptorResolutionService, nameof(tableDataAdaptorResolutionService)).IsNotNull();
+            Ensure.That(calculationDataObjectRemovalService, nameof(calculationDataObjectRemovalService)).IsNotNull();
+            Ensure.That(dataService, nameof(dataService)).IsNotNull();
+
+            this._topologicalSortService = topologicalSortService;
+            this._tableDataAdaptorResolutionService = tableDataAdaptorResolutionService;
+            this._calculationDataObjectRemovalService = calculationDataObjectRemovalService;
+            this._dataService = dataService;
+        }
+
+        /// <summary>
+        /// DPM documents are processed table by table with a table-derived default adaptor; other
+        /// documents use the manual adaptor over all tag anchors.
+        /// </summary>
+        public void ReplaceCircularCalculationsWithDefaultDataAdaptor(IRatDocument document)
+        {
+            if (document.IsDPMDocument)
+            {
+                this.ReplaceCircularCalculationsWithDefaultDataAdaptor(document, document.TableReferences.GetAllTableReferences());
+            }
+            else
+            {
+                this.ReplaceCircularCalculationsWitManualDataAdaptor(document, document.TagAnchors.Items);
+            }
+        }
+
+        public void ReplaceCircularCalculationsWithDefaultDataAdaptor(IRatDocument document, IEnumerable<ITableReference> tableReferences)
+        {
+            foreach (var tableReference in tableReferences)
+            {
+                this.ReplaceCircularCalculationsWithDefaultDataAdaptor(document, tableReference);
+            }
+        }
+
+        public void ReplaceCircularCalculationsWithDefaultDataAdaptor(IRatDocument document, ITableReference tableReference)
+        {
+            // The replacement adaptor is worked out per table, then applied only to the anchors of
+            // that table.
+            var tableDataAdaptor = this._tableDataAdaptorResolutionService.GetTableDataAdaptor(document, tableReference);
+            this.ReplaceCircularCalculationWithDefaultDataAdaptor(document, tableDataAdaptor, document.TagAnchors.GetAnchorsByTableId(tableReference.ReferenceId));
+        }
+
+        private IEnumerable<string> GetCycledTagAnchorIds(IRatDocument document, IEnumerable<ITagAnchor> tagAnchors)
+        {
+            // Only the ids that sit in a cycle are returned; sorted, acyclic anchors are ignored
+            // here.
+            var ans = this._topologicalSortService.CreateTopologicalSort(document, tagAnchors.Select(ta => ta.Id).ToList());
+            return ans.CycledIds;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Windows.Markup;
+using JetBrains.Annotations;
+
+namespace Common.Converters
+{
+    [UsedImplicitly]
+    public sealed class BoolToGridViewNewRowPositionExtension : MarkupExtension
+    {
+        public override Object ProvideValue(IServiceProvider serviceProvider)
+        {
+            // Every use in XAML shares the one lazily created converter instance.
+            return SingletonBase<BoolToGridViewNewRowPositionConverter>.Current;
+        }
+    }
+}

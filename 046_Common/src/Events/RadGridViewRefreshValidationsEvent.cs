@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace Common.Events
+{
+    /// <summary>
+    /// Payload-less Prism event asking grids to re-run their validations.
+    /// </summary>
+    public sealed class RadGridViewRefreshValidationsEvent : PubSubEvent { }
+}

@@ -1,0 +1,16 @@
+#region Usings
+
+using System.Windows.Markup;
+
+#endregion
+
+namespace Common
+{
+    public interface IIdentity<out T>
+    {
+        /// <summary>
+        /// Covariant id type.
+        /// </summary>
+        T Id { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common
+{
+    public interface IIndexable
+    {
+        /// <summary>
+        /// Position within a container.
+        /// </summary>
+        int Order { get; set; }
+        
+    }
+}

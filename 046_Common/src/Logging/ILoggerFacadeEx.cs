@@ -1,0 +1,12 @@
+using Prism.Logging;
+
+namespace Common.Logging
+{
+    public interface ILoggerFacadeEx : ILoggerFacade
+    {
+        /// <summary>
+        /// Lets callers skip building expensive debug messages.
+        /// </summary>
+        bool IsDebugEnabled { get; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Data.Enums
+{
+    public enum DataType : byte
+    {
+        /// <summary>
+        /// NotSet is zero, so a default value carries no data type.
+        /// </summary>
+        NotSet,
+        Date,
+        Numeric, // monetary shares pure
+        Enumeration, // eg aud usd
+        Text,
+        QName
+    }
+}

@@ -1,0 +1,18 @@
+namespace Data
+{
+    public enum QuickTableHeaderRowType : byte
+    {
+        /// <summary>
+        /// NotSet is zero, so a default header row has no type.
+        /// </summary>
+        NotSet,
+
+        Period,
+
+        Currency,
+
+        Scale,
+
+        CurrencyAndScale
+    }
+}

@@ -1,0 +1,14 @@
+namespace Data
+{
+    public enum RefreshLinksAutoBreakLinkOption : byte
+    {
+        /// <summary>
+        /// Zero is the default, meaning no automatic break option applies.
+        /// </summary>
+        NotSet = 0,
+
+        UpdateTagsAddOrRemove,
+
+        UpdateConnectionSettings
+    }
+}

@@ -1,0 +1,29 @@
+namespace Data
+{
+    public enum TablesTreeViewItemType : byte
+    {
+        NotSet,
+
+        /// <summary>
+        /// Combined kinds get their own members rather than flag bits, so each combination must be
+        /// listed explicitly.
+        /// </summary>
+        IsGroup,
+
+        IsMultiDimensional,
+
+        IsTableItem,
+
+        VariableRow,
+
+        MultiDimensionalAndVariableRow,
+
+        MultiDimensionalAndTypedSheet,
+
+        EntryNode,
+
+        VariableSheet,
+
+        MultiDimensionalVariableRowAndTypedSheet,
+    }
+}

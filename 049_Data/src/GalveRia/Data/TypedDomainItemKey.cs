@@ -1,0 +1,44 @@
+using System;
+
+namespace GalveRia.Data
+{
+    /// <summary>
+    /// Primarily used to identify typed domain options within context elements
+    /// </summary>
+    internal sealed class TypedDomainItemKey : IEquatable<TypedDomainItemKey>
+    {
+        public TypedDomainItemKey(string taxonomyId, string dimensionName, string elementName)
+        {
+            TaxonomyId = taxonomyId;
+            DimensionName = dimensionName;
+            ElementName = elementName;
+        }
+
+        public string TaxonomyId { get; }
+        public string DimensionName { get; }
+        public string ElementName { get; }
+
+        public override bool Equals(object other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+
+            return other is TypedDomainItemKey otherTypedDomainItemKey && Equals(otherTypedDomainItemKey);
+        }
+
+        public bool Equals(TypedDomainItemKey other)
+        {
+            // Compares hash codes of concatenated strings, so ("ab","c","d") equals
+            // ("a","bc","d"), and unequal keys can collide.
+            return other != null && GetType() == other.GetType() && GetHashCode() == other.GetHashCode();
+        }
+
+        public override int GetHashCode()
+        {
+            // Null parts concatenate as empty strings.
+            return (TaxonomyId + DimensionName + ElementName).GetHashCode();
+        }
+    }
+}

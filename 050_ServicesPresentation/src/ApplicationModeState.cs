@@ -1,0 +1,27 @@
+using global::Services.Presentation.Contracts;
+using Common.ViewModelInfrastructure;
+
+namespace Services.Presentation
+{
+    public sealed class ApplicationModeState : NotifyPropertyChanged, IApplicationModeState
+    {
+        private ApplicationMode _applicationMode;
+
+        public void Initialize(bool isReportAutomation, bool isXBRLTagging)
+        {
+            // Exactly one flag set picks its single mode; both set or neither set falls through to
+            // Mix.
+            ApplicationMode =
+                isReportAutomation && !isXBRLTagging ? ApplicationMode.SetVariables : 
+                !isReportAutomation && isXBRLTagging ? ApplicationMode.ReferenceFinancialData : ApplicationMode.Mix;
+        }
+
+        public ApplicationMode ApplicationMode
+        {
+            get { return _applicationMode; }
+            // Private setter: only Initialize changes the mode, and SetValue raises the change
+            // notification.
+            private set { this.SetValue(ref _applicationMode, value); }
+        }
+    }
+}

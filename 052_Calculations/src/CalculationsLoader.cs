@@ -1,0 +1,101 @@
+using Calculations.Contracts;
+using Calculations.Repositories;
+using Calculations.Models.Hierarchy;
+using Calculations.Services;
+using Common.Extensions;
+using Common.Helpers;
+using Prism.Logging;
+using SuccincT.Options;
+using System;
+using static EnsureThat.Ensure;
+using static Common.Constants.LoggingConstants;
+
+namespace Calculations
+{
+    internal sealed class CalculationsLoader : ICalculationsLoader
+    {
+        private readonly ICalculationHierarchyParser _calculationHierarchyParser;
+        private readonly ICoreCalculationsHierarchyRepository _coreCalculationsHierarchyRepository;
+        private readonly ICalculationEntryPointsRepository _calculationEntryPointsRepository;
+        private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
+        private readonly ILoggerFacade _logger;
+
+        public CalculationsLoader(ICalculationHierarchyParser calculationHierarchyParser,
+                                  ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
+                                  ICalculationEntryPointsRepository calculationEntryPointsRepository,
+                                  IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
+                                  ILoggerFacade logger)
+        {
+            That(calculationHierarchyParser, nameof(calculationHierarchyParser)).IsNotNull();
+            That(coreCalculationsHierarchyRepository, nameof(coreCalculationsHierarchyRepository)).IsNotNull();
+            That(calculationEntryPointsRepository, nameof(calculationEntryPointsRepository)).IsNotNull();
+            That(extensionCalculationHierarchyRepository, nameof(extensionCalculationHierarchyRepository)).IsNotNull();
+            That(logger, nameof(logger)).IsNotNull();
+
+            _calculationHierarchyParser = calculationHierarchyParser;
+            _coreCalculationsHierarchyRepository = coreCalculationsHierarchyRepository;
+            _calculationEntryPointsRepository = calculationEntryPointsRepository;
+            _extensionCalculationHierarchyRepository = extensionCalculationHierarchyRepository;
+            _logger = logger;
+        }
+
+        public void LoadCalculations(string sourceXml, string entryPointId)
+        {
+            // All three repositories are cleared before parsing. This means a blank source or a
+            // failed deserialization leaves them empty rather than holding a previous load's data.
+            _coreCalculationsHierarchyRepository.Clear();
+            _calculationEntryPointsRepository.Clear();
+            _extensionCalculationHierarchyRepository.Clear();
+
+            LoadFreeFormatCalculationHierarchy(sourceXml);
+        }
+
+        private void LoadFreeFormatCalculationHierarchy(string sourceXml)
+        {
+            // Blank input counts as "no calculations", not as an error, so nothing is logged.
+            if (string.IsNullOrWhiteSpace(sourceXml))
+            {
+                return;
+            }
+
+            // Only the core hierarchy and entry points are filled here; the extension repository
+            // stays cleared.
+            TryDeserializeCalculations<CalculationHierarchy>(sourceXml)
+                .MatchExec(ch =>
+                {
+                    // The core hierarchy is initialized before the entry points. If parsing
+                    // throws, the entry points remain empty.
+                    _coreCalculationsHierarchyRepository.Initialize(ParseCalculationHierarchy(ch));
+                    _calculationEntryPointsRepository.Initialize(ch.EntryPoints);
+                });
+        }
+
+        private Option<T> TryDeserializeCalculations<T>(string sourceXml)
+        {
+            try
+            {
+                return XmlFileHelper.Deserialize<T>(sourceXml);
+            }
+            catch (Exception e)
+            {
+                // Any deserialization exception is logged and turned into None, so a bad document
+                // never stops loading.
+                _logger.Error($"An error occurred when calculations deserialization: {e}");
+                return Option<T>.None();
+            }
+        }
+
+        private Contracts.Models.CalculationHierarchy ParseCalculationHierarchy(CalculationHierarchy calculationHierarchy)
+        {
+            var calculationHierarchyBag = _calculationHierarchyParser.ParseCalculationHierarchy(calculationHierarchy);
+            // These steps run in sequence on the same bag. Sections are merged first so that the
+            // source properties and duplicate numbering apply to the merged sections.
+            _calculationHierarchyParser.MergeRelatedSections(calculationHierarchyBag);
+            _calculationHierarchyParser.StoreSectionsSourceProperties(calculationHierarchyBag);
+            _calculationHierarchyParser.StoreCalculationsSourceProperties(calculationHierarchyBag);
+            _calculationHierarchyParser.SetNumbersForDuplicateCalculationNodesInSections(calculationHierarchyBag);
+
+            return calculationHierarchyBag;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Sql.Views
+{
+    internal partial class SqlDataAdaptorConfigurationView
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML; behaviour lives in the view model.
+        /// </summary>
+        public SqlDataAdaptorConfigurationView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}
