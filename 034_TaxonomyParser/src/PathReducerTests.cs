@@ -1,3 +1,4 @@
+using System.IO;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace TaxonomyParser
@@ -22,8 +23,8 @@ namespace TaxonomyParser
             // The extension is never shortened, however long.
             CheckResult(@"Aaaaa.configuration", "Aaa.configuration");
             // The directory name is kept even when it is long.
-            CheckResult(@"Longfoldername\Aaaaa", @"Longfoldername\Aaa");
-            CheckResult(@"Longfoldername\AaaaaBbCcccDdddd-Presentation.configuration", @"Longfoldername\AaaBbCcccDdd-Presentation.configuration");
+            CheckResult(Path.Combine("Longfoldername", "Aaaaa"), Path.Combine("Longfoldername", "Aaa"));
+            CheckResult(Path.Combine("Longfoldername", "AaaaaBbCcccDdddd-Presentation.configuration"), Path.Combine("Longfoldername", "AaaBbCcccDdd-Presentation.configuration"));
         }
 
         private void CheckResult(string inputString, string expectedResult)

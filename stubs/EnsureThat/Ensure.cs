@@ -1,0 +1,20 @@
+// Stands in for EnsureThat (not served by any registry here): the entry points the parts call.
+namespace EnsureThat
+{
+    public static class Ensure
+    {
+        public static Param<T> That<T>(T value, string name = null) => new Param<T>(name, value);
+    }
+
+    public struct Param<T>
+    {
+        public readonly string Name;
+        public readonly T Value;
+
+        public Param(string name, T value)
+        {
+            Name = name;
+            Value = value;
+        }
+    }
+}
