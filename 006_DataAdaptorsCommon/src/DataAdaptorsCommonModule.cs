@@ -1,6 +1,8 @@
 using DataAdaptors.Common.Contracts;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Resolution;
 using Prism.Modularity;
 
 namespace DataAdaptors.Common {

@@ -1,6 +1,6 @@
 using EnsureThat;
 using Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using RefreshLinks.Contracts;
 using RefreshLinks.Contracts.Services;
 using RefreshLinks.Services;

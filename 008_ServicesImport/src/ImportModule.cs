@@ -1,5 +1,5 @@
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Modularity;
 using Services.Import.Contracts;
 using Services.Import.DocumentSegments;

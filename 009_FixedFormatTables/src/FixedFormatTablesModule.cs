@@ -5,7 +5,7 @@ using FixedFormatTables.Services.Handlers;
 using FixedFormatTables.ViewModels;
 using FixedFormatTables.ViewModels.Commands;
 using FixedFormatTables.Views;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Modularity;
 
 namespace FixedFormatTables

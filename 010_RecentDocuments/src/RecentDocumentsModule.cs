@@ -9,7 +9,8 @@ using RecentDocuments.Services;
 using RecentDocuments.Views;
 using RecentDocuments.ViewModels;
 using Services.Application.Contracts.Settings;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace RecentDocuments
 {

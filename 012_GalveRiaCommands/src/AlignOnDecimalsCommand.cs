@@ -1,11 +1,11 @@
 using System.Windows.Input;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common.Commands;
-using GalveRia.Data.Interfaces;
-using GalveRia.Data.Settings.Document;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Common.Commands;
+using Data.Interfaces;
+using Data.Settings.Document;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts.DocumentTables;
 
 namespace GalveRia.Commands
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Commands;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Common.Commands;
+using Data.DocumentSegments;
+using Data.Interfaces;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts.DocumentTables;
 using Telerik.Windows.Documents.Model;
 using EnsureThat;
 

@@ -1,5 +1,5 @@
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.Commands.Contracts;
 using Prism.Modularity;
 

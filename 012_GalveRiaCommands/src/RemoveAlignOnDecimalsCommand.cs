@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common.Commands;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Common.Commands;
+using Common.DevExpressExtensions;
+using Data.DocumentSegments;
+using Data.Interfaces;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts.DocumentTables;
 using Telerik.Windows.Documents.Model;
 
 namespace GalveRia.Commands

@@ -4,13 +4,13 @@ using System.Windows.Input;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common.Commands;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Navigation;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.Data.Interfaces;
-using GalveRia.DocumentSegments.Contracts.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Common.Commands;
+using Common.DevExpressExtensions;
+using Common.Navigation;
+using Data.DocumentSegments;
+using Data.Interfaces;
+using DocumentSegments.Contracts.Events;
+using Services.Contracts.CurrentDocument;
 using Prism.Events;
 
 namespace GalveRia.Commands

@@ -13,12 +13,12 @@ namespace Essbase
     using DataAdaptors.Common.GenericDataConnection;
     using EnsureThat;
     using Properties;
-    using Services.Contracts;
-    using Services.Contracts.CurrentDocument;
-    using Services.Contracts.Data;
-    using Services.Contracts.Mapping;
-    using Services.Contracts.Validation;
-    using Services.Presentation.Contracts;
+    using global::Services.Contracts;
+    using global::Services.Contracts.CurrentDocument;
+    using global::Services.Contracts.Data;
+    using global::Services.Contracts.Mapping;
+    using global::Services.Contracts.Validation;
+    using global::Services.Presentation.Contracts;
     using TaxonomyData;
 
     /// <summary>

@@ -1,5 +1,8 @@
 using Common.CustomInjections;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
+using Unity.Resolution;
 using Services.Application.Contracts;
 using Services.Application.Contracts.Settings;
 using Services.Contracts.Data;

@@ -1,8 +1,8 @@
 using EnsureThat;
 using GalaSoft.MvvmLight.CommandWpf;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Prism.Commands;
 using Common.Enums;
 using Common.Extensions;

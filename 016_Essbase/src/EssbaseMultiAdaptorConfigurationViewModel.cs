@@ -1,7 +1,7 @@
 using Common;
 using log4net;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Common.Events;
 using Common.ViewModelInfrastructure;
 using Data;

@@ -14,7 +14,7 @@ namespace NetSuite
     using Common.ViewModelInfrastructure;
     using Controls;
     using Data;
-    using Data.Enums;
+    using global::Data.Enums;
     using Data.Interfaces;
     using DataConnections;
     using EnsureThat;

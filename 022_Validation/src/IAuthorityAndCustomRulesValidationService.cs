@@ -2,8 +2,8 @@ using Common;
 using System;
 using System.Collections.Generic;
 using Validation.Contracts;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using SuccincT.Options;
 
 namespace Validation

@@ -1,5 +1,5 @@
 using Validation.FormulaLinkbase.Contracts;
-using GalveRia.Data;
+using Data;
 using Tagging.Contracts;
 using SuccincT.Options;
 

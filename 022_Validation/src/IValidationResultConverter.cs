@@ -1,5 +1,5 @@
 using Validation.FormulaLinkbase.Contracts;
-using GalveRia.Data;
+using Data;
 using System.Collections.Generic;
 using System.Globalization;
 

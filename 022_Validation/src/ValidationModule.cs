@@ -6,7 +6,10 @@ namespace Validation
 
    using EnsureThat;
 
-   using Microsoft.Practices.Unity;
+   using Unity;
+   using Unity.Lifetime;
+   using Unity.Injection;
+   using Unity.Resolution;
 
    using Prism.Modularity;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using EnsureThat;
-using GalveRia.Services.Application.Contracts;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EnsureThat;
-using GalveRia.Services.Application.Contracts;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Properties;
+using Common.Extensions;
+using Common.Helpers;
+using Services.Application.Contracts;
+using Services.Application.Properties;
 using SuccincT.Functional;
 
 namespace Services.Application

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using EnsureThat;
-using GalveRia.Services.Application.Contracts;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Application.Contracts;
+using Common.Extensions;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

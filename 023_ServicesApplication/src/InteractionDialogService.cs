@@ -5,10 +5,10 @@ using System.Windows.Interactivity;
 using EnsureThat;
 using Prism.Events;
 using Prism.Interactivity.InteractionRequest;
-using GalveRia.Common.Events;
-using GalveRia.Common.Interaction;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.Events;
+using Common.Events;
+using Common.Interaction;
+using Services.Application.Contracts;
+using Services.Application.Contracts.Events;
 
 namespace Services.Application
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Services.Application.Contracts;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using EnsureThat;
-using GalveRia.Common;
-using GalveRia.Common.Collections;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Application.Properties;
+using Common;
+using Common.Collections;
+using Common.Extensions;
+using Services.Application.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Application.Properties;
 
 namespace Services.Application
 {

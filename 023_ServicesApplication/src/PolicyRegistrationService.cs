@@ -4,8 +4,8 @@ using EnsureThat;
 using Polly;
 using Polly.Registry;
 using Prism.Logging;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Application.Contracts;
+using Common.Extensions;
+using Services.Application.Contracts;
 
 namespace Services.Application
 {

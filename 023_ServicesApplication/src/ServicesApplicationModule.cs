@@ -1,5 +1,8 @@
 using Common.Events;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
+using Unity.Resolution;
 using Prism.Modularity;
 using EnsureThat;
 using Common.Reactive;

@@ -1,5 +1,7 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Resolution;
 using Prism.Modularity;
 using Services.Export.Commands;
 using Services.Export.Contracts;

@@ -2,7 +2,7 @@ using System;
 using Data;
 using Data.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Contracts.Validation;
 
 namespace Services.Export

@@ -5,7 +5,7 @@ using Common;
 using Common.Extensions;
 using Data;
 using Data.Enums;
-using Microsoft.Practices.Unity;
+using Unity;
 using SuccincT.Options;
 
 namespace Services.Export

@@ -5,7 +5,7 @@ using EnsureThat;
 using FormatProviders.Xbrl.Contracts;
 using FormatProviders.Xbrl.Contracts.GenericArtefacts;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Logging;
 using Services.Application;
 using Services.Application.Contracts.MessageService;

@@ -2,7 +2,8 @@ using DocumentCreationInfrastructure.Contracts;
 using DocumentCreationInfrastructure.Services;
 using DocumentCreationInfrastructure.ViewModels;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 
 namespace DocumentCreationInfrastructure

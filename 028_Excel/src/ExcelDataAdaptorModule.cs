@@ -2,7 +2,7 @@ using Common.CustomInjections;
 using Excel.Adaptors;
 using Excel.Lookup;
 using Excel.NamedRange;
-using Microsoft.Practices.Unity;
+using Unity;
 using DataAdaptors.Common.BaseClasses;
 using Services.Contracts.Data;
 

@@ -14,7 +14,7 @@ using EnsureThat;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using log4net;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Versioning;
 using Collections = Common.Collections;

@@ -5,7 +5,7 @@ namespace Bookmarks
     using Contracts;
     using EnsureThat;
     using global::Services.Application.Contracts;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Prism.Interactivity.InteractionRequest;
     using Prism.Modularity;
 

@@ -2,7 +2,10 @@ namespace OneStream
 {
     using System;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
+    using Unity.Injection;
+    using Unity.Resolution;
 
     using DataAdaptors.Common.BaseClasses;
 

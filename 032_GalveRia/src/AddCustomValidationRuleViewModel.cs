@@ -5,10 +5,10 @@ namespace GalveRia
     using global::Controls.TableEditor.Interfaces;
     using Data;
     using GalaSoft.MvvmLight.Command;
-    using Microsoft.Practices.Unity;
-    using GalveRia.Common.ViewModelInfrastructure;
+    using Unity;
+    using Common.ViewModelInfrastructure;
     using GalveRia.CustomValidation;
-    using GalveRia.Services.Interfaces;
+    using Services.Interfaces;
     
     /// <summary>
     /// Starts adding a custom validation rule for the selected table cells, but only when the

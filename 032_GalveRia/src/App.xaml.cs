@@ -7,7 +7,7 @@ using log4net;
 using System.Net;
 using System.Reflection;
 using Telerik.Windows.Controls;
-using GalveRia.Common;
+using Common;
 using System.Threading;
 using System.Security.Principal;
 using GalveRia.Properties;

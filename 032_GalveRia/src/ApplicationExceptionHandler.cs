@@ -4,10 +4,10 @@ namespace GalveRia
     using Common.Events;
     using Common.Helpers;
     using log4net;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Prism.Interactivity.InteractionRequest;
-    using GalveRia.Common;
-    using GalveRia.Services.Application.Contracts;
+    using Common;
+    using Services.Application.Contracts;
     using Services.Contracts.Events;
     using System.Drawing.Printing;
     using System.Threading.Tasks;

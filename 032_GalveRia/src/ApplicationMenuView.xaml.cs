@@ -5,11 +5,11 @@ using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.RichEdit.UI;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.TaxonomyData;
+using Services.Contracts.CurrentDocument;
+using TaxonomyData;
 
 namespace GalveRia
 {

@@ -1,11 +1,11 @@
 using DevExpress.XtraRichEdit.API.Native;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using log4net;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Helpers;
+using Data;
+using Data.Interfaces;
 using GalveRia.Properties;
 using GalveRia.TaggingInfrastructure;
 using System;
@@ -197,7 +197,7 @@ namespace GalveRia
 
         public XbrlPeriod GetPeriodReference(PeriodType periodType, PeriodRole labelType, int periodCategoryID)
         {
-            return GalveRia.Data.Helpers.TaggingHelper.GetPeriodReference(Periods, periodType, labelType, periodCategoryID);
+            return Data.Helpers.TaggingHelper.GetPeriodReference(Periods, periodType, labelType, periodCategoryID);
         }
 
         public XbrlUnit TryFindCurrency(string code)

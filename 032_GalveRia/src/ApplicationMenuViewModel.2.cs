@@ -3,44 +3,46 @@ namespace GalveRia
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
+    using Unity.Injection;
     using Prism.Events;
     using GalveRia.Commands;
     using GalveRia.Commands.Revision;
     using GalveRia.Commands.Suppression;
     using GalveRia.Commands.Tables;
     using GalveRia.Commands.Tagging;
-    using GalveRia.Common;
-    using GalveRia.Common.Events;
-    using GalveRia.Common.ViewModelInfrastructure;
-    using GalveRia.Data;
-    using GalveRia.Data.Events;
-    using GalveRia.Data.Interfaces;
-    using GalveRia.DocumentSegments.Contracts.Events;
-    using GalveRia.FixedFormatTables.Contracts;
+    using Common;
+    using Common.Events;
+    using Common.ViewModelInfrastructure;
+    using Data;
+    using Data.Events;
+    using Data.Interfaces;
+    using DocumentSegments.Contracts.Events;
+    using FixedFormatTables.Contracts;
     using GalveRia.Properties;
-    using GalveRia.RecentDocuments.Contracts;
+    using RecentDocuments.Contracts;
     using GalveRia.RollForwardRelationship.Commands;
-    using GalveRia.Services;
-    using GalveRia.Services.Application.Contracts;
-    using GalveRia.Services.Application.Contracts.MessageService;
-    using GalveRia.Services.Application.Events;
-    using GalveRia.Services.Contracts;
-    using GalveRia.Services.Contracts.CurrentDocument;
-    using GalveRia.Services.Contracts.Data;
-    using GalveRia.Services.Contracts.Events;
-    using GalveRia.Services.Contracts.Mapping;
-    using GalveRia.Services.Contracts.MessagePanel;
-    using GalveRia.Services.Contracts.Tagging;
-    using GalveRia.Services.Contracts.Validation;
-    using GalveRia.Services.Interfaces;
-    using GalveRia.Services.Presentation.Contracts;
-    using GalveRia.Services.Presentation.Contracts.DocumentTables;
-    using GalveRia.Services.Presentation.Contracts.Events;
-    using GalveRia.Services.Serialization.Contracts.TaxonomyLoading;
-    using GalveRia.Services.Tagging;
-    using GalveRia.Tagging.Contracts.Scales;
-    using GalveRia.Tagging.Contracts.Units;
+    using Services;
+    using Services.Application.Contracts;
+    using Services.Application.Contracts.MessageService;
+    using Services.Application.Events;
+    using Services.Contracts;
+    using Services.Contracts.CurrentDocument;
+    using Services.Contracts.Data;
+    using Services.Contracts.Events;
+    using Services.Contracts.Mapping;
+    using Services.Contracts.MessagePanel;
+    using Services.Contracts.Tagging;
+    using Services.Contracts.Validation;
+    using Services.Interfaces;
+    using Services.Presentation.Contracts;
+    using Services.Presentation.Contracts.DocumentTables;
+    using Services.Presentation.Contracts.Events;
+    using Services.Serialization.Contracts.TaxonomyLoading;
+    using Services.Tagging;
+    using Tagging.Contracts.Scales;
+    using Tagging.Contracts.Units;
 
     /// <summary>
     /// The application menu's ViewModel that hooks up to the application data.
@@ -145,11 +147,11 @@ namespace GalveRia
             Func<bool, IPrintDocumentCommand> printDocumentCommandFactory,
             global::Commands.Contracts.IAlignOnDecimalsCommand alignOnDecimalsCommand,
             global::Commands.Contracts.IRemoveAlignOnDecimalsCommand removeAlignOnDecimalsCommand,
-            GalveRia.Bookmarks.Contracts.IInsertCrossReferenceCommand insertCrossReferenceCommand,
-            GalveRia.Bookmarks.Contracts.IInsertHyperlinkCommand insertHyperlinkCommand,
-            GalveRia.Bookmarks.Contracts.IInsertNoteNumberCommand insertNoteNumberCommand,
-            GalveRia.Bookmarks.Contracts.IInsertSequenceCommand insertSequenceCommand,
-            GalveRia.Bookmarks.Contracts.IShowManageBookmarksDialogCommand showManageBookmarksDialogCommand,
+            Bookmarks.Contracts.IInsertCrossReferenceCommand insertCrossReferenceCommand,
+            Bookmarks.Contracts.IInsertHyperlinkCommand insertHyperlinkCommand,
+            Bookmarks.Contracts.IInsertNoteNumberCommand insertNoteNumberCommand,
+            Bookmarks.Contracts.IInsertSequenceCommand insertSequenceCommand,
+            Bookmarks.Contracts.IShowManageBookmarksDialogCommand showManageBookmarksDialogCommand,
             IAcceptAllRevisionsCommand acceptAllRevisionsCommand,
             IRejectAllRevisionsCommand rejectAllRevisionsCommand,
             GalveRia.TagFootnote.Commands.IAddOrEditTagFootnoteCommand addOrEditTagFootnoteCommand,

@@ -22,22 +22,22 @@ namespace GalveRia
     using DocumentSegments.Contracts.Events;
 
     using GalveRia.Commands;
-    using GalveRia.Data;
-    using GalveRia.Data.Events;
-    using GalveRia.Data.Interfaces;
+    using Data;
+    using Data.Events;
+    using Data.Interfaces;
     using GalveRia.DialogService;
-    using GalveRia.Dialogs;
-    using GalveRia.FixedFormatTables.Contracts;
+    using Dialogs;
+    using FixedFormatTables.Contracts;
     using GalveRia.Properties;
-    using GalveRia.Services;
-    using GalveRia.Services.Application.Events;
-    using GalveRia.Services.Application.Extensions;
-    using GalveRia.Services.Application.ViewModels.Interfaces;
-    using GalveRia.Services.Contracts;
-    using GalveRia.Services.Contracts.Events;
-    using GalveRia.Services.Presentation.Contracts;
-    using GalveRia.Services.Presentation.Contracts.Events;
-    using GalveRia.Sql.DocumentSegments;
+    using Services;
+    using Services.Application.Events;
+    using Services.Application.Extensions;
+    using Services.Application.ViewModels.Interfaces;
+    using Services.Contracts;
+    using Services.Contracts.Events;
+    using Services.Presentation.Contracts;
+    using Services.Presentation.Contracts.Events;
+    using Sql.DocumentSegments;
 
     using SuccincT.Options;
 

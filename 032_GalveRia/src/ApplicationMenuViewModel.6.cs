@@ -11,7 +11,7 @@ using System.Windows.Input;
 using Commands.Contracts;
 using DevExpress.Xpf.RichEdit;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Common;
 using Common.Enums;
 using Common.CustomConfiguration;
@@ -33,7 +33,7 @@ using GalveRia.Commands;
 using GalveRia.Commands.Export;
 using GalveRia.DataTagsPanel;
 using GalveRia.GetSelectedDPMTables;
-using GalveRia.RefreshLinks;
+using RefreshLinks;
 using GalveRia.TaggingInfrastructure;
 using GalveRia.ViewModelInfrastructure;
 

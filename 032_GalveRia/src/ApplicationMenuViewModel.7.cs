@@ -12,26 +12,27 @@ using System.Windows;
 using System.Windows.Resources;
 using System.Windows.Threading;
 using DevExpress.XtraRichEdit.API.Native;
-using Microsoft.Practices.Unity;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Events;
-using GalveRia.Data.Interfaces;
+using Unity;
+using Unity.Extension;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Enums;
+using Common.Events;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Events;
+using Data.Interfaces;
 using GalveRia.DataAdaptorConfiguration;
 using GalveRia.DataTagsPanel;
-using GalveRia.DocumentSegments.Contracts.Events;
-using GalveRia.FixedFormatTables.Contracts;
-using GalveRia.Services.Application.Events;
-using GalveRia.Services.CalculationAdaptor;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Events;
+using DocumentSegments.Contracts.Events;
+using FixedFormatTables.Contracts;
+using Services.Application.Events;
+using Services.CalculationAdaptor;
+using Services.Contracts;
+using Services.Contracts.Events;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Events;
 using GalveRia.TaggingInfrastructure;
 using SuccincT.Options;
 using Telerik.Windows.Controls;
@@ -56,7 +57,7 @@ namespace GalveRia
 			// are read only after Invoke returns.
 			base.Dispatcher.Invoke(delegate
 			{
-				global::GalveRia.RefreshLinks.RefreshLinksStatusDialog refreshLinksStatusDialog = _container.Resolve<global::GalveRia.RefreshLinks.RefreshLinksStatusDialog>();
+				RefreshLinks.RefreshLinksStatusDialog refreshLinksStatusDialog = _container.Resolve<RefreshLinks.RefreshLinksStatusDialog>();
 				refreshLinksStatusDialog.Owner = Application.Current.MainWindow;
 				refreshLinksStatusDialog.RefreshLinksStatusViewModel.IsOpeningFile = IsOpeningFile;
 				refreshLinksStatusDialog.RefreshLinksStatusViewModel.SelectedTablesAnchorIds = visibleAnchorIds;
@@ -319,7 +320,7 @@ namespace GalveRia
 		/// </summary>
 		public void ConfigurePanelsByPackage()
 		{
-			_dataTagsPaneHidden = !_licenseService.CheckAccess(GalveRia.Data.LicenseType.Premium);
+			_dataTagsPaneHidden = !_licenseService.CheckAccess(Data.LicenseType.Premium);
 			OnPropertyChanged("DataTagsPaneHidden");
 			SetFocusCommand.Execute(SetFocusTo.AutoTagPane);
 		}
@@ -346,11 +347,11 @@ namespace GalveRia
 			// anchor is missing, the result is false.
 			if (CurrentDocument.IsDPMDocument)
 			{
-				return _licenseService.CheckAccess(GalveRia.Data.LicenseType.Premium);
+				return _licenseService.CheckAccess(Data.LicenseType.Premium);
 			}
 			return (from b in CurrentDocument.CurrentSegment.NewContent.Bookmarks.Where((Bookmark b) => b.IsAnchorBookmark())
 				where b.GetTagAnchorId() == tagAnchorId
-				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(GalveRia.Data.LicenseType.Premium)).MatchResult(false);
+				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(Data.LicenseType.Premium)).MatchResult(false);
 		}
 
 		public void ProcessAnchorSettingsChanges(RefreshLinksAutoBreakLinkOption option, IEnumerable<ITagAnchor> anchors)
@@ -371,14 +372,14 @@ namespace GalveRia
 		/// </summary>
 		public void HypercubePropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			GalveRia.TaxonomyData.HypercubeNode hypercube = sender as GalveRia.TaxonomyData.HypercubeNode;
+			TaxonomyData.HypercubeNode hypercube = sender as TaxonomyData.HypercubeNode;
 			if (!(e.PropertyName == "State"))
 			{
 				return;
 			}
-			List<GalveRia.TaxonomyData.HypercubeNode> disabledCubes = new List<GalveRia.TaxonomyData.HypercubeNode>();
-			disabledCubes = TaggingHelper.HypercubeChanged(hypercube, ContextualSelectedTagHypercubes).Where((GalveRia.TaxonomyData.HypercubeNode cube) => !cube.IsEnabled).ToList();
-			foreach (GalveRia.TaxonomyData.HypercubeNode cube2 in ContextualSelectedTagHypercubes)
+			List<TaxonomyData.HypercubeNode> disabledCubes = new List<TaxonomyData.HypercubeNode>();
+			disabledCubes = TaggingHelper.HypercubeChanged(hypercube, ContextualSelectedTagHypercubes).Where((TaxonomyData.HypercubeNode cube) => !cube.IsEnabled).ToList();
+			foreach (TaxonomyData.HypercubeNode cube2 in ContextualSelectedTagHypercubes)
 			{
 				if (disabledCubes.Contains(cube2))
 				{
@@ -398,7 +399,7 @@ namespace GalveRia
 			// cleared, so bindings keep pointing to the same instance.
 			if (_contextualSelectedTagHypercubes == null)
 			{
-				_contextualSelectedTagHypercubes = new ObservableCollection<GalveRia.TaxonomyData.HypercubeNode>();
+				_contextualSelectedTagHypercubes = new ObservableCollection<TaxonomyData.HypercubeNode>();
 			}
 			else if (ContextualSelectedTagHypercubes.Count != 0)
 			{
@@ -416,7 +417,7 @@ namespace GalveRia
 					// DPM documents take their taxonomy from the tables editor view model, which
 					// must exist first. Other documents use the active taxonomy.
 					ApplicationTaxonomy taxonomyToUse = (CurrentDocument.IsDPMDocument ? _tdevm.Taxonomy : _taxonomyViewModel.CurrentTaxonomy);
-					_taxonomyViewModel.GetHypercubesForNodeWithSelection(ContextualSelectedTag, segmentContent, scenarioContent, taxonomyToUse, null).ToList().ForEach(delegate(GalveRia.TaxonomyData.HypercubeNode hc)
+					_taxonomyViewModel.GetHypercubesForNodeWithSelection(ContextualSelectedTag, segmentContent, scenarioContent, taxonomyToUse, null).ToList().ForEach(delegate(TaxonomyData.HypercubeNode hc)
 					{
 						hc.PropertyChanged += HypercubePropertyChanged;
 						ContextualSelectedTagHypercubes.Add(hc);
@@ -426,7 +427,7 @@ namespace GalveRia
 			else if (_taxonomyViewModel != null)
 			{
 				List<XbrlTagData> selectedTags = GetSelectedTagData().ToList();
-				Dictionary<GalveRia.TaxonomyData.HypercubeNode, int> hypercubeReferenceCounter = new Dictionary<GalveRia.TaxonomyData.HypercubeNode, int>();
+				Dictionary<TaxonomyData.HypercubeNode, int> hypercubeReferenceCounter = new Dictionary<TaxonomyData.HypercubeNode, int>();
 				Dictionary<BaseDomainMemberReference, int> segmentDomainReferenceCounter = new Dictionary<BaseDomainMemberReference, int>();
 				Dictionary<BaseDomainMemberReference, int> scenarioDomainReferenceCounter = new Dictionary<BaseDomainMemberReference, int>();
 				// Without user selections the counters stay empty, so the common member lists are
@@ -483,7 +484,7 @@ namespace GalveRia
 				{
 					// Every selected tag is queried with the same common member lists, so the
 					// cubes it returns reflect only the dimensions all the tags share.
-					_taxonomyViewModel.GetHypercubesForNodeWithSelection(tag, commonSegmentContent, commonScenarioContent, taxonomyToUse2, null).ToList().ForEach(delegate(GalveRia.TaxonomyData.HypercubeNode hc)
+					_taxonomyViewModel.GetHypercubesForNodeWithSelection(tag, commonSegmentContent, commonScenarioContent, taxonomyToUse2, null).ToList().ForEach(delegate(TaxonomyData.HypercubeNode hc)
 					{
 						if (hypercubeReferenceCounter.Keys.Contains(hc))
 						{
@@ -498,7 +499,7 @@ namespace GalveRia
 				// A cube is kept only if every selected tag produced it. With three selected tags,
 				// a cube counted 3 is shown and one counted 2 is dropped; each kept cube also gets
 				// the State handler attached.
-				hypercubeReferenceCounter.Keys.Where((GalveRia.TaxonomyData.HypercubeNode hcRef) => hypercubeReferenceCounter[hcRef] == selectedTags.Count()).ToList().ForEach(delegate(GalveRia.TaxonomyData.HypercubeNode hc)
+				hypercubeReferenceCounter.Keys.Where((TaxonomyData.HypercubeNode hcRef) => hypercubeReferenceCounter[hcRef] == selectedTags.Count()).ToList().ForEach(delegate(TaxonomyData.HypercubeNode hc)
 				{
 					hc.PropertyChanged += HypercubePropertyChanged;
 					ContextualSelectedTagHypercubes.Add(hc);

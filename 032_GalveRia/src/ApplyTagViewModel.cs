@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
-using GalveRia.Data.Interfaces;
+using Unity;
+using Data.Interfaces;
 using Common.ViewModelInfrastructure;
 using GalveRia.DataTagsPanel;
 using TaxonomyData;

@@ -1,6 +1,6 @@
 using Bookmarks;
 using Calculations;
-using Commands;
+using GalveRia.Commands;
 using Controls.TableEditor;
 using Core_WPF.Windows.Interaction;
 using Data;
@@ -15,7 +15,8 @@ using FlexCel.Pdf;
 using FormatProviders.Xbrl;
 using HFM;
 using log4net.Config;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using NetSuite;
 using OneStream;
 using Prism.Logging;
@@ -23,28 +24,28 @@ using Prism.Modularity;
 using Prism.Regions;
 using Prism.Unity;
 using RecentDocuments;
-using GalveRia.Common.Collections.WeakCallback;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Logging;
-using GalveRia.Dialogs.NewDocumentWizard;
-using GalveRia.Services;
-using GalveRia.Services.Application;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.Events;
-using GalveRia.Services.Application.Contracts.Settings;
-using GalveRia.Services.Application.Navigation;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Export;
-using GalveRia.Services.MDX;
-using GalveRia.Services.Presentation;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.ReportVariables;
-using GalveRia.Services.Serialization;
+using Common.Collections.WeakCallback;
+using Common.Events;
+using Common.Extensions;
+using Common.Logging;
+using Dialogs.NewDocumentWizard;
+using Services;
+using Services.Application;
+using Services.Application.Contracts;
+using Services.Application.Contracts.Events;
+using Services.Application.Contracts.Settings;
+using Services.Application.Navigation;
+using Services.Contracts;
+using Services.Contracts.Data;
+using Services.Export;
+using Services.MDX;
+using Services.Presentation;
+using Services.Presentation.Contracts;
+using Services.ReportVariables;
+using Services.Serialization;
 using GalveRia.UIModules;
 using GalveRia.UIModules.Formatting;
-using GalveRia.Validation;
+using Validation;
 using Sql;
 using System;
 using System.Linq;
@@ -52,11 +53,11 @@ using System.Windows;
 using Telerik.Windows.Controls.RichTextBoxUI;
 using Telerik.Windows.Documents.Layout;
 using FontFamily = System.Windows.Media.FontFamily;
-using GalveRia.Services.CalculationAdaptor;
-using GalveRia.Services.Import;
-using GalveRia.Services.Interfaces;
-using GalveRia.Common;
-using GalveRia.Common.CustomConfiguration;
+using Services.CalculationAdaptor;
+using Services.Import;
+using Services.Interfaces;
+using Common;
+using Common.CustomConfiguration;
 
 namespace GalveRia
 {
@@ -221,7 +222,7 @@ namespace GalveRia
 				dataService.RegisterAdaptor(it.Adaptor, it.Scope);
 			}
 
-			var languages = GalveRia.Common.CustomConfiguration.CustomApplicationSettings.SupportedLanguages;
+			var languages = Common.CustomConfiguration.CustomApplicationSettings.SupportedLanguages;
 			// Each configured language name is registered once with the data service, in config
 			// order.
 			foreach (LanguageElement language in languages)

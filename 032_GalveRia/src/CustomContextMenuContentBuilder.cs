@@ -4,11 +4,11 @@ using EnsureThat;
 using GalveRia.Commands;
 using GalveRia.Commands.Suppression;
 using GalveRia.Commands.Tables;
-using GalveRia.Common.Enums;
-using GalveRia.Common.TelerikExtensions;
-using GalveRia.Data.Interfaces;
+using Common.Enums;
+using Common.TelerikExtensions;
+using Data.Interfaces;
 using GalveRia.Properties;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -16,7 +16,7 @@ using System.Windows.Input;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.RichTextBoxUI.Menus;
 using Telerik.Windows.Documents.UI;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia
 {

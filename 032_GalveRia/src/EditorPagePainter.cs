@@ -16,7 +16,7 @@ using DevExpress.XtraRichEdit.API.Layout;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Layout.Export;
 using EnsureThat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Presentation.Contracts;
 using Color = System.Windows.Media.Color;
 using Point = System.Drawing.Point;

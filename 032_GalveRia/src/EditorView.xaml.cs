@@ -26,8 +26,8 @@ namespace GalveRia
 
     using IBarItem = DevExpress.Xpf.Bars.IBarItem;
 
-    using Microsoft.Practices.ServiceLocation;
-    using Microsoft.Practices.Unity;
+    using CommonServiceLocator;
+    using Unity;
 
     using GalveRia.Commands;
     using GalveRia.CustomRichEditControl;

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using GalveRia.Controls.TableEditor;
+using Controls.TableEditor;
 using GalveRia.UIControls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 
 using GalveRia.AutoMapAdaptors;
-using GalveRia.Data.Interfaces;
-using GalveRia.TaxonomyData;
+using Data.Interfaces;
+using TaxonomyData;
 
 namespace GalveRia;
 

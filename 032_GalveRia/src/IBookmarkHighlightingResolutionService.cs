@@ -1,6 +1,6 @@
 using DevExpress.Xpf.RichEdit;
 
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 using SuccincT.Options;
 

@@ -1,5 +1,5 @@
 using System;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 
 namespace GalveRia
 {

@@ -1,11 +1,11 @@
 using System.Linq;
-using GalveRia.Data;
+using Data;
 using EnsureThat;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Interfaces;
+using Common.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.Events;
+using Services.Interfaces;
 using GalveRia.Properties;
 
 namespace GalveRia

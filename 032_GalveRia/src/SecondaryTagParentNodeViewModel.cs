@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.TaxonomyData;
+using Common.ViewModelInfrastructure;
+using TaxonomyData;
 
 namespace GalveRia
 {

@@ -1,5 +1,5 @@
-using GalveRia.Data.Interfaces;
-using GalveRia.Services;
+using Data.Interfaces;
+using Services;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

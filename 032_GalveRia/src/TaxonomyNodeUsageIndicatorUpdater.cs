@@ -4,11 +4,11 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Collections.Generic;
 
-using GalveRia.Common.Events;
+using Common.Events;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Data;
+using Data.Events;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia
 {

@@ -4,9 +4,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GalveRia.Data;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Data;
+using Unity;
+using CommonServiceLocator;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;
 

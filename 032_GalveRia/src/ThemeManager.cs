@@ -1,5 +1,5 @@
 using System.Windows.Media;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using Telerik.Windows.Controls;
 
 namespace GalveRia

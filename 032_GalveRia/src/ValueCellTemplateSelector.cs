@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using GalveRia.Data.Enums;
+using Data.Enums;
 using GalveRia.TagsPaneView;
 
 namespace GalveRia

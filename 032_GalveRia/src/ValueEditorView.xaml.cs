@@ -1,14 +1,14 @@
 using System;
-using GalveRia.Controls;
+using Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
+using Unity;
+using CommonServiceLocator;
+using Data;
+using Data.Enums;
 using Telerik.Windows.Controls;
-using GalveRia.Services;
+using Services;
 
 namespace GalveRia
 {

@@ -13,7 +13,7 @@ using Data.Enums;
 using Data.SubscriptionModel;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using GalveRia.Data.Fundamentals.Entities.TableSettings;
+using Data.Fundamentals.Entities.TableSettings;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Services;

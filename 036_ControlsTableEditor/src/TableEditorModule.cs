@@ -1,7 +1,8 @@
 using Controls.TableEditor.Interfaces;
 using Controls.TableEditor.Services;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using Controls.TableEditor.ViewModels;
 

@@ -17,8 +17,8 @@ using System.Linq.Expressions;
 using Data.Interfaces;
 using HFM.DataConnections;
 using Common.ViewModelInfrastructure;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 using Services.Application.Contracts.Events;
 
 namespace HFM

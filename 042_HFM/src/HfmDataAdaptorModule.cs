@@ -3,7 +3,7 @@ using Common.CustomInjections;
 using Data;
 using DataAdaptors.Common;
 using DataAdaptors.Common.BaseClasses;
-using Microsoft.Practices.Unity;
+using Unity;
 using EnsureThat;
 using HFM.ConnectionEditorForm;
 using HFM.HFM_11._1._2._3;

@@ -1,6 +1,6 @@
 using System;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
-using GalveRia.Data;
+using Data;
 
 namespace FormatProviders.Xbrl.Export
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Common;
 using Data;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Services
 {

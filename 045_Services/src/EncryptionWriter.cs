@@ -1,6 +1,6 @@
 using System;
 using Common;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Security.Cryptography;
 using Data;
 using System.IO;

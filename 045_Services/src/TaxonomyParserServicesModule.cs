@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Interfaces;
 using EnsureThat;
 

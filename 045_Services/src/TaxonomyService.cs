@@ -21,7 +21,7 @@ using Data.Enums;
 using Data.Interfaces;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using MoreLinq;
 using Prism.Logging;
 using Services.Contracts;

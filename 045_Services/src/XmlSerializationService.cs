@@ -15,7 +15,7 @@ namespace Services
 
     using Services.Interfaces;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Overloads with one path read a plain file; those with an assembly path go through the

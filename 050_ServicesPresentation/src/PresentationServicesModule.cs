@@ -6,7 +6,9 @@ using global::Services.Presentation.DocumentPosition;
 using global::Services.Presentation.DocumentStyles;
 using global::Services.Presentation.DocumentStyles.StyleIndentation;
 using global::Services.Presentation.DocumentTables;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
 
 namespace Services.Presentation
 {

@@ -1,6 +1,7 @@
 using Dialogs.NewDocumentWizard.Interfaces;
 using Dialogs.NewDocumentWizard.Services;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 
 namespace Dialogs.NewDocumentWizard

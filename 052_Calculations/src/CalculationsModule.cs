@@ -10,7 +10,7 @@ using Common.Events;
 using EnsureThat;
 using Prism.Modularity;
 using Services.Contracts.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Data.Events;
 using CalculationEntryPointsRepository = Calculations.Repositories.InMemoryCalculationEntryPointsRepository;
 using CalculationsRepository = Calculations.Repositories.InMemoryCalculationsRepository;

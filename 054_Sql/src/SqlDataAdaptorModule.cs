@@ -4,7 +4,7 @@ using Common.Properties;
 using DataAdaptors.Common.BaseClasses;
 using EnsureThat;
 using Prism.Interactivity.InteractionRequest;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Application.Contracts;
 using Services.Application.Contracts.Settings;
 using Services.Contracts.Data;

@@ -2,7 +2,7 @@ using System;
 using EnsureThat;
 using Prism.Modularity;
 using Services.Contracts.Data;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Diagnostics.CodeAnalysis;
 
 namespace DataAdaptors.Common.BaseClasses
@@ -14,7 +14,7 @@ namespace DataAdaptors.Common.BaseClasses
     {
         private readonly IDataService _dataService;
 
-        protected readonly Microsoft.Practices.Unity.IUnityContainer Container;
+        protected readonly Unity.IUnityContainer Container;
 
         /// <summary>
         /// Constructor for base module for all data adaptors.

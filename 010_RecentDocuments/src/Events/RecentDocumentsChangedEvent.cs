@@ -1,5 +1,5 @@
 using Common.Events;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.Events
 {

@@ -2,7 +2,7 @@ using Common.Events;
 using DocumentManagement.Contracts;
 using EnsureThat;
 using RecentDocuments.Contracts.Events;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.Services
 {

@@ -2,7 +2,7 @@ using Common.Events;
 using EnsureThat;
 using RecentDocuments.Events;
 using RecentDocuments.ViewModels;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.Services
 {

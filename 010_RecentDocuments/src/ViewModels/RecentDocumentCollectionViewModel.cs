@@ -2,7 +2,7 @@ using System.Linq;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 using RecentDocuments.Services;
 using Services.Application.Contracts;
 

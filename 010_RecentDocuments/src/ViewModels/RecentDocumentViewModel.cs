@@ -2,7 +2,7 @@ using System.IO;
 using Common.Helpers;
 using Data;
 using EnsureThat;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.ViewModels
 {

@@ -1,7 +1,7 @@
 using Common.Commands;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 using RecentDocuments.Contracts;
 using System.Linq;
 

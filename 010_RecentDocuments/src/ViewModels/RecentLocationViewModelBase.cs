@@ -4,7 +4,7 @@ using Common.Events;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
 using RecentDocuments.Contracts.Events;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.ViewModels
 {

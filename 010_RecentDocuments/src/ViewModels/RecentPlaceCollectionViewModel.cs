@@ -1,7 +1,7 @@
 using Common.ViewModelInfrastructure;
 using EnsureThat;
 using RecentDocuments.Services;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Common.Extensions;

@@ -1,5 +1,5 @@
 using EnsureThat;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.ViewModels
 {

@@ -4,13 +4,13 @@ namespace Essbase.EssbaseConnectionForm
     using System.Linq;
     using System.Threading.Tasks;
     using log4net;
-    using GalveRia.DataAdaptors.Common.BaseClasses;
-    using GalveRia.DataAdaptors.Common.Contracts;
-    using Services.Application.Contracts;
-    using Services.Application.Contracts.MessageService;
+    using DataAdaptors.Common.BaseClasses;
+    using DataAdaptors.Common.Contracts;
+    using global::Services.Application.Contracts;
+    using global::Services.Application.Contracts.MessageService;
     using EnsureThat;
     using Essbase.Enums;
-    using GalveRia.Common.Extensions;
+    using Common.Extensions;
 
     /// <summary>
     /// Form state for creating a new connection; every server, application and database choice is
@@ -209,10 +209,10 @@ namespace Essbase.EssbaseConnectionForm
 
                 if (connection.ConnectionMetadataStatus == EssbaseConnectionStatus.Fail)
                 {
-                    connection.Status = GalveRia.Common.Enums.DataAdaptorStatus.Disconnected;
+                    connection.Status = Common.Enums.DataAdaptorStatus.Disconnected;
                     return false;
                 }
-                connection.Status = GalveRia.Common.Enums.DataAdaptorStatus.Connected;
+                connection.Status = Common.Enums.DataAdaptorStatus.Connected;
 
                 return true;
             }

@@ -6,20 +6,20 @@ namespace Essbase.EssbaseConnectionForm
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows;
-    using Services.DimensionMappingService;
+    using global::Services.DimensionMappingService;
     using log4net;
-    using GalveRia.DataAdaptors.Common.BaseClasses;
-    using GalveRia.DataAdaptors.Common.Contracts;
-    using GalveRia.Services.Contracts.Data;
-    using GalveRia.Services.Contracts.Mapping;
-    using GalveRia.Services.Interfaces;
-    using Services.Application.Contracts;
-    using Services.Application.Contracts.MessageService;
+    using DataAdaptors.Common.BaseClasses;
+    using DataAdaptors.Common.Contracts;
+    using global::Services.Contracts.Data;
+    using global::Services.Contracts.Mapping;
+    using global::Services.Interfaces;
+    using global::Services.Application.Contracts;
+    using global::Services.Application.Contracts.MessageService;
     using EnsureThat;
     using Essbase.Enums;
     using Essbase.Remapping;
-    using GalveRia.Common.Enums;
-    using GalveRia.Common.Extensions;
+    using Common.Enums;
+    using Common.Extensions;
 
     /// <summary>
     /// Form state for editing a saved connection. Changes go to a working copy; the original is

@@ -12,7 +12,7 @@ using DataAdaptors.Common.GenericDataConnection;
 using EnsureThat;
 using Essbase.Data.Exceptions;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;
 

@@ -4,8 +4,8 @@ using Common.Extensions;
 
 using Data;
 
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 
 namespace Essbase.EssbasePOVDefaultDialog
 {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Interactivity;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Regions;
 
 namespace Presentation.Common.Behaviors

@@ -1,12 +1,12 @@
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Extensions;
-using GalveRia.Services.Contracts.Validation;
+using Data;
+using Data.Extensions;
+using Services.Contracts.Validation;
 using SuccincT.Options;
 using System.Collections.Generic;
 using Validation.Properties;
 using System;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
 namespace Validation.Authority
 {

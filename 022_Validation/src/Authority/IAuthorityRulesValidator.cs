@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Validation.Contracts;
 using Validation.Properties;
-using GalveRia.Data;
+using Data;
 using Validation.Authority.Rules;
 using Validation.Authority.Validators;
 

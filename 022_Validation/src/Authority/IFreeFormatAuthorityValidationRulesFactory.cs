@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Validation.Authority.Rules;
-using GalveRia.Data;
+using Data;
 
 namespace Validation.Authority
 {

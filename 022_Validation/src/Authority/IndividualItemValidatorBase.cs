@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.Validation;
+using Data;
+using Services.Contracts.Validation;
 
 namespace Validation.Authority
 {

@@ -1,5 +1,5 @@
 using Validation.Contracts;
-using GalveRia.Data;
+using Data;
 using System.Collections.Generic;
 
 namespace Validation.Custom

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Validation.Contracts.CustomValidation;
-using GalveRia.Data;
+using Data;
 
 namespace Validation.ExpressionCalculator
 {

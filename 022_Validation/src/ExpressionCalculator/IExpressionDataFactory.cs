@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Calculations.Contracts;
 using Validation.Contracts.CustomValidation;
-using GalveRia.Data;
+using Data;
 
 namespace Validation.ExpressionCalculator
 {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Prism.Logging;
-using GalveRia.Data;
-using GalveRia.Data.LinkbaseData;
+using Data;
+using Data.LinkbaseData;
 using Validation.Taxonomy.DpmValidationRule;
 using Validation.Taxonomy.FormulaParser;
 

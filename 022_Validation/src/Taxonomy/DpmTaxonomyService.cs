@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Data.LinkbaseData;
-using GalveRia.Services.Contracts.Taxonomy;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using Data.LinkbaseData;
+using Services.Contracts.Taxonomy;
 using SuccincT.Options;
 using Validation.Taxonomy.DpmValidationRule;
-using ITableCellData = GalveRia.Data.Interfaces.ITableCellData;
+using ITableCellData = Data.Interfaces.ITableCellData;
 
 namespace Validation.Taxonomy
 {

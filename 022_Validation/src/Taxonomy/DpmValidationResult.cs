@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
+using Data;
 using Validation.Properties;
 
 namespace Validation.Taxonomy

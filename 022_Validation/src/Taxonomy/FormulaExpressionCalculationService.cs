@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 using Validation.Taxonomy.DpmValidationRule;
 using Validation.Taxonomy.FormulaParser;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Data = GalveRia.Data;
+using Data = Data;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

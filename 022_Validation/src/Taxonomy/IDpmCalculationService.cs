@@ -1,5 +1,5 @@
 using Validation.Taxonomy.DpmValidationRule;
-using GalveRia.Data;
+using Data;
 using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 
 namespace Validation.Taxonomy

@@ -1,7 +1,7 @@
 using Common.Extensions.LINQ;
 using Common;
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 using GalveRia.Taxonomy.Data;
 using System.Collections.Generic;
 using Validation.Properties;
@@ -10,7 +10,7 @@ using Validation.Taxonomy.DpmValidationRule;
 using Validation.Taxonomy.FormulaParser;
 using Validation.Contracts;
 using System;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace Validation.Taxonomy
 {

@@ -1,6 +1,6 @@
-using ApplicationData = GalveRia.TaxonomyData;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using ApplicationData = TaxonomyData;
+using Data;
+using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 using Validation.Taxonomy.DpmValidationRule;
 using Validation.Taxonomy.FormulaParser;
 using Validation.Contracts;

@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

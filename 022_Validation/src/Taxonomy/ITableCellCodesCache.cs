@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 using System.Collections.Generic;
 using Validation.Taxonomy.DpmValidationRule;
 

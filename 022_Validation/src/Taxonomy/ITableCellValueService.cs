@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 
 namespace Validation.Taxonomy
 {

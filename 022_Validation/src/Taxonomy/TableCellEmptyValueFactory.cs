@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.Data.Enums;
-using GalveRia.Services.Contracts;
+using Data.Enums;
+using Services.Contracts;
 
 namespace Validation.Taxonomy
 {

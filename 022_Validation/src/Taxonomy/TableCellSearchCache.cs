@@ -1,5 +1,5 @@
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 using Validation.Taxonomy.DpmValidationRule;
 using System.Collections.Concurrent;
 

@@ -1,8 +1,8 @@
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.Validation;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using Services.Contracts.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,11 +62,11 @@ namespace Validation.Taxonomy
         private TableCell GetCellFromAnchor(ITableReference table, ITableCellReference cellReference, IRatDocument document)
         {
             // The indexer throws if the table code has no entry in the cell reference cache.
-            IDictionary<string, GalveRia.Data.ITagAnchor> tableCellReferenceCache = ((ITablesContainer)document).TableCellReferenceCache[table.TableCode];
+            IDictionary<string, Data.ITagAnchor> tableCellReferenceCache = ((ITablesContainer)document).TableCellReferenceCache[table.TableCode];
 
             // The raw cell code is tried first; if that misses, the code rebuilt from the table's
             // sheet plus the row and column codes is tried.
-            if (!TryFindAnchorByCellCode(cellReference.TableCellCode, tableCellReferenceCache, out GalveRia.Data.ITagAnchor anchor)
+            if (!TryFindAnchorByCellCode(cellReference.TableCellCode, tableCellReferenceCache, out Data.ITagAnchor anchor)
                 && !TryFindAnchorByCellCode(ResolveTableCellCode(table, cellReference), tableCellReferenceCache, out anchor))
                 return null; // Term does not reference tag in the table
 
@@ -77,7 +77,7 @@ namespace Validation.Taxonomy
             return new TableCell(anchor.Id, cellValueType, _cellValueService.GetCellValue(anchor.Id, cellValueType, document));
         }
 
-        private bool TryFindAnchorByCellCode(string tableCellCode, IDictionary<string, GalveRia.Data.ITagAnchor> tableCache, out GalveRia.Data.ITagAnchor anchor)
+        private bool TryFindAnchorByCellCode(string tableCellCode, IDictionary<string, Data.ITagAnchor> tableCache, out Data.ITagAnchor anchor)
         {
             return tableCache.TryGetValue(tableCellCode, out anchor);
         }

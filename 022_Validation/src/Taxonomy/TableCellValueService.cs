@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Services.Contracts;
+using Data;
+using Services.Contracts;
 using System;
 using System.Globalization;
 

@@ -1,5 +1,5 @@
 using EnsureThat;
-using GalveRia.Data.Enums;
+using Data.Enums;
 using System;
 
 namespace Validation.Taxonomy

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Interactivity;
 using Common.Enums;
 using Common.Helpers;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Win32;
 using Prism.Events;
 using Prism.Logging;

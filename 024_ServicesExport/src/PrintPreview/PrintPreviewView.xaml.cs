@@ -1,6 +1,6 @@
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Services.Application.Contracts.MessageService;
 
 namespace Services.Export.PrintPreview

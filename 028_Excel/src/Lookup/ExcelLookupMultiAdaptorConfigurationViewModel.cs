@@ -11,30 +11,30 @@ using EnsureThat;
 using FlexCel.XlsAdapter;
 using Excel.Properties;
 using log4net;
-using GalveRia.Common;
-using GalveRia.Common.DataAdaptor;
-using GalveRia.Common.DataAdaptor.Contracts;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Presentation.RadHelpers;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.ReportVariables;
-using GalveRia.Services.Contracts.Tagging;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Interfaces;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.ReportVariables;
-using GalveRia.TaxonomyData;
+using Common;
+using Common.DataAdaptor;
+using Common.DataAdaptor.Contracts;
+using Common.Enums;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using Presentation.RadHelpers;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts;
+using Services.Contracts.Data;
+using Services.Contracts.ReportVariables;
+using Services.Contracts.Tagging;
+using Services.Contracts.Validation;
+using Services.Interfaces;
+using Services.Presentation.Contracts;
+using Services.ReportVariables;
+using TaxonomyData;
 using Telerik.Windows.Controls.GridView;
 using Excel.Adaptors;
-using GalveRia.Common.FindAndReplaceDialog;
-using GalveRia.Common.Collections;
+using Common.FindAndReplaceDialog;
+using Common.Collections;
 
 namespace Excel.Lookup
 {
@@ -612,7 +612,7 @@ namespace Excel.Lookup
                 var readInGroup = new ReportVariableGroup("pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", Resources.ExcelLookupDataAdaptorConfigurationViewModelReadInValues);
                 workSheetNames.ForEach(name =>
                 {
-                    var newVariable = new GalveRia.Data.ReportVariable { DisplayName = name, Value = name, RootItemID = name, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName};
+                    var newVariable = new Data.ReportVariable { DisplayName = name, Value = name, RootItemID = name, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName};
                     readInGroup.Children.Add(newVariable);
                 });
                 // Any earlier read-in group is removed so repeated loads do not stack duplicate
@@ -965,7 +965,7 @@ namespace Excel.Lookup
                 var newReadInValueGroup = new ReportVariableGroup("pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", Resources.ExcelLookupDataAdaptorConfigurationViewModelReadInValues);
                 cellInfo.ForEach(name =>
                 {
-                    var newVariable = new GalveRia.Data.ReportVariable { DisplayName = name.CellValue, Value = name.CellValue, RootItemID = name.CellValue, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName };
+                    var newVariable = new Data.ReportVariable { DisplayName = name.CellValue, Value = name.CellValue, RootItemID = name.CellValue, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName };
                     newReadInValueGroup.Children.Add(newVariable);
                 });
                 returnValue.Insert(0, newReadInValueGroup);

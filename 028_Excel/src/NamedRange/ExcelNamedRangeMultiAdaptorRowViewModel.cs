@@ -5,7 +5,7 @@ using EnsureThat;
 using Data;
 using Data.Enums;
 using FlexCel.XlsAdapter;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Common.ViewModelInfrastructure;
 using Services.Contracts.Data;
 using Services.Contracts.ReportVariables;

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Properties;
-using Microsoft.Practices.Unity;
+using Unity;
 using OneStream.Bindings;
 using OneStream.LogIn;
 using OneStream.Models;

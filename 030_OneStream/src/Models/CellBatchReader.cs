@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common.Extensions;
+using Data;
 using OneStream.Services;
 
 namespace OneStream.Models

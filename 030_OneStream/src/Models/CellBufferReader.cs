@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using OneStream.Services;
-using GalveRia.Data;
+using Data;
 
 namespace OneStream.Models
 {

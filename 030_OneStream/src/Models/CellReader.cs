@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
 using OneStream.Services;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common;
+using Common.Extensions;
+using Data;
 using Prism.Logging;
 
 namespace OneStream.Models

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OneStream.Services;
 using OneStream.SingleDataAdaptorConfiguration;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using Prism.Logging;
 // ReSharper disable StyleCop.SA1652
 

@@ -1,5 +1,5 @@
-using GalveRia.Data;
-using GalveRia.DataAdaptors.Common.Models;
+using Data;
+using DataAdaptors.Common.Models;
 
 namespace OneStream.Models
 {

@@ -1,4 +1,4 @@
-using GalveRia.DataAdaptors.Common.Models;
+using DataAdaptors.Common.Models;
 
 namespace OneStream.Models
 {

@@ -14,7 +14,7 @@ using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.GenericDataConnection;
 using EnsureThat;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using OneStream.Models;
 using OneStream.Services;
 using Services.Application.Contracts.Events;
@@ -34,7 +34,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
         private bool _areRowsExcluded;
 
         public MultiAdaptorConfigurationViewModel(
-            Microsoft.Practices.Unity.IUnityContainer container,
+            Unity.IUnityContainer container,
             IDataService dataService,
             IDocumentEditorState documentEditorState,
             IDataConnectionFactory<OneStreamDataConnection> dataConnectionFactory,

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.ComponentModel;
 using System.Text;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using log4net;
 using NumericExtensions = Common.Extensions.NumericExtensions;
@@ -23,8 +23,8 @@ namespace GalveRia.AddTablesDialog
 
         private Services.Application.Contracts.MessageService.IMessageService _messageService;
 
-        private readonly GalveRia.FixedFormatTables.Contracts.ITableReferenceGenerationService _tableReferenceGenerationService;
-        private readonly GalveRia.Services.Contracts.CurrentDocument.ICurrentDocumentService _currentDocumentService;
+        private readonly FixedFormatTables.Contracts.ITableReferenceGenerationService _tableReferenceGenerationService;
+        private readonly Services.Contracts.CurrentDocument.ICurrentDocumentService _currentDocumentService;
 
         private static readonly ILog _log = LogManager.GetLogger(typeof(SelectZDimensionsViewModel));
 
@@ -67,7 +67,7 @@ namespace GalveRia.AddTablesDialog
 
         public Data.TableLayoutDefinition TableDefinition { get; set; }
 
-        public SelectZDimensionsViewModel(IUnityContainer container, Services.Application.Contracts.MessageService.IMessageService messageService, GalveRia.FixedFormatTables.Contracts.ITableReferenceGenerationService tableReferenceGenerationService, GalveRia.Services.Contracts.CurrentDocument.ICurrentDocumentService currentDocumentService)
+        public SelectZDimensionsViewModel(IUnityContainer container, Services.Application.Contracts.MessageService.IMessageService messageService, FixedFormatTables.Contracts.ITableReferenceGenerationService tableReferenceGenerationService, Services.Contracts.CurrentDocument.ICurrentDocumentService currentDocumentService)
         {
             _container = container;
             _messageService = messageService;

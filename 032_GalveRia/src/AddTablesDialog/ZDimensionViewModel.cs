@@ -1,5 +1,5 @@
 using System.Collections.ObjectModel;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Kent.Boogaart.HelperTrinity.Extensions;
 
@@ -24,7 +24,7 @@ namespace GalveRia.AddTablesDialog
             set
             {
                 // A null value throws here, since Equals is called on it.
-                if (!value.Equals(GalveRia.Data.TableZDimensionMember.AddDimensionMember()))
+                if (!value.Equals(Data.TableZDimensionMember.AddDimensionMember()))
                 {
                     _selectedDimensionMember = value;
                     OnPropertyChanged("SelectedDimensionMember");
@@ -70,7 +70,7 @@ namespace GalveRia.AddTablesDialog
                 DimensionMembers = new ObservableCollection<Data.TableZDimensionMember>(Dimension.Members);
                 // Skips auto-selection when the first entry is the add-member placeholder, leaving
                 // SelectedDimensionMember null.
-                if (DimensionMembers.Count > 0 && !DimensionMembers[0].Equals(GalveRia.Data.TableZDimensionMember.AddDimensionMember()))
+                if (DimensionMembers.Count > 0 && !DimensionMembers[0].Equals(Data.TableZDimensionMember.AddDimensionMember()))
                 {
                     SelectedDimensionMember = DimensionMembers[0];
                 }

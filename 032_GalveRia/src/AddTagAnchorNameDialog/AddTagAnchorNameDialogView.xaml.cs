@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 using GalveRia.UIControls.Behaviors;
 
 namespace GalveRia.AddTagAnchorNameDialog

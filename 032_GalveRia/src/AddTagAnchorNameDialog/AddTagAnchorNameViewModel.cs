@@ -1,4 +1,4 @@
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 using GalveRia.Properties;
 
 namespace GalveRia.AddTagAnchorNameDialog

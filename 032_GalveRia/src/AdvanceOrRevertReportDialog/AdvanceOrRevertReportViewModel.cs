@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
-using GalveRia.Common.ViewModelInfrastructure;
+using Unity;
+using Common.ViewModelInfrastructure;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using GalveRia.EnterpriseData;
-using GalveRia.Services;
+using Services;
 
 
 namespace GalveRia.AdvanceOrRevertReportDialog

@@ -1,14 +1,14 @@
 using System.Windows.Input;
 using EnsureThat;
 using GalveRia.Commands;
-using GalveRia.Common.Commands;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.Interaction;
-using GalveRia.DocumentManagement.Contracts;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.SendEmail.SendFileTo;
+using Common.Commands;
+using Services.Application.Contracts;
+using Common.Helpers;
+using Common.Interaction;
+using DocumentManagement.Contracts;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.SendEmail.SendFileTo;
 using GalveRia.Properties;
 
 namespace GalveRia.ApplicationCrashPrompt

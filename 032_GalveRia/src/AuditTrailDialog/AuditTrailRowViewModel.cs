@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.ViewModelInfrastructure;
+using Data;
 
 
 namespace GalveRia.AuditTrailDialog

@@ -3,13 +3,13 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
-using GalveRia.Common.ViewModelInfrastructure;
+using Unity;
+using Common.ViewModelInfrastructure;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using GalveRia.EnterpriseData;
-using GalveRia.Services;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Presentation.Contracts;
+using Services;
+using Services.Contracts;
+using Services.Presentation.Contracts;
 
 
 namespace GalveRia.AuditTrailDialog

@@ -2,14 +2,14 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using EnsureThat;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Common.DevExpressExtensions;
+using Common.ViewModelInfrastructure;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts.DocumentTables;
 using DevExpress.XtraRichEdit.API.Native;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.Properties;
+using Common.Properties;
 
 namespace GalveRia.AutoFitPrompt
 {

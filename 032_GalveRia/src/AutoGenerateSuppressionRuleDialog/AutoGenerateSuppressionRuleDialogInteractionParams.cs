@@ -1,4 +1,4 @@
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 
 namespace GalveRia.AutoGenerateSuppressionRuleDialog;
 

@@ -5,7 +5,7 @@ using FluentValidation;
 
 using MoreLinq;
 
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 using GalveRia.CustomValidation;
 
 namespace GalveRia.AutoGenerateSuppressionRuleDialog;

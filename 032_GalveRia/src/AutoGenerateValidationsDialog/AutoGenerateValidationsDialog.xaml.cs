@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
-using Microsoft.Practices.Unity;
-using GalveRia.Common.Interaction;
+using Unity;
+using Common.Interaction;
 
 namespace GalveRia.AutoGenerateValidationsDialog
 {

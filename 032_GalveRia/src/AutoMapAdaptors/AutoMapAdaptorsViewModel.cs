@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts;
-using GalveRia.TaxonomyData;
+using Common.Extensions;
+using Common.Interaction;
+using Data;
+using Services.Contracts.CurrentDocument;
+using Data.Interfaces;
+using Services.Contracts;
+using TaxonomyData;
 using System.Text.RegularExpressions;
 
 namespace GalveRia.AutoMapAdaptors

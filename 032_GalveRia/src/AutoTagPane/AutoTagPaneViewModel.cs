@@ -10,16 +10,16 @@ using Prism.Logging;
 
 using GalveRia.Commands;
 using GalveRia.Commands.Tagging;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Tagging.Contracts;
-using GalveRia.Tagging.Contracts.TaxonomyExtension;
-using GalveRia.Tagging.TaxonomyExtension.CurrentlyTagging;
+using Common.Events;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
+using Tagging.Contracts;
+using Tagging.Contracts.TaxonomyExtension;
+using Tagging.TaxonomyExtension.CurrentlyTagging;
 
 namespace GalveRia.AutoTagPane;
 

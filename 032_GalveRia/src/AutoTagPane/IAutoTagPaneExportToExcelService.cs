@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using GalveRia.Tagging.Contracts;
+using Tagging.Contracts;
 
 namespace GalveRia.AutoTagPane;
 

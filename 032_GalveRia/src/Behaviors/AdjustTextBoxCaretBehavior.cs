@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using GalveRia.Common.Services;
+using Common.Services;
 
 namespace GalveRia.Behaviors
 {

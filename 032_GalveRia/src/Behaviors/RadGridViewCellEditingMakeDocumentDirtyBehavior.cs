@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using Microsoft.Practices.ServiceLocation;
-using GalveRia.Services.Contracts.CurrentDocument;
+using CommonServiceLocator;
+using Services.Contracts.CurrentDocument;
 using System.Windows;
 using System.Windows.Interactivity;
 using Telerik.Windows.Controls;

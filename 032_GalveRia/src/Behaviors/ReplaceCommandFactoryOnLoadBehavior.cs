@@ -5,7 +5,7 @@ namespace GalveRia.Behaviors
     using DevExpress.Xpf.RichEdit;
     using DevExpress.XtraRichEdit.Services;
     using DocumentSegments.Contracts;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using GalveRia.Commands;
     using Services.Contracts.CurrentDocument;
     using Services.Presentation.Contracts;

@@ -11,7 +11,7 @@ namespace GalveRia.Behaviors
     using Data;
     using Data.Events;
     using DocumentSegments.Contracts.Events;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Presentation.Common;
     using Services.Contracts.CurrentDocument;
 

@@ -3,7 +3,7 @@ namespace GalveRia.Behaviors
     using System.Windows.Interactivity;
     using Common.Events;
     using EnsureThat;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Prism.Events;
     using Telerik.Windows.Controls;
 

@@ -39,7 +39,7 @@ namespace GalveRia.CloneTemplateDialog
     {
         #region Declarations
 
-        private readonly Microsoft.Practices.Unity.IUnityContainer _container;
+        private readonly Unity.IUnityContainer _container;
         private readonly Services.EnterpriseWindowsService _enterpriseService;
         private readonly ApplicationMenuViewModel _avm;
         /// <summary>
@@ -52,7 +52,7 @@ namespace GalveRia.CloneTemplateDialog
 
         #region Constructors
 
-        public CloneTemplateViewModel(Microsoft.Practices.Unity.IUnityContainer container,
+        public CloneTemplateViewModel(Unity.IUnityContainer container,
             Services.EnterpriseWindowsService enterpriseWindowService, ApplicationMenuViewModel avm)
         {
             _container = container;

@@ -1,6 +1,6 @@
-using GalveRia.Data;
+using Data;
 using GalveRia.Properties;
-using GalveRia.Services.Interfaces;
+using Services.Interfaces;
 using LoggerFacadeExtensions = Common.Extensions.LoggerFacadeExtensions;
 using Common.Commands;
 

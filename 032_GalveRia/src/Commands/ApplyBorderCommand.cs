@@ -6,9 +6,9 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.Layout;
 using Telerik.Windows.Documents.RichTextBoxCommands;
-using GalveRia.Data;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
-using Microsoft.Practices.Unity;
+using Data;
+using Services.Presentation.Contracts.DocumentTables;
+using Unity;
 using log4net;
 
 namespace GalveRia.Commands

@@ -5,12 +5,12 @@ using System.Windows.Media;
 using EnsureThat;
 using Prism.Logging;
 
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 
 using Telerik.Windows.Documents.Model;
 

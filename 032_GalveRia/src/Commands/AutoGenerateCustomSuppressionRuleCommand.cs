@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Interfaces;
+using Data;
+using Data.Interfaces;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Validation;
+using Services.Interfaces;
 using GalveRia.AutoGenerateSuppressionRuleDialog;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
+using Common.Extensions;
+using Common.Interaction;
 using GalveRia.CustomValidation;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
+using Services.Application.Contracts.MessageService;
 using SuccincT.Options;
 
 namespace GalveRia.Commands

@@ -1,14 +1,14 @@
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Prism.Logging;
 
 using GalveRia.AutoGenerateValidationsDialog;
-using GalveRia.Common.Extensions;
-using GalveRia.Services;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Interfaces;
+using Common.Extensions;
+using Services;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Validation;
+using Services.Interfaces;
 
 namespace GalveRia.Commands
 {

@@ -4,10 +4,10 @@ using EnsureThat;
 
 using Prism.Logging;
 
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 
 using Telerik.Windows.Documents.Layout;
 using Telerik.Windows.Documents.Model;

@@ -1,5 +1,5 @@
-using Microsoft.Practices.Unity;
-using GalveRia.TaxonomyData;
+using Unity;
+using TaxonomyData;
 using System.Windows.Media;
 
 namespace GalveRia.Commands

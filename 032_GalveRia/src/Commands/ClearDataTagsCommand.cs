@@ -1,10 +1,10 @@
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.DataTagsPanel;
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.Commands
 {

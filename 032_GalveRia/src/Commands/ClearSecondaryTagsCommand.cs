@@ -2,10 +2,10 @@ using System.Linq;
 
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.TaxonomyData;
+using Common.ViewModelInfrastructure;
+using TaxonomyData;
 
 namespace GalveRia.Commands
 {

@@ -6,14 +6,14 @@ using EnsureThat;
 
 using log4net;
 
-using GalveRia.Common;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
+using Common;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Enums;
 using GalveRia.DpmServices;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.Validation;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.Validation;
 
 namespace GalveRia.Commands
 {

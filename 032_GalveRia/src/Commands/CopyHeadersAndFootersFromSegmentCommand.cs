@@ -9,7 +9,7 @@ using GalveRia.CopyFromSegmentDialog;
 using Services.Application.Contracts;
 using Services.Presentation.Contracts;
 using Services.Contracts.CurrentDocument;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace GalveRia.Commands
 {

@@ -3,8 +3,8 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Services.Application.Contracts.MessageService;
+using Data;
+using Services.Application.Contracts.MessageService;
 using log4net;
 using System.Text;
 

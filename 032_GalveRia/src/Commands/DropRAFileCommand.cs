@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.DocumentManagement.Contracts;
-using GalveRia.Services.Application.Contracts;
+using DocumentManagement.Contracts;
+using Services.Application.Contracts;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Common.ViewModelInfrastructure;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.EntityContext;
 using System;
 using System.Windows;

@@ -8,17 +8,17 @@ using System.Windows.Threading;
 
 using EnsureThat;
 using Prism.Logging;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
+using Common;
+using Common.Extensions;
 using GalveRia.CustomSecondaryTags;
 using GalveRia.CustomValidation;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Presentation.Contracts;
 using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.Model;
-using Data = GalveRia.Data;
-using Services = GalveRia.Services;
-using UiValidation = GalveRia.Validation;
+using Data = Data;
+using Services = Services;
+using UiValidation = Validation;
 
 namespace GalveRia.Commands
 {

@@ -23,7 +23,7 @@ namespace GalveRia.Commands
 	using ExportToExcelDialog;
 	using FlexCel.Core;
 	using FlexCel.XlsAdapter;
-	using Microsoft.Practices.Unity;
+	using Unity;
 	using Microsoft.Practices.ObjectBuilder2;
 	using Prism.Logging;
 	using Properties;

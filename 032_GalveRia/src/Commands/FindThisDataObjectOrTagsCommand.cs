@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Extensions;
-using GalveRia.Data.Interfaces;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Extensions;
+using Data.Interfaces;
 using GalveRia.TaggingInfrastructure;
 using GalveRia.TagsPaneView;
 

@@ -8,16 +8,16 @@ using EnsureThat;
 
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Extensions;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services;
-using GalveRia.Services.Contracts.MessagePanel;
-using GalveRia.Services.Contracts.Tagging;
+using Common;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Extensions;
+using Data.Interfaces;
+using Services;
+using Services.Contracts.MessagePanel;
+using Services.Contracts.Tagging;
 
 namespace GalveRia.Commands
 {

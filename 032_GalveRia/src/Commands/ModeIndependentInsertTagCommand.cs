@@ -1,6 +1,6 @@
 using Common.Commands;
 using Data.Enums;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.Commands

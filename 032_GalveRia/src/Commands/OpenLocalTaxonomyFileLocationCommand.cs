@@ -1,6 +1,6 @@
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Presentation.Contracts;
 using System.IO;
 
 namespace GalveRia.Commands

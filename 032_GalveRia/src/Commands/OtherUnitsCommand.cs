@@ -1,5 +1,5 @@
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.OtherUnits;
 using Common.ViewModelInfrastructure;
 using System;

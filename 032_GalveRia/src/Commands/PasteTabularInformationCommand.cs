@@ -3,13 +3,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
+using Common.DevExpressExtensions;
+using Common.Enums;
+using Common.Events;
+using Common.Extensions;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
 
 using ILoggerFacade = Prism.Logging.ILoggerFacade;
 

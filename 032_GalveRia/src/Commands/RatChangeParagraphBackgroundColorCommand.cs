@@ -1,8 +1,8 @@
 using System.Linq;
 using EnsureThat;
 using log4net;
-using Microsoft.Practices.Unity;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Unity;
+using Services.Presentation.Contracts.DocumentTables;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.RichTextBoxCommands;
 

@@ -1,5 +1,5 @@
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.RichTextBoxCommands;
 

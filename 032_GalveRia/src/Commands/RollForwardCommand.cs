@@ -1,11 +1,11 @@
 using EnsureThat;
 using Prism.Logging;
 using GalveRia.Commands.Revision;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.DocumentManagement.Contracts.Events;
+using Common.ViewModelInfrastructure;
+using DocumentManagement.Contracts.Events;
 using GalveRia.RollForward;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Interfaces;
+using Services.Application.Contracts;
+using Services.Interfaces;
 using System;
 
 namespace GalveRia.Commands

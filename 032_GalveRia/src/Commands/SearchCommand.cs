@@ -1,6 +1,6 @@
 using log4net;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
+using Unity;
+using Data;
 using GalveRia.Properties;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using log4net;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Common.Events;
-using GalveRia.Data;
-using GalveRia.Common.Enums;
+using Common.ViewModelInfrastructure;
+using Common.Events;
+using Data;
+using Common.Enums;
 using GalveRia.DataTagsPanel;
 
 namespace GalveRia.Commands

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Media;
-using Microsoft.Practices.Unity;
+using Unity;
 using log4net;
-using GalveRia.Data;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.TaxonomyData;
+using Data;
+using Common.ViewModelInfrastructure;
+using TaxonomyData;
 
 namespace GalveRia.Commands
 {

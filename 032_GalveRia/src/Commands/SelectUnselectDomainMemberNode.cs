@@ -1,8 +1,8 @@
 using log4net;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
+using Unity;
+using Data;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
 using System.Linq;
 
 namespace GalveRia.Commands

@@ -1,7 +1,7 @@
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.AdvanceOrRevertReportDialog;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.EnterpriseData;
 using GalveRia.Commands;
 using System.Windows;

@@ -2,13 +2,13 @@ using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Remoting.Messaging;
 using System.Threading;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
 using GalveRia.GetSelectedValueFromAListDialog;
 using GalveRia.Properties;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 using Polly;
 using Tagging.Contracts.Scales;
@@ -21,14 +21,14 @@ namespace GalveRia.Commands
     /// </summary>
     public class ShowChangeDestinationScaleDialogCommand : Command
     {
-        private readonly Microsoft.Practices.Unity.IUnityContainer _container;
+        private readonly Unity.IUnityContainer _container;
         private readonly IDataObjectScalesService _dataObjectScaleService;
         private ApplicationMenuViewModel _avm;
         private readonly IMonetaryDataObjectSettingsUpdater _monetaryDataObjectSettingsUpdater;
         private readonly ILoggerFacade _logger;
         private IScale _selectedDestinationScale;
 
-        public ShowChangeDestinationScaleDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, IDataObjectScalesService dataObjectScaleService, IMonetaryDataObjectSettingsUpdater monetaryDataObjectSettingsUpdater, ILoggerFacade logger)
+        public ShowChangeDestinationScaleDialogCommand(Unity.IUnityContainer container, IDataObjectScalesService dataObjectScaleService, IMonetaryDataObjectSettingsUpdater monetaryDataObjectSettingsUpdater, ILoggerFacade logger)
         {
             Ensure.That(container, "container").IsNotNull();
             Ensure.That(dataObjectScaleService, "dataObjectScaleService").IsNotNull();

@@ -2,18 +2,18 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Windows;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Interfaces;
 using GalveRia.ExcelDPMNamedRangeAdaptorDialog;
-using GalveRia.Excel;
+using Excel;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 
 namespace GalveRia.Commands
@@ -24,14 +24,14 @@ namespace GalveRia.Commands
     /// </summary>
     public class ShowCreateExcelDPMAdaptorsDialogCommand : Command
     {
-        private readonly Microsoft.Practices.Unity.IUnityContainer _container;
+        private readonly Unity.IUnityContainer _container;
         private readonly ApplicationMenuViewModel _avm;
         private readonly IDataService _dataService;
         private readonly IMessageService _messageService;
         private readonly ICurrentDocumentService _currentDocumentService;
         private readonly ILoggerFacade _logger;
 
-        public ShowCreateExcelDPMAdaptorsDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, ApplicationMenuViewModel avm,
+        public ShowCreateExcelDPMAdaptorsDialogCommand(Unity.IUnityContainer container, ApplicationMenuViewModel avm,
                                                        IDataService dataService, IMessageService messageService,
                                                        ICurrentDocumentService currentDocumentService, ILoggerFacade logger)
         {

@@ -1,6 +1,6 @@
 using log4net;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.ViewModelInfrastructure;
+using Data;
 using EnsureThat;
 
 namespace GalveRia.Commands

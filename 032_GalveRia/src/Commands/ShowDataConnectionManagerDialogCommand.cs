@@ -1,14 +1,14 @@
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data;
 using GalveRia.DataConnectionManager;
 using GalveRia.Properties;
-using GalveRia.Services;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Interfaces;
+using Services;
+using Services.Application.Contracts.MessageService;
+using Services.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 
 namespace GalveRia.Commands
@@ -19,7 +19,7 @@ namespace GalveRia.Commands
     /// </summary>
     public class ShowDataConnectionManagerDialogCommand : Command
     {
-        private readonly Microsoft.Practices.Unity.IUnityContainer _container;
+        private readonly Unity.IUnityContainer _container;
         private readonly IMessageService _messageService;
         private readonly ILicensingService _licenseService;
         private readonly ApplicationMenuViewModel _avm;
@@ -27,7 +27,7 @@ namespace GalveRia.Commands
         private bool _anyChangesMade;
         private bool _usesMappings;
 
-        public ShowDataConnectionManagerDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, IMessageService messageService, ILicensingService licenseService, ApplicationMenuViewModel avm, ILoggerFacade logger)
+        public ShowDataConnectionManagerDialogCommand(Unity.IUnityContainer container, IMessageService messageService, ILicensingService licenseService, ApplicationMenuViewModel avm, ILoggerFacade logger)
         {
             Ensure.That(container, "container").IsNotNull();
             Ensure.That(messageService, "messageService").IsNotNull();

@@ -1,9 +1,9 @@
 using System.Windows;
 using log4net;
-using GalveRia.Common;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common;
+using Common.ViewModelInfrastructure;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia.Commands
 {
@@ -14,9 +14,9 @@ namespace GalveRia.Commands
 	public class ShowExportGridDialogCommand : Command
 	{
 		private static readonly ILog Log = LogManager.GetLogger(typeof(ShowExportGridDialogCommand));
-        private readonly Microsoft.Practices.Unity.IUnityContainer _container;
+        private readonly Unity.IUnityContainer _container;
 
-        public ShowExportGridDialogCommand(Microsoft.Practices.Unity.IUnityContainer container)
+        public ShowExportGridDialogCommand(Unity.IUnityContainer container)
         {
             Ensure.That(container, "container").IsNotNull();
             _container = container;

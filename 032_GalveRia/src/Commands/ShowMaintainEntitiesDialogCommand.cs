@@ -1,10 +1,10 @@
 using System.Windows;
 using log4net;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.EnterpriseData;
 using GalveRia.MaintainEntitiesDialog;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 
 namespace GalveRia.Commands
@@ -16,10 +16,10 @@ namespace GalveRia.Commands
 	public class ShowMaintainEntitiesDialogCommand : Command
 	{
 		private static ILog _log = LogManager.GetLogger(typeof(ShowMaintainEntitiesDialogCommand));
-		private Microsoft.Practices.Unity.IUnityContainer _container;
+		private Unity.IUnityContainer _container;
 		private ApplicationMenuViewModel _avm;
 		
-        public ShowMaintainEntitiesDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, ApplicationMenuViewModel avm)
+        public ShowMaintainEntitiesDialogCommand(Unity.IUnityContainer container, ApplicationMenuViewModel avm)
 		{
 			_container = container;
 			_avm = avm;

@@ -1,10 +1,10 @@
 using System.Windows;
 using log4net;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.ExplorerPanel;
 using GalveRia.ReportingTypeDialog;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 
 namespace GalveRia.Commands
@@ -16,10 +16,10 @@ namespace GalveRia.Commands
 	public class ShowReportingTypesDialogCommand : Command
 	{
 		private static ILog _log = LogManager.GetLogger(typeof(ShowReportingTypesDialogCommand));
-		private Microsoft.Practices.Unity.IUnityContainer _container;
+		private Unity.IUnityContainer _container;
 		private ApplicationMenuViewModel _avm;
 		
-        public ShowReportingTypesDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, ApplicationMenuViewModel avm)
+        public ShowReportingTypesDialogCommand(Unity.IUnityContainer container, ApplicationMenuViewModel avm)
 		{
 			_container = container;
 			_avm = avm;

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using log4net;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.UserGroupAssignmentDialog;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 
 namespace GalveRia.Commands
@@ -17,12 +17,12 @@ namespace GalveRia.Commands
 	public class ShowUserGroupAssignmentDialogCommand : Command
 	{
 		private static ILog _log = LogManager.GetLogger(typeof(ShowUserGroupAssignmentDialogCommand));
-		private Microsoft.Practices.Unity.IUnityContainer _container;
+		private Unity.IUnityContainer _container;
 		private ApplicationMenuViewModel _avm;
 
 		private List<string> _userGroups;
 
-		public ShowUserGroupAssignmentDialogCommand(Microsoft.Practices.Unity.IUnityContainer container, ApplicationMenuViewModel avm)
+		public ShowUserGroupAssignmentDialogCommand(Unity.IUnityContainer container, ApplicationMenuViewModel avm)
 		{
 			_container = container;
 			_avm = avm;

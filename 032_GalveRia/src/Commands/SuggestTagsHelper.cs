@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Threading;
 using Prism.Events;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
+using Common.Enums;
+using Common.Events;
 
 namespace GalveRia.Commands
 {

@@ -15,7 +15,7 @@ namespace GalveRia.ContentSuppression
 
     using MoreLinq;
 
-    using GalveRia.Services.Contracts.CurrentDocument;
+    using Services.Contracts.CurrentDocument;
 
     using SuccincT.Options;
 

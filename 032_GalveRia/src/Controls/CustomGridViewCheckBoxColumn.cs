@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 
-namespace GalveRia.Controls
+namespace Controls
 {
     /// <summary>
     /// Checkbox column that can toggle with a single click on an unedited cell and can optionally

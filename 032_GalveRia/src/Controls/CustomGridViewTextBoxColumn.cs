@@ -7,7 +7,7 @@ using System.Windows.Data;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 
-namespace GalveRia.Controls
+namespace Controls
 {
     /// <summary>
     /// Extends the Telerik GridViewDataColumn with a text box editor whose UpdateSourceWithEditorValue

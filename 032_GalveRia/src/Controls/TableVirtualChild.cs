@@ -11,21 +11,21 @@ using System.Windows.Media;
 
 using Telerik.Windows.DragDrop;
 
-using GalveRia.Common.Helpers;
-using GalveRia.Controls.VirtualCanvas;
+using Common.Helpers;
+using Controls.VirtualCanvas;
 using GalveRia.Converters;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.POCO;
-using GalveRia.Presentation.Common;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using Services;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.POCO;
+using Presentation.Common;
 
 using DragEventArgs = Telerik.Windows.DragDrop.DragEventArgs;
 
-namespace GalveRia.Controls
+namespace Controls
 {
     public class TableVirtualChild : IVirtualChild
     {

@@ -13,7 +13,7 @@ using JetBrains.Annotations;
 using Telerik.Windows.Controls;
 using TaxonomyData;
 
-namespace GalveRia.Controls
+namespace Controls
 {
     /// <summary>
     /// An editor control for values in an element instance

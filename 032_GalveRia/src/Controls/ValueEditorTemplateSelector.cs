@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Data.Enums;
 
-namespace GalveRia.Controls
+namespace Controls
 {
     /// <summary>
     /// Picks the editor template that matches the data type of a value editor

@@ -6,14 +6,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using log4net;
-using GalveRia.Controls.VirtualCanvas;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Controls.VirtualCanvas;
+using Data;
+using Data.Interfaces;
+using Services;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
 
-namespace GalveRia.Controls
+namespace Controls
 {
 	public partial class VirtualizedTableEditorControl
 	{
@@ -55,8 +55,8 @@ namespace GalveRia.Controls
 
 			_solidColorBrushCache = new Dictionary<string, SolidColorBrush>();
 
-			_currentDocumentService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ICurrentDocumentService>();
-			_cellToolTipProvider = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ICellToolTipProvider>();
+			_currentDocumentService = CommonServiceLocator.ServiceLocator.Current.GetInstance<ICurrentDocumentService>();
+			_cellToolTipProvider = CommonServiceLocator.ServiceLocator.Current.GetInstance<ICellToolTipProvider>();
 		} 
 
 		private bool IsGeneratingTable { get; set; }

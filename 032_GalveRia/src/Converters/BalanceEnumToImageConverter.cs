@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using GalveRia.Common.Converters;
-using GalveRia.TaxonomyData.Enums;
+using Common.Converters;
+using TaxonomyData.Enums;
 
 namespace GalveRia.Converters
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Globalization;
-using GalveRia.Common.Converters;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
+using Common.Converters;
+using Common.Helpers;
+using Data;
 
 namespace GalveRia.Converters
 {

@@ -2,12 +2,12 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using GalveRia.ExplorerPanel;
-using GalveRia.Services.Contracts.Data;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using Services.Contracts.Data;
+using CommonServiceLocator;
+using Unity;
 using System.Windows.Controls;
 using System.Windows;
-using GalveRia.Data;
+using Data;
 using Telerik.Windows.Controls;
 
 namespace GalveRia.Converters

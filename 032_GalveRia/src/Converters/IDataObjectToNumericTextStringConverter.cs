@@ -1,14 +1,14 @@
 using System;
 using System.Windows.Data;
 using System.Windows;
-using GalveRia.Services.Contracts.Data;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.Services.Contracts.Validation;
+using Services.Contracts.Data;
+using CommonServiceLocator;
+using Unity;
+using Data;
+using Services.Contracts.Taxonomy;
+using Services.Contracts.Validation;
 using GalveRia.TagsPaneView;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace GalveRia.Converters
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using TaxonomyData;
 
 namespace GalveRia.Converters

@@ -1,5 +1,5 @@
 using System;
-using GalveRia.Common.Converters;
+using Common.Converters;
 using GalveRia.Properties;
 using System.Globalization;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using GalveRia.Data;
+using Data;
 
 namespace GalveRia.Converters
 {

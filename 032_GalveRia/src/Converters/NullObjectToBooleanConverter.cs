@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using GalveRia.Common.Converters;
+using Common.Converters;
 
 namespace GalveRia.Converters
 {

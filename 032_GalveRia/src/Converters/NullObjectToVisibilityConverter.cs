@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows;
-using GalveRia.Common.Converters;
+using Common.Converters;
 
 namespace GalveRia.Converters
 {

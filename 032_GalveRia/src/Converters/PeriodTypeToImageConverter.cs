@@ -1,5 +1,5 @@
 using System;
-using GalveRia.Common.Converters;
+using Common.Converters;
 using TaxonomyData.Enums;
 
 namespace GalveRia.Converters

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using GalveRia.Data;
+using Data;
 
 namespace GalveRia.Converters
 {

@@ -1,11 +1,11 @@
 using System;
-using GalveRia.Common.Converters;
+using Common.Converters;
 using GalveRia.Properties;
 using System.Globalization;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using System.Windows.Data;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using GalveRia.ExplorerPanel;
 
 namespace GalveRia.Converters

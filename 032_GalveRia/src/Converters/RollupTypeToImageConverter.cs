@@ -1,7 +1,7 @@
 using System.Globalization;
-using GalveRia.Common.Converters;
-using GalveRia.Common.Helpers;
-using GalveRia.TaxonomyData.Enums;
+using Common.Converters;
+using Common.Helpers;
+using TaxonomyData.Enums;
 
 namespace GalveRia.Converters
 {

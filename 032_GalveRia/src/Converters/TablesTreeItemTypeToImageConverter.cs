@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using GalveRia.Common.Converters;
-using GalveRia.Data;
+using Common.Converters;
+using Data;
 
 namespace GalveRia.Converters
 {

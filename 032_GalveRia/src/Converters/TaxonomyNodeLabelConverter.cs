@@ -3,7 +3,7 @@ namespace GalveRia.Converters
     using System;
     using System.Globalization;
     using Common.Converters;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using JetBrains.Annotations;
     using Services.Contracts.Taxonomy;
     using Data.Interfaces;

@@ -5,7 +5,7 @@ namespace GalveRia.Converters
     using Common.Converters;
     using TaxonomyData;
     using Common.Constants;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using JetBrains.Annotations;
     using Data;
     using Data.Interfaces;

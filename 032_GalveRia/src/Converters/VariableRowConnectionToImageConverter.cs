@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
 using System.Windows.Markup;
-using GalveRia.Common.Converters;
-using GalveRia.Excel;
-using GalveRia.Sql.Models;
+using Common.Converters;
+using Excel;
+using Sql.Models;
 
 namespace GalveRia.Converters
 {

@@ -5,8 +5,8 @@ namespace GalveRia.Converters {
     using System.Globalization;
     using System.Linq;
     using Data;
-    using Microsoft.Practices.Unity;
-    using Microsoft.Practices.ServiceLocation;
+    using Unity;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Converts a xbrl tag data instance to a readable string.

@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using GalveRia.Data;
+using Data;
 using EnsureThat;
 
 namespace GalveRia.CopyDataAdaptorsDialog

@@ -6,10 +6,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Application.Contracts.MessageService;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Interfaces;
+using Services.Application.Contracts.MessageService;
 using Telerik.Windows.Controls;
 
 namespace GalveRia.CopyDataAdaptorsDialog

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Common;
-using GalveRia.Data;
+using Common.ViewModelInfrastructure;
+using Common;
+using Data;
 
 namespace GalveRia.CreateSubtotalsDialog
 {

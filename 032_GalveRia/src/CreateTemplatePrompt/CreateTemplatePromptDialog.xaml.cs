@@ -2,7 +2,7 @@ using System.Windows;
 
 using EnsureThat;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia.CreateTemplatePrompt
 {

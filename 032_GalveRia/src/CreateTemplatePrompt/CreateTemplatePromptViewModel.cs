@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Input;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common.Interfaces;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Interfaces;
+using Common.ViewModelInfrastructure;
 
 namespace GalveRia.CreateTemplatePrompt
 {

@@ -2,12 +2,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 
-using GalveRia.Data;
+using Data;
 
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 
 using System;
 

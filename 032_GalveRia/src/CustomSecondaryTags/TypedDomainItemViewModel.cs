@@ -2,12 +2,12 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Contracts.Versioning;
+using Data;
+using Common.ViewModelInfrastructure;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.Validation;
+using Services.Contracts.Versioning;
 
 namespace GalveRia.CustomSecondaryTags
 {

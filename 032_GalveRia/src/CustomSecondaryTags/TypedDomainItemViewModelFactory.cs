@@ -1,9 +1,9 @@
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Contracts.Versioning;
+using Common.ViewModelInfrastructure;
+using Data;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.Validation;
+using Services.Contracts.Versioning;
 using EnsureThat;
 
 namespace GalveRia.CustomSecondaryTags

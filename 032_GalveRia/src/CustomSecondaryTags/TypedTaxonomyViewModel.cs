@@ -1,10 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.TaxonomyData;
+using Data;
+using Common.ViewModelInfrastructure;
+using Services.Contracts.Taxonomy;
+using TaxonomyData;
 
 namespace GalveRia.CustomSecondaryTags
 {

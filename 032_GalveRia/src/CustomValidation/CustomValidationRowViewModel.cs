@@ -2,7 +2,7 @@ namespace GalveRia.CustomValidation
 {
     using EnsureThat;
 
-    using GalveRia.Common.ViewModelInfrastructure;
+    using Common.ViewModelInfrastructure;
 
     /// <summary>
     /// The custom validation row view model is a viewmodel for rows found in the custom validation

@@ -2,7 +2,7 @@ namespace GalveRia.CustomValidation
 {
     using EnsureThat;
 
-    using GalveRia.Data;
+    using Data;
     using System.Windows;
 
     /// <summary>

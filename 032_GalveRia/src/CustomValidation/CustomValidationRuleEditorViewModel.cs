@@ -3,18 +3,18 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Interfaces;
 using GalveRia.Commands.Contracts;
 using GalveRia.Properties;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Validation.Contracts.CustomValidation;
-using GalveRia.Validation.Contracts.ExpressionCalculator;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
+using Validation.Contracts.CustomValidation;
+using Validation.Contracts.ExpressionCalculator;
 using System.Collections.Generic;
-using GalveRia.Common;
+using Common;
 using Telerik.Windows.Controls.Expressions;
 
 namespace GalveRia.CustomValidation

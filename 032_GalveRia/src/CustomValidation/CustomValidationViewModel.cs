@@ -1,21 +1,21 @@
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.Commands;
-using GalveRia.Common;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Events;
-using GalveRia.Data.Interfaces;
+using Common;
+using Common.Events;
+using Common.Extensions;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Events;
+using Data.Interfaces;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Events;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -35,7 +35,7 @@ namespace GalveRia.CustomValidation
     /// only be touched on the UI thread.
     /// </summary>
     public class CustomValidationViewModel : ViewModel, ICustomValidationViewModel, IDocumentEditorStateAware,
-                GalveRia.Common.Events.IHandles<CurrentDocumentChangedEvent>, GalveRia.Common.Events.IHandles<RefreshLinksCompletedEvent>
+                Common.Events.IHandles<CurrentDocumentChangedEvent>, Common.Events.IHandles<RefreshLinksCompletedEvent>
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(CustomValidationViewModel));
         private readonly IUnityContainer _container;

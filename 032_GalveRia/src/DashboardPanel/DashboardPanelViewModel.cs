@@ -2,10 +2,10 @@ namespace GalveRia.DashboardPanel
 {
     using System.ComponentModel;
 
-    using GalveRia.Common.ViewModelInfrastructure;
-    using GalveRia.Services;
+    using Common.ViewModelInfrastructure;
+    using Services;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using EnsureThat;
 

@@ -2,10 +2,10 @@ using System.Diagnostics.CodeAnalysis;
 using System;
 using System.Linq;
 using System.Windows;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using Microsoft.Practices.Unity;
-using GalveRia.Services.Contracts.Data;
+using Common.ViewModelInfrastructure;
+using Data;
+using Unity;
+using Services.Contracts.Data;
 
 namespace GalveRia.DataAdaptorConfiguration
 {

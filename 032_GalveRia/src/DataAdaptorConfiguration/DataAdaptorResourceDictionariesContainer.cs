@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using GalveRia.Common.Events;
+using Common.Events;
 using GalveRia.DataAdaptorConfiguration.Events;
-using GalveRia.Data;
+using Data;
 using EnsureThat;
-using GalveRia.Data.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
+using Data.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
 
 namespace GalveRia.DataAdaptorConfiguration
 {

@@ -14,14 +14,14 @@ using Common.ViewModelInfrastructure;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using GalveRia.Commands;
-using GalveRia.Data;
-using GalveRia.Data.Events;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.ReportVariables;
+using Data;
+using Data.Events;
+using Services.Application.Contracts;
+using Services.Application.Contracts.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Presentation.Contracts;
+using Services.ReportVariables;
 
 namespace GalveRia.DataAdaptorConfiguration
 {

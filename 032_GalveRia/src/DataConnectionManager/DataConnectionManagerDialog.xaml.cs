@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.Data;
+using Data;
+using Services.Contracts.Data;
 
 namespace GalveRia.DataConnectionManager
 {

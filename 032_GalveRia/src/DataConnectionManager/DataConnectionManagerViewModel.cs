@@ -16,9 +16,9 @@ namespace GalveRia.DataConnectionManager
 
     using Kent.Boogaart.HelperTrinity.Extensions;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
-    using GalveRia.Common.ViewModelInfrastructure;
+    using Common.ViewModelInfrastructure;
 
     using Services.Application.Contracts;
     using Services.Contracts.Data;

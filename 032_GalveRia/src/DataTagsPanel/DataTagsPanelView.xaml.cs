@@ -1,7 +1,7 @@
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
-using GalveRia.TaxonomyData;
+using CommonServiceLocator;
+using Unity;
+using Data;
+using TaxonomyData;
 using log4net;
 using System;
 using System.Diagnostics;

@@ -1,9 +1,9 @@
 using System;
 using EnsureThat;
 using JetBrains.Annotations;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Interfaces;
+using Common;
+using Common.Extensions;
+using Data.Interfaces;
 
 namespace GalveRia.DpmServices
 {

@@ -1,4 +1,4 @@
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using GalveRia.DpmServices.Models;
 
 namespace GalveRia.DpmServices

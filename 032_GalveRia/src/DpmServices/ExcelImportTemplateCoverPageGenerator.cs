@@ -1,9 +1,9 @@
 using Data;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using GalveRia.DpmServices.Models;
-using GalveRia.Services.Contracts.Taxonomy;
+using Services.Contracts.Taxonomy;
 using System;
 
 namespace GalveRia.DpmServices

@@ -1,5 +1,5 @@
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using GalveRia.Interfaces;
 
 namespace GalveRia.DpmServices;

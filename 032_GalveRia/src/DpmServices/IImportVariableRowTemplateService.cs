@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using GalveRia.Common;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Common;
+using Data;
+using Data.Interfaces;
 using GalveRia.DpmServices.Models;
 
 namespace GalveRia.DpmServices;

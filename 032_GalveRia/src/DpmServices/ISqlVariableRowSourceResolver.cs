@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 using GalveRia.DpmServices.Models;
 
-using GalveRia.Sql.Models;
+using Sql.Models;
 
 
 namespace GalveRia.DpmServices;

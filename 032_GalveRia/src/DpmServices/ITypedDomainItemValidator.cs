@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 
 namespace GalveRia.DpmServices;
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using GalveRia.Excel;
+using Excel;
 
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace GalveRia.DpmServices;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using GalveRia.Data;
+using Data;
 using GalveRia.DpmServices.Models;
 
 namespace GalveRia.DpmServices;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using GalveRia.DpmServices.Models;
 
 namespace GalveRia.DpmServices;

@@ -1,4 +1,4 @@
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace GalveRia.DpmServices;
 

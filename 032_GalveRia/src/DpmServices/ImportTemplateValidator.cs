@@ -9,7 +9,7 @@ using Data;
 using Data.Interfaces;
 using Data.Extensions;
 using FlexCel.Core;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using SpreadsheetServices.Extensions;
 using GalveRia.TaggingInfrastructure;
 

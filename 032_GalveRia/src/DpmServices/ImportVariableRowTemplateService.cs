@@ -15,7 +15,7 @@ namespace GalveRia.DpmServices
 	using Data.Extensions;
 	using Data.Interfaces;
 	using EnsureThat;
-	using Microsoft.Practices.Unity;
+	using Unity;
 	using Models;
 	using MoreLinq;
 	using Prism.Logging;

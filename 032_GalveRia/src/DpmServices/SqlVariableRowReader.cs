@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
+using Common;
+using Common.Extensions;
 using Sql;
 using Sql.Services;
 

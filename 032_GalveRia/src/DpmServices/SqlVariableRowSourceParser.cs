@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using Data.Interfaces;
-using GalveRia.Common;
+using Common;
 using GalveRia.TaggingInfrastructure;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Taxonomy;

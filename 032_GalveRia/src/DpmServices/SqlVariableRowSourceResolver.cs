@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data.Extensions;
 using Data.Interfaces;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using GalveRia.DpmServices.Models;
 using Services.Contracts.MessagePanel;
 using Sql;

@@ -1,5 +1,5 @@
 using Data;
-using GalveRia.Common;
+using Common;
 
 namespace GalveRia.DpmServices
 {

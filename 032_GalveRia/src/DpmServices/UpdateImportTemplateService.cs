@@ -1,6 +1,6 @@
 using System.Text;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Interfaces;
+using Common.Extensions;
+using Data.Interfaces;
 
 namespace GalveRia.DpmServices
 {

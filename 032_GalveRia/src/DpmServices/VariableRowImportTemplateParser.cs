@@ -6,11 +6,11 @@ using Data;
 using Data.Interfaces;
 using EnsureThat;
 using FlexCel.XlsAdapter;
-using GalveRia.DataAdaptors.Common.Contracts;
+using DataAdaptors.Common.Contracts;
 using GalveRia.DpmServices.Models;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.Services.Contracts.Validation;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Taxonomy;
+using Services.Contracts.Validation;
 using GalveRia.TaggingInfrastructure;
 using CellPosition = GalveRia.DpmServices.Models.CellPosition;
 

@@ -1,9 +1,9 @@
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Data;
+using Data.Interfaces;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.DpmServices
 {

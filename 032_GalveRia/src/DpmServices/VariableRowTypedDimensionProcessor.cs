@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using GalveRia.DpmServices.Models;
 using GalveRia.Properties;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.TaxonomyData;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Taxonomy;
+using TaxonomyData;
 
 namespace GalveRia.DpmServices
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
-using GalveRia.Excel.FixedFormatTables;
+using Unity;
+using Excel.FixedFormatTables;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Excel.Common;
+using Excel.Common;
 using System.Windows.Controls.Primitives;
 
 namespace GalveRia.DuplicateRowBelowDialog

@@ -1,5 +1,5 @@
 using EnsureThat;
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 
 namespace GalveRia.EnterExportedFileNameParamsDialog
 {

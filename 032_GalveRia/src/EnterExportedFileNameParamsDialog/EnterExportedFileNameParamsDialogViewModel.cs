@@ -1,6 +1,6 @@
 using EnsureThat;
 
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 
 using System.Collections.Generic;
 

@@ -2,10 +2,10 @@ using EnsureThat;
 
 using FluentValidation;
 
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
 
-using GalveRia.Data;
+using Data;
 
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,16 @@
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
 
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Services.Contracts;
+using Common.Extensions;
+using Data;
+using Services.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using GalveRia.Common.Constants;
-using GalveRia.Common.Interaction;
-using GalveRia.Services.Application.Contracts;
+using Common.Constants;
+using Common.Interaction;
+using Services.Application.Contracts;
 
 using EnsureThat;
 using Prism.Interactivity.InteractionRequest;

@@ -2,9 +2,9 @@ using EnsureThat;
 
 using FluentValidation;
 
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 
-using GalveRia.Data;
+using Data;
 
 namespace GalveRia.EnterExportedFileNameParamsDialog
 {

@@ -1,4 +1,4 @@
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 
 namespace GalveRia.EnterpriseData
 {

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data.Services.ReportingStructure.ServiceData;
-using GalveRia.Enterprise.ServiceData.Services.ReportingStructure;
+using Common.ViewModelInfrastructure;
+using Data.Services.ReportingStructure.ServiceData;
+using Enterprise.ServiceData.Services.ReportingStructure;
 using Prism.Events;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Application.Contracts;
+using Services.Presentation.Contracts;
 using System.Windows;
 
 

@@ -1,4 +1,4 @@
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using Kent.Boogaart.HelperTrinity.Extensions;
 
 namespace GalveRia.EnterpriseData

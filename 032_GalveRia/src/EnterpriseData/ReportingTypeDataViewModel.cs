@@ -1,8 +1,8 @@
-using GalveRia.Common.ViewModelInfrastructure;
-using Microsoft.Practices.Unity;
+using Common.ViewModelInfrastructure;
+using Unity;
 using Prism.Events;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Application.Contracts;
+using Services.Presentation.Contracts;
 using System.ComponentModel;
 
 namespace GalveRia.EnterpriseData

@@ -8,7 +8,7 @@ namespace GalveRia.EntityContext
     using EnsureThat;
     using Interfaces;
     using Kent.Boogaart.HelperTrinity.Extensions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Services.Application.Contracts.MessageService;
     using Services.Contracts.Events;
     using Services.Contracts.ReportVariables;

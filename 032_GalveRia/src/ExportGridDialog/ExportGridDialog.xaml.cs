@@ -3,17 +3,17 @@ using System.Windows;
 using System.Windows.Controls;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Enums;
+using Common.Events;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
 using Prism.Events;
 using System.Collections.Generic;
-using GalveRia.Data;
+using Data;
 using System.Collections.ObjectModel;
-using GalveRia.Common;
+using Common;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia.ExportGridDialog
 {

@@ -5,11 +5,11 @@ using System.Windows.Input;
 using EnsureThat;
 using JetBrains.Annotations;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Interfaces;
 using GalveRia.Properties;
-using GalveRia.Tagging.Contracts.Scales;
+using Tagging.Contracts.Scales;
 
 namespace GalveRia.ExportToExcelDialog
 {

@@ -1,8 +1,8 @@
 using System.Linq;
 using EnsureThat;
 using FluentValidation;
-using GalveRia.Excel;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Excel;
+using Services.Contracts.CurrentDocument;
 using DefaultValidatorExtensions = FluentValidation.DefaultValidatorExtensions;
 using DefaultValidatorOptions = FluentValidation.DefaultValidatorOptions;
 using Resources = GalveRia.Properties.Resources;

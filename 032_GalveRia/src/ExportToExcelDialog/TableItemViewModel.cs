@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data.Interfaces;
+using Common.ViewModelInfrastructure;
+using Data.Interfaces;
 
 namespace GalveRia.ExportToExcelDialog
 {

@@ -4,10 +4,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using GalveRia.Data;
+using Data;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using Telerik.Windows.Controls;
 
 

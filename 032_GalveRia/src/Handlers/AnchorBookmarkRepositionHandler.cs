@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Events;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Events;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
 
 namespace GalveRia.Handlers
 {

@@ -1,7 +1,7 @@
 using EnsureThat;
 
-using GalveRia.Common.Events;
-using GalveRia.DocumentManagement.Contracts.Events;
+using Common.Events;
+using DocumentManagement.Contracts.Events;
 
 namespace GalveRia.Handlers
 {

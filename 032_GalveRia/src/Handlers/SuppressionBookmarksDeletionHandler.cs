@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
+using Common.DevExpressExtensions;
+using Common.Events;
+using Common.Extensions;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
 using DevExpress.XtraRichEdit.API.Native;
 using SuccincT.Options;
 

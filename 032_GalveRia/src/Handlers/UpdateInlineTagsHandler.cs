@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Common.Events;
+using Services.Contracts.Events;
 
 namespace GalveRia.Handlers
 {

@@ -3,10 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using GalveRia.Data;
+using Data;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using Telerik.Windows.Controls;
 
 namespace GalveRia.ImportValuesDialog
@@ -97,7 +97,7 @@ namespace GalveRia.ImportValuesDialog
         /// <summary>
         /// The container argument is accepted but not used.
         /// </summary>
-        public ImportValuesViewModel(Microsoft.Practices.Unity.IUnityContainer container)
+        public ImportValuesViewModel(Unity.IUnityContainer container)
         {
             this.OKCommand = new Common.ViewModelInfrastructure.DelegateCommand(this.ExecuteOKCommand);
             this.CancelCommand = new Common.ViewModelInfrastructure.DelegateCommand(this.ExecuteCancelCommand);

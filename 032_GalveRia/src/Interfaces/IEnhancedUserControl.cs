@@ -1,4 +1,4 @@
-using GalveRia.Common.Interfaces;
+using Common.Interfaces;
 
 namespace GalveRia.Interfaces
 {

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using Data;
 using Data.Interfaces;
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.Interfaces
 {

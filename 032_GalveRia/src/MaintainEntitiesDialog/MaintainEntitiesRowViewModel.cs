@@ -1,6 +1,6 @@
 using System;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Enterprise.ServiceData;
+using Common.ViewModelInfrastructure;
+using Enterprise.ServiceData;
 
 namespace GalveRia.MaintainEntitiesDialog
 {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using GalveRia.Properties;
 
 namespace GalveRia.MappingPane

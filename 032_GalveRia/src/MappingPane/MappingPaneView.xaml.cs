@@ -2,12 +2,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 
-using GalveRia.Data;
+using Data;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
+using Services.Application.Contracts.MessageService;
 
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;

@@ -4,16 +4,16 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Mapping;
-using GalveRia.Services.Contracts.Versioning;
+using Common.Helpers;
+using Data;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.Mapping;
+using Services.Contracts.Versioning;
 using Telerik.Windows.Controls;
 using System.Windows.Threading;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.DataAdaptors.Common.Contracts;
+using Common.ViewModelInfrastructure;
+using DataAdaptors.Common.Contracts;
 
 namespace GalveRia.MappingPane
 {

@@ -11,15 +11,15 @@ using EnsureThat;
 using Prism.Events;
 
 using GalveRia.Commands;
-using GalveRia.Common;
-using GalveRia.Common.Events;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Events;
+using Common;
+using Common.Events;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Events;
 using GalveRia.Properties;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.MessagePanel;
-using GalveRia.Services.Presentation.Contracts.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.MessagePanel;
+using Services.Presentation.Contracts.Events;
 
 using Telerik.Windows.Controls;
 

@@ -4,7 +4,7 @@ using EnsureThat;
 
 using Kent.Boogaart.HelperTrinity.Extensions;
 
-using GalveRia.Data;
+using Data;
 
 namespace GalveRia.NominateConnectionDialog
 {

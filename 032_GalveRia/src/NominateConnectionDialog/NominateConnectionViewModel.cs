@@ -5,11 +5,11 @@ using System.Windows.Input;
 
 using Kent.Boogaart.HelperTrinity.Extensions;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.DataAdaptors.Common.Contracts;
+using Common.ViewModelInfrastructure;
+using Data;
+using DataAdaptors.Common.Contracts;
 
 namespace GalveRia.NominateConnectionDialog
 {

@@ -2,19 +2,19 @@ using System;
 using System.IO;
 using System.Windows.Input;
 using System.Windows.Shell;
-using GalveRia.Common;
-using GalveRia.Common.Commands;
-using GalveRia.Common.Properties;
+using Common;
+using Common.Commands;
+using Common.Properties;
 using EnsureThat;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism;
 using Prism.Logging;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Exceptions;
+using Services.Application.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Exceptions;
 using Properties = GalveRia.Properties;
 
 namespace GalveRia.Options

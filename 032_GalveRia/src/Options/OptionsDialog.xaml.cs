@@ -1,6 +1,6 @@
 using System.Windows;
-using GalveRia.Data;
-using Microsoft.Practices.Unity;
+using Data;
+using Unity;
 
 namespace GalveRia.Options
 {

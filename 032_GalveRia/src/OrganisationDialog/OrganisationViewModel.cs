@@ -1,6 +1,6 @@
-using IMessageService = GalveRia.Services.Application.Contracts.MessageService.IMessageService;
-using DelegateCommand = GalveRia.Common.ViewModelInfrastructure.DelegateCommand;
-using GalveRia.Common.ViewModelInfrastructure;
+using IMessageService = Services.Application.Contracts.MessageService.IMessageService;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
+using Common.ViewModelInfrastructure;
 using GalveRia.UIControls;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Microsoft.Practices.Unity;
+using Unity;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using System.Collections.ObjectModel;
 using Telerik.Windows.Controls;
@@ -19,11 +19,11 @@ using System.Runtime.InteropServices;
 
 namespace GalveRia.OrganisationDialog
 {
-    public class OrganisationViewModel : GalveRia.Common.ViewModelInfrastructure.ViewModel, IDataErrorInfo
+    public class OrganisationViewModel : Common.ViewModelInfrastructure.ViewModel, IDataErrorInfo
     {
         #region Fields and Constructor
 
-        private Microsoft.Practices.Unity.IUnityContainer _container;
+        private Unity.IUnityContainer _container;
 
         // Services
         private Services.EnterpriseWindowsService _enterpriseService;
@@ -494,7 +494,7 @@ namespace GalveRia.OrganisationDialog
         /// Starts with the add panel hidden, no form open and all buttons enabled. Data is loaded
         /// only later, by Initialise.
         /// </summary>
-        public OrganisationViewModel(Microsoft.Practices.Unity.IUnityContainer container,
+        public OrganisationViewModel(Unity.IUnityContainer container,
                 Services.EnterpriseWindowsService enterpriseService,
                 Services.Application.Contracts.MessageService.IMessageService msgService,
                 ApplicationMenuViewModel avm)

@@ -1,6 +1,6 @@
 using Common.ViewModelInfrastructure;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
+using Unity;
+using Data;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;

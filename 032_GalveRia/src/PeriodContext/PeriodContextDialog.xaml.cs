@@ -1,7 +1,7 @@
 using EnsureThat;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia.PeriodContext
 {

@@ -5,21 +5,21 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using GalveRia.Common;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.Interfaces;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common;
+using Common.Events;
+using Common.Extensions;
+using Common.Helpers;
+using Common.Interfaces;
+using Common.ViewModelInfrastructure;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.Unity;
-using GalveRia.Data;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Contracts.ReportVariables;
-using GalveRia.TaxonomyData;
-using GalveRia.TaxonomyData.Enums;
+using Unity;
+using Data;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.Events;
+using Services.Contracts.ReportVariables;
+using TaxonomyData;
+using TaxonomyData.Enums;
 
 namespace GalveRia.PeriodContext
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Data;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     /// <summary>
     /// Updates a document from a template when refreshing linked values.

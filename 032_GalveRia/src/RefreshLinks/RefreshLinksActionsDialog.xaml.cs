@@ -4,7 +4,7 @@ using EnsureThat;
 
 // ReSharper disable InconsistentNaming
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     internal partial class RefreshLinksActionsDialog
     {

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     /// <summary>
     /// Interaction logic for RefreshLinksActionsView.xaml

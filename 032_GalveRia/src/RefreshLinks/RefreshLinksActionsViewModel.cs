@@ -5,12 +5,12 @@ using System.Windows.Input;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using GalveRia.Commands;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Common;
+using Data;
+using Services.Contracts.CurrentDocument;
+using Common.ViewModelInfrastructure;
+using Common;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     internal class RefreshLinksActionsViewModel: ViewModel
     {

@@ -3,18 +3,18 @@ using System.Linq;
 using System.Threading.Tasks;
 using EnsureThat;
 using Prism.Logging;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.TaxonomyMigration;
-using GalveRia.Services.Interfaces;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Exceptions;
+using Common;
+using Common.Extensions;
+using Data;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.TaxonomyMigration;
+using Services.Interfaces;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Exceptions;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     internal sealed class RefreshLinksDocumentUpdateService : IRefreshLinksDocumentUpdateService
     {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 
 // ReSharper disable InconsistentNaming
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     internal partial class RefreshLinksStatusDialog
     {

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using GalveRia.Services.Presentation;
+using Services.Presentation;
 using Telerik.Windows.Controls;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
 	/// <summary>
 	/// Interaction logic for RefreshLinksStatusView.xaml

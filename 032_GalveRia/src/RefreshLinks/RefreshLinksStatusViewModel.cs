@@ -24,27 +24,27 @@ using DataAdaptors.Common.Contracts;
 using DocumentSegments.Contracts;
 using DocumentSegments.Contracts.CommandsAndQueries;
 using EnsureThat;
-using Extensions;
+using GalveRia.Extensions;
 using FlexCel.Render;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalveRia.Infrastructure.Commands;
 using GalveRia.Infrastructure.ViewManagement;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.MessagePanel;
-using GalveRia.Services.Interfaces;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.MessagePanel;
+using Services.Interfaces;
 using RefreshLinks;
 using RefreshLinks.Contracts.Infrastructure;
 using RefreshLinks.Contracts.Services;
 using RefreshLinks.Services;
 using Sql.Models;
 
-namespace GalveRia.RefreshLinks
+namespace RefreshLinks
 {
     /// <summary>
     /// Dialog model for refreshing a document from its originating template and its linked data

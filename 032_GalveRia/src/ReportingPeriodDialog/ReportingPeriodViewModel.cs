@@ -1,7 +1,7 @@
 using Common.ViewModelInfrastructure;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Data;
+using Data;
 using GalveRia.Properties;
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
 using Enterprise.ServiceData;
-using GalveRia.Services;
+using Services;
 using GalveRia.Commands.Contracts;
 using GalveRia.Commands;
 

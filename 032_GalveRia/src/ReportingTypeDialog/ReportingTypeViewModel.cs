@@ -1,18 +1,18 @@
 namespace GalveRia.ReportingTypeDialog
 {
-    using GalveRia.Services;
+    using Services;
     using System;
     using System.Windows.Input;
-    using GalveRia.Common.ViewModelInfrastructure;
+    using Common.ViewModelInfrastructure;
     using System.ComponentModel;
-    using GalveRia.Enterprise.ServiceData;
+    using Enterprise.ServiceData;
     using System.Collections.ObjectModel;
-    using GalveRia.Services.Application.Contracts.MessageService;
+    using Services.Application.Contracts.MessageService;
     using System.Collections.Generic;
     using System.Windows;
-    using GalveRia.Common.Helpers;
+    using Common.Helpers;
     using Kent.Boogaart.HelperTrinity.Extensions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System.Linq;
     using GalveRia.Properties;
 

@@ -1,5 +1,5 @@
 using Data;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.ReviewReport
 {

@@ -2,22 +2,22 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using GalveRia.Data;
-using GalveRia.Data.Events;
+using Data;
+using Data.Events;
 using EnsureThat;
 using FluentValidation;
 using Prism.Logging;
-using GalveRia.Common;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using Microsoft.Practices.Unity;
+using Common;
+using Common.Events;
+using Common.Extensions;
+using Common.Interaction;
+using Unity;
 using GalveRia.RollForwardRelationship.Services;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Interfaces;
-using GalveRia.TaxonomyData;
-using GalveRia.TaxonomyData.Enums;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Interfaces;
+using TaxonomyData;
+using TaxonomyData.Enums;
 
 namespace GalveRia.RollForward
 {

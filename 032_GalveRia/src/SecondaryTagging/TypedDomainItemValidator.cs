@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using Data.Interfaces;
-using GalveRia.Common;
+using Common;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Validation;
 

@@ -1,14 +1,14 @@
 using Common;
 using DevExpress.Xpf.RichEdit;
-using GalveRia.Services.Presentation;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation;
+using Services.Presentation.Contracts;
 using SuccincT.Options;
 using System;
 using System.Linq;
 using System.Windows.Media;
 using TaxonomyData.Enums;
 
-namespace GalveRia.Services
+namespace Services
 {
     internal sealed class BookmarkHighlightingResolutionService : IBookmarkHighlightingResolutionService
     {

@@ -1,6 +1,6 @@
 using GalveRia.ContentSuppression;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Documents.UI;
 using Telerik.Windows.Documents.UI.Layers;

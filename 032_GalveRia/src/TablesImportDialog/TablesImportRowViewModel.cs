@@ -1,7 +1,7 @@
 using Common.Interfaces;
 using Common.ViewModelInfrastructure;
 using Data;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace GalveRia.TablesImportDialog
 {

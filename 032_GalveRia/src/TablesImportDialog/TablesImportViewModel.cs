@@ -1,7 +1,7 @@
 using Data;
 using Common.ViewModelInfrastructure;
 using Kent.Boogaart.HelperTrinity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

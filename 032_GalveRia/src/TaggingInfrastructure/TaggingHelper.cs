@@ -6,8 +6,8 @@ namespace GalveRia.TaggingInfrastructure
     using Data;
     using Data.Interfaces;
     using FixedFormatTables.Contracts;
-    using Microsoft.Practices.ServiceLocation;
-    using Microsoft.Practices.Unity;
+    using CommonServiceLocator;
+    using Unity;
     using Properties;
     using Services.Contracts.BasicEntity;
     using Services.Contracts.Taxonomy;
@@ -22,7 +22,7 @@ namespace GalveRia.TaggingInfrastructure
     using TaxonomyData;
     using Telerik.Windows.Documents;
     using Telerik.Windows.Documents.Model;
-    using ITaxonomyService = GalveRia.Services.Contracts.Taxonomy.ITaxonomyService;
+    using ITaxonomyService = Services.Contracts.Taxonomy.ITaxonomyService;
     using DevEx = DevExpress.XtraRichEdit.API.Native;
     #endregion Namespaces
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Common;
-using GalveRia.Controls;
+using Controls;
 using GalveRia.Properties;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;

@@ -20,38 +20,38 @@ using EnsureThat;
 
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using GalveRia.Commands;
 using GalveRia.Commands.Contracts;
 using GalveRia.Commands.Tagging;
 using GalveRia.Commands.Tuple;
-using GalveRia.Data;
-using GalveRia.Data.Configuration;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Events;
-using GalveRia.Data.Extensions;
-using GalveRia.Data.Interfaces;
-using GalveRia.DocumentManagement.Contracts.Events;
+using Data;
+using Data.Configuration;
+using Data.Enums;
+using Data.Events;
+using Data.Extensions;
+using Data.Interfaces;
+using DocumentManagement.Contracts.Events;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Application.Contracts.MessageService.Dialogs;
-using GalveRia.Services.Application.Contracts.MessageService.Strategies;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Events;
-using GalveRia.Tagging.Contracts.Scales;
-using GalveRia.Tagging.Contracts.Units;
+using Services.Application.Contracts.MessageService;
+using Services.Application.Contracts.MessageService.Dialogs;
+using Services.Application.Contracts.MessageService.Strategies;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Contracts.Taxonomy;
+using Services.Contracts.Validation;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Events;
+using Tagging.Contracts.Scales;
+using Tagging.Contracts.Units;
 using TaxonomyData;
-using GalveRia.Common;
-using GalveRia.Common.Collections;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common;
+using Common.Collections;
+using Common.Events;
+using Common.Extensions;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
 
 namespace GalveRia.TagsPaneView
 {

@@ -3,7 +3,7 @@ using FluentValidation;
 using MoreLinq;
 using GalveRia.Interfaces;
 using GalveRia.Properties;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Contracts.CurrentDocument;
 using Services.Application.Contracts.MessageService;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 using GalveRia.TaxonomyExtension.ChangeTagProperties;
 
 namespace GalveRia.TaxonomyExtension

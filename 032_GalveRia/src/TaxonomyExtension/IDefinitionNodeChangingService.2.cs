@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension
 {

@@ -1,4 +1,4 @@
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension
 {

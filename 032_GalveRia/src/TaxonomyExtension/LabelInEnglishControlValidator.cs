@@ -1,6 +1,6 @@
 using FluentValidation;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
 using GalveRia.Properties;
 using System;
 using System.Linq;

@@ -1,8 +1,8 @@
 using System;
 using FluentValidation;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
+using Data;
 
 namespace GalveRia.TaxonomyExtension
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using EnsureThat;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
+using Common.Interaction;
+using Data;
 
 namespace GalveRia.TaxonomySelector
 {

@@ -1,8 +1,8 @@
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.TaxonomyMigration;
-using GalveRia.Services.Serialization.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.TaxonomyMigration;
+using Services.Serialization.Contracts;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
@@ -10,10 +10,10 @@ using System.Windows.Documents;
 using System.Windows.Xps.Packaging;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Common;
-using GalveRia.Common.Interaction;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common;
+using Common.Interaction;
+using Common.Extensions;
+using Data;
 using GalveRia.Properties;
 
 namespace GalveRia.TaxonomySelector

@@ -1,15 +1,15 @@
 using System.Linq;
 using System.Collections.Generic;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using GalveRia.Data.Interfaces;
-using GalveRia.Excel;
+using Common.Extensions;
+using Common.Interaction;
+using Data.Interfaces;
+using Excel;
 using GalveRia.ExportToExcelDialog;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Application.Contracts.MessageService;
-using ConnectionProviderInfo = GalveRia.Data.ConnectionProviderInfo;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Data;
+using Services.Application.Contracts.MessageService;
+using ConnectionProviderInfo = Data.ConnectionProviderInfo;
 
 namespace GalveRia.UpdateImportTemplateDialog
 {

@@ -1,11 +1,11 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Net.NetworkInformation;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using System.Windows.Input;
-using GalveRia.Common.Enums;
+using Common.Enums;
 
 namespace GalveRia.UserGroupAssignmentDialog
 {

@@ -1,12 +1,12 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Controls;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using System;
 using System.Windows.Input;
 using System.ComponentModel.Design;
 using System.Windows;
 using Telerik.Windows.Controls;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
 namespace GalveRia.UserGroupAssignmentDialog
 {

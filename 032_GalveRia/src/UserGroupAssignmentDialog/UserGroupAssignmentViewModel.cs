@@ -1,20 +1,20 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using Telerik.Windows.Controls;
 using System.Windows.Input;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using System.ComponentModel;
-using GalveRia.Common.Enums;
+using Common.Enums;
 using System.Linq;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services;
+using Services.Application.Contracts.MessageService;
+using Services;
 using System.Net.NetworkInformation;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using DelegateCommand = GalveRia.Common.ViewModelInfrastructure.DelegateCommand;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 
 namespace GalveRia.UserGroupAssignmentDialog
 {   

@@ -29,7 +29,7 @@ using Data.Interfaces;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Prism.Logging;
 using GalveRia.Commands;

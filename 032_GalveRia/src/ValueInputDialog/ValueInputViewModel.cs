@@ -1,10 +1,11 @@
 using System;
 using System.Collections.ObjectModel;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.Unity;
-using GalveRia.Services.Contracts.Validation;
+using Unity;
+using Unity.Injection;
+using Services.Contracts.Validation;
 namespace GalveRia.ValueInputDialog
 {
     using TaxonomyData;

@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.ViewModelInfrastructure;
 
 namespace GalveRia.ViewModelInfrastructure
 {

@@ -1,6 +1,6 @@
-using GalveRia.Data;
-using Microsoft.Practices.Unity;
-using GalveRia.Services.Interfaces;
+using Data;
+using Unity;
+using Services.Interfaces;
 using System;
 using System.Windows.Input;
 using Telerik.Windows.Documents.RichTextBoxCommands;

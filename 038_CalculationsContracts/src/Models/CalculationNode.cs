@@ -9,7 +9,7 @@ using Common.Extensions;
 using Common.Helpers;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MoreLinq;
 using Prism.Logging;
 using SuccincT.Options;

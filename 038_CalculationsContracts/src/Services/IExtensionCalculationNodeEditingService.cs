@@ -2,7 +2,7 @@ using Calculations.Contracts.Models;
 using Common.Extensions;
 using Common.Helpers;
 using EnsureThat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Logging;
 using TaxonomyData;
 

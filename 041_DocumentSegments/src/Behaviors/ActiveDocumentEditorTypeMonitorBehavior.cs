@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Interactivity;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Documents.UI;

@@ -9,7 +9,7 @@ using DevExpress.Xpf.RichEdit;
 using Common.DevExpressExtensions;
 using Common.Events;
 using DocumentSegments.Contracts.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Events;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;

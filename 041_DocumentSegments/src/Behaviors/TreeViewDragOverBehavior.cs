@@ -4,7 +4,7 @@ using Data;
 using DocumentSegments.Helpers;
 using DocumentSegments.Properties;
 using DocumentSegments.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;

@@ -6,7 +6,7 @@ using Services.Contracts.Events;
 using Common.Events;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Presentation.Contracts;
 using SuccincT.Options;
 using System;

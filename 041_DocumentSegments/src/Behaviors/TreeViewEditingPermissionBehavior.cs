@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Interactivity;
 using Data.Events;
 using Common.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Controls;
 

@@ -1,7 +1,8 @@
 using DocumentSegments.Repositories;
 using DocumentSegments.ViewModels;
 using DocumentSegments.Services.Hierarchy.CommandsAndQueries;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using Omu.ValueInjecter;
 using Omu.ValueInjecter.Injections;
 using Common.CustomInjections;

@@ -10,7 +10,8 @@ namespace DocumentSegments.Services
     using Common.Events;
     using Data.Events;
     using Prism.Events;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Resolution;
     using global::Services.Contracts.CurrentDocument;
     using global::Services.Contracts.Events;
     using Prism;

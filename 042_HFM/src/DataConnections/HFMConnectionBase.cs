@@ -20,7 +20,7 @@ using HFM.Helpers;
 using HFM.Helpers.Enums;
 using HFM.Mappers;
 using HFM.Properties;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using HFM.HFMLogIn;
 using HFM.WebServiceAdaptor;
 using Services.Contracts.CurrentDocument;

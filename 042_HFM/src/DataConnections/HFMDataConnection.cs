@@ -12,7 +12,7 @@ using HFM.Helpers.Enums;
 using HFM.Mappers;
 using HFM.WebServiceAdaptor;
 using log4net;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using TaxonomyData;
 using HFM.Models;
 using GalveRia.HFMDataAdaptor.HFMWebService;

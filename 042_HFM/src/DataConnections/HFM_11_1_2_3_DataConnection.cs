@@ -20,7 +20,7 @@ namespace HFM.DataConnections
     using HFM.Mappers;
     using log4net;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Models;
 

@@ -4,8 +4,8 @@ namespace HFM.HFMLogIn {
 
     using global::Data;
 
-    using Microsoft.Practices.ServiceLocation;
-    using Microsoft.Practices.Unity;
+    using CommonServiceLocator;
+    using Unity;
 
     using Services.Application.Contracts;
 

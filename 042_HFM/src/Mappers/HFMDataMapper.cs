@@ -1,5 +1,5 @@
-using GalveRia.Common.Services.Helpers;
-using GalveRia.HFM.Interfaces;
+using Common.Services.Helpers;
+using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

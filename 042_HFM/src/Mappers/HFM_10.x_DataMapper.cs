@@ -1,4 +1,4 @@
-using GalveRia.HFM.Interfaces;
+using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

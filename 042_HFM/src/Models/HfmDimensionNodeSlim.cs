@@ -3,10 +3,10 @@ using HFM.Helpers;
 using HFM.Helpers.Enums;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;
-using GalveRia.Common.Log4net.Interfaces;
-using GalveRia.Common.Services.Configuration;
-using GalveRia.DataAdaptors.Common.Models;
-using GalveRia.Common.Services.Configuration.Legacy;
+using Common.Log4net.Interfaces;
+using Common.Services.Configuration;
+using DataAdaptors.Common.Models;
+using Common.Services.Configuration.Legacy;
 using System;
 
 namespace HFM.Models

@@ -1,7 +1,7 @@
-using GalveRia.Common.Log4net.Interfaces;
-using GalveRia.Common.Services.Configuration;
-using GalveRia.DataAdaptors.Common.Models;
-using GalveRia.Common.Services.Configuration.Legacy;
+using Common.Log4net.Interfaces;
+using Common.Services.Configuration;
+using DataAdaptors.Common.Models;
+using Common.Services.Configuration.Legacy;
 using GalveRia.HFMDataAdaptor;
 using System;
 using HFM.Constants;

@@ -1,6 +1,7 @@
 using Data;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
+using Unity.Resolution;
 using System;
 using System.Windows;
 

@@ -6,7 +6,7 @@ using HFM.Data.Interfaces;
 using HFM.Helpers;
 using HFM.Helpers.Enums;
 using HFM.Mappers;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Polly.Registry;
 using GalveRia.HFMDataAdaptor.HFMWebService;
 using Services.Contracts.Data;

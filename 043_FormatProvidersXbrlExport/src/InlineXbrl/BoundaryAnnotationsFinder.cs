@@ -5,7 +5,7 @@ using DevExpress.XtraRichEdit.Model;
 using EnsureThat;
 using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl
 {

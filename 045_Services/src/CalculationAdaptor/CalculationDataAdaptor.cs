@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Linq;
 using Validation.Contracts.CustomValidation;
 using Data.Interfaces;

@@ -6,7 +6,7 @@ namespace Services.CalculationAdaptor
     using EnsureThat;
     using Services.Contracts.CalculationAdaptor;
     using Services.Contracts.ReportVariables;
-    using Tagging.Contracts.Scales;
+    using global::Tagging.Contracts.Scales;
 
     /// <summary>
     /// Allows to remove a calculation data object form a document.

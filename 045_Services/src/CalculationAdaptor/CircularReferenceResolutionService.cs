@@ -1,7 +1,7 @@
 using Data;
 using Data.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Services.Contracts.CalculationAdaptor;
 using Services.Contracts.Data;
 using System.Collections.Generic;

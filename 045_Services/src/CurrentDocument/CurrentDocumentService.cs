@@ -11,7 +11,7 @@ using Services.Contracts.CurrentDocument;
 using Services.Contracts.TaxonomyExtension;
 using Services.Contracts.Tagging;
 using Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Services.CurrentDocument
 {

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using Data;
 using EnsureThat;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Services.DimensionMappingService
 {

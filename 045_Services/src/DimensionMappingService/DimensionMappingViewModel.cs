@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Data;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Application.Contracts.MessageService;
 using Common.ViewModelInfrastructure;
 

@@ -1,5 +1,5 @@
 using Data;
-using Microsoft.Practices.Unity;
+using Unity;
 using EnsureThat;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.License;

@@ -1,5 +1,5 @@
 using Common.Extensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

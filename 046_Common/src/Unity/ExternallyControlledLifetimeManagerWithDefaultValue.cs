@@ -2,7 +2,8 @@ namespace Common.Unity
 {
    using System;
 
-   using Microsoft.Practices.Unity;
+   using global::Unity;
+   using global::Unity.Lifetime;
 
    using EnsureThat;
 

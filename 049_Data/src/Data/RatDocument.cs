@@ -3,7 +3,7 @@ using EnsureThat;
 using log4net;
 using MoreLinq;
 using Prism.Events;
-using GalveRia.Common.Domain.XbrlDisplayItemTree;
+using Common.Domain.XbrlDisplayItemTree;
 using SuccincT.Options;
 using System.Collections.Generic;
 using System;

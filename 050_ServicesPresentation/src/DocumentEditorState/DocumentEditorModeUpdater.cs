@@ -3,7 +3,7 @@ using DocumentSegments.Contracts.CommandsAndQueries;
 namespace Services.Presentation.DocumentEditorState
 {
     using Contracts;
-    using Services.Contracts.CurrentDocument;
+    using global::Services.Contracts.CurrentDocument;
     using Data;
     using DocumentSegments.Contracts;
     using EnsureThat;

@@ -3,7 +3,7 @@ namespace Services.Presentation.DocumentEditorState
     using System;
     using Common;
     using Common.Events;
-    using Services.Contracts.CurrentDocument;
+    using global::Services.Contracts.CurrentDocument;
     using Data;
     using Data.DocumentSegments;
     using Data.Events;

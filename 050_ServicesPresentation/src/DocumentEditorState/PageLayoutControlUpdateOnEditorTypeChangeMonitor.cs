@@ -1,7 +1,7 @@
 namespace Services.Presentation.DocumentEditorState
 {
     using Common.Events;
-    using Services.Contracts.CurrentDocument;
+    using global::Services.Contracts.CurrentDocument;
     using Data;
     using Data.Events;
     using DocumentSegments.Contracts.Events;

@@ -1,6 +1,6 @@
 namespace Services.Presentation.DocumentEditorState
 {
-    using Services.Contracts.CurrentDocument;
+    using global::Services.Contracts.CurrentDocument;
     using Contracts.Events;
     using Data;
     using Data.DocumentSegments;

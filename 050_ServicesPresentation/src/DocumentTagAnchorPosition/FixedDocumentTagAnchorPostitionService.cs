@@ -3,7 +3,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Data.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
 
 namespace Services.Presentation.DocumentTagAnchorPosition
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Data;
 using DocumentCreationInfrastructure.Contracts;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using TaxonomyData;
 
 namespace Dialogs.NewDocumentWizard.Services

@@ -9,7 +9,9 @@ namespace Dialogs.NewDocumentWizard.Services
     using DocumentCreationInfrastructure.Contracts.Models;
     using EnsureThat;
     using Interfaces;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
+    using Unity.Resolution;
     using Omu.ValueInjecter;
     using Prism.Interactivity.InteractionRequest;
     using global::Services.Presentation.Contracts;

@@ -1,5 +1,5 @@
 using Dialogs.NewDocumentWizard.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Services.Application.Contracts;
 

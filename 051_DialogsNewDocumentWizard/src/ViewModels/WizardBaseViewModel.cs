@@ -6,7 +6,7 @@ using Common.Extensions;
 using EnsureThat;
 using Common.Interaction;
 using GalaSoft.MvvmLight.CommandWpf;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Services.Application.Contracts;
 using Dialogs.NewDocumentWizard.Events;

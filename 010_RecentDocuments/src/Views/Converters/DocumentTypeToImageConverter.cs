@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Data;
 using Common.Converters;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.Views.Converters
 {

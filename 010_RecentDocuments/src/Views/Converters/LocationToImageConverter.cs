@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using Common.Converters;
-using Resharper.Annotations;
+using JetBrains.Annotations;
 
 namespace RecentDocuments.Views.Converters
 {

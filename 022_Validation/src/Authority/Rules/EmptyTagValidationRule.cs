@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 using Validation.Properties;
 
 namespace Validation.Authority.Rules

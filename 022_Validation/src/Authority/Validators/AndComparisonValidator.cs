@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Data.Extensions;
-using GalveRia.Services.Contracts.Validation;
+using Common.Helpers;
+using Data;
+using Data.Extensions;
+using Services.Contracts.Validation;
 using Validation.Properties;
 
 namespace Validation.Authority.Validators

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Common.Helpers;
+using Common.Extensions;
+using Data;
+using Services.Contracts.Validation;
+using Common.Helpers;
 using Validation.Properties;
 
 namespace Validation.Authority.Validators

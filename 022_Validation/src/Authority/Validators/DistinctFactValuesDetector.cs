@@ -1,14 +1,14 @@
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Extensions;
-using GalveRia.Services.Contracts.Validation;
+using Common.Extensions;
+using Data;
+using Data.Enums;
+using Data.Extensions;
+using Services.Contracts.Validation;
 using SuccincT.Functional;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace Validation.Authority.Validators
 {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Services.Contracts.Validation;
+using Common;
+using Common.Extensions;
+using Common.Helpers;
+using Data;
+using Services.Contracts.Validation;
 
 namespace Validation.Authority.Validators
 {

@@ -5,7 +5,7 @@ namespace Validation.Authority.Validators
     using Common.Helpers;
     using Data;
     using Properties;
-    using GalveRia.Services.Contracts.Validation;
+    using Services.Contracts.Validation;
 
     #region usings
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GalveRia.Data;
+using Data;
 
 namespace Validation.Authority.Validators
 {

@@ -8,7 +8,7 @@ namespace Validation.Authority.Validators
     using Data;
     using EnsureThat;
     using Properties;
-    using GalveRia.Services.Contracts.Validation;
+    using Services.Contracts.Validation;
 
     #region usings
 

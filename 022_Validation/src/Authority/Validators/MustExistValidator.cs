@@ -8,7 +8,7 @@ namespace Validation.Authority.Validators
     using Data;
     using EnsureThat;
     using Properties;
-    using GalveRia.Services.Contracts.Validation;
+    using Services.Contracts.Validation;
 
     /// <summary>
     /// Passes when the first child rule passes for at least one item in the data set chosen by this

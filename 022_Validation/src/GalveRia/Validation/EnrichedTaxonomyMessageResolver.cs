@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using GalveRia.Common.Extensions;
-using GalveRia.Validation.FormulaLinkbase.Contracts;
-using GalveRia.Validation.Properties;
+using Common.Extensions;
+using Validation.FormulaLinkbase.Contracts;
+using Validation.Properties;
 
-namespace GalveRia.Validation
+namespace Validation
 {
     internal sealed class EnrichedTaxonomyMessageResolver : IEnrichedTaxonomyMessageResolver
     {
@@ -21,7 +21,7 @@ namespace GalveRia.Validation
         private static readonly Regex ValidationMessageRegex = new Regex(@"^(?<header>(" + string.Join("|", ValidationMessageHeaders) + @")?)(?<body>.+)$",
             RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
-        public string CreateEnrichedTaxonomyMessages(GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult validationResult)
+        public string CreateEnrichedTaxonomyMessages(Validation.FormulaLinkbase.Contracts.ValidationResult validationResult)
         {
             // Trimming means whitespace-only text counts as absent. When both the label and the
             // error message are missing, the result is empty.

@@ -1,24 +1,24 @@
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Tagging.Contracts;
-using GalveRia.Validation.Contracts;
-using GalveRia.Validation.FormulaLinkbase.Contracts;
-using GalveRia.Validation.Properties;
+using Common.Extensions;
+using Common.Helpers;
+using Data;
+using Tagging.Contracts;
+using Validation.Contracts;
+using Validation.FormulaLinkbase.Contracts;
+using Validation.Properties;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SuccincT.Options;
-using GalveRia.Common;
+using Common;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Data.Interfaces;
+using Common.DevExpressExtensions;
+using Data.Interfaces;
 using MoreLinq;
 
-namespace GalveRia.Validation
+namespace Validation
 {
     internal sealed class ValidationResultConverter : IValidationResultConverter
     {
@@ -59,7 +59,7 @@ namespace GalveRia.Validation
         }
 
         public IEnumerable<IValidationResult> GetFormulaLinkbaseResultsInDisplayFormat(
-            IReadOnlyCollection<GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult> validationResults, bool shouldUseEnrichedTaxonomyMessagesInsteadMessage, IRatDocument document,
+            IReadOnlyCollection<Validation.FormulaLinkbase.Contracts.ValidationResult> validationResults, bool shouldUseEnrichedTaxonomyMessagesInsteadMessage, IRatDocument document,
             CultureInfo cultureInfo)
         {
             // An empty input returns early, so the duplicated-fact groups are never built.
@@ -78,7 +78,7 @@ namespace GalveRia.Validation
             return new FactGroupsContainer(_duplicateFactsService.GetDuplicatedFactGroups(document.XbrlTags.Items));
         }
 
-        private IEnumerable<IValidationResult> ToDisplayValidationResultFormat(GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult result, bool shouldUseEnrichedTaxonomyMessagesInsteadMessage, IRatDocument document, FactGroupsContainer container,
+        private IEnumerable<IValidationResult> ToDisplayValidationResultFormat(Validation.FormulaLinkbase.Contracts.ValidationResult result, bool shouldUseEnrichedTaxonomyMessagesInsteadMessage, IRatDocument document, FactGroupsContainer container,
             CultureInfo cultureInfo)
         {
             // Built again for each validation result from the same document.
@@ -95,7 +95,7 @@ namespace GalveRia.Validation
                     ? Option<string>.Some(MissingValuePlaceholder)
                     : Option<string>.None();
 
-                return new GalveRia.Validation.Contracts.ValidationResult()
+                return new Validation.Contracts.ValidationResult()
                 {
                     Result = GetValidationResultType(result, ar),
                     Category = result.ValidationRuleId,
@@ -126,7 +126,7 @@ namespace GalveRia.Validation
                 b => b.Range.Start.ToInt());
         }
 
-        private static string TryCreatePatternFromDisplayExpression(GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult result)
+        private static string TryCreatePatternFromDisplayExpression(Validation.FormulaLinkbase.Contracts.ValidationResult result)
         {
             if (!result.Assertions.Any())
             {
@@ -145,7 +145,7 @@ namespace GalveRia.Validation
             return NonQuotedExpressionPartsRegex.Replace(expression, m => m.Value.Replace(",", ";"));
         }
 
-        private static IEnumerable<AssertionResult> GetAssertionsHavingEquallyOrderedVariables(GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult result)
+        private static IEnumerable<AssertionResult> GetAssertionsHavingEquallyOrderedVariables(Validation.FormulaLinkbase.Contracts.ValidationResult result)
         {
             if (result.Assertions.Count < 2)
             {
@@ -169,7 +169,7 @@ namespace GalveRia.Validation
             return variables.Select(v => (v: v, index: variableNamesByIndex.TryGetValue(v.VariableName, out var index) ? index : int.MaxValue)).OrderBy(vwi => vwi.index).Select(vwi => vwi.v);
         }
 
-        private static ValidationResultType GetValidationResultType(GalveRia.Validation.FormulaLinkbase.Contracts.ValidationResult validationResult, AssertionResult assertionResult)
+        private static ValidationResultType GetValidationResultType(Validation.FormulaLinkbase.Contracts.ValidationResult validationResult, AssertionResult assertionResult)
         {
             if (!assertionResult.IsSuccess)
             {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy.DpmRuleExplosion

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Validation.Taxonomy.DpmValidationRule;
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 
 namespace Validation.Taxonomy.DpmRuleExplosion
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GalveRia.Data;
+using Data;
 using Validation.Taxonomy.DpmValidationRule;
 using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 

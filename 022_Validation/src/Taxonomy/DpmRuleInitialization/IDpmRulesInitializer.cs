@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
 using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 

@@ -1,7 +1,7 @@
 using EnsureThat;
 using System.Collections.Generic;
-using GalveRia.Data.Exceptions;
-using GalveRia.Data.Interfaces;
+using Data.Exceptions;
+using Data.Interfaces;
 using Validation.Taxonomy.DpmRuleExplosion;
 using Validation.Taxonomy.DpmValidationRule;
 

@@ -1,6 +1,6 @@
 using Microsoft.Practices.ObjectBuilder2;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using System.Collections.Generic;
 using Validation.Taxonomy.DpmRuleExplosion;
 using Validation.Taxonomy.DpmValidationRule;

@@ -1,4 +1,4 @@
-using GalveRia.Data.Interfaces;
+using Data.Interfaces;
 using System.Collections.Generic;
 using Validation.Taxonomy.DpmValidationRule;
 

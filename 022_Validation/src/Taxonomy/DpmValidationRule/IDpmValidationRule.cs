@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 using System.Collections.Generic;
 
 namespace Validation.Taxonomy.DpmValidationRule
@@ -6,7 +6,7 @@ namespace Validation.Taxonomy.DpmValidationRule
     /// <summary>
     /// Data-point rule carrying formula, precondition, tables, entry points and failure details.
     /// </summary>
-    internal interface IDpmValidationRule : GalveRia.Data.IDpmValidationRule
+    internal interface IDpmValidationRule : Data.IDpmValidationRule
     {
         FormulaExpression Expression { get; }
         string Precondition { get; }

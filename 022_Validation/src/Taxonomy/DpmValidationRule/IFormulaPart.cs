@@ -1,5 +1,5 @@
 using System;
-using GalveRia.Data;
+using Data;
 
 namespace Validation.Taxonomy.DpmValidationRule
 {

@@ -28,7 +28,7 @@ namespace GalveRia.CalculationHierarchyPane.Behaviors
 
         private IDocumentEditorState DocumentEditorState =>
             _documentEditorState ??
-            (_documentEditorState = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDocumentEditorState>());
+            (_documentEditorState = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDocumentEditorState>());
 
         protected override void HandleItemPrepared(RadTreeViewItem treeViewItem)
         {

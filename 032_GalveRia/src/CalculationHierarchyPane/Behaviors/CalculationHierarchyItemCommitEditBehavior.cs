@@ -3,7 +3,7 @@ namespace GalveRia.CalculationHierarchyPane.Behaviors
     using System.Windows;
     using System.Windows.Interactivity;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Telerik.Windows.Controls;
 

@@ -4,7 +4,7 @@ using EnsureThat;
 using JetBrains.Annotations;
 using Prism.Logging;
 using GalveRia.Commands.Tables;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Contracts.CurrentDocument;
 using System.Linq;
 using System.Windows.Input;
 using Telerik.Windows.Documents.Model;
@@ -20,14 +20,14 @@ namespace GalveRia.Commands.Clipboard
         private readonly ICurrentDocumentService _currentDocumentService;
         private readonly ICurrentDocumentEditorService _currentDocumentEditorService;
         private readonly IShowAutoFitDialogCommand _showAutoFitDialogCommand;
-        private readonly GalveRia.Services.Application.Contracts.IUndoRedoService _undoRedoService;
+        private readonly Services.Application.Contracts.IUndoRedoService _undoRedoService;
         private readonly ILoggerFacade _logger;
 
         public PasteAsTableCommand(
             ICurrentDocumentService currentDocumentService,
             ICurrentDocumentEditorService currentDocumentEditorService,
             IShowAutoFitDialogCommand showAutoFitDialogCommand,
-            GalveRia.Services.Application.Contracts.IUndoRedoService undoRedoService,
+            Services.Application.Contracts.IUndoRedoService undoRedoService,
             ILoggerFacade logger)
         {
             Ensure.That(currentDocumentService, nameof(currentDocumentService)).IsNotNull();

@@ -3,8 +3,8 @@ using Common.Extensions;
 using EnsureThat;
 using JetBrains.Annotations;
 using Prism.Logging;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
 using Telerik.Windows.Documents.Model;
 
 namespace GalveRia.Commands.Clipboard

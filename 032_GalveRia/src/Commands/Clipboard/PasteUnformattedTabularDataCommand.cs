@@ -6,13 +6,13 @@ using Common.Commands;
 using Common.Extensions;
 using Common.TelerikExtensions;
 using EnsureThat;
-using GalveRia.Dialogs.AutoFillColumnsDialog;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Dialogs.AutoFillColumnsDialog;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.Selection;
 using Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Services.Contracts.Events;
 
 namespace GalveRia.Commands.Clipboard
 {

@@ -1,22 +1,22 @@
-using GalveRia.Services.Export.Contracts;
+using Services.Export.Contracts;
 using System;
 using System.Linq;
 using EnsureThat;
 using Prism.Logging;
 
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.TaxonomyExtension;
-using GalveRia.Services.Contracts.TaxonomyLicensing;
-using GalveRia.Services.Export.Contracts.Models;
-using GalveRia.Services.Interfaces;
-using GalveRia.Data;
-using GalveRia.Services.Export.Commands;
+using Services.Application.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.TaxonomyExtension;
+using Services.Contracts.TaxonomyLicensing;
+using Services.Export.Contracts.Models;
+using Services.Interfaces;
+using Data;
+using Services.Export.Commands;
 using GalveRia.ValidateDocumentDialog;
-using GalveRia.Common.Commands;
+using Common.Commands;
 
 namespace GalveRia.Commands.Export
 {

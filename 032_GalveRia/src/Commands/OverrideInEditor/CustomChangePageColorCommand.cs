@@ -1,6 +1,6 @@
 using DevExpress.XtraRichEdit;
 using EnsureThat;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 using DevExpress.XtraRichEdit.Commands;
 
 namespace GalveRia.Commands.OverrideInEditor

@@ -1,12 +1,12 @@
-using GalveRia.Data;
-using GalveRia.Data.DocumentSegments;
+using Data;
+using Data.DocumentSegments;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using GalveRia.DocumentSegments.Contracts;
-using GalveRia.DocumentSegments.Contracts.CommandsAndQueries;
+using DocumentSegments.Contracts;
+using DocumentSegments.Contracts.CommandsAndQueries;
 using EnsureThat;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -1,8 +1,8 @@
-using GalveRia.Common.Events;
+using Common.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using GalveRia.Services.Contracts.Events;
+using Services.Contracts.Events;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -1,7 +1,7 @@
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions.Model;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Common;
+using Common.DevExpressExtensions.Model;
+using Common.Events;
+using Services.Contracts.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;

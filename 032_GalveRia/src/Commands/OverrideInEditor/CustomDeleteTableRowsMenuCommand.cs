@@ -1,9 +1,9 @@
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Enums;
+using Common.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.Xpf.RichEdit;

@@ -1,7 +1,7 @@
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using EnsureThat;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -1,10 +1,10 @@
 using System.Linq;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.DevExpressExtensions.Model;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
+using Common;
+using Common.DevExpressExtensions;
+using Common.DevExpressExtensions.Model;
+using Common.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;

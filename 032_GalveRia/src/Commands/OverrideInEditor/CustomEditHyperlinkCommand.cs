@@ -1,6 +1,6 @@
-using GalveRia.Common;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Common;
+using Common.Events;
+using Services.Contracts.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;

@@ -1,7 +1,7 @@
-using GalveRia.Common.Events;
+using Common.Events;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using GalveRia.Services.Contracts.Events;
+using Services.Contracts.Events;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

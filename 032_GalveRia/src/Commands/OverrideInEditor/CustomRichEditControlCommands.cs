@@ -5,15 +5,15 @@ using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using EnsureThat;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.DocumentSegments.Contracts;
-using GalveRia.DocumentSegments.Contracts.CommandsAndQueries;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Presentation.Contracts;
+using Common.DevExpressExtensions;
+using Common.Enums;
+using Common.Events;
+using Data.DocumentSegments;
+using DocumentSegments.Contracts;
+using DocumentSegments.Contracts.CommandsAndQueries;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

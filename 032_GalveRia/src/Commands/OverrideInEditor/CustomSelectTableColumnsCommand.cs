@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using GalveRia.Common.DevExpressExtensions;
+using Common.DevExpressExtensions;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 

@@ -3,9 +3,9 @@ using DevExpress.Utils.Commands;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using GalveRia.DocumentSegments.Contracts;
-using GalveRia.DocumentSegments.Contracts.CommandsAndQueries;
-using GalveRia.Services.Contracts.CurrentDocument;
+using DocumentSegments.Contracts;
+using DocumentSegments.Contracts.CommandsAndQueries;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

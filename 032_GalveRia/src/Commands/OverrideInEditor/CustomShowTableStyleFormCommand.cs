@@ -3,7 +3,7 @@ using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Model;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -6,17 +6,17 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.Xpf.RichEdit;
 using EnsureThat;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Presentation.Contracts;
+using Common.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Contracts.Events;
+using Services.Presentation.Contracts;
 using IRichEditControl = DevExpress.XtraRichEdit.IRichEditControl;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.DocumentSegments.Contracts;
-using GalveRia.DocumentSegments.Contracts.CommandsAndQueries;
-using GalveRia.Data.Interfaces;
+using Data.DocumentSegments;
+using DocumentSegments.Contracts;
+using DocumentSegments.Contracts.CommandsAndQueries;
+using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Common.DevExpressExtensions;
+using Common.DevExpressExtensions;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -3,9 +3,9 @@ using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit;
-using GalveRia.Common.Events;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Services.Contracts.Events;
+using Common.Events;
+using Common.DevExpressExtensions;
+using Services.Contracts.Events;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

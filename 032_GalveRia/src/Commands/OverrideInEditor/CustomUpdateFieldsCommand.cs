@@ -3,9 +3,9 @@ using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Common.DevExpressExtensions;
+using Common.Events;
+using Services.Contracts.Events;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

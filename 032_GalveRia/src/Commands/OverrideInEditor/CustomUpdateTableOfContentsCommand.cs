@@ -2,10 +2,10 @@ using System.Diagnostics.CodeAnalysis;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit;
-using GalveRia.Common.Events;
-using GalveRia.Services.Contracts.Events;
+using Common.Events;
+using Services.Contracts.Events;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Common.DevExpressExtensions;
+using Common.DevExpressExtensions;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

@@ -2,7 +2,7 @@ using EnsureThat;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.OverrideInEditor
 {

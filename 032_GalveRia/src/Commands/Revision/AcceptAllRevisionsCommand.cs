@@ -1,8 +1,8 @@
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
 using EnsureThat;
-using GalveRia.Common.Commands;
-using GalveRia.Data.Extensions;
+using Common.Commands;
+using Data.Extensions;
 using DevExpress.XtraRichEdit.API.Native;
 
 namespace GalveRia.Commands.Revision

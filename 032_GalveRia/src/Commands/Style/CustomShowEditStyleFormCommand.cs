@@ -5,7 +5,7 @@ using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using EnsureThat;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.Style
 {

@@ -5,10 +5,10 @@ using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
 using EnsureThat;
 using MoreLinq;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Common.DevExpressExtensions;
+using Common.Extensions;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 using SuccincT.Options;
 
 namespace GalveRia.Commands.Suppression

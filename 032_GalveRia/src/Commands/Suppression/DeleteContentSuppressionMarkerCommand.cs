@@ -3,12 +3,12 @@ using System.Linq;
 using System.Windows;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Extensions;
+using Common.DevExpressExtensions;
+using Common.Extensions;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.Commands.Suppression
 {

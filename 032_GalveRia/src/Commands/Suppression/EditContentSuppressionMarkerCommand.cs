@@ -3,20 +3,20 @@ using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
 using Prism.Interactivity.InteractionRequest;
 using GalveRia.ContentSuppression;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.DocumentSegments.Contracts.Events;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Data;
+using Data.Interfaces;
+using DocumentSegments.Contracts.Events;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 using EnsureThat;
-using GalveRia.Common.Commands;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Common.DevExpressExtensions;
+using Common.Commands;
+using Common.Enums;
+using Common.Events;
+using Common.DevExpressExtensions;
 using SuccincT.Options;
-using GalveRia.Common.Prism.EventAggregator;
-using GalveRia.Common.Extensions;
+using Common.Prism.EventAggregator;
+using Common.Extensions;
 
 namespace GalveRia.Commands.Suppression
 {

@@ -3,15 +3,15 @@ using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
 using Prism.Interactivity.InteractionRequest;
 using GalveRia.ContentSuppression;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Data;
+using Data.Interfaces;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 using EnsureThat;
-using GalveRia.Common.Commands;
-using GalveRia.Common.Enums;
-using GalveRia.Common.DevExpressExtensions;
+using Common.Commands;
+using Common.Enums;
+using Common.DevExpressExtensions;
 using SuccincT.Options;
 
 namespace GalveRia.Commands.Suppression

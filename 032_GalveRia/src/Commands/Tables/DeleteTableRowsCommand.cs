@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.DocumentTables;
+using Common.Extensions;
+using Services.Application.Contracts;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.DocumentTables;
 using static GalveRia.Properties.Resources;
 
 namespace GalveRia.Commands.Tables

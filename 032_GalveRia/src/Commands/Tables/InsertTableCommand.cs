@@ -1,8 +1,8 @@
 using EnsureThat;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common.Commands;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Common.Commands;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 using static EnsureThat.Ensure;
 
 namespace GalveRia.Commands.Tables

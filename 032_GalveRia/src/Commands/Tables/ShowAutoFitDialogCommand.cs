@@ -4,14 +4,14 @@ using EnsureThat;
 using Prism.Logging;
 using GalveRia.AutoFitPrompt;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common;
-using GalveRia.Common.Commands;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Application.Events;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Presentation.Contracts;
+using Common;
+using Common.Commands;
+using Common.DevExpressExtensions;
+using Common.Events;
+using Common.Extensions;
+using Services.Application.Events;
+using Services.Contracts.CurrentDocument;
+using Services.Presentation.Contracts;
 using static EnsureThat.Ensure;
 
 namespace GalveRia.Commands.Tables

@@ -3,17 +3,17 @@ using System.Windows;
 using EnsureThat;
 using Prism.Logging;
 using GalveRia.Commands.Contracts;
-using GalveRia.Common;
-using GalveRia.Common.Commands;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Events;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Services.Application.Events;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Interfaces;
-using GalveRia.Services.Presentation.Contracts;
+using Common;
+using Common.Commands;
+using Common.DevExpressExtensions;
+using Common.Events;
+using Common.Extensions;
+using Data;
+using Services.Application.Events;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Services.Interfaces;
+using Services.Presentation.Contracts;
 using static EnsureThat.Ensure;
 
 namespace GalveRia.Commands.Tables

@@ -7,8 +7,8 @@ using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using Prism.Logging;
 using GalveRia.Interfaces;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
 using Tagging.Contracts;
 using Tagging.Contracts.TaxonomyExtension;
 

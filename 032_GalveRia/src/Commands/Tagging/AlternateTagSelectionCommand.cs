@@ -4,7 +4,7 @@ using Common.DevExpressExtensions;
 using Data.Enums;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.Commands.Tagging
 {

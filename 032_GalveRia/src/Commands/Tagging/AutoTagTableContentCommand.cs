@@ -1,11 +1,11 @@
 using prism = Prism.Logging;
 
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.Common.Commands;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Common.Commands;
+using Common.Extensions;
+using Data.Enums;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
 using SuccincT.Options;
 using System;
 using System.Collections.Generic;

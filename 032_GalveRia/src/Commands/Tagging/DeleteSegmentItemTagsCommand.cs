@@ -1,13 +1,13 @@
-using GalveRia.Common;
-using GalveRia.Common.Commands;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Common;
+using Common.Commands;
+using Data;
+using Data.Interfaces;
+using Services.Contracts.CurrentDocument;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
 using EnsureThat;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using Tagging.Contracts;
 using Tagging.Contracts.TaxonomyExtension;
 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-using GalveRia.Common.Commands;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
+using Common.Commands;
+using Data.Enums;
+using Data.Interfaces;
 
 namespace GalveRia.Commands.Tagging;
 

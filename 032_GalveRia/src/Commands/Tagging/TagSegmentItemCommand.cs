@@ -1,4 +1,4 @@
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 using ResourcesText = GalveRia.Properties.Resources;
 

@@ -30,16 +30,16 @@ namespace GalveRia.Commands.Tagging
     using DevExpress.XtraRichEdit.API.Native;
     using DevExpress.XtraRichEdit.API.Native.Implementation;
     using EnsureThat;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Prism.Events;
     using Prism.Interactivity.InteractionRequest;
     using Prism.Logging;
     using GalveRia.DataTagsPanel;
     using GalveRia.TaggingInfrastructure;
-    using GalveRia.Tagging.Contracts;
-    using GalveRia.Tagging.Contracts.Scales;
-    using GalveRia.Tagging.Contracts.TaxonomyExtension;
-    using GalveRia.Tagging.Contracts.Units;
+    using global::Tagging.Contracts;
+    using global::Tagging.Contracts.Scales;
+    using global::Tagging.Contracts.TaxonomyExtension;
+    using global::Tagging.Contracts.Units;
     using SuccincT.Options;
     using System.Windows;
 
@@ -57,7 +57,7 @@ namespace GalveRia.Commands.Tagging
         private readonly Services.Interfaces.ILicensingService _licenseService;
         private readonly IXbrlTagBuilderFactory _xbrlTagBuilderFactory;
         private readonly IEventAggregator _eventAggregator;
-        private readonly global::GalveRia.Services.Presentation.Contracts.IDocumentEditorState _documentEditorState;
+        private readonly Services.Presentation.Contracts.IDocumentEditorState _documentEditorState;
         private readonly ITagAnchorFactory _tagAnchorFactory;
         private readonly ITagUnitService _tagUnitService;
         private readonly IAutomaticTableTaggingHelper _automaticTableTaggingHelper;
@@ -137,7 +137,7 @@ namespace GalveRia.Commands.Tagging
             Services.Application.Contracts.MessageService.IMessageService messageService,
             Services.Interfaces.ILicensingService licenseService,
             IXbrlTagBuilderFactory xbrlTagBuilderFactory,
-            global::GalveRia.Services.Presentation.Contracts.IDocumentEditorState documentEditorState,
+            Services.Presentation.Contracts.IDocumentEditorState documentEditorState,
             IDataObjectScalesService dataObjectScaleService,
             IEventAggregator eventAggregator,
             ITagAnchorFactory tagAnchorFactory,

@@ -1,4 +1,4 @@
-namespace GalveRia.Controls.VirtualCanvas;
+namespace Controls.VirtualCanvas;
 
 public enum EdgeBehavior
 {

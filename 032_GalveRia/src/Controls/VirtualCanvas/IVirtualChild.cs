@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-namespace GalveRia.Controls.VirtualCanvas;
+namespace Controls.VirtualCanvas;
 
 public interface IVirtualChild
 {

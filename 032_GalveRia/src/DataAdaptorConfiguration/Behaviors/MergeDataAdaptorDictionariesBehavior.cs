@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Interactivity;
 using Common.Events;
 using Common.Extensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalveRia.DataAdaptorConfiguration.Events;
 
 namespace GalveRia.DataAdaptorConfiguration.Behaviors

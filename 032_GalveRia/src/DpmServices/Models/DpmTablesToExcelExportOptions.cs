@@ -1,4 +1,4 @@
-using GalveRia.Services.Contracts.Taxonomy;
+using Services.Contracts.Taxonomy;
 
 namespace GalveRia.DpmServices.Models
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using GalveRia.Data;
+using Data;
 
 namespace GalveRia.DpmServices.Models;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using Data.Interfaces;
-using GalveRia.Services.Sql;
+using Services.Sql;
 using Sql.Models;
 using Sql.Services;
 

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Common.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Data;
 using GalveRia.PrimaryTagsHierarchyPane.Behaviors.Base;
 using GalveRia.PrimaryTagsHierarchyPane.Events;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Common.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalveRia.PrimaryTagsHierarchyPane.Behaviors.Base;
 using GalveRia.PrimaryTagsHierarchyPane.Events;
 using GalveRia.Properties;

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows;
 using Calculations.Contracts.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalveRia.PrimaryTagsHierarchyPane.Behaviors.Base;
 using Tagging.Contracts.TaxonomyExtension;
 using TaxonomyData;

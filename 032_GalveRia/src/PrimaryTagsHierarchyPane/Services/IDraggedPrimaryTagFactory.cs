@@ -1,5 +1,5 @@
 using Data;
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.PrimaryTagsHierarchyPane.Services
 {

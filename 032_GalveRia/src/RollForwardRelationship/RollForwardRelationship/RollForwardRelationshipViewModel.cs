@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
 using MoreLinq;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
+using Common.Extensions;
+using Common.Interaction;
+using Data;
 using GalveRia.RollForwardRelationship.Data;
 using GalveRia.RollForwardRelationship.Services;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Presentation.Contracts;
 
 namespace GalveRia.RollForwardRelationship.RollForwardRelationship
 {

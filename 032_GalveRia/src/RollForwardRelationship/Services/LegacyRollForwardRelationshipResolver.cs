@@ -1,5 +1,5 @@
-using GalveRia.Data;
-using GalveRia.Data.Services;
+using Data;
+using Data.Services;
 
 namespace GalveRia.RollForwardRelationship.Services
 {

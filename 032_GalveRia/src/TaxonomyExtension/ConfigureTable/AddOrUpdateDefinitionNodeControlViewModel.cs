@@ -1,9 +1,9 @@
 using FluentValidation;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
+using Common.ViewModelInfrastructure;
+using Data;
 using GalveRia.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.TaxonomyData;
+using Services.Contracts.CurrentDocument;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using FluentValidation;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
+using Common.Helpers;
+using Data;
 using GalveRia.Properties;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable

@@ -1,6 +1,6 @@
-using GalveRia.Common.Interaction;
+using Common.Interaction;
 using GalveRia.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Contracts.CurrentDocument;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable
 {

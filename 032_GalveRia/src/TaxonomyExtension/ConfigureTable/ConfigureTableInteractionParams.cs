@@ -1,6 +1,6 @@
 using EnsureThat;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
+using Common.Interaction;
+using Data;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable
 {

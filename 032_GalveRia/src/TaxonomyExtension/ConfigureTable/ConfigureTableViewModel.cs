@@ -3,14 +3,14 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Extensions;
+using Common.Interaction;
+using Common.ViewModelInfrastructure;
 using GalveRia.Commands.TaxonomyExtension.ConfigureTable;
-using GalveRia.Data;
-using GalveRia.Tagging.Contracts.TaxonomyExtension;
-using GalveRia.TaxonomyData;
-using GalveRia.TaxonomyData.Extensions;
+using Data;
+using Tagging.Contracts.TaxonomyExtension;
+using TaxonomyData;
+using TaxonomyData.Extensions;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable
 {

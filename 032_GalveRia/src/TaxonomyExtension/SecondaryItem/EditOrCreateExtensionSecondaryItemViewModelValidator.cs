@@ -1,6 +1,6 @@
 using FluentValidation;
 using MoreLinq;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 using GalveRia.Properties;
 using System;
 using System.Collections.Generic;

@@ -3,14 +3,14 @@ using System.Globalization;
 using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Enums;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Tagging.Contracts;
+using Common.DevExpressExtensions;
+using Common.Extensions;
+using Data.Enums;
+using Services.Contracts;
+using Services.Contracts.CurrentDocument;
+using Tagging.Contracts;
 
-namespace GalveRia.Tagging
+namespace Tagging
 {
     /// <summary>
     /// Moves the selection onto the value to be tagged before a tag is applied, and reports whether

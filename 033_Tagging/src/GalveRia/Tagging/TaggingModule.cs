@@ -4,28 +4,30 @@ using JetBrains.Annotations;
 using MoreLinq;
 using Prism;
 using Prism.Modularity;
-using GalveRia.Common.Events;
-using GalveRia.Data.Events;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Tagging.Contracts;
-using GalveRia.Tagging.Contracts.Scales;
-using GalveRia.Tagging.Contracts.TagPlacementValidation;
-using GalveRia.Tagging.Contracts.TaxonomyExtension;
-using GalveRia.Tagging.Contracts.Units;
-using GalveRia.Tagging.Scales.FixedFormat;
-using GalveRia.Tagging.TableDefinitionTagging;
-using GalveRia.Tagging.TableDefinitionTagging.DimensionalValidators;
-using GalveRia.Tagging.TableDefinitionTagging.TableCellProcessors;
-using GalveRia.Tagging.TableDefinitionTagging.TableCellTagBuilders;
-using GalveRia.Tagging.TagPlacementValidation;
-using GalveRia.Tagging.TagPlacementValidation.ParagraphValidators;
-using GalveRia.Tagging.TagPlacementValidation.PositionValidators;
-using GalveRia.Tagging.TaxonomyExtension;
-using GalveRia.Tagging.TaxonomyExtension.CurrentlyTagging;
-using GalveRia.Tagging.Units;
-using Microsoft.Practices.Unity;
+using Common.Events;
+using Data.Events;
+using Services.Contracts.Events;
+using Tagging.Contracts;
+using Tagging.Contracts.Scales;
+using Tagging.Contracts.TagPlacementValidation;
+using Tagging.Contracts.TaxonomyExtension;
+using Tagging.Contracts.Units;
+using Tagging.Scales.FixedFormat;
+using Tagging.TableDefinitionTagging;
+using Tagging.TableDefinitionTagging.DimensionalValidators;
+using Tagging.TableDefinitionTagging.TableCellProcessors;
+using Tagging.TableDefinitionTagging.TableCellTagBuilders;
+using Tagging.TagPlacementValidation;
+using Tagging.TagPlacementValidation.ParagraphValidators;
+using Tagging.TagPlacementValidation.PositionValidators;
+using Tagging.TaxonomyExtension;
+using Tagging.TaxonomyExtension.CurrentlyTagging;
+using Tagging.Units;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
 
-namespace GalveRia.Tagging
+namespace Tagging
 {
     public class TaggingModule : IModule
     {

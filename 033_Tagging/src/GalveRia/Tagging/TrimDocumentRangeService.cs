@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
 
-namespace GalveRia.Tagging
+namespace Tagging
 {
     internal sealed class TrimDocumentRangeService : ITrimDocumentRangeService
     {

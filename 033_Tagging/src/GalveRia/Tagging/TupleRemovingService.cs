@@ -3,18 +3,18 @@ using System.Linq;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using MoreLinq;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.Taxonomy;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Tagging.Contracts;
-using GalveRia.TaxonomyData;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Extensions;
+using Data;
+using Data.DocumentSegments;
+using Data.Interfaces;
+using Services.Contracts.Taxonomy;
+using Services.Contracts.Validation;
+using Tagging.Contracts;
+using TaxonomyData;
 
-namespace GalveRia.Tagging
+namespace Tagging
 {
     internal sealed partial class TupleRemovingService : ITupleRemovingService
     {

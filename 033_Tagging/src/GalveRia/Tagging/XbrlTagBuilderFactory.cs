@@ -1,10 +1,10 @@
 using System;
 using EnsureThat;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Tagging.Contracts;
+using Data.Interfaces;
+using Services.Contracts.Validation;
+using Tagging.Contracts;
 
-namespace GalveRia.Tagging
+namespace Tagging
 {
     /// <summary>
     /// Creates tag builders that share the injected validation service and tag factory.

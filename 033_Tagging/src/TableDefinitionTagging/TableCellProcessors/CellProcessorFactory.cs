@@ -1,6 +1,7 @@
 using Data;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Tagging.TableDefinitionTagging.TableCellProcessors
 {

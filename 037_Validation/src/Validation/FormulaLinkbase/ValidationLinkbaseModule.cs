@@ -1,8 +1,10 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Resolution;
 using Prism.Modularity;
 using Validation.FormulaLinkbase.Services;
-using IContainer = Microsoft.Practices.Unity.IUnityContainer;
+using IContainer = Unity.IUnityContainer;
 using IEventHandler = Common.Events.IHandles<Services.Contracts.Events.FormulaLinkbaseValidationsLoadedEvent>;
 
 namespace Validation.FormulaLinkbase

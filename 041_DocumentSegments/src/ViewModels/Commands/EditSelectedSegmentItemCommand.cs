@@ -9,7 +9,8 @@ using Common.Extensions;
 using Common.Interaction;
 using EnsureThat;
 using global::Data.DocumentSegments;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using Prism.Events;
 using Prism.Interactivity.InteractionRequest;
 

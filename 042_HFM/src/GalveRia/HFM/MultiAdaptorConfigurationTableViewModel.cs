@@ -1,37 +1,37 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using GalveRia.Common;
-using GalveRia.Common.Enums;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.HFM.Controls;
-using GalveRia.HFM.Helpers;
-using GalveRia.HFM.Helpers.Enums;
-using GalveRia.HFM.Properties;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.TaxonomyData;
+using Common;
+using Common.Enums;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using HFM.Controls;
+using HFM.Helpers;
+using HFM.Helpers.Enums;
+using HFM.Properties;
+using Services.Contracts;
+using Services.Presentation.Contracts;
+using TaxonomyData;
 using EnsureThat;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using System.Linq.Expressions;
 using System.Windows.Media;
-using GalveRia.HFM.DataConnections;
-using GalveRia.Common.Converters;
+using HFM.DataConnections;
+using Common.Converters;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Telerik.Windows.Controls.Input;
-using GalveRia.Common.Testing;
+using Common.Testing;
 using System.Windows;
 using System.Windows.Threading;
-using GalveRia.Services.Contracts.Validation;
+using Services.Contracts.Validation;
 using System.Collections.Generic;
 using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 
-namespace GalveRia.HFM
+namespace HFM
 {
     public class MultiAdaptorConfigurationTableViewModel : ViewModel, IDocumentEditorStateAware
     {
@@ -74,7 +74,7 @@ namespace GalveRia.HFM
             }
         }
 
-        public GalveRia.Data.IRatDocument Document
+        public global::Data.IRatDocument Document
         {
             get
             {

@@ -11,7 +11,9 @@ using FormatProviders.Xbrl.Export.InlineXbrl.InlineXbrlElementExporters;
 using FormatProviders.Xbrl.Export.InlineXbrl.Services;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
 using FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Resolution;
 using Prism.Modularity;
 
 namespace FormatProviders.Xbrl

@@ -18,7 +18,7 @@ using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Logging;
 using SuccincT.Options;
 using EnsureThat;

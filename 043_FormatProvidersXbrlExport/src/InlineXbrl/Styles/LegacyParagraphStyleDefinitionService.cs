@@ -5,7 +5,7 @@ using DevExpress.XtraRichEdit.Model;
 using EnsureThat;
 using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using Prism.Logging;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
 {

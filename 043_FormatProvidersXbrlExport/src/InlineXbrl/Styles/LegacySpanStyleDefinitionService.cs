@@ -10,7 +10,7 @@ using EnsureThat;
 using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using Prism.Logging;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using FontInfo = DevExpress.Office.Drawing.FontInfo;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles

@@ -1,5 +1,6 @@
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using SuccincT.Functional;
 using SuccincT.Options;

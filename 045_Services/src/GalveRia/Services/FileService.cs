@@ -7,15 +7,15 @@ using DevExpress.XtraRichEdit.API.Native;
 
 using EnsureThat;
 
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services.Interfaces;
-using GalveRia.Services.Properties;
-using GalveRia.Services.Serialization.Contracts;
-using GalveRia.Services.Serialization.Contracts.DocumentOpening;
+using Common.DevExpressExtensions;
+using Data;
+using Data.Interfaces;
+using Services.Interfaces;
+using Services.Properties;
+using Services.Serialization.Contracts;
+using Services.Serialization.Contracts.DocumentOpening;
 
-namespace GalveRia.Services
+namespace Services
 {
     /// <summary>
     /// Routes opening to the legacy or current opening service, importing into a document server,

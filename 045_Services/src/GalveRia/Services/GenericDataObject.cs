@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-using GalveRia.Common.Collections;
-using GalveRia.Common.Enums;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Data.Interfaces;
-using GalveRia.Services;
+using Common.Collections;
+using Common.Enums;
+using Common.ViewModelInfrastructure;
+using Data;
+using Data.Enums;
+using Data.Interfaces;
+using Services;
 
-namespace GalveRia.Services
+namespace Services
 {
     /// <summary>
     /// Class that represents a generic data object from any data adaptor.

@@ -2,9 +2,9 @@ using DevExpress.XtraRichEdit;
 
 using EnsureThat;
 
-using GalveRia.Data;
+using Data;
 
-namespace GalveRia.Services
+namespace Services
 {
     /// <summary>
     /// Class which encapsulates information related to the process of importing.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using GalveRia.Services.CalculationAdaptor;
-using GalveRia.Services.ReportVariables;
+using Services.CalculationAdaptor;
+using Services.ReportVariables;
 
-namespace GalveRia.Services
+namespace Services
 {
     /// <summary>
     /// Full type names of the adaptors built into the application, used to tell them from other

@@ -1,7 +1,7 @@
-using GalveRia.Common.Properties;
-using GalveRia.Services.Contracts;
+using Common.Properties;
+using Services.Contracts;
 
-namespace GalveRia.Services
+namespace Services
 {
     /// <summary>
     /// Reads hit a cached copy; writes update both the cache and the application settings so the

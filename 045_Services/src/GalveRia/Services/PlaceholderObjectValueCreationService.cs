@@ -4,16 +4,16 @@ using System.Globalization;
 
 using EnsureThat;
 
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Properties;
+using Common.Extensions;
+using Data;
+using Data.Enums;
+using Services.Contracts;
+using Services.Contracts.Validation;
+using Services.Properties;
 
 using TaxonomyData;
 
-namespace GalveRia.Services
+namespace Services
 {
     internal sealed class PlaceholderObjectValueCreationService : IPlaceholderObjectValueCreationService
     {

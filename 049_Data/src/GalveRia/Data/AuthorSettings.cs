@@ -1,16 +1,16 @@
 using Omu.ValueInjecter;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Media;
 using SuccincT.Options;
-using GalveRia.Common.Constants;
-using GalveRia.Common;
-using GalveRia.Common.ViewModelInfrastructure;
+using Common.Constants;
+using Common;
+using Common.ViewModelInfrastructure;
 using System.Xml.Serialization;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Settings object for new documents; changes to the currency unit and both scales raise

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SuccincT.Options;
 
-namespace GalveRia.Data
+namespace Data
 {
 	/// <summary>
 	/// Describes a value that is included in a document automatically.

@@ -1,8 +1,8 @@
 using System;
 using EnsureThat;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Base for dimension member references; two references are equal when they name the same

@@ -1,4 +1,4 @@
-namespace GalveRia.Data
+namespace Data
 {
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalveRia.Data.Enums;
+using Data.Enums;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Provides all the details for Connection Provider plugins.

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Interfaces;
+using Common.Extensions;
+using Data.Interfaces;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Repository implementation that logs to Console each time it is modified.

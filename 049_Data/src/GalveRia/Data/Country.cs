@@ -1,6 +1,6 @@
 using System;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Equality compares only Code and Name. The hash also includes IsEea, so two equal countries

@@ -4,9 +4,9 @@ using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Xml.Linq;
-using GalveRia.Common.Interfaces;
+using Common.Interfaces;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Visual and identifying state of a data tag. It is serialized as XML, with the brush, weight,

@@ -3,11 +3,11 @@ using DevExpress.Office;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Extensions;
-using GalveRia.Data.Interfaces;
+using Common.DevExpressExtensions;
+using Common.Extensions;
+using Data.Interfaces;
 
-namespace GalveRia.Data
+namespace Data
 {
     internal sealed class DocumentFactory : IDocumentFactory
     {

@@ -1,7 +1,7 @@
-using GalveRia.Common;
+using Common;
 using EnsureThat;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// For use when we wish to create a stub of a table expression.

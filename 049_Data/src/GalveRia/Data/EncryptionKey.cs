@@ -1,4 +1,4 @@
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Class used to encrypt the Limited Edition core license file.

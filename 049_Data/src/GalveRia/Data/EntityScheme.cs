@@ -1,7 +1,7 @@
 using System;
-using GalveRia.Data.Properties;
+using Data.Properties;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Describes an entity identifier scheme. Equality uses only the description, and GetHashCode

@@ -1,11 +1,11 @@
 using System.Linq;
 using EnsureThat;
-using GalveRia.Common;
-using GalveRia.Common.Helpers;
-using GalveRia.Data.Interfaces;
-using GalveRia.Data.Extensions;
+using Common;
+using Common.Helpers;
+using Data.Interfaces;
+using Data.Extensions;
 
-namespace GalveRia.Data
+namespace Data
 {
     public sealed class ExcelTableContext
     {

@@ -1,7 +1,7 @@
 using System;
 using EnsureThat;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Contains a reference to an explicit dimensional domain member.

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data.Interfaces;
+using Common;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Data.Interfaces;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Tag anchor placed inline in a document; it relays changes on its data object to the

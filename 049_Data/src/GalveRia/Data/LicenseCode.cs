@@ -1,6 +1,6 @@
 using System;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// This class denotes a license code for an authorized Evaluation/Limited edition RA Author

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Licence and support contact details, as text, for display.

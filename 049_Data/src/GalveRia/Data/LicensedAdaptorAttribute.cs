@@ -1,6 +1,6 @@
 using System;
 
-namespace GalveRia.Data
+namespace Data
 {
 	/// <summary>
 	/// Attribute used to deployment script to check that an external dll is a DataAdaptor rather than a plain lib.

@@ -1,4 +1,4 @@
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// One choice offered by the new document wizard. It is enabled unless stated otherwise, and

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using GalveRia.Data.Properties;
+using Data.Properties;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Represents an XML Qualified Name (QName)

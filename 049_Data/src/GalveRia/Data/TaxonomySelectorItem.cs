@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Data.Interfaces;
-using GalveRia.TaxonomyData;
+using Common.Extensions;
+using Common.Helpers;
+using Common.ViewModelInfrastructure;
+using Data.Interfaces;
+using TaxonomyData;
 using SuccincT.Options;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// A node in the taxonomy selection tree; the same type serves as group, taxonomy and entry

@@ -1,6 +1,6 @@
 using EnsureThat;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Snapshot of a taxonomy and its group for validation; values are copied at construction and

@@ -1,7 +1,7 @@
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.TaxonomyData;
+using Common.ViewModelInfrastructure;
+using TaxonomyData;
 
-namespace GalveRia.Data
+namespace Data
 {
 	/// <summary>
 	/// Payload carried during a drag from the taxonomy view; IsVisible, DragCueText and

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace GalveRia.Data
+namespace Data
 {
 	/// <summary>
 	/// Template choice in a list; identity is TemplatePath alone, so two items with different ids

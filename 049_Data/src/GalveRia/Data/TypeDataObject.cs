@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using GalveRia.Common.Helpers;
+using Common.Helpers;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Row model for column typing; the constructor fills the choice lists and picks defaults.

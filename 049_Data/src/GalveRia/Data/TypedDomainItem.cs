@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using EnsureThat;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.TaxonomyData;
+using Common;
+using Common.Extensions;
+using TaxonomyData;
 
-namespace GalveRia.Data
+namespace Data
 {
 	/// <summary>
 	/// Typed dimension member whose value is a small XML fragment, possibly nested through Items.

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data.Interfaces;
-using GalveRia.TaxonomyData;
+using Data.Interfaces;
+using TaxonomyData;
 
-namespace GalveRia.Data
+namespace Data
 {
 	internal sealed class TypedDomainItemFactory : ITypedDomainItemFactory
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Primarily used to identify typed domain options within context elements

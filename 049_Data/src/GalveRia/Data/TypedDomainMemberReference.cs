@@ -1,7 +1,7 @@
 using System;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
-namespace GalveRia.Data
+namespace Data
 {
     public sealed class TypedDomainMemberReference : BaseDomainMemberReference, IEquatable<TypedDomainMemberReference>
     {

@@ -1,4 +1,4 @@
-namespace GalveRia.Data
+namespace Data
 {
     /// <summary>
     /// Result of a directory lookup for a name; when nothing was found, IsAUser and the names carry

@@ -2,7 +2,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.DefaultsPageViewModels
 {
     using System.Collections.Generic;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using EnsureThat;
 

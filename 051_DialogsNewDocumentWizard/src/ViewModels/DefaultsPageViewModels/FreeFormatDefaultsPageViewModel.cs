@@ -6,7 +6,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.DefaultsPageViewModels
 
     using EnsureThat;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     ///     Represents view model of the <see cref="DefaultsPageView" /> for free format based document.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Dialogs.NewDocumentWizard.ViewModels.EntityPageViewModels
 {

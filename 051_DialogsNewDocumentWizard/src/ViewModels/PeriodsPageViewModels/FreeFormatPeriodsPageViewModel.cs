@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Common.ViewModelInfrastructure;
 using DocumentCreationInfrastructure.ViewModels;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 {

@@ -4,7 +4,7 @@ using Common.ViewModelInfrastructure;
 using Data;
 using DocumentCreationInfrastructure.ViewModels;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 using Services.Presentation.Contracts;
 using Services.Serialization.Contracts.TaxonomyLoading;
 

@@ -1,6 +1,6 @@
 using Dialogs.NewDocumentWizard.Events;
 using Dialogs.NewDocumentWizard.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Services.Presentation.Contracts;
 using Services.Serialization.Contracts.TaxonomyLoading;

@@ -5,19 +5,19 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Interfaces;
-using GalveRia.Validation.Contracts.CustomValidation;
-using GalveRia.Validation.Contracts.ExpressionCalculator;
+using Common.Extensions;
+using Data;
+using Data.Enums;
+using Services.Contracts;
+using Services.Contracts.Validation;
+using Services.Interfaces;
+using Validation.Contracts.CustomValidation;
+using Validation.Contracts.ExpressionCalculator;
 using Telerik.Expressions;
 using Telerik.Expressions.Engine;
 using Telerik.Windows.Data;
 
-namespace GalveRia.Validation.ExpressionCalculator
+namespace Validation.ExpressionCalculator
 {
     /// <summary>
     /// Evaluates an expression in three steps: parse, translate to a lambda, invoke it. Returns

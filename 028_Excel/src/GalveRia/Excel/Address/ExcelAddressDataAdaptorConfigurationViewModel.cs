@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using FlexCel.XlsAdapter;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.Excel.Adaptors;
-using GalveRia.Excel.Properties;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Presentation.Contracts;
+using Common.Enums;
+using Common.Helpers;
+using Data;
+using Data.Enums;
+using Excel.Adaptors;
+using Excel.Properties;
+using Services.Contracts.Data;
+using Services.Contracts.Validation;
+using Services.Presentation.Contracts;
 
-namespace GalveRia.Excel.Address
+namespace Excel.Address
 {
     /// <summary>
     /// Dialog model that binds one report field to a single cell, identified by connection, sheet

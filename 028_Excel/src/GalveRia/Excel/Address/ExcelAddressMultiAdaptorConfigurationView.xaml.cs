@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace GalveRia.Excel.Address
+namespace Excel.Address
 {
     public partial class ExcelAddressMultiAdaptorConfigurationView : UserControl
     {

@@ -1,11 +1,11 @@
 using EnsureThat;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Data;
-using GalveRia.Services.Contracts.Tagging;
-using GalveRia.Services.Contracts.Validation;
-using GalveRia.Services.Presentation.Contracts;
+using Services.Contracts;
+using Services.Contracts.Data;
+using Services.Contracts.Tagging;
+using Services.Contracts.Validation;
+using Services.Presentation.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,15 +16,15 @@ using System.Runtime.Remoting.Messaging;
 using System.Threading;
 using System.Windows.Input;
 using System.Windows.Threading;
-using AdaptorsExcelResources = GalveRia.Excel.Properties.Resources;
-using Data = GalveRia.Data;
-using TaxonomyData = GalveRia.TaxonomyData;
+using AdaptorsExcelResources = Excel.Properties.Resources;
+using Data = Data;
+using TaxonomyData = TaxonomyData;
 using LogManager = log4net.LogManager;
 using ILog = log4net.ILog;
-using Interfaces = GalveRia.Data.Interfaces;
-using Common = GalveRia.Common;
+using Interfaces = Data.Interfaces;
+using Common = Common;
 
-namespace GalveRia.Excel.Address
+namespace Excel.Address
 {
     public class ExcelAddressMultiAdaptorConfigurationViewModel : ExcelBaseMultiAdaptorConfigurationViewModel
     {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.Interaction;
-using GalveRia.Services.Export.Contracts;
+using Common.Extensions;
+using Common.Interaction;
+using Services.Export.Contracts;
 
 namespace GalveRia.Commands.Export.CustomXbrlNaming
 {

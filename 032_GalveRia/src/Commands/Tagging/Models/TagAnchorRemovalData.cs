@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common.Extensions;
+using Data;
 using EnsureThat;
 
 namespace GalveRia.Commands.Tagging.Models

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 using EnsureThat;
 
 namespace GalveRia.Commands.Tagging.Models

@@ -1,4 +1,4 @@
-using GalveRia.Data.Enums;
+using Data.Enums;
 using DevExpress.XtraRichEdit.API.Native;
 
 namespace GalveRia.Commands.Tagging.Models

@@ -1,8 +1,8 @@
 using System.Linq;
 using Data;
 using GalveRia.Interfaces;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
 using GalveRia.TaxonomyExtension;
 using GalveRia.TaxonomyExtension.ConfigureTable;
 using System;

@@ -3,7 +3,7 @@ using Common.Commands;
 using Common.Interaction;
 using Prism.Interactivity.InteractionRequest;
 using GalveRia.Interfaces;
-using GalveRia.Services.Application.Contracts;
+using Services.Application.Contracts;
 using GalveRia.TaxonomyExtension.ConfigureTable;
 using Tagging.Contracts.TaxonomyExtension;
 using TaxonomyData;

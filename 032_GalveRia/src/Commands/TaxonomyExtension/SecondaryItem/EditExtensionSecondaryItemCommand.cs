@@ -9,8 +9,8 @@ using EnsureThat;
 using Prism.Interactivity.InteractionRequest;
 using GalveRia.Interfaces;
 using GalveRia.Properties;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Contracts.CurrentDocument;
+using Services.Application.Contracts;
+using Services.Contracts.CurrentDocument;
 using GalveRia.TaxonomyExtension.SecondaryItem;
 using TaxonomyData;
 

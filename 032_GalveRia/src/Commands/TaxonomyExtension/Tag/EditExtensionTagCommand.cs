@@ -7,7 +7,7 @@ using Common.Interaction;
 using Data;
 using Data.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Interactivity.InteractionRequest;
 using Prism.Logging;
 using GalveRia.Interfaces;

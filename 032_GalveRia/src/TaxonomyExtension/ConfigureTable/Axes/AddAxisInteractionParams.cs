@@ -1,7 +1,7 @@
 using EnsureThat;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
-using GalveRia.TaxonomyData;
+using Common.Interaction;
+using Data;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
 {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using GalveRia.TaxonomyData;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
 {

@@ -1,10 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using GalveRia.Common.Interaction;
-using GalveRia.Data;
+using Common.Interaction;
+using Data;
 using GalveRia.Interfaces;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.TaxonomyData;
+using Services.Contracts.CurrentDocument;
+using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
 {

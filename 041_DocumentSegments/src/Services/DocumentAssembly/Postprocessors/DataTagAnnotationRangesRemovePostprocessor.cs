@@ -3,7 +3,7 @@ using Data.Interfaces;
 using Data.Services;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 {

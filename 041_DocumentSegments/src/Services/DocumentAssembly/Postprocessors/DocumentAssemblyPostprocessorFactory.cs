@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 {

@@ -1,7 +1,7 @@
 using Data;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 {

@@ -4,7 +4,7 @@ using DocumentSegments.Services.DocumentAssembly.Contracts;
 using DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors;
 using Common.Extensions;
 using EnsureThat;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors
 {

@@ -1,9 +1,9 @@
 using Data.DocumentSegments;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.DocumentSegments.Contracts;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
-using GalveRia.Services.Contracts;
+using DocumentSegments.Contracts;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
+using Services.Contracts;
 using SuccincT.Functional;
 using System.Collections.Generic;
 using System.Linq;

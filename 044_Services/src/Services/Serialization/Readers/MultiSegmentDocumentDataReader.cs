@@ -1,7 +1,7 @@
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.DocumentSegments;
-using GalveRia.Data.Interfaces;
+using Data;
+using Data.DocumentSegments;
+using Data.Interfaces;
 using Services.Serialization.Contracts;
 using System;
 using System.Xml.Linq;

@@ -1,9 +1,9 @@
 using Common.Helpers;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
-using GalveRia.TaxonomyData;
-using GalveRia.TaxonomyData.Enums;
+using Data;
+using Data.Enums;
+using TaxonomyData;
+using TaxonomyData.Enums;
 using System.Xml;
 using System.Xml.Linq;
 

@@ -1,4 +1,4 @@
-using GalveRia.Data;
+using Data;
 using System;
 using System.Xml;
 using System.Xml.Linq;

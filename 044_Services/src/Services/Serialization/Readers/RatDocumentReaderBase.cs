@@ -1,6 +1,6 @@
 using Services.Serialization.Contracts;
 using EnsureThat;
-using GalveRia.Data;
+using Data;
 using System;
 using System.Xml;
 using System.Xml.Linq;

@@ -1,7 +1,7 @@
 #region
 
 using System.Threading;
-using GalveRia.Data;
+using Data;
 
 #endregion
 

@@ -1,6 +1,6 @@
 using Common.Helpers;
-using GalveRia.Data;
-using GalveRia.Data.Enums;
+using Data;
+using Data.Enums;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Common.Helpers;
-using GalveRia.Data;
+using Data;
 
 namespace Services.Serialization.Readers
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Data;
-using GalveRia.Data.Interfaces;
-using GalveRia.Validation.Taxonomy.DpmValidationRule;
+using Data;
+using Data.Interfaces;
+using Validation.Taxonomy.DpmValidationRule;
 
-namespace GalveRia.Validation.Taxonomy.DpmRuleExplosion
+namespace Validation.Taxonomy.DpmRuleExplosion
 {
     /// <summary>
     /// Works out which report tables a validation rule is expanded over. A rule scope holds table

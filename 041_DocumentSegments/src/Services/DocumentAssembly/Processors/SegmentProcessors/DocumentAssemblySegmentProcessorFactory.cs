@@ -1,8 +1,8 @@
 using Common.Helpers;
 using Data.DocumentSegments;
 using EnsureThat;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,7 @@
 using Common.DevExpressExtensions;
 using Data.DocumentSegments;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
 {

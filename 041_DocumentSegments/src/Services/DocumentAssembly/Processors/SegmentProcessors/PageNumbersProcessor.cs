@@ -1,6 +1,6 @@
 using Data.DocumentSegments;
 using DevExpress.XtraRichEdit.API.Native;
-using GalveRia.DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
+using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
 {

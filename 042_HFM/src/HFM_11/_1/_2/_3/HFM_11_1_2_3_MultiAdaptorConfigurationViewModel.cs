@@ -5,7 +5,7 @@ namespace HFM.HFM_11._1._2._3 {
 
     using DataConnections;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using Services.Contracts.Data;
     using Services.Presentation.Contracts;

@@ -1,11 +1,11 @@
 using System.Linq;
 using JetBrains.Annotations;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Services.Serialization.Contracts.TaxonomyLoading;
-using GalveRia.TaxonomyData;
+using Common.Extensions;
+using Data;
+using Services.Serialization.Contracts.TaxonomyLoading;
+using TaxonomyData;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     [UsedImplicitly]
     internal sealed class ExtensionTaxonomySynchronizationService : IExtensionTaxonomySynchronizationService

@@ -3,10 +3,10 @@ using System.IO;
 using System.Linq;
 using EnsureThat;
 using JetBrains.Annotations;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Serialization.Contracts;
+using Common.Extensions;
+using Services.Serialization.Contracts;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     [UsedImplicitly]
     internal abstract class FileProviderBase

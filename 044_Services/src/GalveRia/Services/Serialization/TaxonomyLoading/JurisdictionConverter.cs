@@ -1,9 +1,9 @@
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Services.Serialization.TaxonomyLoading.Tax;
-using GalveRia.TaxonomyData;
+using Data;
+using Services.Serialization.TaxonomyLoading.Tax;
+using TaxonomyData;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal sealed class JurisdictionConverter : TaxonomyNodeConverterBase, IJurisdictionConverter
     {

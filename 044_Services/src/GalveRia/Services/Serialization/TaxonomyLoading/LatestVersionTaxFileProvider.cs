@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Serialization.Contracts.TaxonomyLoading;
+using Common.Extensions;
+using Services.Serialization.Contracts.TaxonomyLoading;
 using SuccincT.Options;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     /// <summary>
     /// <see cref="LatestVersionTaxFileProvider"/> selects taxonomy <see cref="F:System.IO.Directory.GetFiles"/> 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Serialization.Contracts.TaxonomyLoading;
+using Common.Extensions;
+using Services.Serialization.Contracts.TaxonomyLoading;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal sealed class LatestVersionTaxonomyProvider : ILatestVersionTaxonomyProvider
     {

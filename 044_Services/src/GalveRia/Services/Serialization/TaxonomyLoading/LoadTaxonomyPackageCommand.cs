@@ -1,14 +1,14 @@
 using System;
 using System.Windows.Input;
-using GalveRia.Common.Extensions;
-using GalveRia.Common.ViewModelInfrastructure;
-using GalveRia.Services.Application.Contracts;
-using GalveRia.Services.Application.Contracts.MessageService;
-using GalveRia.Services.Contracts.CurrentDocument;
-using GalveRia.Services.Serialization.Properties;
+using Common.Extensions;
+using Common.ViewModelInfrastructure;
+using Services.Application.Contracts;
+using Services.Application.Contracts.MessageService;
+using Services.Contracts.CurrentDocument;
+using Services.Serialization.Properties;
 using Prism.Logging;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal sealed class LoadTaxonomyPackageCommand : Contracts.TaxonomyLoading.ILoadTaxonomyPackageCommand
     {

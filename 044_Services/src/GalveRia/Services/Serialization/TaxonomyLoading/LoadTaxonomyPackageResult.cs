@@ -1,6 +1,6 @@
-using GalveRia.Services.Serialization.Contracts.TaxonomyLoading;
+using Services.Serialization.Contracts.TaxonomyLoading;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     /// <summary>
     /// Outcome for one taxonomy in a loaded package, shown as a row in the result dialog.

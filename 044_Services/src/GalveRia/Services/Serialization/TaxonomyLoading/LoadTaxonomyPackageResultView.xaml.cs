@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal partial class LoadTaxonomyPackageResultView : UserControl
     {

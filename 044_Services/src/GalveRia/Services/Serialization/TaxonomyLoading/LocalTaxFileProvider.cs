@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
-using GalveRia.Services.Serialization.Contracts;
+using Services.Serialization.Contracts;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     [UsedImplicitly]
     internal sealed class LocalTaxFileProvider : FileProviderBase, ILocalTaxFileProvider

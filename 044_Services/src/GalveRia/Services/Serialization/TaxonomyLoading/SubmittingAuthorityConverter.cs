@@ -1,11 +1,11 @@
 using System.Linq;
 using SuccincT.Options;
-using GalveRia.Data;
-using GalveRia.Services.Serialization.TaxonomyLoading.Tax;
-using FileNamingConvention = GalveRia.Data.FileNamingConvention;
-using GalveRia.TaxonomyData;
+using Data;
+using Services.Serialization.TaxonomyLoading.Tax;
+using FileNamingConvention = Data.FileNamingConvention;
+using TaxonomyData;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal sealed class SubmittingAuthorityConverter : TaxonomyNodeConverterBase, ISubmittingAuthorityConverter
     {

@@ -4,11 +4,11 @@ using System.Xml.Serialization;
 using EnsureThat;
 using JetBrains.Annotations;
 using Prism.Logging;
-using GalveRia.Common;
-using GalveRia.Common.Extensions;
-using GalveRia.Services.Serialization.TaxonomyLoading.Tax;
+using Common;
+using Common.Extensions;
+using Services.Serialization.TaxonomyLoading.Tax;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     [UsedImplicitly]
     internal class TaxonomyConfigurationReaderBase : ITaxonomyConfigurationReader

@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
 using Prism.Logging;
-using GalveRia.Common;
+using Common;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     [UsedImplicitly]
     internal sealed class TaxonomyConfigurationReaderFromFolder : TaxonomyConfigurationReaderBase

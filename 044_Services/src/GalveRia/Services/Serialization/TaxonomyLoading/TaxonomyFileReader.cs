@@ -1,8 +1,8 @@
 using System.IO;
 using System.IO.Compression;
-using GalveRia.Common;
+using Common;
 
-namespace GalveRia.Services.Serialization.TaxonomyLoading
+namespace Services.Serialization.TaxonomyLoading
 {
     internal sealed class TaxonomyFileReader : ITaxonomyFileReader
     {

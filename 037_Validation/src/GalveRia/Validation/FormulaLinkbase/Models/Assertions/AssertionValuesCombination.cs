@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GalveRia.Common.Extensions;
-using GalveRia.Validation.FormulaLinkbase.Models.Values;
+using Common.Extensions;
+using Validation.FormulaLinkbase.Models.Values;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Assertions
+namespace Validation.FormulaLinkbase.Models.Assertions
 {
 	/// <summary>
 	/// Pairs of variable name and bound value making up one set of inputs for an assertion.

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
+using Data;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Applies children in order, each narrowing the previous result; an empty child list returns

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common.Extensions;
+using Data;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Filters nothing; it covers every listed aspect, or uncovers them all when ShouldCoverAspect

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalveRia.Data;
+using Data;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Filters that may record a covered aspect before filtering, both for the variable and for the

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common.Extensions;
+using Data;
 using SuccincT.Functional;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts whose name is one of the concept names, compared ordinally, or every other fact

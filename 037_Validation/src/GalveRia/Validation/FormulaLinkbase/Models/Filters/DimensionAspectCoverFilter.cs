@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalveRia.Data;
+using Data;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Filters nothing; it only covers the dimension or, when ShouldCoverAspect is false, uncovers

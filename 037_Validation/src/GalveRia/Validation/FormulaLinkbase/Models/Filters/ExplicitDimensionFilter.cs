@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
+using Data;
 using SuccincT.Functional;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts that carry a dimension, or one of its listed members, or the opposite when

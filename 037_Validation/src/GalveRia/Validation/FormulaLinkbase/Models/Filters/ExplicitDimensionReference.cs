@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
+using Common.Extensions;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// A dimension with optional members; an empty member list means the whole dimension.

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Validation.FormulaLinkbase.Models.Values;
-using GalveRia.Validation.FormulaLinkbase.Services.ExpressionEvaluator;
+using Data;
+using Validation.FormulaLinkbase.Models.Values;
+using Validation.FormulaLinkbase.Services.ExpressionEvaluator;
 using SuccincT.Functional;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts for which the test expression, given the fact's value, is true. A complement

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
-using GalveRia.Validation.FormulaLinkbase.Models.Values;
+using Common.Extensions;
+using Data;
+using Validation.FormulaLinkbase.Models.Values;
 using SuccincT.Options;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts that match the fact of the last variable resolved without fallback on all

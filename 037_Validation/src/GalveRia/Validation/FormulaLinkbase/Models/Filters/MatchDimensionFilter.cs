@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Common.Extensions;
-using GalveRia.Data;
+using Common.Extensions;
+using Data;
 using SuccincT.Functional;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts whose value for the dimension equals that of one of the facts bound to the

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
-using GalveRia.Data;
+using Data;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Union of child results. A fact found by several children appears once, matched by Id.

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalveRia.Data;
-using GalveRia.Validation.FormulaLinkbase.Services.ExpressionEvaluator;
+using Data;
+using Validation.FormulaLinkbase.Services.ExpressionEvaluator;
 using SuccincT.Functional;
 
-namespace GalveRia.Validation.FormulaLinkbase.Models.Filters
+namespace Validation.FormulaLinkbase.Models.Filters
 {
 	/// <summary>
 	/// Keeps facts whose typed dimension value, passed as a string, makes the test expression true.
