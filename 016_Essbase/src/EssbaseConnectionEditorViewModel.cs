@@ -22,7 +22,7 @@ using Essbase.DataMonitoring;
 using Essbase.EssbaseConnectionForm;
 using Essbase.SettingsDialog;
 using EnsureThat;
-using Enums;
+using static Essbase.Enums;
 using GalaSoft.MvvmLight.CommandWpf;
 using Prism.Interactivity.InteractionRequest;
 using Prism.Logging;

@@ -13,7 +13,7 @@ using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.GenericDataConnection;
 using DocumentSegments.Contracts;
 using Essbase.Data;
-using Essbase.Enums;
+using static Essbase.Enums;
 using Essbase.Properties;
 using Essbase.Services;
 using EnsureThat;

@@ -1,6 +1,6 @@
 using Common.ViewModelInfrastructure;
 using Data;
-using Enums;
+using static Essbase.Enums;
 using Essbase.Properties;
 using System;
 using System.ComponentModel;

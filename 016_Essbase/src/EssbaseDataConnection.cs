@@ -33,7 +33,7 @@ using Services.Application.Contracts.MessageService;
 using Essbase.Models;
 using Common.Enums;
 using Essbase.Data.Interfaces;
-using Enums;
+using static Essbase.Enums;
 using Essbase.Properties;
 
 namespace Essbase

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 using System.Globalization;
-using Essbase.Enums;
+using static Essbase.Enums;
 
 namespace Essbase
 {

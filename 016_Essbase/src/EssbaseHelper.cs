@@ -9,7 +9,7 @@ using Data;
 using DataAdaptors.Common.Contracts;
 using Essbase.ConfigureParameters;
 using Essbase.Data.Interfaces;
-using Essbase.Enums;
+using static Essbase.Enums;
 using Services.Contracts.Mapping;
 
 namespace Essbase

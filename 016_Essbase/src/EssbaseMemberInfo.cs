@@ -1,5 +1,5 @@
 using Common.ViewModelInfrastructure;
-using Essbase.Enums;
+using static Essbase.Enums;
 using System;
 using System.ComponentModel;
 

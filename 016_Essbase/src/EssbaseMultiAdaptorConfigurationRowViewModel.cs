@@ -9,7 +9,7 @@ using Common.Extensions;
 using Common.Helpers;
 using Data;
 using Data.Enums;
-using Essbase.Enums;
+using static Essbase.Enums;
 using Services.Contracts.Data;
 using Services.Contracts.Validation;
 using Services.Contracts.Mapping;

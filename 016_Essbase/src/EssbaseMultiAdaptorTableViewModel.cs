@@ -16,7 +16,7 @@ using Telerik.Windows.Controls.GridView;
 using EnsureThat;
 using Common.Converters;
 using Essbase.Controls;
-using Essbase.Enums;
+using static Essbase.Enums;
 using Common.Extensions;
 using Services.Presentation.Contracts;
 using Data.Enums;

@@ -1,4 +1,4 @@
-using Services.Application.Contracts.Constants;
+using static Services.Application.Contracts.Constants;
 using Common;
 using Services.Application.Contracts;
 using Services.Contracts;

@@ -7,7 +7,7 @@ using DataAdaptors.Common.Contracts;
 using EnsureThat;
 using NetSuite.ConnectionEditorForm;
 using NetSuite.DataConnections;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using Prism.Logging;
 using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;

@@ -18,7 +18,7 @@ using CommonServiceLocator;
 using Unity;
 using NetSuite.DataConnections;
 using NetSuite.Helpers;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using Services.Contracts.Data;
 using Services.Contracts.Mapping;

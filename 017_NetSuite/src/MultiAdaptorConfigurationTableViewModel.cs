@@ -22,7 +22,7 @@ namespace NetSuite
     using global::Services.Contracts.Validation;
     using global::Services.Presentation.Contracts;
     using Helpers;
-    using Helpers.Enums;
+    using static NetSuite.Helpers.Enums;
 
     using TaxonomyData;
 

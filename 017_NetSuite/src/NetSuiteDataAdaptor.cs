@@ -22,7 +22,7 @@ namespace NetSuite
     using DocumentSegments.Contracts;
     using EnsureThat;
     using Helpers;
-    using Helpers.Enums;
+    using static NetSuite.Helpers.Enums;
     using log4net;
     using NetSuite.Constants;
     using NetSuite.DataConnections;

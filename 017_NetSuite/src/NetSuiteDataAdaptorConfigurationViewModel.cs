@@ -19,7 +19,7 @@ using log4net;
 using NetSuite.Data;
 using NetSuite.DataConnections;
 using NetSuite.Helpers;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using NetSuite.Services;
 using Services.Application.Contracts;

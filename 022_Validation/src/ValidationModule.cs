@@ -27,7 +27,7 @@ namespace Validation
    using Validation.Taxonomy;
    using Validation.Taxonomy.DpmRuleExplosion;
    using Validation.Taxonomy.DpmRuleInitialization;
-   using Validation.Taxonomy.DpmValidationResult;
+   using static Validation.Taxonomy.DpmValidationResult;
    using Validation.Taxonomy.DpmValidationRule;
    using Validation.Taxonomy.XPath;
    using Validation.Taxonomy.XPath.Functions;

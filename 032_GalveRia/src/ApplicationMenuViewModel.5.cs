@@ -41,7 +41,7 @@ using Data.Exceptions;
 using Data.Interfaces;
 using Data.Models;
 using Data.Models.DocumentCalculations;
-using Data.QName;
+using static Data.QName;
 using Data.RegexHelpers;
 using Data.Repositories;
 using Data.Search;

@@ -28,9 +28,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using Data = Data;
 using Properties = GalveRia.Properties;
-using TaxonomyData = TaxonomyData;
 namespace GalveRia
 {
     /// <summary>

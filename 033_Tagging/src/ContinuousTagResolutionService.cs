@@ -3,7 +3,6 @@ using Data;
 using Data.Extensions;
 using Data.Interfaces;
 using EnsureThat;
-using Microsoft.Practices.ObjectBuilder2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

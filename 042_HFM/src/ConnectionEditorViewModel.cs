@@ -6,7 +6,7 @@ using DataAdaptors.Common.Contracts;
 using EnsureThat;
 using HFM.ConnectionEditorForm;
 using HFM.DataConnections;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Prism.Logging;
 using Services.Application.Contracts;

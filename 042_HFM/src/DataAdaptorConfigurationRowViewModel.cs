@@ -5,7 +5,7 @@ using EnsureThat;
 using FluentValidation;
 using HFM.Data;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 
 namespace HFM

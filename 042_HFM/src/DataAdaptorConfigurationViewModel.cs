@@ -16,7 +16,7 @@ using HFM.Data;
 using HFM.DataConnections;
 using HFM.Helpers;
 using HFM.Helpers.DataModel;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using log4net;
 using Services.Contracts.CurrentDocument;

@@ -11,7 +11,7 @@ using Services.Contracts.Validation;
 using HFM.Constants;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ using Data.Enums;
 using DataAdaptors.Common.GenericDataConnection;
 using HFM.Data;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using CommonServiceLocator;
 using Unity;

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using RefreshLinks.Data.Interfaces;
+using Data.Interfaces;
 
 namespace RefreshLinks.DisplayNameProviders
 {

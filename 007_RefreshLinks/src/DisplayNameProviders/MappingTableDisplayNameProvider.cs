@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using RefreshLinks.Common.Helpers;
-using RefreshLinks.Data;
+using Common.Helpers;
+using Data;
 
 namespace RefreshLinks.DisplayNameProviders
 {

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using RefreshLinks.Data.DocumentSegments;
+using Data.DocumentSegments;
 using RefreshLinks.Properties;
 
 namespace RefreshLinks.DisplayNameProviders

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using RefreshLinks.Data;
+using Data;
 
 namespace RefreshLinks.DisplayNameProviders
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RefreshLinks.Data;
+using Data;
 
 namespace RefreshLinks.Services
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RefreshLinks.Common;
+using Common;
 using RefreshLinks.Contracts;
 
 namespace RefreshLinks.Services

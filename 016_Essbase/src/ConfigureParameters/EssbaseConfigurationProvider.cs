@@ -1,5 +1,5 @@
 using System;
-using Services.Application.Contracts.Constants;
+using static Services.Application.Contracts.Constants;
 using Common;
 using Essbase.Properties;
 using Services.Contracts;

@@ -9,7 +9,7 @@ namespace Essbase.EssbaseConnectionForm
     using global::Services.Application.Contracts;
     using global::Services.Application.Contracts.MessageService;
     using EnsureThat;
-    using Essbase.Enums;
+    using static Essbase.Enums;
     using Common.Extensions;
 
     /// <summary>

@@ -16,7 +16,7 @@ namespace Essbase.EssbaseConnectionForm
     using global::Services.Application.Contracts;
     using global::Services.Application.Contracts.MessageService;
     using EnsureThat;
-    using Essbase.Enums;
+    using static Essbase.Enums;
     using Essbase.Remapping;
     using Common.Enums;
     using Common.Extensions;

@@ -5,7 +5,7 @@ using Services.Application.Contracts;
 using Essbase.Properties;
 using DataAdaptors.Common.GenericDataConnection;
 using Common.Enums;
-using Essbase.Enums;
+using static Essbase.Enums;
 
 namespace Essbase.EssbaseLogInDialog
 {

@@ -8,7 +8,7 @@ using Common.Interaction;
 using DataAdaptors.Common.BaseClasses;
 using NetSuite.Data;
 using NetSuite.DataConnections;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using NetSuite.SetPOVDefaults;
 using FluentValidation;

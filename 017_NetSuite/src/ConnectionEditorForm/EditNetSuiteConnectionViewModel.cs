@@ -7,7 +7,7 @@ using EnsureThat;
 using FluentValidation;
 using NetSuite.Data;
 using NetSuite.DataConnections;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using Prism.Logging;
 using Services.Application.Contracts;

@@ -9,7 +9,7 @@ using Common.ViewModelInfrastructure;
 using DataAdaptors.Common.BaseClasses;
 using NetSuite.Data;
 using NetSuite.DataConnections;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using Prism.Logging;
 using Services.Application.Contracts;

@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Common.Extensions;
 using EnsureThat;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Data
 {

@@ -1,5 +1,5 @@
 using EnsureThat;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Data
 {

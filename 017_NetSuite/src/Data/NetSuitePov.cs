@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Data
 {

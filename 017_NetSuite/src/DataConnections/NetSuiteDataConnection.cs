@@ -23,7 +23,7 @@ using NetSuite.Constants;
 using NetSuite.Data;
 using NetSuite.Data.Exceptions;
 using NetSuite.Helpers;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Mappers;
 using NetSuite.Models;
 using NetSuite.NetSuiteLogIn;

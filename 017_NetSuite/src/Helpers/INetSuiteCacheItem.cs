@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
 using Data.Interfaces;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Helpers
 {

@@ -12,7 +12,7 @@ namespace NetSuite.Helpers
     using DataAdaptors.Common;
     using DataAdaptors.Common.Contracts;
     using DataAdaptors.Common.Data;
-    using Enums;
+    using static NetSuite.Helpers.Enums;
     using global::Data;
     using global::Services.Contracts.Mapping;
     using NetSuite.com.netsuite.webservices;

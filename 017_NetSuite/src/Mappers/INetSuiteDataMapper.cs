@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using NetSuite.com.netsuite.webservices;
 using NetSuite.Helpers;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Mappers
 {

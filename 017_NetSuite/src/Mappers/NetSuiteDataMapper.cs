@@ -4,7 +4,7 @@ using System.Linq;
 using Common.Collections;
 using NetSuite.com.netsuite.webservices;
 using NetSuite.Data;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 
 namespace NetSuite.Mappers
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Data;
 using NetSuite.Data;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Mappers;
 
 namespace NetSuite.WebServiceAdaptor

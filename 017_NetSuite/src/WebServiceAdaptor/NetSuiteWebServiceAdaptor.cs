@@ -3,7 +3,7 @@ using EnsureThat;
 using NetSuite.Constants;
 using NetSuite.Data;
 using NetSuite.Helpers;
-using NetSuite.Helpers.Enums;
+using static NetSuite.Helpers.Enums;
 using NetSuite.Mappers;
 using NetSuite.Properties;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Data = Data;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

@@ -1,7 +1,6 @@
 namespace Services.Application.Settings
 {
     using System.Configuration;
-    using Common.Settings;
     using Events;
     using JetBrains.Annotations;
     using Prism.Events;

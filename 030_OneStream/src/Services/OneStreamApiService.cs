@@ -5,9 +5,9 @@ using System.Security.Authentication;
 using System.Threading.Tasks;
 using OneStream.Bindings;
 using OneStream.Models;
-using RestApi;
-using RestApi.Authentication;
-using RestApi.DataProvider;
+using static OneStream.Services.RestApi;
+using static OneStream.Services.RestApi.Authentication;
+using static OneStream.Services.RestApi.DataProvider;
 using RestSharp;
 
 namespace OneStream.Services

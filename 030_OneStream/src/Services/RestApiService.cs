@@ -5,8 +5,8 @@ using OneStream.Bindings;
 using OneStream.Models;
 using OneStream.Properties;
 using Prism.Logging;
-using RestApi;
-using RestApi.DataProvider;
+using static OneStream.Services.RestApi;
+using static OneStream.Services.RestApi.DataProvider;
 
 using RestSharp;
 

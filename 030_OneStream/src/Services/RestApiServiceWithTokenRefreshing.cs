@@ -3,7 +3,7 @@ using Nito.AsyncEx;
 using OneStream.Bindings;
 using OneStream.Models;
 using Prism.Logging;
-using RestApi;
+using static OneStream.Services.RestApi;
 using RestSharp;
 using System;
 using System.Security.Authentication;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Common.Interaction;
-using GalveRia.UIControls.Behaviors;
 
 namespace GalveRia.AddTagAnchorNameDialog
 {

@@ -16,8 +16,6 @@ using Services.Application.Contracts.MessageService;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.Model;
-using Data = Data;
-using Services = Services;
 using UiValidation = Validation;
 
 namespace GalveRia.Commands

@@ -13,6 +13,7 @@ using Telerik.Windows.DragDrop;
 
 using Common.Helpers;
 using Controls.VirtualCanvas;
+using GalveRia;
 using GalveRia.Converters;
 using Data;
 using Data.Enums;

@@ -12,6 +12,7 @@ using Data.Interfaces;
 using Services;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;
+using GalveRia;
 
 namespace Controls
 {

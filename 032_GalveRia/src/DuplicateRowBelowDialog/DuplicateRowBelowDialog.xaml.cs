@@ -2,9 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Unity;
-using Excel.FixedFormatTables;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Excel.Common;
 using System.Windows.Controls.Primitives;
 
 namespace GalveRia.DuplicateRowBelowDialog

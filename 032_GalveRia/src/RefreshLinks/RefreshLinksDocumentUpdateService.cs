@@ -13,6 +13,7 @@ using Services.Contracts.TaxonomyMigration;
 using Services.Interfaces;
 using Services.Presentation.Contracts;
 using Services.Presentation.Contracts.Exceptions;
+using GalveRia;
 
 namespace RefreshLinks
 {

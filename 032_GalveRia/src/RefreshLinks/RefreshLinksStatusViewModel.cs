@@ -24,6 +24,7 @@ using DataAdaptors.Common.Contracts;
 using DocumentSegments.Contracts;
 using DocumentSegments.Contracts.CommandsAndQueries;
 using EnsureThat;
+using GalveRia;
 using GalveRia.Extensions;
 using FlexCel.Render;
 using Kent.Boogaart.HelperTrinity.Extensions;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using GalveRia.Properties;
 using System;
-using Common.Date;
 
 
 #pragma warning disable 472

@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Windows.Media;
 using TaxonomyData.Enums;
+using GalveRia;
 
 namespace Services
 {

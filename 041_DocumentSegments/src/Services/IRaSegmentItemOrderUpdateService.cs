@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Common.Interfaces;
 using Common.ServiceInfrastructure;
 
-using DocumentSegments.Services.Hierarchy.CommandsAndQueries.CommandsAndQueriesHandlers;
 using DocumentSegments.ViewModels;
 
 namespace DocumentSegments.Services

@@ -4,7 +4,6 @@ using Common.ViewModelInfrastructure;
 using Common.Utilities;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Versioning;
-using Microsoft.Experimental.Collections;
 
 namespace DocumentSegments.ViewModels
 {

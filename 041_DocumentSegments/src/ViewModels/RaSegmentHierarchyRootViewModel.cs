@@ -7,7 +7,6 @@ using Data.DocumentSegments;
 using DocumentSegments.Events;
 using DocumentSegments.Services;
 using EnsureThat;
-using Microsoft.Practices.ObjectBuilder2;
 using Prism.Events;
 using Services.Contracts.CurrentDocument;
 

@@ -6,7 +6,7 @@ using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.GenericDataConnection;
 using HFM.DataConnections;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using Common.Enums;
 using HFM.Constants;
 using Services.Application.Contracts.MessageService;

@@ -8,7 +8,7 @@ using DataAdaptors.Common.Contracts;
 using DocumentSegments.Contracts;
 using HFM.Constants;
 using HFM.DataConnections;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using Services.Contracts.Mapping;
 using Services.Contracts.Validation;
 using Services.Contracts.Data;

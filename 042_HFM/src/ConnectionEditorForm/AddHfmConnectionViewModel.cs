@@ -8,7 +8,7 @@ using DataAdaptors.Common.GenericDataConnection;
 using FluentValidation;
 using HFM.Data;
 using HFM.DataConnections;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Prism.Logging;
 using Services.Application.Contracts;

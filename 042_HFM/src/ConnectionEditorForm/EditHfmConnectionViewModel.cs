@@ -9,7 +9,7 @@ using FluentValidation;
 using HFM.Data;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using JetBrains.Annotations;
 using Prism.Logging;

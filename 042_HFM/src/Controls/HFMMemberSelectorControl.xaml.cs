@@ -14,7 +14,7 @@ namespace HFM.Controls
 	using Common.ViewModelInfrastructure;
 
 	using HFM.Helpers;
-	using HFM.Helpers.Enums;
+	using static HFM.Helpers.Enums;
 
 	using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using EnsureThat;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using Common.Extensions;
 
 namespace HFM.Data

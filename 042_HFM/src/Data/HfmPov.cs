@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using EnsureThat;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 
 namespace HFM.Data
 {

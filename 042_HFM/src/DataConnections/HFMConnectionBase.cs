@@ -17,7 +17,7 @@ using HFM;
 using HFM.Data;
 using HFM.Data.Exceptions;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Mappers;
 using HFM.Properties;
 using CommonServiceLocator;

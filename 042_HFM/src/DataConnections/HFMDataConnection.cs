@@ -8,7 +8,7 @@ using Data.Interfaces;
 using HFM.Constants;
 using HFM.Data;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Mappers;
 using HFM.WebServiceAdaptor;
 using log4net;

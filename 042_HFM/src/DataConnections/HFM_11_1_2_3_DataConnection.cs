@@ -13,7 +13,7 @@ namespace HFM.DataConnections
     using DataAdaptors.Common.Models;
 
     using Helpers;
-    using Helpers.Enums;
+    using static HFM.Helpers.Enums;
     using Common.Extensions;
     using HFM.Data;
     using HFM.HFM_11._1._2._3;

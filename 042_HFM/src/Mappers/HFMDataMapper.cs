@@ -3,7 +3,7 @@ using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Helpers;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;

@@ -1,6 +1,6 @@
 using System;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 
 namespace HFM.Mappers
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using HFM.Constants;
 using HFM.Data.Interfaces;
 using HFM.Extensions;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 
 namespace HFM.Mappers

@@ -1,6 +1,6 @@
 using HFM.Constants;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;
 using Common.Log4net.Interfaces;

@@ -7,7 +7,7 @@ using System;
 using HFM.Constants;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;
 

@@ -6,7 +6,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using HFM.Data;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using log4net;

@@ -4,7 +4,7 @@ using HFM.Data.Hfm11123;
 using HFM.Data.Hfm11124;
 using HFM.Data.Interfaces;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Mappers;
 using CommonServiceLocator;
 using Polly.Registry;

@@ -1,5 +1,4 @@
 using FluentValidation;
-using DataAdaptors.Common.Contracts;
 using Sql.Properties;
 
 namespace Sql.ViewModels

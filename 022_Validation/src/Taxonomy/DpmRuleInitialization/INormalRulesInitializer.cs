@@ -1,6 +1,5 @@
 using EnsureThat;
 using System.Collections.Generic;
-using Data.Exceptions;
 using Data.Interfaces;
 using Validation.Taxonomy.DpmRuleExplosion;
 using Validation.Taxonomy.DpmValidationRule;

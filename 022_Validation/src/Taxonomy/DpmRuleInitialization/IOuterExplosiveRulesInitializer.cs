@@ -1,4 +1,3 @@
-using Microsoft.Practices.ObjectBuilder2;
 using Data;
 using Data.Interfaces;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Validation.Taxonomy.DpmValidationRule.Impl;
 
 namespace Validation.Taxonomy.DpmValidationRule
 {

@@ -5,7 +5,6 @@ using HFM.Data.Interfaces;
 using System.Collections.Generic;
 using HFM.Data.Hfm11124;
 using Common.Extensions;
-using Common.Services.HFM;
 using HFM.Data;
 using Common.Helpers;
 

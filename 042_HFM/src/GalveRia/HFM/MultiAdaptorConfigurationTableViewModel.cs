@@ -9,7 +9,7 @@ using Data.Enums;
 using Data.Interfaces;
 using HFM.Controls;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Services.Contracts;
 using Services.Presentation.Contracts;

@@ -1,6 +1,6 @@
 using Common.Extensions;
 using DevExpress.XtraPrinting.Export.Web;
-using FormatProviders.Xbrl.Data;
+using Data;
 using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using SuccincT.Options;
 

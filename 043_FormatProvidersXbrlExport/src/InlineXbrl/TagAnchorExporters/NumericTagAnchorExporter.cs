@@ -1,8 +1,8 @@
 using Common.Extensions;
 using DevExpress.XtraPrinting.Export.Web;
 using FormatProviders.Xbrl.Contracts;
-using FormatProviders.Xbrl.Data;
-using FormatProviders.Xbrl.Data.Interfaces;
+using Data;
+using Data.Interfaces;
 using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
 using Services.Contracts;

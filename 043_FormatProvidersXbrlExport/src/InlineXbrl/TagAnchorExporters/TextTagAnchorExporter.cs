@@ -1,5 +1,5 @@
 using DevExpress.XtraPrinting.Export.Web;
-using FormatProviders.Xbrl.Data;
+using Data;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 {

@@ -1,6 +1,5 @@
 namespace Data.Interfaces
 {
-    using Data.Implementation;
     using Common;
 
 	/// <summary>

@@ -17,12 +17,9 @@ using System.Threading;
 using System.Windows.Input;
 using System.Windows.Threading;
 using AdaptorsExcelResources = Excel.Properties.Resources;
-using Data = Data;
-using TaxonomyData = TaxonomyData;
 using LogManager = log4net.LogManager;
 using ILog = log4net.ILog;
 using Interfaces = Data.Interfaces;
-using Common = Common;
 
 namespace Excel.Address
 {

@@ -10,7 +10,6 @@ using DocumentSegments.Contracts;
 using DocumentSegments.Contracts.Events;
 using DocumentSegments.Converters;
 using EnsureThat;
-using Microsoft.Experimental.Collections;
 using Services.Contracts.Versioning;
 
 namespace DocumentSegments.Services.Hierarchy.Handlers

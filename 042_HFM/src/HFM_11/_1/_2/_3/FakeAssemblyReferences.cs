@@ -11,7 +11,7 @@ namespace HFM.HFM_11._1._2._3
 namespace HFM.Helpers
 {
     using global::Data.Interfaces;
-    using HFM.Helpers.Enums;
+    using static HFM.Helpers.Enums;
     using System;
     using System.Collections.ObjectModel;
     using System.IO;
@@ -119,7 +119,7 @@ namespace HFM.Hfm11124WebService
 namespace HFM.Mappers
 {
     using System.Collections.Generic;
-    using HFM.Helpers.Enums;
+    using static HFM.Helpers.Enums;
 
     public interface IHfmDataMapper
     {

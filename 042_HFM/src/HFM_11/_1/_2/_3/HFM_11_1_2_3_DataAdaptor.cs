@@ -14,7 +14,7 @@ using HFM.Constants;
 using HFM.Data.Interfaces;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using Services.Contracts;
 using Services.Contracts.Data;
 using Services.Contracts.Mapping;
