@@ -13,4 +13,11 @@ namespace Common
         /// </summary>
         T Id { get; }
     }
+
+    /// <summary>
+    /// Identity keyed by a Guid.
+    /// </summary>
+    public interface IIdentity : IIdentity<System.Guid>
+    {
+    }
 }

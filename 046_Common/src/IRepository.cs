@@ -40,4 +40,11 @@ namespace Common
 
         bool IsEmpty { get; }
     }
+
+    /// <summary>
+    /// Repository of entities keyed by a Guid.
+    /// </summary>
+    public interface IRepository<TEntity> : IRepository<TEntity, System.Guid> where TEntity : IIdentity
+    {
+    }
 }

@@ -33,6 +33,7 @@ using NetSuite.WebServiceAdaptor;
 using Newtonsoft.Json;
 using Prism.Interactivity.InteractionRequest;
 using Services.Application.Contracts;
+using IContext = Common.IContext;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Versioning;
 using TaxonomyData;

@@ -23,6 +23,7 @@ using Prism.Interactivity.InteractionRequest;
 using Prism.Logging;
 
 using Services.Application.Contracts;
+using IContext = Common.IContext;
 using Services.Application.Contracts.MessageService;
 
 using Services.Contracts.CurrentDocument;

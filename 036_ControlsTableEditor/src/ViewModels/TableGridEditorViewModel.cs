@@ -9,7 +9,7 @@ using Controls.TableEditor.ViewModels.Headers;
 using Data.Interfaces;
 using GalaSoft.MvvmLight.Command;
 using Common.ViewModelInfrastructure;
-using IContext = Services.Application.Contracts.IContext;
+using IContext = Common.IContext;
 using ILoggerFacade = Prism.Logging.ILoggerFacade;
 using IMessageService = Services.Application.Contracts.MessageService.IMessageService;
 

@@ -1,8 +1,6 @@
 using System.Windows.Interactivity;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
-using Common.ApplicationSettings;
-using Common.ApplicationSettings.AppSettings;
 
 namespace Common.Behaviors
 {

@@ -21,20 +21,28 @@ namespace Common.Unity
 
       #region Public Methods and Operators
 
-      public override object GetValue()
+      public override object GetValue(ILifetimeContainer container = null)
       {
-         // Before any SetValue the type is unknown, so this throws if nothing was ever stored; the
-         // created type needs a parameterless constructor, which may be non-public.
-         return base.GetValue() ?? Activator.CreateInstance(_valueType, true);
+         var value = base.GetValue(container);
+         if (value != NoValue)
+         {
+            return value;
+         }
+
+         // No SetValue follows a value handed out here, so the lock that the base took for one
+         // is let go. Before any SetValue the type is unknown, so this throws if nothing was ever
+         // stored; the created type needs a parameterless constructor, which may be non-public.
+         TryExit();
+         return Activator.CreateInstance(_valueType, true);
       }
 
-      public override void SetValue(object newValue)
+      public override void SetValue(object newValue, ILifetimeContainer container = null)
       {
          Ensure.That(newValue, "newValue").IsNotNull();
          // Records the type so a replacement can be created after the externally held value is
          // collected.
          _valueType = newValue.GetType();
-         base.SetValue(newValue);
+         base.SetValue(newValue, container);
       }
 
       #endregion

@@ -38,4 +38,11 @@ namespace Common.ViewModelInfrastructure
         /// </summary>
         bool TrackAllProperties { get; }
     }
+
+    /// <summary>
+    /// Tracker for one view model type, so the container can hand each type its own tracker.
+    /// </summary>
+    public interface IPropertyChangeTracker<T> : IPropertyChangeTracker
+    {
+    }
 }

@@ -6,6 +6,7 @@ using Controls.TableEditor.Infrastructure;
 using Controls.TableEditor.ViewModels.Headers;
 
 using Services.Application.Contracts;
+using IContext = Common.IContext;
 
 using EnsureThat;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using Controls.TableEditor.ViewModels.DataCells;
 
 using Services.Application.Contracts;
+using IContext = Common.IContext;
 
 using Common.ViewModelInfrastructure;
 
