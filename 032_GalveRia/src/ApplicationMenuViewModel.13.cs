@@ -48,7 +48,7 @@ using FixedFormatTables.Contracts.Element;
 using FixedFormatTables.Contracts.Events;
 using FixedFormatTables.Contracts.Serialization;
 using FixedFormatTables.Contracts.Serialization.Net;
-using GalveRia.FlexCel.Core;
+using FlexCel.Core;
 using Services;
 using Services.Application;
 using Services.Application.Events;
