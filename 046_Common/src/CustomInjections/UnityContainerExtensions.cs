@@ -31,7 +31,7 @@ namespace Common.CustomInjections
         {
             // paramName must match a constructor parameter name of TInstance exactly, or the
             // override is not applied to that argument.
-            container.RegisterInstance<Func<TParam, TInstance>>(param => container.Resolve<TInstance>(new ParameterOverrides {{paramName, param}}));
+            container.RegisterInstance<Func<TParam, TInstance>>(param => container.Resolve<TInstance>(new ParameterOverride(paramName, param)));
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Common.CustomInjections
             //This registers the factory with the interface stated in the return type.
             //In this instance it is Func<TParam, TInstance>
             //This means that the container will return a factory pattern, rather than the instance.
-            container.RegisterType<Func<TParam, TInstance>>(new InjectionFactory(c => (Func<TParam, TInstance>)(param => c.Resolve<TInstance>(new ParameterOverrides { { paramName, param } }))));
+            container.RegisterType<Func<TParam, TInstance>>(new InjectionFactory(c => (Func<TParam, TInstance>)(param => c.Resolve<TInstance>(new ParameterOverride(paramName, param)))));
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Common.CustomInjections
             //This registers the factory with the interface stated in the return type.
             //In this instance it is Func<TParam1, TParam2, TInstance>
             //This means that the container will return a factory pattern, rather than the instance.
-            container.RegisterType<Func<TParam1, TParam2, TInstance>>(new InjectionFactory(c => (Func<TParam1, TParam2, TInstance>)((param1, param2) => c.Resolve<TInstance>(new ParameterOverrides { { param1Name, param1 }, { param2Name, param2 } }))));
+            container.RegisterType<Func<TParam1, TParam2, TInstance>>(new InjectionFactory(c => (Func<TParam1, TParam2, TInstance>)((param1, param2) => c.Resolve<TInstance>(new ParameterOverride(param1Name, param1), new ParameterOverride(param2Name, param2)))));
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Common.CustomInjections
             //This registers the factory with the interface stated in the return type.
             //In this instance it is Func<TParam1, TParam2, TParam3, TInstance>
             //This means that the container will return a factory pattern, rather than the instance.
-            container.RegisterType<Func<TParam1, TParam2, TParam3, TInstance>>(new InjectionFactory(c => (Func<TParam1, TParam2, TParam3, TInstance>)((param1, param2, param3) => c.Resolve<TInstance>(new ParameterOverrides { { param1Name, param1 }, { param2Name, param2 }, { param3Name, param3 } }))));
+            container.RegisterType<Func<TParam1, TParam2, TParam3, TInstance>>(new InjectionFactory(c => (Func<TParam1, TParam2, TParam3, TInstance>)((param1, param2, param3) => c.Resolve<TInstance>(new ParameterOverride(param1Name, param1), new ParameterOverride(param2Name, param2), new ParameterOverride(param3Name, param3)))));
         }
     }
 }

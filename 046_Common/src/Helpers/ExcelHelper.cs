@@ -55,7 +55,7 @@ namespace Common.Helpers
             if (!string.IsNullOrEmpty(columnName))
             {
                 var characters = columnName.ToUpperInvariant().ToCharArray();
-                var indexFactors = characters.Reverse().ToArray();
+                var indexFactors = characters.AsEnumerable().Reverse().ToArray();
                 for (var i = 0; i < characters.Length; i++)
                 {
                     // 'A' - 64 = 1; input is upper-cased first, so "bj" equals "BJ".

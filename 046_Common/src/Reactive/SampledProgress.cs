@@ -23,7 +23,7 @@ namespace Common.Reactive
                 .Sample(interval: TimeSpan.FromMilliseconds(millisecondsDelay))
                 .ObserveOn(Scheduler.CurrentThread);
 
-            _subscription = progress.Subscribe(observer: handler);
+            _subscription = progress.Subscribe(onNext: handler);
         }
 
         public void Report(T value)

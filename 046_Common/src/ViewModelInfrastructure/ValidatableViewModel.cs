@@ -130,7 +130,7 @@ namespace Common.ViewModelInfrastructure
          // Errors are cleared before the await, so HasErrors reads false until validation
          // completes.
          _errors.Clear();
-         var validationResult = await validator.ValidateAsync(this);
+         var validationResult = await validator.ValidateAsync(new ValidationContext<object>(this));
          if (validationResult.IsValid)
          {
             // All properties are valid. Clear errors
@@ -202,7 +202,7 @@ namespace Common.ViewModelInfrastructure
 
          // Restricts the run to rules of this one property name.
          var selector = new MemberNameValidatorSelector(new[] { propertyName });
-         var context = new ValidationContext((object?)this, new FluentValidation.Internal.PropertyChain(), selector);
+         var context = new ValidationContext<object>(this, new FluentValidation.Internal.PropertyChain(), selector);
 
          // Validate
          var result = await validator.ValidateAsync(context);
