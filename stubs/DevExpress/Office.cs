@@ -1,0 +1,116 @@
+// Stands in for DevExpress Office (DevExpress.Office and its Utils, Drawing, Model, Layout,
+// NumberConverters, DrawingML namespaces): units, unit converters, fonts and images that the parts
+// name. Converters do the unit arithmetic they are named for; nothing else here does real work.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace DevExpress.Office
+{
+    public enum DocumentUnit { Document, Inch, Millimeter, Centimeter, Point }
+    public enum DocumentLayoutUnit { Document, Twip, Pixel }
+    public enum CharacterFormattingScript { Normal, Subscript, Superscript }
+
+    /// <summary>Converts the model's units (twips) to and from others.</summary>
+    public class DocumentModelUnitConverter
+    {
+        public int TwipsToModelUnits(int value) => value;
+        public int ModelUnitsToTwips(int value) => value;
+        public float ModelUnitsToPointsF(float value) => value / 20f;
+        public int PointsToModelUnits(int value) => value * 20;
+        public float PointsToModelUnitsF(float value) => value * 20f;
+        public float ModelUnitsToPixelsF(float value, float dpi) => value * dpi / 1440f;
+        public int ModelUnitsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 1440f);
+        public float ModelUnitsToInchesF(float value) => value / 1440f;
+        public float ModelUnitsToCentimetersF(float value) => value * 2.54f / 1440f;
+        public int PixelsToModelUnits(int value, float dpi) => (int)Math.Round(value * 1440f / dpi);
+        public Size ModelUnitsToPixels(Size value, float dpi) => new Size(ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
+        public Rectangle ModelUnitsToPixels(Rectangle value, float dpi) => new Rectangle(ModelUnitsToPixels(value.X, dpi), ModelUnitsToPixels(value.Y, dpi), ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
+    }
+}
+
+namespace DevExpress.Office.Utils
+{
+    /// <summary>Unit arithmetic: 1440 twips or 300 documents to an inch, 72 points to an inch.</summary>
+    public static class Units
+    {
+        public static int TwipsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 1440f);
+        public static float TwipsToPixelsF(float value, float dpi) => value * dpi / 1440f;
+        public static int PixelsToTwips(int value, float dpi) => (int)Math.Round(value * 1440f / dpi);
+        public static float PixelsToTwipsF(float value, float dpi) => value * 1440f / dpi;
+        public static float TwipsToPointsF(float value) => value / 20f;
+        public static float PointsToTwipsF(float value) => value * 20f;
+        public static int DocumentsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 300f);
+        public static float DocumentsToPixelsF(float value, float dpi) => value * dpi / 300f;
+        public static int PixelsToDocuments(int value, float dpi) => (int)Math.Round(value * 300f / dpi);
+        public static Point PixelsToDocuments(Point point, float dpiX, float dpiY) => new Point(PixelsToDocuments(point.X, dpiX), PixelsToDocuments(point.Y, dpiY));
+        public static float DocumentsToPointsF(float value) => value * 72f / 300f;
+        public static float PointsToDocumentsF(float value) => value * 300f / 72f;
+        public static int TwipsToDocuments(int value) => (int)Math.Round(value * 300f / 1440f);
+        public static int DocumentsToTwips(int value) => (int)Math.Round(value * 1440f / 300f);
+    }
+
+    /// <summary>An image of a document: it holds the picture it was made from.</summary>
+    public class OfficeImage
+    {
+        public OfficeImage(Image nativeImage)
+        {
+            NativeImage = nativeImage;
+        }
+
+        public Image NativeImage { get; }
+        public Size SizeInPixels => NativeImage?.Size ?? Size.Empty;
+        public OfficeImageFormat RawFormat { get; set; }
+    }
+
+    public enum OfficeImageFormat { None, Bmp, Emf, Exif, Gif, Icon, Jpeg, MemoryBmp, Png, Tiff, Wmf }
+}
+
+namespace DevExpress.Office.Drawing
+{
+    /// <summary>A font of the document's font cache.</summary>
+    public class FontInfo
+    {
+        public string Name { get; set; }
+        public float SizeInPoints { get; set; }
+        public bool Bold { get; set; }
+        public bool Italic { get; set; }
+        public int Ascent { get; set; }
+        public int Descent { get; set; }
+        public Font Font { get; set; }
+    }
+
+    public class FontCache
+    {
+        public List<FontInfo> Items { get; } = new List<FontInfo>();
+        public FontInfo this[int index] => Items[index];
+    }
+}
+
+namespace DevExpress.Office.Model
+{
+}
+
+namespace DevExpress.Office.Layout
+{
+    public class DocumentLayoutUnitConverter
+    {
+        public float Dpi { get; set; } = 96f;
+        public int LayoutUnitsToPixels(int value, float dpi) => value;
+        public float LayoutUnitsToPointsF(float value) => value * 72f / Dpi;
+        public int TwipsToLayoutUnits(int value) => (int)Math.Round(value * Dpi / 1440f);
+        public int LayoutUnitsToTwips(int value) => (int)Math.Round(value * 1440f / Dpi);
+        public float LayoutUnitsToTwipsF(float value) => value * 1440f / Dpi;
+        public float TwipsToLayoutUnitsF(float value) => value * Dpi / 1440f;
+    }
+}
+
+namespace DevExpress.Office.NumberConverters
+{
+    public enum NumberingFormat { None, Decimal, DecimalZero, UpperRoman, LowerRoman, UpperLetter, LowerLetter, Bullet, Default = Decimal }
+}
+
+namespace DevExpress.Office.DrawingML
+{
+    public enum DrawingTextVerticalTextType { Horizontal, Vertical, Vertical270, WordArtVertical, EastAsianVertical, MongolianVertical, WordArtVerticalRightToLeft }
+}

@@ -1,0 +1,118 @@
+// Stands in for DevExpress printing and spell checking (DevExpress.XtraPrinting, .Export.Web,
+// DevExpress.Xpf.Printing, DevExpress.Xpf.DocumentViewer, DevExpress.XtraSpellChecker): export
+// options that hold what is set on them, a print link, a print helper that shows nothing, and the
+// html writer interface the export code writes through.
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using DevExpress.Xpf.Core;
+
+namespace DevExpress.XtraPrinting
+{
+    public interface IBasePrintable
+    {
+    }
+
+    public enum ImageSizeMode { Normal, StretchImage, AutoSize, CenterImage, ZoomImage, Squeeze, Cover, Tile }
+
+    public enum PdfImageQuality { Lowest, Low, Medium, High, Highest }
+
+    public class PdfExportOptions
+    {
+        public bool ConvertImagesToJpeg { get; set; }
+        public PdfImageQuality ImageQuality { get; set; }
+        public bool ExportEditingFieldsToAcroForms { get; set; }
+        public PdfDocumentOptions DocumentOptions { get; } = new PdfDocumentOptions();
+    }
+
+    public class PdfDocumentOptions
+    {
+        public string Author { get; set; }
+        public string Title { get; set; }
+        public string Subject { get; set; }
+        public string Application { get; set; }
+    }
+}
+
+namespace DevExpress.XtraPrinting.Export.Web
+{
+}
+
+namespace DevExpress.Xpf.DocumentViewer
+{
+    public enum CommandBarStyle { None, Bars, Ribbon }
+}
+
+namespace DevExpress.Xpf.Printing
+{
+    /// <summary>A printable link over a component.</summary>
+    public class LegacyPrintableComponentLink : IDisposable
+    {
+        public LegacyPrintableComponentLink(DevExpress.XtraPrinting.IBasePrintable component, string documentName)
+        {
+            Component = component;
+            DocumentName = documentName;
+        }
+
+        public DevExpress.XtraPrinting.IBasePrintable Component { get; }
+        public string DocumentName { get; }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>Prints and previews; there is no printing engine here, so it does nothing.</summary>
+    public static class PrintHelper
+    {
+        private static void Print(DevExpress.XtraPrinting.IBasePrintable printable, string themeName)
+        {
+        }
+    }
+}
+
+namespace DevExpress.Xpf.Printing.Native
+{
+    /// <summary>Makes the preview window of a print link: an empty window of the suite.</summary>
+    internal class LegacyLinkPreviewHelper
+    {
+        public LegacyLinkPreviewHelper(LegacyPrintableComponentLink link, string themeName)
+        {
+            Link = link;
+            ThemeName = themeName;
+        }
+
+        public LegacyPrintableComponentLink Link { get; }
+        public string ThemeName { get; }
+
+        public ThemedWindow CreatePreviewWindow(Window owner, string title, DevExpress.Xpf.DocumentViewer.CommandBarStyle commandBarStyle) =>
+            new ThemedWindow { Owner = owner, Title = title };
+    }
+}
+
+namespace DevExpress.XtraSpellChecker
+{
+    public interface ISpellCheckerDictionary
+    {
+        System.Globalization.CultureInfo Culture { get; set; }
+    }
+
+    /// <summary>A dictionary read from .dic and .aff files; it holds the paths and culture given.</summary>
+    public class SpellCheckerOpenOfficeDictionary : ISpellCheckerDictionary
+    {
+        public string DictionaryPath { get; set; }
+        public string GrammarPath { get; set; }
+        public System.Globalization.CultureInfo Culture { get; set; }
+    }
+
+    public class SpellCheckerCustomDictionary : ISpellCheckerDictionary
+    {
+        public string DictionaryPath { get; set; }
+        public string AlphabetPath { get; set; }
+        public System.Globalization.CultureInfo Culture { get; set; }
+    }
+}
+
+namespace DevExpress.XtraSpellChecker.Localization
+{
+}

@@ -1,0 +1,618 @@
+// Stands in for DevExpress RichEdit's document model classes (DevExpress.XtraRichEdit.Model): the
+// document model, its piece tables, paragraphs, runs, sections, tables and bookmarks. Each holds the
+// lists and values put in it; nothing here edits or lays out a document the way the real engine does.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Text;
+using DevExpress.Office;
+using DevExpress.Office.Drawing;
+using DevExpress.Office.Utils;
+
+namespace DevExpress.XtraRichEdit.Model
+{
+    /// <summary>The whole document: its main piece table, sections, styles and lists.</summary>
+    public class DocumentModel : DocumentModelBase
+    {
+        public DocumentModel()
+        {
+            MainPieceTable = new PieceTable(this);
+        }
+
+        public PieceTable MainPieceTable { get; }
+        public SectionCollection Sections { get; } = new SectionCollection();
+        public NumberingListCollection NumberingLists { get; } = new NumberingListCollection();
+        public AbstractNumberingListCollection AbstractNumberingLists { get; } = new AbstractNumberingListCollection();
+        public DocumentHistory History { get; } = new DocumentHistory();
+        public FontCache FontCache { get; } = new FontCache();
+        public float ScreenDpi { get; set; } = 96f;
+        public FormattingMarkVisibilityOptions FormattingMarkVisibilityOptions { get; } = new FormattingMarkVisibilityOptions();
+
+        public SectionIndex FindSectionIndex(DocumentLogPosition logPosition)
+        {
+            for (var i = 0; i < Sections.Count; i++)
+                if (Sections[i].LastParagraphIndex >= MainPieceTable.FindParagraphIndex(logPosition))
+                    return new SectionIndex(i);
+            return new SectionIndex(Sections.Count - 1);
+        }
+    }
+
+    public class DocumentModelBase
+    {
+        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+
+        public DocumentModelUnitConverter UnitConverter { get; } = new DocumentModelUnitConverter();
+        public DevExpress.Office.Layout.DocumentLayoutUnitConverter LayoutUnitConverter { get; } = new DevExpress.Office.Layout.DocumentLayoutUnitConverter();
+
+        public T GetService<T>() where T : class => _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
+        public void AddService<T>(T service) where T : class => _services[typeof(T)] = service;
+    }
+
+    public class FormattingMarkVisibilityOptions
+    {
+        internal bool ShowHiddenText { get; set; }
+    }
+
+    public class DocumentHistory
+    {
+        public bool IsHistoryDisabled { get; private set; }
+        public void DisableHistory() => IsHistoryDisabled = true;
+        public void EnableHistory() => IsHistoryDisabled = false;
+        public void BeginTransaction() { }
+        public void EndTransaction() { }
+        public void Clear() { }
+    }
+
+    public struct SectionIndex
+    {
+        private readonly int _value;
+
+        public SectionIndex(int value)
+        {
+            _value = value;
+        }
+
+        public static explicit operator int(SectionIndex index) => index._value;
+        public override string ToString() => _value.ToString();
+    }
+
+    /// <summary>The text and runs of one story of the document: the body, a header, a footer, a text box, a note.</summary>
+    public class PieceTable
+    {
+        public PieceTable(DocumentModel documentModel)
+        {
+            DocumentModel = documentModel;
+        }
+
+        public DocumentModel DocumentModel { get; }
+        public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
+        public TextRunCollection Runs { get; } = new TextRunCollection();
+        public TableCollection Tables { get; } = new TableCollection();
+        public BookmarkCollection Bookmarks { get; } = new BookmarkCollection();
+        public StringBuilder TextBuffer { get; } = new StringBuilder();
+        public bool IsMain => ReferenceEquals(DocumentModel?.MainPieceTable, this);
+        public bool IsFootNote { get; set; }
+        public bool IsEndNote { get; set; }
+        public bool IsTextBox { get; set; }
+        public bool IsHeaderFooter { get; set; }
+        public bool IsComment { get; set; }
+        public bool IsEmpty => TextBuffer.Length == 0;
+        public DocumentLogPosition DocumentStartLogPosition => DocumentLogPosition.Zero;
+        public DocumentLogPosition DocumentEndLogPosition => new DocumentLogPosition(Math.Max(0, TextBuffer.Length - 1));
+
+        public ParagraphIndex FindParagraphIndex(DocumentLogPosition logPosition)
+        {
+            for (var i = 0; i < Paragraphs.Count; i++)
+                if (Paragraphs[i].EndLogPosition >= logPosition)
+                    return new ParagraphIndex(i);
+            return new ParagraphIndex(Math.Max(0, Paragraphs.Count - 1));
+        }
+
+        public string GetPlainText(DocumentLogPosition start, int length)
+        {
+            var from = Math.Min(((DevExpress.Utils.IConvertToInt<DocumentLogPosition>)start).ToInt(), TextBuffer.Length);
+            return TextBuffer.ToString(from, Math.Max(0, Math.Min(length, TextBuffer.Length - from)));
+        }
+    }
+
+    /// <summary>A list that holds what is added, indexed by a model index type.</summary>
+    public class IndexedList<TIndex, T> : List<T> where TIndex : struct, DevExpress.Utils.IConvertToInt<TIndex>
+    {
+        public T this[TIndex index] => this[index.ToInt()];
+        public TIndex Last => default(TIndex).FromInt(Count - 1);
+        public TIndex First => default(TIndex).FromInt(0);
+    }
+
+    public class ParagraphCollection : IndexedList<ParagraphIndex, Paragraph>
+    {
+    }
+
+    public class TextRunCollection : IndexedList<RunIndex, TextRunBase>
+    {
+    }
+
+    public class SectionCollection : List<Section>
+    {
+    }
+
+    public class TableCollection : List<Table>
+    {
+    }
+
+    public class BookmarkCollection : List<Bookmark>
+    {
+    }
+
+    public class NumberingListCollection : List<NumberingList>
+    {
+    }
+
+    public class AbstractNumberingListCollection : List<AbstractNumberingList>
+    {
+    }
+
+    public class NumberingList
+    {
+        public AbstractNumberingListIndex AbstractNumberingListIndex { get; set; }
+    }
+
+    public class AbstractNumberingList
+    {
+        public List<ListLevel> Levels { get; } = new List<ListLevel>();
+    }
+
+    public class ListLevel
+    {
+        public string DisplayFormatString { get; set; }
+        public int Start { get; set; }
+    }
+
+    /// <summary>A paragraph of a piece table and the formatting put on it.</summary>
+    public class Paragraph
+    {
+        public Paragraph(PieceTable pieceTable)
+        {
+            PieceTable = pieceTable;
+        }
+
+        public PieceTable PieceTable { get; }
+        public DocumentModel DocumentModel => PieceTable?.DocumentModel;
+        public ParagraphIndex Index { get; set; }
+        public DocumentLogPosition LogPosition { get; set; }
+        public int Length { get; set; }
+        public DocumentLogPosition EndLogPosition => LogPosition + Math.Max(0, Length - 1);
+        public RunIndex FirstRunIndex { get; set; }
+        public RunIndex LastRunIndex { get; set; }
+        public ParagraphAlignment Alignment { get; set; }
+        public int LeftIndent { get; set; }
+        public int RightIndent { get; set; }
+        public int FirstLineIndent { get; set; }
+        public ParagraphFirstLineIndent FirstLineIndentType { get; set; }
+        public int SpacingBefore { get; set; }
+        public int SpacingAfter { get; set; }
+        public ParagraphLineSpacing LineSpacingType { get; set; }
+        public float LineSpacingMultiplier { get; set; } = 1f;
+        public bool RightToLeft { get; set; }
+        public bool ContextualSpacing { get; set; }
+        public Color BackColor { get; set; } = Color.Empty;
+        public int ListLevelIndex { get; set; }
+        public NumberingListIndex NumberingListIndex { get; set; } = new NumberingListIndex(-1);
+        public bool IsInList() => ((DevExpress.Utils.IConvertToInt<NumberingListIndex>)NumberingListIndex).ToInt() >= 0;
+        public TableCell GetCell() => Cell;
+        public TableCell Cell { get; set; }
+        public ParagraphStyle ParagraphStyle { get; set; }
+        public TabFormattingInfo GetTabs() => Tabs;
+        public TabFormattingInfo Tabs { get; } = new TabFormattingInfo();
+
+        public AbstractNumberingListIndex GetAbstractNumberingListIndex()
+        {
+            var index = ((DevExpress.Utils.IConvertToInt<NumberingListIndex>)NumberingListIndex).ToInt();
+            return index >= 0 && index < DocumentModel.NumberingLists.Count ? DocumentModel.NumberingLists[index].AbstractNumberingListIndex : new AbstractNumberingListIndex(-1);
+        }
+    }
+
+    public struct NumberingListIndex : DevExpress.Utils.IConvertToInt<NumberingListIndex>
+    {
+        private readonly int _value;
+
+        public NumberingListIndex(int value)
+        {
+            _value = value;
+        }
+
+        int DevExpress.Utils.IConvertToInt<NumberingListIndex>.ToInt() => _value;
+        NumberingListIndex DevExpress.Utils.IConvertToInt<NumberingListIndex>.FromInt(int value) => new NumberingListIndex(value);
+    }
+
+    public class TabFormattingInfo : List<TabInfo>
+    {
+    }
+
+    public class TabInfo
+    {
+        public int Position { get; set; }
+        public TabAlignmentType Alignment { get; set; }
+        public bool Deleted { get; set; }
+    }
+
+    public class ParagraphStyle
+    {
+        public string StyleName { get; set; }
+        public ParagraphStyle Parent { get; set; }
+    }
+
+    public class CharacterStyle
+    {
+        public string StyleName { get; set; }
+        public CharacterStyle Parent { get; set; }
+    }
+
+    public class TableStyle
+    {
+        public string StyleName { get; set; }
+        public TableStyle Parent { get; set; }
+    }
+
+    /// <summary>A run of text (or an object) with its character formatting.</summary>
+    public abstract class TextRunBase
+    {
+        protected TextRunBase(Paragraph paragraph)
+        {
+            Paragraph = paragraph;
+        }
+
+        public Paragraph Paragraph { get; }
+        public PieceTable PieceTable => Paragraph?.PieceTable;
+        public int StartIndex { get; set; }
+        public int Length { get; set; }
+        public string FontName { get; set; }
+        public float DoubleFontSize { get; set; }
+        public float FontSize => DoubleFontSize / 2f;
+        public bool FontBold { get; set; }
+        public bool FontItalic { get; set; }
+        public UnderlineType FontUnderlineType { get; set; }
+        public StrikeoutType FontStrikeoutType { get; set; }
+        public Color ForeColor { get; set; } = Color.Empty;
+        public Color BackColor { get; set; } = Color.Empty;
+        public Color UnderlineColor { get; set; } = Color.Empty;
+        public Color StrikeoutColor { get; set; } = Color.Empty;
+        public bool AllCaps { get; set; }
+        public bool SmallCaps { get; set; }
+        public bool Hidden { get; set; }
+        public CharacterFormattingScript Script { get; set; }
+        public CharacterStyle CharacterStyle { get; set; }
+        public int FontInfoIndex { get; set; }
+        public virtual string GetPlainText(StringBuilder textBuffer) => textBuffer.ToString(Math.Min(StartIndex, textBuffer.Length), Math.Max(0, Math.Min(Length, textBuffer.Length - StartIndex)));
+    }
+
+    public class TextRun : TextRunBase
+    {
+        public TextRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class ParagraphRun : TextRunBase
+    {
+        public ParagraphRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class SectionRun : TextRunBase
+    {
+        public SectionRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class FieldCodeStartRun : TextRunBase
+    {
+        public FieldCodeStartRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class FieldCodeEndRun : TextRunBase
+    {
+        public FieldCodeEndRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class FieldResultEndRun : TextRunBase
+    {
+        public FieldResultEndRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class InlinePictureRun : TextRunBase
+    {
+        public InlinePictureRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+
+        public OfficeImage Image { get; set; }
+        public SizeF ActualSizeF { get; set; }
+    }
+
+    public interface IDrawingObject
+    {
+    }
+
+    /// <summary>A run that anchors a floating object (a picture, a shape, a text box) in the text.</summary>
+    public class DrawingObjectContainerRun : TextRunBase
+    {
+        public DrawingObjectContainerRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+
+        public IDrawingObject DrawingObject { get; set; }
+    }
+
+    public abstract class DrawingObjectRun : DrawingObjectContainerRun
+    {
+        protected DrawingObjectRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    public class FloatingObjectAnchorRun : DrawingObjectContainerRun
+    {
+        public FloatingObjectAnchorRun(Paragraph paragraph) : base(paragraph)
+        {
+        }
+    }
+
+    /// <summary>A section of the document: its page, margins and paragraphs.</summary>
+    public class Section
+    {
+        public Section(DocumentModel documentModel)
+        {
+            DocumentModel = documentModel;
+        }
+
+        public DocumentModel DocumentModel { get; }
+        public ParagraphIndex FirstParagraphIndex { get; set; }
+        public ParagraphIndex LastParagraphIndex { get; set; }
+        public SectionMargins Margins { get; } = new SectionMargins();
+        public SectionPage Page { get; } = new SectionPage();
+        public SectionHeaders Headers { get; } = new SectionHeaders();
+        public SectionFooters Footers { get; } = new SectionFooters();
+    }
+
+    public class SectionMargins
+    {
+        public int Left { get; set; }
+        public int Right { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
+        public int HeaderOffset { get; set; }
+        public int FooterOffset { get; set; }
+    }
+
+    public class SectionPage
+    {
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public bool Landscape { get; set; }
+    }
+
+    public abstract class SectionHeaderFooterBase
+    {
+        public PieceTable PieceTable { get; set; }
+    }
+
+    public class SectionHeader : SectionHeaderFooterBase
+    {
+    }
+
+    public class SectionFooter : SectionHeaderFooterBase
+    {
+    }
+
+    public class SectionHeaders : List<SectionHeader>
+    {
+    }
+
+    public class SectionFooters : List<SectionFooter>
+    {
+    }
+
+    /// <summary>A named span of a piece table.</summary>
+    public class Bookmark : BookmarkBase
+    {
+        public Bookmark(PieceTable pieceTable, DocumentLogPosition start, DocumentLogPosition end) : base(pieceTable, start, end)
+        {
+        }
+
+        public string Name { get; set; }
+    }
+
+    public abstract class BookmarkBase
+    {
+        protected BookmarkBase(PieceTable pieceTable, DocumentLogPosition start, DocumentLogPosition end)
+        {
+            PieceTable = pieceTable;
+            Start = start;
+            End = end;
+        }
+
+        public PieceTable PieceTable { get; }
+        public DocumentLogPosition Start { get; set; }
+        public DocumentLogPosition End { get; set; }
+        public DocumentLogPosition NormalizedStart => Start <= End ? Start : End;
+        public DocumentLogPosition NormalizedEnd => Start <= End ? End : Start;
+        public int Length => NormalizedEnd - NormalizedStart;
+        public RunInfo Interval => new RunInfo(NormalizedStart, NormalizedEnd);
+        public Paragraph GetStartParagraph() => PieceTable.Paragraphs.Count == 0 ? null : PieceTable.Paragraphs[PieceTable.FindParagraphIndex(NormalizedStart)];
+        public Paragraph GetEndParagraph() => PieceTable.Paragraphs.Count == 0 ? null : PieceTable.Paragraphs[PieceTable.FindParagraphIndex(NormalizedEnd)];
+    }
+
+    /// <summary>A span between two positions.</summary>
+    public class RunInfo
+    {
+        public RunInfo(DocumentLogPosition start, DocumentLogPosition end)
+        {
+            NormalizedStart = start;
+            NormalizedEnd = end;
+        }
+
+        public DocumentLogPosition NormalizedStart { get; }
+        public DocumentLogPosition NormalizedEnd { get; }
+    }
+
+    /// <summary>A table of a piece table: its rows and the table it is nested in.</summary>
+    public class Table
+    {
+        public Table(PieceTable pieceTable)
+        {
+            PieceTable = pieceTable;
+        }
+
+        public PieceTable PieceTable { get; }
+        public DocumentModel DocumentModel => PieceTable?.DocumentModel;
+        public TableRowCollection Rows { get; } = new TableRowCollection();
+        public TableCell ParentCell { get; set; }
+        public TableRow FirstRow => Rows.Count == 0 ? null : Rows[0];
+        public ParagraphIndex StartParagraphIndex { get; set; }
+        public ParagraphIndex EndParagraphIndex { get; set; }
+        public TableStyle TableStyle { get; set; }
+    }
+
+    public class TableRowCollection : List<TableRow>
+    {
+        public TableRow First => Count == 0 ? null : this[0];
+        public TableRow Last => Count == 0 ? null : this[Count - 1];
+    }
+
+    public class TableRow
+    {
+        public TableRow(Table table)
+        {
+            Table = table;
+        }
+
+        public Table Table { get; }
+        public TableCellCollection Cells { get; } = new TableCellCollection();
+        public int IndexInTable => Table.Rows.IndexOf(this);
+    }
+
+    public class TableCellCollection : List<TableCell>
+    {
+        public TableCell First => Count == 0 ? null : this[0];
+        public TableCell Last => Count == 0 ? null : this[Count - 1];
+    }
+
+    public class TableCell
+    {
+        public TableCell(TableRow row)
+        {
+            Row = row;
+        }
+
+        public TableRow Row { get; }
+        public Table Table => Row?.Table;
+        public ParagraphIndex StartParagraphIndex { get; set; }
+        public ParagraphIndex EndParagraphIndex { get; set; }
+        public int GridColumnIndex { get; set; }
+        public int GridRowIndex => Row?.IndexInTable ?? 0;
+        public int ColumnSpan { get; set; } = 1;
+        public MergingState VerticalMerging { get; set; }
+        public int IndexInRow => Row.Cells.IndexOf(this);
+    }
+
+    public enum MergingState { None, Continue, Restart }
+
+    /// <summary>A language setting of text.</summary>
+    public struct LangInfo : IEquatable<LangInfo>
+    {
+        public LangInfo(System.Globalization.CultureInfo latin, System.Globalization.CultureInfo bidi, System.Globalization.CultureInfo eastAsia)
+        {
+            Latin = latin;
+            Bidi = bidi;
+            EastAsia = eastAsia;
+        }
+
+        public System.Globalization.CultureInfo Latin { get; }
+        public System.Globalization.CultureInfo Bidi { get; }
+        public System.Globalization.CultureInfo EastAsia { get; }
+
+        public bool Equals(LangInfo other) => Equals(Latin, other.Latin) && Equals(Bidi, other.Bidi) && Equals(EastAsia, other.EastAsia);
+        public override bool Equals(object obj) => obj is LangInfo other && Equals(other);
+        public override int GetHashCode() => (Latin?.GetHashCode() ?? 0) ^ (Bidi?.GetHashCode() ?? 0) ^ (EastAsia?.GetHashCode() ?? 0);
+        public static bool operator ==(LangInfo a, LangInfo b) => a.Equals(b);
+        public static bool operator !=(LangInfo a, LangInfo b) => !a.Equals(b);
+    }
+
+    public interface IBorderInfo
+    {
+        BorderLineStyle Style { get; }
+        Color Color { get; }
+        int Width { get; }
+    }
+
+    /// <summary>A border: its line style, colour and width.</summary>
+    public class BorderBase : IBorderInfo
+    {
+        public BorderLineStyle Style { get; set; }
+        public Color Color { get; set; }
+        public int Width { get; set; }
+    }
+
+    public class ModelShape
+    {
+        public Color FillColor { get; set; }
+        public Color OutlineColor { get; set; }
+        public int OutlineWidth { get; set; }
+    }
+
+    public class ModelPicture : IDrawingObject
+    {
+        public OfficeImage Image { get; set; }
+    }
+
+    public class ModelConnector : IDrawingObject
+    {
+    }
+
+    public class ModelWatermark
+    {
+    }
+
+    public class Outline
+    {
+        public Color Color { get; set; }
+        public int Width { get; set; }
+    }
+
+    public class DrawingObjectContainerProperties
+    {
+    }
+
+    public class MergedCharacterFormattingInfo
+    {
+        public string FontName { get; set; }
+        public float DoubleFontSize { get; set; }
+        public bool FontBold { get; set; }
+        public bool FontItalic { get; set; }
+        public UnderlineType FontUnderlineType { get; set; }
+        public StrikeoutType FontStrikeoutType { get; set; }
+        public Color ForeColor { get; set; }
+        public Color BackColor { get; set; }
+        public CharacterFormattingScript Script { get; set; }
+        public bool AllCaps { get; set; }
+    }
+
+    public class WidthUnit
+    {
+        public WidthUnitType Type { get; set; }
+        public int Value { get; set; }
+    }
+
+    /// <summary>Builds an html style attribute from css properties.</summary>
+    public static class HtmlStyleHelper
+    {
+    }
+}

@@ -1,0 +1,265 @@
+// Stands in for DevExpress RichEdit's top-level types (DevExpress.XtraRichEdit and its Internal,
+// Services, Mouse, Utils, SpellChecker namespaces): the document server, the inner control and the
+// services that the parts reach. They hold a document and the options set on them; none formats,
+// lays out or draws a document.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using DevExpress.Office;
+using DevExpress.Portable.Input;
+using DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.API.Native.Implementation;
+using DevExpress.XtraRichEdit.Commands;
+using DevExpress.XtraRichEdit.Internal;
+using DevExpress.XtraRichEdit.Layout;
+using DevExpress.XtraRichEdit.Model;
+using DevExpress.XtraRichEdit.Mouse;
+
+namespace DevExpress.XtraRichEdit
+{
+    public enum DocumentFormat { Undefined, PlainText, Rtf, Html, OpenXml, Mht, WordML, OpenDocument, Doc, ePub, Xml }
+    public enum DocumentCapability { Default, Disabled, Enabled, Hidden }
+    public enum RichEditCommentVisibility { Auto, Visible, Hidden }
+    public enum RichEditRulerVisibility { Auto, Visible, Hidden }
+    public enum HitTestSearchOption { None = 0, IgnoreExtraSpaceX = 1 }
+
+    /// <summary>The editor that commands and services work on.</summary>
+    public interface IRichEditControl
+    {
+        Document Document { get; }
+        DocumentModel DocumentModel { get; }
+        InnerRichEditControl InnerControl { get; }
+        bool ReadOnly { get; set; }
+        float DpiX { get; }
+        float DpiY { get; }
+    }
+
+    public interface IRichEditDocumentServer : IDisposable
+    {
+        Document Document { get; }
+        DocumentUnit Unit { get; set; }
+        float DpiX { get; }
+        float DpiY { get; }
+        void CreateNewDocument();
+        bool LoadDocument(string fileName);
+        bool LoadDocument(string fileName, DocumentFormat documentFormat);
+        bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat);
+        void SaveDocument(string fileName, DocumentFormat documentFormat);
+        void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat);
+        void BeginUpdate();
+        void EndUpdate();
+    }
+
+    public class CommentOptions
+    {
+        public string Author { get; set; }
+        public RichEditCommentVisibility Visibility { get; set; }
+        public bool HighlightCommentedRange { get; set; }
+        public Color Color { get; set; }
+    }
+
+    public class DocumentCapabilitiesOptions
+    {
+        public DocumentCapability Undo { get; set; }
+        public DocumentCapability TrackChanges { get; set; }
+        public DocumentCapability Comments { get; set; }
+        public DocumentCapability Bookmarks { get; set; }
+        public DocumentCapability Hyperlinks { get; set; }
+        public DocumentCapability Fields { get; set; }
+    }
+
+    public class CalculateDocumentVariableEventArgs : EventArgs
+    {
+        public CalculateDocumentVariableEventArgs(string variableName, IList<object> arguments)
+        {
+            VariableName = variableName;
+            Arguments = arguments;
+        }
+
+        public string VariableName { get; }
+        public IList<object> Arguments { get; }
+        public object Value { get; set; }
+        public bool Handled { get; set; }
+        public bool KeepLastParagraph { get; set; }
+        public bool FieldLocked { get; set; }
+    }
+
+    public delegate void CalculateDocumentVariableEventHandler(object sender, CalculateDocumentVariableEventArgs e);
+
+    /// <summary>A document server without a window: it holds one document and the options set on it.</summary>
+    public class RichEditDocumentServer : InnerRichEditDocumentServer, IRichEditDocumentServer, DevExpress.XtraPrinting.IBasePrintable
+    {
+        public RichEditDocumentServer()
+        {
+        }
+
+        public new Document Document => base.Document as Document;
+        public CommentOptions CommentOptions { get; } = new CommentOptions();
+        public event CalculateDocumentVariableEventHandler CalculateDocumentVariable;
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>The part of a document server that the control and the document API share.</summary>
+    public class InnerRichEditControl : InnerRichEditDocumentServer
+    {
+        public InnerRichEditControl(IInnerRichEditControlOwner owner)
+        {
+            Owner = owner;
+        }
+
+        public IInnerRichEditControlOwner Owner { get; }
+        public RichEditView ActiveView { get; } = new RichEditView();
+
+        protected virtual MouseCursorCalculator CreateMouseCursorCalculator() => new MouseCursorCalculator(ActiveView);
+    }
+
+    public interface IInnerRichEditControlOwner
+    {
+    }
+
+    public class RichEditView
+    {
+        internal CaretPosition CaretPosition { get; } = new CaretPosition();
+    }
+
+    /// <summary>The caret of a view.</summary>
+    public class CaretPosition
+    {
+        public DocumentLogPosition LogPosition { get; set; }
+    }
+
+    public class HitTestManager
+    {
+        public HitTestManager(DevExpress.XtraRichEdit.API.Layout.DocumentLayout documentLayout)
+        {
+            DocumentLayout = documentLayout;
+        }
+
+        public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; }
+
+        /// <summary>There is no layout here to hit, so nothing is found.</summary>
+        public DevExpress.XtraRichEdit.API.Layout.LayoutElement HitTest(DevExpress.XtraRichEdit.API.Layout.LayoutPage page, PointF point, HitTestSearchOption option) => null;
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Internal
+{
+    /// <summary>Holds the document model and the document API over it.</summary>
+    public class InnerRichEditDocumentServer
+    {
+        private float dpiX = 96f;
+        private float dpiY = 96f;
+
+        public InnerRichEditDocumentServer()
+        {
+            DocumentModel = new DocumentModel();
+            Document = new NativeDocument(DocumentModel, this);
+        }
+
+        public DocumentModel DocumentModel { get; }
+        public NativeDocument Document { get; }
+        public DocumentUnit Unit { get; set; }
+        public float DpiX => dpiX;
+        public float DpiY => dpiY;
+        public bool ReadOnly { get; set; }
+
+        public virtual void CreateNewDocument() { }
+        public virtual bool LoadDocument(string fileName) => false;
+        public virtual bool LoadDocument(string fileName, DocumentFormat documentFormat) => false;
+        public virtual bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat) => false;
+        public virtual void SaveDocument(string fileName, DocumentFormat documentFormat) { }
+        public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) { }
+        public virtual void BeginUpdate() => Document.BeginUpdate();
+        public virtual void EndUpdate() => Document.EndUpdate();
+    }
+
+    /// <summary>Facts about one table of the model.</summary>
+    public class TableInfo
+    {
+        public TableInfo(DevExpress.XtraRichEdit.Model.Table table)
+        {
+            Table = table;
+        }
+
+        public DevExpress.XtraRichEdit.Model.Table Table { get; }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Services
+{
+    public interface IRichEditCommandFactoryService
+    {
+        RichEditCommand CreateCommand(RichEditCommandId id);
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Mouse
+{
+    /// <summary>Chooses the mouse cursor for a point of the view.</summary>
+    public class MouseCursorCalculator
+    {
+        public MouseCursorCalculator(RichEditView view)
+        {
+            View = view;
+        }
+
+        public RichEditView View { get; }
+
+        public virtual IPortableCursor Calculate(RichEditHitTestResultCore hitTestResult, Point physicalPoint) => DevExpress.XtraRichEdit.Utils.RichEditCursors.Default;
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Utils
+{
+    public sealed class RichEditCursors
+    {
+        private sealed class PortableCursor : IPortableCursor
+        {
+            public PortableCursor(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; }
+            public override string ToString() => Name;
+        }
+
+        public static IPortableCursor Default { get; } = new PortableCursor(nameof(Default));
+        public static IPortableCursor Arrow { get; } = new PortableCursor(nameof(Arrow));
+        public static IPortableCursor SizeAll { get; } = new PortableCursor(nameof(SizeAll));
+        public static IPortableCursor IBeam { get; } = new PortableCursor(nameof(IBeam));
+        public static IPortableCursor Hand { get; } = new PortableCursor(nameof(Hand));
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Layout
+{
+    public class RichEditHitTestResultCore
+    {
+    }
+}
+
+namespace DevExpress.XtraRichEdit.SpellChecker
+{
+    public class RichEditSpellCheckController
+    {
+    }
+}
+
+namespace DevExpress.XtraSpellChecker.Native
+{
+    /// <summary>Remembers which controller type checks which text control type.</summary>
+    public class SpellCheckTextControllersManager
+    {
+        private readonly Dictionary<Type, Type> _controllers = new Dictionary<Type, Type>();
+
+        public static SpellCheckTextControllersManager Default { get; } = new SpellCheckTextControllersManager();
+
+        public void RegisterClass(Type controlType, Type controllerType) => _controllers[controlType] = controllerType;
+
+        public Type GetControllerType(Type controlType) => _controllers.TryGetValue(controlType, out var t) ? t : null;
+    }
+}

@@ -1,0 +1,187 @@
+// Stands in for DevExpress's WPF rich edit control and its menus (DevExpress.Xpf.RichEdit, .Menu, .UI,
+// DevExpress.Xpf.Bars, DevExpress.Xpf.Ribbon). The control holds a document server, its options and
+// services; its events are raised only when code raises them. Nothing is drawn or laid out.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Layout;
+using DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.Internal;
+using DevExpress.XtraRichEdit.Model;
+
+namespace DevExpress.Xpf.RichEdit
+{
+    /// <summary>The editor control: a WPF control over a document server.</summary>
+    public class RichEditControl : Control, IRichEditControl, IInnerRichEditControlOwner, DevExpress.XtraPrinting.IBasePrintable
+    {
+        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        private InnerRichEditControl _innerControl;
+
+        public InnerRichEditControl InnerControl => _innerControl ?? (_innerControl = CreateInnerControl());
+
+        protected virtual InnerRichEditControl CreateInnerControl() => new InnerRichEditControl(this);
+
+        public Document Document => InnerControl.Document as Document;
+        public DocumentModel DocumentModel => InnerControl.DocumentModel;
+        public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; } = new DevExpress.XtraRichEdit.API.Layout.DocumentLayout();
+        public float DpiX => InnerControl.DpiX;
+        public float DpiY => InnerControl.DpiY;
+        public bool ReadOnly { get; set; }
+        public bool Modified { get; set; }
+        public CommentOptions CommentOptions { get; } = new CommentOptions();
+        public DocumentCapabilitiesOptions DocumentCapabilitiesOptions { get; } = new DocumentCapabilitiesOptions();
+
+        public event CalculateDocumentVariableEventHandler CalculateDocumentVariable;
+        public event BeforePagePaintEventHandler BeforePagePaint;
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+        public event EventHandler SelectionChanged;
+        public event EventHandler ContentChanged;
+        public event EventHandler DocumentLoaded;
+
+        public T GetService<T>() where T : class => _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
+
+        public void ReplaceService<T>(T service) where T : class => _services[typeof(T)] = service;
+
+        public void AddService<T>(T service) where T : class => _services[typeof(T)] = service;
+
+        public void RemoveService<T>() where T : class => _services.Remove(typeof(T));
+
+        public void CreateNewDocument() => InnerControl.CreateNewDocument();
+    }
+
+    public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
+
+    /// <summary>The editor's context menu as it is about to show: its items and the changes to make to it.</summary>
+    public class PopupMenuShowingEventArgs : RoutedEventArgs
+    {
+        public PopupMenuShowingEventArgs(DevExpress.Xpf.RichEdit.Menu.RichEditPopupMenu menu)
+        {
+            Menu = menu;
+        }
+
+        public DevExpress.Xpf.RichEdit.Menu.RichEditPopupMenu Menu { get; }
+        public DevExpress.Xpf.Bars.BarManagerActionCollection Customizations { get; } = new DevExpress.Xpf.Bars.BarManagerActionCollection();
+        public DevExpress.XtraRichEdit.RichEditMenuType MenuType { get; set; }
+    }
+}
+
+namespace DevExpress.XtraRichEdit
+{
+    public enum RichEditMenuType { Text, Header, Footer, TableCell, Picture, Hyperlink, Comment }
+}
+
+namespace DevExpress.Xpf.RichEdit.Menu
+{
+    public class RichEditPopupMenu : DevExpress.Xpf.Bars.PopupMenu
+    {
+    }
+
+    public class RichEditMenuItem : DevExpress.Xpf.Bars.BarButtonItem
+    {
+    }
+}
+
+namespace DevExpress.Xpf.RichEdit.UI
+{
+    /// <summary>The editor's built-in UI commands; each is a routed command the control answers.</summary>
+    public static class RichEditUICommand
+    {
+        public static readonly RoutedUICommand EditPasteSpecial = new RoutedUICommand("Paste Special", nameof(EditPasteSpecial), typeof(RichEditUICommand));
+    }
+}
+
+namespace DevExpress.Xpf.Bars
+{
+    public interface IBarManagerControllerAction
+    {
+    }
+
+    public interface IBarItem
+    {
+    }
+
+    /// <summary>An item of a bar or menu: its content, glyph and command.</summary>
+    public abstract class BarItem : FrameworkContentElement, IBarItem, IBarManagerControllerAction
+    {
+        public object Content { get; set; }
+        public ImageSource Glyph { get; set; }
+        public ICommand Command { get; set; }
+        public object CommandParameter { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public event ItemClickEventHandler ItemClick;
+    }
+
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+
+    public class ItemClickEventArgs : RoutedEventArgs
+    {
+        public BarItem Item { get; set; }
+    }
+
+    public class BarButtonItem : BarItem
+    {
+    }
+
+    public class BarSubItem : BarItem
+    {
+        public CommonBarItemCollection Items { get; } = new CommonBarItemCollection();
+    }
+
+    public class BarItemSeparator : BarItem
+    {
+    }
+
+    /// <summary>The items of a menu, in order.</summary>
+    public class CommonBarItemCollection : ObservableCollection<IBarItem>
+    {
+    }
+
+    public class BarManagerActionCollection : ObservableCollection<IBarManagerControllerAction>
+    {
+    }
+
+    public class PopupMenu : ContentControl
+    {
+        public CommonBarItemCollection Items { get; } = new CommonBarItemCollection();
+    }
+
+    public class BarManager : Control
+    {
+    }
+}
+
+namespace DevExpress.Xpf.Ribbon
+{
+    public class RibbonControl : Control
+    {
+    }
+
+    public class RibbonPage : FrameworkContentElement
+    {
+        public object Caption { get; set; }
+        public bool IsVisible { get; set; } = true;
+    }
+
+    public class RibbonPageGroup : FrameworkContentElement
+    {
+        public object Caption { get; set; }
+        public bool IsVisible { get; set; } = true;
+    }
+}
+
+namespace DevExpress.Xpf.Editors
+{
+    public class ColorEdit : Control
+    {
+        public System.Windows.Media.Color Color { get; set; }
+    }
+}
+
+namespace DevExpress.Xpf.Core.Native.SplashScreen
+{
+}
