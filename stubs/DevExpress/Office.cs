@@ -87,10 +87,6 @@ namespace DevExpress.Office.Drawing
     }
 }
 
-namespace DevExpress.Office.Model
-{
-}
-
 namespace DevExpress.Office.Layout
 {
     public class DocumentLayoutUnitConverter

@@ -34,10 +34,6 @@ namespace DevExpress.XtraPrinting
     }
 }
 
-namespace DevExpress.XtraPrinting.Export.Web
-{
-}
-
 namespace DevExpress.Xpf.DocumentViewer
 {
     public enum CommandBarStyle { None, Bars, Ribbon }
@@ -97,6 +93,21 @@ namespace DevExpress.XtraSpellChecker
         System.Globalization.CultureInfo Culture { get; set; }
     }
 
+    /// <summary>A Hunspell dictionary: it holds the paths and culture given.</summary>
+    public class HunspellDictionary : ISpellCheckerDictionary
+    {
+        public HunspellDictionary(string dictionaryPath, string grammarPath, System.Globalization.CultureInfo culture)
+        {
+            DictionaryPath = dictionaryPath;
+            GrammarPath = grammarPath;
+            Culture = culture;
+        }
+
+        public string DictionaryPath { get; }
+        public string GrammarPath { get; }
+        public System.Globalization.CultureInfo Culture { get; set; }
+    }
+
     /// <summary>A dictionary read from .dic and .aff files; it holds the paths and culture given.</summary>
     public class SpellCheckerOpenOfficeDictionary : ISpellCheckerDictionary
     {
@@ -111,8 +122,4 @@ namespace DevExpress.XtraSpellChecker
         public string AlphabetPath { get; set; }
         public System.Globalization.CultureInfo Culture { get; set; }
     }
-}
-
-namespace DevExpress.XtraSpellChecker.Localization
-{
 }

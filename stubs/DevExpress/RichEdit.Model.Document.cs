@@ -118,9 +118,9 @@ namespace DevExpress.XtraRichEdit.Model
     /// <summary>A list that holds what is added, indexed by a model index type.</summary>
     public class IndexedList<TIndex, T> : List<T> where TIndex : struct, DevExpress.Utils.IConvertToInt<TIndex>
     {
-        public T this[TIndex index] => this[index.ToInt()];
-        public TIndex Last => default(TIndex).FromInt(Count - 1);
-        public TIndex First => default(TIndex).FromInt(0);
+        public T this[TIndex index] => this[((DevExpress.Utils.IConvertToInt<TIndex>)index).ToInt()];
+        public TIndex Last => ((DevExpress.Utils.IConvertToInt<TIndex>)default(TIndex)).FromInt(Count - 1);
+        public TIndex First => ((DevExpress.Utils.IConvertToInt<TIndex>)default(TIndex)).FromInt(0);
     }
 
     public class ParagraphCollection : IndexedList<ParagraphIndex, Paragraph>

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using DevExpress.Office;
 using DevExpress.Portable.Input;
+using DevExpress.Utils;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
 using DevExpress.XtraRichEdit.Commands;
@@ -131,6 +132,19 @@ namespace DevExpress.XtraRichEdit
         public DocumentLogPosition LogPosition { get; set; }
     }
 
+    /// <summary>A page and a point on it, in documents.</summary>
+    public class PageLayoutPosition
+    {
+        public PageLayoutPosition(int pageIndex, Point position)
+        {
+            PageIndex = pageIndex;
+            Position = position;
+        }
+
+        public int PageIndex { get; }
+        public Point Position { get; }
+    }
+
     public class HitTestManager
     {
         public HitTestManager(DevExpress.XtraRichEdit.API.Layout.DocumentLayout documentLayout)
@@ -174,6 +188,88 @@ namespace DevExpress.XtraRichEdit.Internal
         public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) { }
         public virtual void BeginUpdate() => Document.BeginUpdate();
         public virtual void EndUpdate() => Document.EndUpdate();
+    }
+
+    /// <summary>Walks a document model and calls one overridable export method per element.</summary>
+    public abstract class DocumentModelExporter
+    {
+        protected DocumentModelExporter(DocumentModel documentModel)
+        {
+            DocumentModel = documentModel;
+            PieceTable = documentModel.MainPieceTable;
+        }
+
+        public DocumentModel DocumentModel { get; }
+        public PieceTable PieceTable { get; protected set; }
+        protected virtual bool ShouldExportHiddenText => false;
+
+        public virtual void Export()
+        {
+            foreach (var section in DocumentModel.Sections)
+                ExportSection(section);
+        }
+
+        protected virtual void ExportSection(DevExpress.XtraRichEdit.Model.Section section)
+        {
+            ExportSectionHeadersFooters(section);
+            for (var index = section.FirstParagraphIndex; index <= section.LastParagraphIndex && ((IConvertToInt<ParagraphIndex>)index).ToInt() < PieceTable.Paragraphs.Count;)
+                index = ExportParagraph(PieceTable.Paragraphs[index]) + 1;
+        }
+
+        protected virtual void ExportSectionHeadersFooters(DevExpress.XtraRichEdit.Model.Section section)
+        {
+        }
+
+        protected virtual ParagraphIndex ExportParagraph(DevExpress.XtraRichEdit.Model.Paragraph paragraph)
+        {
+            for (var runIndex = paragraph.FirstRunIndex; runIndex <= paragraph.LastRunIndex && ((IConvertToInt<RunIndex>)runIndex).ToInt() < PieceTable.Runs.Count; runIndex++)
+            {
+                switch (PieceTable.Runs[runIndex])
+                {
+                    case TextRun textRun:
+                        ExportTextRun(textRun);
+                        break;
+                    case DrawingObjectRun drawingObjectRun:
+                        ExportDrawingObjectRun(drawingObjectRun);
+                        break;
+                }
+            }
+
+            return paragraph.Index;
+        }
+
+        protected virtual ParagraphIndex ExportTable(TableInfo tableInfo)
+        {
+            foreach (var row in tableInfo.Table.Rows)
+                ExportRow(row, tableInfo);
+            return tableInfo.Table.EndParagraphIndex;
+        }
+
+        protected virtual void ExportRow(DevExpress.XtraRichEdit.Model.TableRow row, TableInfo tableInfo)
+        {
+            foreach (var cell in row.Cells)
+                ExportCell(cell, tableInfo);
+        }
+
+        protected virtual void ExportCell(DevExpress.XtraRichEdit.Model.TableCell cell, TableInfo tableInfo)
+        {
+        }
+
+        protected virtual void ExportTextRun(TextRun textRun)
+        {
+        }
+
+        protected virtual void ExportDrawingObjectRun(DrawingObjectRun drawingObjectRun)
+        {
+        }
+
+        protected virtual void ExportBookmarkStart(DevExpress.XtraRichEdit.Model.Bookmark bookmark)
+        {
+        }
+
+        protected virtual void ExportBookmarkEnd(DevExpress.XtraRichEdit.Model.Bookmark bookmark)
+        {
+        }
     }
 
     /// <summary>Facts about one table of the model.</summary>

@@ -12,6 +12,12 @@ namespace DevExpress.Utils
         T FromInt(int value);
     }
 
+    public enum AzureCompatibility
+    {
+        Disable,
+        Enable
+    }
+
     public enum DefaultBoolean
     {
         True = 0,

@@ -182,6 +182,3 @@ namespace DevExpress.Xpf.Editors
     }
 }
 
-namespace DevExpress.Xpf.Core.Native.SplashScreen
-{
-}
