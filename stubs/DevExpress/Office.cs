@@ -26,6 +26,11 @@ namespace DevExpress.Office
         public int PixelsToModelUnits(int value, float dpi) => (int)Math.Round(value * 1440f / dpi);
         public Size ModelUnitsToPixels(Size value, float dpi) => new Size(ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
         public Rectangle ModelUnitsToPixels(Rectangle value, float dpi) => new Rectangle(ModelUnitsToPixels(value.X, dpi), ModelUnitsToPixels(value.Y, dpi), ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
+
+        public int DegreeToModelUnits(float value) => (int)Math.Round(value * 60000f);
+        public float ModelUnitsToDegreeF(int value) => value / 60000f;
+        public int ModelUnitsToDegree(int value) => value / 60000;
+        public float ModelUnitsToPointsFRound(float value) => (float)Math.Round(value / 20f, 2);
     }
 }
 
@@ -48,6 +53,10 @@ namespace DevExpress.Office.Utils
         public static float PointsToDocumentsF(float value) => value * 300f / 72f;
         public static int TwipsToDocuments(int value) => (int)Math.Round(value * 300f / 1440f);
         public static int DocumentsToTwips(int value) => (int)Math.Round(value * 1440f / 300f);
+
+        public static float PixelsToHundredthsOfMillimeter(int value, float dpi) => value * 2540f / dpi;
+        public static float TwipsToDocumentsF(float value) => value * 300f / 1440f;
+        public static long TwipsToPixelsL(long value, float dpi) => (long)Math.Round(value * dpi / 1440f);
     }
 
     /// <summary>An image of a document: it holds the picture it was made from.</summary>
@@ -61,6 +70,17 @@ namespace DevExpress.Office.Utils
         public Image NativeImage { get; }
         public Size SizeInPixels => NativeImage?.Size ?? Size.Empty;
         public OfficeImageFormat RawFormat { get; set; }
+
+        public byte[] GetImageBytesSafe(OfficeImageFormat format)
+        {
+            if (NativeImage == null)
+                return new byte[0];
+            using (var stream = new System.IO.MemoryStream())
+            {
+                NativeImage.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
     }
 
     public enum OfficeImageFormat { None, Bmp, Emf, Exif, Gif, Icon, Jpeg, MemoryBmp, Png, Tiff, Wmf }
@@ -78,12 +98,27 @@ namespace DevExpress.Office.Drawing
         public int Ascent { get; set; }
         public int Descent { get; set; }
         public Font Font { get; set; }
+
+        public float Size => SizeInPoints;
+        public bool Strikeout { get; set; }
+        public bool Underline { get; set; }
+        public int TextRotation { get; set; }
+        public int NonBreakingSpaceWidth { get; set; } = 1;
     }
 
     public class FontCache
     {
         public List<FontInfo> Items { get; } = new List<FontInfo>();
         public FontInfo this[int index] => Items[index];
+
+        public int CalcFontIndex(string fontName, float doubleFontSize, bool bold, bool italic, CharacterFormattingScript script, bool strikeout, bool underline, int textRotation)
+        {
+            var index = Items.FindIndex(f => f.Name == fontName && f.SizeInPoints == doubleFontSize / 2f && f.Bold == bold && f.Italic == italic);
+            if (index >= 0)
+                return index;
+            Items.Add(new FontInfo { Name = fontName, SizeInPoints = doubleFontSize / 2f, Bold = bold, Italic = italic, Strikeout = strikeout, Underline = underline, TextRotation = textRotation });
+            return Items.Count - 1;
+        }
     }
 }
 
@@ -98,6 +133,8 @@ namespace DevExpress.Office.Layout
         public int LayoutUnitsToTwips(int value) => (int)Math.Round(value * 1440f / Dpi);
         public float LayoutUnitsToTwipsF(float value) => value * 1440f / Dpi;
         public float TwipsToLayoutUnitsF(float value) => value * Dpi / 1440f;
+
+        public float LayoutUnitsToPixelsF(float value) => value;
     }
 }
 

@@ -94,6 +94,11 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public void EndUpdateDocument(SubDocument document) { }
     }
 
+    public class HitTestResult
+    {
+        public LayoutElement LayoutElement { get; set; }
+    }
+
     public enum RichEditDashStyle { Solid, Dash, Dot, DashDot, DashDotDot }
 
     public class RichEditPen

@@ -36,6 +36,10 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         internal InnerRichEditDocumentServer DocumentServer { get; }
 
         public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable) => ReferenceEquals(pieceTable, PieceTable) ? this : new NativeSubDocument(pieceTable, this);
+
+        public void ReleaseNativeSubDocument(NativeSubDocument document)
+        {
+        }
     }
 
     public class NativeDocumentPosition

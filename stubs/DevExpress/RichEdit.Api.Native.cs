@@ -165,8 +165,55 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public interface SectionPageNumbering
     {
-        int Start { get; set; }
+        int FirstPageNumber { get; set; }
         bool ContinueNumbering { get; set; }
+        NumberingFormat NumberingFormat { get; set; }
+    }
+
+    public enum NumberingFormat { Decimal, UpperRoman, LowerRoman, UpperLetter, LowerLetter, Bullet, None }
+    public enum LineNumberingRestart { NewPage, NewSection, Continuous }
+    public enum NoteRestartType { Continuous, NewSection, NewPage }
+    public enum FootnotePosition { BottomOfPage, BelowText, EndOfSection, EndOfDocument }
+
+    public interface SectionLineNumbering
+    {
+        int CountBy { get; set; }
+        float Distance { get; set; }
+        LineNumberingRestart RestartType { get; set; }
+        int Start { get; set; }
+    }
+
+    public interface SectionFootnoteOptions
+    {
+        FootnotePosition Position { get; set; }
+        NoteRestartType RestartType { get; set; }
+        NumberingFormat NumberingFormat { get; set; }
+        int ColumnCount { get; set; }
+        int StartNumber { get; set; }
+    }
+
+    public interface SectionEndnoteOptions
+    {
+        NoteRestartType RestartType { get; set; }
+        NumberingFormat NumberingFormat { get; set; }
+        int StartNumber { get; set; }
+        bool Suppress { get; set; }
+    }
+
+    public interface SectionColumn
+    {
+        float Width { get; set; }
+        float Spacing { get; set; }
+    }
+
+    public interface SectionColumnCollection : IList<SectionColumn>
+    {
+    }
+
+    public interface SectionColumns
+    {
+        SectionColumnCollection GetColumns();
+        void SetColumns(SectionColumnCollection columns);
     }
 
     public interface Section
@@ -177,7 +224,20 @@ namespace DevExpress.XtraRichEdit.API.Native
         SectionPageNumbering PageNumbering { get; }
         SectionStartType StartType { get; set; }
         bool DifferentFirstPage { get; set; }
+        bool RightToLeft { get; set; }
+        int FirstPageTray { get; set; }
+        int OtherPagesTray { get; set; }
+        SectionColumns Columns { get; }
+        SectionLineNumbering LineNumbering { get; }
+        SectionFootnoteOptions FootnoteOptions { get; }
+        SectionEndnoteOptions EndnoteOptions { get; }
         Paragraph[] Paragraphs { get; }
+        bool IsHeaderLinkedToNext(HeaderFooterType type);
+        bool IsFooterLinkedToNext(HeaderFooterType type);
+        void LinkHeaderToNext(HeaderFooterType type);
+        void LinkFooterToNext(HeaderFooterType type);
+        void UnlinkHeaderFromNext(HeaderFooterType type);
+        void UnlinkFooterFromNext(HeaderFooterType type);
         bool HasHeader(HeaderFooterType type);
         bool HasFooter(HeaderFooterType type);
         SubDocument BeginUpdateHeader();
@@ -331,19 +391,24 @@ namespace DevExpress.XtraRichEdit.API.Native
         Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior);
         Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior, int fixedColumnWidths);
         IReadOnlyList<Table> Get(DocumentRange range);
-        Table GetTableCell(DocumentPosition position);
+        TableCell GetTableCell(DocumentPosition position);
         void Remove(Table table);
         void RemoveTableAt(int index);
     }
 
     public enum AutoFitBehaviorType { AutoFitToContents, AutoFitToWindow, FixedColumnWidth }
 
+    public interface ShapeFormat
+    {
+        bool HasText { get; }
+        TextBox TextBox { get; }
+    }
+
     public interface Shape
     {
         string Name { get; set; }
         DocumentRange Range { get; }
-        TextBox ShapeFormat { get; }
-        TextBox TextBox { get; }
+        ShapeFormat ShapeFormat { get; }
         SizeF Size { get; set; }
         float Width { get; set; }
         float Height { get; set; }
@@ -447,6 +512,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public interface AbstractNumberingList
     {
+        int Id { get; set; }
         int Index { get; }
         NumberingType NumberingType { get; set; }
     }
@@ -471,6 +537,22 @@ namespace DevExpress.XtraRichEdit.API.Native
         int Count { get; }
         NumberingList this[int index] { get; }
         NumberingList Add(int abstractNumberingListIndex);
+    }
+
+    public interface Revision
+    {
+        DocumentRange Range { get; }
+        string Author { get; }
+        DateTime DateTime { get; }
+    }
+
+    public interface RevisionCollection : IEnumerable<Revision>
+    {
+        int Count { get; }
+        void AcceptAll();
+        void RejectAll();
+        void AcceptAll(SubDocument document);
+        void RejectAll(SubDocument document);
     }
 
     public enum SearchOptions { None = 0, CaseSensitive = 1, WholeWord = 2 }
@@ -528,7 +610,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex, DocumentRange range);
         int ReplaceAll(string text, string replaceText, SearchOptions options);
         Section GetSection(DocumentPosition position);
-        Table GetTableCell(DocumentPosition position);
+        SubDocumentType GetSubDocumentType();
     }
 
     public interface Document : SubDocument
@@ -542,7 +624,10 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentVariableCollection Variables { get; }
         AbstractNumberingListCollection AbstractNumberingLists { get; }
         NumberingListCollection NumberingLists { get; }
-        Color PageBackground { get; set; }
+        Color PageBackColor { get; set; }
+        bool DifferentOddAndEvenPages { get; set; }
+        RevisionCollection Revisions { get; }
+        TablePropertiesBase DefaultTableProperties { get; }
         bool ShowPageBackground { get; set; }
         float DefaultTabWidth { get; set; }
         CharacterPropertiesBase DefaultCharacterProperties { get; }

@@ -138,6 +138,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         float? CellBottomPadding { get; set; }
         float? CellLeftPadding { get; set; }
         float? CellRightPadding { get; set; }
+        TableCellBorders TableCellBorders { get; }
     }
 
     public interface TablePropertiesBase
@@ -153,6 +154,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         TableRowAlignment? TableAlignment { get; set; }
         TableLayoutType? TableLayout { get; set; }
         bool? RightToLeftTableLayout { get; set; }
+        TableBorders TableBorders { get; }
     }
 
     public interface TableBorderBase

@@ -8,6 +8,7 @@ using System.Text;
 using DevExpress.Office;
 using DevExpress.Office.Drawing;
 using DevExpress.Office.Utils;
+using DevExpress.XtraRichEdit.Layout;
 
 namespace DevExpress.XtraRichEdit.Model
 {
@@ -35,6 +36,25 @@ namespace DevExpress.XtraRichEdit.Model
                     return new SectionIndex(i);
             return new SectionIndex(Sections.Count - 1);
         }
+
+
+        public DocumentCache Cache { get; } = new DocumentCache();
+        public AnnotationOptions AnnotationOptions { get; } = new AnnotationOptions();
+        public Selection Selection { get; set; }
+        public ColorCollection Colors { get; } = new ColorCollection();
+
+        public Color GetColor(int colorIndex) => colorIndex >= 0 && colorIndex < Colors.Count ? Colors[colorIndex] : Color.Empty;
+        public void BeginUpdate() => UpdateLevel++;
+        public void EndUpdate() => UpdateLevel = Math.Max(0, UpdateLevel - 1);
+        public int UpdateLevel { get; private set; }
+
+        /// <summary>A model to export from: a new model, handed to the action given.</summary>
+        public DocumentModel CreateDocumentModelForExport(Action<DocumentModel> initialize)
+        {
+            var model = new DocumentModel();
+            initialize?.Invoke(model);
+            return model;
+        }
     }
 
     public class DocumentModelBase
@@ -61,6 +81,8 @@ namespace DevExpress.XtraRichEdit.Model
         public void BeginTransaction() { }
         public void EndTransaction() { }
         public void Clear() { }
+
+        public bool Modified { get; set; }
     }
 
     public struct SectionIndex
@@ -113,6 +135,13 @@ namespace DevExpress.XtraRichEdit.Model
             var from = Math.Min(((DevExpress.Utils.IConvertToInt<DocumentLogPosition>)start).ToInt(), TextBuffer.Length);
             return TextBuffer.ToString(from, Math.Max(0, Math.Min(length, TextBuffer.Length - from)));
         }
+
+
+        public void InsertInlinePicture(DocumentLogPosition logPosition, OfficeImage image) => Runs.Add(new InlinePictureRun(null) { Image = image });
+        public void InsertDrawingPicture(DocumentLogPosition logPosition, ModelPicture picture, bool inline, bool layoutInCell) => Runs.Add(new FloatingObjectAnchorRun(null) { DrawingObject = picture, Inline = inline });
+        public void InsertDrawingShape(DocumentLogPosition logPosition, ModelShape shape, bool inline, bool isTextBox, bool layoutInCell) => Runs.Add(new FloatingObjectAnchorRun(null) { DrawingObject = shape, Inline = inline });
+        public void InsertDrawingGroup(DocumentLogPosition logPosition, ModelGroup group, bool inline) => Runs.Add(new FloatingObjectAnchorRun(null) { DrawingObject = group, Inline = inline });
+        public void InsertDrawingConnector(DocumentLogPosition logPosition, ModelConnector connector, bool inline, bool isTextBox, bool layoutInCell) => Runs.Add(new FloatingObjectAnchorRun(null) { DrawingObject = connector, Inline = inline });
     }
 
     /// <summary>A list that holds what is added, indexed by a model index type.</summary>
@@ -125,10 +154,19 @@ namespace DevExpress.XtraRichEdit.Model
 
     public class ParagraphCollection : IndexedList<ParagraphIndex, Paragraph>
     {
+        /// <summary>The index of the paragraph that holds a position.</summary>
+        public ParagraphIndex SearchByLogPosition(DocumentLogPosition logPosition)
+        {
+            for (var i = 0; i < Count; i++)
+                if (this[i].LogPosition <= logPosition && logPosition <= this[i].EndLogPosition)
+                    return new ParagraphIndex(i);
+            return new ParagraphIndex(-1);
+        }
     }
 
     public class TextRunCollection : IndexedList<RunIndex, TextRunBase>
     {
+        public List<TextRunBase> InnerList => this;
     }
 
     public class SectionCollection : List<Section>
@@ -209,6 +247,14 @@ namespace DevExpress.XtraRichEdit.Model
             var index = ((DevExpress.Utils.IConvertToInt<NumberingListIndex>)NumberingListIndex).ToInt();
             return index >= 0 && index < DocumentModel.NumberingLists.Count ? DocumentModel.NumberingLists[index].AbstractNumberingListIndex : new AbstractNumberingListIndex(-1);
         }
+
+        public int LineSpacing { get; set; }
+        public BorderInfo TopBorder { get; set; } = new BorderInfo();
+        public BorderInfo BottomBorder { get; set; } = new BorderInfo();
+        public BorderInfo LeftBorder { get; set; } = new BorderInfo();
+        public BorderInfo RightBorder { get; set; } = new BorderInfo();
+        public bool IsHidden { get; set; }
+        public MergedCharacterProperties GetMergedCharacterProperties() => new MergedCharacterProperties(new MergedCharacterFormattingInfo());
     }
 
     public struct NumberingListIndex : DevExpress.Utils.IConvertToInt<NumberingListIndex>
@@ -233,6 +279,8 @@ namespace DevExpress.XtraRichEdit.Model
         public int Position { get; set; }
         public TabAlignmentType Alignment { get; set; }
         public bool Deleted { get; set; }
+
+        public TabLeaderType Leader { get; set; }
     }
 
     public class ParagraphStyle
@@ -283,6 +331,12 @@ namespace DevExpress.XtraRichEdit.Model
         public CharacterStyle CharacterStyle { get; set; }
         public int FontInfoIndex { get; set; }
         public virtual string GetPlainText(StringBuilder textBuffer) => textBuffer.ToString(Math.Min(StartIndex, textBuffer.Length), Math.Max(0, Math.Min(Length, textBuffer.Length - StartIndex)));
+
+        public int FontCacheIndex { get; set; }
+        public int ForeColorIndex { get; set; }
+        public int Scale { get; set; } = 100;
+        public int Spacing { get; set; }
+        public int VerticalOffset { get; set; }
     }
 
     public class TextRun : TextRunBase
@@ -349,6 +403,11 @@ namespace DevExpress.XtraRichEdit.Model
         }
 
         public IDrawingObject DrawingObject { get; set; }
+
+        public bool Inline { get; set; }
+        public TextWrapProperties TextWrap { get; } = new TextWrapProperties();
+        public DrawingObjectContainerProperties ContainerProperties { get; } = new DrawingObjectContainerProperties();
+        public DocumentModelPosition GetPosition() => new DocumentModelPosition(PieceTable);
     }
 
     public abstract class DrawingObjectRun : DrawingObjectContainerRun
@@ -479,6 +538,14 @@ namespace DevExpress.XtraRichEdit.Model
         public ParagraphIndex StartParagraphIndex { get; set; }
         public ParagraphIndex EndParagraphIndex { get; set; }
         public TableStyle TableStyle { get; set; }
+
+        public TableProperties TableProperties { get; } = new TableProperties();
+        public WidthUnit CellSpacing { get; } = new WidthUnit();
+        public WidthUnit PreferredWidth { get; } = new WidthUnit();
+        public WidthUnit TableIndent { get; } = new WidthUnit();
+        public TableLayoutType TableLayout { get; set; }
+        public TableRowAlignment TableAlignment { get; set; }
+        public int ShadingInfoIndex { get; set; }
     }
 
     public class TableRowCollection : List<TableRow>
@@ -497,6 +564,13 @@ namespace DevExpress.XtraRichEdit.Model
         public Table Table { get; }
         public TableCellCollection Cells { get; } = new TableCellCollection();
         public int IndexInTable => Table.Rows.IndexOf(this);
+
+        public PieceTable PieceTable => Table?.PieceTable;
+        public RunIndex FirstRunIndex { get; set; }
+        public RunIndex LastRunIndex { get; set; }
+        public HeightUnit Height { get; } = new HeightUnit();
+        public TableRowProperties Properties { get; } = new TableRowProperties();
+        public TableRowAlignment TableRowAlignment { get; set; }
     }
 
     public class TableCellCollection : List<TableCell>
@@ -521,6 +595,22 @@ namespace DevExpress.XtraRichEdit.Model
         public int ColumnSpan { get; set; } = 1;
         public MergingState VerticalMerging { get; set; }
         public int IndexInRow => Row.Cells.IndexOf(this);
+
+        public TableCellProperties Properties { get; } = new TableCellProperties();
+        public WidthUnit PreferredWidth { get; } = new WidthUnit();
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public bool NoWrap { get; set; }
+        public int ShadingInfoIndex { get; set; }
+        public bool IsFirstCellInTable => Table != null && ReferenceEquals(Table.Rows.First?.Cells.First, this);
+        public bool IsLastCellInTable => Table != null && ReferenceEquals(Table.Rows.Last?.Cells.Last, this);
+        public MarginUnitBase GetActualLeftMargin() => Properties.CellMargins.Left;
+        public MarginUnitBase GetActualRightMargin() => Properties.CellMargins.Right;
+        public MarginUnitBase GetActualTopMargin() => Properties.CellMargins.Top;
+        public MarginUnitBase GetActualBottomMargin() => Properties.CellMargins.Bottom;
+        public BorderBase GetActualLeftCellBorder() => Properties.Borders.LeftBorder;
+        public BorderBase GetActualRightCellBorder() => Properties.Borders.RightBorder;
+        public BorderBase GetActualTopCellBorder() => Properties.Borders.TopBorder;
+        public BorderBase GetActualBottomCellBorder() => Properties.Borders.BottomBorder;
     }
 
     public enum MergingState { None, Continue, Restart }
@@ -559,36 +649,59 @@ namespace DevExpress.XtraRichEdit.Model
         public BorderLineStyle Style { get; set; }
         public Color Color { get; set; }
         public int Width { get; set; }
+
+        public Color GetColor(DocumentModel documentModel) => Color;
     }
 
-    public class ModelShape
+    public class ModelShape : IDrawingObject
     {
         public Color FillColor { get; set; }
         public Color OutlineColor { get; set; }
         public int OutlineWidth { get; set; }
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public int RotationAngle { get; set; }
+        public TextBoxContent TextBox { get; set; }
+        public BodyProperties BodyProperties { get; } = new BodyProperties();
+        public ShapeProperties ShapeProperties { get; } = new ShapeProperties();
+        public DrawingShapeProperties DrawingShapeProperties { get; } = new DrawingShapeProperties();
+        public Rectangle GetRenderBounds() => new Rectangle(0, 0, Width, Height);
+        public OfficeImage GetCachedImage(Rectangle bounds) => null;
     }
 
     public class ModelPicture : IDrawingObject
     {
         public OfficeImage Image { get; set; }
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public int RotationAngle { get; set; }
     }
 
     public class ModelConnector : IDrawingObject
     {
     }
 
-    public class ModelWatermark
+    public class ModelWatermark : IDrawingObject
     {
+        public OfficeImage GetCachedImage(Rectangle bounds) => null;
     }
 
     public class Outline
     {
         public Color Color { get; set; }
         public int Width { get; set; }
+
+        public OutlineCompoundType CompoundType { get; set; }
+        public OutlineDashing Dashing { get; set; }
     }
 
     public class DrawingObjectContainerProperties
     {
+        public int HorizontalOffset { get; set; }
+        public int VerticalOffset { get; set; }
+        public DrawingObjectHorizontalPositionAlignment HorizontalPositionAlignment { get; set; }
     }
 
     public class MergedCharacterFormattingInfo
@@ -603,6 +716,13 @@ namespace DevExpress.XtraRichEdit.Model
         public Color BackColor { get; set; }
         public CharacterFormattingScript Script { get; set; }
         public bool AllCaps { get; set; }
+
+        public int ForeColorIndex { get; set; }
+        public bool Hidden { get; set; }
+        public int Scale { get; set; } = 100;
+        public bool SmallCaps { get; set; }
+        public int Spacing { get; set; }
+        public int VerticalOffset { get; set; }
     }
 
     public class WidthUnit
@@ -614,5 +734,161 @@ namespace DevExpress.XtraRichEdit.Model
     /// <summary>Builds an html style attribute from css properties.</summary>
     public static class HtmlStyleHelper
     {
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Model
+{
+    public enum TabLeaderType { None, Dots, MiddleDots, Hyphens, Underline, ThickLine, EqualSign }
+    public enum DrawingObjectTextWrapType { None, Square, Through, Tight, TopAndBottom, Inline }
+    public enum DrawingObjectHorizontalPositionAlignment { None, Left, Center, Right, Inside, Outside }
+    public enum OutlineCompoundType { Single, Double, ThickThin, ThinThick, Triple }
+    public enum OutlineDashing { Solid, Dot, Dash, LongDash, DashDot, LongDashDot, LongDashDotDot, SystemDash, SystemDot, SystemDashDot, SystemDashDotDot }
+
+    public class ColorCollection : List<Color>
+    {
+    }
+
+    public class DocumentCache
+    {
+        public ShadingInfoCache ShadingInfoCache { get; } = new ShadingInfoCache();
+    }
+
+    public class ShadingInfoCache : List<ShadingInfo>
+    {
+        public new ShadingInfo this[int index] => index >= 0 && index < Count ? base[index] : new ShadingInfo();
+    }
+
+    /// <summary>A shading: a fill colour.</summary>
+    public class ShadingInfo
+    {
+        public Color Fill { get; set; } = Color.Empty;
+        public Color CalculateActualColor(DocumentModel documentModel) => Fill;
+    }
+
+    public class AnnotationOptions
+    {
+        public DevExpress.XtraRichEdit.CommentOptions Comments { get; } = new DevExpress.XtraRichEdit.CommentOptions();
+    }
+
+    /// <summary>The editor's selection in the model: the piece table it is in.</summary>
+    public class Selection
+    {
+        public Selection(PieceTable pieceTable)
+        {
+            PieceTable = pieceTable;
+        }
+
+        public PieceTable PieceTable { get; }
+    }
+
+    public class ModelGroup : IDrawingObject
+    {
+    }
+
+    public class TextBoxContent
+    {
+        public TextBoxContent(PieceTable pieceTable)
+        {
+            PieceTable = pieceTable;
+        }
+
+        public PieceTable PieceTable { get; }
+    }
+
+    public class BodyProperties
+    {
+        public RectangleOffset Inset { get; set; }
+    }
+
+    /// <summary>Four distances: left, top, right, bottom.</summary>
+    public struct RectangleOffset
+    {
+        public RectangleOffset(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public int Left { get; }
+        public int Top { get; }
+        public int Right { get; }
+        public int Bottom { get; }
+    }
+
+    public class ShapeProperties
+    {
+        public Outline Outline { get; } = new Outline();
+    }
+
+    public class DrawingShapeProperties
+    {
+        public bool TextBox { get; set; }
+    }
+
+    public class TextWrapProperties
+    {
+        public DrawingObjectTextWrapType Type { get; set; }
+    }
+
+    public class TableProperties
+    {
+        public bool RightToLeft { get; set; }
+    }
+
+    public class TableRowProperties
+    {
+        public bool UseTableRowAlignment { get; set; }
+    }
+
+    public class TableCellProperties
+    {
+        public bool UsePreferredWidth { get; set; }
+        public CellMargins CellMargins { get; } = new CellMargins();
+        public TableCellBorders Borders { get; } = new TableCellBorders();
+    }
+
+    public class CellMargins
+    {
+        public MarginUnitBase Left { get; } = new MarginUnitBase();
+        public MarginUnitBase Right { get; } = new MarginUnitBase();
+        public MarginUnitBase Top { get; } = new MarginUnitBase();
+        public MarginUnitBase Bottom { get; } = new MarginUnitBase();
+    }
+
+    public class TableCellBorders
+    {
+        public BorderBase LeftBorder { get; } = new BorderBase();
+        public BorderBase RightBorder { get; } = new BorderBase();
+        public BorderBase TopBorder { get; } = new BorderBase();
+        public BorderBase BottomBorder { get; } = new BorderBase();
+    }
+
+    public class MarginUnitBase
+    {
+        public WidthUnitType Type { get; set; }
+        public int Value { get; set; }
+    }
+
+    public class HeightUnit
+    {
+        public int Value { get; set; }
+    }
+
+    public class BorderInfo : BorderBase
+    {
+    }
+
+    /// <summary>The character formatting that applies to a span, merged from its styles.</summary>
+    public class MergedCharacterProperties
+    {
+        public MergedCharacterProperties(MergedCharacterFormattingInfo info)
+        {
+            Info = info;
+        }
+
+        public MergedCharacterFormattingInfo Info { get; }
     }
 }

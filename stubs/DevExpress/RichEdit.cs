@@ -54,6 +54,7 @@ namespace DevExpress.XtraRichEdit
     public class CommentOptions
     {
         public string Author { get; set; }
+        public List<string> VisibleAuthors { get; } = new List<string>();
         public RichEditCommentVisibility Visibility { get; set; }
         public bool HighlightCommentedRange { get; set; }
         public Color Color { get; set; }
@@ -121,15 +122,39 @@ namespace DevExpress.XtraRichEdit
     {
     }
 
+    /// <summary>A view of the editor. There is no layout here, so it shows no pages.</summary>
     public class RichEditView
     {
         internal CaretPosition CaretPosition { get; } = new CaretPosition();
+
+        public PageLayoutPosition GetDocumentLayoutPosition(Point physicalPoint) => null;
+
+        public IList<PageLayoutInfo> GetVisiblePageLayoutInfos() => new List<PageLayoutInfo>();
+    }
+
+    public class PageLayoutInfo
+    {
+        public PageLayoutInfo(int pageIndex, Rectangle bounds)
+        {
+            PageIndex = pageIndex;
+            Bounds = bounds;
+        }
+
+        public int PageIndex { get; }
+        public Rectangle Bounds { get; }
     }
 
     /// <summary>The caret of a view.</summary>
     public class CaretPosition
     {
         public DocumentLogPosition LogPosition { get; set; }
+        public PageViewInfo PageViewInfo { get; set; } = new PageViewInfo();
+        public Rectangle CalculateCaretBounds() => Rectangle.Empty;
+    }
+
+    public class PageViewInfo
+    {
+        public Rectangle ClientBounds { get; set; }
     }
 
     /// <summary>A page and a point on it, in documents.</summary>
@@ -155,7 +180,7 @@ namespace DevExpress.XtraRichEdit
         public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; }
 
         /// <summary>There is no layout here to hit, so nothing is found.</summary>
-        public DevExpress.XtraRichEdit.API.Layout.LayoutElement HitTest(DevExpress.XtraRichEdit.API.Layout.LayoutPage page, PointF point, HitTestSearchOption option) => null;
+        public DevExpress.XtraRichEdit.API.Layout.HitTestResult HitTest(DevExpress.XtraRichEdit.API.Layout.LayoutPage page, PointF point, HitTestSearchOption option) => null;
     }
 }
 

@@ -52,6 +52,53 @@ namespace DevExpress.Xpf.RichEdit
         public void RemoveService<T>() where T : class => _services.Remove(typeof(T));
 
         public void CreateNewDocument() => InnerControl.CreateNewDocument();
+
+
+        public DocumentModel Model => DocumentModel;
+        public RichEditView ActiveView => InnerControl.ActiveView;
+        public DevExpress.Xpf.Bars.BarManager BarManager { get; set; }
+        public DevExpress.Xpf.Ribbon.RibbonControl Ribbon { get; set; }
+        public DevExpress.Office.DocumentUnit Unit { get => InnerControl.Unit; set => InnerControl.Unit = value; }
+        public BookmarkOptions BookmarkOptions { get; } = new BookmarkOptions();
+        public RichEditUICommandProvider CommandProvider { get; } = new RichEditUICommandProvider();
+        public bool IsSelectionInComment { get; set; }
+        public bool IsSelectionInHeaderOrFooter { get; set; }
+        public bool IsSelectionInTextBox { get; set; }
+        public System.Windows.Controls.Primitives.ScrollBar VerticalScrollBar { get; } = new System.Windows.Controls.Primitives.ScrollBar();
+        public System.Windows.Controls.Primitives.ScrollBar HorizontalScrollBar { get; } = new System.Windows.Controls.Primitives.ScrollBar();
+        public Visibility VerticalScrollBarVisibility { get; set; }
+        public Visibility HorizontalScrollBarVisibility { get; set; }
+        private Window Window => Window.GetWindow(this);
+
+        public bool IsSelectionInTable() => false;
+        public void BeginUpdate() => InnerControl.BeginUpdate();
+        public void EndUpdate() => InnerControl.EndUpdate();
+        public void ClearUndo() => DocumentModel.History.Clear();
+        public void DeselectAll() { }
+        public void ScrollToCaret() { }
+        public void Refresh() { }
+        public void UpdateCommandUI() { }
+        public void RemoveShortcutKey(System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifier) { }
+
+        /// <summary>There is no layout here, so no point maps to a position.</summary>
+        public DocumentPosition GetPositionFromPoint(System.Drawing.PointF clientPoint) => null;
+
+        /// <summary>There is no layout here, so a position has no bounds.</summary>
+        public System.Drawing.Rectangle GetLayoutPhysicalBoundsFromPosition(DocumentPosition pos) => System.Drawing.Rectangle.Empty;
+    }
+
+    public enum RichEditBookmarkVisibility { Auto, Visible, Hidden }
+
+    public class BookmarkOptions
+    {
+        public RichEditBookmarkVisibility Visibility { get; set; }
+        public System.Windows.Media.Color Color { get; set; }
+    }
+
+    /// <summary>The editor's UI commands by name; each does nothing here.</summary>
+    public class RichEditUICommandProvider
+    {
+        public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.ToggleShowWhitespace;
     }
 
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
@@ -72,7 +119,8 @@ namespace DevExpress.Xpf.RichEdit
 
 namespace DevExpress.XtraRichEdit
 {
-    public enum RichEditMenuType { Text, Header, Footer, TableCell, Picture, Hyperlink, Comment }
+    [Flags]
+    public enum RichEditMenuType { None = 0, Text = 1, TextSelection = 2, Header = 4, Footer = 8, TableCell = 16, Picture = 32, Hyperlink = 64, Comment = 128 }
 }
 
 namespace DevExpress.Xpf.RichEdit.Menu
@@ -91,6 +139,7 @@ namespace DevExpress.Xpf.RichEdit.UI
     /// <summary>The editor's built-in UI commands; each is a routed command the control answers.</summary>
     public static class RichEditUICommand
     {
+        public static readonly RoutedUICommand ToggleShowWhitespace = new RoutedUICommand("Show Whitespace", nameof(ToggleShowWhitespace), typeof(RichEditUICommand));
         public static readonly RoutedUICommand EditPasteSpecial = new RoutedUICommand("Paste Special", nameof(EditPasteSpecial), typeof(RichEditUICommand));
     }
 }
@@ -179,6 +228,8 @@ namespace DevExpress.Xpf.Editors
     public class ColorEdit : Control
     {
         public System.Windows.Media.Color Color { get; set; }
+
+        public bool IsReadOnly { get; set; }
     }
 }
 
