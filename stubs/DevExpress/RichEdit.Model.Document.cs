@@ -148,8 +148,8 @@ namespace DevExpress.XtraRichEdit.Model
     public class IndexedList<TIndex, T> : List<T> where TIndex : struct, DevExpress.Utils.IConvertToInt<TIndex>
     {
         public T this[TIndex index] => this[((DevExpress.Utils.IConvertToInt<TIndex>)index).ToInt()];
-        public TIndex Last => ((DevExpress.Utils.IConvertToInt<TIndex>)default(TIndex)).FromInt(Count - 1);
-        public TIndex First => ((DevExpress.Utils.IConvertToInt<TIndex>)default(TIndex)).FromInt(0);
+        public T First => Count == 0 ? default(T) : this[0];
+        public T Last => Count == 0 ? default(T) : this[Count - 1];
     }
 
     public class ParagraphCollection : IndexedList<ParagraphIndex, Paragraph>
@@ -302,8 +302,10 @@ namespace DevExpress.XtraRichEdit.Model
     }
 
     /// <summary>A run of text (or an object) with its character formatting.</summary>
-    public abstract class TextRunBase
+    public abstract class TextRunBase : DevExpress.XtraRichEdit.Layout.IRunVisual
     {
+        UnderlineType DevExpress.XtraRichEdit.Layout.IRunVisual.UnderlineType => FontUnderlineType;
+
         protected TextRunBase(Paragraph paragraph)
         {
             Paragraph = paragraph;
@@ -504,7 +506,7 @@ namespace DevExpress.XtraRichEdit.Model
         public DocumentLogPosition NormalizedStart => Start <= End ? Start : End;
         public DocumentLogPosition NormalizedEnd => Start <= End ? End : Start;
         public int Length => NormalizedEnd - NormalizedStart;
-        public RunInfo Interval => new RunInfo(NormalizedStart, NormalizedEnd);
+        public RunInfo Interval => new RunInfo(new DocumentModelPosition(PieceTable) { LogPosition = NormalizedStart }, new DocumentModelPosition(PieceTable) { LogPosition = NormalizedEnd });
         public Paragraph GetStartParagraph() => PieceTable.Paragraphs.Count == 0 ? null : PieceTable.Paragraphs[PieceTable.FindParagraphIndex(NormalizedStart)];
         public Paragraph GetEndParagraph() => PieceTable.Paragraphs.Count == 0 ? null : PieceTable.Paragraphs[PieceTable.FindParagraphIndex(NormalizedEnd)];
     }
@@ -512,14 +514,14 @@ namespace DevExpress.XtraRichEdit.Model
     /// <summary>A span between two positions.</summary>
     public class RunInfo
     {
-        public RunInfo(DocumentLogPosition start, DocumentLogPosition end)
+        public RunInfo(DocumentModelPosition start, DocumentModelPosition end)
         {
             NormalizedStart = start;
             NormalizedEnd = end;
         }
 
-        public DocumentLogPosition NormalizedStart { get; }
-        public DocumentLogPosition NormalizedEnd { get; }
+        public DocumentModelPosition NormalizedStart { get; }
+        public DocumentModelPosition NormalizedEnd { get; }
     }
 
     /// <summary>A table of a piece table: its rows and the table it is nested in.</summary>

@@ -199,6 +199,11 @@ namespace DevExpress.XtraRichEdit.Internal
         }
 
         public DocumentModel DocumentModel { get; }
+        public object Model => DocumentModel;
+        public DevExpress.XtraRichEdit.Layout.DocumentLayout ModelDocumentLayout => _modelDocumentLayout ?? (_modelDocumentLayout = new DevExpress.XtraRichEdit.Layout.DocumentLayout(DocumentModel));
+        private DevExpress.XtraRichEdit.Layout.DocumentLayout _modelDocumentLayout;
+        public RichEditControlOptionsBase Options { get; } = new RichEditControlOptionsBase();
+        public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; } = new DevExpress.XtraRichEdit.API.Layout.DocumentLayout();
         public NativeDocument Document { get; }
         public DocumentUnit Unit { get; set; }
         public float DpiX => dpiX;
@@ -297,6 +302,18 @@ namespace DevExpress.XtraRichEdit.Internal
         }
     }
 
+    public class RichEditControlOptionsBase
+    {
+        public CommentOptions Comments { get; } = new CommentOptions();
+        public DocumentCapabilitiesOptions DocumentCapabilities { get; } = new DocumentCapabilitiesOptions();
+        public BookmarkOptions Bookmarks { get; } = new BookmarkOptions();
+    }
+
+    public class BookmarkOptions
+    {
+        public bool AllowNameResolution { get; set; }
+    }
+
     /// <summary>Facts about one table of the model.</summary>
     public class TableInfo
     {
@@ -306,6 +323,36 @@ namespace DevExpress.XtraRichEdit.Internal
         }
 
         public DevExpress.XtraRichEdit.Model.Table Table { get; }
+
+        /// <summary>The span and borders a cell has once vertical merging is counted.</summary>
+        public MergedCellProperties GetMergedCellProperties(DevExpress.XtraRichEdit.Model.TableCell cell)
+        {
+            var rowSpan = 1;
+            var rows = Table.Rows;
+            var rowIndex = rows.IndexOf(cell.Row);
+            if (cell.VerticalMerging == MergingState.Restart)
+                for (var i = rowIndex + 1; i < rows.Count; i++)
+                {
+                    var below = rows[i].Cells.Find(c => c.GridColumnIndex == cell.GridColumnIndex);
+                    if (below == null || below.VerticalMerging != MergingState.Continue)
+                        break;
+                    rowSpan++;
+                }
+
+            return new MergedCellProperties(rowSpan, cell.GetActualBottomCellBorder());
+        }
+    }
+
+    public class MergedCellProperties
+    {
+        public MergedCellProperties(int rowSpan, BorderBase actualBottomBorder)
+        {
+            RowSpan = rowSpan;
+            ActualBottomBorder = actualBottomBorder;
+        }
+
+        public int RowSpan { get; }
+        public BorderBase ActualBottomBorder { get; }
     }
 }
 
