@@ -10,6 +10,5 @@ namespace DevExpress.Xpf.Core.Native.SplashScreen { internal static class Namesp
 namespace DevExpress.XtraRichEdit.Model.History { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraRichEdit.API.Behaviors { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraRichEdit.API.Internal { internal static class NamespaceMarker { } }
-namespace DevExpress.XtraRichEdit.Export.Html { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrinting.Export.Web { internal static class NamespaceMarker { } }
 namespace DevExpress.Office.Model { internal static class NamespaceMarker { } }

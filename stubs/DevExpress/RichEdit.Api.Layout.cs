@@ -78,6 +78,8 @@ namespace DevExpress.XtraRichEdit.API.Layout
     {
         public override LayoutType Type => LayoutType.Page;
         public int Index { get; set; }
+
+        public FixedRange MainContentRange { get; set; }
     }
 
     /// <summary>The pages of the editor's current layout.</summary>

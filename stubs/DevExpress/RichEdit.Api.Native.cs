@@ -170,7 +170,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         NumberingFormat NumberingFormat { get; set; }
     }
 
-    public enum NumberingFormat { Decimal, UpperRoman, LowerRoman, UpperLetter, LowerLetter, Bullet, None }
+    public enum NumberingFormat { Default, Decimal, UpperRoman, LowerRoman, UpperLetter, LowerLetter, Bullet, None }
     public enum LineNumberingRestart { NewPage, NewSection, Continuous }
     public enum NoteRestartType { Continuous, NewSection, NewPage }
     public enum FootnotePosition { BottomOfPage, BelowText, EndOfSection, EndOfDocument }
@@ -659,6 +659,8 @@ namespace DevExpress.XtraRichEdit.API.Native
         void Unprotect();
         void Protect(string password);
         bool IsDocumentProtected { get; }
+
+        int Length { get; }
     }
 
 }

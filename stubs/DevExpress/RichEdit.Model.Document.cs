@@ -83,6 +83,9 @@ namespace DevExpress.XtraRichEdit.Model
         public void Clear() { }
 
         public bool Modified { get; set; }
+
+        public event EventHandler OperationCompleted;
+        public void RaiseOperationCompleted() => OperationCompleted?.Invoke(this, EventArgs.Empty);
     }
 
     public struct SectionIndex
@@ -643,6 +646,9 @@ namespace DevExpress.XtraRichEdit.Model
         BorderLineStyle Style { get; }
         Color Color { get; }
         int Width { get; }
+
+        string GetHtmlColor(DocumentModel documentModel);
+        string GetHtmlStyle();
     }
 
     /// <summary>A border: its line style, colour and width.</summary>
@@ -653,6 +659,10 @@ namespace DevExpress.XtraRichEdit.Model
         public int Width { get; set; }
 
         public Color GetColor(DocumentModel documentModel) => Color;
+
+        public int Offset { get; set; }
+        public string GetHtmlColor(DocumentModel documentModel) => System.Drawing.ColorTranslator.ToHtml(Color);
+        public string GetHtmlStyle() => Style == BorderLineStyle.Double ? "double" : Style == BorderLineStyle.Dotted ? "dotted" : Style == BorderLineStyle.Dashed ? "dashed" : Style == BorderLineStyle.None || Style == BorderLineStyle.Nil ? "none" : "solid";
     }
 
     public class ModelShape : IDrawingObject
@@ -664,7 +674,7 @@ namespace DevExpress.XtraRichEdit.Model
         public int Width { get; set; }
         public int Height { get; set; }
         public int RotationAngle { get; set; }
-        public TextBoxContent TextBox { get; set; }
+        public TextBoxContentType TextBox { get; set; }
         public BodyProperties BodyProperties { get; } = new BodyProperties();
         public ShapeProperties ShapeProperties { get; } = new ShapeProperties();
         public DrawingShapeProperties DrawingShapeProperties { get; } = new DrawingShapeProperties();
@@ -697,6 +707,8 @@ namespace DevExpress.XtraRichEdit.Model
 
         public OutlineCompoundType CompoundType { get; set; }
         public OutlineDashing Dashing { get; set; }
+
+        public IDrawingFill Fill { get; set; }
     }
 
     public class DrawingObjectContainerProperties
@@ -733,10 +745,6 @@ namespace DevExpress.XtraRichEdit.Model
         public int Value { get; set; }
     }
 
-    /// <summary>Builds an html style attribute from css properties.</summary>
-    public static class HtmlStyleHelper
-    {
-    }
 }
 
 namespace DevExpress.XtraRichEdit.Model
@@ -766,6 +774,20 @@ namespace DevExpress.XtraRichEdit.Model
     {
         public Color Fill { get; set; } = Color.Empty;
         public Color CalculateActualColor(DocumentModel documentModel) => Fill;
+    }
+
+    public interface IDrawingFill
+    {
+    }
+
+    public class DrawingSolidFill : IDrawingFill
+    {
+        public DrawingColor Color { get; set; } = new DrawingColor();
+    }
+
+    public class DrawingColor
+    {
+        public Color FinalColor { get; set; }
     }
 
     public class AnnotationOptions
@@ -798,9 +820,16 @@ namespace DevExpress.XtraRichEdit.Model
         public PieceTable PieceTable { get; }
     }
 
+    public class TextBoxContentType
+    {
+        public TextBoxContent Content { get; set; }
+    }
+
     public class BodyProperties
     {
         public RectangleOffset Inset { get; set; }
+
+        public DevExpress.Office.DrawingML.DrawingTextVerticalTextType VerticalText { get; set; }
     }
 
     /// <summary>Four distances: left, top, right, bottom.</summary>
@@ -843,6 +872,8 @@ namespace DevExpress.XtraRichEdit.Model
     public class TableRowProperties
     {
         public bool UseTableRowAlignment { get; set; }
+
+        public bool UseHeight { get; set; }
     }
 
     public class TableCellProperties
@@ -892,5 +923,15 @@ namespace DevExpress.XtraRichEdit.Model
         }
 
         public MergedCharacterFormattingInfo Info { get; }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Export.Html
+{
+    /// <summary>Writes sizes as css values.</summary>
+    public class HtmlStyleHelper
+    {
+        public string GetHtmlSizeInPoints(float value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt";
+        public static string GetHtmlSizeInPercents(int value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%";
     }
 }

@@ -307,6 +307,19 @@ namespace DevExpress.XtraRichEdit.Internal
         public CommentOptions Comments { get; } = new CommentOptions();
         public DocumentCapabilitiesOptions DocumentCapabilities { get; } = new DocumentCapabilitiesOptions();
         public BookmarkOptions Bookmarks { get; } = new BookmarkOptions();
+
+        public AnnotationOptions Annotations { get; } = new AnnotationOptions();
+        public ExportOptions Export { get; } = new ExportOptions();
+    }
+
+    public class ExportOptions
+    {
+        public HtmlExportOptions Html { get; } = new HtmlExportOptions();
+    }
+
+    public class HtmlExportOptions
+    {
+        public bool EmbedImages { get; set; }
     }
 
     public class BookmarkOptions

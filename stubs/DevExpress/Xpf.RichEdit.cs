@@ -87,18 +87,26 @@ namespace DevExpress.Xpf.RichEdit
         public System.Drawing.Rectangle GetLayoutPhysicalBoundsFromPosition(DocumentPosition pos) => System.Drawing.Rectangle.Empty;
     }
 
+    public enum ConflictNameAction { Skip, Rename, Keep }
+
     public enum RichEditBookmarkVisibility { Auto, Visible, Hidden }
 
     public class BookmarkOptions
     {
         public RichEditBookmarkVisibility Visibility { get; set; }
         public System.Windows.Media.Color Color { get; set; }
+
+        public ConflictNameAction ConflictNameResolution { get; set; }
     }
 
     /// <summary>The editor's UI commands by name; each does nothing here.</summary>
     public class RichEditUICommandProvider
     {
         public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.ToggleShowWhitespace;
+
+        public ICommand Cut { get; } = ApplicationCommands.Cut;
+        public ICommand Undo { get; } = ApplicationCommands.Undo;
+        public ICommand Redo { get; } = ApplicationCommands.Redo;
     }
 
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
@@ -208,6 +216,7 @@ namespace DevExpress.Xpf.Ribbon
 {
     public class RibbonControl : Control
     {
+        public string SelectedPageName { get; set; }
     }
 
     public class RibbonPage : FrameworkContentElement
