@@ -20,6 +20,7 @@ namespace DevExpress.Office
         public int PointsToModelUnits(int value) => value * 20;
         public float PointsToModelUnitsF(float value) => value * 20f;
         public float ModelUnitsToPixelsF(float value, float dpi) => value * dpi / 1440f;
+        public int ModelUnitsToPixels(int value) => ModelUnitsToPixels(value, 96f);
         public int ModelUnitsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 1440f);
         public float ModelUnitsToInchesF(float value) => value / 1440f;
         public float ModelUnitsToCentimetersF(float value) => value * 2.54f / 1440f;

@@ -55,11 +55,26 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public List<PlainTextBox> Boxes { get; } = new List<PlainTextBox>();
     }
 
-    public class LayoutTableCell : LayoutElement
+    public class LayoutTableCell : RangedLayoutElement
     {
         public override LayoutType Type => LayoutType.TableCell;
+        public LayoutTableCellBorders Borders { get; } = new LayoutTableCellBorders();
         public int ColumnSpan { get; set; } = 1;
         public List<LayoutRow> Rows { get; } = new List<LayoutRow>();
+    }
+
+    public class LayoutTableCellBorders
+    {
+        public LayoutBorder Left { get; } = new LayoutBorder();
+        public LayoutBorder Top { get; } = new LayoutBorder();
+        public LayoutBorder Right { get; } = new LayoutBorder();
+        public LayoutBorder Bottom { get; } = new LayoutBorder();
+    }
+
+    public class LayoutBorder
+    {
+        public TableBorderLineStyle Style { get; set; }
+        public int Thickness { get; set; }
     }
 
     public class LayoutTableRow : LayoutElement
@@ -91,6 +106,10 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public LayoutPage GetPage(int pageIndex) => pageIndex >= 0 && pageIndex < _pages.Count ? _pages[pageIndex] : null;
         public int GetPageIndex(LayoutElement element) => element is LayoutPage page ? page.Index : -1;
         public RangedLayoutElement GetElement(DocumentPosition position, LayoutType type) => null;
+
+        /// <summary>The character boxes of a text box; with no layout here, one box over the whole text.</summary>
+        public IList<CharacterBox> Split(PlainTextBox plainTextBox) =>
+            new List<CharacterBox> { new CharacterBox { Range = plainTextBox.Range, Bounds = plainTextBox.Bounds, Text = plainTextBox.Text, Parent = plainTextBox.Parent } };
         public T GetElement<T>(DocumentPosition position) where T : LayoutElement => null;
         public SubDocument BeginUpdateDocument(LayoutElement element) => null;
         public void EndUpdateDocument(SubDocument document) { }
@@ -105,30 +124,30 @@ namespace DevExpress.XtraRichEdit.API.Layout
 
     public class RichEditPen
     {
-        public RichEditPen(Color color)
+        public RichEditPen(System.Windows.Media.Color color)
         {
             Color = color;
         }
 
-        public RichEditPen(Color color, int thickness)
+        public RichEditPen(System.Windows.Media.Color color, int thickness)
         {
             Color = color;
             Thickness = thickness;
         }
 
-        public Color Color { get; set; }
+        public System.Windows.Media.Color Color { get; set; }
         public int Thickness { get; set; } = 1;
         public RichEditDashStyle DashStyle { get; set; }
     }
 
     public class RichEditBrush
     {
-        public RichEditBrush(Color color)
+        public RichEditBrush(System.Windows.Media.Color color)
         {
             Color = color;
         }
 
-        public Color Color { get; set; }
+        public System.Windows.Media.Color Color { get; set; }
     }
 
     /// <summary>What the painter draws on; the calls draw nothing here.</summary>
@@ -136,7 +155,7 @@ namespace DevExpress.XtraRichEdit.API.Layout
     {
         public void DrawLine(RichEditPen pen, Point start, Point end, DocumentLayoutUnit unit) { }
         public void DrawLines(RichEditPen pen, Point[] points, DocumentLayoutUnit unit) { }
-        public void DrawImage(Image image, Rectangle bounds, DocumentLayoutUnit unit) { }
+        public void DrawImage(Image image, Rectangle bounds, DevExpress.XtraPrinting.ImageSizeMode sizeMode) { }
         public void FillRectangle(RichEditBrush brush, Rectangle rect, DocumentLayoutUnit unit) { }
         public void DrawRectangle(RichEditPen pen, Rectangle rect, DocumentLayoutUnit unit) { }
         public void DrawString(string text, Font font, RichEditBrush brush, Rectangle bounds, DocumentLayoutUnit unit) { }

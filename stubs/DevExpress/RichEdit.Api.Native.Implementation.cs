@@ -37,6 +37,8 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
 
         public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable) => ReferenceEquals(pieceTable, PieceTable) ? this : new NativeSubDocument(pieceTable, this);
 
+        public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable, bool createIfNotExists) => GetNativeSubDocument(pieceTable);
+
         public void ReleaseNativeSubDocument(NativeSubDocument document)
         {
         }

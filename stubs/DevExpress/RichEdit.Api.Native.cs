@@ -19,11 +19,24 @@ namespace DevExpress.XtraRichEdit.API.Native
     public enum InsertOptions { KeepSourceFormatting, MatchDestinationFormatting, KeepTextOnly, UseDestinationStyles }
     public enum DocumentImportOptionsType { None }
 
-    public interface DocumentPosition : IComparable<DocumentPosition>
+    /// <summary>A position in a document, compared by its offset.</summary>
+    public abstract class DocumentPosition : IComparable<DocumentPosition>
     {
-        int ToInt();
-        SubDocument BeginUpdateDocument();
-        void EndUpdateDocument(SubDocument document);
+        public abstract int ToInt();
+        public abstract SubDocument BeginUpdateDocument();
+        public abstract void EndUpdateDocument(SubDocument document);
+
+        public int CompareTo(DocumentPosition other) => ToInt().CompareTo(other?.ToInt() ?? 0);
+        public override bool Equals(object obj) => obj is DocumentPosition other && other.ToInt() == ToInt();
+        public override int GetHashCode() => ToInt();
+        public override string ToString() => ToInt().ToString();
+
+        public static bool operator ==(DocumentPosition a, DocumentPosition b) => ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
+        public static bool operator !=(DocumentPosition a, DocumentPosition b) => !(a == b);
+        public static bool operator <(DocumentPosition a, DocumentPosition b) => a.ToInt() < b.ToInt();
+        public static bool operator >(DocumentPosition a, DocumentPosition b) => a.ToInt() > b.ToInt();
+        public static bool operator <=(DocumentPosition a, DocumentPosition b) => a.ToInt() <= b.ToInt();
+        public static bool operator >=(DocumentPosition a, DocumentPosition b) => a.ToInt() >= b.ToInt();
     }
 
     public interface DocumentRange
@@ -36,10 +49,17 @@ namespace DevExpress.XtraRichEdit.API.Native
         void EndUpdateDocument(SubDocument document);
     }
 
-    public interface FixedRange
+    /// <summary>A span given by its start and length.</summary>
+    public class FixedRange
     {
-        int Start { get; }
-        int Length { get; }
+        public FixedRange(int start, int length)
+        {
+            Start = start;
+            Length = length;
+        }
+
+        public int Start { get; }
+        public int Length { get; }
     }
 
     public interface Bookmark
@@ -555,6 +575,15 @@ namespace DevExpress.XtraRichEdit.API.Native
         void RejectAll(SubDocument document);
     }
 
+    /// <summary>The ranges selected in a document.</summary>
+    public interface SelectionCollection : IEnumerable<DocumentRange>
+    {
+        int Count { get; }
+        DocumentRange this[int index] { get; }
+        void Add(DocumentRange range);
+        void Clear();
+    }
+
     public enum SearchOptions { None = 0, CaseSensitive = 1, WholeWord = 2 }
 
     public interface SubDocument
@@ -586,6 +615,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions);
         DocumentRange InsertDocumentContent(DocumentPosition position, string text, DocumentFormat format);
         DocumentRange AppendDocumentContent(DocumentRange sourceRange);
+        DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions);
         DocumentRange AppendDocumentContent(string fileName, DocumentFormat format);
         DocumentRange InsertSingleLineText(DocumentPosition position, string text);
         Paragraph InsertParagraph(DocumentPosition position);
@@ -616,7 +646,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     public interface Document : SubDocument
     {
         DocumentRange Selection { get; set; }
-        DocumentRange[] Selections { get; }
+        SelectionCollection Selections { get; }
         DocumentPosition CaretPosition { get; set; }
         SectionCollection Sections { get; }
         DocumentCustomProperties CustomProperties { get; }
@@ -653,8 +683,10 @@ namespace DevExpress.XtraRichEdit.API.Native
         void ExportToPdf(Stream stream, DevExpress.XtraPrinting.PdfExportOptions options);
         void SetSelection(DocumentPosition start, int length);
         void SetPageBackground(Color color);
+        void SetPageBackground(Color color, bool showPageBackground);
         void ChangeActiveDocument(SubDocument document);
         void UpdateAllFields();
+        void UpdateAllFields(bool updateFieldsInHeadersFooters);
         SubDocument CreateNewDocument();
         void Unprotect();
         void Protect(string password);

@@ -184,11 +184,11 @@ namespace DevExpress.XtraRichEdit.Model
     {
     }
 
-    public class NumberingListCollection : List<NumberingList>
+    public class NumberingListCollection : IndexedList<NumberingListIndex, NumberingList>
     {
     }
 
-    public class AbstractNumberingListCollection : List<AbstractNumberingList>
+    public class AbstractNumberingListCollection : IndexedList<AbstractNumberingListIndex, AbstractNumberingList>
     {
     }
 
@@ -241,7 +241,6 @@ namespace DevExpress.XtraRichEdit.Model
         public bool IsInList() => ((DevExpress.Utils.IConvertToInt<NumberingListIndex>)NumberingListIndex).ToInt() >= 0;
         public TableCell GetCell() => Cell;
         public TableCell Cell { get; set; }
-        public ParagraphStyle ParagraphStyle { get; set; }
         public TabFormattingInfo GetTabs() => Tabs;
         public TabFormattingInfo Tabs { get; } = new TabFormattingInfo();
 
@@ -256,7 +255,8 @@ namespace DevExpress.XtraRichEdit.Model
         public BorderInfo BottomBorder { get; set; } = new BorderInfo();
         public BorderInfo LeftBorder { get; set; } = new BorderInfo();
         public BorderInfo RightBorder { get; set; } = new BorderInfo();
-        public bool IsHidden { get; set; }
+        public bool Hidden { get; set; }
+        public bool IsHidden() => Hidden;
         public MergedCharacterProperties GetMergedCharacterProperties() => new MergedCharacterProperties(new MergedCharacterFormattingInfo());
     }
 
@@ -284,24 +284,6 @@ namespace DevExpress.XtraRichEdit.Model
         public bool Deleted { get; set; }
 
         public TabLeaderType Leader { get; set; }
-    }
-
-    public class ParagraphStyle
-    {
-        public string StyleName { get; set; }
-        public ParagraphStyle Parent { get; set; }
-    }
-
-    public class CharacterStyle
-    {
-        public string StyleName { get; set; }
-        public CharacterStyle Parent { get; set; }
-    }
-
-    public class TableStyle
-    {
-        public string StyleName { get; set; }
-        public TableStyle Parent { get; set; }
     }
 
     /// <summary>A run of text (or an object) with its character formatting.</summary>
@@ -333,7 +315,6 @@ namespace DevExpress.XtraRichEdit.Model
         public bool SmallCaps { get; set; }
         public bool Hidden { get; set; }
         public CharacterFormattingScript Script { get; set; }
-        public CharacterStyle CharacterStyle { get; set; }
         public int FontInfoIndex { get; set; }
         public virtual string GetPlainText(StringBuilder textBuffer) => textBuffer.ToString(Math.Min(StartIndex, textBuffer.Length), Math.Max(0, Math.Min(Length, textBuffer.Length - StartIndex)));
 
@@ -542,7 +523,6 @@ namespace DevExpress.XtraRichEdit.Model
         public TableRow FirstRow => Rows.Count == 0 ? null : Rows[0];
         public ParagraphIndex StartParagraphIndex { get; set; }
         public ParagraphIndex EndParagraphIndex { get; set; }
-        public TableStyle TableStyle { get; set; }
 
         public TableProperties TableProperties { get; } = new TableProperties();
         public WidthUnit CellSpacing { get; } = new WidthUnit();
@@ -899,10 +879,8 @@ namespace DevExpress.XtraRichEdit.Model
         public BorderBase BottomBorder { get; } = new BorderBase();
     }
 
-    public class MarginUnitBase
+    public class MarginUnitBase : WidthUnit
     {
-        public WidthUnitType Type { get; set; }
-        public int Value { get; set; }
     }
 
     public class HeightUnit

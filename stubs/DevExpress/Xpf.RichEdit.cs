@@ -52,6 +52,11 @@ namespace DevExpress.Xpf.RichEdit
         public void RemoveService<T>() where T : class => _services.Remove(typeof(T));
 
         public void CreateNewDocument() => InnerControl.CreateNewDocument();
+        public bool CreateNewDocument(bool raiseDocumentClosing)
+        {
+            InnerControl.CreateNewDocument();
+            return true;
+        }
 
 
         public DocumentModel Model => DocumentModel;
