@@ -195,6 +195,7 @@ namespace DevExpress.XtraRichEdit.Model
     public class NumberingList
     {
         public AbstractNumberingListIndex AbstractNumberingListIndex { get; set; }
+        public List<ListLevel> Levels { get; } = new List<ListLevel>();
     }
 
     public class AbstractNumberingList
@@ -204,6 +205,12 @@ namespace DevExpress.XtraRichEdit.Model
 
     public class ListLevel
     {
+        public ListLevelProperties ListLevelProperties { get; } = new ListLevelProperties();
+    }
+
+    public class ListLevelProperties
+    {
+        public DevExpress.Office.NumberConverters.NumberingFormat Format { get; set; }
         public string DisplayFormatString { get; set; }
         public int Start { get; set; }
     }
@@ -241,6 +248,7 @@ namespace DevExpress.XtraRichEdit.Model
         public bool IsInList() => ((DevExpress.Utils.IConvertToInt<NumberingListIndex>)NumberingListIndex).ToInt() >= 0;
         public TableCell GetCell() => Cell;
         public TableCell Cell { get; set; }
+        public ParagraphStyle ParagraphStyle { get; set; } = new ParagraphStyle();
         public TabFormattingInfo GetTabs() => Tabs;
         public TabFormattingInfo Tabs { get; } = new TabFormattingInfo();
 
@@ -271,6 +279,12 @@ namespace DevExpress.XtraRichEdit.Model
 
         int DevExpress.Utils.IConvertToInt<NumberingListIndex>.ToInt() => _value;
         NumberingListIndex DevExpress.Utils.IConvertToInt<NumberingListIndex>.FromInt(int value) => new NumberingListIndex(value);
+    }
+
+    /// <summary>A paragraph style of the model, known by its name.</summary>
+    public class ParagraphStyle
+    {
+        public string StyleName { get; set; } = string.Empty;
     }
 
     public class TabFormattingInfo : List<TabInfo>

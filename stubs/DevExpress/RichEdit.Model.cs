@@ -254,11 +254,4 @@ namespace DevExpress.XtraRichEdit.Model
         Fixed,
         Autofit
     }
-
-    public enum HeaderFooterType
-    {
-        First,
-        Odd,
-        Even
-    }
 }

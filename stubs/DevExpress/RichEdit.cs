@@ -320,6 +320,7 @@ namespace DevExpress.XtraRichEdit.Internal
     public class HtmlExportOptions
     {
         public bool EmbedImages { get; set; }
+        public System.Text.Encoding Encoding { get; set; } = System.Text.Encoding.UTF8;
     }
 
     public class BookmarkOptions
