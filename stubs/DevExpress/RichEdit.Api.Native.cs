@@ -17,7 +17,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public enum PageMarginTypes { Normal, Narrow, Moderate, Wide, Custom }
     public enum PaperTypes { Custom = 0, Letter = 1, A4 = 9 }
     public enum InsertOptions { KeepSourceFormatting, MatchDestinationFormatting, KeepTextOnly, UseDestinationStyles }
-    public enum DocumentImportOptionsType { None }
 
     /// <summary>A position in a document, compared by its offset.</summary>
     public abstract class DocumentPosition : IComparable<DocumentPosition>
@@ -145,7 +144,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         bool ContextualSpacing { get; set; }
         bool IsInList { get; }
         int ListIndex { get; set; }
-        int ListLevel { get; set; }
         Color BackColor { get; set; }
         ParagraphStyle Style { get; set; }
         TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs);
@@ -161,8 +159,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         IReadOnlyList<Paragraph> Get(DocumentRange range);
         Paragraph Append();
         Paragraph Insert(DocumentPosition position);
-        void AddParagraphsToList(DocumentRange range, int listIndex, int levelIndex);
-        void RemoveNumberingFromParagraphs(DocumentRange range);
     }
 
     public interface SectionPage
@@ -297,7 +293,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         TableCell Next { get; }
         TableCell Previous { get; }
         float Width { get; set; }
-        WidthType WidthType { get; set; }
         float PreferredWidth { get; set; }
         WidthType PreferredWidthType { get; set; }
         Color BackgroundColor { get; set; }
@@ -312,7 +307,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         float RightPadding { get; set; }
         float Height { get; set; }
         bool NoWrap { get; set; }
-        TableCell[] NestedTables { get; }
         void Split(int rows, int columns);
         void Delete();
     }
@@ -325,7 +319,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         TableCell Last { get; }
         TableCell Append();
         TableCell InsertAfter(int index);
-        TableCell InsertBefore(int index);
         void RemoveAt(int index);
     }
 
@@ -340,16 +333,10 @@ namespace DevExpress.XtraRichEdit.API.Native
         TableCell LastCell { get; }
         TableRow Next { get; }
         TableRow Previous { get; }
-        bool IsFirst { get; }
-        bool IsLast { get; }
         float Height { get; set; }
-        HeightType HeightType { get; set; }
-        bool RepeatAsHeaderRow { get; set; }
         bool BreakAcrossPages { get; set; }
         void Delete();
     }
-
-    public enum HeightType { Auto, AtLeast, Exact }
 
     public interface TableRowCollection : IEnumerable<TableRow>
     {
@@ -359,7 +346,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         TableRow Last { get; }
         TableRow Append();
         TableRow InsertAfter(int index);
-        TableRow InsertBefore(int index);
         void RemoveAt(int index);
     }
 
@@ -384,8 +370,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         float Indent { get; set; }
         Color TableBackgroundColor { get; set; }
         TableCell ParentCell { get; }
-        int NestingLevel { get; }
-        TableLookTypes TableLook { get; set; }
         void BeginUpdate();
         void EndUpdate();
         void MergeCells(TableCell mergeFrom, TableCell mergeTo);
@@ -397,9 +381,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public delegate void TableCellProcessorDelegate(TableCell cell, int rowIndex, int cellIndex);
     public delegate void TableRowProcessorDelegate(TableRow row, int rowIndex);
-
-    [Flags]
-    public enum TableLookTypes { None = 0, ApplyFirstRow = 32, ApplyLastRow = 64, ApplyFirstColumn = 128, ApplyLastColumn = 256, DoNotApplyRowBanding = 512, DoNotApplyColumnBanding = 1024 }
 
     public interface TableCollection : IEnumerable<Table>
     {
@@ -413,7 +394,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         IReadOnlyList<Table> Get(DocumentRange range);
         TableCell GetTableCell(DocumentPosition position);
         void Remove(Table table);
-        void RemoveTableAt(int index);
     }
 
     public enum AutoFitBehaviorType { AutoFitToContents, AutoFitToWindow, FixedColumnWidth }
@@ -458,8 +438,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     {
         DocumentRange Range { get; }
         SizeF Size { get; set; }
-        float ScaleX { get; set; }
-        float ScaleY { get; set; }
     }
 
     public interface DocumentImageCollection : IEnumerable<DocumentImage>
@@ -517,7 +495,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         string Title { get; set; }
         string Author { get; set; }
         string Subject { get; set; }
-        string Keywords { get; set; }
         string Description { get; set; }
     }
 
@@ -534,10 +511,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     {
         int Id { get; set; }
         int Index { get; }
-        NumberingType NumberingType { get; set; }
     }
-
-    public enum NumberingType { MultiLevel, Simple, Bullet }
 
     public interface AbstractNumberingListCollection : IEnumerable<AbstractNumberingList>
     {
@@ -608,8 +582,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange CreateRange(DocumentPosition start, int length);
         DocumentRange CreateRange(DocumentPosition start, DocumentPosition end);
         DocumentRange InsertText(DocumentPosition position, string text);
-        DocumentRange AppendText(string text);
-        DocumentRange InsertHtmlText(DocumentPosition position, string htmlText);
         DocumentRange InsertRtfText(DocumentPosition position, string rtfText);
         DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange);
         DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions);
@@ -617,7 +589,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange AppendDocumentContent(DocumentRange sourceRange);
         DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions);
         DocumentRange AppendDocumentContent(string fileName, DocumentFormat format);
-        DocumentRange InsertSingleLineText(DocumentPosition position, string text);
         Paragraph InsertParagraph(DocumentPosition position);
         void Delete(DocumentRange range);
         void Replace(DocumentRange range, string text);
@@ -625,10 +596,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         void Cut(DocumentRange range);
         void Paste(DocumentRange range);
         string GetText(DocumentRange range);
-        string GetHtmlText(DocumentRange range, object uriProvider);
-        string GetRtfText(DocumentRange range);
-        string GetOpenXmlText(DocumentRange range);
-        byte[] GetOpenXmlBytes(DocumentRange range);
         CharacterProperties BeginUpdateCharacters(DocumentRange range);
         CharacterProperties BeginUpdateCharacters(int start, int length);
         void EndUpdateCharacters(CharacterProperties properties);
@@ -638,7 +605,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange[] FindAll(string text, SearchOptions options, DocumentRange range);
         DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex);
         DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex, DocumentRange range);
-        int ReplaceAll(string text, string replaceText, SearchOptions options);
         Section GetSection(DocumentPosition position);
         SubDocumentType GetSubDocumentType();
     }
@@ -649,7 +615,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         SelectionCollection Selections { get; }
         DocumentPosition CaretPosition { get; set; }
         SectionCollection Sections { get; }
-        DocumentCustomProperties CustomProperties { get; }
         DocumentProperties DocumentProperties { get; }
         DocumentVariableCollection Variables { get; }
         AbstractNumberingListCollection AbstractNumberingLists { get; }
@@ -659,16 +624,11 @@ namespace DevExpress.XtraRichEdit.API.Native
         RevisionCollection Revisions { get; }
         TablePropertiesBase DefaultTableProperties { get; }
         bool ShowPageBackground { get; set; }
-        float DefaultTabWidth { get; set; }
         CharacterPropertiesBase DefaultCharacterProperties { get; }
         ParagraphPropertiesBase DefaultParagraphProperties { get; }
         DevExpress.Office.DocumentUnit Unit { get; set; }
         string Text { get; set; }
-        string HtmlText { get; set; }
-        string RtfText { get; set; }
-        byte[] OpenXmlBytes { get; set; }
         bool IsEmpty { get; }
-        bool IsModified { get; set; }
         void LoadDocument(string fileName);
         void LoadDocument(string fileName, DocumentFormat format);
         void LoadDocument(Stream stream, DocumentFormat format);
@@ -684,13 +644,9 @@ namespace DevExpress.XtraRichEdit.API.Native
         void SetSelection(DocumentPosition start, int length);
         void SetPageBackground(Color color);
         void SetPageBackground(Color color, bool showPageBackground);
-        void ChangeActiveDocument(SubDocument document);
         void UpdateAllFields();
         void UpdateAllFields(bool updateFieldsInHeadersFooters);
         SubDocument CreateNewDocument();
-        void Unprotect();
-        void Protect(string password);
-        bool IsDocumentProtected { get; }
 
         int Length { get; }
     }

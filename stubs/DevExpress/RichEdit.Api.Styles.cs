@@ -273,6 +273,5 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public interface TableStyleCollection : StyleCollectionBase<TableStyle>
     {
-        TableStyle DefaultStyle { get; }
     }
 }
