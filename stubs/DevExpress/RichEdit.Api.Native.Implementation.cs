@@ -1,130 +1,417 @@
 // Stands in for DevExpress RichEdit's implementation of the document API
-// (DevExpress.XtraRichEdit.API.Native.Implementation): the document, ranges and positions handed out
-// by a document server, each tied to the model object it stands for.
+// (DevExpress.XtraRichEdit.API.Native.Implementation): the document, its sub-documents, ranges and
+// positions, each tied to the model object it stands for. A sub-document holds its text in its piece
+// table's buffer; inserting and deleting text edit that buffer and nothing else (no runs, no layout).
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using DevExpress.Utils;
 using DevExpress.XtraRichEdit.Internal;
 using DevExpress.XtraRichEdit.Model;
 
 namespace DevExpress.XtraRichEdit.API.Native.Implementation
 {
-    public class NativeSubDocument
+    internal static class NativeHelpers
     {
+        public static T AddNew<T, TItem>(List<T> items, TItem item) where TItem : T
+        {
+            items.Add(item);
+            return item;
+        }
+
+        public static string NameOf(object item)
+        {
+            switch (item)
+            {
+                case Bookmark bookmark: return bookmark.Name;
+                case CharacterStyle style: return style.Name;
+                case ParagraphStyle style: return style.Name;
+                case TableStyle style: return style.Name;
+                case Shape shape: return shape.Name;
+                default: return null;
+            }
+        }
+
+        public static bool IsInside(object item, DocumentRange range)
+        {
+            DocumentRange itemRange;
+            switch (item)
+            {
+                case Bookmark bookmark: itemRange = bookmark.Range; break;
+                case Field field: itemRange = field.Range; break;
+                case Hyperlink hyperlink: itemRange = hyperlink.Range; break;
+                case Paragraph paragraph: itemRange = paragraph.Range; break;
+                case Table table: itemRange = table.Range; break;
+                case DocumentImage image: itemRange = image.Range; break;
+                case Comment comment: itemRange = comment.Range; break;
+                default: return true;
+            }
+
+            return itemRange == null || range == null || (itemRange.Start.ToInt() >= range.Start.ToInt() && itemRange.End.ToInt() <= range.End.ToInt());
+        }
+
+        public static int ToInt(DocumentLogPosition position) => ((IConvertToInt<DocumentLogPosition>)position).ToInt();
+    }
+
+    /// <summary>A part of a document with its own text: the body, a header, a footer, a text box.</summary>
+    public partial class NativeSubDocument
+    {
+        private NativeDocument _mainDocument;
+
+        public NativeSubDocument()
+            : this(new DocumentModel().MainPieceTable, null)
+        {
+        }
+
         public NativeSubDocument(PieceTable pieceTable, NativeDocument mainDocument)
         {
             PieceTable = pieceTable;
-            MainDocument = mainDocument ?? this as NativeDocument;
+            _mainDocument = mainDocument;
+            ((NativeParagraphCollection)Paragraphs).Items.Add(new NativeParagraph(this, null));
         }
 
         public PieceTable PieceTable { get; }
         public DocumentModel DocumentModel => PieceTable.DocumentModel;
-        internal NativeDocument MainDocument { get; }
+        internal NativeDocument MainDocument => _mainDocument ?? this as NativeDocument;
         public int UpdateLevel { get; private set; }
+        protected System.Text.StringBuilder Buffer => PieceTable.TextBuffer;
+
+        public DocumentRange Range => new NativeDocumentRange(this, 0, Buffer.Length);
+        public SubDocumentType Type { get; set; }
+        public SubDocumentType GetSubDocumentType() => Type;
 
         public void BeginUpdate() => UpdateLevel++;
         public void EndUpdate() => UpdateLevel = Math.Max(0, UpdateLevel - 1);
+
+        public DocumentPosition CreatePosition(int start) => new NativeDocumentPosition(this, Clamp(start));
+        public DocumentRange CreateRange(int start, int length) => new NativeDocumentRange(this, Clamp(start), Clamp(start + length));
+        public DocumentRange CreateRange(DocumentPosition start, int length) => CreateRange(start.ToInt(), length);
+        public DocumentRange CreateRange(DocumentPosition start, DocumentPosition end) => new NativeDocumentRange(this, Clamp(start.ToInt()), Clamp(end.ToInt()));
+
+        public DocumentRange InsertText(DocumentPosition position, string text)
+        {
+            var at = Clamp(position.ToInt());
+            Buffer.Insert(at, text ?? string.Empty);
+            return new NativeDocumentRange(this, at, at + (text?.Length ?? 0));
+        }
+
+        public DocumentRange InsertSingleLineText(DocumentPosition position, string text) => InsertText(position, text);
+        public DocumentRange InsertHtmlText(DocumentPosition position, string htmlText) => InsertText(position, htmlText);
+        public DocumentRange InsertRtfText(DocumentPosition position, string rtfText) => InsertText(position, rtfText);
+        public DocumentRange AppendText(string text) => InsertText(CreatePosition(Buffer.Length), text);
+
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertText(position, GetTextOf(sourceRange));
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions) => InsertText(position, GetTextOf(sourceRange));
+        public DocumentRange InsertDocumentContent(DocumentPosition position, string text, DocumentFormat format) => InsertText(position, text);
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange) => AppendText(GetTextOf(sourceRange));
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions) => AppendText(GetTextOf(sourceRange));
+        public DocumentRange AppendDocumentContent(string fileName, DocumentFormat format) => AppendText(File.Exists(fileName) ? File.ReadAllText(fileName) : string.Empty);
+
+        public Paragraph InsertParagraph(DocumentPosition position)
+        {
+            InsertText(position, "\r");
+            return Paragraphs.Get(position);
+        }
+
+        public void Delete(DocumentRange range)
+        {
+            var start = Clamp(range.Start.ToInt());
+            Buffer.Remove(start, Clamp(range.End.ToInt()) - start);
+        }
+
+        public void Replace(DocumentRange range, string text)
+        {
+            var position = range.Start;
+            Delete(range);
+            InsertText(position, text);
+        }
+
+        public string GetText(DocumentRange range)
+        {
+            var start = Clamp(range.Start.ToInt());
+            return Buffer.ToString(start, Clamp(range.End.ToInt()) - start);
+        }
+
+        public CharacterProperties BeginUpdateCharacters(DocumentRange range) => new NativeCharacterProperties();
+        public CharacterProperties BeginUpdateCharacters(int start, int length) => new NativeCharacterProperties();
+        public ParagraphProperties BeginUpdateParagraphs(DocumentRange range) => new NativeParagraphProperties();
+
+        public DocumentRange[] FindAll(string text, SearchOptions options) => FindAll(text, options, Range);
+
+        public DocumentRange[] FindAll(string text, SearchOptions options, DocumentRange range)
+        {
+            var found = new List<DocumentRange>();
+            var within = GetText(range);
+            var comparison = (options & SearchOptions.CaseSensitive) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+            for (var i = string.IsNullOrEmpty(text) ? -1 : within.IndexOf(text, comparison); i >= 0; i = within.IndexOf(text, i + text.Length, comparison))
+                found.Add(CreateRange(range.Start.ToInt() + i, text.Length));
+            return found.ToArray();
+        }
+
+        public DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex) => FindAll(regex, Range);
+
+        public DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex, DocumentRange range) =>
+            regex.Matches(GetText(range)).Cast<System.Text.RegularExpressions.Match>().Select(m => CreateRange(range.Start.ToInt() + m.Index, m.Length)).ToArray();
+
+        public Section GetSection(DocumentPosition position) => MainDocument?.Sections.FirstOrDefault();
+
+        private string GetTextOf(DocumentRange range) => range?.Start.BeginUpdateDocument() is NativeSubDocument source ? source.GetText(range) : string.Empty;
+
+        private int Clamp(int position) => Math.Max(0, Math.Min(position, Buffer.Length));
     }
 
-    public class NativeDocument : NativeSubDocument
+    /// <summary>The main part of a document, with its sections, selection and document-wide settings.</summary>
+    public partial class NativeDocument : NativeSubDocument
     {
+        private readonly Dictionary<PieceTable, NativeSubDocument> _subDocuments = new Dictionary<PieceTable, NativeSubDocument>();
+
+        public NativeDocument()
+            : this(new DocumentModel(), null)
+        {
+        }
+
         public NativeDocument(DocumentModel documentModel, InnerRichEditDocumentServer documentServer) : base(documentModel.MainPieceTable, null)
         {
             DocumentServer = documentServer;
+            ((NativeSectionCollection)Sections).Items.Add(new NativeSection(this, null));
         }
 
         internal InnerRichEditDocumentServer DocumentServer { get; }
 
-        public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable) => ReferenceEquals(pieceTable, PieceTable) ? this : new NativeSubDocument(pieceTable, this);
+        public DocumentRange Selection { get; set; }
+        public DocumentPosition CaretPosition { get; set; }
+        public int Length => Buffer.Length;
 
-        public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable, bool createIfNotExists) => GetNativeSubDocument(pieceTable);
+        public string Text
+        {
+            get => Buffer.ToString();
+            set
+            {
+                Buffer.Clear();
+                Buffer.Append(value);
+            }
+        }
+        public bool IsEmpty => Buffer.Length == 0;
 
-        public void ReleaseNativeSubDocument(NativeSubDocument document)
+        public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable)
+        {
+            if (ReferenceEquals(pieceTable, PieceTable))
+                return this;
+            if (!_subDocuments.TryGetValue(pieceTable, out var document))
+                _subDocuments[pieceTable] = document = new NativeSubDocument(pieceTable, this);
+            return document;
+        }
+
+        public NativeSubDocument GetNativeSubDocument(PieceTable pieceTable, DevExpress.XtraRichEdit.Model.Section section) => GetNativeSubDocument(pieceTable);
+
+        public void ReleaseNativeSubDocument(NativeSubDocument document) => _subDocuments.Remove(document.PieceTable);
+
+        public void SetSelection(DocumentPosition start, int length) => Selection = CreateRange(start, length);
+
+        public Section AppendSection() => NativeHelpers.AddNew(((NativeSectionCollection)Sections).Items, new NativeSection(this, null));
+        public Section InsertSection(DocumentPosition position) => AppendSection();
+        public void Delete(Section section) => ((NativeSectionCollection)Sections).Items.Remove(section);
+
+        public void SetPageBackground(Color color) => PageBackColor = color;
+
+        public void SetPageBackground(Color color, bool showPageBackground)
+        {
+            PageBackColor = color;
+            ShowPageBackground = showPageBackground;
+        }
+
+        public void LoadDocument(string fileName) => LoadDocument(fileName, DocumentFormat.Undefined);
+
+        public void LoadDocument(string fileName, DocumentFormat format)
+        {
+            using (var stream = File.OpenRead(fileName))
+                LoadDocument(stream, format);
+        }
+
+        /// <summary>Reads the stream as the document's text; there is no importer here.</summary>
+        public void LoadDocument(Stream stream, DocumentFormat format)
+        {
+            Buffer.Clear();
+            Buffer.Append(new StreamReader(stream).ReadToEnd());
+        }
+
+        public void SaveDocument(string fileName, DocumentFormat format) => File.WriteAllText(fileName, Buffer.ToString());
+
+        /// <summary>Writes the document's text to the stream; there is no exporter here.</summary>
+        public void SaveDocument(Stream stream, DocumentFormat format)
+        {
+            var writer = new StreamWriter(stream);
+            writer.Write(Buffer.ToString());
+            writer.Flush();
+        }
+
+        public void AppendDocumentContent(Stream stream, DocumentFormat format) => AppendText(new StreamReader(stream).ReadToEnd());
+    }
+
+    /// <summary>A position in a sub-document.</summary>
+    public class NativeDocumentPosition : DocumentPosition
+    {
+        public NativeDocumentPosition(NativeSubDocument document, int position)
+        {
+            Document = document;
+            Position = position;
+        }
+
+        public NativeSubDocument Document { get; }
+        public int Position { get; }
+        public PieceTable PieceTable => Document.PieceTable;
+        public DocumentLogPosition LogPosition => new DocumentLogPosition(Position);
+
+        public override int ToInt() => Position;
+        public override SubDocument BeginUpdateDocument() => Document;
+        public override void EndUpdateDocument(SubDocument document)
         {
         }
     }
 
-    public class NativeDocumentPosition
+    /// <summary>A span of a sub-document between two positions.</summary>
+    public partial class NativeDocumentRange
     {
-        public NativeDocumentPosition(NativeSubDocument document, DocumentLogPosition logPosition)
+        public NativeDocumentRange(NativeSubDocument document, int start, int end)
         {
             Document = document;
-            LogPosition = logPosition;
+            NormalizedStart = new NativeDocumentPosition(document, Math.Min(start, end));
+            NormalizedEnd = new NativeDocumentPosition(document, Math.Max(start, end));
         }
 
         public NativeSubDocument Document { get; }
         public PieceTable PieceTable => Document.PieceTable;
-        public DocumentLogPosition LogPosition { get; }
+        public NativeDocumentPosition NormalizedStart { get; }
+        public NativeDocumentPosition NormalizedEnd { get; }
+        public DocumentPosition Start => NormalizedStart;
+        public DocumentPosition End => NormalizedEnd;
+        public int Length => NormalizedEnd.Position - NormalizedStart.Position;
+
+        public bool Contains(DocumentPosition position) => position != null && position.ToInt() >= NormalizedStart.Position && position.ToInt() <= NormalizedEnd.Position;
+        public SubDocument BeginUpdateDocument() => Document;
+        public void EndUpdateDocument(SubDocument document)
+        {
+        }
     }
 
-    public class NativeDocumentRange
+    public partial class NativeSection
     {
-        public NativeDocumentRange(NativeSubDocument document, DocumentLogPosition start, DocumentLogPosition end)
+        private readonly Dictionary<(bool header, HeaderFooterType type), NativeSubDocument> _headersFooters = new Dictionary<(bool, HeaderFooterType), NativeSubDocument>();
+
+        public NativeSection()
+            : this(null, null)
         {
-            Document = document;
-            NormalizedStart = start <= end ? start : end;
-            NormalizedEnd = start <= end ? end : start;
         }
 
-        public NativeSubDocument Document { get; }
-        public PieceTable PieceTable => Document.PieceTable;
-        public DocumentLogPosition NormalizedStart { get; }
-        public DocumentLogPosition NormalizedEnd { get; }
-    }
-
-    public class NativeSection
-    {
-        public NativeSection(NativeDocument document, Model.Section innerSection)
+        public NativeSection(NativeDocument document, DevExpress.XtraRichEdit.Model.Section innerSection)
         {
             Document = document;
-            InnerSection = innerSection;
+            InnerSection = innerSection ?? new DevExpress.XtraRichEdit.Model.Section(document?.DocumentModel);
         }
 
         public NativeDocument Document { get; }
-        public Model.Section InnerSection { get; }
+        public DevExpress.XtraRichEdit.Model.Section InnerSection { get; }
+        public DocumentRange Range => Document?.Range;
+
+        public bool HasHeader(HeaderFooterType type) => _headersFooters.ContainsKey((true, type));
+        public bool HasFooter(HeaderFooterType type) => _headersFooters.ContainsKey((false, type));
+        public SubDocument BeginUpdateHeader() => BeginUpdateHeader(HeaderFooterType.Primary);
+        public SubDocument BeginUpdateHeader(HeaderFooterType type) => GetHeaderFooter(true, type);
+        public SubDocument BeginUpdateFooter() => BeginUpdateFooter(HeaderFooterType.Primary);
+        public SubDocument BeginUpdateFooter(HeaderFooterType type) => GetHeaderFooter(false, type);
+
+        private NativeSubDocument GetHeaderFooter(bool header, HeaderFooterType type)
+        {
+            if (!_headersFooters.TryGetValue((header, type), out var document))
+            {
+                var pieceTable = new PieceTable(Document?.DocumentModel) { IsHeaderFooter = true };
+                _headersFooters[(header, type)] = document = new NativeSubDocument(pieceTable, Document) { Type = header ? SubDocumentType.Header : SubDocumentType.Footer };
+            }
+
+            return document;
+        }
     }
 
-    public class NativeParagraph
+    public partial class NativeParagraph
     {
-        public NativeParagraph(NativeSubDocument document, Model.Paragraph innerParagraph)
+        public NativeParagraph()
+            : this(null, null)
+        {
+        }
+
+        public NativeParagraph(NativeSubDocument document, DevExpress.XtraRichEdit.Model.Paragraph innerParagraph)
         {
             Document = document;
-            InnerParagraph = innerParagraph;
+            InnerParagraph = innerParagraph ?? new DevExpress.XtraRichEdit.Model.Paragraph(document?.PieceTable);
         }
 
         public NativeSubDocument Document { get; }
-        public Model.Paragraph InnerParagraph { get; }
+        public DevExpress.XtraRichEdit.Model.Paragraph InnerParagraph { get; }
     }
 
-    public class NativeTable
+    public partial class NativeParagraphCollection
     {
-        public NativeTable(NativeSubDocument document, Model.Table modelTable)
+        /// <summary>The paragraph that holds a position: the last one that starts at or before it.</summary>
+        public Paragraph Get(DocumentPosition position) =>
+            Items.LastOrDefault(p => p.Range == null || p.Range.Start.ToInt() <= position.ToInt()) ?? Items.FirstOrDefault();
+
+        public IReadOnlyList<Paragraph> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
+    }
+
+    public partial class NativeTable
+    {
+        public NativeTable()
+            : this(null, null)
+        {
+        }
+
+        public NativeTable(NativeSubDocument document, DevExpress.XtraRichEdit.Model.Table modelTable)
         {
             Document = document;
-            ModelTable = modelTable;
+            ModelTable = modelTable ?? new DevExpress.XtraRichEdit.Model.Table(document?.PieceTable);
         }
 
         public NativeSubDocument Document { get; }
-        public Model.Table ModelTable { get; }
+        public DevExpress.XtraRichEdit.Model.Table ModelTable { get; }
+        public TableRow FirstRow => Rows.Count == 0 ? null : Rows[0];
+        public TableRow LastRow => Rows.Count == 0 ? null : Rows[Rows.Count - 1];
+        public TableCell this[int row, int column] => Cell(row, column);
+        public TableCell Cell(int row, int column) => Rows[row].Cells[column];
     }
 
-    public class NativeTableCell
+    public partial class NativeTableCell
     {
-        public NativeTableCell(NativeSubDocument document, Model.TableCell modelCell)
+        public NativeTableCell()
+            : this(null, null)
+        {
+        }
+
+        public NativeTableCell(NativeSubDocument document, DevExpress.XtraRichEdit.Model.TableCell modelCell)
         {
             Document = document;
             ModelCell = modelCell;
         }
 
         public NativeSubDocument Document { get; }
-        public Model.TableCell ModelCell { get; }
+        public DevExpress.XtraRichEdit.Model.TableCell ModelCell { get; }
     }
 
-    public class NativeDefaultCharacterProperties
+    public partial class NativeDocumentVariableCollection
+    {
+        public object this[string name] => Items.FirstOrDefault(i => i.Key == name).Value;
+        public void Add(string name, object value) => Items.Add(new KeyValuePair<string, object>(name, value));
+        public void Remove(string name) => Items.RemoveAll(i => i.Key == name);
+    }
+
+    /// <summary>The document's default character formatting.</summary>
+    public class NativeDefaultCharacterProperties : NativeCharacterPropertiesBase
     {
     }
 
-    public class NativeDefaultParagraphProperties
+    /// <summary>The document's default paragraph formatting.</summary>
+    public class NativeDefaultParagraphProperties : NativeParagraphPropertiesBase
     {
     }
 }

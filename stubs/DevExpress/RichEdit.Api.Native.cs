@@ -216,13 +216,14 @@ namespace DevExpress.XtraRichEdit.API.Native
         bool Suppress { get; set; }
     }
 
-    public interface SectionColumn
+    public class SectionColumn
     {
-        float Width { get; set; }
-        float Spacing { get; set; }
+        public float Width { get; set; }
+        public float Spacing { get; set; }
     }
 
-    public interface SectionColumnCollection : IList<SectionColumn>
+    /// <summary>The columns of a section, in order.</summary>
+    public class SectionColumnCollection : List<SectionColumn>
     {
     }
 
@@ -480,14 +481,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         Comment Create(DocumentRange range, string author);
         IReadOnlyList<Comment> Get(DocumentRange range);
         void Remove(Comment comment);
-    }
-
-    public interface DocumentCustomProperties
-    {
-        object this[string name] { get; set; }
-        int Count { get; }
-        IEnumerable<string> Names { get; }
-        void Remove(string name);
     }
 
     public interface DocumentProperties

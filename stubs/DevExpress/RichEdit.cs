@@ -95,7 +95,7 @@ namespace DevExpress.XtraRichEdit
         {
         }
 
-        public new Document Document => base.Document as Document;
+        public new Document Document => base.Document;
         public CommentOptions CommentOptions { get; } = new CommentOptions();
         public event CalculateDocumentVariableEventHandler CalculateDocumentVariable;
 

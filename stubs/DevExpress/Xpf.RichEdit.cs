@@ -26,7 +26,7 @@ namespace DevExpress.Xpf.RichEdit
 
         protected virtual InnerRichEditControl CreateInnerControl() => new InnerRichEditControl(this);
 
-        public Document Document => InnerControl.Document as Document;
+        public Document Document => InnerControl.Document;
         public DocumentModel DocumentModel => InnerControl.DocumentModel;
         public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; } = new DevExpress.XtraRichEdit.API.Layout.DocumentLayout();
         public float DpiX => InnerControl.DpiX;
