@@ -29,7 +29,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Bookmark> Items { get; } = new List<Bookmark>();
         public IEnumerator<Bookmark> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Bookmark this[int index] => Items[index];
         public Bookmark this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public IReadOnlyList<Bookmark> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
@@ -46,7 +46,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void Select(Bookmark bookmark)
         {
         }
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Bookmark this[int index] => Items[index];
         public Bookmark this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public IReadOnlyList<Bookmark> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
@@ -70,7 +70,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Field> Items { get; } = new List<Field>();
         public IEnumerator<Field> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Field this[int index] => Items[index];
         public Field Create(DocumentPosition start, string code) => NativeHelpers.AddNew(Items, new NativeField());
         public Field Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeField());
@@ -95,7 +95,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Hyperlink> Items { get; } = new List<Hyperlink>();
         public IEnumerator<Hyperlink> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Hyperlink this[int index] => Items[index];
         public Hyperlink Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeHyperlink());
         public Hyperlink Create(DocumentPosition start, int length) => NativeHelpers.AddNew(Items, new NativeHyperlink());
@@ -139,7 +139,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Paragraph> Items { get; } = new List<Paragraph>();
         public IEnumerator<Paragraph> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Paragraph this[int index] => Items[index];
         public Paragraph Append() => NativeHelpers.AddNew(Items, new NativeParagraph());
         public Paragraph Insert(DocumentPosition position) => NativeHelpers.AddNew(Items, new NativeParagraph());
@@ -273,7 +273,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Section> Items { get; } = new List<Section>();
         public IEnumerator<Section> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Section this[int index] => Items[index];
         public Section InsertSection(DocumentPosition position) => NativeHelpers.AddNew(Items, new NativeSection());
     }
@@ -315,10 +315,10 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<TableCell> Items { get; } = new List<TableCell>();
         public IEnumerator<TableCell> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public TableCell this[int index] => Items[index];
-        public TableCell First { get; set; }
-        public TableCell Last { get; set; }
+        public TableCell First => Items.FirstOrDefault();
+        public TableCell Last => Items.LastOrDefault();
         public TableCell Append() => NativeHelpers.AddNew(Items, new NativeTableCell());
         public TableCell InsertAfter(int index) => NativeHelpers.AddNew(Items, new NativeTableCell());
         public void RemoveAt(int index) => Items.RemoveAt(index);
@@ -347,10 +347,10 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<TableRow> Items { get; } = new List<TableRow>();
         public IEnumerator<TableRow> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public TableRow this[int index] => Items[index];
-        public TableRow First { get; set; }
-        public TableRow Last { get; set; }
+        public TableRow First => Items.FirstOrDefault();
+        public TableRow Last => Items.LastOrDefault();
         public TableRow Append() => NativeHelpers.AddNew(Items, new NativeTableRow());
         public TableRow InsertAfter(int index) => NativeHelpers.AddNew(Items, new NativeTableRow());
         public void RemoveAt(int index) => Items.RemoveAt(index);
@@ -401,10 +401,10 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Table> Items { get; } = new List<Table>();
         public IEnumerator<Table> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Table this[int index] => Items[index];
-        public Table First { get; set; }
-        public Table Last { get; set; }
+        public Table First => Items.FirstOrDefault();
+        public Table Last => Items.LastOrDefault();
         public Table Create(DocumentPosition position, int rowCount, int columnCount) => NativeHelpers.AddNew(Items, new NativeTable());
         public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior) => NativeHelpers.AddNew(Items, new NativeTable());
         public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior, int fixedColumnWidths) => NativeHelpers.AddNew(Items, new NativeTable());
@@ -441,7 +441,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Shape> Items { get; } = new List<Shape>();
         public IEnumerator<Shape> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Shape this[int index] => Items[index];
         public Shape this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public IReadOnlyList<Shape> Get(SubDocument document) => default(IReadOnlyList<Shape>);
@@ -461,10 +461,11 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<DocumentImage> Items { get; } = new List<DocumentImage>();
         public IEnumerator<DocumentImage> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public DocumentImage this[int index] => Items[index];
         public IReadOnlyList<DocumentImage> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
         public DocumentImage Insert(DocumentPosition position, DocumentImageSource imageSource) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
+        public DocumentImage Insert(DocumentPosition position, Image image) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
         public DocumentImage Append(DocumentImageSource imageSource) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
     }
 
@@ -484,7 +485,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Comment> Items { get; } = new List<Comment>();
         public IEnumerator<Comment> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public Comment this[int index] => Items[index];
         public Comment Create(DocumentRange range, string author) => NativeHelpers.AddNew(Items, new NativeComment());
         public IReadOnlyList<Comment> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
@@ -504,7 +505,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<KeyValuePair<string, object>> Items { get; } = new List<KeyValuePair<string, object>>();
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public void Clear() => Items.Clear();
     }
 
@@ -519,7 +520,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<AbstractNumberingList> Items { get; } = new List<AbstractNumberingList>();
         public IEnumerator<AbstractNumberingList> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public AbstractNumberingList this[int index] => Items[index];
         public AbstractNumberingList Add() => NativeHelpers.AddNew(Items, new NativeAbstractNumberingList());
     }
@@ -535,7 +536,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<NumberingList> Items { get; } = new List<NumberingList>();
         public IEnumerator<NumberingList> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public NumberingList this[int index] => Items[index];
         public NumberingList Add(int abstractNumberingListIndex) => NativeHelpers.AddNew(Items, new NativeNumberingList());
     }
@@ -552,7 +553,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<Revision> Items { get; } = new List<Revision>();
         public IEnumerator<Revision> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public void AcceptAll()
         {
         }
@@ -572,9 +573,9 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<DocumentRange> Items { get; } = new List<DocumentRange>();
         public IEnumerator<DocumentRange> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public DocumentRange this[int index] => Items[index];
-        public void Add(DocumentRange range) => Items.Add(range);
+        public void RemoveAt(int index) => Items.RemoveAt(index);
         public void Clear() => Items.Clear();
     }
 
@@ -1243,7 +1244,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<CharacterStyle> Items { get; } = new List<CharacterStyle>();
         public IEnumerator<CharacterStyle> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public CharacterStyle this[int index] => Items[index];
         public CharacterStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public CharacterStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeCharacterStyle());
@@ -1256,7 +1257,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<ParagraphStyle> Items { get; } = new List<ParagraphStyle>();
         public IEnumerator<ParagraphStyle> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public ParagraphStyle this[int index] => Items[index];
         public ParagraphStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public ParagraphStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeParagraphStyle());
@@ -1269,7 +1270,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public List<TableStyle> Items { get; } = new List<TableStyle>();
         public IEnumerator<TableStyle> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public int Count { get; set; }
+        public int Count => Items.Count;
         public TableStyle this[int index] => Items[index];
         public TableStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public TableStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeTableStyle());

@@ -405,6 +405,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void Remove(string name) => Items.RemoveAll(i => i.Key == name);
     }
 
+    public partial class NativeSelectionCollection
+    {
+        public void Add(DocumentRange range) => Items.Add(range);
+        public void Add(List<DocumentRange> ranges) => Items.AddRange(ranges);
+    }
+
     /// <summary>The document's default character formatting.</summary>
     public class NativeDefaultCharacterProperties : NativeCharacterPropertiesBase
     {

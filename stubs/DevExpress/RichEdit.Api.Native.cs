@@ -447,6 +447,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentImage this[int index] { get; }
         IReadOnlyList<DocumentImage> Get(DocumentRange range);
         DocumentImage Insert(DocumentPosition position, DocumentImageSource imageSource);
+        DocumentImage Insert(DocumentPosition position, Image image);
         DocumentImage Append(DocumentImageSource imageSource);
     }
 
@@ -548,6 +549,8 @@ namespace DevExpress.XtraRichEdit.API.Native
         int Count { get; }
         DocumentRange this[int index] { get; }
         void Add(DocumentRange range);
+        void Add(List<DocumentRange> ranges);
+        void RemoveAt(int index);
         void Clear();
     }
 

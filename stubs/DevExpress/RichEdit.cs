@@ -89,7 +89,7 @@ namespace DevExpress.XtraRichEdit
     public delegate void CalculateDocumentVariableEventHandler(object sender, CalculateDocumentVariableEventArgs e);
 
     /// <summary>A document server without a window: it holds one document and the options set on it.</summary>
-    public class RichEditDocumentServer : InnerRichEditDocumentServer, IRichEditDocumentServer, DevExpress.XtraPrinting.IBasePrintable
+    public class RichEditDocumentServer : InnerRichEditDocumentServer, IRichEditDocumentServer
     {
         public RichEditDocumentServer()
         {
@@ -187,7 +187,7 @@ namespace DevExpress.XtraRichEdit
 namespace DevExpress.XtraRichEdit.Internal
 {
     /// <summary>Holds the document model and the document API over it.</summary>
-    public class InnerRichEditDocumentServer
+    public class InnerRichEditDocumentServer : DevExpress.XtraPrinting.IBasePrintable
     {
         private float dpiX = 96f;
         private float dpiY = 96f;
