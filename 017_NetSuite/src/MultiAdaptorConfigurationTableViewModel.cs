@@ -14,7 +14,7 @@ namespace NetSuite
     using Common.ViewModelInfrastructure;
     using Controls;
     using Data;
-    using Data.Enums;
+    using global::Data.Enums;
     using Data.Interfaces;
     using DataConnections;
     using EnsureThat;
@@ -22,7 +22,7 @@ namespace NetSuite
     using global::Services.Contracts.Validation;
     using global::Services.Presentation.Contracts;
     using Helpers;
-    using Helpers.Enums;
+    using static NetSuite.Helpers.Enums;
 
     using TaxonomyData;
 

@@ -6,7 +6,10 @@ namespace Validation
 
    using EnsureThat;
 
-   using Microsoft.Practices.Unity;
+   using Unity;
+   using Unity.Lifetime;
+   using Unity.Injection;
+   using Unity.Resolution;
 
    using Prism.Modularity;
 
@@ -24,7 +27,7 @@ namespace Validation
    using Validation.Taxonomy;
    using Validation.Taxonomy.DpmRuleExplosion;
    using Validation.Taxonomy.DpmRuleInitialization;
-   using Validation.Taxonomy.DpmValidationResult;
+   using static Validation.Taxonomy.DpmValidationResult;
    using Validation.Taxonomy.DpmValidationRule;
    using Validation.Taxonomy.XPath;
    using Validation.Taxonomy.XPath.Functions;

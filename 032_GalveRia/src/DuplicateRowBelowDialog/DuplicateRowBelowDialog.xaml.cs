@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
-using GalveRia.Excel.FixedFormatTables;
+using Unity;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using GalveRia.Excel.Common;
 using System.Windows.Controls.Primitives;
 
 namespace GalveRia.DuplicateRowBelowDialog

@@ -13,14 +13,14 @@ namespace HFM.DataConnections
     using DataAdaptors.Common.Models;
 
     using Helpers;
-    using Helpers.Enums;
+    using static HFM.Helpers.Enums;
     using Common.Extensions;
     using HFM.Data;
     using HFM.HFM_11._1._2._3;
     using HFM.Mappers;
     using log4net;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Models;
 
