@@ -8,7 +8,6 @@ using System.Drawing;
 namespace DevExpress.Office
 {
     public enum DocumentUnit { Document, Inch, Millimeter, Centimeter, Point }
-    public enum DocumentLayoutUnit { Document, Twip, Pixel }
     public enum CharacterFormattingScript { Normal, Subscript, Superscript }
 
     /// <summary>Converts the model's units (twips) to and from others.</summary>

@@ -1,10 +1,12 @@
 // Stands in for DevExpress RichEdit's public layout API (DevExpress.XtraRichEdit.API.Layout): layout
-// elements, the page painter the editor draws pages with, and the pens and brushes it takes. Nothing
+// elements and the page painter the editor draws pages with; the WPF pens and brushes it takes are
+// in DevExpress.Xpf.RichEdit. Nothing
 // here lays out or draws a page; the painter's calls do nothing unless an override does.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using DevExpress.Office;
+using DevExpress.Xpf.RichEdit;
+using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 
 namespace DevExpress.XtraRichEdit.API.Layout
@@ -120,36 +122,6 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public LayoutElement LayoutElement { get; set; }
     }
 
-    public enum RichEditDashStyle { Solid, Dash, Dot, DashDot, DashDotDot }
-
-    public class RichEditPen
-    {
-        public RichEditPen(System.Windows.Media.Color color)
-        {
-            Color = color;
-        }
-
-        public RichEditPen(System.Windows.Media.Color color, int thickness)
-        {
-            Color = color;
-            Thickness = thickness;
-        }
-
-        public System.Windows.Media.Color Color { get; set; }
-        public int Thickness { get; set; } = 1;
-        public RichEditDashStyle DashStyle { get; set; }
-    }
-
-    public class RichEditBrush
-    {
-        public RichEditBrush(System.Windows.Media.Color color)
-        {
-            Color = color;
-        }
-
-        public System.Windows.Media.Color Color { get; set; }
-    }
-
     /// <summary>What the painter draws on; the calls draw nothing here.</summary>
     public class GraphicsCanvas
     {
@@ -198,4 +170,37 @@ namespace DevExpress.XtraRichEdit.API.Layout
     }
 
     public delegate void BeforePagePaintEventHandler(object sender, BeforePagePaintEventArgs e);
+}
+
+namespace DevExpress.Xpf.RichEdit
+{
+    public enum RichEditDashStyle { Solid, Dash, Dot, DashDot, DashDotDot }
+
+    public class RichEditPen
+    {
+        public RichEditPen(System.Windows.Media.Color color)
+        {
+            Color = color;
+        }
+
+        public RichEditPen(System.Windows.Media.Color color, int thickness)
+        {
+            Color = color;
+            Thickness = thickness;
+        }
+
+        public System.Windows.Media.Color Color { get; set; }
+        public int Thickness { get; set; } = 1;
+        public RichEditDashStyle DashStyle { get; set; }
+    }
+
+    public class RichEditBrush
+    {
+        public RichEditBrush(System.Windows.Media.Color color)
+        {
+            Color = color;
+        }
+
+        public System.Windows.Media.Color Color { get; set; }
+    }
 }

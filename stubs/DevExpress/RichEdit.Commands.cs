@@ -178,9 +178,6 @@ namespace DevExpress.XtraRichEdit.Commands
         public static readonly RichEditCommandId UpdateTableOfContents = new RichEditCommandId(151);
         public static readonly RichEditCommandId UpdateTableOfFigures = new RichEditCommandId(152);
         public static readonly RichEditCommandId ViewComments = new RichEditCommandId(153);
-        public static readonly RichEditCommandId ToggleShowWhitespace = new RichEditCommandId(154);
-        public static readonly RichEditCommandId ShowFindForm = new RichEditCommandId(155);
-        public static readonly RichEditCommandId ShowReplaceForm = new RichEditCommandId(156);
     }
 
     /// <summary>The base of the editor's commands: it works on the control it was made for.</summary>
@@ -231,12 +228,12 @@ namespace DevExpress.XtraRichEdit.Commands
         {
         }
 
-        public ShowTableStyleFormCommand(IRichEditControl control, TableStyle style) : base(control)
+        public ShowTableStyleFormCommand(IRichEditControl control, DevExpress.XtraRichEdit.Model.TableStyle style) : base(control)
         {
             Style = style;
         }
 
-        public TableStyle Style { get; }
+        public DevExpress.XtraRichEdit.Model.TableStyle Style { get; }
 
         public override RichEditCommandId Id => RichEditCommandId.ModifyTableStyle;
     }
@@ -1600,14 +1597,6 @@ namespace DevExpress.XtraRichEdit.Commands
         public override RichEditCommandId Id => RichEditCommandId.ViewComments;
     }
 
-    public class ShowFindReplaceDialogCommand : RichEditMenuItemSimpleCommand
-    {
-        public ShowFindReplaceDialogCommand(IRichEditControl control) : base(control)
-        {
-        }
-
-        public override RichEditCommandId Id => RichEditCommandId.ShowReplaceForm;
-    }
 }
 
 namespace DevExpress.XtraRichEdit.Commands.Internal

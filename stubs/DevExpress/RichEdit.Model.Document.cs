@@ -41,6 +41,7 @@ namespace DevExpress.XtraRichEdit.Model
         public DocumentCache Cache { get; } = new DocumentCache();
         public AnnotationOptions AnnotationOptions { get; } = new AnnotationOptions();
         public Selection Selection { get; set; }
+        public PieceTable ActivePieceTable => Selection?.PieceTable ?? MainPieceTable;
         public ColorCollection Colors { get; } = new ColorCollection();
 
         public Color GetColor(int colorIndex) => colorIndex >= 0 && colorIndex < Colors.Count ? Colors[colorIndex] : Color.Empty;
@@ -279,6 +280,12 @@ namespace DevExpress.XtraRichEdit.Model
 
         int DevExpress.Utils.IConvertToInt<NumberingListIndex>.ToInt() => _value;
         NumberingListIndex DevExpress.Utils.IConvertToInt<NumberingListIndex>.FromInt(int value) => new NumberingListIndex(value);
+    }
+
+    /// <summary>A table style of the model, known by its name.</summary>
+    public class TableStyle
+    {
+        public string StyleName { get; set; } = string.Empty;
     }
 
     /// <summary>A paragraph style of the model, known by its name.</summary>

@@ -18,6 +18,7 @@ using DevExpress.XtraRichEdit.Mouse;
 
 namespace DevExpress.XtraRichEdit
 {
+    public enum DocumentLayoutUnit { Document, Twip, Pixel }
     public enum DocumentFormat { Undefined, PlainText, Rtf, Html, OpenXml, Mht, WordML, OpenDocument, Doc, ePub, Xml }
     public enum DocumentCapability { Default, Disabled, Enabled, Hidden }
     public enum RichEditCommentVisibility { Auto, Visible, Hidden }
@@ -63,6 +64,7 @@ namespace DevExpress.XtraRichEdit
     public class DocumentCapabilitiesOptions
     {
         public DocumentCapability Undo { get; set; }
+        public DocumentCapability HeadersFooters { get; set; }
         public DocumentCapability TrackChanges { get; set; }
         public DocumentCapability Comments { get; set; }
         public DocumentCapability Bookmarks { get; set; }

@@ -110,6 +110,7 @@ namespace DevExpress.Xpf.RichEdit
         public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.ToggleShowWhitespace;
 
         public ICommand Cut { get; } = ApplicationCommands.Cut;
+        public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.InsertTable;
         public ICommand Undo { get; } = ApplicationCommands.Undo;
         public ICommand Redo { get; } = ApplicationCommands.Redo;
     }
@@ -153,6 +154,7 @@ namespace DevExpress.Xpf.RichEdit.UI
     public static class RichEditUICommand
     {
         public static readonly RoutedUICommand ToggleShowWhitespace = new RoutedUICommand("Show Whitespace", nameof(ToggleShowWhitespace), typeof(RichEditUICommand));
+        public static readonly RoutedUICommand InsertTable = new RoutedUICommand("Insert Table", nameof(InsertTable), typeof(RichEditUICommand));
         public static readonly RoutedUICommand EditPasteSpecial = new RoutedUICommand("Paste Special", nameof(EditPasteSpecial), typeof(RichEditUICommand));
     }
 }
