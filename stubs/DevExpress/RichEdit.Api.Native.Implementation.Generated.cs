@@ -423,12 +423,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
     {
         public string Name { get; set; }
         public DocumentRange Range { get; set; }
-        public ShapeFormat ShapeFormat { get; set; } = new NativeShapeFormat();
         public SizeF Size { get; set; }
         public float Width { get; set; }
         public float Height { get; set; }
         public PointF Offset { get; set; }
         public ShapeType Type { get; set; }
+        public ShapeFormat ShapeFormat { get; set; } = new NativeShapeFormat();
     }
 
     public partial class NativeTextBox : TextBox

@@ -405,6 +405,30 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void Remove(string name) => Items.RemoveAll(i => i.Key == name);
     }
 
+    public partial class NativeShape
+    {
+        internal DrawingObjectContainerProperties ContainerProperties { get; } = new DrawingObjectContainerProperties();
+    }
+
+    public partial class NativeTextBox
+    {
+        internal ModelShape ModelObject { get; set; } = new ModelShape();
+    }
+
+    /// <summary>Makes the API object of a model drawing object: a shape that holds it.</summary>
+    internal class NativeDrawingObjectFactory
+    {
+        public NativeDrawingObjectFactory(NativeSubDocument document, object options)
+        {
+            Document = document;
+        }
+
+        public NativeSubDocument Document { get; }
+
+        public DrawingObject Create(IDrawingObject modelObject, NativeShape parent) =>
+            new NativeShape { Type = modelObject is ModelPicture ? ShapeType.Picture : ShapeType.Shape };
+    }
+
     public partial class NativeSelectionCollection
     {
         public void Add(DocumentRange range) => Items.Add(range);

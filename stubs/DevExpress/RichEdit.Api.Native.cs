@@ -405,16 +405,20 @@ namespace DevExpress.XtraRichEdit.API.Native
         TextBox TextBox { get; }
     }
 
-    public interface Shape
+    public interface DrawingObject
+    {
+        ShapeType Type { get; }
+        ShapeFormat ShapeFormat { get; }
+    }
+
+    public interface Shape : DrawingObject
     {
         string Name { get; set; }
         DocumentRange Range { get; }
-        ShapeFormat ShapeFormat { get; }
         SizeF Size { get; set; }
         float Width { get; set; }
         float Height { get; set; }
         PointF Offset { get; set; }
-        ShapeType Type { get; }
     }
 
     public enum ShapeType { Picture, TextBox, Shape, Group, Chart }

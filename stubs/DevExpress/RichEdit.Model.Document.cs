@@ -42,6 +42,12 @@ namespace DevExpress.XtraRichEdit.Model
         public AnnotationOptions AnnotationOptions { get; } = new AnnotationOptions();
         public Selection Selection { get; set; }
         public PieceTable ActivePieceTable => Selection?.PieceTable ?? MainPieceTable;
+        internal bool ShowFieldCodes { get; private set; }
+        internal void ToggleAllFieldCodes(bool showCodes) => ShowFieldCodes = showCodes;
+
+        internal void EnsureImageLoadComplete()
+        {
+        }
         public ColorCollection Colors { get; } = new ColorCollection();
 
         public Color GetColor(int colorIndex) => colorIndex >= 0 && colorIndex < Colors.Count ? Colors[colorIndex] : Color.Empty;
@@ -140,6 +146,8 @@ namespace DevExpress.XtraRichEdit.Model
             return TextBuffer.ToString(from, Math.Max(0, Math.Min(length, TextBuffer.Length - from)));
         }
 
+
+        internal void ChangeCellStartParagraphIndex(TableCell cell, ParagraphIndex paragraphIndex) => cell.StartParagraphIndex = paragraphIndex;
 
         public void InsertInlinePicture(DocumentLogPosition logPosition, OfficeImage image) => Runs.Add(new InlinePictureRun(null) { Image = image });
         public void InsertDrawingPicture(DocumentLogPosition logPosition, ModelPicture picture, bool inline, bool layoutInCell) => Runs.Add(new FloatingObjectAnchorRun(null) { DrawingObject = picture, Inline = inline });
@@ -685,6 +693,7 @@ namespace DevExpress.XtraRichEdit.Model
 
     public class ModelPicture : IDrawingObject
     {
+        internal bool DrawPictureOnly { get; set; }
         public OfficeImage Image { get; set; }
 
         public int Width { get; set; }
