@@ -138,9 +138,34 @@ namespace Telerik.Windows.Controls
 
     public class RadListBox : ListBox
     {
+        public RadListBox()
+        {
+            SelectionHelper = new ListBoxSelectionHelper(this);
+        }
+
+        public ListBoxSelectionHelper SelectionHelper { get; }
+
         protected override DependencyObject GetContainerForItemOverride() => new RadListBoxItem();
 
         protected override bool IsItemItsOwnContainerOverride(object item) => item is RadListBoxItem;
+    }
+
+    public class ListBoxSelectionHelper
+    {
+        private readonly ListBox _listBox;
+
+        public ListBoxSelectionHelper(ListBox listBox)
+        {
+            _listBox = listBox;
+        }
+
+        public void ClearSelection() => _listBox.UnselectAll();
+
+        public void SelectAll() => _listBox.SelectAll();
+    }
+
+    public class Label : System.Windows.Controls.Label
+    {
     }
 
     public class RadListBoxItem : ListBoxItem
@@ -345,16 +370,30 @@ namespace Telerik.Windows.Controls
             DependencyProperty.Register("DateTimeText", typeof(string), typeof(RadDatePicker),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
+        public static readonly DependencyProperty CurrentDateTimeTextProperty =
+            DependencyProperty.Register("CurrentDateTimeText", typeof(string), typeof(RadDatePicker));
+
         public static readonly DependencyProperty DateTimeWatermarkContentProperty =
             DependencyProperty.Register("DateTimeWatermarkContent", typeof(object), typeof(RadDatePicker));
 
         public RadDatePicker()
         {
             SelectedDateChanged += (s, e) => SelectedValue = SelectedDate;
+            AddHandler(TextBox.TextChangedEvent, new TextChangedEventHandler((s, e) => CurrentDateTimeText = (e.OriginalSource as TextBox)?.Text));
             DateValidationError += OnDateValidationError;
         }
 
         public event EventHandler<ParseDateTimeEventArgs> ParseDateTimeValue;
+
+        /// <summary>Dates typed in must match the culture's short date pattern exactly.</summary>
+        public bool ParseExact { get; set; }
+
+        /// <summary>The text typed in the box, before it is read as a date.</summary>
+        public string CurrentDateTimeText
+        {
+            get { return (string)GetValue(CurrentDateTimeTextProperty); }
+            set { SetValue(CurrentDateTimeTextProperty, value); }
+        }
 
         public DateTime? SelectedValue
         {

@@ -271,8 +271,13 @@ namespace Telerik.Windows.Documents.Model
         Single,
         Dotted,
         Dashed,
+        DashSmallGap,
+        DashLargeGap,
+        DashDotStroked,
         Double,
         Thick,
+        ThreeDEmboss,
+        ThreeDEngrave,
         Inset,
         Outset
     }
@@ -319,6 +324,7 @@ namespace Telerik.Windows.Documents.Model
     {
         Default,
         NotifyAboutDelete,
+        NotifyAboutNeighbourDelete,
         SelectAll,
         Skip
     }
@@ -482,11 +488,11 @@ namespace Telerik.Windows.Documents.Model
 
     public class TabStop
     {
-        public TabStop(double position) : this(position, TabStopType.Left) { }
+        public TabStop(double position) : this(TabStopType.Left, position) { }
 
-        public TabStop(double position, TabStopType type) : this(position, type, TabStopLeader.None) { }
+        public TabStop(TabStopType type, double position) : this(type, position, TabStopLeader.None) { }
 
-        public TabStop(double position, TabStopType type, TabStopLeader leader)
+        public TabStop(TabStopType type, double position, TabStopLeader leader)
         {
             Position = position;
             Type = type;
@@ -831,6 +837,7 @@ namespace Telerik.Windows.Documents.Model
         public int ColumnIndex => Row == null ? -1 : Row.Cells.TakeWhile(c => c != this).Sum(c => c.ColumnSpan);
         public int GridColumnIndex => ColumnIndex;
         public int GridRowIndex => Row?.GridRowIndex ?? -1;
+        public bool HasColumnSpan => ColumnSpan > 1;
         public TableCellBorders Borders { get; set; } = new TableCellBorders();
         public Color Background { get; set; } = Colors.Transparent;
         public Padding Padding { get; set; } = Padding.Empty;
@@ -1128,6 +1135,7 @@ namespace Telerik.Windows.Documents.Model
         None,
         Bullet,
         Decimal,
+        DecimalZero,
         UpperRoman,
         LowerRoman,
         UpperLetter,
@@ -1239,6 +1247,38 @@ namespace Telerik.Windows.Documents.Model
         }
 
         public void InvalidateLayout() => IsLayoutInvalid = true;
+
+        /// <summary>Removes the inlines from the start position's inline up to (not including) the end position's.</summary>
+        public void DeleteRange(DocumentPosition start, DocumentPosition end)
+        {
+            var inlines = EnumerateChildrenOfType<Inline>().ToList();
+            var from = inlines.IndexOf(start.GetCurrentInline());
+            var to = inlines.IndexOf(end.GetCurrentInline());
+            if (from < 0 || to < 0) return;
+            foreach (var inline in inlines.Skip(Math.Min(from, to)).Take(Math.Abs(to - from))) inline.RemoveFromParent();
+            OnDocumentContentChanged();
+        }
+
+        /// <summary>Joins neighbouring spans of a paragraph whose character properties are the same.</summary>
+        public void MergeSpansWithSameStyles()
+        {
+            foreach (var paragraph in EnumerateChildrenOfType<Paragraph>().ToList())
+            {
+                var spans = paragraph.Children.ToList();
+                for (var i = spans.Count - 1; i > 0; i--)
+                {
+                    if (spans[i] is Span right && spans[i - 1] is Span left && left.GetType() == typeof(Span) && right.GetType() == typeof(Span) && SameLook(left, right))
+                    {
+                        left.Text += right.Text;
+                        right.RemoveFromParent();
+                    }
+                }
+            }
+        }
+
+        private static bool SameLook(Span a, Span b) =>
+            a.StyleName == b.StyleName && a.FontFamilyName == b.FontFamilyName && a.FontSize == b.FontSize && a.FontWeight == b.FontWeight
+            && a.FontStyle == b.FontStyle && a.ForeColor == b.ForeColor && a.HighlightColor == b.HighlightColor;
 
         public IEnumerable<BookmarkRangeStart> GetAllBookmarks() => EnumerateChildrenOfType<BookmarkRangeStart>();
 

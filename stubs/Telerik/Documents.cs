@@ -261,6 +261,13 @@ namespace Telerik.Windows.Documents
 
         public override int GetHashCode() => (_inline?.GetHashCode() ?? 0) ^ _offset;
 
+        private bool _anchoredToNextSymbol;
+
+        /// <summary>Keeps the position before the next formatting symbol while the document changes.</summary>
+        public void AnchorToNextFormattingSymbol() => _anchoredToNextSymbol = true;
+
+        public void RemoveAnchorFromNextFormattingSymbol() => _anchoredToNextSymbol = false;
+
         public void AnchorToCurrentBoxIndex() { }
 
         public void RestorePositionFromBoxIndex() { }
@@ -286,7 +293,10 @@ namespace Telerik.Windows.Documents
 
         private static int Length(Inline inline) => inline is Span span ? (span.Text ?? string.Empty).Length : (inline == null ? 0 : 1);
     }
+}
 
+namespace Telerik.Windows.Documents.Model
+{
     public class DocumentFragment
     {
         public DocumentFragment(RadDocument document)
@@ -591,6 +601,19 @@ namespace Telerik.Windows.Documents.Model.Styles
         public SpanProperties SpanProperties { get; } = new SpanProperties();
         public ParagraphProperties ParagraphProperties { get; } = new ParagraphProperties();
         public TableProperties TableProperties { get; } = new TableProperties();
+
+        private readonly Dictionary<IStylePropertyDefinition, object> _values = new Dictionary<IStylePropertyDefinition, object>();
+
+        /// <summary>A property's value as this style sets it (Local) or not at all (Default).</summary>
+        public StylePropertyValue GetProperty(IStylePropertyDefinition property) =>
+            _values.TryGetValue(property, out var value) ? new StylePropertyValue(value, RadValueSource.Local) : new StylePropertyValue(null, RadValueSource.Default);
+
+        public void SetPropertyValue(IStylePropertyDefinition property, object value)
+        {
+            _values.TryGetValue(property, out var old);
+            _values[property] = value;
+            StylePropertyChanged?.Invoke(this, new StylePropertyChangeEventArgs(property, old, value));
+        }
         public TableCellProperties TableCellProperties { get; } = new TableCellProperties();
     }
 
@@ -618,8 +641,28 @@ namespace Telerik.Windows.Documents.Model.Styles
         public TabStopCollection TabStops { get; set; }
     }
 
+    public enum RadValueSource
+    {
+        Default,
+        Style,
+        Local
+    }
+
+    public class StylePropertyValue
+    {
+        public StylePropertyValue(object value, RadValueSource valueSource)
+        {
+            Value = value;
+            ValueSource = valueSource;
+        }
+
+        public object Value { get; }
+        public RadValueSource ValueSource { get; }
+    }
+
     public class TableProperties
     {
+        public double? TableIndent { get; set; }
         public TableBorders Borders { get; set; }
         public Padding TableCellPadding { get; set; }
         public double? CellSpacing { get; set; }

@@ -220,6 +220,20 @@ namespace Telerik.Windows.Controls
         /// <summary>The text this column shows for an item.</summary>
         public virtual object GetValueForItem(object item) => null;
 
+        public virtual void CopyPropertiesFrom(GridViewColumn source)
+        {
+            Header = source.Header;
+            UniqueName = source.UniqueName;
+            IsVisible = source.IsVisible;
+            IsReadOnly = source.IsReadOnly;
+            Width = source.Width;
+            CellTemplate = source.CellTemplate;
+            CellEditTemplate = source.CellEditTemplate;
+            CellStyle = source.CellStyle;
+            DataType = source.DataType;
+            if (this is GridViewBoundColumnBase bound && source is GridViewBoundColumnBase from) bound.DataMemberBinding = from.DataMemberBinding;
+        }
+
         public virtual FrameworkElement CreateCellElement(GridViewCell cell, object dataItem) =>
             new TextBlock { Text = Convert.ToString(GetValueForItem(dataItem)) };
 
@@ -721,6 +735,16 @@ namespace Telerik.Windows.Controls
 
         public int GroupCount => Items.Groups?.Count ?? 0;
 
+        /// <summary>The column's distinct values over the items (over those passing the filters when filtered), at most maximumCount.</summary>
+        public IEnumerable<object> GetDistinctValues(GridViewColumn column, bool filter, int? maximumCount)
+        {
+            var items = filter ? Items.Cast<object>() : (ItemsSource ?? Items).Cast<object>();
+            var values = items.Select(column.GetValueForItem).Distinct();
+            return (maximumCount.HasValue ? values.Take(maximumCount.Value) : values).ToList();
+        }
+
+        public IEnumerable<object> GetDistinctValues(GridViewColumn column, bool filter) => GetDistinctValues(column, filter, null);
+
         public void SelectAll()
         {
             foreach (var item in Items) if (!_selectedItems.Contains(item)) _selectedItems.Add(item);
@@ -869,6 +893,14 @@ namespace Telerik.Windows.Controls
         }
     }
 
+    /// <summary>A grid whose rows hold child rows; shown here as a plain grid of the top rows.</summary>
+    public class RadTreeListView : RadGridView
+    {
+        public void ExpandAllHierarchyItems() { }
+
+        public void CollapseAllHierarchyItems() { }
+    }
+
     public class GridViewFilteredEventArgs : EventArgs
     {
     }
@@ -878,6 +910,8 @@ namespace Telerik.Windows.Controls
 {
     public abstract class RadRowItem : Control
     {
+        public object Item { get; set; }
+        public bool IsSelected { get; set; }
     }
 }
 
@@ -945,14 +979,12 @@ namespace Telerik.Windows.Controls.GridView
 
     public abstract class GridViewRowItem : RadRowItem
     {
-        public object Item { get; set; }
         public RadGridView GridViewDataControl => this.ParentOfType<RadGridView>();
         public IEnumerable<GridViewCellBase> Cells => this.ChildrenOfType<GridViewCellBase>();
     }
 
     public class GridViewRow : GridViewRowItem
     {
-        public bool IsSelected { get; set; }
         public bool IsExpanded { get; set; }
     }
 

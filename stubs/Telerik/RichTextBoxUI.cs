@@ -73,6 +73,7 @@ namespace Telerik.Windows.Controls
         public Color PrimaryColor { get; set; } = (Color)ColorConverter.ConvertFromString("#FFE6E6E6");
         public Color SelectedColor { get; set; } = (Color)ColorConverter.ConvertFromString("#FFEBEBEB");
         public Color ValidationColor { get; set; } = (Color)ColorConverter.ConvertFromString("#FFE81123");
+        public Color ReadOnlyBorderColor { get; set; } = (Color)ColorConverter.ConvertFromString("#FFABABAB");
     }
 }
 

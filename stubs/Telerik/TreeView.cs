@@ -153,6 +153,9 @@ namespace Telerik.Windows.Controls
         public static readonly RoutedEvent PreviewCollapsedEvent =
             EventManager.RegisterRoutedEvent("PreviewCollapsed", RoutingStrategy.Tunnel, typeof(RadRoutedEventHandler), typeof(RadTreeView));
 
+        public static readonly RoutedEvent EditStartedEvent =
+            EventManager.RegisterRoutedEvent("EditStarted", RoutingStrategy.Bubble, typeof(EventHandler<RadTreeViewItemEditedEventArgs>), typeof(RadTreeView));
+
         public static readonly RoutedEvent EditedEvent =
             EventManager.RegisterRoutedEvent("Edited", RoutingStrategy.Bubble, typeof(EventHandler<RadTreeViewItemEditedEventArgs>), typeof(RadTreeView));
 
@@ -186,6 +189,12 @@ namespace Telerik.Windows.Controls
         {
             add { AddHandler(PreviewCollapsedEvent, value); }
             remove { RemoveHandler(PreviewCollapsedEvent, value); }
+        }
+
+        public event EventHandler<RadTreeViewItemEditedEventArgs> EditStarted
+        {
+            add { AddHandler(EditStartedEvent, value); }
+            remove { RemoveHandler(EditStartedEvent, value); }
         }
 
         public event EventHandler<RadTreeViewItemEditedEventArgs> Edited
@@ -239,6 +248,13 @@ namespace Telerik.Windows.Controls
         }
 
         public void ExpandAll() => SetExpanded(this, true);
+
+        /// <summary>Expands the item at the path and the items on the way to it.</summary>
+        public void ExpandItemByPath(string path)
+        {
+            var item = GetItemByPath(path);
+            if (item != null) item.IsExpanded = true;
+        }
 
         /// <summary>Expands the way to the item at the path and brings it into view.</summary>
         public void BringPathIntoView(string path) => GetItemByPath(path)?.BringIntoView();
@@ -415,7 +431,13 @@ namespace Telerik.Windows.Controls
             IsExpanded = false;
         }
 
-        public bool BeginEdit() => IsInEditMode = ParentTreeView?.IsEditable == true;
+        public bool BeginEdit()
+        {
+            if (ParentTreeView?.IsEditable != true) return false;
+            var args = new RadTreeViewItemEditedEventArgs(Header, Header, RadTreeView.EditStartedEvent, this);
+            RaiseEvent(args);
+            return IsInEditMode = !args.Handled;
+        }
 
         public bool CommitEdit()
         {
