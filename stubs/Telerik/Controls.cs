@@ -132,10 +132,6 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    public class RadComboBoxItem : ComboBoxItem
-    {
-    }
-
     public class RadListBox : ListBox
     {
         public RadListBox()
@@ -450,10 +446,6 @@ namespace Telerik.Windows.Controls
     {
     }
 
-    public class RadMenu : Menu
-    {
-    }
-
     public class RadMenuItem : MenuItem
     {
         public static readonly DependencyProperty IconTemplateProperty =
@@ -590,10 +582,6 @@ namespace Telerik.Windows.Controls
     {
     }
 
-    public class RadExpander : Expander
-    {
-    }
-
     /// <summary>Holds the expression text and the item it is written over.</summary>
     public partial class RadExpressionEditor : Control
     {
@@ -623,12 +611,6 @@ namespace Telerik.Windows.Controls
         public bool? DialogResult { get; set; }
     }
 
-    public class WindowClosedEventArgs : EventArgs
-    {
-        public bool? DialogResult { get; set; }
-        public string PromptResult { get; set; }
-    }
-
     /// <summary>What RadWindow.Alert, Confirm and Prompt show.</summary>
     public class DialogParameters
     {
@@ -638,7 +620,6 @@ namespace Telerik.Windows.Controls
         public WindowStartupLocation DialogStartupLocation { get; set; }
         public object OkButtonContent { get; set; }
         public object CancelButtonContent { get; set; }
-        public EventHandler<WindowClosedEventArgs> Closed { get; set; }
     }
 
     /// <summary>A window: Header is its title, PreviewClosed can cancel closing.</summary>
@@ -672,8 +653,7 @@ namespace Telerik.Windows.Controls
             panel.Children.Add(ok);
             panel.Children.Add(new ContentPresenter { Content = parameters.Content });
             window.Content = panel;
-            var result = window.ShowDialog();
-            parameters.Closed?.Invoke(window, new WindowClosedEventArgs { DialogResult = result });
+            window.ShowDialog();
         }
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)

@@ -57,21 +57,10 @@ namespace Telerik.Windows.Data
         }
     }
 
-    public class SortDescriptor : SortDescriptorBase
-    {
-        public string Member { get; set; }
-    }
-
     public abstract class GroupDescriptorBase : DescriptorBase
     {
         public ListSortDirection? SortDirection { get; set; }
         public object DisplayContent { get; set; }
-    }
-
-    public class GroupDescriptor : GroupDescriptorBase
-    {
-        public string Member { get; set; }
-        public Type MemberType { get; set; }
     }
 
     /// <summary>Compares an item's member value with Value by Operator.</summary>
@@ -144,24 +133,6 @@ namespace Telerik.Windows.Data
         }
     }
 
-    public class CompositeFilterDescriptor : DescriptorBase, IFilterDescriptor
-    {
-        public FilterCompositionLogicalOperator LogicalOperator { get; set; }
-        public FilterDescriptorCollection FilterDescriptors { get; } = new FilterDescriptorCollection();
-
-        public bool SatisfiesFilter(object item)
-        {
-            if (FilterDescriptors.Count == 0) return true;
-            foreach (var descriptor in FilterDescriptors)
-            {
-                var passes = descriptor.SatisfiesFilter(item);
-                if (LogicalOperator == FilterCompositionLogicalOperator.And && !passes) return false;
-                if (LogicalOperator == FilterCompositionLogicalOperator.Or && passes) return true;
-            }
-            return LogicalOperator == FilterCompositionLogicalOperator.And;
-        }
-    }
-
     /// <summary>An observable collection whose notifications can be held back and sent as one reset.</summary>
     public class RadObservableCollection<T> : ObservableCollection<T>
     {
@@ -209,15 +180,6 @@ namespace Telerik.Windows.Data
         public string FunctionName { get; set; }
         public string Caption { get; set; }
         public string ResultFormatString { get; set; }
-    }
-
-    public class CountFunction : AggregateFunction
-    {
-    }
-
-    public class SumFunction : AggregateFunction
-    {
-        public string SourceField { get; set; }
     }
 
     public class AggregateFunctionCollection : Collection<AggregateFunction>

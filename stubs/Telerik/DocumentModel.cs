@@ -282,12 +282,6 @@ namespace Telerik.Windows.Documents.Model
         Outset
     }
 
-    public enum TableLayoutMode
-    {
-        Fixed,
-        AutoFit
-    }
-
     public enum TableWidthUnitType
     {
         Auto,
@@ -685,13 +679,6 @@ namespace Telerik.Windows.Documents.Model
         public string Extension { get; set; }
     }
 
-    public class InlineUIContainer : Inline
-    {
-        public UIElement UiElement { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-    }
-
     public class FloatingBlock : Inline
     {
     }
@@ -725,7 +712,6 @@ namespace Telerik.Windows.Documents.Model
 
         public TableRowCollection Rows { get; }
         public TableBorders Borders { get; set; } = new TableBorders();
-        public TableLayoutMode LayoutMode { get; set; } = TableLayoutMode.AutoFit;
         public TableWidthUnit PreferredWidth { get; set; }
         public double CellSpacing { get; set; }
         public Padding TableCellPadding { get; set; } = Padding.Empty;
@@ -759,7 +745,6 @@ namespace Telerik.Windows.Documents.Model
             if (fromElement is Table table)
             {
                 Borders = table.Borders;
-                LayoutMode = table.LayoutMode;
                 PreferredWidth = table.PreferredWidth;
                 CellSpacing = table.CellSpacing;
                 TableCellPadding = table.TableCellPadding;
@@ -968,10 +953,6 @@ namespace Telerik.Windows.Documents.Model
         public HyperlinkInfo HyperlinkInfo { get; set; }
     }
 
-    public class HyperlinkRangeEnd : FieldRangeEndBase
-    {
-    }
-
     public abstract class FieldRangeStartBase : AnnotationRangeStart
     {
     }
@@ -1037,21 +1018,13 @@ namespace Telerik.Windows.Documents.Model
         public override string GetCodeFragmentText() => "SEQ " + SequenceID;
     }
 
-    public class PageField : CodeBasedField
-    {
-        public override string FieldTypeName => "PAGE";
-
-        public override Field CreateInstance() => new PageField();
-    }
-
     /// <summary>Creates fields by their type name.</summary>
     public static class CodeBasedFieldFactory
     {
         private static readonly Dictionary<string, Func<Field>> Factories = new Dictionary<string, Func<Field>>(StringComparer.OrdinalIgnoreCase)
         {
             ["REF"] = () => new ReferenceField(),
-            ["SEQ"] = () => new SequentialField(),
-            ["PAGE"] = () => new PageField()
+            ["SEQ"] = () => new SequentialField()
         };
 
         public static void RegisterFieldType(string fieldTypeName, Func<Field> factory) => Factories[fieldTypeName] = factory;
@@ -1124,12 +1097,6 @@ namespace Telerik.Windows.Documents.Model
     {
     }
 
-    public class ListStyle
-    {
-        public int Id { get; set; }
-        public string StyleLink { get; set; }
-    }
-
     public enum NumberingFormat
     {
         None,
@@ -1140,19 +1107,6 @@ namespace Telerik.Windows.Documents.Model
         LowerRoman,
         UpperLetter,
         LowerLetter
-    }
-
-    public class DocumentList
-    {
-        public DocumentList(ListStyle style, RadDocument document)
-        {
-            Style = style;
-            Document = document;
-        }
-
-        public int ID { get; set; }
-        public ListStyle Style { get; }
-        public RadDocument Document { get; }
     }
 
     /// <summary>A document: sections of blocks, its styles, the caret and the selection.</summary>
@@ -1197,10 +1151,6 @@ namespace Telerik.Windows.Documents.Model
         public bool IsLayoutInvalid { get; private set; } = true;
         public Size DesiredSize { get; private set; }
         public bool IsInUpdate => _updateCount > 0;
-        public DocumentInfo DocumentInfo { get; } = new DocumentInfo();
-        public IDictionary<int, DocumentList> ListManager { get; } = new Dictionary<int, DocumentList>();
-        public DocumentVariableCollection DocumentVariables { get; } = new DocumentVariableCollection();
-        public CaretPositionChangedEventHandler CaretPositionChangedHandler { get; set; }
 
         public event EventHandler DocumentContentChanged;
         public event EventHandler LayoutCompleted;
@@ -1316,21 +1266,6 @@ namespace Telerik.Windows.Documents.Model
                 foreach (var style in document.StyleRepository) StyleRepository.Add(style);
             }
         }
-    }
-
-    public delegate void CaretPositionChangedEventHandler(object sender, EventArgs e);
-
-    public class DocumentInfo
-    {
-        public string Title { get; set; }
-        public string Author { get; set; }
-        public string Subject { get; set; }
-        public string Keywords { get; set; }
-        public string Description { get; set; }
-    }
-
-    public class DocumentVariableCollection : Dictionary<string, string>
-    {
     }
 
     /// <summary>The document's undo history; it records nothing.</summary>

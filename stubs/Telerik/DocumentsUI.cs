@@ -128,12 +128,6 @@ namespace Telerik.Windows.Documents.UI
         Normal
     }
 
-    public enum DocumentPresenterType
-    {
-        Flow,
-        Paged
-    }
-
     public interface IDocumentEditorPresenter
     {
         RadDocument Document { get; }
@@ -155,10 +149,6 @@ namespace Telerik.Windows.Documents.UI
     }
 
     public class DocumentPrintLayoutPresenter : DocumentPresenterBase
-    {
-    }
-
-    public class DocumentWebLayoutPresenter : DocumentPresenterBase
     {
     }
 

@@ -215,15 +215,3 @@ namespace Telerik.Windows.DragDrop
     }
 }
 
-namespace Telerik.Windows.DragDrop.Behaviors
-{
-    /// <summary>The state of a drag between two items controls.</summary>
-    public class DragDropState
-    {
-        public IEnumerable<object> DraggedItems { get; set; }
-        public object DestinationItemsSource { get; set; }
-        public object SourceItemsSource { get; set; }
-        public int InsertIndex { get; set; }
-        public DragDropKeyStates KeyStates { get; set; }
-    }
-}

@@ -638,7 +638,6 @@ namespace Telerik.Windows.Controls
         public event EventHandler<GridViewElementExportingEventArgs> ElementExporting;
         public event EventHandler<GridViewSelectedCellsChangedEventArgs> SelectedCellsChanged;
         public event EventHandler<GridViewDistinctValuesLoadingEventArgs> DistinctValuesLoading;
-        public event EventHandler<GridViewFilteredEventArgs> Filtered;
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridViewColumnCollection Columns { get; }
@@ -901,9 +900,6 @@ namespace Telerik.Windows.Controls
         public void CollapseAllHierarchyItems() { }
     }
 
-    public class GridViewFilteredEventArgs : EventArgs
-    {
-    }
 }
 
 namespace Telerik.Windows.Controls

@@ -69,14 +69,6 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    public class RadRibbonTab : RadTabItem
-    {
-    }
-
-    public class RadRibbonGroup : HeaderedItemsControl
-    {
-    }
-
     public class RadRibbonButton : RadButton
     {
         public static readonly DependencyProperty TextProperty =
@@ -105,10 +97,6 @@ namespace Telerik.Windows.Controls
             get { return (ImageSource)GetValue(LargeImageProperty); }
             set { SetValue(LargeImageProperty, value); }
         }
-    }
-
-    public class RadRibbonToggleButton : RadToggleButton
-    {
     }
 
     public class RadRibbonDropDownButton : RadDropDownButton
