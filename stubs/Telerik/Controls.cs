@@ -158,6 +158,11 @@ namespace Telerik.Windows.Controls
         public void ClearSelection() => _listBox.UnselectAll();
 
         public void SelectAll() => _listBox.SelectAll();
+
+        public void SelectItems(IEnumerable items)
+        {
+            foreach (var item in items) _listBox.SelectedItems.Add(item);
+        }
     }
 
     public class Label : System.Windows.Controls.Label

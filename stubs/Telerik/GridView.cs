@@ -562,8 +562,9 @@ namespace Telerik.Windows.Controls
     {
     }
 
-    /// <summary>A grid of items shown row by row: it holds its columns, selection and sort, group
-    /// and filter descriptors, and writes its rows out as CSV, HTML or text.</summary>
+    /// <summary>A grid of items shown row by row through a WPF DataGrid built from its columns: it
+    /// holds its columns, selection and sort, group and filter descriptors, and writes its rows out
+    /// as CSV, HTML or text.</summary>
     public class RadGridView : ItemsControl
     {
         public static readonly DependencyProperty SelectedItemProperty =
@@ -609,12 +610,21 @@ namespace Telerik.Windows.Controls
         private readonly ObservableCollection<object> _selectedItems = new ObservableCollection<object>();
         private bool _syncingSelection;
 
+        private DataGrid _dataGrid;
+
+        static RadGridView()
+        {
+            TemplateProperty.OverrideMetadata(typeof(RadGridView), new FrameworkPropertyMetadata(
+                new ControlTemplate(typeof(RadGridView)) { VisualTree = new FrameworkElementFactory(typeof(DataGrid), "PART_DataGrid") }));
+        }
+
         public RadGridView()
         {
             Columns = new GridViewColumnCollection();
             Columns.CollectionChanged += (s, e) =>
             {
                 foreach (var column in Columns) column.DataControl = this;
+                BuildGridColumns();
             };
             SortDescriptors = new SortDescriptorCollection();
             GroupDescriptors = new GroupDescriptorCollection();
@@ -727,6 +737,69 @@ namespace Telerik.Windows.Controls
         }
 
         public GridViewRow RowInEditMode { get; private set; }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _dataGrid = GetTemplateChild("PART_DataGrid") as DataGrid;
+            if (_dataGrid == null) return;
+            _dataGrid.ItemsSource = ItemsSource;
+            _dataGrid.IsReadOnly = IsReadOnly;
+            _dataGrid.CanUserAddRows = CanUserInsertRows;
+            _dataGrid.CanUserDeleteRows = CanUserDeleteRows;
+            _dataGrid.SelectionMode = SelectionMode == SelectionMode.Single ? DataGridSelectionMode.Single : DataGridSelectionMode.Extended;
+            _dataGrid.HeadersVisibility = RowIndicatorVisibility == Visibility.Visible ? DataGridHeadersVisibility.All : DataGridHeadersVisibility.Column;
+            _dataGrid.RowStyle = RowStyle;
+            _dataGrid.SelectedItem = SelectedItem;
+            _dataGrid.SelectionChanged += (s, e) =>
+            {
+                if (_syncingSelection) return;
+                _syncingSelection = true;
+                foreach (var item in e.RemovedItems) _selectedItems.Remove(item);
+                foreach (var item in e.AddedItems) if (!_selectedItems.Contains(item)) _selectedItems.Add(item);
+                SelectedItem = _dataGrid.SelectedItem;
+                _syncingSelection = false;
+                SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(e.RemovedItems.Cast<object>().ToList(), e.AddedItems.Cast<object>().ToList()));
+            };
+            BuildGridColumns();
+        }
+
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            if (_dataGrid != null) _dataGrid.ItemsSource = newValue;
+        }
+
+        // The DataGrid shows a column for each visible column: its binding, or its cell template.
+        private void BuildGridColumns()
+        {
+            if (_dataGrid == null) return;
+            _dataGrid.Columns.Clear();
+            _dataGrid.AutoGenerateColumns = AutoGenerateColumns && Columns.Count == 0;
+            foreach (var column in Columns.Where(c => c.IsVisible))
+            {
+                var binding = (column as GridViewBoundColumnBase)?.DataMemberBinding;
+                DataGridColumn shown;
+                if (column.CellTemplate != null || binding == null)
+                {
+                    shown = new DataGridTemplateColumn { CellTemplate = column.CellTemplate, CellEditingTemplate = column.CellEditTemplate };
+                }
+                else if (column is GridViewCheckBoxColumn)
+                {
+                    shown = new DataGridCheckBoxColumn { Binding = binding };
+                }
+                else
+                {
+                    shown = new DataGridTextColumn { Binding = binding };
+                }
+                shown.Header = column.Header;
+                shown.IsReadOnly = column.IsReadOnly || IsReadOnly;
+                shown.CellStyle = column.CellStyle;
+                if (column.Width.UnitType == GridViewLengthUnitType.Pixel) shown.Width = column.Width.Value;
+                else if (column.Width.UnitType == GridViewLengthUnitType.Star) shown.Width = new DataGridLength(column.Width.Value, DataGridLengthUnitType.Star);
+                _dataGrid.Columns.Add(shown);
+            }
+        }
 
         public GridViewCell CurrentCell { get; set; }
 
@@ -873,6 +946,7 @@ namespace Telerik.Windows.Controls
             grid._syncingSelection = true;
             grid._selectedItems.Clear();
             if (e.NewValue != null) grid._selectedItems.Add(e.NewValue);
+            if (grid._dataGrid != null) grid._dataGrid.SelectedItem = e.NewValue;
             grid._syncingSelection = false;
             grid.SelectionChanged?.Invoke(grid, new SelectionChangeEventArgs(
                 e.OldValue == null ? new object[0] : new[] { e.OldValue },
