@@ -1,15 +1,15 @@
 using EnsureThat;
 using GalaSoft.MvvmLight.CommandWpf;
 using Kent.Boogaart.HelperTrinity.Extensions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Prism.Commands;
 using Common.Enums;
 using Common.Extensions;
 using Common.Helpers;
 using Data;
 using Data.Enums;
-using Essbase.Enums;
+using static Essbase.Enums;
 using Services.Contracts.Data;
 using Services.Contracts.Validation;
 using Services.Contracts.Mapping;

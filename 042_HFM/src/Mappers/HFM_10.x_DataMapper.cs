@@ -1,11 +1,11 @@
-using GalveRia.HFM.Interfaces;
+using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using HFM.Constants;
 using HFM.Data.Interfaces;
 using HFM.Extensions;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Properties;
 
 namespace HFM.Mappers
