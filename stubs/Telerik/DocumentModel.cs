@@ -615,6 +615,7 @@ namespace Telerik.Windows.Documents.Model
         public FontStyle FontStyle { get; set; } = FontStyles.Normal;
         public Color ForeColor { get; set; } = Colors.Black;
         public Color HighlightColor { get; set; } = Colors.Transparent;
+        public FlowDirection FlowDirection { get; set; }
         public Paragraph Paragraph => Parent as Paragraph;
 
         protected override LayoutBox CreateLayoutBox() => new InlineLayoutBox(this);
@@ -1236,11 +1237,18 @@ namespace Telerik.Windows.Documents.Model
 
         public IEnumerable<T> GetAnnotationMarkersOfType<T>() where T : AnnotationMarkerBase => EnumerateChildrenOfType<T>();
 
-        public IEnumerable<AnnotationRangeStart> GetContainingAnnotationRanges<T>(Inline inline) where T : AnnotationRangeStart
+        /// <summary>The ranges of type T that hold the inline; with includeTouching, also those that start
+        /// or end at it.</summary>
+        public IEnumerable<T> GetContainingAnnotationRanges<T>(Inline inline, bool includeTouching = false) where T : AnnotationRangeStart
         {
             var inlines = EnumerateChildrenOfType<Inline>().ToList();
             var index = inlines.IndexOf(inline);
-            return inlines.OfType<T>().Where(start => inlines.IndexOf(start) < index && (start.End == null || inlines.IndexOf(start.End) > index));
+            return inlines.OfType<T>().Where(start =>
+            {
+                var from = inlines.IndexOf(start);
+                var to = start.End == null ? int.MaxValue : inlines.IndexOf(start.End);
+                return includeTouching ? from <= index && to >= index : from < index && to > index;
+            }).ToList();
         }
 
         public RadDocument CreateDeepCopyDocument() => (RadDocument)CreateDeepCopy();
@@ -1283,6 +1291,10 @@ namespace Telerik.Windows.Documents.Model
         public bool CanUndo => false;
         public bool CanRedo => false;
         public bool IsInUndoGroup => _document.IsInUpdate;
+
+        public void BeginUndoGroup() => _document.BeginUpdate();
+
+        public void EndUndoGroup(string displayText) => _document.EndUpdate();
 
         public void Clear() { }
     }

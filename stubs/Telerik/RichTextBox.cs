@@ -61,6 +61,7 @@ namespace Telerik.Windows.Documents.Model
         void Paste();
         void BeginUndoGroup();
         void EndUndoGroup(string displayText);
+        void EndUndoGroup();
         void CancelUndoGroup();
     }
 
@@ -326,6 +327,8 @@ namespace Telerik.Windows.Documents.Model
         public void BeginUndoGroup() => Document.BeginUpdate();
 
         public void EndUndoGroup(string displayText) => Document.EndUpdate();
+
+        public void EndUndoGroup() => Document.EndUpdate();
 
         public void CancelUndoGroup() => Document.EndUpdate();
 
@@ -668,7 +671,7 @@ namespace Telerik.Windows.Controls
 
     /// <summary>Holds a document and edits it through a RadDocumentEditor; it draws nothing of the
     /// document itself.</summary>
-    public class RadRichTextBox : Control, IUILayerContainer
+    public class RadRichTextBox : Control, IUILayerContainer, IDocumentEditor
     {
         public static readonly DependencyProperty DocumentProperty =
             DependencyProperty.Register("Document", typeof(RadDocument), typeof(RadRichTextBox), new PropertyMetadata(null, OnDocumentChanged));
@@ -753,14 +756,43 @@ namespace Telerik.Windows.Controls
 
         public void Insert(string text) => _activeEditor.Insert(text);
         public void InsertInline(Inline inline) => _activeEditor.InsertInline(inline);
+        public void InsertFragment(DocumentFragment fragment) => _activeEditor.InsertFragment(fragment);
         public void InsertField(Field field) => _activeEditor.InsertField(field);
-        public void InsertBookmark(string name) => _activeEditor.InsertBookmark(name);
-        public void DeleteBookmark(string name) => _activeEditor.DeleteBookmark(name);
+        public void InsertField(Field field, FieldDisplayMode displayMode) => _activeEditor.InsertField(field, displayMode);
+        public void InsertBookmark(string bookmarkName) => _activeEditor.InsertBookmark(bookmarkName);
+        public void DeleteBookmark(string bookmarkName) => _activeEditor.DeleteBookmark(bookmarkName);
         public void DeleteBookmark(BookmarkRangeStart bookmark) => _activeEditor.DeleteBookmark(bookmark);
+        public void InsertAnnotationRange(AnnotationRangeStart start, AnnotationRangeEnd end) => _activeEditor.InsertAnnotationRange(start, end);
+        public void DeleteAnnotationRange(AnnotationRangeStart start) => _activeEditor.DeleteAnnotationRange(start);
+        public void DeleteHyperlink(HyperlinkRangeStart hyperlinkStart) => _activeEditor.DeleteHyperlink(hyperlinkStart);
         public void Delete(bool deletePrevious) => _activeEditor.Delete(deletePrevious);
+        public void InsertTable(int rows, int columns) => _activeEditor.InsertTable(rows, columns);
+        public void InsertTable(Table table) => _activeEditor.InsertTable(table);
         public void DeleteTable() => _activeEditor.DeleteTable();
+        public void DeleteTable(Table table) => _activeEditor.DeleteTable(table);
+        public void InsertTableRow() => _activeEditor.InsertTableRow();
+        public void InsertTableRowAbove() => _activeEditor.InsertTableRowAbove();
+        public void InsertTableColumn() => _activeEditor.InsertTableColumn();
+        public void DeleteTableRow() => _activeEditor.DeleteTableRow();
+        public void DeleteTableColumn() => _activeEditor.DeleteTableColumn();
+        public void ChangeTableCellPadding(Padding padding) => _activeEditor.ChangeTableCellPadding(padding);
+        public void ChangeTableCellHorizontalContentAlignment(RadTextAlignment alignment) => _activeEditor.ChangeTableCellHorizontalContentAlignment(alignment);
+        public void ChangeTableCellBorders(TableCellBorders borders) => _activeEditor.ChangeTableCellBorders(borders);
+        public void ChangeTableBorders(TableBorders borders) => _activeEditor.ChangeTableBorders(borders);
+        public void ChangeStyleName(string styleName) => _activeEditor.ChangeStyleName(styleName);
+        public void ChangeFontWeight(FontWeight fontWeight) => _activeEditor.ChangeFontWeight(fontWeight);
+        public void ChangeFontStyle(FontStyle fontStyle) => _activeEditor.ChangeFontStyle(fontStyle);
+        public void ChangeFontSize(double fontSize) => _activeEditor.ChangeFontSize(fontSize);
+        public void ChangeTextForeColor(Color color) => _activeEditor.ChangeTextForeColor(color);
+        public void ChangeParagraphBackground(Color color) => _activeEditor.ChangeParagraphBackground(color);
+        public void ChangeTextAlignment(RadTextAlignment alignment) => _activeEditor.ChangeTextAlignment(alignment);
+        public void ClearAllFormatting() => _activeEditor.ClearAllFormatting();
+        public void AddTabStop(TabStop tabStop) => _activeEditor.AddTabStop(tabStop);
+        public void ClearTabStops() => _activeEditor.ClearTabStops();
         public void BeginUndoGroup() => _activeEditor.BeginUndoGroup();
         public void EndUndoGroup(string displayText) => _activeEditor.EndUndoGroup(displayText);
+        public void EndUndoGroup() => _activeEditor.EndUndoGroup();
+        public void CancelUndoGroup() => _activeEditor.CancelUndoGroup();
 
         /// <summary>Puts the selected text on the clipboard.</summary>
         public void Copy()
@@ -775,11 +807,8 @@ namespace Telerik.Windows.Controls
             Delete(false);
         }
 
-        /// <summary>Inserts the clipboard's text at the caret.</summary>
-        public void Paste()
-        {
-            if (Clipboard.ContainsText()) Insert(Clipboard.GetText());
-        }
+        /// <summary>Inserts the clipboard's content at the caret.</summary>
+        public void Paste() => _activeEditor.Paste();
 
         public void Print() { }
 
