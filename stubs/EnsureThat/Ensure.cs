@@ -3,7 +3,17 @@ namespace EnsureThat
 {
     public static class Ensure
     {
+        public static StringArg String { get; } = new StringArg();
+
+        public static GuidArg Guid { get; } = new GuidArg();
+
         public static Param<T> That<T>(T value, string name = null) => new Param<T>(name, value);
+    }
+
+    public static class EnsureThatValueExtensions
+    {
+        /// <summary>value.Ensure(name): the same as Ensure.That(value, name).</summary>
+        public static Param<T> Ensure<T>(this T value, string name = null) => new Param<T>(name, value);
     }
 
     public struct Param<T>
