@@ -24,9 +24,8 @@ namespace RecentDocuments.Services
 
             var locationType = GetLocationType(filePath);
             
-            // Online and image-sharing locations are never added; local and network paths are.
-            if (locationType == RecentDocumentsLocationType.ImageSharing
-            || locationType == RecentDocumentsLocationType.Online)
+            // Web locations are never added; local and network paths are.
+            if (locationType == RecentDocumentsLocationType.Web)
             {
                 return;
             }
@@ -51,9 +50,9 @@ namespace RecentDocuments.Services
                 return RecentDocumentsLocationType.Network;        
             }
             
-            // Anything matching neither pattern is treated as online, so relative paths and URLs
+            // Anything matching neither pattern is treated as web, so relative paths and URLs
             // are skipped as well.
-            return RecentDocumentsLocationType.Online;
+            return RecentDocumentsLocationType.Web;
         }
 
         private static string GetFileName(string filePath)

@@ -1,4 +1,4 @@
-using Services.Application.Contracts;
+using Common.Collections;
 
 namespace RecentDocuments.ViewModels
 {

@@ -4,7 +4,7 @@ using Common.ViewModelInfrastructure;
 using EnsureThat;
 using JetBrains.Annotations;
 using RecentDocuments.Services;
-using Services.Application.Contracts;
+using Common.Collections;
 
 namespace RecentDocuments.ViewModels
 {

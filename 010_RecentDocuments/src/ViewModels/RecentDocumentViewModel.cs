@@ -23,7 +23,7 @@ namespace RecentDocuments.ViewModels
 
         /// <summary>
         /// Computed on each read from the extension checks; a name matching neither check becomes
-        /// Unknown.
+        /// NotSet.
         /// </summary>
         public DocumentType DocumentType
         {
@@ -33,7 +33,7 @@ namespace RecentDocuments.ViewModels
                     ? DocumentType.Template
                     : FileHelper.IsReport(FileName)
                         ? DocumentType.Report
-                        : DocumentType.Unknown;
+                        : DocumentType.NotSet;
             }
         }
 

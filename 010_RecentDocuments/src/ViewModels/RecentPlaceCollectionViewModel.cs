@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Common.Extensions;
-using Services.Application.Contracts;
+using Common.Collections;
 
 namespace RecentDocuments.ViewModels
 {
