@@ -12,8 +12,10 @@ namespace EnsureThat
 
     public static class EnsureThatValueExtensions
     {
-        /// <summary>value.Ensure(name): the same as Ensure.That(value, name).</summary>
+        /// <summary>value.Ensure(name) and value.EnsureThat(name): the same as Ensure.That(value, name).</summary>
         public static Param<T> Ensure<T>(this T value, string name = null) => new Param<T>(name, value);
+
+        public static Param<T> EnsureThat<T>(this T value, string name = null) => new Param<T>(name, value);
     }
 
     public struct Param<T>

@@ -1,5 +1,5 @@
 // Stands in for EnsureThat (not served by any registry here): the null checks the parts call with
-// the parameter's name beside the value (EnsureArg.IsNotNull(x, n), x.IsNotNull(n),
+// the parameter's name beside the value (EnsureArg.IsNotNull(x[, n]), x.IsNotNull(n),
 // Ensure.That(x).IsNotNull(n)).
 using System;
 
@@ -15,5 +15,7 @@ namespace EnsureThat
         }
 
         public static T IsNotNull<T>(this Param<T> param, string paramName) => IsNotNull(param.Value, paramName);
+
+        public static T IsNotNull<T>(T value) => IsNotNull(value, null);
     }
 }

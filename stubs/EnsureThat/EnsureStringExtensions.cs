@@ -14,6 +14,10 @@ namespace EnsureThat
             return param.Value;
         }
 
+        /// <summary>value.IsNotNullOrWhiteSpace(name): the same as Ensure.That(value, name).IsNotNullOrWhiteSpace().</summary>
+        public static string IsNotNullOrWhiteSpace(this string value, string paramName) =>
+            new Param<string>(paramName, value).IsNotNullOrWhiteSpace();
+
         public static string IsNotNullOrEmpty(this Param<string> param)
         {
             if (param.Value == null)
