@@ -5,6 +5,7 @@ namespace GalveRia
     using Data;
     using Services.Contracts.CurrentDocument;
     using Services.Application.Contracts;
+    using EnsureThat;
 
     /// <summary>
     /// Applies a taxonomy adaptor to the cells of a table, replacing each tagged cell's data object

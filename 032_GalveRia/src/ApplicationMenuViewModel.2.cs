@@ -41,6 +41,7 @@ namespace GalveRia
     using GalveRia.Services.Tagging;
     using GalveRia.Tagging.Contracts.Scales;
     using GalveRia.Tagging.Contracts.Units;
+    using EnsureThat;
 
     /// <summary>
     /// The application menu's ViewModel that hooks up to the application data.

@@ -62,6 +62,7 @@ using Services.Contracts.Events;
 using Services.Contracts.MessagePanel;
 using Services.Presentation.Contracts.Events;
 using Tagging.Contracts.TaxonomyExtension;
+using EnsureThat;
 
 namespace GalveRia
 {

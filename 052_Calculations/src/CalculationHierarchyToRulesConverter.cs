@@ -14,6 +14,7 @@ using ValidationRules.Models.Assertions;
 using ValidationRules.Models.Filters;
 using ValidationRules.Models.Filters.BaseFilters;
 using ValidationRules.Models.Variables;
+using EnsureThat;
 using static EnsureThat.Ensure;
 using static SuccincT.Functional.PipeExtensions;
 

@@ -7,6 +7,7 @@ using Common.Helpers;
 using Prism.Logging;
 using SuccincT.Options;
 using System;
+using EnsureThat;
 using static EnsureThat.Ensure;
 using static Common.Constants.LoggingConstants;
 

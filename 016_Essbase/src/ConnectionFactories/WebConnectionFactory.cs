@@ -7,6 +7,7 @@ using Essbase.ConfigureParameters;
 using Essbase.Data.Interfaces;
 using Essbase.Data.Web;
 using Prism.Logging;
+using EnsureThat;
 
 namespace Essbase.ConnectionFactories
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
 using Common.Constants;
+using EnsureThat;
 using static EnsureThat.Ensure;
 
 namespace Services.Serialization.Contracts.DocumentOpening

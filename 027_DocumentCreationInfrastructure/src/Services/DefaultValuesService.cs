@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using DP = Data;
 using TD = TaxonomyData;
+using EnsureThat;
 
 namespace DocumentCreationInfrastructure.Services
 {

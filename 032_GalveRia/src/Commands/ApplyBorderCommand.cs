@@ -10,6 +10,7 @@ using GalveRia.Data;
 using GalveRia.Services.Presentation.Contracts.DocumentTables;
 using Microsoft.Practices.Unity;
 using log4net;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {

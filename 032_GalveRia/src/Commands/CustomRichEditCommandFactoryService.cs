@@ -4,6 +4,7 @@ using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Services;
 using GalveRia.Commands.OverrideInEditor;
 using GalveRia.Commands.Style;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {

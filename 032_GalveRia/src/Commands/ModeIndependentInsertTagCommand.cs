@@ -2,6 +2,7 @@ using Common.Commands;
 using Data.Enums;
 using Microsoft.Practices.Unity;
 using Services.Contracts.CurrentDocument;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {

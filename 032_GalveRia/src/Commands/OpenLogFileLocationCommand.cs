@@ -5,6 +5,7 @@ using Common.Commands;
 using Common.Helpers;
 using GalveRia.Properties;
 using Services.Application.Contracts.MessageService;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {

@@ -30,6 +30,7 @@ using Services.Interfaces;
 using Services.Presentation.Contracts;
 using Tagging.Contracts.Scales;
 using Settings = GalveRia.Properties.Settings;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {

@@ -26,6 +26,7 @@ namespace GalveRia.DpmServices
     using Properties;
     using Services.Application.Contracts.MessageService;
     using SuccincT.Options;
+    using EnsureThat;
 
     public sealed class UpdateImportTemplateService : IUpdateImportTemplateService
     {

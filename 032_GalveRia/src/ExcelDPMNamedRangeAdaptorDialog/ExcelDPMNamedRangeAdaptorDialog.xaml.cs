@@ -1,4 +1,5 @@
 using System.Windows;
+using EnsureThat;
 
 namespace GalveRia.ExcelDPMNamedRangeAdaptorDialog
 {

@@ -35,6 +35,7 @@ namespace GalveRia.TagsPaneView
     using TaxonomyData;
     using Telerik.Windows.Controls;
     using Task = System.Threading.Tasks.Task;
+    using EnsureThat;
 
 
     /// <summary>

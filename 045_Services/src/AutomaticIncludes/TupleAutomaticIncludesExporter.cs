@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using SuccincT.Functional;
+using EnsureThat;
 
 namespace Services.AutomaticIncludes
 {

@@ -7,6 +7,7 @@ using Prism.Logging;
 using Services.Application.Contracts;
 using Services.Contracts.CurrentDocument;
 using Services.Interfaces;
+using EnsureThat;
 
 namespace DocumentManagement.OpenFile.Services
 {

@@ -6,6 +6,7 @@ namespace Essbase.Data.Web
     using Essbase.EssbaseQueryService;
     using Internal;
     using Interfaces;
+    using EnsureThat;
 
     internal sealed class WebCommandProxy : WebProxyBase, IEssbaseCommand, IDisposable
     {

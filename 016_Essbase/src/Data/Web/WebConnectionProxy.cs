@@ -20,6 +20,7 @@ namespace Essbase.Data.Web
     using log4net;
     using Properties;
     using Uri = EssbaseAdminService.Uri;
+    using EnsureThat;
 
     /// <summary>
     /// Holds three SOAP clients sharing one credential behavior; Open and Close only set State and

@@ -7,6 +7,7 @@ namespace Essbase.Data.Web
     using EssbaseQueryService;
     using Interfaces;
     using Internal;
+    using EnsureThat;
 
     /// <summary>
     /// Name is "Application.Cube", the same form CreateCommand expects to split.

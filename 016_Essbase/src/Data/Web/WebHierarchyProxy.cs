@@ -4,6 +4,7 @@ namespace Essbase.Data.Web
     using System.Diagnostics;
     using Interfaces;
     using Internal;
+    using EnsureThat;
 
     /// <summary>
     /// Holds the ordered levels of one hierarchy; levels are only ever appended, so Levels keeps

@@ -3,6 +3,7 @@ namespace GalveRia.TaxonomyExtension.CreateTag
     using Data;
     using Common.Interaction;
     using TaxonomyData;
+    using EnsureThat;
     using static EnsureThat.Ensure;
 
     internal sealed class CreateExtensionTagDialogInteractionParams : IInteractionParams

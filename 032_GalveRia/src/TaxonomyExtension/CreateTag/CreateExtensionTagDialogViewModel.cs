@@ -12,6 +12,7 @@ namespace GalveRia.TaxonomyExtension.CreateTag
     using Properties;
     using TaxonomyData;
     using TaxonomyData.Enums;
+    using EnsureThat;
     using static EnsureThat.Ensure;
 
     /// <summary>

@@ -1,5 +1,6 @@
 using Common.Interaction;
 using TaxonomyData;
+using EnsureThat;
 
 namespace GalveRia.TaxonomyExtension.EditTag
 {

@@ -8,6 +8,7 @@ using GalveRia.Services.Contracts.CurrentDocument;
 using System.Collections.Generic;
 using System.Linq;
 using TaxonomyData;
+using EnsureThat;
 
 namespace GalveRia.TaxonomyExtension.SecondaryItem
 {

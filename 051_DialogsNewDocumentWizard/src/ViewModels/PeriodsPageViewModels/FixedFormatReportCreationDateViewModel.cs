@@ -5,6 +5,7 @@ using FluentValidation;
 using Prism.Events;
 using System;
 using Data;
+using EnsureThat;
 
 namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Common.ViewModelInfrastructure;
+using EnsureThat;
 
 namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 {

@@ -7,6 +7,7 @@ using Services.Serialization.Contracts.TaxonomyLoading;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using EnsureThat;
 namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 {
     /// <summary>

@@ -26,6 +26,7 @@ namespace GalveRia.Commands.TaxonomyExtension.Tag
 	using Common.Interaction;
 	using GalveRia.TaxonomyExtension;
 	using GalveRia.TaxonomyExtension.CreateTag;
+	using EnsureThat;
 
 	/// <summary>
 	/// Opens the create dialog for the selected node and, on confirmation, inserts a new manually

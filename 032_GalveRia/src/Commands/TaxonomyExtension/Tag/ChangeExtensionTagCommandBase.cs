@@ -18,6 +18,7 @@ namespace GalveRia.Commands.TaxonomyExtension.Tag
 {
 	using Common.Events;
 	using GalveRia.TaxonomyExtension.Models;
+	using EnsureThat;
 
 	/// <summary>
 	/// Shared base: the can-execute and execute delegates are bound to the virtual overrides in the

@@ -14,6 +14,7 @@ using GalveRia.Interfaces;
 using TaxonomyData;
 using static GalveRia.Properties.Resources;
 using Calculations.Contracts.Services;
+using EnsureThat;
 
 namespace GalveRia.Commands.TaxonomyExtension.Tag
 {
