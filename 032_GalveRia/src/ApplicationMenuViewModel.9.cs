@@ -1,22 +1,22 @@
 using log4net;
-using Microsoft.Practices.Unity;
-using GalveRia.Common;
-using GalveRia.Common.DevExpressExtensions;
-using GalveRia.Common.Enums;
-using GalveRia.Common.Events;
-using GalveRia.Common.Helpers;
-using GalveRia.Common.Properties;
-using GalveRia.Common.ViewModelInfrastructure;
+using Unity;
+using Common;
+using Common.DevExpressExtensions;
+using Common.Enums;
+using Common.Events;
+using Common.Helpers;
+using Common.Properties;
+using Common.ViewModelInfrastructure;
 using GalveRia.CustomFindAndReplaceDialog;
-using GalveRia.Data.Events;
+using Data.Events;
 using GalveRia.DataTagsPanel;
-using GalveRia.FixedFormatTables.Contracts;
-using GalveRia.Services;
-using GalveRia.Services.Application.Events;
-using GalveRia.Services.Contracts;
-using GalveRia.Services.Contracts.Events;
-using GalveRia.Services.Presentation.Contracts;
-using GalveRia.Services.Presentation.Contracts.Events;
+using FixedFormatTables.Contracts;
+using Services;
+using Services.Application.Events;
+using Services.Contracts;
+using Services.Contracts.Events;
+using Services.Presentation.Contracts;
+using Services.Presentation.Contracts.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -28,9 +28,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using Data = GalveRia.Data;
 using Properties = GalveRia.Properties;
-using TaxonomyData = GalveRia.TaxonomyData;
 namespace GalveRia
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Data = GalveRia.Data;
 using Validation.Taxonomy.DpmValidationRule;
 
 namespace Validation.Taxonomy

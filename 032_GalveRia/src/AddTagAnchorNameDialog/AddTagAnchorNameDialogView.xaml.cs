@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using GalveRia.Common.Interaction;
-using GalveRia.UIControls.Behaviors;
+using Common.Interaction;
 
 namespace GalveRia.AddTagAnchorNameDialog
 {

@@ -1,9 +1,9 @@
-using GalveRia.Common.Services.Helpers;
-using GalveRia.HFM.Interfaces;
+using Common.Services.Helpers;
+using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HFM.Helpers.Enums;
+using static HFM.Helpers.Enums;
 using HFM.Helpers;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;
