@@ -10,6 +10,7 @@ using Data;
 using Services.Presentation.Contracts.DocumentTables;
 using Unity;
 using log4net;
+using EnsureThat;
 
 namespace GalveRia.Commands
 {
