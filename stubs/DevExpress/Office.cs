@@ -13,22 +13,16 @@ namespace DevExpress.Office
     /// <summary>Converts the model's units (twips) to and from others.</summary>
     public class DocumentModelUnitConverter
     {
-        public int TwipsToModelUnits(int value) => value;
-        public int ModelUnitsToTwips(int value) => value;
         public float ModelUnitsToPointsF(float value) => value / 20f;
         public int PointsToModelUnits(int value) => value * 20;
         public float PointsToModelUnitsF(float value) => value * 20f;
         public float ModelUnitsToPixelsF(float value, float dpi) => value * dpi / 1440f;
         public int ModelUnitsToPixels(int value) => ModelUnitsToPixels(value, 96f);
         public int ModelUnitsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 1440f);
-        public float ModelUnitsToInchesF(float value) => value / 1440f;
-        public float ModelUnitsToCentimetersF(float value) => value * 2.54f / 1440f;
-        public int PixelsToModelUnits(int value, float dpi) => (int)Math.Round(value * 1440f / dpi);
         public Size ModelUnitsToPixels(Size value, float dpi) => new Size(ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
         public Rectangle ModelUnitsToPixels(Rectangle value, float dpi) => new Rectangle(ModelUnitsToPixels(value.X, dpi), ModelUnitsToPixels(value.Y, dpi), ModelUnitsToPixels(value.Width, dpi), ModelUnitsToPixels(value.Height, dpi));
 
         public int DegreeToModelUnits(float value) => (int)Math.Round(value * 60000f);
-        public float ModelUnitsToDegreeF(int value) => value / 60000f;
         public int ModelUnitsToDegree(int value) => value / 60000;
         public float ModelUnitsToPointsFRound(float value) => (float)Math.Round(value / 20f, 2);
     }
@@ -39,20 +33,10 @@ namespace DevExpress.Office.Utils
     /// <summary>Unit arithmetic: 1440 twips or 300 documents to an inch, 72 points to an inch.</summary>
     public static class Units
     {
-        public static int TwipsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 1440f);
         public static float TwipsToPixelsF(float value, float dpi) => value * dpi / 1440f;
         public static int PixelsToTwips(int value, float dpi) => (int)Math.Round(value * 1440f / dpi);
-        public static float PixelsToTwipsF(float value, float dpi) => value * 1440f / dpi;
-        public static float TwipsToPointsF(float value) => value / 20f;
-        public static float PointsToTwipsF(float value) => value * 20f;
-        public static int DocumentsToPixels(int value, float dpi) => (int)Math.Round(value * dpi / 300f);
-        public static float DocumentsToPixelsF(float value, float dpi) => value * dpi / 300f;
         public static int PixelsToDocuments(int value, float dpi) => (int)Math.Round(value * 300f / dpi);
         public static Point PixelsToDocuments(Point point, float dpiX, float dpiY) => new Point(PixelsToDocuments(point.X, dpiX), PixelsToDocuments(point.Y, dpiY));
-        public static float DocumentsToPointsF(float value) => value * 72f / 300f;
-        public static float PointsToDocumentsF(float value) => value * 300f / 72f;
-        public static int TwipsToDocuments(int value) => (int)Math.Round(value * 300f / 1440f);
-        public static int DocumentsToTwips(int value) => (int)Math.Round(value * 1440f / 300f);
 
         public static float PixelsToHundredthsOfMillimeter(int value, float dpi) => value * 2540f / dpi;
         public static float TwipsToDocumentsF(float value) => value * 300f / 1440f;
@@ -68,7 +52,6 @@ namespace DevExpress.Office.Utils
         }
 
         public Image NativeImage { get; }
-        public Size SizeInPixels => NativeImage?.Size ?? Size.Empty;
         public OfficeImageFormat RawFormat { get; set; }
 
         public byte[] GetImageBytesSafe(OfficeImageFormat format)
@@ -95,8 +78,6 @@ namespace DevExpress.Office.Drawing
         public float SizeInPoints { get; set; }
         public bool Bold { get; set; }
         public bool Italic { get; set; }
-        public int Ascent { get; set; }
-        public int Descent { get; set; }
         public Font Font { get; set; }
 
         public float Size => SizeInPoints;
@@ -127,12 +108,6 @@ namespace DevExpress.Office.Layout
     public class DocumentLayoutUnitConverter
     {
         public float Dpi { get; set; } = 96f;
-        public int LayoutUnitsToPixels(int value, float dpi) => value;
-        public float LayoutUnitsToPointsF(float value) => value * 72f / Dpi;
-        public int TwipsToLayoutUnits(int value) => (int)Math.Round(value * Dpi / 1440f);
-        public int LayoutUnitsToTwips(int value) => (int)Math.Round(value * 1440f / Dpi);
-        public float LayoutUnitsToTwipsF(float value) => value * 1440f / Dpi;
-        public float TwipsToLayoutUnitsF(float value) => value * Dpi / 1440f;
 
         public float LayoutUnitsToPixelsF(float value) => value;
     }

@@ -21,17 +21,8 @@ namespace DevExpress.XtraPrinting
     {
         public bool ConvertImagesToJpeg { get; set; }
         public PdfImageQuality ImageQuality { get; set; }
-        public bool ExportEditingFieldsToAcroForms { get; set; }
-        public PdfDocumentOptions DocumentOptions { get; } = new PdfDocumentOptions();
     }
 
-    public class PdfDocumentOptions
-    {
-        public string Author { get; set; }
-        public string Title { get; set; }
-        public string Subject { get; set; }
-        public string Application { get; set; }
-    }
 }
 
 namespace DevExpress.Xpf.DocumentViewer
@@ -108,18 +99,4 @@ namespace DevExpress.XtraSpellChecker
         public System.Globalization.CultureInfo Culture { get; set; }
     }
 
-    /// <summary>A dictionary read from .dic and .aff files; it holds the paths and culture given.</summary>
-    public class SpellCheckerOpenOfficeDictionary : ISpellCheckerDictionary
-    {
-        public string DictionaryPath { get; set; }
-        public string GrammarPath { get; set; }
-        public System.Globalization.CultureInfo Culture { get; set; }
-    }
-
-    public class SpellCheckerCustomDictionary : ISpellCheckerDictionary
-    {
-        public string DictionaryPath { get; set; }
-        public string AlphabetPath { get; set; }
-        public System.Globalization.CultureInfo Culture { get; set; }
-    }
 }

@@ -104,7 +104,6 @@ namespace DevExpress.XtraRichEdit.API.Layout
     {
         private readonly List<LayoutPage> _pages = new List<LayoutPage>();
 
-        public int GetFormattedPageCount() => _pages.Count;
         public LayoutPage GetPage(int pageIndex) => pageIndex >= 0 && pageIndex < _pages.Count ? _pages[pageIndex] : null;
         public int GetPageIndex(LayoutElement element) => element is LayoutPage page ? page.Index : -1;
         public RangedLayoutElement GetElement(DocumentPosition position, LayoutType type) => null;
@@ -129,8 +128,6 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public void DrawLines(RichEditPen pen, Point[] points, DocumentLayoutUnit unit) { }
         public void DrawImage(Image image, Rectangle bounds, DevExpress.XtraPrinting.ImageSizeMode sizeMode) { }
         public void FillRectangle(RichEditBrush brush, Rectangle rect, DocumentLayoutUnit unit) { }
-        public void DrawRectangle(RichEditPen pen, Rectangle rect, DocumentLayoutUnit unit) { }
-        public void DrawString(string text, Font font, RichEditBrush brush, Rectangle bounds, DocumentLayoutUnit unit) { }
     }
 
     /// <summary>Draws one page: the editor calls one method per element, each overridable.</summary>
@@ -139,7 +136,6 @@ namespace DevExpress.XtraRichEdit.API.Layout
         public GraphicsCanvas Canvas { get; } = new GraphicsCanvas();
         internal DevExpress.XtraRichEdit.Layout.Export.DocumentLayoutExporter Exporter { get; set; }
 
-        public virtual void DrawPage(LayoutPage page) { }
         public virtual void DrawTable(LayoutTable table) { }
         public virtual void DrawRow(LayoutRow row) { }
         public virtual void DrawPlainTextBox(PlainTextBox plainTextBox) { }
@@ -158,14 +154,12 @@ namespace DevExpress.XtraRichEdit.API.Layout
 
     public class BeforePagePaintEventArgs : EventArgs
     {
-        public BeforePagePaintEventArgs(LayoutPage page, bool isPrinting)
+        public BeforePagePaintEventArgs(LayoutPage page)
         {
             Page = page;
-            IsPrinting = isPrinting;
         }
 
         public LayoutPage Page { get; }
-        public bool IsPrinting { get; }
         public PagePainter Painter { get; set; }
     }
 

@@ -13,6 +13,103 @@ using DevExpress.XtraRichEdit.Model;
 
 namespace DevExpress.XtraRichEdit.API.Native.Implementation
 {
+    /// <summary>The formatting properties that character, paragraph, cell and table property sets share.</summary>
+    public class NativeFormattingProperties : CharacterPropertiesBase, ParagraphPropertiesWithTabs, TableCellPropertiesBase, TablePropertiesBase
+    {
+        public void Reset()
+        {
+        }
+        public void Reset(CharacterPropertiesMask mask)
+        {
+        }
+        public void Assign(CharacterPropertiesBase source)
+        {
+        }
+        public string FontName { get; set; }
+        public string FontNameAscii { get; set; }
+        public string FontNameHighAnsi { get; set; }
+        public string FontNameComplexScript { get; set; }
+        public string FontNameEastAsia { get; set; }
+        public ThemeFont? ThemeFontAscii { get; set; }
+        public ThemeFont? ThemeFontHighAnsi { get; set; }
+        public ThemeFont? ThemeFontComplexScript { get; set; }
+        public ThemeFont? ThemeFontEastAsia { get; set; }
+        public float? FontSize { get; set; }
+        public bool? Bold { get; set; }
+        public bool? Italic { get; set; }
+        public bool? Superscript { get; set; }
+        public bool? Subscript { get; set; }
+        public bool? AllCaps { get; set; }
+        public bool? SmallCaps { get; set; }
+        public int? Spacing { get; set; }
+        public float? KerningThreshold { get; set; }
+        public int? Scale { get; set; }
+        public float? Position { get; set; }
+        public bool? SnapToGrid { get; set; }
+        public UnderlineType? Underline { get; set; }
+        public StrikeoutType? Strikeout { get; set; }
+        public Color? UnderlineColor { get; set; }
+        public Color? ForeColor { get; set; }
+        public Color? BackColor { get; set; }
+        public Color? HighlightColor { get; set; }
+        public bool? Hidden { get; set; }
+        public LangInfo? Language { get; set; }
+        public bool? NoProof { get; set; }
+        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
+        public void EndUpdateTabs(TabInfoCollection tabs)
+        {
+        }
+        public void Reset(ParagraphPropertiesMask mask)
+        {
+        }
+        public void Assign(ParagraphPropertiesBase source)
+        {
+        }
+        public ParagraphAlignment? Alignment { get; set; }
+        public bool? RightToLeft { get; set; }
+        public float? LeftIndent { get; set; }
+        public float? RightIndent { get; set; }
+        public float? SpacingBefore { get; set; }
+        public float? SpacingAfter { get; set; }
+        public ParagraphLineSpacing? LineSpacingType { get; set; }
+        public float? LineSpacing { get; set; }
+        public float? LineSpacingMultiplier { get; set; }
+        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
+        public float? FirstLineIndent { get; set; }
+        public bool? SuppressHyphenation { get; set; }
+        public bool? SuppressLineNumbers { get; set; }
+        public int? OutlineLevel { get; set; }
+        public bool? WidowOrphanControl { get; set; }
+        public bool? KeepWithNext { get; set; }
+        public bool? KeepLinesTogether { get; set; }
+        public bool? PageBreakBefore { get; set; }
+        public bool? ContextualSpacing { get; set; }
+        public void Reset(TableCellPropertiesMask mask)
+        {
+        }
+        public Color? CellBackgroundColor { get; set; }
+        public TableCellVerticalAlignment? VerticalAlignment { get; set; }
+        public bool? NoWrap { get; set; }
+        public float? CellTopPadding { get; set; }
+        public float? CellBottomPadding { get; set; }
+        public float? CellLeftPadding { get; set; }
+        public float? CellRightPadding { get; set; }
+        public TableCellBorders TableCellBorders { get; set; } = new NativeTableCellBorders();
+        public void Reset(TablePropertiesMask mask)
+        {
+        }
+        public float? TopPadding { get; set; }
+        public float? BottomPadding { get; set; }
+        public float? LeftPadding { get; set; }
+        public float? RightPadding { get; set; }
+        public float? TableCellSpacing { get; set; }
+        public Color? TableBackgroundColor { get; set; }
+        public TableRowAlignment? TableAlignment { get; set; }
+        public TableLayoutType? TableLayout { get; set; }
+        public bool? RightToLeftTableLayout { get; set; }
+        public TableBorders TableBorders { get; set; } = new NativeTableBorders();
+    }
+
     public partial class NativeDocumentRange : DocumentRange
     {
 
@@ -35,21 +132,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public IReadOnlyList<Bookmark> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
     }
 
-    public partial class NativeBookmarkCollection : BookmarkCollection
+    public partial class NativeBookmarkCollection : NativeReadOnlyBookmarkCollection, BookmarkCollection
     {
-        public List<Bookmark> Items { get; } = new List<Bookmark>();
-        public IEnumerator<Bookmark> GetEnumerator() => Items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
-        public Bookmark Create(DocumentRange range, string name) => NativeHelpers.AddNew(Items, new NativeBookmark());
-        public Bookmark Create(DocumentPosition start, int length, string name) => NativeHelpers.AddNew(Items, new NativeBookmark());
         public void Remove(Bookmark bookmark) => Items.Remove(bookmark);
         public void Select(Bookmark bookmark)
         {
         }
-        public int Count => Items.Count;
-        public Bookmark this[int index] => Items[index];
-        public Bookmark this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
-        public IReadOnlyList<Bookmark> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
     }
 
     public partial class NativeField : Field
@@ -72,8 +160,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
         public int Count => Items.Count;
         public Field this[int index] => Items[index];
-        public Field Create(DocumentPosition start, string code) => NativeHelpers.AddNew(Items, new NativeField());
-        public Field Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeField());
         public IReadOnlyList<Field> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
         public void Update()
         {
@@ -97,8 +183,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
         public int Count => Items.Count;
         public Hyperlink this[int index] => Items[index];
-        public Hyperlink Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeHyperlink());
-        public Hyperlink Create(DocumentPosition start, int length) => NativeHelpers.AddNew(Items, new NativeHyperlink());
         public IReadOnlyList<Hyperlink> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
         public void Remove(Hyperlink hyperlink) => Items.Remove(hyperlink);
     }
@@ -405,9 +489,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public Table this[int index] => Items[index];
         public Table First => Items.FirstOrDefault();
         public Table Last => Items.LastOrDefault();
-        public Table Create(DocumentPosition position, int rowCount, int columnCount) => NativeHelpers.AddNew(Items, new NativeTable());
-        public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior) => NativeHelpers.AddNew(Items, new NativeTable());
-        public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior, int fixedColumnWidths) => NativeHelpers.AddNew(Items, new NativeTable());
         public IReadOnlyList<Table> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
         public TableCell GetTableCell(DocumentPosition position) => default(TableCell);
         public void Remove(Table table) => Items.Remove(table);
@@ -446,7 +527,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public Shape this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
         public IReadOnlyList<Shape> Get(SubDocument document) => default(IReadOnlyList<Shape>);
         public Shape InsertTextBox(DocumentPosition position) => NativeHelpers.AddNew(Items, new NativeShape());
-        public Shape InsertPicture(DocumentPosition position, DocumentImageSource imageSource) => NativeHelpers.AddNew(Items, new NativeShape());
         public void Remove(Shape shape) => Items.Remove(shape);
     }
 
@@ -464,9 +544,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public int Count => Items.Count;
         public DocumentImage this[int index] => Items[index];
         public IReadOnlyList<DocumentImage> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
-        public DocumentImage Insert(DocumentPosition position, DocumentImageSource imageSource) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
         public DocumentImage Insert(DocumentPosition position, Image image) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
-        public DocumentImage Append(DocumentImageSource imageSource) => NativeHelpers.AddNew(Items, new NativeDocumentImage());
     }
 
     public partial class NativeComment : Comment
@@ -487,7 +565,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
         public int Count => Items.Count;
         public Comment this[int index] => Items[index];
-        public Comment Create(DocumentRange range, string author) => NativeHelpers.AddNew(Items, new NativeComment());
         public IReadOnlyList<Comment> Get(DocumentRange range) => Items.Where(i => NativeHelpers.IsInside(i, range)).ToList();
         public void Remove(Comment comment) => Items.Remove(comment);
     }
@@ -643,237 +720,14 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public SubDocument CreateNewDocument() => default(SubDocument);
     }
 
-    public partial class NativeCharacterPropertiesBase : CharacterPropertiesBase
-    {
-        public void Reset()
-        {
-        }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? BackColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
-    }
-
-    public partial class NativeCharacterProperties : CharacterProperties
+    public partial class NativeCharacterProperties : NativeFormattingProperties, CharacterProperties
     {
         public string Style { get; set; }
-        public void Reset()
-        {
-        }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? BackColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
     }
 
-    public partial class NativeParagraphPropertiesBase : ParagraphPropertiesBase
-    {
-        public void Reset()
-        {
-        }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public Color? BackColor { get; set; }
-        public bool? ContextualSpacing { get; set; }
-    }
-
-    public partial class NativeParagraphPropertiesWithTabs : ParagraphPropertiesWithTabs
-    {
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
-        public void EndUpdateTabs(TabInfoCollection tabs)
-        {
-        }
-        public void Reset()
-        {
-        }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public Color? BackColor { get; set; }
-        public bool? ContextualSpacing { get; set; }
-    }
-
-    public partial class NativeParagraphProperties : ParagraphProperties
+    public partial class NativeParagraphProperties : NativeFormattingProperties, ParagraphProperties
     {
         public string Style { get; set; }
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
-        public void EndUpdateTabs(TabInfoCollection tabs)
-        {
-        }
-        public void Reset()
-        {
-        }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public Color? BackColor { get; set; }
-        public bool? ContextualSpacing { get; set; }
-    }
-
-    public partial class NativeTableCellPropertiesBase : TableCellPropertiesBase
-    {
-        public void Reset()
-        {
-        }
-        public void Reset(TableCellPropertiesMask mask)
-        {
-        }
-        public Color? CellBackgroundColor { get; set; }
-        public TableCellVerticalAlignment? VerticalAlignment { get; set; }
-        public bool? NoWrap { get; set; }
-        public float? CellTopPadding { get; set; }
-        public float? CellBottomPadding { get; set; }
-        public float? CellLeftPadding { get; set; }
-        public float? CellRightPadding { get; set; }
-        public TableCellBorders TableCellBorders { get; set; } = new NativeTableCellBorders();
-    }
-
-    public partial class NativeTablePropertiesBase : TablePropertiesBase
-    {
-        public void Reset()
-        {
-        }
-        public void Reset(TablePropertiesMask mask)
-        {
-        }
-        public float? TopPadding { get; set; }
-        public float? BottomPadding { get; set; }
-        public float? LeftPadding { get; set; }
-        public float? RightPadding { get; set; }
-        public float? TableCellSpacing { get; set; }
-        public Color? TableBackgroundColor { get; set; }
-        public TableRowAlignment? TableAlignment { get; set; }
-        public TableLayoutType? TableLayout { get; set; }
-        public bool? RightToLeftTableLayout { get; set; }
-        public TableBorders TableBorders { get; set; } = new NativeTableBorders();
     }
 
     public partial class NativeTableBorderBase : TableBorderBase
@@ -883,18 +737,14 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public TableBorderLineStyle LineStyle { get; set; }
     }
 
-    public partial class NativeTableBorder : TableBorder
+    public partial class NativeTableBorder : NativeTableBorderBase, TableBorder
     {
-        public Color LineColor { get; set; } = Color.Empty;
-        public float LineThickness { get; set; }
-        public TableBorderLineStyle LineStyle { get; set; }
+
     }
 
-    public partial class NativeTableCellBorder : TableCellBorder
+    public partial class NativeTableCellBorder : NativeTableBorderBase, TableCellBorder
     {
-        public Color LineColor { get; set; } = Color.Empty;
-        public float LineThickness { get; set; }
-        public TableBorderLineStyle LineStyle { get; set; }
+
     }
 
     public partial class NativeTableBorders : TableBorders
@@ -915,55 +765,16 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public TableCellBorder Bottom { get; set; } = new NativeTableCellBorder();
     }
 
-    public partial class NativeCharacterStyle : CharacterStyle
+    public partial class NativeCharacterStyle : NativeFormattingProperties, CharacterStyle
     {
         public string Name { get; set; }
         public bool IsDeleted { get; set; }
         public bool Primary { get; set; }
         public CharacterStyle Parent { get; set; }
         public ParagraphStyle LinkedStyle { get; set; }
-        public void Reset()
-        {
-        }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? BackColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
     }
 
-    public partial class NativeParagraphStyle : ParagraphStyle
+    public partial class NativeParagraphStyle : NativeFormattingProperties, ParagraphStyle
     {
         public string Name { get; set; }
         public bool IsDeleted { get; set; }
@@ -973,166 +784,11 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public CharacterStyle LinkedStyle { get; set; }
         public int NumberingListIndex { get; set; }
         public int ListLevelIndex { get; set; }
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
-        public void EndUpdateTabs(TabInfoCollection tabs)
-        {
-        }
-        public void Reset()
-        {
-        }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public Color? BackColor { get; set; }
-        public bool? ContextualSpacing { get; set; }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
     }
 
-    public partial class NativeTableConditionalStyle : TableConditionalStyle
+    public partial class NativeTableConditionalStyle : NativeFormattingProperties, TableConditionalStyle
     {
-        public TableCellBorders TableCellBorders { get; set; } = new NativeTableCellBorders();
-        public TableBorders TableBorders { get; set; } = new NativeTableBorders();
-        public void Reset()
-        {
-        }
-        public void Reset(TablePropertiesMask mask)
-        {
-        }
-        public float? TopPadding { get; set; }
-        public float? BottomPadding { get; set; }
-        public float? LeftPadding { get; set; }
-        public float? RightPadding { get; set; }
-        public float? TableCellSpacing { get; set; }
-        public Color? TableBackgroundColor { get; set; }
-        public TableRowAlignment? TableAlignment { get; set; }
-        public TableLayoutType? TableLayout { get; set; }
-        public bool? RightToLeftTableLayout { get; set; }
-        public void Reset(TableCellPropertiesMask mask)
-        {
-        }
-        public Color? CellBackgroundColor { get; set; }
-        public TableCellVerticalAlignment? VerticalAlignment { get; set; }
-        public bool? NoWrap { get; set; }
-        public float? CellTopPadding { get; set; }
-        public float? CellBottomPadding { get; set; }
-        public float? CellLeftPadding { get; set; }
-        public float? CellRightPadding { get; set; }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? BackColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public bool? ContextualSpacing { get; set; }
+
     }
 
     public partial class NativeTableConditionalStyleProperties : TableConditionalStyleProperties
@@ -1142,101 +798,13 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public TableConditionalStyle this[ConditionalTableStyleFormattingTypes condition] => default(TableConditionalStyle);
     }
 
-    public partial class NativeTableStyle : TableStyle
+    public partial class NativeTableStyle : NativeFormattingProperties, TableStyle
     {
         public string Name { get; set; }
         public bool IsDeleted { get; set; }
         public bool Primary { get; set; }
         public TableStyle Parent { get; set; }
-        public TableCellBorders TableCellBorders { get; set; } = new NativeTableCellBorders();
-        public TableBorders TableBorders { get; set; } = new NativeTableBorders();
         public TableConditionalStyleProperties ConditionalStyleProperties { get; set; } = new NativeTableConditionalStyleProperties();
-        public void Reset()
-        {
-        }
-        public void Reset(TablePropertiesMask mask)
-        {
-        }
-        public float? TopPadding { get; set; }
-        public float? BottomPadding { get; set; }
-        public float? LeftPadding { get; set; }
-        public float? RightPadding { get; set; }
-        public float? TableCellSpacing { get; set; }
-        public Color? TableBackgroundColor { get; set; }
-        public TableRowAlignment? TableAlignment { get; set; }
-        public TableLayoutType? TableLayout { get; set; }
-        public bool? RightToLeftTableLayout { get; set; }
-        public void Reset(TableCellPropertiesMask mask)
-        {
-        }
-        public Color? CellBackgroundColor { get; set; }
-        public TableCellVerticalAlignment? VerticalAlignment { get; set; }
-        public bool? NoWrap { get; set; }
-        public float? CellTopPadding { get; set; }
-        public float? CellBottomPadding { get; set; }
-        public float? CellLeftPadding { get; set; }
-        public float? CellRightPadding { get; set; }
-        public void Reset(CharacterPropertiesMask mask)
-        {
-        }
-        public void Assign(CharacterPropertiesBase source)
-        {
-        }
-        public string FontName { get; set; }
-        public string FontNameAscii { get; set; }
-        public string FontNameHighAnsi { get; set; }
-        public string FontNameComplexScript { get; set; }
-        public string FontNameEastAsia { get; set; }
-        public ThemeFont? ThemeFontAscii { get; set; }
-        public ThemeFont? ThemeFontHighAnsi { get; set; }
-        public ThemeFont? ThemeFontComplexScript { get; set; }
-        public ThemeFont? ThemeFontEastAsia { get; set; }
-        public float? FontSize { get; set; }
-        public bool? Bold { get; set; }
-        public bool? Italic { get; set; }
-        public bool? Superscript { get; set; }
-        public bool? Subscript { get; set; }
-        public bool? AllCaps { get; set; }
-        public bool? SmallCaps { get; set; }
-        public int? Spacing { get; set; }
-        public float? KerningThreshold { get; set; }
-        public int? Scale { get; set; }
-        public float? Position { get; set; }
-        public bool? SnapToGrid { get; set; }
-        public UnderlineType? Underline { get; set; }
-        public StrikeoutType? Strikeout { get; set; }
-        public Color? UnderlineColor { get; set; }
-        public Color? ForeColor { get; set; }
-        public Color? BackColor { get; set; }
-        public Color? HighlightColor { get; set; }
-        public bool? Hidden { get; set; }
-        public LangInfo? Language { get; set; }
-        public bool? NoProof { get; set; }
-        public void Reset(ParagraphPropertiesMask mask)
-        {
-        }
-        public void Assign(ParagraphPropertiesBase source)
-        {
-        }
-        public ParagraphAlignment? Alignment { get; set; }
-        public bool? RightToLeft { get; set; }
-        public float? LeftIndent { get; set; }
-        public float? RightIndent { get; set; }
-        public float? SpacingBefore { get; set; }
-        public float? SpacingAfter { get; set; }
-        public ParagraphLineSpacing? LineSpacingType { get; set; }
-        public float? LineSpacing { get; set; }
-        public float? LineSpacingMultiplier { get; set; }
-        public ParagraphFirstLineIndent? FirstLineIndentType { get; set; }
-        public float? FirstLineIndent { get; set; }
-        public bool? SuppressHyphenation { get; set; }
-        public bool? SuppressLineNumbers { get; set; }
-        public int? OutlineLevel { get; set; }
-        public bool? WidowOrphanControl { get; set; }
-        public bool? KeepWithNext { get; set; }
-        public bool? KeepLinesTogether { get; set; }
-        public bool? PageBreakBefore { get; set; }
-        public bool? ContextualSpacing { get; set; }
     }
 
     public partial class NativeCharacterStyleCollection : CharacterStyleCollection

@@ -138,18 +138,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public CharacterProperties BeginUpdateCharacters(int start, int length) => new NativeCharacterProperties();
         public ParagraphProperties BeginUpdateParagraphs(DocumentRange range) => new NativeParagraphProperties();
 
-        public DocumentRange[] FindAll(string text, SearchOptions options) => FindAll(text, options, Range);
-
-        public DocumentRange[] FindAll(string text, SearchOptions options, DocumentRange range)
-        {
-            var found = new List<DocumentRange>();
-            var within = GetText(range);
-            var comparison = (options & SearchOptions.CaseSensitive) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
-            for (var i = string.IsNullOrEmpty(text) ? -1 : within.IndexOf(text, comparison); i >= 0; i = within.IndexOf(text, i + text.Length, comparison))
-                found.Add(CreateRange(range.Start.ToInt() + i, text.Length));
-            return found.ToArray();
-        }
-
         public DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex) => FindAll(regex, Range);
 
         public DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex, DocumentRange range) =>
@@ -405,6 +393,57 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void Remove(string name) => Items.RemoveAll(i => i.Key == name);
     }
 
+    public partial class NativeBookmarkCollection
+    {
+        public Bookmark Create(DocumentRange range, string name) => NativeHelpers.AddNew(Items, new NativeBookmark { Name = name, Range = range });
+
+        public Bookmark Create(DocumentPosition start, int length, string name) =>
+            Create(start.BeginUpdateDocument().CreateRange(start, length), name);
+    }
+
+    public partial class NativeFieldCollection
+    {
+        public Field Create(DocumentPosition start, string code) =>
+            NativeHelpers.AddNew(Items, new NativeField { Range = start.BeginUpdateDocument().InsertText(start, code) });
+
+        public Field Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeField { Range = range, CodeRange = range });
+    }
+
+    public partial class NativeHyperlinkCollection
+    {
+        public Hyperlink Create(DocumentRange range) => NativeHelpers.AddNew(Items, new NativeHyperlink { Range = range });
+
+        public Hyperlink Create(DocumentPosition start, int length) => Create(start.BeginUpdateDocument().CreateRange(start, length));
+    }
+
+    public partial class NativeCommentCollection
+    {
+        public Comment Create(DocumentRange range, string author) => NativeHelpers.AddNew(Items, new NativeComment { Range = range, Author = author });
+    }
+
+    public partial class NativeTableCollection
+    {
+        public Table Create(DocumentPosition position, int rowCount, int columnCount) => Create(position, rowCount, columnCount, AutoFitBehaviorType.AutoFitToContents);
+
+        public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior) =>
+            Create(position, rowCount, columnCount, autoFitBehavior, 0);
+
+        /// <summary>A table of empty cells, rows by columns, at the position given.</summary>
+        public Table Create(DocumentPosition position, int rowCount, int columnCount, AutoFitBehaviorType autoFitBehavior, int fixedColumnWidths)
+        {
+            var table = new NativeTable(position.BeginUpdateDocument() as NativeSubDocument, null) { Range = position.BeginUpdateDocument().CreateRange(position, 0) };
+            for (var r = 0; r < rowCount; r++)
+            {
+                var row = new NativeTableRow { Table = table, Index = r, Range = table.Range };
+                for (var c = 0; c < columnCount; c++)
+                    ((NativeTableCellCollection)row.Cells).Items.Add(new NativeTableCell { Row = row, Table = table, Index = c, Range = table.Range, ContentRange = table.Range });
+                ((NativeTableRowCollection)table.Rows).Items.Add(row);
+            }
+
+            return NativeHelpers.AddNew(Items, table);
+        }
+    }
+
     public partial class NativeShape
     {
         internal DrawingObjectContainerProperties ContainerProperties { get; } = new DrawingObjectContainerProperties();
@@ -436,12 +475,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
     }
 
     /// <summary>The document's default character formatting.</summary>
-    public class NativeDefaultCharacterProperties : NativeCharacterPropertiesBase
+    public class NativeDefaultCharacterProperties : NativeFormattingProperties
     {
     }
 
     /// <summary>The document's default paragraph formatting.</summary>
-    public class NativeDefaultParagraphProperties : NativeParagraphPropertiesBase
+    public class NativeDefaultParagraphProperties : NativeFormattingProperties
     {
     }
 }

@@ -435,7 +435,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         Shape this[string name] { get; }
         IReadOnlyList<Shape> Get(SubDocument document);
         Shape InsertTextBox(DocumentPosition position);
-        Shape InsertPicture(DocumentPosition position, DocumentImageSource imageSource);
         void Remove(Shape shape);
     }
 
@@ -450,24 +449,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         int Count { get; }
         DocumentImage this[int index] { get; }
         IReadOnlyList<DocumentImage> Get(DocumentRange range);
-        DocumentImage Insert(DocumentPosition position, DocumentImageSource imageSource);
         DocumentImage Insert(DocumentPosition position, Image image);
-        DocumentImage Append(DocumentImageSource imageSource);
-    }
-
-    /// <summary>Where a picture comes from.</summary>
-    public class DocumentImageSource
-    {
-        private DocumentImageSource(object source)
-        {
-            Source = source;
-        }
-
-        public object Source { get; }
-
-        public static DocumentImageSource FromImage(Image image) => new DocumentImageSource(image);
-        public static DocumentImageSource FromStream(Stream stream) => new DocumentImageSource(stream);
-        public static DocumentImageSource FromFile(string fileName) => new DocumentImageSource(fileName);
     }
 
     public interface Comment
@@ -558,8 +540,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         void Clear();
     }
 
-    public enum SearchOptions { None = 0, CaseSensitive = 1, WholeWord = 2 }
-
     public interface SubDocument
     {
         DocumentRange Range { get; }
@@ -601,8 +581,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         void EndUpdateCharacters(CharacterProperties properties);
         ParagraphProperties BeginUpdateParagraphs(DocumentRange range);
         void EndUpdateParagraphs(ParagraphProperties properties);
-        DocumentRange[] FindAll(string text, SearchOptions options);
-        DocumentRange[] FindAll(string text, SearchOptions options, DocumentRange range);
         DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex);
         DocumentRange[] FindAll(System.Text.RegularExpressions.Regex regex, DocumentRange range);
         Section GetSection(DocumentPosition position);

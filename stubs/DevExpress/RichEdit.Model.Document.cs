@@ -82,17 +82,11 @@ namespace DevExpress.XtraRichEdit.Model
 
     public class DocumentHistory
     {
-        public bool IsHistoryDisabled { get; private set; }
-        public void DisableHistory() => IsHistoryDisabled = true;
-        public void EnableHistory() => IsHistoryDisabled = false;
-        public void BeginTransaction() { }
-        public void EndTransaction() { }
         public void Clear() { }
 
         public bool Modified { get; set; }
 
         public event EventHandler OperationCompleted;
-        public void RaiseOperationCompleted() => OperationCompleted?.Invoke(this, EventArgs.Empty);
     }
 
     public struct SectionIndex
@@ -119,7 +113,6 @@ namespace DevExpress.XtraRichEdit.Model
         public DocumentModel DocumentModel { get; }
         public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
         public TextRunCollection Runs { get; } = new TextRunCollection();
-        public TableCollection Tables { get; } = new TableCollection();
         public BookmarkCollection Bookmarks { get; } = new BookmarkCollection();
         public StringBuilder TextBuffer { get; } = new StringBuilder();
         public bool IsMain => ReferenceEquals(DocumentModel?.MainPieceTable, this);
@@ -127,7 +120,6 @@ namespace DevExpress.XtraRichEdit.Model
         public bool IsEndNote { get; set; }
         public bool IsTextBox { get; set; }
         public bool IsHeaderFooter { get; set; }
-        public bool IsComment { get; set; }
         public bool IsEmpty => TextBuffer.Length == 0;
         public DocumentLogPosition DocumentStartLogPosition => DocumentLogPosition.Zero;
         public DocumentLogPosition DocumentEndLogPosition => new DocumentLogPosition(Math.Max(0, TextBuffer.Length - 1));
@@ -185,10 +177,6 @@ namespace DevExpress.XtraRichEdit.Model
     {
     }
 
-    public class TableCollection : List<Table>
-    {
-    }
-
     public class BookmarkCollection : List<Bookmark>
     {
     }
@@ -220,7 +208,6 @@ namespace DevExpress.XtraRichEdit.Model
     public class ListLevelProperties
     {
         public DevExpress.Office.NumberConverters.NumberingFormat Format { get; set; }
-        public string DisplayFormatString { get; set; }
         public int Start { get; set; }
     }
 
@@ -339,12 +326,10 @@ namespace DevExpress.XtraRichEdit.Model
         public Color ForeColor { get; set; } = Color.Empty;
         public Color BackColor { get; set; } = Color.Empty;
         public Color UnderlineColor { get; set; } = Color.Empty;
-        public Color StrikeoutColor { get; set; } = Color.Empty;
         public bool AllCaps { get; set; }
         public bool SmallCaps { get; set; }
         public bool Hidden { get; set; }
         public CharacterFormattingScript Script { get; set; }
-        public int FontInfoIndex { get; set; }
         public virtual string GetPlainText(StringBuilder textBuffer) => textBuffer.ToString(Math.Min(StartIndex, textBuffer.Length), Math.Max(0, Math.Min(Length, textBuffer.Length - StartIndex)));
 
         public int FontCacheIndex { get; set; }
@@ -375,27 +360,6 @@ namespace DevExpress.XtraRichEdit.Model
         }
     }
 
-    public class FieldCodeStartRun : TextRunBase
-    {
-        public FieldCodeStartRun(Paragraph paragraph) : base(paragraph)
-        {
-        }
-    }
-
-    public class FieldCodeEndRun : TextRunBase
-    {
-        public FieldCodeEndRun(Paragraph paragraph) : base(paragraph)
-        {
-        }
-    }
-
-    public class FieldResultEndRun : TextRunBase
-    {
-        public FieldResultEndRun(Paragraph paragraph) : base(paragraph)
-        {
-        }
-    }
-
     public class InlinePictureRun : TextRunBase
     {
         public InlinePictureRun(Paragraph paragraph) : base(paragraph)
@@ -403,7 +367,6 @@ namespace DevExpress.XtraRichEdit.Model
         }
 
         public OfficeImage Image { get; set; }
-        public SizeF ActualSizeF { get; set; }
     }
 
     public interface IDrawingObject
@@ -608,7 +571,6 @@ namespace DevExpress.XtraRichEdit.Model
         public int GridRowIndex => Row?.IndexInTable ?? 0;
         public int ColumnSpan { get; set; } = 1;
         public MergingState VerticalMerging { get; set; }
-        public int IndexInRow => Row.Cells.IndexOf(this);
 
         public TableCellProperties Properties { get; } = new TableCellProperties();
         public WidthUnit PreferredWidth { get; } = new WidthUnit();
@@ -677,8 +639,6 @@ namespace DevExpress.XtraRichEdit.Model
     public class ModelShape : IDrawingObject
     {
         public Color FillColor { get; set; }
-        public Color OutlineColor { get; set; }
-        public int OutlineWidth { get; set; }
 
         public int Width { get; set; }
         public int Height { get; set; }

@@ -57,7 +57,6 @@ namespace DevExpress.XtraRichEdit
         public string Author { get; set; }
         public List<string> VisibleAuthors { get; } = new List<string>();
         public RichEditCommentVisibility Visibility { get; set; }
-        public bool HighlightCommentedRange { get; set; }
         public Color Color { get; set; }
     }
 
@@ -84,8 +83,6 @@ namespace DevExpress.XtraRichEdit
         public IList<object> Arguments { get; }
         public object Value { get; set; }
         public bool Handled { get; set; }
-        public bool KeepLastParagraph { get; set; }
-        public bool FieldLocked { get; set; }
     }
 
     public delegate void CalculateDocumentVariableEventHandler(object sender, CalculateDocumentVariableEventArgs e);
@@ -212,12 +209,28 @@ namespace DevExpress.XtraRichEdit.Internal
         public float DpiY => dpiY;
         public bool ReadOnly { get; set; }
 
-        public virtual void CreateNewDocument() { }
-        public virtual bool LoadDocument(string fileName) => false;
-        public virtual bool LoadDocument(string fileName, DocumentFormat documentFormat) => false;
-        public virtual bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat) => false;
-        public virtual void SaveDocument(string fileName, DocumentFormat documentFormat) { }
-        public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) { }
+        public virtual void CreateNewDocument() => Document.Text = string.Empty;
+
+        public virtual bool LoadDocument(string fileName)
+        {
+            Document.LoadDocument(fileName);
+            return true;
+        }
+
+        public virtual bool LoadDocument(string fileName, DocumentFormat documentFormat)
+        {
+            Document.LoadDocument(fileName, documentFormat);
+            return true;
+        }
+
+        public virtual bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat)
+        {
+            Document.LoadDocument(stream, documentFormat);
+            return true;
+        }
+
+        public virtual void SaveDocument(string fileName, DocumentFormat documentFormat) => Document.SaveDocument(fileName, documentFormat);
+        public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) => Document.SaveDocument(stream, documentFormat);
         public virtual void BeginUpdate() => Document.BeginUpdate();
         public virtual void EndUpdate() => Document.EndUpdate();
     }
@@ -308,7 +321,6 @@ namespace DevExpress.XtraRichEdit.Internal
     {
         public CommentOptions Comments { get; } = new CommentOptions();
         public DocumentCapabilitiesOptions DocumentCapabilities { get; } = new DocumentCapabilitiesOptions();
-        public BookmarkOptions Bookmarks { get; } = new BookmarkOptions();
 
         public AnnotationOptions Annotations { get; } = new AnnotationOptions();
         public ExportOptions Export { get; } = new ExportOptions();
@@ -323,11 +335,6 @@ namespace DevExpress.XtraRichEdit.Internal
     {
         public bool EmbedImages { get; set; }
         public System.Text.Encoding Encoding { get; set; } = System.Text.Encoding.UTF8;
-    }
-
-    public class BookmarkOptions
-    {
-        public bool AllowNameResolution { get; set; }
     }
 
     /// <summary>Facts about one table of the model.</summary>
@@ -414,7 +421,6 @@ namespace DevExpress.XtraRichEdit.Utils
         public static IPortableCursor Default { get; } = new PortableCursor(nameof(Default));
         public static IPortableCursor Arrow { get; } = new PortableCursor(nameof(Arrow));
         public static IPortableCursor SizeAll { get; } = new PortableCursor(nameof(SizeAll));
-        public static IPortableCursor IBeam { get; } = new PortableCursor(nameof(IBeam));
         public static IPortableCursor Hand { get; } = new PortableCursor(nameof(Hand));
     }
 }
@@ -443,7 +449,5 @@ namespace DevExpress.XtraSpellChecker.Native
         public static SpellCheckTextControllersManager Default { get; } = new SpellCheckTextControllersManager();
 
         public void RegisterClass(Type controlType, Type controllerType) => _controllers[controlType] = controllerType;
-
-        public Type GetControllerType(Type controlType) => _controllers.TryGetValue(controlType, out var t) ? t : null;
     }
 }

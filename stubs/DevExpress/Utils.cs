@@ -18,12 +18,6 @@ namespace DevExpress.Utils
         Enable
     }
 
-    public enum DefaultBoolean
-    {
-        True = 0,
-        False = 1,
-        Default = 2
-    }
 }
 
 namespace DevExpress.Utils.Commands
@@ -33,7 +27,6 @@ namespace DevExpress.Utils.Commands
         bool Enabled { get; set; }
         bool Visible { get; set; }
         bool Checked { get; set; }
-        object EditValue { get; set; }
     }
 
     public class DefaultCommandUIState : ICommandUIState
@@ -41,15 +34,6 @@ namespace DevExpress.Utils.Commands
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
         public bool Checked { get; set; }
-        public object EditValue { get; set; }
-    }
-
-    public enum CommandSourceType
-    {
-        Unknown,
-        Menu,
-        Keyboard,
-        Mouse
     }
 
     /// <summary>A command: Execute asks for its state, and runs ExecuteCore between the begin and end notices when it is enabled.</summary>
@@ -57,8 +41,6 @@ namespace DevExpress.Utils.Commands
     {
         public virtual string MenuCaption => GetType().Name;
         public virtual string Description => GetType().Name;
-        public CommandSourceType CommandSourceType { get; set; }
-        public bool HideDisabledItemsInContextMenu { get; set; }
 
         public virtual ICommandUIState CreateDefaultCommandUIState() => new DefaultCommandUIState();
 

@@ -17,7 +17,7 @@ using DevExpress.XtraRichEdit.Model;
 namespace DevExpress.Xpf.RichEdit
 {
     /// <summary>The editor control: a WPF control over a document server.</summary>
-    public class RichEditControl : Control, IRichEditControl, IInnerRichEditControlOwner, DevExpress.XtraPrinting.IBasePrintable
+    public class RichEditControl : Control, IRichEditControl, IRichEditDocumentServer, IInnerRichEditControlOwner, DevExpress.XtraPrinting.IBasePrintable
     {
         private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
         private InnerRichEditControl _innerControl;
@@ -40,8 +40,6 @@ namespace DevExpress.Xpf.RichEdit
         public event BeforePagePaintEventHandler BeforePagePaint;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event EventHandler SelectionChanged;
-        public event EventHandler ContentChanged;
-        public event EventHandler DocumentLoaded;
 
         public T GetService<T>() where T : class => _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
 
@@ -52,6 +50,15 @@ namespace DevExpress.Xpf.RichEdit
         public void RemoveService<T>() where T : class => _services.Remove(typeof(T));
 
         public void CreateNewDocument() => InnerControl.CreateNewDocument();
+        public bool LoadDocument(string fileName) => InnerControl.LoadDocument(fileName);
+        public bool LoadDocument(string fileName, DocumentFormat documentFormat) => InnerControl.LoadDocument(fileName, documentFormat);
+        public bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat) => InnerControl.LoadDocument(stream, documentFormat);
+        public void SaveDocument(string fileName, DocumentFormat documentFormat) => InnerControl.SaveDocument(fileName, documentFormat);
+        public void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) => InnerControl.SaveDocument(stream, documentFormat);
+
+        void IDisposable.Dispose()
+        {
+        }
         public bool CreateNewDocument(bool raiseDocumentClosing)
         {
             InnerControl.CreateNewDocument();
@@ -177,14 +184,6 @@ namespace DevExpress.Xpf.Bars
         public ICommand Command { get; set; }
         public object CommandParameter { get; set; }
         public bool IsVisible { get; set; } = true;
-        public event ItemClickEventHandler ItemClick;
-    }
-
-    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
-
-    public class ItemClickEventArgs : RoutedEventArgs
-    {
-        public BarItem Item { get; set; }
     }
 
     public class BarButtonItem : BarItem

@@ -114,7 +114,6 @@ namespace DevExpress.Xpf.SpellChecker
     public class RichEditSpellChecker : DevExpress.Mvvm.UI.Interactivity.Behavior
     {
         public List<DevExpress.XtraSpellChecker.ISpellCheckerDictionary> Dictionaries { get; } = new List<DevExpress.XtraSpellChecker.ISpellCheckerDictionary>();
-        public bool CheckAsYouType { get; set; }
         public System.Globalization.CultureInfo Culture { get; set; }
     }
 }
