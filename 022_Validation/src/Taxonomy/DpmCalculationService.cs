@@ -4,6 +4,7 @@ using Prism.Logging;
 using Data;
 using Data.LinkbaseData;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 using Validation.Taxonomy.FormulaParser;
 
 namespace Validation.Taxonomy

@@ -11,6 +11,7 @@ using Validation.Contracts;
 using Validation.Properties;
 using Validation.Taxonomy.DpmRuleInitialization;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 
 namespace Validation.Taxonomy
 {

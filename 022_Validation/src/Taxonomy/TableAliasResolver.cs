@@ -5,6 +5,7 @@ using EnsureThat;
 using Data;
 using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 
 namespace Validation.Taxonomy
 {

@@ -46,6 +46,7 @@ using Services.Presentation.Contracts.Events;
 using Tagging.Contracts.Scales;
 using Tagging.Contracts.Units;
 using TaxonomyData;
+using LocalizableDescriptionAttribute = Data.LocalizableDescriptionAttribute;
 using Common;
 using Common.Collections;
 using Common.Events;

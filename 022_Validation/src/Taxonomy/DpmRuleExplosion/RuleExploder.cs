@@ -3,6 +3,7 @@ using System.Linq;
 using Data;
 using Data.Interfaces;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 using EnsureThat;
 
 namespace Validation.Taxonomy.DpmRuleExplosion

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 using EnsureThat;
 
 namespace Validation.Taxonomy.DpmRuleExplosion

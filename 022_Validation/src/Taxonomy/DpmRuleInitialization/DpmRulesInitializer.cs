@@ -7,6 +7,7 @@ using Data.Interfaces;
 using EnsureThat;
 using FixedFormatTables.Contracts;
 using Validation.Taxonomy.DpmValidationRule;
+using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 
 namespace Validation.Taxonomy.DpmRuleInitialization
 {

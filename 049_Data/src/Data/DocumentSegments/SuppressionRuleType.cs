@@ -6,6 +6,13 @@ namespace Data.DocumentSegments
         /// Custom is zero, so the default rule type is Custom.
         /// </summary>
         Custom,
-        SegmentItemSingleton
+        SegmentItemSingleton,
+        UserDefined,
+
+        /// <summary>
+        /// The built-in rule that suppresses an item when all its numeric values are zero.
+        /// </summary>
+        Default,
+        PerformSuppressionIfAllValuesAreZeroRule = Default
     }
 }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 using TaxonomyData;
 
-using XbrlValue;
-
 namespace Data.Interfaces
 {
     /// <summary>

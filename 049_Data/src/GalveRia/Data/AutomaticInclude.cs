@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SuccincT.Options;
+using TaxonomyParser.TaxonomyConfiguration.Enums;
 
 namespace Data
 {

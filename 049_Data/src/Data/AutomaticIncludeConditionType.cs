@@ -1,0 +1,14 @@
+namespace Data
+{
+    /// <summary>
+    /// When an automatic include applies; None, the default, when it always does.
+    /// </summary>
+    public enum AutomaticIncludeConditionType
+    {
+        None,
+        FilingIndicator,
+        TableCode,
+        AutomaticInclusion,
+        PlaceholderTag
+    }
+}
