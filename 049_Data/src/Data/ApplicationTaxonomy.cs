@@ -5,7 +5,6 @@ using Common;
 using Common.Collections;
 using Common.Constants;
 using Common.Enums;
-using Common.Exceptions;
 using Common.Extensions;
 using SuccincT.Options;
 using TaxonomyData;

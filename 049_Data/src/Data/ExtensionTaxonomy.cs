@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Extensions;
 using EnsureThat;
+using JetBrains.Annotations;
 using MoreLinq;
 using SuccincT.Options;
 using TaxonomyData;

@@ -3,6 +3,7 @@ using System.Linq;
 using Common.Constants;
 using Common.Extensions;
 using EnsureThat;
+using JetBrains.Annotations;
 using SuccincT.Options;
 
 namespace Data

@@ -51,7 +51,7 @@ namespace Data
 
         public string AnchorId => Id;
 
-        public (string value, double significanceLevel) Tuple { get; }
+        public (string TupleRef, double TupleOrder) Tuple { get; }
 
         public Option<string> FootnoteId { get; set; }
 

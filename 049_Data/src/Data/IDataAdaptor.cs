@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Messaging;
 using Common.ViewModelInfrastructure;
 using DataAdaptors.Common.Contracts;
 

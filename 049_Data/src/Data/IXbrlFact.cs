@@ -35,7 +35,7 @@ namespace Data
         string AnchorId { get; }
 
         //Cache
-        (string FactHash, double value) Tuple { get; }
+        (string TupleRef, double TupleOrder) Tuple { get; }
 
         /// <summary>
         /// The facts footnote Id. This is only set after loading the

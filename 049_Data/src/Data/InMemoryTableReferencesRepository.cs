@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Collections;
 using Common.Extensions;
-using Common.TransactionalChanges;
 using Data.Interfaces;
 using EnsureThat;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Common.Contracts;
 using Common.Helpers;
 using Kent.Boogaart.HelperTrinity;
 using Kent.Boogaart.HelperTrinity.Extensions;

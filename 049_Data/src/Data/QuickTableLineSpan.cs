@@ -1,6 +1,5 @@
 using Common;
 using Common.Helpers;
-using Common.Resx;
 
 namespace Data
 {
