@@ -1,4 +1,6 @@
-namespace Data.Interfaces
+using Data.Interfaces;
+
+namespace Data
 {
     /// <summary>
     /// Copies the content of a document by sharing its items.
