@@ -50,6 +50,11 @@ namespace Common.ViewModelInfrastructure
          return true;
       }
 
+      protected bool SetValue<T>(ref T? field, T? value, Expression<Func<T>> propertyExpression)
+      {
+         return SetValue(ref field, value, PropertyNameHelper.GetPropertyName(propertyExpression));
+      }
+
       protected virtual void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
       {
          string propertyName = PropertyNameHelper.GetPropertyName(propertyExpression);

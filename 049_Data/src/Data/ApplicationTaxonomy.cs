@@ -7,6 +7,7 @@ using Common.Constants;
 using Common.Enums;
 using Common.Extensions;
 using SuccincT.Options;
+using static MoreLinq.Extensions.DistinctByExtension;
 using TaxonomyData;
 using TaxonomyData.Extensions;
 
@@ -365,7 +366,7 @@ namespace Data
         }
 
         public IReadOnlyCollection<string> GetElementNamesByType(string type) =>
-            _elementNamesByType.TryGetValue(type)?.Values ?? CollectionEx.Empty<string>();
+            (IReadOnlyCollection<string>)_elementNamesByType.TryGetValue(type)?.Values ?? CollectionEx.Empty<string>();
         /// <summary>
         /// Only the child axis is supported. The method returns the direct children of the named
         /// member, or an empty sequence if the member is not found.
@@ -420,7 +421,7 @@ namespace Data
             return _elementNamesBySectionNodeId.SelectMany(p => p.Value.Values)
                 .Except(_elementNamesBySectionNodeId[sectionIdToExclude].Values)
                 .SelectMany(GetTaxonomyNodesByElementName)
-                .Where(n => n.Type.IsMonetaryBased())
+                .Where(n => XbrliItemTypeNames.IsMonetaryBased(n.Type))
                 .DistinctBy(n => n.Name);
         }
 
@@ -439,7 +440,7 @@ namespace Data
 
         public IEnumerable<TaxonomyNode> GetAllMonetaryTags()
         {
-            return _taxonomyNodesByElementName.SelectMany(p => p.Value).Where(n => n.Type.IsMonetaryBased());
+            return _taxonomyNodesByElementName.SelectMany(p => p.Value).Where(n => XbrliItemTypeNames.IsMonetaryBased(n.Type));
         }
 
         public TaxonomyNode GetSectionNodeById(string sectionNodeId)

@@ -4,7 +4,6 @@ using System.Linq;
 using Common.Extensions;
 using EnsureThat;
 using JetBrains.Annotations;
-using MoreLinq;
 using SuccincT.Options;
 using TaxonomyData;
 

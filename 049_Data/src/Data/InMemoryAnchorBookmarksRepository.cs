@@ -13,7 +13,7 @@ namespace Data
         /// </summary>
         protected override bool IsBookmarkSuitableForSynchronization(string bookmarkName)
         {
-            return bookmarkName.IsAnchorBookmark();
+            return BookmarkEx.IsAnchorBookmark(bookmarkName);
         }
     }
 }

@@ -1,6 +1,5 @@
 using Common.Extensions;
 using DevExpress.XtraRichEdit.API.Native;
-using MoreLinq;
 using SuccincT.Options;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Common.DevExpressExtensions;
 using Common.Extensions;
 using DevExpress.XtraRichEdit.API.Native;
-using MoreLinq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -104,7 +103,7 @@ namespace Data
 
         protected override bool IsBookmarkSuitableForSynchronization(string bookmarkName)
         {
-            return bookmarkName.IsContentBookmark();
+            return BookmarkEx.IsContentBookmark(bookmarkName);
         }
 
         #endregion

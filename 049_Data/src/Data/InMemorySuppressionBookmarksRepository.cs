@@ -1,6 +1,6 @@
+using Common.DevExpressExtensions;
 using Common.Enums;
 using Common.Extensions;
-using MoreLinq;
 using SuccincT.Options;
 using System;
 using System.Collections.Generic;
@@ -142,7 +142,7 @@ namespace Data
         {
             // Only suppression bookmarks are synchronized, though the base never adds them back
             // from content.
-            return bookmarkName.IsSuppressionBookmark();
+            return BookmarkEx.IsSuppressionBookmark(bookmarkName);
         }
 
         #endregion

@@ -31,25 +31,25 @@ namespace Data
         private void CreateIndices()
         {
             ItemCollection.CreateIndex(CellsByTableIdIndexId,
-                cell => cell.TableReferenceId, Common.Collections.ObjectIndexType.NonUnique);
+                cell => cell.TableReferenceId, Common.Collections.ObjectIndexType.Lookup);
             
             // Unique index: two cells with the same TagIdRef cannot both be stored.
             ItemCollection.CreateIndex(CellsAnchorRefIdIndexId,
-                cell => cell.TagIdRef, Common.Collections.ObjectIndexType.Unique);
+                cell => cell.TagIdRef, Common.Collections.ObjectIndexType.Dictionary);
 
             // Cells without an anchor are keyed by null here, so they never match a non-blank
             // adaptor type lookup.
             ItemCollection.CreateIndex(CellsByAdaptorTypeIndexId,
-                cell => cell.Anchor?.Data.AdaptorType, Common.Collections.ObjectIndexType.NonUnique);
+                cell => cell.Anchor?.Data.AdaptorType, Common.Collections.ObjectIndexType.Lookup);
 
             ItemCollection.CreateIndex(CellsByDataTypeIndexId,
-                cell => cell.DataType, Common.Collections.ObjectIndexType.NonUnique);
+                cell => cell.DataType, Common.Collections.ObjectIndexType.Lookup);
                 
             // Keyed by table id plus cell data UniqueId, so the same cell data may appear once per
             // table; cells without cell data are keyed by null.
             ItemCollection.CreateIndex(CellsByCellDataIndexId,
                 cell => cell.CellData == null ? null : new Tuple<string, long>(cell.TableReferenceId, cell.CellData.UniqueId), 
-                Common.Collections.ObjectIndexType.Unique);
+                Common.Collections.ObjectIndexType.Dictionary);
         }
 
         public IReadOnlyCollection<ITableDataCellItem> Items => GetItemsSafely();

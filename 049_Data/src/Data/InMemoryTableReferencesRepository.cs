@@ -21,7 +21,7 @@ namespace Data
         {
             // Lookups by reference id go through this index, so TryFindById never scans the
             // collection.
-            ItemCollection.CreateIndex(TableReferenceByIdIndexId, t => t.ReferenceId);
+            ItemCollection.CreateIndex(TableReferenceByIdIndexId, t => t.ReferenceId, ObjectIndexType.Dictionary);
         }
 
         public void Add(ITableReference tableReference)

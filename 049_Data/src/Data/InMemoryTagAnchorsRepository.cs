@@ -41,28 +41,28 @@ public class InMemoryTagAnchorsRepository :
     {
         // Anchor ids must be unique here; lookups by id in TryFind and Contains rely on this
         // index.
-        this.ItemCollection.CreateIndex(AnchorByAnchorIdIndexId, a => a.Id, ObjectIndexType.Unique);
+        this.ItemCollection.CreateIndex(AnchorByAnchorIdIndexId, a => a.Id, ObjectIndexType.Dictionary);
 
         this.ItemCollection.CreateIndex(AnchorsByTableIdIndexId, a => a.TableReferenceId,
-            ObjectIndexType.NonUnique);
+            ObjectIndexType.Lookup);
 
         this.ItemCollection.CreateIndex(AnchorsByDocumentSegmentIdIndexId, a => a.DocumentSegmentId,
-            ObjectIndexType.NonUnique);
+            ObjectIndexType.Lookup);
 
         this.ItemCollection.CreateIndex(AnchorsByAdapterTypeIndexId, a => a.Data.AdaptorType,
-            ObjectIndexType.NonUnique);
+            ObjectIndexType.Lookup);
 
         // Keyed on the value of the optional name, which DoesTagAnchorHaveUniqueName queries with
         // the unwrapped name.
-        this.ItemCollection.CreateIndex(AnchorsByNameIndexId, a => a.Name.AsValue(), ObjectIndexType.NonUnique);
+        this.ItemCollection.CreateIndex(AnchorsByNameIndexId, a => a.Name.AsValue(), ObjectIndexType.Lookup);
 
         // Keyed on the DoNotPrint flag, so GetNonPrintableAnchors reads the true bucket directly.
         this.ItemCollection.CreateIndex(NonPrintableAnchorsIndexId, a => a.Data.DoNotPrint,
-            ObjectIndexType.NonUnique);
+            ObjectIndexType.Lookup);
 
         // Removed items get only an id index, because restoring and reading held-aside anchors is
         // by id alone.
-        this.RemovedItems.CreateIndex(AnchorByAnchorIdIndexId, a => a.Id, ObjectIndexType.Unique);
+        this.RemovedItems.CreateIndex(AnchorByAnchorIdIndexId, a => a.Id, ObjectIndexType.Dictionary);
     }
 
     #region ITagAnchorsRepository Members

@@ -24,13 +24,13 @@ namespace Data
 
         private void CreateIndices()
         {
-            ItemCollection.CreateIndex(FootnoteByIdIndexId, f => f.Id);
+            ItemCollection.CreateIndex(FootnoteByIdIndexId, f => f.Id, ObjectIndexType.Dictionary);
             // Several footnotes can share one segment, so this index is non-unique; the id indexes
             // are unique.
-            ItemCollection.CreateIndex(FootnoteBySegmentIdIndexId, f => f.SegmentId, ObjectIndexType.NonUnique);
+            ItemCollection.CreateIndex(FootnoteBySegmentIdIndexId, f => f.SegmentId, ObjectIndexType.Lookup);
             // RemovedItems needs its own id index so that GetSafeRemovedItems can find removed
             // footnotes by id.
-            RemovedItems.CreateIndex(FootnoteByIdIndexId, f => f.Id);
+            RemovedItems.CreateIndex(FootnoteByIdIndexId, f => f.Id, ObjectIndexType.Dictionary);
         }
 
         public IReadOnlyCollection<IXbrlFootnote> Items => ItemCollection.GetItems();

@@ -44,23 +44,23 @@ namespace Data
 		private void CreateIndices()
 		{
 			// Tag ids are indexed as unique, so two live tags with the same Id are not allowed.
-			ItemCollection.CreateIndex(TagsByTagIdIndexId, t => t.Id, ObjectIndexType.Unique);
-			ItemCollection.CreateIndex(TagsByTableIdIndexId, t => t.TableReferenceId);
-			ItemCollection.CreateIndex(TagsByDocumentSegmentIdIndexId, t => t.DocumentSegmentId);
-			ItemCollection.CreateIndex(TagsByElementNameIndexId, t => t.ElementName);
-			ItemCollection.CreateIndex(TagsByDataTypeIndexId, t => t.DataType);
-			ItemCollection.CreateIndex(TagsByUnitRefIndexId, t => t.UnitRef);
-			ItemCollection.CreateIndex(TagsByPeriodRefIndexId, t => t.PeriodRef);
-			ItemCollection.CreateIndex(TagsByEntityRefIndexId, t => t.EntityRef);
-			ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef);
-			ItemCollection.CreateIndex(TagsByTupleRefIndexId, t => t.TupleRef);
-			ItemCollection.CreateIndex(TupleTagsIndexId, t => t.HasTupleRef);
-			ItemCollection.CreateIndex(HiddenTagsIndexId, t => t.IsHidden);
-			ItemCollection.CreateIndex(TagsWithUnitRefsIndexId, t => t.HasUnitReference);
+			ItemCollection.CreateIndex(TagsByTagIdIndexId, t => t.Id, ObjectIndexType.Dictionary);
+			ItemCollection.CreateIndex(TagsByTableIdIndexId, t => t.TableReferenceId, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByDocumentSegmentIdIndexId, t => t.DocumentSegmentId, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByElementNameIndexId, t => t.ElementName, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByDataTypeIndexId, t => t.DataType, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByUnitRefIndexId, t => t.UnitRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByPeriodRefIndexId, t => t.PeriodRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByEntityRefIndexId, t => t.EntityRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsByTupleRefIndexId, t => t.TupleRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TupleTagsIndexId, t => t.HasTupleRef, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(HiddenTagsIndexId, t => t.IsHidden, ObjectIndexType.Lookup);
+			ItemCollection.CreateIndex(TagsWithUnitRefsIndexId, t => t.HasUnitReference, ObjectIndexType.Lookup);
 
 			// The removed store needs only a lookup by id, which Restore and GetSafeRemovedItems
 			// use.
-			RemovedItems.CreateIndex(TagsByTagIdIndexId, t => t.Id, ObjectIndexType.Unique);
+			RemovedItems.CreateIndex(TagsByTagIdIndexId, t => t.Id, ObjectIndexType.Dictionary);
 		}
 
 		public IReadOnlyCollection<IXbrlTag> Items => ItemCollection.GetItems();
@@ -234,12 +234,12 @@ namespace Data
 				case RatDocumentType.FixedFormat:
 					// The index must be removed before it is recreated under the same id.
 					ItemCollection.RemoveIndex(TagsByAnchorRefIndexId);
-					ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef, ObjectIndexType.Unique);
+					ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef, ObjectIndexType.Dictionary);
 					break;
 
 				case RatDocumentType.FreeFormat:
 					ItemCollection.RemoveIndex(TagsByAnchorRefIndexId);
-					ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef);
+					ItemCollection.CreateIndex(TagsByAnchorRefIndexId, t => t.AnchorRef, ObjectIndexType.Lookup);
 					break;
 			}
 		}

@@ -31,17 +31,17 @@ namespace Data
 
         private void CreateIndices()
         {
-            ItemCollection.CreateIndex(TuplesByIdIndexId, a => a.Id, ObjectIndexType.Unique);
+            ItemCollection.CreateIndex(TuplesByIdIndexId, a => a.Id, ObjectIndexType.Dictionary);
             ItemCollection.CreateIndex(TuplesByElementNameIndexId,
-                a => a.ElementName, ObjectIndexType.NonUnique);
+                a => a.ElementName, ObjectIndexType.Lookup);
             ItemCollection.CreateIndex(TuplesByTupleRefIndexId,
-                a => a.TupleRef, ObjectIndexType.NonUnique);
+                a => a.TupleRef, ObjectIndexType.Lookup);
             ItemCollection.CreateIndex(TuplesByDocumentSegmentIdIndexId,
-                a => a.DocumentSegmentId, ObjectIndexType.NonUnique);
+                a => a.DocumentSegmentId, ObjectIndexType.Lookup);
 
             // Only the id index exists for removed items, which is why GetSafeRemovedItems and
             // Restore take ids.
-            RemovedItems.CreateIndex(TuplesByIdIndexId, a => a.Id, ObjectIndexType.Unique);
+            RemovedItems.CreateIndex(TuplesByIdIndexId, a => a.Id, ObjectIndexType.Dictionary);
         }
 
         public IReadOnlyCollection<IXbrlTuple> Items => ItemCollection.GetItems();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Common;
 using Common.Extensions;
 using Data.Interfaces;
+using EnsureThat;
 
 namespace Data
 {

@@ -1,7 +1,6 @@
 using Common;
 using EnsureThat;
 using log4net;
-using MoreLinq;
 using Prism.Events;
 using SuccincT.Options;
 using System.Collections.Generic;
@@ -158,7 +157,7 @@ namespace Data
             set
             {
                 _isDpmDocument = value;
-                XbrlTags.OptimizeFor(value ? RatDocumentType.DPM : RatDocumentType.XBRL);
+                XbrlTags.OptimizeFor(value ? RatDocumentType.FixedFormat : RatDocumentType.FreeFormat);
             }
         }
         public ICustomValidationRulesRepository CustomValidationRules { get; }

@@ -61,7 +61,7 @@ namespace Data
             // A null AuthorSettings or TableSettings stays null. Otherwise a clone is taken so
             // later edits do not reach the source.
             destination.AuthorSettings = source.AuthorSettings == null ? null : _authorSettingsFactory.Clone(source.AuthorSettings);
-            destination.TableSettings = source.TableSettings == null ? null: source.TableSettings.Clone();
+            destination.TableSettings = source.TableSettings == null ? null: (ITableSettings)source.TableSettings.Clone();
             destination.Contexts.AddRange(source.Contexts.Clone());
             destination.Entities.AddRange(source.Entities.Clone());
             destination.Periods.AddRange(source.Periods.Clone());

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Extensions;
-using MoreLinq;
 using JetBrains.Annotations;
 
 namespace Data

@@ -7,7 +7,7 @@ namespace Data.Interfaces
 	/// <summary>
 	/// Transactional store of tuples keyed by tuple id.
 	/// </summary>
-	public interface IXbrlTuplesRepository : ITransactionalRepository<IXbrlTuple, string>
+	public interface IXbrlTuplesRepository : ITransactionalRepository<IXbrlTuple, string>, IRestorableRepository<IXbrlTuple, string>
     {
         void ClearDocumentSegment(Guid documentSegmentId);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MoreLinq;
 using Common.Extensions;
 using Common.Helpers;
 using Common.ViewModelInfrastructure;
