@@ -52,7 +52,7 @@ namespace Services
             _registeredSupportedLanguages.Add(langObj);
         }
 
-        public void RegisterAdaptor(IDataAdaptor adaptorObj, DataAdaptorScope dataAdaptorScope = DataAdaptorScope.Both)
+        public void RegisterAdaptor(IDataAdaptor adaptorObj, DataAdaptorScope dataAdaptorScope = DataAdaptorScope.BothFormats)
         {
             // Register data adaptor
             _registeredDataAdaptors.Add(new DataAdaptorRegistrationInfo(adaptorObj, dataAdaptorScope));
@@ -440,10 +440,11 @@ namespace Services
 
         private static IEnumerable<DataAdaptorScope> GetAllowedScopes(IRatDocument document)
         {
-            // DPM documents get Enterprise and Both adaptors, other documents Business and Both.
+            // DPM documents get FixedFormat and BothFormats adaptors, other documents FreeFormat and
+            // BothFormats.
             return !document.IsDPMDocument ?
-                new[] { DataAdaptorScope.Business, DataAdaptorScope.Both } :
-                new[] { DataAdaptorScope.Enterprise, DataAdaptorScope.Both };
+                new[] { DataAdaptorScope.FreeFormat, DataAdaptorScope.BothFormats } :
+                new[] { DataAdaptorScope.FixedFormat, DataAdaptorScope.BothFormats };
         }
     }
 }

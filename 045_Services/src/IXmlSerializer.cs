@@ -5,7 +5,6 @@ using Data;
 using Data.Helpers;
 using Data.Interfaces;
 using Services.CurrencySymbolService;
-using Services.Desktop;
 using TaxonomyData;
 using TaxonomyData.Extensions;
 using TaxonomyData.Helpers;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using DocumentSegments.Contracts;
 using Data;
-using Data.Elements;
 using Services.Import.Contracts;
 using Services.Import.Contracts.Data;
 using Services.Interfaces;

@@ -9,7 +9,7 @@ using EnsureThat;
 using TaxonomyData;
 using TaxonomyParser;
 using log4net;
-using Microsoft.Practices.ObjectBuilder2;
+using static MoreLinq.Extensions.ForEachExtension;
 using Services.Helpers;
 using Data.Interfaces;
 

@@ -9,8 +9,6 @@ using Data;
 using Data.Enums;
 using Data.Interfaces;
 // ReSharper disable ConvertIfStatementToSwitchStatement
-using Data.ExtensionClasses;
-using Data.TableLayouts;
 using EnsureThat;
 using Common;
 using Common.Logging;
@@ -25,7 +23,6 @@ using Services.Contracts.Tagging;
 using Services.Contracts.Validation;
 using TaxonomyData;
 using TaxonomyData.Enums;
-using SortOrder = Data.Enums.SortOrder;
 
 namespace Services
 {

@@ -1064,6 +1064,11 @@ namespace Services
             return ParseConfigurationFile(filePath, "Countries", "Country", ParseCountry);
         }
 
+        public IEnumerable<XbrlMeasure> LoadMeasures(string filePath)
+        {
+            return ParseConfigurationFile(filePath, "Measures", "Measure", _xbrlMeasureSerializer.FromXElement);
+        }
+
         public TaxonomySelectorItem LoadTaxonomyConfiguration(string filePath)
         {
             // The file path is not used; configuration comes from the loading service.

@@ -173,7 +173,7 @@ namespace Services.Contracts.Taxonomy
         /// </summary>
         void ReloadTaxonomyConfiguration();
 
-        (string name, string effectiveName) GetTaxonomyNameWithEntryPoint(ITaxonomyIdentifier taxonomyIdentifier);
+        (string schemaName, string label) GetTaxonomyNameWithEntryPoint(ITaxonomyIdentifier taxonomyIdentifier);
 
         /// <summary>
         /// The list is updated only when the document and taxonomy require it.

@@ -8,7 +8,7 @@ namespace Services.AutomaticIncludes
     /// </summary>
     internal interface ITagAutomaticIncludesFactory
     {
-        ValueTuple<ITagAnchor, IXbrlTag> CreateTagAnchorWithTagFromAutomaticInclude(AutomaticInclude include, ApplicationTaxonomy taxonomy,
+        (ITagAnchor Anchor, IXbrlTag Tag) CreateTagAnchorWithTagFromAutomaticInclude(AutomaticInclude include, ApplicationTaxonomy taxonomy,
             IRatDocument exportDocument);
         IXbrlTag CreateTagFromAutomaticInclude(AutomaticInclude include, ApplicationTaxonomy taxonomy,
             IRatDocument exportDocument);

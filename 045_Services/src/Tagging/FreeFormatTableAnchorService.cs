@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Extensions;
-using Common.Tagging;
+using JetBrains.Annotations;
 using Data;
 using Data.DocumentSegments;
 using Data.Interfaces;

@@ -6,7 +6,6 @@ using Services.Contracts;
 using Services.Contracts.TaxonomyExtension;
 
 using Common.Extensions;
-using Common.ObjectModelExtensions;
 
 using Services.Helpers;
 
@@ -14,7 +13,6 @@ using Calculations.Contracts.Services;
 
 using EnsureThat;
 
-using Data.Context;
 using TaxonomyData;
 
 

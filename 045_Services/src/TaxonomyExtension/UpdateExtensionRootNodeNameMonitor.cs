@@ -3,7 +3,6 @@ using Data;
 using Services.Contracts;
 using EnsureThat;
 using Services.Contracts.CurrentDocument;
-using Common.ObjectModelExtensions;
 using Calculations.Contracts.Models;
 using Common.Extensions;
 using Calculations.Contracts;

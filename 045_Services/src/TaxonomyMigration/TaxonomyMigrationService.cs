@@ -1,9 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Common.Extensions;
 using Data;
-using Data.Enumerations;
-using Data.ExtensionMethods;
-using Data.FixedFormatTables.Enumerations;
 using Data.Interfaces;
 using EnsureThat;
 using log4net;
