@@ -5,6 +5,7 @@ using Common.Extensions;
 using Data;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
+using Services.Contracts;
 using Services.Contracts.Data;
 
 namespace Services

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using DocumentSegments.Contracts;
 using Data;
 using Services.Import.Contracts;
-using Services.Import.Contracts.Data;
 using Services.Interfaces;
 using Services.Presentation.Contracts;
 using DevExpress.XtraRichEdit.API.Native;
