@@ -85,7 +85,7 @@ namespace Services.TaxonomyMigration
 			{
 				await MigrateDocumentTaxonomyAsync(taxonomy, command);
 
-				if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.Migration)
+				if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.MigrateWithDisplayingResults)
 				{
 					// Only a full migration clears undo; a regeneration keeps the undo history.
 					_newCurrentDocumentEditorService.CurrentDocumentEditor.ClearUndo();
@@ -133,7 +133,7 @@ namespace Services.TaxonomyMigration
 
 			// A regeneration still migrates the document but skips the anchor and selection
 			// events, the summary dialog and the message panel entries.
-			if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.Regeneration)
+			if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults)
 			{
 				return;
 			}
@@ -253,11 +253,11 @@ namespace Services.TaxonomyMigration
 			// Request types other than the three listed are not logged.
 			switch (taxonomyUpdateRequestType)
 			{
-				case TaxonomyUpdateRequestType.NewTaxonomyLoad:
+				case TaxonomyUpdateRequestType.Load:
 					_logger.Info("The following taxonomy was loaded:" + Environment.NewLine + taxonomy.ToLoggingString());
 					break;
-				case TaxonomyUpdateRequestType.Migration:
-				case TaxonomyUpdateRequestType.Regeneration:
+				case TaxonomyUpdateRequestType.MigrateWithDisplayingResults:
+				case TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults:
 					_logger.Info("The document taxonomy was changed to the following:" + Environment.NewLine + taxonomy.ToLoggingString());
 					break;
 			}
