@@ -6,6 +6,8 @@ using Unity;
 
 namespace Services
 {
+	using Data = Common.Data;
+
 	public class EncryptionReader
 	{
 		private IUnityContainer _container;

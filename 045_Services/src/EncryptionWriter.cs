@@ -7,6 +7,8 @@ using System.IO;
 
 namespace Services
 {
+	using Data = Common.Data;
+
 	public class EncryptionWriter
 	{
 		private IUnityContainer _container;

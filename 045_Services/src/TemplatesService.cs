@@ -37,7 +37,7 @@ namespace Services
         {
             // Without admin licence access, or when the folder is missing, the list is empty
             // instead of an error.
-            if (!_licensingService.CheckAccess(LicenseType.Admin) || !Directory.Exists(GetTemplatesDefaultFolder()))
+            if (!_licensingService.CheckAccess(LicenseType.Full) || !Directory.Exists(GetTemplatesDefaultFolder()))
             {
                 return Enumerable.Empty<string>();
             }

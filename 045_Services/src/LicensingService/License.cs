@@ -39,10 +39,10 @@ namespace Services.LicensingService
 
         public License()
         {
-            // Unknown is what CheckAccess(authorityId) and CheckAccess(dataProviderType) treat as
+            // NotSet is what CheckAccess(authorityId) and CheckAccess(dataProviderType) treat as
             // unrestricted, so a licence built here grants every authority and data provider until
             // FromXml sets a type.
-            LicenseType = LicenseType.Unknown;
+            LicenseType = LicenseType.NotSet;
             this.Authorities = new List<string>();
             this.DataProviders = new List<string>();
         }

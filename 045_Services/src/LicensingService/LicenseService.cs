@@ -56,7 +56,7 @@ namespace Services.LicensingService
 
             switch (validationResult)
             {
-                case LicenseValidationResult.IsValid:
+                case LicenseValidationResult.Licensed:
                     var licenseMessage = GetLicensingMessage();
 
                     // The evaluation message takes precedence, so the days-left warning only
@@ -86,9 +86,9 @@ namespace Services.LicensingService
                         }
                     }
                     break;
-                case LicenseValidationResult.NoCodeSet:
-                case LicenseValidationResult.NoLicenseSet:
-                case LicenseValidationResult.NoMatch:
+                case LicenseValidationResult.LicenseFileExpired:
+                case LicenseValidationResult.NotLicensed:
+                case LicenseValidationResult.LicenseCodeMismatch:
                     // With an application-wide licence the user cannot supply one, so the
                     // application closes; with per-user licences the dialog lets them enter one.
                     if (!Common.CustomConfiguration.CustomApplicationSettings.ApplicationLicense.UseUserLicense)
@@ -102,14 +102,14 @@ namespace Services.LicensingService
                     break;
                 // An expired application licence only warns and keeps running;
                 // ValidateLicenseInternal still grants access for it.
-                case LicenseValidationResult.LicenseExpired:
+                case LicenseValidationResult.LicensePeriodExpired:
                     _messageService.ShowWarning(Properties.Resources.ApplicationMenuViewModelLicenseExpiredMessage, Services.Properties.Resources.LicenseViewModelExecuteRequestCommandMessageBoxCaption);
 
                     if (Common.CustomConfiguration.CustomApplicationSettings.ApplicationLicense.UseUserLicense)
                         ShowLicenseDialog();
 
                     break;
-                case LicenseValidationResult.Unknown:
+                case LicenseValidationResult.NotSet:
                     break;
                 default:
                     // Reached only if LicenseValidationResult gains a value not handled above.
@@ -148,7 +148,7 @@ namespace Services.LicensingService
 
         /// <summary>
         /// Licence data and code load independently; either can be absent, in which case validation
-        /// reports NoLicenseSet.
+        /// reports NotLicensed.
         /// </summary>
         public void LoadLicense(string licenseData, string licenseCode, bool isLocallyGenerated, bool isUserLicense)
         {
@@ -157,7 +157,7 @@ namespace Services.LicensingService
                 try
                 {
                     // Any decryption or XML failure is swallowed; a previously loaded licence is
-                    // then kept, or there is none, giving NoLicenseSet.
+                    // then kept, or there is none, giving NotLicensed.
                     var decryptedLicenseData = _encryptionReader.GetSymmetricStreamFromValue(licenseData, EncryptionOperation.Decrypt).ReadToEnd();
                     _loadedLicense = License.FromXml(decryptedLicenseData);
 
@@ -185,24 +185,24 @@ namespace Services.LicensingService
         }
 
         /// <summary>
-        /// Later checks overwrite earlier ones, so an expired licence reports LicenseExpired even
-        /// when its code does not match.
+        /// Later checks overwrite earlier ones, so an expired licence reports LicensePeriodExpired
+        /// even when its code does not match.
         /// </summary>
         public LicenseValidationResult ValidateLicense()
         {
-            var validationResult = LicenseValidationResult.IsValid;
+            var validationResult = LicenseValidationResult.Licensed;
 
             // No code is loaded
             if (_loadedLicenseCode == null || _loadedLicense == null)
             {
-                validationResult = LicenseValidationResult.NoLicenseSet;
+                validationResult = LicenseValidationResult.NotLicensed;
             }
             else
             {                
                 // Dashes and case are ignored, so "AB-CD" matches "abcd".
                 if (!_loadedLicense.Code.Replace("-", "").Equals(_loadedLicenseCode.Code.Replace("-",""), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    validationResult = LicenseValidationResult.NoMatch;
+                    validationResult = LicenseValidationResult.LicenseCodeMismatch;
                 }
 
                 if (!_loadedLicense.IsAPerpertualLicence)
@@ -211,7 +211,7 @@ namespace Services.LicensingService
                     // without LicensePeriodEndDate never expires.
                     if (DateTime.Now > _loadedLicense.LicensePeriodEndDate)
                     {
-                        validationResult = LicenseValidationResult.LicenseExpired;
+                        validationResult = LicenseValidationResult.LicensePeriodExpired;
                     }
                 }
             }
@@ -221,7 +221,7 @@ namespace Services.LicensingService
 
         /// <summary>
         /// Returns null when the licence does not validate; VerifyLicense only calls it after
-        /// IsValid.
+        /// Licensed.
         /// </summary>
         public LicenseDisplayDetails GetDisplayDetails()
         {
@@ -317,7 +317,7 @@ namespace Services.LicensingService
         }
 
         /// <summary>
-        /// Unknown licence type grants every authority; otherwise the id must be listed, compared
+        /// A NotSet licence type grants every authority; otherwise the id must be listed, compared
         /// case-sensitively.
         /// </summary>
         public bool CheckAccess(string authorityId)
@@ -327,7 +327,7 @@ namespace Services.LicensingService
                 return false;
             }
 
-            return _loadedLicense.LicenseType == LicenseType.Unknown || _loadedLicense.Authorities.Contains(authorityId);
+            return _loadedLicense.LicenseType == LicenseType.NotSet || _loadedLicense.Authorities.Contains(authorityId);
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace Services.LicensingService
                 return false;
             }
 
-            return _loadedLicense.LicenseType == LicenseType.Unknown || _loadedLicense.DataProviders.Contains(dataProviderType.FullName);
+            return _loadedLicense.LicenseType == LicenseType.NotSet || _loadedLicense.DataProviders.Contains(dataProviderType.FullName);
         }
 
 
@@ -460,7 +460,7 @@ namespace Services.LicensingService
 
             var validationResult = ValidateLicense();
 
-            if ((!(validationResult == LicenseValidationResult.LicenseExpired && (_loadedLicense != null && !_loadedLicense.IsAUserLicense))) && validationResult != LicenseValidationResult.IsValid)
+            if ((!(validationResult == LicenseValidationResult.LicensePeriodExpired && (_loadedLicense != null && !_loadedLicense.IsAUserLicense))) && validationResult != LicenseValidationResult.Licensed)
             {
                 status = false;
             }

@@ -81,7 +81,7 @@ namespace Services.LicensingService
         /// Calls the licensing service on every read, so the value follows whatever licence was
         /// loaded last.
         /// </summary>
-        public bool IsLicensed => _licenseService.ValidateLicense() == Data.LicenseValidationResult.Ok;
+        public bool IsLicensed => _licenseService.ValidateLicense() == Data.LicenseValidationResult.Licensed;
 
         public string FilePath
         {
@@ -127,7 +127,7 @@ namespace Services.LicensingService
                 EnteredLicenseCode = _licenseDataStore.LicenseCode;
             }
 
-            if (_licenseService.ValidateLicense() == Data.LicenseValidationResult.Ok)
+            if (_licenseService.ValidateLicense() == Data.LicenseValidationResult.Licensed)
             {
                 NoLicenseSet = false;
             }
@@ -184,14 +184,14 @@ namespace Services.LicensingService
                 var validationResult = _licenseService.ValidateLicense();
                 // If the entered code does not validate and the code was generated locally,
                 // the license is loaded again with the stored license code.
-                if (validationResult != Data.LicenseValidationResult.Ok
+                if (validationResult != Data.LicenseValidationResult.Licensed
                     && _licenseDataStore.HasLicenseData()
                     && Properties.Settings.Default.CodeIsLocallyGenerated)
                 {
                     usingDefaultCode = true;
                     _licenseService.LoadLicense(licenseData, _licenseDataStore.LicenseCode, true, true);
                     var validationResult2 = _licenseService.ValidateLicense();
-                    if (validationResult2 == Data.LicenseValidationResult.Ok)
+                    if (validationResult2 == Data.LicenseValidationResult.Licensed)
                     {
                         validationResult = validationResult2;
                     }
@@ -205,7 +205,7 @@ namespace Services.LicensingService
                 // Any result not listed here shows no message and leaves NoLicenseSet as it was.
                 switch (validationResult)
                 {
-                    case Data.LicenseValidationResult.Ok:
+                    case Data.LicenseValidationResult.Licensed:
                         NoLicenseSet = false;
 
                         if (!_licenseService.IsAPerpertualLicense())
@@ -236,15 +236,15 @@ namespace Services.LicensingService
                         NoLicenseSet = true;
                         _messageService.ShowWarning(Services.Properties.Resources.LicenseViewModelNotLicensedMessage);
                         break;
-                    case Data.LicenseValidationResult.LicenseCodeMissmatch:
+                    case Data.LicenseValidationResult.LicenseCodeMismatch:
                         NoLicenseSet = true;
                         _messageService.ShowWarning(Services.Properties.Resources.LicenseViewModelLicensedCodeMismatchMessage);
                         break;
-                    case Data.LicenseValidationResult.ExpireTimeMissmatch:
+                    case Data.LicenseValidationResult.LicenseFileExpired:
                         NoLicenseSet = true;
                         _messageService.ShowWarning(Services.Properties.Resources.LicenseViewModelLicenseFileExpireMessage);
                         break;
-                    case Data.LicenseValidationResult.FileExpired:
+                    case Data.LicenseValidationResult.LicensePeriodExpired:
                         NoLicenseSet = true;
                         _messageService.ShowWarning(Services.Properties.Resources.LicenseViewModelLicensePeriodExpireMessage);
                         break;
