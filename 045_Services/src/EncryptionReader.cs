@@ -6,7 +6,7 @@ using Unity;
 
 namespace Services
 {
-	using Data = Common.Data;
+	using Common.Encryption;
 
 	public class EncryptionReader
 	{

@@ -7,7 +7,7 @@ using System.IO;
 
 namespace Services
 {
-	using Data = Common.Data;
+	using Common.Encryption;
 
 	public class EncryptionWriter
 	{

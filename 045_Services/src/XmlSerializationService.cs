@@ -210,7 +210,7 @@ namespace Services
 
         private static ExportType GetLoadingType()
         {
-            return Common.CustomAppSettingsSectionBase<Common.CommonAppSettings>.Current.UseShortenedLabels ? ExportType.Short : ExportType.Full;
+            return Common.CustomAppSettingsSectionBase<Common.CommonAppSettings>.Current.UseShortenedLabels ? ExportType.ComplexUsingShortenedLabels : ExportType.Complex;
         }
 
         private ITableLayoutProcessor CreateTableLayoutProcessor()

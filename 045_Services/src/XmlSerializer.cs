@@ -350,9 +350,9 @@ namespace Services
                 result.DocumentationLabel = result.StandardLabel;
             }
 
-            // Concept attributes are read only for Definition and Presentation exports; other
-            // export types carry only labels and children.
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            // Concept attributes are read only for the complex export types; a simple export carries
+            // only labels and children.
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 result.Id = node.ParseStringTypeOrDefault("id");
                 result.Name = node.ParseStringTypeOrDefault("name");
@@ -382,9 +382,9 @@ namespace Services
                         if (enumMemberNode.Attribute("usable") == null
                             || enumMemberNode.Attribute("usable").Value != "false")
                         {
-                            // Presentation exports prefer ShortLabel when it exists; otherwise
-                            // Label is used, and a member without a Label element throws.
-                            var label = exportType == ExportType.Presentation &&
+                            // Exports using shortened labels prefer ShortLabel when it exists;
+                            // otherwise Label is used, and a member without a Label element throws.
+                            var label = exportType == ExportType.ComplexUsingShortenedLabels &&
                                         TryGetShortLabelForEnumMember(enumMemberNode, out var shortLabel)
                                 ? shortLabel
                                 : enumMemberNode.Element("Label").Value;
@@ -456,8 +456,7 @@ namespace Services
         {
             XElement taxonomyNodeElement = new XElement("taxonomyNode");
 
-            // Label is always written and is the only attribute present for export types other
-            // than Definition and Presentation.
+            // Label is always written and is the only attribute present for a simple export.
             taxonomyNodeElement.Add(new XAttribute("label", taxonomyNode.DisplayLabel));
 
             // User labels
@@ -471,7 +470,7 @@ namespace Services
                 taxonomyNodeElement.SetAttributeValue("documentation", taxonomyNode.DocumentationLabel);
             }
 
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 taxonomyNodeElement.Add(new XAttribute("id", taxonomyNode.Id));
 
@@ -605,7 +604,7 @@ namespace Services
             XElement addedNode = new XElement(elementName);
             addedNode.Add(new XAttribute("label", taxonomyNode.DisplayLabel));
 
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 addedNode.Add(new XAttribute("id", taxonomyNode.Id));
 

@@ -166,7 +166,7 @@ namespace Services.TaxonomyExtension
 
         private TaxonomyNode ParseTaxonomyNodeElement(XElement taxonomyNodeElement, bool shouldKeepUsageIndicators)
         {
-            var node = _xmlSerializer.GetTaxonomyNodeFromXElement(taxonomyNodeElement, ExportType.CurrentFileformat, shouldMergeWithStandardTaxonomyNode: false);
+            var node = _xmlSerializer.GetTaxonomyNodeFromXElement(taxonomyNodeElement, ExportType.Complex, withChildren: false);
 
             node.IsManuallyCreated = taxonomyNodeElement.ParseBoolType("IsManuallyCreated");
             node.CoreSectionCode = taxonomyNodeElement.ParseStringTypeOrDefault("CoreSectionCode").AsStringOption();

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace Common
+namespace Common.Encryption
 {
     /// <summary>
     /// Bytes that are encrypted or decrypted, readable and writable as text (in Encoding), Base64

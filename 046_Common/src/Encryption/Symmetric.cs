@@ -1,7 +1,7 @@
 using System.IO;
 using System.Security.Cryptography;
 
-namespace Common
+namespace Common.Encryption
 {
     /// <summary>
     /// Symmetric encryption with the key in Key. Each encryption draws a new initialisation vector
