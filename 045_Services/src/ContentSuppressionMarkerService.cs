@@ -67,8 +67,8 @@ namespace Services
         {
             switch (contentSuppressionType)
             {
-                case ContentSuppressionType.Row : return GetCoveredRowCells(tableInfo, cell);
-                case ContentSuppressionType.Column : return GetCoveredColumnCells(cell);
+                case ContentSuppressionType.RowSuppression : return GetCoveredRowCells(tableInfo, cell);
+                case ContentSuppressionType.ColumnSuppression : return GetCoveredColumnCells(cell);
 
                 // Any new ContentSuppressionType value must get its own case here, otherwise
                 // covering lookups throw.
@@ -103,6 +103,19 @@ namespace Services
             return GetTagAnchors(subDocument, document, cells)
                 .Into(tas => GetTagAnchorsHavingDataType(tas, dataType))
                 .Select(ta => ta.Id).ToReadOnly();
+        }
+
+        /// <summary>
+        /// An anchor is covered when its bookmark starts inside one of the cells.
+        /// </summary>
+        private static IEnumerable<ITagAnchor> GetTagAnchors(SubDocument subDocument, IRatDocument document, IEnumerable<TableCell> cells)
+        {
+            var cellRanges = cells.Select(c => c.Range).ToList();
+
+            return subDocument.Bookmarks
+                .Where(b => cellRanges.Any(r => r.Contains(b.Range.Start)))
+                .Select(b => b.TryGetTagAnchorId(out var anchorId) ? document.TagAnchors.TryFind(anchorId) : null)
+                .Where(ta => ta != null);
         }
 
         private IEnumerable<ITagAnchor> GetTagAnchorsHavingDataType(IEnumerable<ITagAnchor> tagAnchors, DataType dataType)

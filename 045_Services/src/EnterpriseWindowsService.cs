@@ -5,6 +5,7 @@ using log4net.Repository.Hierarchy;
 using MoreLinq;
 using Services.Application.Contracts.MessageService;
 using Services.EnterpriseServiceReference;
+using Services.SendEmail.SendFileTo;
 using System;
 using System.Collections.Generic;
 using System.Linq;

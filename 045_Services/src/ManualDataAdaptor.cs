@@ -66,7 +66,7 @@ namespace Services
                 "Manual",
                 @"pack://application:,,,/GalveRia.Professional;component/Images/Small/Prompt.png",
                 null, GetType().FullName, false, false, false, null,
-                "man:", DataAdaptorOrder.Prompt, false
+                "man:", DataAdaptorOrder.Manual, false
                 );
 
             return info;

@@ -27,7 +27,7 @@ namespace Services.Contracts.Versioning
             // before the property reads.
             if (this._currentDocumentService.CurrentDocument == null ||
                 this._currentDocumentService.CurrentDocument.IsDPMDocument ||
-                this._currentDocumentService.CurrentDocument.Type != Data.DocumentType.ReportDocument) return;
+                this._currentDocumentService.CurrentDocument.Type != global::Data.DocumentType.Report) return;
 
             this.UpdateTimeStamp();
         }

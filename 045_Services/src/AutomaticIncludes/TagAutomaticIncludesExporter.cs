@@ -9,6 +9,8 @@ namespace Services.AutomaticIncludes
     using EnsureThat;
     using SuccincT.Functional;
 
+    using TaxonomyParser.TaxonomyConfiguration.Enums;
+
     /// <summary>
     ///     The implementation of tag automatic includes exporter.
     /// </summary>

@@ -109,7 +109,7 @@ namespace Services.AutomaticIncludes
                 .SetEntity(exportDocument.Entities.First(e => e.IsDefault))
                 .SetPeriod(TaggingHelper.GetPeriodReference(
                     exportDocument.Periods,
-                    node.PeriodType, node.LabelType))
+                    node.PeriodType, node.LabelType, XbrlPeriod.CurrentPeriodCategoryId))
                 .SetUnit(exportDocument.DefaultCurrency)
                 .GetTag();
         }

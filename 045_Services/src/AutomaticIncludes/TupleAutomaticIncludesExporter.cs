@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Data;
+using EnsureThat;
+using TaxonomyParser.TaxonomyConfiguration.Enums;
 using SuccincT.Functional;
 
 namespace Services.AutomaticIncludes

@@ -16,6 +16,7 @@ using Services.Contracts.MessagePanel;
 using System.Windows;
 using Data.Enums;
 using Common.Enums;
+using Common.Extensions;
 using Services.Contracts.Validation;
 
 namespace Services.CalculationAdaptor
@@ -76,16 +77,16 @@ namespace Services.CalculationAdaptor
         /// </summary>
         public static DataAdaptorInfo Info { get; } = new DataAdaptorInfo(
              displayName: Properties.Resources.CalculationAdaptorDisplayName,
-             name: "Calculation",
+             adaptorName: "Calculation",
              icon: "/GalveRia.Professional;component/Images/Small/Calculator Accounting.png",
-             configurationViewModelFullName: null,
-             adaptorTypeFullName: typeof(CalculationDataAdaptor).FullName,
-             supportsMultipleConfig: true,
-             supportsNewConfig: true,
-             showInSingleEdit: true,
-             webSiteURL: null,
-             dataTagPrefix: "calc:",
-             dataAdaptorOrder: DataAdaptorOrder.Primary
+             userInterfaceDictionaryUri: null,
+             typeName: typeof(CalculationDataAdaptor).FullName,
+             supportsIndividualConfiguration: true,
+             supportsMultiConfiguration: true,
+             supportsRefreshLinks: true,
+             connectionProviderType: null,
+             dataTagTypePrefix: "calc:",
+             displayOrder: DataAdaptorOrder.Calculation
             );
 
         /// <summary>
@@ -409,12 +410,12 @@ namespace Services.CalculationAdaptor
                 Id = "calc_Header",
                 IsAbstract = false,
                 IsUsable = true,
-                Type = $"{GetInfo().DataTagPrefix}Header"
+                Type = $"{GetInfo().DataTagTypePrefix}Header"
             };
             var monetaryItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorMonetaryItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsMonetary",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsMonetary",
                 Id = "calc_Adaptor>TypeIsMonetary",
                 IsAbstract = false,
                 IsUsable = true
@@ -422,7 +423,7 @@ namespace Services.CalculationAdaptor
             var decimalItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorDecimalItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsDecimal",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDecimal",
                 Id = "calc_Adaptor>TypeIsDecimal",
                 IsAbstract = false,
                 IsUsable = true
@@ -430,7 +431,7 @@ namespace Services.CalculationAdaptor
             var integerItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorIntegerItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsInteger",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsInteger",
                 Id = "calc_Adaptor>TypeIsInteger",
                 IsAbstract = false,
                 IsUsable = true
@@ -438,7 +439,7 @@ namespace Services.CalculationAdaptor
             var nonNegativeIntegerItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorNonNegativeIntegerItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsNonNegativeInteger",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsNonNegativeInteger",
                 Id = "calc_Adaptor>TypeIsNonNegativeInteger",
                 IsAbstract = false,
                 IsUsable = true
@@ -446,7 +447,7 @@ namespace Services.CalculationAdaptor
             var dateItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorDateItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsDate",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDate",
                 Id = "calc_Adaptor>TypeIsDate",
                 IsAbstract = false,
                 IsUsable = true
@@ -454,7 +455,7 @@ namespace Services.CalculationAdaptor
             var textItem = new TaxonomyNodeSlim
             {
                 DisplayLabel = Resources.CalculationDataAdaptorTextItemType,
-                Type = $"{GetInfo().DataTagPrefix}Adaptor>TypeIsText",
+                Type = $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsText",
                 Id = "calc_Adaptor>TypeIsText",
                 IsAbstract = false,
                 IsUsable = true
@@ -475,27 +476,27 @@ namespace Services.CalculationAdaptor
         {
             var typeIcon = string.Empty;
 
-            if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsDate")
+            if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDate")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/Date.png";
             }
-            else if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsText")
+            else if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsText")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/String.png";
             }
-            else if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsMonetary")
+            else if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsMonetary")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/Money.png";
             }
-            else if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsDecimal")
+            else if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDecimal")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/Decimal.png";
             }
-            else if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsInteger")
+            else if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsInteger")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/Integer.png";
             }
-            else if (typeName == $"{GetInfo().DataTagPrefix}Adaptor>TypeIsNonNegativeInteger")
+            else if (typeName == $"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsNonNegativeInteger")
             {
                 typeIcon = "pack://application:,,,/GalveRia.Professional;component/Images/TaxonomyView/NonNegativeInt.png";
             }
@@ -516,23 +517,23 @@ namespace Services.CalculationAdaptor
         /// </summary>
         public string GetActualTypeName(IGenericDataObject dataObject, string taxonomyNodeTypeName)
         {
-            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagPrefix}Adaptor>TypeIsText"))
+            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsText"))
             {
                 return "xbrli:stringItemType";
             }
-            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagPrefix}Adaptor>TypeIsDate"))
+            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDate"))
             {
                 return "xbrli:dateItemType";
             }
-            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagPrefix}Adaptor>TypeIsDecimal"))
+            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsDecimal"))
             {
                 return "xbrli:decimalItemType";
             }
-            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagPrefix}Adaptor>TypeIsInteger"))
+            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsInteger"))
             {
                 return "xbrli:integerItemType";
             }
-            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagPrefix}Adaptor>TypeIsNonNegativeInteger"))
+            if (taxonomyNodeTypeName.Contains($"{GetInfo().DataTagTypePrefix}Adaptor>TypeIsNonNegativeInteger"))
             {
                 return "xbrli:nonNegativeIntegerItemType";
             }

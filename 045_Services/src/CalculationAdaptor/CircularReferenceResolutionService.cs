@@ -61,6 +61,37 @@ namespace Services.CalculationAdaptor
             this.ReplaceCircularCalculationWithDefaultDataAdaptor(document, tableDataAdaptor, document.TagAnchors.GetAnchorsByTableId(tableReference.ReferenceId));
         }
 
+        /// <summary>
+        /// Only the anchors that sit in a cycle give up their calculation for the manual adaptor;
+        /// their value stays as it is.
+        /// </summary>
+        private void ReplaceCircularCalculationsWitManualDataAdaptor(IRatDocument document, IEnumerable<ITagAnchor> tagAnchors)
+        {
+            var manualDataObject = this._dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
+
+            foreach (var tagAnchor in GetCycledTagAnchors(document, tagAnchors))
+            {
+                tagAnchor.Data.CopyAdaptorDataFrom(manualDataObject);
+                document.TagAnchors.Update(tagAnchor);
+            }
+        }
+
+        private void ReplaceCircularCalculationWithDefaultDataAdaptor(IRatDocument document, TableDataAdaptor tableDataAdaptor, IEnumerable<ITagAnchor> tagAnchors)
+        {
+            foreach (var tagAnchor in GetCycledTagAnchors(document, tagAnchors))
+            {
+                this._calculationDataObjectRemovalService.ReplaceCalculationWithDefaultTableAdaptor(document, tableDataAdaptor, tagAnchor);
+            }
+        }
+
+        private IReadOnlyCollection<ITagAnchor> GetCycledTagAnchors(IRatDocument document, IEnumerable<ITagAnchor> tagAnchors)
+        {
+            var anchors = tagAnchors.ToList();
+            var cycledIds = new HashSet<string>(GetCycledTagAnchorIds(document, anchors));
+
+            return anchors.Where(ta => cycledIds.Contains(ta.Id)).ToList();
+        }
+
         private IEnumerable<string> GetCycledTagAnchorIds(IRatDocument document, IEnumerable<ITagAnchor> tagAnchors)
         {
             // Only the ids that sit in a cycle are returned; sorted, acyclic anchors are ignored

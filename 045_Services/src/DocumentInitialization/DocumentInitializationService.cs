@@ -69,7 +69,7 @@ namespace Services.DocumentInitialization
             var documentApplicationTaxonomy = TryGetFirstTaxonomy(allReferencedTaxonomies);
             documentApplicationTaxonomy?.InitializeExtensionTaxonomyIfNeeded(currentDocument.AuthorSettings, currentDocument.HasLegacyExtensionNamespaceIssue());
 
-            DomainEvents.Raise(new ActiveTaxonomyChangedEvent(documentApplicationTaxonomy, keepEntityUniqueIdIfExists: true));
+            DomainEvents.Raise(new ActiveTaxonomyChangedEvent(documentApplicationTaxonomy, isNewTaxonomyForDocument: true));
 
             PerformanceHelper.Stop(performanceToken);
         }
@@ -151,8 +151,8 @@ namespace Services.DocumentInitialization
         {
             var taxonomies = _taxonomyService.LoadTaxonomies(
                 allReferencedTaxonomies, 
-                canInstantiateNew: true, 
-                defaultAuthorityUniqueId: document.AuthorSettings.DefaultAuthority.OrValue(string.Empty));
+                clearExistingTaxonomies: true, 
+                authorityId: document.AuthorSettings.DefaultAuthority.OrValue(string.Empty));
 
             LogDocumentTaxonomies(taxonomies);
         }

@@ -6,7 +6,7 @@ namespace Services.FormatSettings {
         public ValueFormatSettingsChangeTracker() {
             // Only SignificantDecimals is tracked here; changes to TransformationRule are not
             // recorded by this tracker.
-            TrackProperty(valueFormatSettings => valueFormatSettings.SignificantDecimals, forceUpdateOnMigrate: true);
+            TrackProperty(valueFormatSettings => valueFormatSettings.SignificantDecimals);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Common.DevExpressExtensions
         const string AnchorBookmarkPrefix = "_RA_";
         const string SuppressionBookmarkPrefix = "_SR_";
 
-        public static string GetAnchorBookmarkName(string tagAnchorId) => AnchorBookmarkPrefix + tagAnchorId;
+        public static string GetAnchorBookmarkName(this string tagAnchorId) => AnchorBookmarkPrefix + tagAnchorId;
         /// <summary>
         /// The Guid's default format is appended, so the name is "_SR_" followed by the hyphenated
         /// Guid.

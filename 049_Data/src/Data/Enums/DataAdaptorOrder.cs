@@ -12,6 +12,7 @@ namespace Data.Enums
         Essbase = 7,
         Sql = 8,
         NetSuite = 9,
-        OneStream = 10
+        OneStream = 10,
+        Manual = 11
     }
 }
