@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MoreLinq;
 using Services.Interfaces;
 
 namespace Services
@@ -64,8 +63,7 @@ namespace Services
                 }.Concat(CommonElements).Concat(TagDataElements)
             },
             {
-                RatDocumentDataBundle.ImportValuesData, MoreEnumerable.Concat("TemplateReferenceId", CommonElements
-                                                                                                   ).Concat(TagDataElements)
+                RatDocumentDataBundle.ImportValuesData, new[] { "TemplateReferenceId" }.Concat(CommonElements).Concat(TagDataElements)
             },
             {
                 RatDocumentDataBundle.RefreshLinksData, new[] {

@@ -8,7 +8,6 @@ using Data;
 using Data.Interfaces;
 using EnsureThat;
 using FixedFormatTables.Contracts;
-using MoreLinq;
 using Services.Contracts;
 using Tagging.Contracts;
 using ValidationMode = Tagging.Contracts.ValidationMode;

@@ -22,7 +22,6 @@ using Data.Interfaces;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using Unity;
-using MoreLinq;
 using Prism.Logging;
 using Services.Contracts;
 using Services.Contracts.Data;

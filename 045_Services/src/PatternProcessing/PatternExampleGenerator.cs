@@ -37,7 +37,7 @@ namespace Services.PatternProcessing
 
             return Enumerable.Range(0, AttemptCount)
                 .Select(_ => xeger.Generate())
-                .Where(regex.IsMatch)
+                .Where(example => regex.IsMatch(example))
                 .Distinct()
                 .Take(ExampleCount)
                 .ToReadOnly();

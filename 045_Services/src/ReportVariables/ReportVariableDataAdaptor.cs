@@ -306,9 +306,9 @@ namespace Services.ReportVariables
 
         private static string GetDataObjectType(IReportVariable reportVariable)
         {
-            // Date and DateTime variables map to the XBRL date item type. Every other variable
+            // Period start and end date variables map to the XBRL date item type. Every other variable
             // type is treated as a string.
-            return (reportVariable.VariableType == ReportVariableType.Date || reportVariable.VariableType == ReportVariableType.DateTime) ? "xbrli:dateItemType" : "xbrli:stringItemType";
+            return (reportVariable.VariableType == ReportVariableType.PeriodStartDate || reportVariable.VariableType == ReportVariableType.PeriodEndDate) ? "xbrli:dateItemType" : "xbrli:stringItemType";
         }
 
         private static void StartChangeTracking(ITagAnchor tagAnchor)

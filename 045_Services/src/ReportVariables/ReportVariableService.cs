@@ -117,7 +117,7 @@ namespace Services.ReportVariables
                     new IReportVariable[]
                     {
                         _reportVariablesFactory.CreateReportVariable(entity, ReportVariableType.EntityIdentifier),
-                        _reportVariablesFactory.CreateReportVariable(entity, ReportVariableType.EntityScheme)
+                        _reportVariablesFactory.CreateReportVariable(entity, ReportVariableType.EntityName)
                     });
         }
 
@@ -145,7 +145,7 @@ namespace Services.ReportVariables
         {
             // Only active, plain currency units qualify; divide units such as per-share ratios are
             // skipped.
-            return document.Units.Where(u => u.Numerator.InActiveList && u.Numerator.Type == MeasureType.Currency && !u.IsDivide).Select(u => _reportVariablesFactory.CreateReportVariable(u, ReportVariableType.UnitCurrencySymbol));
+            return document.Units.Where(u => u.Numerator.InActiveList && u.Numerator.Type == MeasureType.Currency && !u.IsDivide).Select(u => _reportVariablesFactory.CreateReportVariable(u, ReportVariableType.Unit));
         }
 
         private IEnumerable<IReportVariable> CreateScaleVariables()
@@ -157,10 +157,10 @@ namespace Services.ReportVariables
         {
             return new[]
             {
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.DateIdentifier),
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.CommonIdentifier),
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.PageIdentifier),
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.LanguageIdentifier),
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.DefaultReportEntityName),
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.DefaultReportEntityIdentifier),
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.DefaultReportCurrency),
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.DefaultReportScale),
             };
         }
 
@@ -175,12 +175,12 @@ namespace Services.ReportVariables
             // treated as having comparatives, so the first-period heading is added.
             if (document.ComparativePeriodsCount != null && document.ComparativePeriodsCount.Value <= 0)
             {
-                return _reportVariablesFactory.CreateReportVariable(ReportVariableType.MergedPeriodHeading).Yield();
+                return _reportVariablesFactory.CreateReportVariable(ReportVariableType.CurrentPeriodHeading).Yield();
             }
             return new[]
             {
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.MergedPeriodHeading),
-                _reportVariablesFactory.CreateReportVariable(ReportVariableType.FirstPeriodHeading)
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.CurrentPeriodHeading),
+                _reportVariablesFactory.CreateReportVariable(ReportVariableType.PriorPeriodHeading)
             };
         }
     }

@@ -27,9 +27,10 @@ namespace Services.ReportVariables
 		}
 
 		/// <summary>
-		/// Parameter variables come back as the matching shared default instance, and None or
-		/// DimensionMember variables are rebuilt from their stored attributes. Any other type is
-		/// looked up by type and rootItemID, so it gives null when missing.
+		/// The report name and default variables come back as the matching shared default instance,
+		/// and UserEntered or DataAdaptorConfigValue variables are rebuilt from their stored
+		/// attributes. Any other type is looked up by type and rootItemID, so it gives null when
+		/// missing.
 		/// </summary>
 		public IReportVariable FromXml(string xml, IEnumerable<IReportVariable> defaultReportVariables)
 		{
@@ -51,14 +52,14 @@ namespace Services.ReportVariables
 
 			switch (type)
 			{
-				case ReportVariableType.ParameterEntityName:
-				case ReportVariableType.ParameterLanguage:
-				case ReportVariableType.ParameterPeriodDate:
-				case ReportVariableType.ParameterPeriodStartDate:
-				case ReportVariableType.ParameterPeriodEndDate:
+				case ReportVariableType.ReportName:
+				case ReportVariableType.DefaultReportEntityName:
+				case ReportVariableType.DefaultReportEntityIdentifier:
+				case ReportVariableType.DefaultReportCurrency:
+				case ReportVariableType.DefaultReportScale:
 					return defaultReportVariables.FirstOrDefault(rv => rv.VariableType == type);
-				case ReportVariableType.None:
-				case ReportVariableType.DimensionMember:
+				case ReportVariableType.UserEntered:
+				case ReportVariableType.DataAdaptorConfigValue:
 					return new ReportVariable
 					{
 						RootItemID = rootItemID,
@@ -93,7 +94,7 @@ namespace Services.ReportVariables
 		public IReportVariable CreateManualReportVariable()
 		{
 			// First throws when no factory is registered for the type.
-			return _factories.First(sf => sf.ReportVariableType == ReportVariableType.None).Create();
+			return _factories.First(sf => sf.ReportVariableType == ReportVariableType.UserEntered).Create();
 		}
 
 		public IReportVariable CreateReportVariable(ReportVariableType type)

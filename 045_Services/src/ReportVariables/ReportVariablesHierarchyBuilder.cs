@@ -31,22 +31,22 @@ namespace Services.ReportVariables
 				// Types not listed here are silently left out of the hierarchy.
 				switch (reportVariable.VariableType)
 				{
-					case ReportVariableType.EntityId:
-					case ReportVariableType.EntityCik:
-					case ReportVariableType.Period:
-					case ReportVariableType.PeriodLength:
-					case ReportVariableType.PeriodTextualLocation:
-					case ReportVariableType.ItemValue:
-					case ReportVariableType.ParsedValue:
-					case ReportVariableType.ItemName:
+					case ReportVariableType.ReportName:
+					case ReportVariableType.CurrentPeriodHeading:
+					case ReportVariableType.PriorPeriodHeading:
+					case ReportVariableType.DefaultReportEntityName:
+					case ReportVariableType.DefaultReportEntityIdentifier:
+					case ReportVariableType.DefaultReportCurrency:
+					case ReportVariableType.DefaultReportScale:
+					case ReportVariableType.DataAdaptorConfigValue:
 						hierarchy.Add(reportVariable);
 						break;
 					case ReportVariableType.EntityName:
-					case ReportVariableType.EntityShortName:
+					case ReportVariableType.EntityIdentifier:
 						AddItemToGroup(reportVariable, hierarchy, Resources.ReportVariableServiceEntityText);
 						break;
-					case ReportVariableType.PeriodStart:
-					case ReportVariableType.PeriodEnd:
+					case ReportVariableType.PeriodStartDate:
+					case ReportVariableType.PeriodEndDate:
 						AddItemToGroup(reportVariable, hierarchy, Resources.ReportVariableServicePeriodText);
 						break;
 					case ReportVariableType.Scale:
@@ -55,7 +55,7 @@ namespace Services.ReportVariables
 					case ReportVariableType.Unit:
 						AddItemToGroup(reportVariable, hierarchy, Resources.ReportVariableServiceUnitText);
 						break;
-					case ReportVariableType.Annotation:
+					case ReportVariableType.UserEntered:
 						// Each annotation is grouped under its own display name, so annotations
 						// sharing a name share a group.
 						AddItemToGroup(reportVariable, hierarchy);

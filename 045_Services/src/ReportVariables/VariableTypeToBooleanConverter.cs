@@ -7,7 +7,7 @@ using Data;
 namespace Services.ReportVariables
 {
     /// <summary>
-    /// Gives true for every variable type except Variable, or the opposite when InvertValue is set.
+    /// Gives true for every variable type except UserEntered, or the opposite when InvertValue is set.
     /// </summary>
     public class VariableTypeToBooleanConverter : IValueConverter
     {
@@ -18,7 +18,7 @@ namespace Services.ReportVariables
             var result = true;
             // The value is parsed from its string form, so a null value throws here.
             var type = value.ToString().ToEnum<ReportVariableType>();
-            if (type == ReportVariableType.Variable)
+            if (type == ReportVariableType.UserEntered)
             {
                 result = false;
             }

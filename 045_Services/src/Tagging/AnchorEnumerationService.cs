@@ -4,7 +4,6 @@ using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
 using System.Linq;
 using Common.DevExpressExtensions;
-using MoreLinq;
 using Services.Contracts.Tagging;
 using Telerik.Windows.Documents.Model;
 

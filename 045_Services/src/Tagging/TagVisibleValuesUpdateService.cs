@@ -9,7 +9,6 @@ using Data;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using MoreLinq;
 using Services.Contracts.Events;
 using Services.Contracts.Validation;
 

@@ -13,6 +13,7 @@ using Services.Contracts.TaxonomyExtension;
 
 using Common.Extensions;
 using Common.Helpers;
+using Services.Helpers;
 using EnsureThat;
 
 using Tagging.Contracts.TaxonomyExtension;

@@ -11,7 +11,7 @@ namespace Services.TaxonomyExtension
     using Services.Contracts.TaxonomyExtension;
     using Services.Helpers;
 
-    using Tagging.Contracts.TaxonomyExtension;
+    using global::Tagging.Contracts.TaxonomyExtension;
 
     using TaxonomyData;
 

@@ -80,7 +80,7 @@ namespace Services.ReportVariables.ChangeTrackers
         private void UpdateDefaultCurrencyUnit()
         {
             // Every default currency variable is updated; with none present nothing happens.
-            var defaultCurrencyUnitVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.DefaultCurrencyUnit);
+            var defaultCurrencyUnitVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.DefaultReportCurrency);
 
             foreach (var var in defaultCurrencyUnitVariables)
                 var.Value = _currencyValueProvider.GetCurrencyValue(_sourceDocumentContainer.Document.DefaultCurrency, _sourceDocumentContainer.Document);
@@ -90,7 +90,7 @@ namespace Services.ReportVariables.ChangeTrackers
         {
             // Only the first default scale variable is updated, so any further ones keep their old
             // value.
-            var defaultScaleVariable = _reportVariablesContainer.ReportVariables.FirstOrDefault(v => v.VariableType == ReportVariableType.DefaultScale);
+            var defaultScaleVariable = _reportVariablesContainer.ReportVariables.FirstOrDefault(v => v.VariableType == ReportVariableType.DefaultReportScale);
             
             // No default scale variable may exist yet; the change is then ignored.
             if (defaultScaleVariable != null)

@@ -6,7 +6,7 @@ using System.Linq;
 namespace Services.ReportVariables.ChangeTrackers
 {
 	/// <summary>
-	/// Mirrors the document title into the single DocumentTitle variable.
+	/// Mirrors the document title into the single ReportName variable.
 	/// </summary>
 	internal sealed class DocumentChangeTracker : GenericChangeTrackerBase<IRatDocument>, IDocumentChangeTracker
 	{
@@ -29,10 +29,10 @@ namespace Services.ReportVariables.ChangeTrackers
 			switch (e.PropertyName)
 			{
 				case "Title":
-					// Single throws unless exactly one DocumentTitle variable exists, so that
+					// Single throws unless exactly one ReportName variable exists, so that
 					// variable must be created before the document is attached.
 					_reportVariablesContainer.ReportVariables
-						.Single(v => v.VariableType == ReportVariableType.DocumentTitle).Value = _sourceDocumentContainer.Document.Title;
+						.Single(v => v.VariableType == ReportVariableType.ReportName).Value = _sourceDocumentContainer.Document.Title;
 					break;
 
 				default:

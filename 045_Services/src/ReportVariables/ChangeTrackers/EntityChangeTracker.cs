@@ -49,8 +49,8 @@ namespace Services.ReportVariables.ChangeTrackers
 			if (!entity.IsDefault)
 				return;
 
-			_reportVariablesContainer.ReportVariables.Single(v => v.VariableType == ReportVariableType.DefaultEntityName).Value = entity.Name;
-			_reportVariablesContainer.ReportVariables.Single(v => v.VariableType == ReportVariableType.DefaultEntityIdentifier).Value = entity.EntityIdentifier;
+			_reportVariablesContainer.ReportVariables.Single(v => v.VariableType == ReportVariableType.DefaultReportEntityName).Value = entity.Name;
+			_reportVariablesContainer.ReportVariables.Single(v => v.VariableType == ReportVariableType.DefaultReportEntityIdentifier).Value = entity.EntityIdentifier;
 		}
 
 		private void UpdateEntityIdentifier(XbrlEntity entity)
@@ -64,7 +64,7 @@ namespace Services.ReportVariables.ChangeTrackers
 				return;
 
 			_reportVariablesContainer.ReportVariables
-				.Single(v => v.VariableType == ReportVariableType.DefaultEntityIdentifier).Value = entity.EntityIdentifier;
+				.Single(v => v.VariableType == ReportVariableType.DefaultReportEntityIdentifier).Value = entity.EntityIdentifier;
 		}
 
 		private void UpdateEntityName(XbrlEntity entity)
@@ -91,7 +91,7 @@ namespace Services.ReportVariables.ChangeTrackers
 				return;
 
 			_reportVariablesContainer.ReportVariables
-				.Single(v => v.VariableType == ReportVariableType.DefaultEntityName).Value = entity.Name;
+				.Single(v => v.VariableType == ReportVariableType.DefaultReportEntityName).Value = entity.Name;
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Services.ReportVariables.ChangeTrackers
 
 		private void UpdateStartDate(XbrlPeriod period)
 		{
-			foreach (var variable in _reportVariablesContainer.ReportVariables.Where(v => v.RootItemID == period.Id && v.VariableType == ReportVariableType.StartDate))
+			foreach (var variable in _reportVariablesContainer.ReportVariables.Where(v => v.RootItemID == period.Id && v.VariableType == ReportVariableType.PeriodStartDate))
 			{
 				variable.Value = _dateValueProvider.GetPeriodDateInvariantString(period.StartDate);
 			}
@@ -64,7 +64,7 @@ namespace Services.ReportVariables.ChangeTrackers
 			// Single throws unless exactly one of the two default year variables has this period
 			// as its root item. The text uses the document's period label style, not the invariant
 			// format.
-			_reportVariablesContainer.ReportVariables.Single(v => (v.VariableType == ReportVariableType.DefaultReportingPeriodYearPeriodString || v.VariableType == ReportVariableType.DefaultReportingPeriodYearString) && v.RootItemID == period.Id)
+			_reportVariablesContainer.ReportVariables.Single(v => (v.VariableType == ReportVariableType.CurrentPeriodHeading || v.VariableType == ReportVariableType.PriorPeriodHeading) && v.RootItemID == period.Id)
 				.Value = _dateValueProvider.GetFormattedDate(period.StartDate, _sourceDocumentContainer.Document.TableSettings.PeriodLabelStyle);
 		}
 
@@ -75,7 +75,7 @@ namespace Services.ReportVariables.ChangeTrackers
 			if (period.Type != PeriodType.Duration)
 				return;
 
-			foreach (var variable in _reportVariablesContainer.ReportVariables.Where(v => v.RootItemID == period.Id && v.VariableType == ReportVariableType.EndDate))
+			foreach (var variable in _reportVariablesContainer.ReportVariables.Where(v => v.RootItemID == period.Id && v.VariableType == ReportVariableType.PeriodEndDate))
 			{
 				// A null end date leaves the previous value in place.
 				if (period.EndDate != null)

@@ -34,14 +34,14 @@ namespace Services.ReportVariables.ChangeTrackers
 			{
 				_periodChangeTracker.AttachTo(newItem);
 
-				var newIdentifierReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.StartDate);
+				var newIdentifierReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.PeriodStartDate);
 				ReportVariablesContainer.Add(newIdentifierReportVariable);
 
 				// The period type is read once, when the period is added; a later change of type
 				// does not add or remove the EndDate variable.
 				if (newItem.Type == TaxonomyData.Enums.PeriodType.Duration)
 				{
-					var newEndDateReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.EndDate);
+					var newEndDateReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.PeriodEndDate);
 					ReportVariablesContainer.Add(newEndDateReportVariable);
 				}
 			}

@@ -73,9 +73,9 @@ namespace Services.ReportVariables.ChangeTrackers
 
         private void UpdatePeriodLabelStyle()
         {
-            // Period and Date variables both take the period's start date, formatted with the
+            // Both period heading variables take the period's start date, formatted with the
             // current label style.
-            var periodVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.Period || v.VariableType == ReportVariableType.Date);
+            var periodVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.CurrentPeriodHeading || v.VariableType == ReportVariableType.PriorPeriodHeading);
 
             foreach (var periodVariable in periodVariables)
             {
@@ -90,7 +90,7 @@ namespace Services.ReportVariables.ChangeTrackers
 
         private void UpdateCurrencySymbolOrIsoOption()
         {
-            var currencyVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.DefaultCurrencySymbolOrISO);
+            var currencyVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.DefaultReportCurrency);
 
             foreach (var currencyVariable in currencyVariables)
             {
@@ -102,7 +102,7 @@ namespace Services.ReportVariables.ChangeTrackers
         {
             // The scale comes from AuthorSettings.DefaultDestinationScale, not from table
             // settings; only the header text change triggers the refresh.
-            var currencyVariables = _reportVariablesContainer.ReportVariables.Where(variable => variable.VariableType == ReportVariableType.DefaultScaleText);
+            var currencyVariables = _reportVariablesContainer.ReportVariables.Where(variable => variable.VariableType == ReportVariableType.DefaultReportScale);
 
             foreach (var currencyScaleVariable in currencyVariables)
             {

@@ -29,7 +29,7 @@ namespace Services.ReportVariables.ChangeTrackers
             // Only units whose numerator is in the active list get a variable; others are skipped.
             foreach (var unit in newUnits.Where(u => u.Numerator.InActiveList))
             {
-                var variable = ReportVariablesFactory.CreateReportVariable(unit, ReportVariableType.UnitDescription);
+                var variable = ReportVariablesFactory.CreateReportVariable(unit, ReportVariableType.Unit);
                 ReportVariablesContainer.Add(variable);
             }
         }

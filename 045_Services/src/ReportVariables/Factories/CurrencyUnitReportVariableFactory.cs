@@ -38,7 +38,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.CurrencyUnit;
+                return ReportVariableType.Unit;
             }
         }
 

@@ -126,7 +126,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.DefaultEntityIdentifier;
+                return ReportVariableType.DefaultReportEntityIdentifier;
             }
         }
 
@@ -173,7 +173,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.DefaultEntityName;
+                return ReportVariableType.DefaultReportEntityName;
             }
         }
 
@@ -228,7 +228,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.DefaultScale;
+                return ReportVariableType.DefaultReportScale;
             }
         }
 
@@ -283,7 +283,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.DefaultCurrencyUnit;
+                return ReportVariableType.DefaultReportCurrency;
             }
         }
 
@@ -291,7 +291,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.CurrencyUnit;
+                return ReportVariableType.Unit;
             }
         }
 

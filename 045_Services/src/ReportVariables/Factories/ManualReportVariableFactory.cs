@@ -35,7 +35,7 @@ namespace Services.ReportVariables.Factories
         {
             get
             {
-                return ReportVariableType.Manual;
+                return ReportVariableType.UserEntered;
             }
         }
 

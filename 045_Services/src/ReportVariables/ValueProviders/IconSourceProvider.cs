@@ -13,26 +13,26 @@ namespace Services.ReportVariables.ValueProviders
             switch (reportVariableType)
             {
                 case ReportVariableType.EntityIdentifier:
-                case ReportVariableType.EntityScheme:
+                case ReportVariableType.EntityName:
                     return "/GalveRia.Professional;component/Images/Small/Card Holder.png";
-                case ReportVariableType.MergedPeriodHeading:
+                case ReportVariableType.CurrentPeriodHeading:
                     return "/GalveRia.Professional;component/Images/Small/New.png";
-                case ReportVariableType.FirstPeriodHeading:
+                case ReportVariableType.PriorPeriodHeading:
                     return "/GalveRia.Professional;component/Images/Small/History.png";
                 case ReportVariableType.PeriodStartDate:
                 case ReportVariableType.PeriodEndDate:
                     return "/GalveRia.Professional;component/Images/Small/Calendar 1 (31 Day).png";
                 case ReportVariableType.Scale:
                     return "/GalveRia.Professional;component/Images/Small/Scale.png";
-                case ReportVariableType.UnitCurrencySymbol:
+                case ReportVariableType.Unit:
                     return "/GalveRia.Professional;component/Images/Small/Accounts.png";
-                case ReportVariableType.Variable:
+                case ReportVariableType.UserEntered:
                     return "/GalveRia.Professional;component/Images/Small/Prompt.png";
                 case ReportVariableType.ReportName:
-                case ReportVariableType.DateIdentifier:
-                case ReportVariableType.CommonIdentifier:
-                case ReportVariableType.PageIdentifier:
-                case ReportVariableType.LanguageIdentifier:
+                case ReportVariableType.DefaultReportEntityName:
+                case ReportVariableType.DefaultReportEntityIdentifier:
+                case ReportVariableType.DefaultReportCurrency:
+                case ReportVariableType.DefaultReportScale:
                     return "/GalveRia.Professional;component/Images/Small/GalveRiaReport16.png";
                 default:
                     // Types not listed have no icon and get an empty string.
