@@ -144,7 +144,7 @@ namespace Services
 
             switch (dataTypeEnum)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     if (isShortDateFormat)
                     {
                         // Short-date rules are chosen by "short" in the rule name, ignoring case;
@@ -161,7 +161,7 @@ namespace Services
 
                     break;
 
-                case DataType.Number:
+                case DataType.Numeric:
                     // Example: for a culture using "," the rule with DecimalSeparator "," is
                     // chosen, while the decimal count still reads the invariant "." in value.
                     result.TransformationRule = transformationRules.First(trule => trule.DataType == dataTypeEnum && trule.DecimalSeparator == localeCultureInfo.NumberFormat.NumberDecimalSeparator);
@@ -349,7 +349,7 @@ namespace Services
             CultureInfo info = new CultureInfo(culture);
             switch (type)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     DateTime date;
                     // A date or number that fails to parse in the given culture gives an empty
                     // string rather than the input; other data types pass through unchanged.
@@ -362,7 +362,7 @@ namespace Services
 
                     break;
 
-                case DataType.Number:
+                case DataType.Numeric:
                     decimal dec;
                     if (decimal.TryParse(valueToConvert, NumberStyles.Number, info.NumberFormat, out dec))
                     {
@@ -391,7 +391,7 @@ namespace Services
 
             switch (type)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     DateTime date;
                     if (DateTime.TryParse(valueToConvert, CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.None, out date))
                     {
@@ -402,7 +402,7 @@ namespace Services
 
                     break;
 
-                case DataType.Number:
+                case DataType.Numeric:
                     if (StringHelper.InvariantToDecimalString(valueToConvert, culture, out string decimalString))
                     {
                         return decimalString;

@@ -111,9 +111,9 @@ namespace Services
             string customDateFormatString,
             bool isDpmMode)
         {
-            // Only currency and number values get display settings; for every other data type
-            // DisplayFormat is left as the adaptor created it.
-            if(dataType == DataType.Currency || dataType == DataType.Number)
+            // Only numeric values get display settings; for every other data type DisplayFormat is
+            // left as the adaptor created it.
+            if(dataType == DataType.Numeric)
             {
                 dataObject.DisplayFormat = CreateValueFormatSettings(reportCulture, customDateFormatString, dataType, isDpmMode);
             }
@@ -147,7 +147,7 @@ namespace Services
             )
         {
             // First throws InvalidOperationException if no rule matches the data type; callers
-            // only reach this for currency or number.
+            // only reach this for numbers.
             return XbrlTransformationRule
                 .GetXbrlTransformationRules(reportCulture, customDateFormatString)
                 .First(r => r.DataType == dataType);
@@ -155,9 +155,9 @@ namespace Services
 
         private void SetFormattedXbrlValue(IGenericDataObject dataObject, DataType dataType, ApplicationTaxonomy taxonomy, string elementName, string value)
         {
-            // Currency keeps the raw input string unchanged, while all other types are formatted
-            // by the validation service from the data object.
-            dataObject.FormattedXbrlValue = (dataType == DataType.Currency)
+            // A numeric value keeps the raw input string unchanged, while all other types are
+            // formatted by the validation service from the data object.
+            dataObject.FormattedXbrlValue = (dataType == DataType.Numeric)
                 ? value
                 : _validationService.GetFormattedValue(dataObject, taxonomy, true, elementName, true, (ITagAnchor)null);
         }

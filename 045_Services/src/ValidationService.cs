@@ -168,8 +168,8 @@ namespace Services
         {
             // Dates, numbers and restricted strings are read-only; plain strings stay editable.
             return dataType == DataType.Date
-                || dataType == DataType.Integer
-                || (dataType == DataType.String && DoesTagTypeHaveRestrictions(xbrlType, taxonomyId));
+                || dataType == DataType.Numeric
+                || (dataType == DataType.Text && DoesTagTypeHaveRestrictions(xbrlType, taxonomyId));
         }
 
         public bool DoesTagTypeHaveRestrictions(string xbrlType, string taxonomyId)
@@ -192,15 +192,15 @@ namespace Services
         public DataType GetTagDataType(XbrlCustomType type)
         {
             if (type == null)
-                return DataType.NotDefined;
+                return DataType.NotSet;
 
             if (type.IsEnumeration)
                 return DataType.Enumeration;
 
             // Every numeric base type, including decimal and floating point, maps to
-            // DataType.Integer; this value means "numeric" throughout this class.
+            // DataType.Numeric.
             if (BaseTypes.NumericTypes.Contains(type.BaseType))
-                return DataType.Integer;
+                return DataType.Numeric;
 
             switch (type.BaseType)
             {
@@ -212,11 +212,11 @@ namespace Services
                     return DataType.Enumeration;
                 case "System.String":
                 case "System.Uri":
-                    return DataType.String;
+                    return DataType.Text;
                 case "Data.QName":
                     return DataType.QName;
                 default:
-                    return DataType.NotDefined;
+                    return DataType.NotSet;
             }
         }
 
@@ -236,7 +236,7 @@ namespace Services
         {
             var xbrlTypes = GetXbrlCustomTypes(taxonomy, typeName);
             if (!xbrlTypes.Any())
-                return DataType.NotDefined;
+                return DataType.NotSet;
 
             return GetTagDataType(xbrlTypes.First());
         }
@@ -319,7 +319,7 @@ namespace Services
         {
             var tagType = TryGetXbrlType(taxonomyId, dataObject.Type);
             //we are validating only numeric values
-            if (string.IsNullOrWhiteSpace(dataObject.Value) || GetTagDataType(tagType) != DataType.Integer)
+            if (string.IsNullOrWhiteSpace(dataObject.Value) || GetTagDataType(tagType) != DataType.Numeric)
                 return new ValidationResult(true);
 
             try
@@ -747,7 +747,7 @@ namespace Services
                 : _taxonomyService.GetTypesFromTaxonomyByXbrlType(typeName).FirstOrDefault();
 
             var defaultType = NumericTypeEnum.NoValue;
-            DataType dataType = DataType.NotDefined;
+            DataType dataType = DataType.NotSet;
             // This throws NullReferenceException if no type matches the name.
             switch (type.BaseType)
             {
@@ -768,7 +768,7 @@ namespace Services
 
                 case "System.Single":
                 case "System.Double":
-                    dataType = DataType.Integer;
+                    dataType = DataType.Numeric;
                     break;
                 case "System.DateTime":
                     dataType = DataType.Date;
@@ -786,7 +786,7 @@ namespace Services
                 => customType.Restrictions.Any(subType =>
                        subType.Type == XsdTypeRestrictionType.Base && subType.Value == xbrliItemTypeName);
 
-            if (dataType == DataType.Integer)
+            if (dataType == DataType.Numeric)
             {
                 // Monetary is tested first, so a type carrying several of these bases is reported
                 // by the first match in this order.
@@ -1330,7 +1330,7 @@ namespace Services
                     if (data != null && !string.IsNullOrEmpty( data.Value))
                     {
                         IXbrlTag tag = null;
-                        DataType dataType = DataType.NotDefined;
+                        DataType dataType = DataType.NotSet;
                         if (targetAnchor.Tags.Any())
                         {
                             // The first tag decides the data type; the others are ignored.
@@ -1340,7 +1340,7 @@ namespace Services
                       
                         // Untagged anchors, or tags with an undefined type, fall back to the type
                         // named on the data object.
-                        if (dataType == DataType.NotDefined)
+                        if (dataType == DataType.NotSet)
                             dataType = GetTagDataType(targetAnchor.Data.Type);
 
                         switch (dataType)
@@ -1348,7 +1348,7 @@ namespace Services
                             case DataType.Date:
                                 result = StringHelper.InvariantToShortDateString(data.Value, culture); 
                                 break;
-                            case DataType.Integer:
+                            case DataType.Numeric:
 
                                 var targetDecimalPlaces = overridableDestinationScaleForDisplay ?? data.DestinationScale;
 
@@ -1421,7 +1421,7 @@ namespace Services
                 case DataType.Date:
                     // A date rule's format string is used as it stands.
                     return displayFormat.TransformationRule.FormatString;
-                case DataType.Integer:
+                case DataType.Numeric:
                     return GetNumericDisplayFormatString(anchor, (int)displayFormat.SignificantDecimals, displayFormat.TransformationRule.FormatString);
             }
             
@@ -1440,7 +1440,7 @@ namespace Services
                         ? format.TransformationRule.FormatString 
                         : XbrliItemTypeNames.GetDateDefaultFormat(xbrlType);
                    break;
-                case DataType.Integer:
+                case DataType.Numeric:
                     retVal = GetNumericXbrlFormatString(format);
                     break;
                 default:

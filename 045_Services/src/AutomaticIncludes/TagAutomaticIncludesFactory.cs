@@ -144,7 +144,7 @@ namespace Services.AutomaticIncludes
         private void UpdateValueForMonetaryDataType(IXbrlTag xbrlTag, IRatDocument exportDocument,
             ApplicationTaxonomy taxonomy)
         {
-            if (xbrlTag.DataType != DataType.Monetary)
+            if (xbrlTag.DataType != DataType.Numeric)
             {
                 return;
             }

@@ -173,7 +173,7 @@ namespace Services.CalculationAdaptor
                         elementTaxonomyId = xbrlEntry.TaxonomyId;
                     }
                     DataType type = _validationService.GetTagDataType(tagAnchor.Data.Type, elementTaxonomyId);
-                    bool isEnumType = type == DataType.EnumDate || type == DataType.EnumNumeric;
+                    bool isEnumType = type == DataType.Enumeration || type == DataType.QName;
                     IGenericDataObject readValueDataObject;
                     // In DPM documents an enum result may be either a member label or a member
                     // value. It is normalised to the member value, or turned into a failed empty
@@ -197,7 +197,7 @@ namespace Services.CalculationAdaptor
                     if (readValueDataObject != null)
                     {
                         tagAnchor.Data.AdaptorLastReadValue = readValueDataObject.Value;
-                        tagAnchor.Data.AdaptorStatus = DataAdaptorStatus.Read;
+                        tagAnchor.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
                         tagAnchor.Data.Value = readValueDataObject.Value;
                         // Add throws if the same anchor id comes through twice, so the sorted ids

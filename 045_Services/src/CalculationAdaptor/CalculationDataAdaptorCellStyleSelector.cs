@@ -25,7 +25,7 @@ namespace Services.CalculationAdaptor
 
             if (viewModel != null)
             {
-                if (viewModel.Status == DataAdaptorStatus.Unread)
+                if (viewModel.Status == DataAdaptorStatus.Unvalidated)
                 {
                     switch (Field)
                     {

@@ -522,7 +522,7 @@ namespace Services.CalculationAdaptor
             {
                 // Enum types store EnumValue, and every other type stores the unformatted
                 // calculated value.
-                var adaptorLastReadValue = DataType == DataType.Enum || DataType == DataType.PercentageEnum ? EnumValue : UnformattedValue;
+                var adaptorLastReadValue = DataType == DataType.Enumeration || DataType == DataType.QName ? EnumValue : UnformattedValue;
                 if (DataObject.Value != adaptorLastReadValue)
                 {
                     DataObject.Value = adaptorLastReadValue;

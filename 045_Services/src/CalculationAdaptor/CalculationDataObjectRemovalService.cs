@@ -64,7 +64,7 @@ namespace Services.CalculationAdaptor
             tableDataAdaptor.ConnectionId.MatchExec(
                 ci => { tagAnchor.Data.Configuration["ConnectionId"] = ci; });
 
-            if (tableDataAdaptor.DataAdaptorType == TableDataAdaptorType.NamedRange)
+            if (tableDataAdaptor.DataAdaptorType == TableDataAdaptorType.ExcelNamedRange)
             {
                 UpdateTagAnchorExcelNamedRangeConfiguration(document, tagAnchor);
             }

@@ -251,7 +251,7 @@ namespace Services.CalculationAdaptor
                 {
                     // In DPM documents, date and enumeration items are shown from
                     // LastReadEnumValue rather than the raw last read value.
-                    if ((_parent.Document.IsDPMDocument) && ((DataType == DataType.dateItemType) || (DataType == DataType.enumerationItemType)))
+                    if ((_parent.Document.IsDPMDocument) && ((DataType == DataType.Date) || (DataType == DataType.Enumeration)))
                     {
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue);
                     }
@@ -264,7 +264,7 @@ namespace Services.CalculationAdaptor
                 {
                     // An invalid result is shown unformatted, because culture formatting expects a
                     // value of the item's type.
-                    return (_parent.Document.IsDPMDocument) && ((DataType == DataType.dateItemType) || (DataType == DataType.enumerationItemType)) ? LastReadEnumValue : LastReadValue;
+                    return (_parent.Document.IsDPMDocument) && ((DataType == DataType.Date) || (DataType == DataType.Enumeration)) ? LastReadEnumValue : LastReadValue;
                 }
             }
         }
@@ -277,7 +277,7 @@ namespace Services.CalculationAdaptor
                 // every other case formats the stored Value.
                 if (_parent.Document.IsDPMDocument)
                 {
-                    if ((DataType == DataType.enumerationItemType) || (DataType == DataType.dateItemType))
+                    if ((DataType == DataType.Enumeration) || (DataType == DataType.Date))
                     {
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                     }
@@ -291,9 +291,9 @@ namespace Services.CalculationAdaptor
         {
             get
             {
-                // With no data object the status reads as Undefined, and the setter then only
+                // With no data object the status reads as Unvalidated, and the setter then only
                 // raises the change.
-                return DataObject == null ? DataAdaptorStatus.Undefined : DataObject.AdaptorStatus;
+                return DataObject == null ? DataAdaptorStatus.Unvalidated : DataObject.AdaptorStatus;
             }
             set
             {
@@ -345,7 +345,7 @@ namespace Services.CalculationAdaptor
             _calculationAdaptor = _container.Resolve<CalculationDataAdaptor>();
             _customValidationRuleFactory = _container.Resolve<ICustomValidationRuleFactory>();
             // Set after DataObject is still null, so this only raises the change notification.
-            Status = DataAdaptorStatus.Undefined;
+            Status = DataAdaptorStatus.Unvalidated;
         }
 
         protected override void OnPropertyChanged(PropertyChangedEventArgs e)
@@ -400,7 +400,7 @@ namespace Services.CalculationAdaptor
 
         internal DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue)
         {
-            DataAdaptorStatus newDataAdaptorStatus = DataAdaptorStatus.DataValueIsInvalid;
+            DataAdaptorStatus newDataAdaptorStatus = DataAdaptorStatus.Fail;
 
             // Get the ElementName of the first tag of the Anchor.
             var firstAnchor = Anchor.Tags.DefaultIfEmpty(null).First();
@@ -415,7 +415,7 @@ namespace Services.CalculationAdaptor
 
             if (_validationService.ValidateValue(_parent.Document.FormatCulture, lastReadValue, this.DataObject.Type, elementName, taxonomyId, _parent.Document.IsDPMDocument).IsValid)
             {
-                newDataAdaptorStatus = DataAdaptorStatus.Success;
+                newDataAdaptorStatus = DataAdaptorStatus.Pass;
             }
 
             return newDataAdaptorStatus;
@@ -431,7 +431,7 @@ namespace Services.CalculationAdaptor
             // it is validated and stored.
             if (_parent.Document.IsDPMDocument)
             {
-                if (DataType == DataType.enumerationItemType || DataType == DataType.dateItemType)
+                if (DataType == DataType.Enumeration || DataType == DataType.Date)
                 {
                     EnumMember enumMemberToMatch = GetEnumMember(valueToSet);
                     if (enumMemberToMatch?.Value != null)
@@ -442,7 +442,7 @@ namespace Services.CalculationAdaptor
             }
 
             Status = ValidateAndGetDataAdaptorStatus(valueToSet);
-            if (Status == DataAdaptorStatus.Success)
+            if (Status == DataAdaptorStatus.Pass)
             {
                 if (DataObject.Value != LastReadValue)
                 {

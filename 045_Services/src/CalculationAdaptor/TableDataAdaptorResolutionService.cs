@@ -131,7 +131,7 @@ namespace Services.CalculationAdaptor
                 {
                     // Excel reuses the anchor's existing data object instead of creating a new
                     // one.
-                    return new TableDataAdaptor(TableDataAdaptorType.Excel, connectionTagAnchor.Data, connection.UniqueId);
+                    return new TableDataAdaptor(TableDataAdaptorType.ExcelNamedRange, connectionTagAnchor.Data, connection.UniqueId);
                 }
             }
         }

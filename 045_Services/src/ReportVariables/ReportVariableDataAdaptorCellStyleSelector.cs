@@ -18,7 +18,7 @@ namespace Services.ReportVariables
         {
             if (item is ReportVariableMultiAdaptorRowViewModel
                 {
-                    Status: DataAdaptorStatus.Error,
+                    Status: DataAdaptorStatus.Fail,
                     LastReadValueValid: false
                 } && Field == ReportVariableValidationField.LastReadValue)
             {

@@ -175,7 +175,7 @@ namespace Services.ReportVariables
 					{
 						// In DPM documents enum and member fields store the member's Value in
 						// EnumValue but show its Label, formatted for the document culture.
-						if (this.Document.IsDPMDocument && (this.DataType == DataType.Enum || this.DataType == DataType.Member))
+						if (this.Document.IsDPMDocument && (this.DataType == DataType.Enumeration || this.DataType == DataType.QName))
 						{
 							var enumMember = GetEnumMember(value);
 
@@ -232,7 +232,7 @@ namespace Services.ReportVariables
 		{
 			get
 			{
-				if (this.Document.IsDPMDocument && (this.DataType == DataType.Enum || this.DataType == DataType.Member))
+				if (this.Document.IsDPMDocument && (this.DataType == DataType.Enumeration || this.DataType == DataType.QName))
 				{
 					return _dataService.GetFormatCultureBasedValue(this.Document.FormatCulture, this.DataObject.Type, this.DataObject.FormattedDisplayValue);
 				}
@@ -256,7 +256,7 @@ namespace Services.ReportVariables
 			{
 				// Enum and member fields save the member's Value found during display, not the
 				// variable text itself.
-				var newValue = this.DataType == DataType.Enum || this.DataType == DataType.Member ? this.EnumValue : this.SelectedVariable.Value;
+				var newValue = this.DataType == DataType.Enumeration || this.DataType == DataType.QName ? this.EnumValue : this.SelectedVariable.Value;
 				if (this.DataObject.Value != newValue)
 				{
 					this.DataObject.Value = newValue;
@@ -291,7 +291,7 @@ namespace Services.ReportVariables
 					}
 						
 
-					if (this.Document.IsDPMDocument && (DataType == DataType.Enum || DataType == DataType.Member))
+					if (this.Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName))
 					{
 						var enumMember = GetEnumMember(this.SelectedVariable.Value);
 

@@ -237,7 +237,7 @@ namespace Services.ReportVariables
 
                         if (!existingRowIds.Contains(anchor.Id) && anchor.Data != null)
                         {
-                            var dataType = DataType.Invalid;
+                            var dataType = DataType.NotSet;
                             var taxId = String.Empty;
                             var elementName = String.Empty;
 
@@ -245,7 +245,7 @@ namespace Services.ReportVariables
                             {
                                 // In a DPM document, only an anchor that belongs to a
                                 // selected-table cell takes its type, element name and taxonomy id
-                                // from its first tag; other anchors keep DataType.Invalid and
+                                // from its first tag; other anchors keep DataType.NotSet and
                                 // empty strings.
                                 if (tableCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null)
                                 {

@@ -151,7 +151,7 @@ namespace Services.ReportVariables
                     // matches a known enumeration member; otherwise the configuration keeps its
                     // old variable.
                     if (_parent.Document.IsDPMDocument &&
-                        (DataType == DataType.Enumeration || DataType == DataType.StringEnumeration))
+                        (DataType == DataType.Enumeration || DataType == DataType.QName))
                     {
                         var member = GetEnumMember(_selectedVariable.Value);
                         if (member != null && member.Value != null)
@@ -199,7 +199,7 @@ namespace Services.ReportVariables
                     // keep the member value separately in LastReadEnumValue; an unmatched value is
                     // dropped.
                     if (_parent.Document.IsDPMDocument &&
-                        (DataType == DataType.Enumeration || DataType == DataType.StringEnumeration))
+                        (DataType == DataType.Enumeration || DataType == DataType.QName))
                     {
                         var member = GetEnumMember(value);
                         if (member != null && member.Label != null)
@@ -234,7 +234,7 @@ namespace Services.ReportVariables
                 if (DataObject != null)
                 {
                     if (_parent.Document.IsDPMDocument &&
-                        (DataType == DataType.Enumeration || DataType == DataType.StringEnumeration))
+                        (DataType == DataType.Enumeration || DataType == DataType.QName))
                     {
                         // Shows the member label for DPM enumerations, or an empty string when the
                         // stored value matches no member.
@@ -286,7 +286,7 @@ namespace Services.ReportVariables
             }
             var lastReadValue = LastReadValue;
             if (_parent.Document.IsDPMDocument &&
-                (DataType == DataType.Enumeration || DataType == DataType.StringEnumeration))
+                (DataType == DataType.Enumeration || DataType == DataType.QName))
             {
                 // LastReadValue may hold a member label, so it is mapped back to the member value
                 // before validation.
@@ -297,7 +297,7 @@ namespace Services.ReportVariables
                 }
             }
             Status = ValidateAndGetDataAdaptorStatus(lastReadValue);
-            if (Status == DataAdaptorStatus.Valid)
+            if (Status == DataAdaptorStatus.Pass)
             {
                 if (DataObject.Value != LastReadValue)
                 {
@@ -321,7 +321,7 @@ namespace Services.ReportVariables
 
         internal DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue)
         {
-            var status = DataAdaptorStatus.Invalid;
+            var status = DataAdaptorStatus.Fail;
             // Element and taxonomy come from the anchor's first tag only; an anchor with no tags
             // validates with empty names.
             var firstTagId = Anchor.Tags.FirstOrDefault();
@@ -338,7 +338,7 @@ namespace Services.ReportVariables
                 DataObject.Type, elementName, taxonomyId, _parent.Document.IsDPMDocument);
             if (validationResult.IsValid)
             {
-                status = DataAdaptorStatus.Valid;
+                status = DataAdaptorStatus.Pass;
             }
             return status;
         }
@@ -358,17 +358,17 @@ namespace Services.ReportVariables
                     case nameof(SelectedVariable):
                         if (SelectedVariable != null)
                         {
-                            // Status stays Unknown when the data object already holds the selected
+                            // Status stays Unvalidated when the data object already holds the selected
                             // value, since no revalidation happens then.
-                            Status = DataAdaptorStatus.Unknown;
+                            Status = DataAdaptorStatus.Unvalidated;
                             if (DataObject.Value != SelectedVariable.Value)
                             {
                                 LastReadValue = SelectedVariable.Value;
                                 Status = ValidateAndGetDataAdaptorStatus(LastReadValue);
-                                if (Status == DataAdaptorStatus.Valid)
+                                if (Status == DataAdaptorStatus.Pass)
                                 {
                                     _lastReadValueValid = true;
-                                    if (_parent.Document.IsDPMDocument && (DataType == DataType.StringEnumeration ||
+                                    if (_parent.Document.IsDPMDocument && (DataType == DataType.QName ||
                                                                          DataType == DataType.Enumeration))
                                     {
                                         // DPM enumerations write the member value, whereas
@@ -380,7 +380,7 @@ namespace Services.ReportVariables
                                         DataObject.Value = LastReadValue;
                                     }
                                 }
-                                if (Status == DataAdaptorStatus.Invalid)
+                                if (Status == DataAdaptorStatus.Fail)
                                 {
                                     _lastReadValueValid = false;
                                 }

@@ -38,7 +38,7 @@ namespace Services.Tagging
 
       // The result is evaluated lazily against the adaptor's result, so each enumeration filters
       // it again.
-      return affectedAnchorIds.Where(c => c.Value == CalculationAdaptorStatus.Success).Select(c => c.Key);
+      return affectedAnchorIds.Where(c => c.Value == CalculationAdaptorStatus.Calculated).Select(c => c.Key);
     }
   }
 }

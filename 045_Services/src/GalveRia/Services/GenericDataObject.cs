@@ -69,7 +69,7 @@ namespace Services
             _adaptorLastReadValue = string.Empty;
 
             //Initial status is ready for use
-            _adaptorStatus = DataAdaptorStatus.Ready;
+            _adaptorStatus = DataAdaptorStatus.Unvalidated;
 
             //By default, an item should print
             _doNotPrint = false;
@@ -383,8 +383,8 @@ namespace Services
             // Fields are written directly, so no property-change notifications or change tracking
             // fire for the adaptor settings; only Configuration changes are reported.
             _adaptorType = copyObject.AdaptorType;
-            // Status is reset to Ready rather than copied from the source.
-            _adaptorStatus = DataAdaptorStatus.Ready;
+            // Status is reset to Unvalidated rather than copied from the source.
+            _adaptorStatus = DataAdaptorStatus.Unvalidated;
             _supportsConfiguration = copyObject.SupportsConfiguration;
             _isValueEnabled = copyObject.IsValueEnabled;
             _isSourceScaleEnabled = copyObject.IsSourceScaleEnabled;

@@ -34,14 +34,14 @@ namespace Services
             var dataType = _validationService.GetTagDataType(xbrlTypeName, taxonomy);
             switch (dataType)
             {
-                case DataType.Number:
+                case DataType.Numeric:
                     // Formats with the invariant culture and so returns "0".
                     return 0.0.ToString(CultureInfo.InvariantCulture);
                 case DataType.Date:
                     // The default date is January 1 of the current year.
                     return new DateTime(DateTime.Now.Year, 1, 1).ToShortDateString(CultureInfo.InvariantCulture);
                 case DataType.Enumeration:
-                case DataType.DpmTaxonomyItem:
+                case DataType.QName:
                     return GetDefaultEnumerationValue(xbrlTypeName, taxonomy, elementName, isDpmMode);
                 default:
                     return Resources.PlaceholderObjectCreationServiceDefaultText;
@@ -60,7 +60,7 @@ namespace Services
             {
                 switch (dataType)
                 {
-                    case DataType.Number:
+                    case DataType.Numeric:
                         result = GetRandomNumber(taxonomy, xbrlTypeName).NumberToString(CultureInfo.InvariantCulture);
                         break;
                     case DataType.Date:
@@ -70,7 +70,7 @@ namespace Services
                         result = today.AddDays(_random.Next(-29, 30)).ToShortDateString(CultureInfo.InvariantCulture);
                         break;
                     case DataType.Enumeration:
-                    case DataType.DpmTaxonomyItem:
+                    case DataType.QName:
                         result = GetRandomEnumerationValue(xbrlTypeName, taxonomy, elementName, isDpmMode);
                         break;
                     case DataType.Text:
