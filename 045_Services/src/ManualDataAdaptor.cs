@@ -122,7 +122,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorMonetaryTagText,
                 Id = "ra_MonetaryTag",
                 Type = "man:MonetaryTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             var manualDecimalTag = new TaxonomyNodeSlim
@@ -132,7 +132,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorDecimalTagText,
                 Id = "ra_DecimalTag",
                 Type = "man:DecimalTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             var manualIntegerTag = new TaxonomyNodeSlim
@@ -142,7 +142,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorIntegerTagText,
                 Id = "ra_IntegerTag",
                 Type = "man:IntegerTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             var manualNonNegativeIntegerTag = new TaxonomyNodeSlim
@@ -152,7 +152,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorNonNegativeIntegerTagText,
                 Id = "ra_NonNegativeIntegerTag",
                 Type = "man:NonNegativeIntegerTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             var manualDateTag = new TaxonomyNodeSlim
@@ -162,7 +162,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorDateTagText,
                 Id = "ra_DateTag",
                 Type = "man:DateTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             var manualTextTag = new TaxonomyNodeSlim
@@ -172,7 +172,7 @@ namespace Services
                 DisplayLabel = Resources.ManualDataAdaptorTextTagText,
                 Id = "ra_TextTag",
                 Type = "man:TextTag",
-                SubstitutionGroup = SubstitutionGroupType.Sibling,
+                SubstitutionGroup = SubstitutionGroupType.Item,
             };
 
             // The order added here is the order shown under the header.

@@ -241,7 +241,7 @@ namespace Services
         {
             // Month rows default to the "[Year]" text; all other tables copy the root value into
             // the new column.
-            if (mappingIdentifierType == MappingIdentifierType.MonthType)
+            if (mappingIdentifierType == MappingIdentifierType.PeriodMonth)
             {
                 return "[Year]";
             }
@@ -300,7 +300,7 @@ namespace Services
 
             MappingTable CreateEntityIdentifierTable(IRatDocument ratDocument)
             {
-                return CreateMappingTable(MappingIdentifierType.EntityIdentifierType, Resources.MappingServiceEntityIdentifierColumnHeader, ratDocument.Entities.Select(e => e.EntityIdentifier));
+                return CreateMappingTable(MappingIdentifierType.EntityIdentifier, Resources.MappingServiceEntityIdentifierColumnHeader, ratDocument.Entities.Select(e => e.EntityIdentifier));
             }
 
             MappingTable CreateMappingTable(MappingIdentifierType type, string header, IEnumerable<string> mappedValues)
@@ -324,17 +324,17 @@ namespace Services
 
             MappingTable CreatePeriodYearTable(IRatDocument ratDocument)
             {
-                return CreateMappingTable(MappingIdentifierType.DateType, Resources.MappingServicePeriodYearColumnHeader, PeriodYearMapping(ratDocument).Select(y => y.ToString(CultureInfo.InvariantCulture)));
+                return CreateMappingTable(MappingIdentifierType.PeriodYear, Resources.MappingServicePeriodYearColumnHeader, PeriodYearMapping(ratDocument).Select(y => y.ToString(CultureInfo.InvariantCulture)));
             }
 
             MappingTable CreatePeriodTimeTable(IRatDocument ratDocument)
             {
-                return CreateMappingTable(MappingIdentifierType.DateAndTimeType, Resources.MappingServicePeriodTimeColumnHeader, PeriodTimeMapping(ratDocument));
+                return CreateMappingTable(MappingIdentifierType.PeriodTime, Resources.MappingServicePeriodTimeColumnHeader, PeriodTimeMapping(ratDocument));
             }
 
             MappingTable CreatePeriodMonthTable()
             {
-                return CreateMappingTable(MappingIdentifierType.MonthType, Resources.MappingServicePeriodMonthColumnHeader, Enumerable.Range(1, 12).Select(monthIndex => monthIndex.ToString()));
+                return CreateMappingTable(MappingIdentifierType.PeriodMonth, Resources.MappingServicePeriodMonthColumnHeader, Enumerable.Range(1, 12).Select(monthIndex => monthIndex.ToString()));
             }
 
             MappingTable CreateUnitTable(IRatDocument ratDocument)
@@ -342,9 +342,9 @@ namespace Services
                 // Keeps only active single measures of integer, monetary or percentage type;
                 // divided units never appear as rows.
                 IEnumerable<XbrlUnit> units = ratDocument.Units.Where(u => u.Numerator.InActiveList
-                                                                && (u.Numerator.Type == MeasureType.INTEGER || u.Numerator.Type == MeasureType.MONETARY || u.Numerator.Type == MeasureType.PERCENTAGE)
+                                                                && (u.Numerator.Type == MeasureType.Shares || u.Numerator.Type == MeasureType.Currency || u.Numerator.Type == MeasureType.Pure)
                                                                 && !u.IsDivide);
-                return CreateMappingTable(MappingIdentifierType.UnitValueType, Resources.MappingServiceUnitValueColumnHeader, units.Select(currency => currency.Numerator.Value));
+                return CreateMappingTable(MappingIdentifierType.UnitValue, Resources.MappingServiceUnitValueColumnHeader, units.Select(currency => currency.Numerator.Value));
             }
 
             IEnumerable<int> PeriodYearMapping(IRatDocument ratDocument)
@@ -430,7 +430,7 @@ namespace Services
         private static bool IsClosingPeriod(XbrlPeriod period, int periodCategoryId)
         {
             XbrlPeriod periodClosing = period;
-            return periodClosing.Type == TaxonomyData.Enums.PeriodType.Duration && periodClosing.Role == PeriodRole.End && periodClosing.IsDefault &&
+            return periodClosing.Type == TaxonomyData.Enums.PeriodType.Duration && periodClosing.Role == PeriodRole.NotApplicable && periodClosing.IsDefault &&
                    periodClosing.CategoryId == periodCategoryId;
         }
     }

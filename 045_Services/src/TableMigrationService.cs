@@ -118,7 +118,7 @@ namespace Services
         {
             return sourceDocument.TypedDomainMembers
                 .Where(m => !destinationDocument.TypedDomainItems.Contains(m.Id) && 
-                            tableReferencesForMigration.Any(tdr => tdr.IsUsingTypedDomainMember(m, Axis.Vertical)))
+                            tableReferencesForMigration.Any(tdr => tdr.IsUsingTypedDomainMember(m, Axis.Y)))
                 .ToReadOnly();
         }
 
@@ -153,7 +153,7 @@ namespace Services
                 destinationDocument.TableReferences.SaveChanges();
 
                 _tableDefinitionProcessorFactory.CreateTaggingProccessor(taxonomy)
-                    .ProcessTable(newTableReference, taxonomyTableDefinition, ValidationMode.None, false);
+                    .ProcessTable(newTableReference, taxonomyTableDefinition, ValidationMode.Other, false);
 
                 _tableCalculationAddingService.AddCalculationsToTable(destinationDocument, newTableReference, false);
             }

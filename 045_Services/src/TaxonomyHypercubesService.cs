@@ -69,7 +69,7 @@ namespace Services
 
             foreach (var hypercube in hypercubeList)
             {
-                var directDimsCount = hypercube.Dimensions.Count(dim => dim.State == DimensionState.Direct);
+                var directDimsCount = hypercube.Dimensions.Count(dim => dim.State == DimensionState.ExplicitComplete);
 
                 // Hypercubes with any other context element keep their current IsEnabled value.
                 switch (hypercube.ContextElement)

@@ -1617,7 +1617,7 @@ namespace Services
                     returnValue.Restrictions.Add(new XsdTypeRestriction
                     {
                         Value = parentType.TypeName,
-                        Type = XsdTypeRestrictionType.Restriction
+                        Type = XsdTypeRestrictionType.SubType
                     });
 
                     // A type's own restrictions are already on the clone, so they are only copied
@@ -1765,7 +1765,7 @@ namespace Services
                     var taxonomyRoot = new TablesTreeItem
                     {
                         Name = taxonomyForFirstTable.DisplayName,
-                        TableTreeItemType = TablesTreeViewItemType.Taxonomy,
+                        TableTreeItemType = TablesTreeViewItemType.EntryNode,
                         IsSelected = false,
                         Children = new List<TablesTreeItem>()
                     };
@@ -1801,27 +1801,27 @@ namespace Services
                                 TableTreeItemType = GetTableType(tab.Reference.IsMultiDimensional, tableIsTyped, tab.Reference.IsTypedSheet)
                             }));
 
-                            var treeItemType = TablesTreeViewItemType.MultiTable;
+                            var treeItemType = TablesTreeViewItemType.IsMultiDimensional;
 
                             if (tableIsTyped)
                             {
-                                // A typed-row multitable becomes MultiTableTypedRowsSheet or
-                                // MultiTableMultiDimensionalTypedRowsSheet depending on
+                                // A typed-row multitable becomes MultiDimensionalAndVariableRow or
+                                // MultiDimensionalVariableRowAndTypedSheet depending on
                                 // IsTypedSheet. An untyped one only changes type when it is both
                                 // multidimensional and a typed sheet.
                                 if (firstTable.Definition.IsMultiDimensional && !firstTable.Definition.IsTypedSheet)
                                 {
-                                    treeItemType = TablesTreeViewItemType.MultiTableTypedRowsSheet;
+                                    treeItemType = TablesTreeViewItemType.MultiDimensionalAndVariableRow;
                                 }
 
                                 if (firstTable.Definition.IsMultiDimensional && firstTable.Definition.IsTypedSheet)
                                 {
-                                    treeItemType = TablesTreeViewItemType.MultiTableMultiDimensionalTypedRowsSheet;
+                                    treeItemType = TablesTreeViewItemType.MultiDimensionalVariableRowAndTypedSheet;
                                 }
                             }
                             else if (firstTable.Definition.IsMultiDimensional && firstTable.Definition.IsTypedSheet)
                             {
-                                treeItemType = TablesTreeViewItemType.MultiTableMultiDimensionalSheet;
+                                treeItemType = TablesTreeViewItemType.MultiDimensionalAndTypedSheet;
                             }
 
                             itemToAdd.TableTreeItemType = treeItemType;
@@ -1839,7 +1839,7 @@ namespace Services
                                 TablesTreeItem tableGroup = new TablesTreeItem
                                 {
                                     Name = groupInWhichThisItemIsPresent.GroupLabel,
-                                    TableTreeItemType = TablesTreeViewItemType.TableGroupStandard,
+                                    TableTreeItemType = TablesTreeViewItemType.IsGroup,
                                     Children = new List<TablesTreeItem>()
                                 };
                                 tableGroup.Children.Add(itemToAdd);
@@ -1872,22 +1872,21 @@ namespace Services
         private static TableGroup CreateDummyTableGroup(TablesTreeItem itemToAdd) => new TableGroup { GroupLabel = itemToAdd.Table.Definition.TableName, TableIds = itemToAdd.Table.Definition.DefinitionId.Yield().ToList() };
 
         /// <summary>
-        /// Untyped tables always come out as HypercubeTable, whether or not they are
-        /// multidimensional. Typed tables always come out as HypercubeTypedRowsTable. isTypedSheet
-        /// is not used.
+        /// Untyped tables always come out as IsTableItem, whether or not they are multidimensional.
+        /// Typed tables always come out as VariableRow. isTypedSheet is not used.
         /// </summary>
         private TablesTreeViewItemType GetTableType(bool isMultidimensional, bool isTypedDimensional, bool isTypedSheet)
         {
-            var returnValue = TablesTreeViewItemType.HypercubeTable;
+            var returnValue = TablesTreeViewItemType.IsTableItem;
 
             if (isMultidimensional && !isTypedDimensional)
             {
-                returnValue = TablesTreeViewItemType.HypercubeTable;
+                returnValue = TablesTreeViewItemType.IsTableItem;
             }
 
             if (isTypedDimensional)
             {
-                returnValue = TablesTreeViewItemType.HypercubeTypedRowsTable;
+                returnValue = TablesTreeViewItemType.VariableRow;
             }
 
             return returnValue;
@@ -2077,7 +2076,7 @@ namespace Services
             // An untagged value, or a tag from a taxonomy that is not cached, has no balance.
             if (dataObjectValue == null || _loadedTaxonomies.Keys.All(k => k.UniqueId != tag.TaxonomyId))
             {
-                return BalanceType.None;
+                return BalanceType.NotApplicable;
             }
             else
             {
@@ -2090,7 +2089,7 @@ namespace Services
                 {
                     BalanceType.Debit => isValueNegative ? BalanceType.Credit : BalanceType.Debit,
                     BalanceType.Credit => isValueNegative ? BalanceType.Debit : BalanceType.Credit,
-                    _ => BalanceType.None,
+                    _ => BalanceType.NotApplicable,
                 };
             }
         }

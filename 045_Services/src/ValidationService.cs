@@ -746,7 +746,7 @@ namespace Services
                 ? taxonomy.GetTypesByName(typeName).FirstOrDefault()
                 : _taxonomyService.GetTypesFromTaxonomyByXbrlType(typeName).FirstOrDefault();
 
-            var defaultType = NumericTypeEnum.NoValue;
+            var defaultType = NumericTypeEnum.NotSet;
             DataType dataType = DataType.NotSet;
             // This throws NullReferenceException if no type matches the name.
             switch (type.BaseType)
@@ -781,10 +781,10 @@ namespace Services
                     break;
             }
 
-            // This looks only at direct Base restrictions of the type, not at its ancestors.
+            // This looks only at direct SubType restrictions of the type, not at its ancestors.
             bool HasSubType(XbrlCustomType customType, string xbrliItemTypeName)
                 => customType.Restrictions.Any(subType =>
-                       subType.Type == XsdTypeRestrictionType.Base && subType.Value == xbrliItemTypeName);
+                       subType.Type == XsdTypeRestrictionType.SubType && subType.Value == xbrliItemTypeName);
 
             if (dataType == DataType.Numeric)
             {
@@ -794,7 +794,7 @@ namespace Services
                        HasSubType(type, "xbrli:sharesItemType") ? NumericTypeEnum.Shares :
                        HasSubType(type, "xbrli:pureItemType") ? NumericTypeEnum.Pure :
                        HasSubType(type, "num:perShareItemType") ? NumericTypeEnum.PerShare :
-                       NumericTypeEnum.Decimal;
+                       NumericTypeEnum.Other;
             }
             return defaultType;
         }
@@ -922,7 +922,7 @@ namespace Services
                                 errorMessage.AppendFormat(Properties.Resources.ValidationServiceValidatePatternRestrictionErrorMessage, value, restriction.Value);
                         }
                         break;
-                    case XsdTypeRestrictionType.WhiteSpace:
+                    case XsdTypeRestrictionType.Whitespace:
                         // Whitespace facets are accepted without any check.
                         break;
                 }
@@ -1295,12 +1295,12 @@ namespace Services
             {
                 switch (type)
                 {
-                    case TupleValidationType.CreationTimeValidation:
+                    case TupleValidationType.Creation:
                         // The header is inserted at position 0, so it comes before all the item
                         // messages.
                         messages.Insert(0, String.Format(Properties.Resources.ValidationServiceTupleValidationCreationTypeErrorMessage, definition.DisplayLabel));
                         break;
-                    case TupleValidationType.DocumentValidation:
+                    case TupleValidationType.Validation:
                         messages.Insert(0, String.Format(Properties.Resources.ValidationServiceTupleValidationValidationTypeErrorMessage, definition.DisplayLabel));
                         break;
                 }
@@ -1566,7 +1566,7 @@ namespace Services
                             return input.ToUpper();
                         case CaseType.LowerCase:
                             return input.ToLower();
-                        case CaseType.TitleCase:
+                        case CaseType.CapitaliseEachWord:
                             // Lowering first makes ToTitleCase act on all-caps words, which it
                             // otherwise leaves unchanged.
                             return CultureInfo.CurrentCulture.TextInfo.ToTitleCase(input.ToLower());

@@ -277,7 +277,7 @@ namespace Services
 
             switch (hierarchyType)
             {
-                case ExportableData.PresentationHierarchy:
+                case ExportableData.Presentation:
                     // With the flag set, the definition tree is written in the plain taxonomyNode
                     // format instead of the dimensional Definition format.
                     root = useDefinitionAsPresentationHierarchy
@@ -285,11 +285,11 @@ namespace Services
                         : GetXElementFromTaxonomyNode(taxonomy.PresentationHierarchy, true, exportType);
                     break;
 
-                case ExportableData.DefinitionHierarchy:
+                case ExportableData.Definition:
                     root = GetXElementForDefinitionTaxonomyNode(taxonomy.DefinitionHierarchy, true, exportType);
                     break;
 
-                case ExportableData.CustomTypes:
+                case ExportableData.Types:
                     root = ToTypesElement(taxonomy.Types.Values);
                     break;
             }
@@ -560,22 +560,22 @@ namespace Services
             // Set element name
             switch (taxonomyNode.DefinitionNodeType)
             {
-                case DefinitionNodeType.Item:
-                case DefinitionNodeType.Primary:
-                case DefinitionNodeType.Dimension:
+                case DefinitionNodeType.General:
+                case DefinitionNodeType.PrimaryItem:
+                case DefinitionNodeType.Domain:
                 case DefinitionNodeType.TypedDimension:
                 case DefinitionNodeType.TypedDomain:
-                case DefinitionNodeType.ExplicitDimension:
+                case DefinitionNodeType.Special:
                 case DefinitionNodeType.Hypercube:
-                case DefinitionNodeType.Default:
-                case DefinitionNodeType.Consecutive:
-                case DefinitionNodeType.All:
-                case DefinitionNodeType.NotAll:
-                case DefinitionNodeType.Tuple:
+                case DefinitionNodeType.Essence:
+                case DefinitionNodeType.Alias:
+                case DefinitionNodeType.Dimension:
+                case DefinitionNodeType.SimilarTuple:
+                case DefinitionNodeType.RequiresElement:
                     elementName = taxonomyNode.DefinitionNodeType.ToString();
                     break;
-                case DefinitionNodeType.Member:
-                    // A Member with children becomes Domain and a leaf becomes DomainMember,
+                case DefinitionNodeType.DomainMember:
+                    // A domain member with children becomes Domain and a leaf becomes DomainMember,
                     // matching the element names ProcessDomainOrMember reads back.
                     if (taxonomyNode.Children.Count > 0)
                     {
@@ -619,7 +619,7 @@ namespace Services
 
                 switch (taxonomyNode.DefinitionNodeType)
                 {
-                    case DefinitionNodeType.All:
+                    case DefinitionNodeType.Dimension:
                         if (!string.IsNullOrEmpty(taxonomyNode.Default))
                         {
                             addedNode.Add(new XAttribute("default", taxonomyNode.Default));
@@ -802,11 +802,11 @@ namespace Services
             returnValue.ConjunctionType = node.Attribute("conjunction") != null
                 ? (HypercubeReferenceType)Enum.Parse(typeof(HypercubeReferenceType),
                     node.Attribute("conjunction").Value)
-                : HypercubeReferenceType.NotSpecified;
+                : HypercubeReferenceType.NotSet;
             returnValue.ContextElement = node.Attribute("contextElement") != null
                 ? (ContextElementType)Enum.Parse(typeof(ContextElementType),
                     node.Attribute("contextElement").Value)
-                : ContextElementType.NotSpecified;
+                : ContextElementType.NotSet;
             returnValue.IsClosed = node.Attribute("isClosed") != null
                 ? bool.Parse(node.Attribute("isClosed").Value)
                 : false;

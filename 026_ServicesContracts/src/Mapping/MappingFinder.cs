@@ -37,31 +37,31 @@ namespace Services.Contracts.Mapping
         {
             switch (type)
             {
-                case MappingIdentifierType.Entity:
+                case MappingIdentifierType.EntityIdentifier:
                     return GetMappedEntityValue(mappingService,
                                                 dataObject,
                                                 selectedConnection,
                                                 document,
                                                 mappingFinder);
-                case MappingIdentifierType.Year:
+                case MappingIdentifierType.PeriodYear:
                     return GetMappedYearValue(mappingService,
                                               dataObject,
                                               selectedConnection,
                                               document,
                                               mappingFinder);
-                case MappingIdentifierType.Month:
+                case MappingIdentifierType.PeriodMonth:
                     return GetMappedMonthValue(mappingService,
                                                dataObject,
                                                selectedConnection,
                                                document,
                                                mappingFinder);
-                case MappingIdentifierType.Time:
+                case MappingIdentifierType.PeriodTime:
                     return GetMappedTimeValue(mappingService,
                                               dataObject,
                                               selectedConnection,
                                               document,
                                               mappingFinder);
-                case MappingIdentifierType.Unit:
+                case MappingIdentifierType.UnitValue:
                     return GetMappedUnitValue(mappingService,
                                               dataObject,
                                               selectedConnection,
@@ -80,7 +80,7 @@ namespace Services.Contracts.Mapping
                                                        IMappingFinder mappingFinder)
         {
             string entityIdentifier = mappingFinder.GetEntityIdentifier(dataObject, document);
-            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.Entity, selectedConnection, entityIdentifier);
+            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.EntityIdentifier, selectedConnection, entityIdentifier);
         }
 
         public static MappedValue GetMappedYearValue(this IMappingService mappingService,
@@ -95,7 +95,7 @@ namespace Services.Contracts.Mapping
 
             // Example: a period starting on 1 March 2021 gives "2021".
             string taggingContextPeriodCategoryYear = $"{taggingContextPeriodCategory.StartDate.Year}";
-            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.Year, selectedConnection, taggingContextPeriodCategoryYear);
+            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.PeriodYear, selectedConnection, taggingContextPeriodCategoryYear);
         }
 
         public static MappedValue GetMappedMonthValue(this IMappingService mappingService,
@@ -109,7 +109,7 @@ namespace Services.Contracts.Mapping
             // The month is not zero-padded: March gives "3", not "03", so mappings must use the
             // same form.
             string taggingContextPeriodCategoryMonth = $"{taggingContextPeriodCategory.StartDate.Month}";
-            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.Month, selectedConnection, taggingContextPeriodCategoryMonth);
+            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.PeriodMonth, selectedConnection, taggingContextPeriodCategoryMonth);
         }
 
         public static MappedValue GetMappedTimeValue(this IMappingService mappingService,
@@ -122,7 +122,7 @@ namespace Services.Contracts.Mapping
 
             // Example: a period starting on 1 March 2021 gives "2021M3".
             string taggingContextPeriodCategoryTime = $"{taggingContextPeriodCategory.StartDate.Year}M{taggingContextPeriodCategory.StartDate.Month}";
-            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.Time, selectedConnection, taggingContextPeriodCategoryTime);
+            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.PeriodTime, selectedConnection, taggingContextPeriodCategoryTime);
         }
 
         public static MappedValue GetMappedUnitValue(this IMappingService mappingService,
@@ -132,7 +132,7 @@ namespace Services.Contracts.Mapping
                                                      IMappingFinder mappingFinder)
         {
             string unitValue = mappingFinder.GetUnitValue(dataObject, document);
-            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.Unit, selectedConnection, unitValue);
+            return mappingFinder.GetMappedValue(mappingService, MappingIdentifierType.UnitValue, selectedConnection, unitValue);
         }
     }
 
@@ -175,7 +175,7 @@ namespace Services.Contracts.Mapping
             // Exactly one default closing duration period must exist per category, or Single
             // throws.
             return document.Periods.Single(period => period.Type == TaxonomyData.Enums.PeriodType.Duration &&
-                                                     period.Role == TaxonomyData.PeriodRole.Closing &&
+                                                     period.Role == TaxonomyData.PeriodRole.NotApplicable &&
                                                      period.IsDefault &&
                                                      period.CategoryId == taggingContextPeriodCategory);
         }

@@ -96,7 +96,7 @@ namespace Services.AutomaticIncludes
         {
             return _filingIndicatorsService
                    .Execute(new GetAllFilingIndicatorsQuery(document.Id))
-                   .Where(x => x.FilingState != FilingState.NotFiled);
+                   .Where(x => x.FilingState != FilingState.NonFiled);
         }
 
         private Option<(ITagAnchor, IXbrlTag)> TryCreateFilingIndicatorTagAnchorWithTag(
@@ -124,15 +124,15 @@ namespace Services.AutomaticIncludes
             // that already holds this attribute would throw.
             switch (filingIndicator.FilingState)
             {
-                case FilingState.NegativelyFiled:
+                case FilingState.FiledNegatively:
                     xbrlTag.CustomAttributes.Add(FilingIndicatorAttributeName, NegativeFilingIndicatorAttributeValue);
                     break;
 
-                case FilingState.PositivelyFiled:
+                case FilingState.Filed:
                     xbrlTag.CustomAttributes.Add(FilingIndicatorAttributeName, PositiveFilingIndicatorAttributeValue);
                     break;
 
-                case FilingState.NotFiled:
+                case FilingState.NonFiled:
                     break;
 
                 default:

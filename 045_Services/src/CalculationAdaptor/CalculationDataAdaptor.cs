@@ -294,7 +294,7 @@ namespace Services.CalculationAdaptor
                 Date = DateTime.Now,
                 AnchorID = item == null ? string.Empty : item.Id,
                 Status = MessageItemStatusEnum.Error,
-                Category = MessageCategoryType.CalculationAdaptor,
+                Category = MessageCategoryType.DataAdaptorRefresh,
                 Message = message
             };
             if (item == null)

@@ -50,7 +50,7 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
     #region Properties
 
     public string SelectedConnectionName { get => string.Empty; }
-    public GridViewExportSource ExportSource { get => GridViewExportSource.DataFiltered; }
+    public GridViewExportSource ExportSource { get => GridViewExportSource.Calculation; }
     public Visibility ConnectionsVisibility { get => Visibility.Collapsed; }
 
 

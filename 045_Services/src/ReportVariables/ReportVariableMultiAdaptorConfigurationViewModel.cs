@@ -42,7 +42,7 @@ namespace Services.ReportVariables
         public event EventHandler<ScrollToAnchorEventArgs> ScrollToAnchors;
         public event EventHandler<UpdateTagEventArgs> UpdateTag;
         public string SelectedConnectionName => string.Empty;
-        public GridViewExportSource ExportSource => GridViewExportSource.ReportVariables;
+        public GridViewExportSource ExportSource => GridViewExportSource.ReportVariable;
         public Visibility ConnectionsVisibility => Visibility.Collapsed;
 
         private readonly object _lockUpdate = new object();

@@ -63,7 +63,7 @@ namespace Services.TaxonomyExtension
             // when no such period exists.
             return _currentDocumentService.CurrentDocument.Periods
                 .First(p => p.CategoryId == 2
-                    && p.Role == PeriodRole.Start
+                    && p.Role == PeriodRole.StartDate
                     && p.IsDefault)
                 .StartDate;
         }

@@ -215,7 +215,7 @@ namespace Services.TaxonomyMigration
 
 			_messagePanel.AddMessages(migrationResult.RemovedXbrlItems.Select(t => CreateMessageItem(t, segmentFullNamesByIds[t.DocumentSegmentId])));
 
-			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagePanel));
+			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagesPane));
 		}
 
 		private IDictionary<Guid, string> GetSegmentFullNamesByIds(IEnumerable<IXbrlDisplayItem> tags)
@@ -232,9 +232,9 @@ namespace Services.TaxonomyMigration
 		{
 			return new MessageItem
 			{
-				Status = MessageItemStatusEnum.LowPriority,
+				Status = MessageItemStatusEnum.Information,
 				Date = DateTime.Now,
-				Category = MessageCategoryType.UpdateTaxonomy,
+				Category = MessageCategoryType.TaxonomyMigration,
 				FullSegmentName = segmentFullName,
 				Message = item is IXbrlTag ? string.Format(Resources.UpdateDocumentTaxonomyServiceRemovedTagMessage, item.ElementName) : string.Format(Resources.UpdateDocumentTaxonomyServiceRemovedTupleMessage, item.ElementName)
 			};

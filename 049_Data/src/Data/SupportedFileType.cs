@@ -19,6 +19,8 @@ namespace Data
         WordDocX,
 
         [LocalizableDescription("EnumsSupportedFileTypeRat")]
-        Rat
+        Rat,
+
+        Html
     }
 }

@@ -86,7 +86,7 @@ namespace Services
             var fileName = Path.GetFileName(fileToImport);
             switch (fileType)
             {
-                case SupportedFileType.Word_NewFormat:
+                case SupportedFileType.WordDocX:
                     // Any load failure, including a file locked by another program, becomes an
                     // InvalidOperationException naming only the file, and the inner exception is
                     // dropped.
@@ -99,7 +99,7 @@ namespace Services
                         throw new InvalidOperationException(string.Format(Resources.FileServiceMaj0Min1NewWordInvalidOrCurrentlyOpenMessage, fileName));
                     }
                     break;
-                case SupportedFileType.HTML:
+                case SupportedFileType.Html:
                     try
                     {
                         importedDocument.LoadDocument(fileToImport, DocumentFormat.Html);

@@ -58,7 +58,7 @@ namespace Services.ReportVariables.ChangeTrackers
 
 			// The formatted default variable follows the start date only for the default Instant
 			// reporting period; other periods update only their StartDate variables.
-			if (!period.IsDefault || period.Type != PeriodType.Instant || period.Role != PeriodRole.ReportingPeriod)
+			if (!period.IsDefault || period.Type != PeriodType.Instant || period.Role != PeriodRole.EndDate)
 				return;
 
 			// Single throws unless exactly one of the two default year variables has this period

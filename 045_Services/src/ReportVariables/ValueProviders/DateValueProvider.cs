@@ -12,9 +12,9 @@ namespace Services.ReportVariables.ValueProviders
             {
                 // YearOnly gives "2023"; YearMonth gives "2023.06"; any other style gives an empty
                 // string.
-                case QuickTablePeriodLabelStyle.YearOnly:
+                case QuickTablePeriodLabelStyle.Year:
                     return dateTime.Year.ToString();
-                case QuickTablePeriodLabelStyle.YearMonth:
+                case QuickTablePeriodLabelStyle.YearAndMonth:
                     return $"{dateTime:yyyy.MM}";
                 default:
                     return string.Empty;
