@@ -22,6 +22,7 @@ using Data.Interfaces;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using Unity;
+using static MoreLinq.Extensions.TakeUntilExtension;
 using Prism.Logging;
 using Services.Contracts;
 using Services.Contracts.Data;
@@ -2207,8 +2208,9 @@ namespace Services
 
         private static string GetDataTagTypePrefix(string dataTagType)
         {
-            // The prefix is everything before the first ':'. For example, "DataTag:Place:Country"
-            // gives "DataTag". With no colon, the whole string is the prefix.
+            // The prefix runs up to and including the first ':', as adaptors declare their data tag
+            // type prefixes. For example, "calc:Header" gives "calc:". With no colon, the whole
+            // string is the prefix.
             return dataTagType.TakeUntil(c => c == ':').ConvertToString();
         }
 

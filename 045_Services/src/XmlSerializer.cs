@@ -327,6 +327,14 @@ namespace Services
             return LoadCustomTypes(XDocument.Load(stream));
         }
 
+        /// <summary>
+        /// Reads the type declarations that ToTypesElement writes.
+        /// </summary>
+        private IEnumerable<XbrlCustomType> LoadCustomTypes(XDocument document)
+        {
+            return ParseConfigurationFile(document, "Types", "TypeDeclaration", _xbrlCustomTypeSerializer.FromXElement);
+        }
+
         public TaxonomyNode GetTaxonomyNodeFromXElement(XElement node, ExportType exportType, bool withChildren = true)
         {
             TaxonomyNode returnValue = new TaxonomyNode();

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Common;
 using Common.Enums;
+using Common.Extensions;
 using Common.Interfaces;
 using Common.ViewModelInfrastructure;
 using Data;

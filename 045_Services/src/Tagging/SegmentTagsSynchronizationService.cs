@@ -374,6 +374,14 @@ namespace Services.Tagging
             RemoveTupleLink(GetReferencingTuples(document, deletedTuples));
         }
 
+        /// <summary>
+        /// The tags of the given anchors leave whatever tuples they were in.
+        /// </summary>
+        private static void RemoveTupleLinks(IRatDocument document, IEnumerable<ITagAnchor> tagAnchors)
+        {
+            RemoveTupleLink(document.XbrlTags.GetTags(tagAnchors.SelectMany(a => a.Tags)));
+        }
+
         private static void RemoveTupleLink(IEnumerable<IXbrlDisplayItem> xbrlDisplayItems)
         {
             foreach (var item in xbrlDisplayItems)
@@ -504,7 +512,7 @@ namespace Services.Tagging
             // Only values from the manual adaptor with a string-based item type are overwritten
             // with the text from the document. Other data keeps its stored value.
             return dataObject.AdaptorType == typeof(ManualDataAdaptor).FullName &&
-                   Constants.XbrliItemTypeNames.IsStringBased(dataObject.Type);
+                   Common.Constants.XbrliItemTypeNames.IsStringBased(dataObject.Type);
         }
 
         private static void UpdateValueIfMoreRecent(ITagAnchor anchor, string currentValue)

@@ -7,7 +7,7 @@ namespace Data.Interfaces
 	/// <summary>
 	/// Transactional store of tag anchors keyed by anchor id.
 	/// </summary>
-	public interface ITagAnchorsRepository : ITransactionalRepository<ITagAnchor, string>
+	public interface ITagAnchorsRepository : ITransactionalRepository<ITagAnchor, string>, IRestorableRepository<ITagAnchor, string>
 	{
         /// <summary>
         /// Anchors added in the current transaction and not yet saved.

@@ -7,7 +7,7 @@ namespace Data.Interfaces
 	/// <summary>
 	/// Transactional store of footnotes keyed by footnote id.
 	/// </summary>
-	public interface IXbrlFootnotesRepository : ITransactionalRepository<IXbrlFootnote, string>
+	public interface IXbrlFootnotesRepository : ITransactionalRepository<IXbrlFootnote, string>, IRestorableRepository<IXbrlFootnote, string>
     {
         /// <summary>
         /// Removes every footnote of one segment.

@@ -10,7 +10,7 @@ namespace Data.Interfaces
 	/// Transactional store of tags and their facts, keyed by tag id, with controllable change
 	/// notification.
 	/// </summary>
-	public interface IXbrlTagsRepository : ITransactionalRepository<IXbrlTag, string>, IControllableNotifyCollectionChanged
+	public interface IXbrlTagsRepository : ITransactionalRepository<IXbrlTag, string>, IRestorableRepository<IXbrlTag, string>, IControllableNotifyCollectionChanged
     {
         /// <summary>
         /// Tags added in the current transaction and not yet saved.
