@@ -6,6 +6,8 @@ using Unity;
 
 namespace Services
 {
+	using Common.Encryption;
+
 	public class EncryptionReader
 	{
 		private IUnityContainer _container;

@@ -9,8 +9,6 @@ using Data;
 using Data.Enums;
 using Data.Interfaces;
 // ReSharper disable ConvertIfStatementToSwitchStatement
-using Data.ExtensionClasses;
-using Data.TableLayouts;
 using EnsureThat;
 using Common;
 using Common.Logging;
@@ -25,7 +23,6 @@ using Services.Contracts.Tagging;
 using Services.Contracts.Validation;
 using TaxonomyData;
 using TaxonomyData.Enums;
-using SortOrder = Data.Enums.SortOrder;
 
 namespace Services
 {
@@ -171,8 +168,8 @@ namespace Services
         {
             // Dates, numbers and restricted strings are read-only; plain strings stay editable.
             return dataType == DataType.Date
-                || dataType == DataType.Integer
-                || (dataType == DataType.String && DoesTagTypeHaveRestrictions(xbrlType, taxonomyId));
+                || dataType == DataType.Numeric
+                || (dataType == DataType.Text && DoesTagTypeHaveRestrictions(xbrlType, taxonomyId));
         }
 
         public bool DoesTagTypeHaveRestrictions(string xbrlType, string taxonomyId)
@@ -195,15 +192,15 @@ namespace Services
         public DataType GetTagDataType(XbrlCustomType type)
         {
             if (type == null)
-                return DataType.NotDefined;
+                return DataType.NotSet;
 
             if (type.IsEnumeration)
                 return DataType.Enumeration;
 
             // Every numeric base type, including decimal and floating point, maps to
-            // DataType.Integer; this value means "numeric" throughout this class.
+            // DataType.Numeric.
             if (BaseTypes.NumericTypes.Contains(type.BaseType))
-                return DataType.Integer;
+                return DataType.Numeric;
 
             switch (type.BaseType)
             {
@@ -215,11 +212,11 @@ namespace Services
                     return DataType.Enumeration;
                 case "System.String":
                 case "System.Uri":
-                    return DataType.String;
+                    return DataType.Text;
                 case "Data.QName":
                     return DataType.QName;
                 default:
-                    return DataType.NotDefined;
+                    return DataType.NotSet;
             }
         }
 
@@ -239,7 +236,7 @@ namespace Services
         {
             var xbrlTypes = GetXbrlCustomTypes(taxonomy, typeName);
             if (!xbrlTypes.Any())
-                return DataType.NotDefined;
+                return DataType.NotSet;
 
             return GetTagDataType(xbrlTypes.First());
         }
@@ -322,7 +319,7 @@ namespace Services
         {
             var tagType = TryGetXbrlType(taxonomyId, dataObject.Type);
             //we are validating only numeric values
-            if (string.IsNullOrWhiteSpace(dataObject.Value) || GetTagDataType(tagType) != DataType.Integer)
+            if (string.IsNullOrWhiteSpace(dataObject.Value) || GetTagDataType(tagType) != DataType.Numeric)
                 return new ValidationResult(true);
 
             try
@@ -749,8 +746,8 @@ namespace Services
                 ? taxonomy.GetTypesByName(typeName).FirstOrDefault()
                 : _taxonomyService.GetTypesFromTaxonomyByXbrlType(typeName).FirstOrDefault();
 
-            var defaultType = NumericTypeEnum.NoValue;
-            DataType dataType = DataType.NotDefined;
+            var defaultType = NumericTypeEnum.NotSet;
+            DataType dataType = DataType.NotSet;
             // This throws NullReferenceException if no type matches the name.
             switch (type.BaseType)
             {
@@ -771,7 +768,7 @@ namespace Services
 
                 case "System.Single":
                 case "System.Double":
-                    dataType = DataType.Integer;
+                    dataType = DataType.Numeric;
                     break;
                 case "System.DateTime":
                     dataType = DataType.Date;
@@ -784,12 +781,12 @@ namespace Services
                     break;
             }
 
-            // This looks only at direct Base restrictions of the type, not at its ancestors.
+            // This looks only at direct SubType restrictions of the type, not at its ancestors.
             bool HasSubType(XbrlCustomType customType, string xbrliItemTypeName)
                 => customType.Restrictions.Any(subType =>
-                       subType.Type == XsdTypeRestrictionType.Base && subType.Value == xbrliItemTypeName);
+                       subType.Type == XsdTypeRestrictionType.SubType && subType.Value == xbrliItemTypeName);
 
-            if (dataType == DataType.Integer)
+            if (dataType == DataType.Numeric)
             {
                 // Monetary is tested first, so a type carrying several of these bases is reported
                 // by the first match in this order.
@@ -797,7 +794,7 @@ namespace Services
                        HasSubType(type, "xbrli:sharesItemType") ? NumericTypeEnum.Shares :
                        HasSubType(type, "xbrli:pureItemType") ? NumericTypeEnum.Pure :
                        HasSubType(type, "num:perShareItemType") ? NumericTypeEnum.PerShare :
-                       NumericTypeEnum.Decimal;
+                       NumericTypeEnum.Other;
             }
             return defaultType;
         }
@@ -925,7 +922,7 @@ namespace Services
                                 errorMessage.AppendFormat(Properties.Resources.ValidationServiceValidatePatternRestrictionErrorMessage, value, restriction.Value);
                         }
                         break;
-                    case XsdTypeRestrictionType.WhiteSpace:
+                    case XsdTypeRestrictionType.Whitespace:
                         // Whitespace facets are accepted without any check.
                         break;
                 }
@@ -1298,12 +1295,12 @@ namespace Services
             {
                 switch (type)
                 {
-                    case TupleValidationType.CreationTimeValidation:
+                    case TupleValidationType.Creation:
                         // The header is inserted at position 0, so it comes before all the item
                         // messages.
                         messages.Insert(0, String.Format(Properties.Resources.ValidationServiceTupleValidationCreationTypeErrorMessage, definition.DisplayLabel));
                         break;
-                    case TupleValidationType.DocumentValidation:
+                    case TupleValidationType.Validation:
                         messages.Insert(0, String.Format(Properties.Resources.ValidationServiceTupleValidationValidationTypeErrorMessage, definition.DisplayLabel));
                         break;
                 }
@@ -1333,7 +1330,7 @@ namespace Services
                     if (data != null && !string.IsNullOrEmpty( data.Value))
                     {
                         IXbrlTag tag = null;
-                        DataType dataType = DataType.NotDefined;
+                        DataType dataType = DataType.NotSet;
                         if (targetAnchor.Tags.Any())
                         {
                             // The first tag decides the data type; the others are ignored.
@@ -1343,7 +1340,7 @@ namespace Services
                       
                         // Untagged anchors, or tags with an undefined type, fall back to the type
                         // named on the data object.
-                        if (dataType == DataType.NotDefined)
+                        if (dataType == DataType.NotSet)
                             dataType = GetTagDataType(targetAnchor.Data.Type);
 
                         switch (dataType)
@@ -1351,7 +1348,7 @@ namespace Services
                             case DataType.Date:
                                 result = StringHelper.InvariantToShortDateString(data.Value, culture); 
                                 break;
-                            case DataType.Integer:
+                            case DataType.Numeric:
 
                                 var targetDecimalPlaces = overridableDestinationScaleForDisplay ?? data.DestinationScale;
 
@@ -1424,7 +1421,7 @@ namespace Services
                 case DataType.Date:
                     // A date rule's format string is used as it stands.
                     return displayFormat.TransformationRule.FormatString;
-                case DataType.Integer:
+                case DataType.Numeric:
                     return GetNumericDisplayFormatString(anchor, (int)displayFormat.SignificantDecimals, displayFormat.TransformationRule.FormatString);
             }
             
@@ -1443,7 +1440,7 @@ namespace Services
                         ? format.TransformationRule.FormatString 
                         : XbrliItemTypeNames.GetDateDefaultFormat(xbrlType);
                    break;
-                case DataType.Integer:
+                case DataType.Numeric:
                     retVal = GetNumericXbrlFormatString(format);
                     break;
                 default:
@@ -1569,7 +1566,7 @@ namespace Services
                             return input.ToUpper();
                         case CaseType.LowerCase:
                             return input.ToLower();
-                        case CaseType.TitleCase:
+                        case CaseType.CapitaliseEachWord:
                             // Lowering first makes ToTitleCase act on all-caps words, which it
                             // otherwise leaves unchanged.
                             return CultureInfo.CurrentCulture.TextInfo.ToTitleCase(input.ToLower());

@@ -277,7 +277,7 @@ namespace Services
 
             switch (hierarchyType)
             {
-                case ExportableData.PresentationHierarchy:
+                case ExportableData.Presentation:
                     // With the flag set, the definition tree is written in the plain taxonomyNode
                     // format instead of the dimensional Definition format.
                     root = useDefinitionAsPresentationHierarchy
@@ -285,11 +285,11 @@ namespace Services
                         : GetXElementFromTaxonomyNode(taxonomy.PresentationHierarchy, true, exportType);
                     break;
 
-                case ExportableData.DefinitionHierarchy:
+                case ExportableData.Definition:
                     root = GetXElementForDefinitionTaxonomyNode(taxonomy.DefinitionHierarchy, true, exportType);
                     break;
 
-                case ExportableData.CustomTypes:
+                case ExportableData.Types:
                     root = ToTypesElement(taxonomy.Types.Values);
                     break;
             }
@@ -327,6 +327,14 @@ namespace Services
             return LoadCustomTypes(XDocument.Load(stream));
         }
 
+        /// <summary>
+        /// Reads the type declarations that ToTypesElement writes.
+        /// </summary>
+        private IEnumerable<XbrlCustomType> LoadCustomTypes(XDocument document)
+        {
+            return ParseConfigurationFile(document, "Types", "TypeDeclaration", _xbrlCustomTypeSerializer.FromXElement);
+        }
+
         public TaxonomyNode GetTaxonomyNodeFromXElement(XElement node, ExportType exportType, bool withChildren = true)
         {
             TaxonomyNode returnValue = new TaxonomyNode();
@@ -350,9 +358,9 @@ namespace Services
                 result.DocumentationLabel = result.StandardLabel;
             }
 
-            // Concept attributes are read only for Definition and Presentation exports; other
-            // export types carry only labels and children.
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            // Concept attributes are read only for the complex export types; a simple export carries
+            // only labels and children.
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 result.Id = node.ParseStringTypeOrDefault("id");
                 result.Name = node.ParseStringTypeOrDefault("name");
@@ -382,9 +390,9 @@ namespace Services
                         if (enumMemberNode.Attribute("usable") == null
                             || enumMemberNode.Attribute("usable").Value != "false")
                         {
-                            // Presentation exports prefer ShortLabel when it exists; otherwise
-                            // Label is used, and a member without a Label element throws.
-                            var label = exportType == ExportType.Presentation &&
+                            // Exports using shortened labels prefer ShortLabel when it exists;
+                            // otherwise Label is used, and a member without a Label element throws.
+                            var label = exportType == ExportType.ComplexUsingShortenedLabels &&
                                         TryGetShortLabelForEnumMember(enumMemberNode, out var shortLabel)
                                 ? shortLabel
                                 : enumMemberNode.Element("Label").Value;
@@ -456,8 +464,7 @@ namespace Services
         {
             XElement taxonomyNodeElement = new XElement("taxonomyNode");
 
-            // Label is always written and is the only attribute present for export types other
-            // than Definition and Presentation.
+            // Label is always written and is the only attribute present for a simple export.
             taxonomyNodeElement.Add(new XAttribute("label", taxonomyNode.DisplayLabel));
 
             // User labels
@@ -471,7 +478,7 @@ namespace Services
                 taxonomyNodeElement.SetAttributeValue("documentation", taxonomyNode.DocumentationLabel);
             }
 
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 taxonomyNodeElement.Add(new XAttribute("id", taxonomyNode.Id));
 
@@ -561,22 +568,22 @@ namespace Services
             // Set element name
             switch (taxonomyNode.DefinitionNodeType)
             {
-                case DefinitionNodeType.Item:
-                case DefinitionNodeType.Primary:
-                case DefinitionNodeType.Dimension:
+                case DefinitionNodeType.General:
+                case DefinitionNodeType.PrimaryItem:
+                case DefinitionNodeType.Domain:
                 case DefinitionNodeType.TypedDimension:
                 case DefinitionNodeType.TypedDomain:
-                case DefinitionNodeType.ExplicitDimension:
+                case DefinitionNodeType.Special:
                 case DefinitionNodeType.Hypercube:
-                case DefinitionNodeType.Default:
-                case DefinitionNodeType.Consecutive:
-                case DefinitionNodeType.All:
-                case DefinitionNodeType.NotAll:
-                case DefinitionNodeType.Tuple:
+                case DefinitionNodeType.Essence:
+                case DefinitionNodeType.Alias:
+                case DefinitionNodeType.Dimension:
+                case DefinitionNodeType.SimilarTuple:
+                case DefinitionNodeType.RequiresElement:
                     elementName = taxonomyNode.DefinitionNodeType.ToString();
                     break;
-                case DefinitionNodeType.Member:
-                    // A Member with children becomes Domain and a leaf becomes DomainMember,
+                case DefinitionNodeType.DomainMember:
+                    // A domain member with children becomes Domain and a leaf becomes DomainMember,
                     // matching the element names ProcessDomainOrMember reads back.
                     if (taxonomyNode.Children.Count > 0)
                     {
@@ -605,7 +612,7 @@ namespace Services
             XElement addedNode = new XElement(elementName);
             addedNode.Add(new XAttribute("label", taxonomyNode.DisplayLabel));
 
-            if (exportType == ExportType.Definition || exportType == ExportType.Presentation)
+            if (exportType == ExportType.Complex || exportType == ExportType.ComplexUsingShortenedLabels)
             {
                 addedNode.Add(new XAttribute("id", taxonomyNode.Id));
 
@@ -620,7 +627,7 @@ namespace Services
 
                 switch (taxonomyNode.DefinitionNodeType)
                 {
-                    case DefinitionNodeType.All:
+                    case DefinitionNodeType.Dimension:
                         if (!string.IsNullOrEmpty(taxonomyNode.Default))
                         {
                             addedNode.Add(new XAttribute("default", taxonomyNode.Default));
@@ -803,11 +810,11 @@ namespace Services
             returnValue.ConjunctionType = node.Attribute("conjunction") != null
                 ? (HypercubeReferenceType)Enum.Parse(typeof(HypercubeReferenceType),
                     node.Attribute("conjunction").Value)
-                : HypercubeReferenceType.NotSpecified;
+                : HypercubeReferenceType.NotSet;
             returnValue.ContextElement = node.Attribute("contextElement") != null
                 ? (ContextElementType)Enum.Parse(typeof(ContextElementType),
                     node.Attribute("contextElement").Value)
-                : ContextElementType.NotSpecified;
+                : ContextElementType.NotSet;
             returnValue.IsClosed = node.Attribute("isClosed") != null
                 ? bool.Parse(node.Attribute("isClosed").Value)
                 : false;
@@ -1062,6 +1069,11 @@ namespace Services
             }
 
             return ParseConfigurationFile(filePath, "Countries", "Country", ParseCountry);
+        }
+
+        public IEnumerable<XbrlMeasure> LoadMeasures(string filePath)
+        {
+            return ParseConfigurationFile(filePath, "Measures", "Measure", _xbrlMeasureSerializer.FromXElement);
         }
 
         public TaxonomySelectorItem LoadTaxonomyConfiguration(string filePath)
