@@ -109,7 +109,7 @@ namespace Services.AutomaticIncludes
                 .SetEntity(exportDocument.Entities.First(e => e.IsDefault))
                 .SetPeriod(TaggingHelper.GetPeriodReference(
                     exportDocument.Periods,
-                    node.PeriodType, node.LabelType))
+                    node.PeriodType, node.LabelType, XbrlPeriod.CurrentPeriodCategoryId))
                 .SetUnit(exportDocument.DefaultCurrency)
                 .GetTag();
         }
@@ -144,7 +144,7 @@ namespace Services.AutomaticIncludes
         private void UpdateValueForMonetaryDataType(IXbrlTag xbrlTag, IRatDocument exportDocument,
             ApplicationTaxonomy taxonomy)
         {
-            if (xbrlTag.DataType != DataType.Monetary)
+            if (xbrlTag.DataType != DataType.Numeric)
             {
                 return;
             }
