@@ -18,7 +18,7 @@ namespace Common.Behaviors
             // dispatcher and waits for it to finish.
             Dispatcher.Invoke(() =>
             {
-                Common.Helpers.FocusManager.SetPaneFocus(AssociatedObject, @event.FocusTarget);
+                Common.Helpers.AvalonDock.FocusManager.SetPaneFocus(AssociatedObject, @event.FocusTarget);
             });
         }
     }

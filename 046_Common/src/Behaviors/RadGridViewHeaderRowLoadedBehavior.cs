@@ -6,10 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Interactivity;
+using Telerik.Windows;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using Binding = System.Windows.Data.Binding;
 using ColumnSortDescriptor = Telerik.Windows.Controls.GridView.ColumnSortDescriptor;
+using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 
 namespace Common.Behaviors
 {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Interactivity;
+using Telerik.Windows;
 using Telerik.Windows.Controls;
 
 namespace Common.Behaviors

@@ -525,6 +525,17 @@ namespace Common.DevExpressExtensions
             return result;
         }
 
+        private static DevExpress.XtraRichEdit.Model.SectionHeaderFooterBase GetHeaderOrFooter<T>(
+            object headersOrFooters,
+            HeaderFooterType headerFooterType)
+        {
+            // The section keeps at most one header (or footer) of each type; null when there is
+            // none of the asked type.
+            return ((System.Collections.IEnumerable) headersOrFooters)
+                .OfType<DevExpress.XtraRichEdit.Model.SectionHeaderFooterBase>()
+                .FirstOrDefault(headerOrFooter => headerOrFooter.Type == headerFooterType);
+        }
+
         private static Option<T> TryFindInFooter<T>(
             this Section section,
             HeaderFooterType headerFooterType,

@@ -6,7 +6,6 @@ using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
 using DevExpress.XtraRichEdit.Internal;
 using JetBrains.Annotations;
-using MoreLinq;
 using ModelTableCell = DevExpress.XtraRichEdit.Model.TableCell;
 
 namespace Common.DevExpressExtensions;
