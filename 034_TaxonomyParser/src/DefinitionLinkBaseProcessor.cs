@@ -97,11 +97,11 @@ namespace TaxonomyParser
             {
                 XDocument xDoc = _taxonomy.DefinitionLinkBase[linkBaseUri];
                 string baseDir = Path.GetDirectoryName(linkBaseUri);
-                XElement linkbaseElement = xDoc.Element(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase"));
+                XElement linkbaseElement = xDoc.Element(XNameHelper.GetXName(Namespaces.link, "linkbase"));
 
                 foreach (
                     XElement roleRef in
-                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleRef")))
+                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "roleRef")))
                 {
                     TaxonomyNode nodeTaxonomyNode = TryProcessXLinkRoleRef(baseDir, roleRef);
                     if (nodeTaxonomyNode != null && !_rawHierarchyNodes.ContainsKey(nodeTaxonomyNode.Id))
@@ -112,7 +112,7 @@ namespace TaxonomyParser
 
                 foreach (
                     XElement roleType in
-                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleType")))
+                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "roleType")))
                 {
                     TaxonomyNode nodeTaxonomyNode = TryProcessXLinkRoleType(baseDir, roleType, null);
                     if (nodeTaxonomyNode != null && !_rawHierarchyNodes.ContainsKey(nodeTaxonomyNode.Id))
@@ -123,9 +123,9 @@ namespace TaxonomyParser
 
                 foreach (
                     XElement definitionLink in
-                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "definitionLink")))
+                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink")))
                 {
-                    foreach (XElement locElement in definitionLink.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "loc")))
+                    foreach (XElement locElement in definitionLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc")))
                     {
                         TaxonomyNode nodeTaxonomyNode = TryProcessXLinkLocator(baseDir, locElement);
                         if (nodeTaxonomyNode != null && !_rawHierarchyNodes.ContainsKey(nodeTaxonomyNode.LabelId))
@@ -146,18 +146,18 @@ namespace TaxonomyParser
             {
                 XDocument xDoc = _taxonomy.DefinitionLinkBase[linkBaseUri];
                 string baseDir = Path.GetDirectoryName(linkBaseUri);
-                XElement linkbaseElement = xDoc.Element(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase"));
+                XElement linkbaseElement = xDoc.Element(XNameHelper.GetXName(Namespaces.link, "linkbase"));
 
                 foreach (
                     XElement definitionLinkElement in
-                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "definitionLink")))
+                        linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink")))
                 {
-                    string roleId = definitionLinkElement.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "role")).Value;
+                    string roleId = definitionLinkElement.Attribute(XNameHelper.GetXName(Namespaces.xlink, "role")).Value;
                     IEnumerable<XElement> rawArcs =
                         definitionLinkElement.Elements(
-                            XNameHelper.GetXName(Namespaces.Linkbase, "definitionArc"));
+                            XNameHelper.GetXName(Namespaces.link, "definitionArc"));
                     IEnumerable<XElement> rawLocators =
-                        definitionLinkElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase,
+                        definitionLinkElement.Elements(XNameHelper.GetXName(Namespaces.link,
                                                                             "loc"));
                     var currentDefinitionLink = new DefinitionLink
                                                     {
@@ -208,13 +208,13 @@ namespace TaxonomyParser
                 List<XElement> arcs = dLink.RawArcs;
                 //Retrieve all "to" linkbase:loc elements to identify the roots of the current hierarchy.
                 List<string> toNodes =
-                    arcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "to")).Value).ToList();
+                    arcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value).ToList();
                 List<DefinitionArc> definitionArcs =
                     arcs.Select(arc =>
                                     {
                                         string from =
-                                            arc.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "from")).Value;
-                                        string to = arc.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "to")).Value;
+                                            arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "from")).Value;
+                                        string to = arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value;
                                         // From and To are widened to the locator LabelId ending in
                                         // "#" plus the xlink label, falling back to the bare label
                                         // when no locator matches.
@@ -232,11 +232,11 @@ namespace TaxonomyParser
                                                        FromIsRoot = !toNodes.Contains(from),
                                                        RoleId = dLink.Role,
                                                        Arcrole =
-                                                           arc.Attribute(XNameHelper.GetXName(Namespaces.Xlink,
+                                                           arc.Attribute(XNameHelper.GetXName(Namespaces.xlink,
                                                                                               "arcrole")) != null
                                                                ? GetArcRole(
                                                                    arc.Attribute(
-                                                                       XNameHelper.GetXName(Namespaces.Xlink,
+                                                                       XNameHelper.GetXName(Namespaces.xlink,
                                                                                             "arcrole")).Value)
                                                                : DefinitionArcRole.None,
                                                        Use = arc.Attribute("use")?.Value ?? "optional",

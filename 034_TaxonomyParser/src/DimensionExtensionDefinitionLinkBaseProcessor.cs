@@ -116,7 +116,7 @@ namespace TaxonomyParser
                     var locatorArcs = definitionLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc")).ToList();
                     foreach (XElement locatorArc in locatorArcs)
                     {
-                        var hrefaLink = locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value;
+                        var hrefaLink = locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
                         // An href with no '#' gives -1 here and the Substring call below throws,
                         // so every locator href must carry a fragment.
                         int idIndex = hrefaLink.IndexOf('#');
@@ -127,7 +127,7 @@ namespace TaxonomyParser
                         // rewritten to the linkbase path, e.g. "dir/def.xml#concept", so the
                         // locator pass below resolves it like any other file reference.
                         if (string.IsNullOrEmpty(hrefElementname))
-                            locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value = dLinkBase + "#" + hrefElementId;
+                            locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value = dLinkBase + "#" + hrefElementId;
                     }
 
                     foreach (var locatorArc in locatorArcs)
@@ -164,7 +164,7 @@ namespace TaxonomyParser
 
                 foreach (var dLink in docLinkbase.Element(XNameHelper.GetXName(Namespaces.link, "linkbase")).Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink")))
                 {
-                    var roleId = dLink.ParseStringType(XNameHelper.GetXName(Namespaces.xLink, "role"));
+                    var roleId = dLink.ParseStringType(XNameHelper.GetXName(Namespaces.xlink, "role"));
 
                     var arcs = dLink.Elements(XNameHelper.GetXName(Namespaces.link, "definitionArc"));
                     var rawLocators = dLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc"));
@@ -241,12 +241,12 @@ namespace TaxonomyParser
                 // Labels that appear as an arc target. An arc whose "from" label is never a target
                 // is a tree root of this link, and FromIsRoot marks it so it gets attached
                 // directly under the role node.
-                var to_locators = MoreEnumerable.ToHashSet(dLink.RawArcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.xLink, "to")).Value));
+                var to_locators = MoreEnumerable.ToHashSet(dLink.RawArcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value));
 
                 var definitionArcs = dLink.RawArcs.Select(arc =>
                                 {
-                                    string from = arc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "from")).Value;
-                                    string to = arc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "to")).Value;
+                                    string from = arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "from")).Value;
+                                    string to = arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value;
 
                                     // From and To are resolved from xlink labels to the LabelId of
                                     // the matching processed locator, and fall back to the raw
@@ -262,7 +262,7 @@ namespace TaxonomyParser
                                         PreferredLabel = arc.Attribute("preferredLabel")?.Value ?? "http://www.xbrl.org/2003/role/label",
                                         FromIsRoot = !to_locators.Contains(from),
                                         RoleId = dLink.Role,
-                                        Arcrole = (arc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "arcrole")) != null) ? GetArcRole(arc.Attribute(XNameHelper.GetXName(Namespaces.xLink, "arcrole")).Value) : DefinitionArcRole.Unknown,
+                                        Arcrole = (arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")) != null) ? GetArcRole(arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")).Value) : DefinitionArcRole.Unknown,
                                         IsClosed = arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "closed")) == null || bool.Parse(arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "closed")).Value),
                                         ContextElement = (ContextElementType)((arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")) != null) ? Enum.Parse(typeof(ContextElementType), arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")).Value, true) : ContextElementType.None),
                                         TargetRole = arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "targetRole"))?.Value ?? string.Empty,
@@ -727,7 +727,7 @@ namespace TaxonomyParser
             }
             else
             {
-                var typeNode = xlinkNode.Element(XNameHelper.GetXName(Namespaces.xsd, "simpleType"));
+                var typeNode = xlinkNode.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleType"));
                 if (typeNode != null)
                 {
                     var baseTaxonomyElement = TaxonomyElementProcessor.GetXbrlCustomTypeFromXElement(

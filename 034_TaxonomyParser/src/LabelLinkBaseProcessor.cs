@@ -23,7 +23,7 @@ namespace TaxonomyParser
         {
             foreach (var filePath in taxonomy.LabelLinkBase.Keys)
             {
-                var rootElement = taxonomy.LabelLinkBase[filePath].Element(XNameHelper.GetXName(Namespaces.LINKBASE, "linkbase"));
+                var rootElement = taxonomy.LabelLinkBase[filePath].Element(XNameHelper.GetXName(Namespaces.link, "linkbase"));
                 if (rootElement == null)
                 {
                     // A document without a linkbase root element stops the whole run instead of
@@ -38,35 +38,35 @@ namespace TaxonomyParser
                 var labelArcs = new List<XElement>();
 
                 // Standard label links - this is most frequently used. It is used by IFRS taxonomy.
-                foreach (var node in rootElement.Elements(XNameHelper.GetXName(Namespaces.LINKBASE, "labelLink")))
+                foreach (var node in rootElement.Elements(XNameHelper.GetXName(Namespaces.link, "labelLink")))
                 {
-                    labels.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.LINKBASE, "label")));
-                    locators.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.LINKBASE, "loc")));
-                    labelArcs.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.LINKBASE, "labelArc")));
+                    labels.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.link, "label")));
+                    locators.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.link, "loc")));
+                    labelArcs.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.link, "labelArc")));
                 }
 
                 // Generic links - used in ESEF taxonomy.
-                foreach (var node in rootElement.Elements(XNameHelper.GetXName(Namespaces.GENERIC, "link")))
+                foreach (var node in rootElement.Elements(XNameHelper.GetXName(Namespaces.gen, "link")))
                 {
-                    labels.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.LABEL, "label")));
-                    locators.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.LINKBASE, "loc")));
-                    labelArcs.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.GENERIC, "arc")));
+                    labels.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.label, "label")));
+                    locators.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.link, "loc")));
+                    labelArcs.AddRange(node.Elements(XNameHelper.GetXName(Namespaces.gen, "arc")));
                 }
 
                 // Inner joins drop any locator with no arc and any arc with no matching label; a
                 // missing xlink:label, from, to or href attribute throws.
                 var labelFiles = from loc in locators
-                                 join labelArc in labelArcs on loc.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "label")).Value equals labelArc.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "from")).Value
-                                 join label in labels on labelArc.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "to")).Value equals label.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "label")).Value
+                                 join labelArc in labelArcs on loc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "label")).Value equals labelArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "from")).Value
+                                 join label in labels on labelArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value equals label.Attribute(XNameHelper.GetXName(Namespaces.xlink, "label")).Value
                                  select new
                                  {
                                      // Missing role, lang and use fall back to the standard label
                                      // role, "en" and "optional"; a priority that is not an
                                      // integer makes int.Parse throw.
                                      RefLabel = label.Value,
-                                     Id = loc.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "href")).Value, //*.xsd#id or en/??-lab-??.xml#label
-                                     Role = label.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "role")) == null ? "http://www.xbrl.org/2003/role/label" : label.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "role")).Value,
-                                     Language = label.Attribute(XNameHelper.GetXName(Namespaces.XML, "lang")) == null ? "en" : label.Attribute(XNameHelper.GetXName(Namespaces.XML, "lang")).Value,
+                                     Id = loc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value, //*.xsd#id or en/??-lab-??.xml#label
+                                     Role = label.Attribute(XNameHelper.GetXName(Namespaces.xlink, "role")) == null ? "http://www.xbrl.org/2003/role/label" : label.Attribute(XNameHelper.GetXName(Namespaces.xlink, "role")).Value,
+                                     Language = label.Attribute(XNameHelper.GetXName(Namespaces.xml, "lang")) == null ? "en" : label.Attribute(XNameHelper.GetXName(Namespaces.xml, "lang")).Value,
                                      Use = labelArc.Attribute("use") == null ? "optional" : labelArc.Attribute("use").Value,
                                      Priority = labelArc.Attribute("priority") == null ? 0 : int.Parse(labelArc.Attribute("priority").Value)
                                  };

@@ -49,14 +49,14 @@ namespace TaxonomyParser
                 // Locator and role hrefs are resolved relative to this linkbase's own directory.
                 string relativeDirectoryPath = Path.GetDirectoryName(pLinkFileKey);
 
-                XElement linkbase = pLinkDocument.Element(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase"));
+                XElement linkbase = pLinkDocument.Element(XNameHelper.GetXName(Namespaces.link, "linkbase"));
 
-                foreach (XElement rawLink in linkbase.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "presentationLink")))
+                foreach (XElement rawLink in linkbase.Elements(XNameHelper.GetXName(Namespaces.link, "presentationLink")))
                 {
                     // Throws if a presentationLink has no xlink:role.
-                    string roleId = rawLink.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "role")).Value;
-                    IEnumerable<XElement> rawArcs = rawLink.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "presentationArc"));
-                    IEnumerable<XElement> rawLocators = rawLink.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "loc"));
+                    string roleId = rawLink.Attribute(XNameHelper.GetXName(Namespaces.xlink, "role")).Value;
+                    IEnumerable<XElement> rawArcs = rawLink.Elements(XNameHelper.GetXName(Namespaces.link, "presentationArc"));
+                    IEnumerable<XElement> rawLocators = rawLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc"));
 
                     PresentationLink newLink = new PresentationLink
                     {
@@ -107,11 +107,11 @@ namespace TaxonomyParser
                 }
 
                 List<XElement> rawArcs = presentationLink.RawArcs;
-                List<string> toNodes = rawArcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "to")).Value).ToList();
+                List<string> toNodes = rawArcs.Select(x => x.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value).ToList();
                 List<LinkbaseArc> presentationArcs = rawArcs.Select(arc =>
                 {
-                    String from = arc.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "from")).Value;
-                    String to = arc.Attribute(XNameHelper.GetXName(Namespaces.Xlink, "to")).Value;
+                    String from = arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "from")).Value;
+                    String to = arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "to")).Value;
 
                     return new LinkbaseArc()
                     {
@@ -447,9 +447,9 @@ namespace TaxonomyParser
                 string relativeDirectoryPath = Path.GetDirectoryName(linkbaseFileName);
 
                 XDocument document = _taxonomy.PresentationLinkBase[linkbaseFileName];
-                XElement linkbase = document.Element(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase"));
+                XElement linkbase = document.Element(XNameHelper.GetXName(Namespaces.link, "linkbase"));
 
-                foreach (XElement rawRoleRef in linkbase.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleRef")))
+                foreach (XElement rawRoleRef in linkbase.Elements(XNameHelper.GetXName(Namespaces.link, "roleRef")))
                 {
                     TaxonomyNode refRawNode = TryProcessXLinkRoleRef(relativeDirectoryPath, rawRoleRef);
 
@@ -467,7 +467,7 @@ namespace TaxonomyParser
                     }
                 }
 
-                foreach (TaxonomyNode refRawNode in linkbase.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleType")).Select(rt => TryProcessXLinkRoleType(relativeDirectoryPath, rt, null)))
+                foreach (TaxonomyNode refRawNode in linkbase.Elements(XNameHelper.GetXName(Namespaces.link, "roleType")).Select(rt => TryProcessXLinkRoleType(relativeDirectoryPath, rt, null)))
                 {
                     if (refRawNode != null)
                     {
@@ -481,13 +481,13 @@ namespace TaxonomyParser
                     }
                 }
 
-                foreach (XElement presentationLink in linkbase.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "presentationLink")))
+                foreach (XElement presentationLink in linkbase.Elements(XNameHelper.GetXName(Namespaces.link, "presentationLink")))
                 {
                     // process all labels into raw hierarchy nodes
                     // Locators are always looked at from the perspective of the xlink:presentationLink
                     // http://www.xbrl.org/Specification/xlink-semantics/REC-2003-12-31/xlink-semantics-REC-2003-12-31+corrected-errata-2012-01-25.html
 
-                    foreach (XElement locElement in presentationLink.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "loc")))
+                    foreach (XElement locElement in presentationLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc")))
                     {
                         TaxonomyNode refRawNode = TryProcessXLinkLocator(relativeDirectoryPath, locElement);
 

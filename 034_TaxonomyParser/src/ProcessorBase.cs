@@ -31,7 +31,7 @@ namespace TaxonomyParser
         internal TaxonomyNode TryProcessXLinkLocator(string relativeDirectoryPath, XElement locator)
         {
             // Requires both href and a '#' fragment; otherwise this throws.
-            var hrefValue = locator.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "href")).Value;
+            var hrefValue = locator.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
 
             var hrefIndex = hrefValue.IndexOf('#');
             var path = hrefValue.Substring(0, hrefIndex);
@@ -62,7 +62,7 @@ namespace TaxonomyParser
             {
                 // Label falls back to the locator's own label when the id ends with it, otherwise
                 // to "id#locatorLabel".
-                var locatorValue = locator.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "label"))?.Value;
+                var locatorValue = locator.Attribute(XNameHelper.GetXName(Namespaces.xlink, "label"))?.Value;
                 // if the locator value is null or does not belong to the returned element id, treat locator value as erroneous element id
                 label = locatorValue != null && id.EndsWith(locatorValue) ? locatorValue : id + "#" + locatorValue;
             }
@@ -70,12 +70,12 @@ namespace TaxonomyParser
             var name = nsReference.Alias + ":" + linkedElement.Attribute("name").Value;
             var isAbstract = GetAbstractFromNode(linkedElement);
             var type = linkedElement.Attribute("type")?.Value ?? string.Empty;
-            var periodType = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.XBRLI, "periodType"))?.Value ?? "NotApplicable";
-            var balance = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.XBRLI, "balance"))?.Value ?? "NotApplicable";
+            var periodType = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.Xbrli, "periodType"))?.Value ?? "NotApplicable";
+            var balance = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.Xbrli, "balance"))?.Value ?? "NotApplicable";
             // Elements without a substitutionGroup throw here, and unlisted groups throw in
             // GetSubstitutionGroupType.
             var substitutionGroup = linkedElement.Attribute("substitutionGroup").Value;
-            var typedDomainRef = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.XBRLDT, "typedDomainRef"));
+            var typedDomainRef = linkedElement.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef"));
             var isTypedDimension = typedDomainRef != null;
             var typedDomainReference = typedDomainRef?.Value ?? string.Empty;
 
@@ -100,22 +100,22 @@ namespace TaxonomyParser
             if (concept.SubstitutionGroup == SubstitutionGroupType.Tuple)
             {
                 // Take tuple type from element definition.
-                var xmlTypeElement = linkedElement.Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "complexType"));
+                var xmlTypeElement = linkedElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "complexType"));
                 XElement sequence = null;
-                if (xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "complexContent")) != null)
+                if (xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "complexContent")) != null)
                 {
-                    sequence = xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "complexContent")).Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "restriction")).Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "sequence"));
+                    sequence = xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "complexContent")).Element(XNameHelper.GetXName(Namespaces.Xsd, "restriction")).Element(XNameHelper.GetXName(Namespaces.Xsd, "sequence"));
                 }
                 else
                 {
-                    sequence = xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "sequence"));
+                    sequence = xmlTypeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "sequence"));
                 }
 
                 
                 if (sequence != null)
                 {
                     var order = 0;
-                    foreach (var element in sequence.Elements(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "element")))
+                    foreach (var element in sequence.Elements(XNameHelper.GetXName(Namespaces.Xsd, "element")))
                     {
                         // Order is 1-based, following document order.
                         order++;
@@ -145,7 +145,7 @@ namespace TaxonomyParser
             if (concept.SubstitutionGroup == SubstitutionGroupType.Item && string.IsNullOrEmpty(concept.Type))
             {
                 // Take type definition from element and compare it later with the real one.
-                var xmlTypeElement = linkedElement.Element(XNameHelper.GetXName(Namespaces.XMLSCHEMA, "complexType"));
+                var xmlTypeElement = linkedElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "complexType"));
                 var xbrlCustomType = TaxonomyElementProcessor.GetXbrlCustomTypeFromXElement(null, xmlTypeElement);
                 concept.Type = xbrlCustomType.TypeName;
                 concept.OverriddenTypeDefinition = xbrlCustomType;
@@ -176,7 +176,7 @@ namespace TaxonomyParser
 
         internal string GetLabelFromNode(XElement xlinkNode)
         {
-            return xlinkNode.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "label"))?.Value ?? string.Empty;
+            return xlinkNode.Attribute(XNameHelper.GetXName(Namespaces.xlink, "label"))?.Value ?? string.Empty;
         }
 
         internal bool GetAbstractFromNode(XElement xlinkNode)
@@ -188,7 +188,7 @@ namespace TaxonomyParser
 
         internal TaxonomyNode TryProcessXLinkRoleRef(string relativeDirectoryPath, XElement roleRef)
         {
-            var hrefAttribute = roleRef.Attribute(XNameHelper.GetXName(Namespaces.XLINK, "href"));
+            var hrefAttribute = roleRef.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href"));
             if (hrefAttribute == null)
             {
                 throw new InvalidOperationException($"href attribute is null for roleRef: {roleRef.Value}");
@@ -239,7 +239,7 @@ namespace TaxonomyParser
                 // Falls back to the definition text, then the role URI itself.
                 var displayLabel =
                     _taxonomy.LabelsResource.TryGetValue(labelKeyPath) ??
-                    roleType.Element(XNameHelper.GetXName(Namespaces.LINKBASE, "definition"))?.Value ??
+                    roleType.Element(XNameHelper.GetXName(Namespaces.link, "definition"))?.Value ??
                     roleUri.Value;
 
                 var treeRootNode = new TaxonomyNode();

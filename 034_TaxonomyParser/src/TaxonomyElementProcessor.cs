@@ -34,7 +34,7 @@ namespace TaxonomyParser
                 var taxonomyFilePath = UriHelper.DoesContainProtocol(referenceDocument.AbsoluteDirectoryPath)
                     ? UriHelper.GetFullUriPath(referenceDocument.AbsoluteDirectoryPath, referenceDocument.Filename)
                     : Path.GetFullPath(Path.Combine(referenceDocument.AbsoluteDirectoryPath, referenceDocument.Filename));
-                var schemaNode = referenceDocument.Document.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "schema"));
+                var schemaNode = referenceDocument.Document.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
                 var namespacesForSchema = GetNamespaceReferencessFromSchemaElement(schemaNode);
                 AddNamespaceReferencesToTaxonomy(ref taxonomy, namespacesForSchema);
                 // Single requires exactly one prefixed declaration whose URI equals
@@ -44,7 +44,7 @@ namespace TaxonomyParser
                     .Where(ns => ns.Uri == schemaNode.Attribute("targetNamespace").Value).Single();
 
                 // Process xsd:elements
-                var processedElements = schemaNode.Elements(XNameHelper.GetXName(Namespaces.XMLSchema, "element"))
+                var processedElements = schemaNode.Elements(XNameHelper.GetXName(Namespaces.Xsd, "element"))
                     .Where(element => element.Attribute("id") != null)
                     .Select(element => new
                     {
@@ -55,9 +55,9 @@ namespace TaxonomyParser
                 foreach (var item in processedElements)
                 {
                     string key;
-                    if (item.Element.Attribute(XNameHelper.GetXName(Namespaces.XBRLDT, "typedDomainRef")) != null)
+                    if (item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")) != null)
                     {
-                        var xmlns = item.Element.Attribute(XNameHelper.GetXName(Namespaces.XBRLDT, "typedDomainRef")).Value;
+                        var xmlns = item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")).Value;
                         // The typedDomainRef value must contain '#'. With no '#', IndexOf gives -1
                         // and Substring throws.
                         var hashLocation = xmlns.IndexOf('#');
@@ -67,7 +67,7 @@ namespace TaxonomyParser
                         // Replace the partial with the full path
                         if (string.IsNullOrEmpty(fileName))
                         {
-                            item.Element.Attribute(XNameHelper.GetXName(Namespaces.XBRLDT, "typedDomainRef")).Value =
+                            item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")).Value =
                                 taxonomyFilePath + "#" + elementId;
                         }
                     }
@@ -89,15 +89,15 @@ namespace TaxonomyParser
                 }
 
                 // Process roleTypes
-                var annotationElement = schemaNode.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "annotation"));
+                var annotationElement = schemaNode.Element(XNameHelper.GetXName(Namespaces.Xsd, "annotation"));
                 if (annotationElement != null)
                 {
-                    var appinfoElement = annotationElement.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "appinfo"));
+                    var appinfoElement = annotationElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "appinfo"));
                     if (appinfoElement != null)
                     {
                         // Every roleType must carry an id attribute, otherwise reading .Value
                         // throws.
-                        var processedRoleTypes = appinfoElement.Elements(XNameHelper.GetXName(Namespaces.LinkBase, "roleType"))
+                        var processedRoleTypes = appinfoElement.Elements(XNameHelper.GetXName(Namespaces.link, "roleType"))
                             .Select(element => new
                             {
                                 Element = element,
@@ -115,7 +115,7 @@ namespace TaxonomyParser
                 }
 
                 // Process xsd:complexType's
-                foreach (var endElement in schemaNode.Elements(XNameHelper.GetXName(Namespaces.XMLSchema, "complexType")))
+                foreach (var endElement in schemaNode.Elements(XNameHelper.GetXName(Namespaces.Xsd, "complexType")))
                 {
                     // Complex types are added before simple types. On a name clash the complex
                     // type is kept, because the first entry under a name wins.
@@ -127,7 +127,7 @@ namespace TaxonomyParser
                 }
 
                 // Process xsd:simpleTypes
-                foreach (var endElement in schemaNode.Elements(XNameHelper.GetXName(Namespaces.XMLSchema, "simpleType")))
+                foreach (var endElement in schemaNode.Elements(XNameHelper.GetXName(Namespaces.Xsd, "simpleType")))
                 {
                     var customType = GetXbrlCustomTypeFromXElement(referenceDocument.TargetNamespace, endElement, referenceDocument, taxonomy);
                     if (!taxonomy.Types.ContainsKey(customType.TypeName))
@@ -157,11 +157,11 @@ namespace TaxonomyParser
 
             XElement simpleTypeElement = null;
             // This is a complex type
-            if (typeElement.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "simpleContent")) != null)
+            if (typeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleContent")) != null)
             {
-                simpleTypeElement = typeElement.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "simpleContent"));
+                simpleTypeElement = typeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleContent"));
             }
-            else if (typeElement.Name == XNameHelper.GetXName(Namespaces.XMLSchema, "simpleType"))
+            else if (typeElement.Name == XNameHelper.GetXName(Namespaces.Xsd, "simpleType"))
             {
                 // This is a simple type
                 simpleTypeElement = typeElement;
@@ -169,7 +169,7 @@ namespace TaxonomyParser
 
             if (simpleTypeElement != null)
             {
-                var restrictionElement = simpleTypeElement.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "restriction"));
+                var restrictionElement = simpleTypeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "restriction"));
                 // Both simpleContent and simpleType paths require an xsd:restriction child with a
                 // base attribute, otherwise this throws.
                 newType.BaseType = XNameHelper.GetPOCOTypeForXsdType(restrictionElement.Attribute("base").Value, taxonomy);
@@ -184,7 +184,7 @@ namespace TaxonomyParser
                         newType.DefinesTypeOverride = true;
                         newType.TypeName = newType.BaseType;
                         newType.BaseType = string.Empty;
-                        var genericRestrictionElement = restriction.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "restriction"));
+                        var genericRestrictionElement = restriction.Element(XNameHelper.GetXName(Namespaces.Xsd, "restriction"));
                         foreach (var item in genericRestrictionElement.Elements())
                         {
                             var innerLocalName = item.Name.LocalName;
@@ -228,10 +228,10 @@ namespace TaxonomyParser
                 // The typed-domain definition is built from the partly filled type, so the name
                 // set above carries over.
                 newType = new XbrlTypedDomainTypeDefinition(newType);
-                var resultSequence = typeElement.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "sequence"));
+                var resultSequence = typeElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "sequence"));
                 if (resultSequence != null)
                 {
-                    foreach (var element in resultSequence.Elements(XNameHelper.GetXName(Namespaces.XMLSchema, "element")))
+                    foreach (var element in resultSequence.Elements(XNameHelper.GetXName(Namespaces.Xsd, "element")))
                     {
                         var sequenceMember = new XbrlTypedDomainItemDefinition();
                         sequenceMember.ItemName = (string)element.Attribute("ref").Value;
@@ -358,8 +358,8 @@ namespace TaxonomyParser
         {
             // The element must have an inline simpleType with exactly one restriction carrying a
             // base, or Single throws.
-            var trueResult = element.Element(XNameHelper.GetXName(Namespaces.XMLSchema, "simpleType"))
-                .Elements(XNameHelper.GetXName(Namespaces.XMLSchema, "restriction"))
+            var trueResult = element.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleType"))
+                .Elements(XNameHelper.GetXName(Namespaces.Xsd, "restriction"))
                 .Where(childElement => childElement.Attribute("base") != null)
                 .Select(childElement => childElement.Attribute("base").Value)
                 .Single();

@@ -121,13 +121,13 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseImportDirectives(XDocument taxonomyDoc, string taxonomyDocPath)
     {
-      var importXName = XNameHelper.GetXName(Namespaces.SchemaLocation, "import");
-      var schemaElement = taxonomyDoc.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "schema"));
+      var importXName = XNameHelper.GetXName(Namespaces.Xsd, "import");
+      var schemaElement = taxonomyDoc.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
       var importElementContainers = new List<XElement>();
       if (schemaElement != null)
       {
         importElementContainers.AddRange(schemaElement.Elements(importXName));
-        importElementContainers.AddRange(schemaElement.Elements(XNameHelper.GetXName(Namespaces.SchemaLocation, "include")));
+        importElementContainers.AddRange(schemaElement.Elements(XNameHelper.GetXName(Namespaces.Xsd, "include")));
         foreach (var importElementContainer in importElementContainers)
         {
           // Throws if an import or include has no schemaLocation attribute.
@@ -342,24 +342,24 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseLinkbaseRefs(TaxonomySchema taxonomy, string taxonomyFolderPath, LinkbaseType type)
     {
-      var schema = taxonomy.Document.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "schema"));
+      var schema = taxonomy.Document.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
       if (schema == null)
       {
         // A null Document, left by a failed load, throws NullReferenceException before this check
         // runs.
         throw new ArgumentException(@"TaxonomySchema did not contain a schema!");
       }
-      var annotation = schema.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "annotation"));
+      var annotation = schema.Element(XNameHelper.GetXName(Namespaces.Xsd, "annotation"));
       if (annotation == null)
       {
         return;
       }
-      var appinfo = annotation.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "appinfo"));
+      var appinfo = annotation.Element(XNameHelper.GetXName(Namespaces.Xsd, "appinfo"));
       if (appinfo == null)
       {
         return;
       }
-      var linkbaseRefs = appinfo.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "linkbaseRef")).ToList();
+      var linkbaseRefs = appinfo.Elements(XNameHelper.GetXName(Namespaces.link, "linkbaseRef")).ToList();
 
       var specificLinkbaseRefs = GetTypeSpecificLinkbaseRefs(linkbaseRefs, GetLinkbaseTypeRole(type));
 
@@ -371,7 +371,7 @@ namespace TaxonomyParser
 
       foreach (var reference in specificLinkbaseRefs)
       {
-        var linkLocation = reference.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value;
+        var linkLocation = reference.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
         linkLocation = UriHelper.ReplaceAllSlashesWithDoubleBackslashes(linkLocation);
 
         var isValid = UriHelper.DoesContainProtocol(taxonomy.AbsoluteDirectoryPath) || UriHelper.DoesContainProtocol(linkLocation);
@@ -401,7 +401,7 @@ namespace TaxonomyParser
     /// </summary>
     private static ICollection<XElement> GetTypeSpecificLinkbaseRefs(IEnumerable<XElement> linkbaseRefs, string linkbaseTypeSchemaRole)
     {
-      return linkbaseRefs.Attributes(XNameHelper.GetXName(Namespaces.xLink, "role")).Where(x => x.Value == linkbaseTypeSchemaRole).Select(x => x.Parent).ToList();
+      return linkbaseRefs.Attributes(XNameHelper.GetXName(Namespaces.xlink, "role")).Where(x => x.Value == linkbaseTypeSchemaRole).Select(x => x.Parent).ToList();
     }
 
     /// <summary>
@@ -411,11 +411,11 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseLinkbaseDocumentForImplicitFileLinks(XDocument linkbaseDocument, string linkAbsolutePath, string taxonomyFolderPath, LinkbaseType type)
     {
-      foreach (var linkbaseElement in linkbaseDocument.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase")))
+      foreach (var linkbaseElement in linkbaseDocument.Elements(XNameHelper.GetXName(Namespaces.link, "linkbase")))
       {
-        var linksWithFileReferences = linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleRef")).ToList();
+        var linksWithFileReferences = linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "roleRef")).ToList();
 
-        var implicitLinksCapableElements = GetTypeSpecificLinks(type, linkbaseElement).Select(link => link.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "loc")));
+        var implicitLinksCapableElements = GetTypeSpecificLinks(type, linkbaseElement).Select(link => link.Elements(XNameHelper.GetXName(Namespaces.link, "loc")));
 
         foreach (var implicitLinkCapableElement in implicitLinksCapableElements)
         {
@@ -477,7 +477,7 @@ namespace TaxonomyParser
     {
       // Drops the fragment, so "a.xsd#concept" and "a.xsd#other" yield one file "a.xsd". A missing
       // href attribute throws.
-      return implicitLinksCapableElements.Select(e => e.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value.Split("#").First()).Distinct();
+      return implicitLinksCapableElements.Select(e => e.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value.Split("#").First()).Distinct();
     }
 
     private static IEnumerable<XElement> GetTypeSpecificLinks(LinkbaseType type, XElement linkbaseElement)
@@ -485,19 +485,19 @@ namespace TaxonomyParser
       switch (type)
       {
         case LinkbaseType.PresentationLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "presentationLink"));
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "presentationLink"));
 
         case LinkbaseType.ReferenceLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "referenceLink"));
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "referenceLink"));
 
         case LinkbaseType.LabelLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "labelLink"));
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "labelLink"));
 
         case LinkbaseType.DefinitionLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "definitionLink"));
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink"));
 
         case LinkbaseType.CalculationLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "calculationLink"));
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "calculationLink"));
 
         default:
           throw new ArgumentOutOfRangeException(nameof(type), type, string.Format("Invalid Linkbase Type: {0}", type));

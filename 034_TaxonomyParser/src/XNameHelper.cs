@@ -27,31 +27,31 @@ namespace TaxonomyParser
     {
       switch (ns)
       {
-        case Namespaces.SchemaLocation:
+        case Namespaces.Xsd:
           return "http://www.w3.org/2001/XMLSchema";
 
-        case Namespaces.XbrlInstance:
+        case Namespaces.Xbrli:
           return "http://www.xbrl.org/2003/instance";
 
-        case Namespaces.xLink:
+        case Namespaces.xlink:
           return "http://www.w3.org/1999/xlink";
 
-        case Namespaces.Linkbase:
+        case Namespaces.link:
           return "http://www.xbrl.org/2003/linkbase";
 
-        case Namespaces.Dimensions:
+        case Namespaces.xbrldt:
           return "http://xbrl.org/2005/xbrldt";
 
-        case Namespaces.Xml:
+        case Namespaces.xml:
           return "http://www.w3.org/XML/1998/namespace";
 
-        case Namespaces.Utr:
+        case Namespaces.utr:
           return "http://www.xbrl.org/2009/utr";
 
-        case Namespaces.Generic:
+        case Namespaces.gen:
           return "http://xbrl.org/2008/generic";
 
-        case Namespaces.Label:
+        case Namespaces.label:
           return "http://xbrl.org/2008/label";
 
         default:
@@ -73,7 +73,7 @@ namespace TaxonomyParser
       }
 
       var namespaces = taxonomy.ReferencedNamespaces;
-      var nsXSD = GetNamespaceString(Namespaces.SchemaLocation);
+      var nsXSD = GetNamespaceString(Namespaces.Xsd);
       // A name such as "xs:decimal" splits into the prefix and the local type. A name with more
       // than one colon is treated as unprefixed and matches no case.
       var typeNCNameParts = typeNCName.Split(':');

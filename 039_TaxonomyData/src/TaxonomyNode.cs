@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Common.Annotations;
 using Common.Extensions;
 using MoreLinq;
 using SuccincT.Options;
