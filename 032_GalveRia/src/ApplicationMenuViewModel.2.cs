@@ -43,6 +43,7 @@ namespace GalveRia
     using Services.Tagging;
     using Tagging.Contracts.Scales;
     using Tagging.Contracts.Units;
+    using EnsureThat;
 
     /// <summary>
     /// The application menu's ViewModel that hooks up to the application data.

@@ -1,9 +1,7 @@
 using System.Diagnostics;
 using DocumentSegments.Contracts;
 using Data;
-using Data.Elements;
 using Services.Import.Contracts;
-using Services.Import.Contracts.Data;
 using Services.Interfaces;
 using Services.Presentation.Contracts;
 using DevExpress.XtraRichEdit.API.Native;

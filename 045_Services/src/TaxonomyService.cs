@@ -22,7 +22,7 @@ using Data.Interfaces;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using Unity;
-using MoreLinq;
+using static MoreLinq.Extensions.TakeUntilExtension;
 using Prism.Logging;
 using Services.Contracts;
 using Services.Contracts.Data;
@@ -1618,7 +1618,7 @@ namespace Services
                     returnValue.Restrictions.Add(new XsdTypeRestriction
                     {
                         Value = parentType.TypeName,
-                        Type = XsdTypeRestrictionType.Restriction
+                        Type = XsdTypeRestrictionType.SubType
                     });
 
                     // A type's own restrictions are already on the clone, so they are only copied
@@ -1766,7 +1766,7 @@ namespace Services
                     var taxonomyRoot = new TablesTreeItem
                     {
                         Name = taxonomyForFirstTable.DisplayName,
-                        TableTreeItemType = TablesTreeViewItemType.Taxonomy,
+                        TableTreeItemType = TablesTreeViewItemType.EntryNode,
                         IsSelected = false,
                         Children = new List<TablesTreeItem>()
                     };
@@ -1802,27 +1802,27 @@ namespace Services
                                 TableTreeItemType = GetTableType(tab.Reference.IsMultiDimensional, tableIsTyped, tab.Reference.IsTypedSheet)
                             }));
 
-                            var treeItemType = TablesTreeViewItemType.MultiTable;
+                            var treeItemType = TablesTreeViewItemType.IsMultiDimensional;
 
                             if (tableIsTyped)
                             {
-                                // A typed-row multitable becomes MultiTableTypedRowsSheet or
-                                // MultiTableMultiDimensionalTypedRowsSheet depending on
+                                // A typed-row multitable becomes MultiDimensionalAndVariableRow or
+                                // MultiDimensionalVariableRowAndTypedSheet depending on
                                 // IsTypedSheet. An untyped one only changes type when it is both
                                 // multidimensional and a typed sheet.
                                 if (firstTable.Definition.IsMultiDimensional && !firstTable.Definition.IsTypedSheet)
                                 {
-                                    treeItemType = TablesTreeViewItemType.MultiTableTypedRowsSheet;
+                                    treeItemType = TablesTreeViewItemType.MultiDimensionalAndVariableRow;
                                 }
 
                                 if (firstTable.Definition.IsMultiDimensional && firstTable.Definition.IsTypedSheet)
                                 {
-                                    treeItemType = TablesTreeViewItemType.MultiTableMultiDimensionalTypedRowsSheet;
+                                    treeItemType = TablesTreeViewItemType.MultiDimensionalVariableRowAndTypedSheet;
                                 }
                             }
                             else if (firstTable.Definition.IsMultiDimensional && firstTable.Definition.IsTypedSheet)
                             {
-                                treeItemType = TablesTreeViewItemType.MultiTableMultiDimensionalSheet;
+                                treeItemType = TablesTreeViewItemType.MultiDimensionalAndTypedSheet;
                             }
 
                             itemToAdd.TableTreeItemType = treeItemType;
@@ -1840,7 +1840,7 @@ namespace Services
                                 TablesTreeItem tableGroup = new TablesTreeItem
                                 {
                                     Name = groupInWhichThisItemIsPresent.GroupLabel,
-                                    TableTreeItemType = TablesTreeViewItemType.TableGroupStandard,
+                                    TableTreeItemType = TablesTreeViewItemType.IsGroup,
                                     Children = new List<TablesTreeItem>()
                                 };
                                 tableGroup.Children.Add(itemToAdd);
@@ -1873,22 +1873,21 @@ namespace Services
         private static TableGroup CreateDummyTableGroup(TablesTreeItem itemToAdd) => new TableGroup { GroupLabel = itemToAdd.Table.Definition.TableName, TableIds = itemToAdd.Table.Definition.DefinitionId.Yield().ToList() };
 
         /// <summary>
-        /// Untyped tables always come out as HypercubeTable, whether or not they are
-        /// multidimensional. Typed tables always come out as HypercubeTypedRowsTable. isTypedSheet
-        /// is not used.
+        /// Untyped tables always come out as IsTableItem, whether or not they are multidimensional.
+        /// Typed tables always come out as VariableRow. isTypedSheet is not used.
         /// </summary>
         private TablesTreeViewItemType GetTableType(bool isMultidimensional, bool isTypedDimensional, bool isTypedSheet)
         {
-            var returnValue = TablesTreeViewItemType.HypercubeTable;
+            var returnValue = TablesTreeViewItemType.IsTableItem;
 
             if (isMultidimensional && !isTypedDimensional)
             {
-                returnValue = TablesTreeViewItemType.HypercubeTable;
+                returnValue = TablesTreeViewItemType.IsTableItem;
             }
 
             if (isTypedDimensional)
             {
-                returnValue = TablesTreeViewItemType.HypercubeTypedRowsTable;
+                returnValue = TablesTreeViewItemType.VariableRow;
             }
 
             return returnValue;
@@ -2078,7 +2077,7 @@ namespace Services
             // An untagged value, or a tag from a taxonomy that is not cached, has no balance.
             if (dataObjectValue == null || _loadedTaxonomies.Keys.All(k => k.UniqueId != tag.TaxonomyId))
             {
-                return BalanceType.None;
+                return BalanceType.NotApplicable;
             }
             else
             {
@@ -2091,7 +2090,7 @@ namespace Services
                 {
                     BalanceType.Debit => isValueNegative ? BalanceType.Credit : BalanceType.Debit,
                     BalanceType.Credit => isValueNegative ? BalanceType.Debit : BalanceType.Credit,
-                    _ => BalanceType.None,
+                    _ => BalanceType.NotApplicable,
                 };
             }
         }
@@ -2209,8 +2208,9 @@ namespace Services
 
         private static string GetDataTagTypePrefix(string dataTagType)
         {
-            // The prefix is everything before the first ':'. For example, "DataTag:Place:Country"
-            // gives "DataTag". With no colon, the whole string is the prefix.
+            // The prefix runs up to and including the first ':', as adaptors declare their data tag
+            // type prefixes. For example, "calc:Header" gives "calc:". With no colon, the whole
+            // string is the prefix.
             return dataTagType.TakeUntil(c => c == ':').ConvertToString();
         }
 

@@ -48,7 +48,7 @@ namespace Services.ReportVariables
 
             // The "rv:" prefix given here matches the three characters stripped by Substring(3) in
             // GetTypeIcon, GetActualTypeName and GetDataTagDataObject.
-            Info = new DataAdaptorInfo(displayName, type, icon, string.Empty, id, true, true, false, null, "rv:", DataAdaptorOrder.None, false);
+            Info = new DataAdaptorInfo(displayName, type, icon, string.Empty, id, true, true, false, null, "rv:", DataAdaptorOrder.ReportVariable, false);
         }
 
         public ReportVariableDataAdaptor(IGenericDataObjectFactory genericDataObjectFactory,
@@ -306,9 +306,9 @@ namespace Services.ReportVariables
 
         private static string GetDataObjectType(IReportVariable reportVariable)
         {
-            // Date and DateTime variables map to the XBRL date item type. Every other variable
+            // Period start and end date variables map to the XBRL date item type. Every other variable
             // type is treated as a string.
-            return (reportVariable.VariableType == ReportVariableType.Date || reportVariable.VariableType == ReportVariableType.DateTime) ? "xbrli:dateItemType" : "xbrli:stringItemType";
+            return (reportVariable.VariableType == ReportVariableType.PeriodStartDate || reportVariable.VariableType == ReportVariableType.PeriodEndDate) ? "xbrli:dateItemType" : "xbrli:stringItemType";
         }
 
         private static void StartChangeTracking(ITagAnchor tagAnchor)

@@ -85,7 +85,7 @@ namespace Services.TaxonomyMigration
 			{
 				await MigrateDocumentTaxonomyAsync(taxonomy, command);
 
-				if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.Migration)
+				if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.MigrateWithDisplayingResults)
 				{
 					// Only a full migration clears undo; a regeneration keeps the undo history.
 					_newCurrentDocumentEditorService.CurrentDocumentEditor.ClearUndo();
@@ -133,7 +133,7 @@ namespace Services.TaxonomyMigration
 
 			// A regeneration still migrates the document but skips the anchor and selection
 			// events, the summary dialog and the message panel entries.
-			if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.Regeneration)
+			if (command.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults)
 			{
 				return;
 			}
@@ -215,7 +215,7 @@ namespace Services.TaxonomyMigration
 
 			_messagePanel.AddMessages(migrationResult.RemovedXbrlItems.Select(t => CreateMessageItem(t, segmentFullNamesByIds[t.DocumentSegmentId])));
 
-			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagePanel));
+			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagesPane));
 		}
 
 		private IDictionary<Guid, string> GetSegmentFullNamesByIds(IEnumerable<IXbrlDisplayItem> tags)
@@ -232,9 +232,9 @@ namespace Services.TaxonomyMigration
 		{
 			return new MessageItem
 			{
-				Status = MessageItemStatusEnum.LowPriority,
+				Status = MessageItemStatusEnum.Information,
 				Date = DateTime.Now,
-				Category = MessageCategoryType.UpdateTaxonomy,
+				Category = MessageCategoryType.TaxonomyMigration,
 				FullSegmentName = segmentFullName,
 				Message = item is IXbrlTag ? string.Format(Resources.UpdateDocumentTaxonomyServiceRemovedTagMessage, item.ElementName) : string.Format(Resources.UpdateDocumentTaxonomyServiceRemovedTupleMessage, item.ElementName)
 			};
@@ -253,11 +253,11 @@ namespace Services.TaxonomyMigration
 			// Request types other than the three listed are not logged.
 			switch (taxonomyUpdateRequestType)
 			{
-				case TaxonomyUpdateRequestType.NewTaxonomyLoad:
+				case TaxonomyUpdateRequestType.Load:
 					_logger.Info("The following taxonomy was loaded:" + Environment.NewLine + taxonomy.ToLoggingString());
 					break;
-				case TaxonomyUpdateRequestType.Migration:
-				case TaxonomyUpdateRequestType.Regeneration:
+				case TaxonomyUpdateRequestType.MigrateWithDisplayingResults:
+				case TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults:
 					_logger.Info("The document taxonomy was changed to the following:" + Environment.NewLine + taxonomy.ToLoggingString());
 					break;
 			}
