@@ -51,27 +51,27 @@ namespace TaxonomyParser
             switch (arcRole)
             {
                 case "http://www.xbrl.org/2003/arcrole/general-special":
-                    return DefinitionArcRole.GeneralSpecial;
+                    return DefinitionArcRole.GeneralToSpecial;
                 case "http://www.xbrl.org/2003/arcrole/essence-alias":
-                    return DefinitionArcRole.EssenceAlias;
+                    return DefinitionArcRole.EssenceToAlias;
                 case "http://www.xbrl.org/2003/arcrole/similar-tuple":
                     return DefinitionArcRole.SimilarTuple;
                 case "http://www.xbrl.org/2003/arcrole/requires-element":
                     return DefinitionArcRole.RequiresElement;
                 case "http://xbrl.org/int/dim/arcrole/hypercube-dimension":
-                    return DefinitionArcRole.HypercubeDimension;
+                    return DefinitionArcRole.HypercubeToDimension;
                 case "http://xbrl.org/int/dim/arcrole/dimension-domain":
-                    return DefinitionArcRole.DimensionDomain;
+                    return DefinitionArcRole.DimensionToDomain;
                 case "http://xbrl.org/int/dim/arcrole/domain-member":
-                    return DefinitionArcRole.DomainMember;
+                    return DefinitionArcRole.DomainToMember;
                 case "http://xbrl.org/int/dim/arcrole/all":
                     return DefinitionArcRole.All;
                 case "http://xbrl.org/int/dim/arcrole/notAll":
                     return DefinitionArcRole.NotAll;
                 case "http://xbrl.org/int/dim/arcrole/dimension-default":
-                    return DefinitionArcRole.DimensionDefault;
+                    return DefinitionArcRole.DimensionToDefaultMember;
                 default:
-                    return DefinitionArcRole.None;
+                    return DefinitionArcRole.NotSet;
             }
         }
 
@@ -238,7 +238,7 @@ namespace TaxonomyParser
                                                                    arc.Attribute(
                                                                        XNameHelper.GetXName(Namespaces.xlink,
                                                                                             "arcrole")).Value)
-                                                               : DefinitionArcRole.None,
+                                                               : DefinitionArcRole.NotSet,
                                                        Use = arc.Attribute("use")?.Value ?? "optional",
                                                        Priority = arc.Attribute("priority") != null ? int.Parse(arc.Attribute("priority").Value) : 0
                                                    };
@@ -486,20 +486,20 @@ namespace TaxonomyParser
         {
             switch (definitionArc.Arcrole)
             {
-                case DefinitionArcRole.EssenceAlias:
-                    fromNode.DefinitionNodeType = DefinitionNodeType.ConceptToEssenceAlias;
-                    toNode.DefinitionNodeType = DefinitionNodeType.EssenceAliasConcept;
+                case DefinitionArcRole.EssenceToAlias:
+                    fromNode.DefinitionNodeType = DefinitionNodeType.Essence;
+                    toNode.DefinitionNodeType = DefinitionNodeType.Alias;
                     break;
-                case DefinitionArcRole.GeneralSpecial:
-                    fromNode.DefinitionNodeType = DefinitionNodeType.GeneralSpecialGeneric;
-                    toNode.DefinitionNodeType = DefinitionNodeType.GeneralSpecialSpecific;
+                case DefinitionArcRole.GeneralToSpecial:
+                    fromNode.DefinitionNodeType = DefinitionNodeType.General;
+                    toNode.DefinitionNodeType = DefinitionNodeType.Special;
                     break;
                 case DefinitionArcRole.RequiresElement:
-                    if (fromNode.DefinitionNodeType == DefinitionNodeType.None)
+                    if (fromNode.DefinitionNodeType == DefinitionNodeType.NotSet)
                     {
                         fromNode.DefinitionNodeType = DefinitionNodeType.RequiresElement;
                     }
-                    if (toNode.DefinitionNodeType == DefinitionNodeType.None)
+                    if (toNode.DefinitionNodeType == DefinitionNodeType.NotSet)
                     {
                         toNode.DefinitionNodeType = DefinitionNodeType.RequiresElement;
                     }
@@ -508,11 +508,11 @@ namespace TaxonomyParser
                     fromNode.RequiredElements.Add(toNode.Id);
                     break;
                 case DefinitionArcRole.SimilarTuple:
-                    if (fromNode.DefinitionNodeType == DefinitionNodeType.None)
+                    if (fromNode.DefinitionNodeType == DefinitionNodeType.NotSet)
                     {
                         fromNode.DefinitionNodeType = DefinitionNodeType.SimilarTuple;
                     }
-                    if (toNode.DefinitionNodeType == DefinitionNodeType.None)
+                    if (toNode.DefinitionNodeType == DefinitionNodeType.NotSet)
                     {
                         toNode.DefinitionNodeType = DefinitionNodeType.SimilarTuple;
                     }

@@ -103,7 +103,7 @@ namespace TaxonomyParser
 
                 foreach (XElement roleType in linkBase.Elements(XNameHelper.GetXName(Namespaces.link, "roleType")))
                 {
-                    var node = TryProcessXLinkRoleType(relativeDirectoryPath, roleType);
+                    var node = TryProcessXLinkRoleType(relativeDirectoryPath, roleType, null);
                     if ((node != null) && !_rawHierarchyNodesByLabelId.ContainsKey(node.LabelId))
                         _rawHierarchyNodesByLabelId.Add(node.LabelId, node);
                 }
@@ -262,9 +262,9 @@ namespace TaxonomyParser
                                         PreferredLabel = arc.Attribute("preferredLabel")?.Value ?? "http://www.xbrl.org/2003/role/label",
                                         FromIsRoot = !to_locators.Contains(from),
                                         RoleId = dLink.Role,
-                                        Arcrole = (arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")) != null) ? GetArcRole(arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")).Value) : DefinitionArcRole.Unknown,
+                                        Arcrole = (arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")) != null) ? GetArcRole(arc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "arcrole")).Value) : DefinitionArcRole.NotSet,
                                         IsClosed = arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "closed")) == null || bool.Parse(arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "closed")).Value),
-                                        ContextElement = (ContextElementType)((arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")) != null) ? Enum.Parse(typeof(ContextElementType), arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")).Value, true) : ContextElementType.None),
+                                        ContextElement = (ContextElementType)((arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")) != null) ? Enum.Parse(typeof(ContextElementType), arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "contextElement")).Value, true) : ContextElementType.NotSet),
                                         TargetRole = arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "targetRole"))?.Value ?? string.Empty,
                                         IsUsable = arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "usable")) == null || bool.Parse(arc.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "usable")).Value),
                                         Use = arc.Attribute("use") != null ? arc.Attribute("use").Value : "optional",
@@ -367,7 +367,7 @@ namespace TaxonomyParser
                         // dimension-default arcs only register the default in
                         // ProcessDefinitionArcRole and never add a tree edge, so the default
                         // member is not placed under its dimension by this arc.
-                        if (definitionArc.Arcrole != DefinitionArcRole.DimensionDefault)
+                        if (definitionArc.Arcrole != DefinitionArcRole.DimensionToDefaultMember)
                         {
                             if (string.IsNullOrEmpty(toNode.ParentUniqueId))
                             {
@@ -380,7 +380,7 @@ namespace TaxonomyParser
                                 if (toNode.ParentUniqueId != fromNode.UniqueId)
                                 {
                                     // Clone the node so that we can have the same href in multiple places
-                                    toNode = toNode.Clone(directClone: true, upResolveHref: false);
+                                    toNode = toNode.Clone(true, false);
 
                                     // Add the node to the dictionary so that we can get it for another relationship
                                     linkDefinitionLinkNodesByUniqueId.Add(toNode.UniqueId, toNode);
@@ -463,16 +463,16 @@ namespace TaxonomyParser
                             child.DefinitionNodeType = DefinitionNodeType.Domain;
                         }
                         break;
-                    case DefinitionNodeType.MemberLevel1:
+                    case DefinitionNodeType.DomainMember:
                     // Children of a member are also treated as MemberLevel1, so member depth is
                     // not tracked beyond one level.
                     case DefinitionNodeType.Domain:
                         foreach (var child in node.Children)
                         {
-                            child.DefinitionNodeType = DefinitionNodeType.MemberLevel1;
+                            child.DefinitionNodeType = DefinitionNodeType.DomainMember;
                         }
                         break;
-                    case DefinitionNodeType.All:
+                    case DefinitionNodeType.PrimaryItem:
                         break;
                     case DefinitionNodeType.TypedDomain:
                         break;
@@ -563,18 +563,18 @@ namespace TaxonomyParser
 
             switch (arc.Arcrole)
             {
-                case DefinitionArcRole.GeneralSpecial:
-                case DefinitionArcRole.EssenceAlias:
-                case DefinitionArcRole.SimilarTuples:
+                case DefinitionArcRole.GeneralToSpecial:
+                case DefinitionArcRole.EssenceToAlias:
+                case DefinitionArcRole.SimilarTuple:
                 case DefinitionArcRole.RequiresElement:
                     base.ProcessDefinitionArcRole(definitionArc, ref fromNode, ref toNode);
                     break;
                 case DefinitionArcRole.All:
-                    fromNode.DefinitionNodeType = DefinitionNodeType.All;
+                    fromNode.DefinitionNodeType = DefinitionNodeType.PrimaryItem;
                     // An all or notAll arc must point at an element in the hypercube substitution
                     // group, otherwise the whole build is aborted. Its closed and contextElement
                     // settings are copied onto the hypercube node.
-                    if (toNode.SubstitutionGroup == SubstitutionGroupType.hypercube)
+                    if (toNode.SubstitutionGroup == SubstitutionGroupType.HyperCube)
                     {
                         toNode.ConjunctionType = HypercubeReferenceType.All;
                         toNode.DefinitionNodeType = DefinitionNodeType.Hypercube;
@@ -587,8 +587,8 @@ namespace TaxonomyParser
                     }
                     break;
                 case DefinitionArcRole.NotAll:
-                    fromNode.DefinitionNodeType = DefinitionNodeType.All;
-                    if (toNode.SubstitutionGroup == SubstitutionGroupType.hypercube)
+                    fromNode.DefinitionNodeType = DefinitionNodeType.PrimaryItem;
+                    if (toNode.SubstitutionGroup == SubstitutionGroupType.HyperCube)
                     {
                         toNode.ConjunctionType = HypercubeReferenceType.NotAll;
                         toNode.DefinitionNodeType = DefinitionNodeType.Hypercube;
@@ -600,7 +600,7 @@ namespace TaxonomyParser
                         throw new ArgumentException("definitionArc \"to\" node : " + toNode.LabelId + " is not a hypercube in a has-hypercube relationship");
                     }
                     break;
-                case DefinitionArcRole.DimensionDefault:
+                case DefinitionArcRole.DimensionToDefaultMember:
                     // The first default seen for a dimension name wins; later defaults for the
                     // same name are ignored. The stored value is the member's HrefId, not its
                     // qualified name.
@@ -609,22 +609,22 @@ namespace TaxonomyParser
                         _globalDimensionToDefaultRegister.Add(fromNode.Name, toNode.HrefId);
                     }
                     break;
-                case DefinitionArcRole.DomainMember:
+                case DefinitionArcRole.DomainToMember:
                     // Domain-member chains hanging off a primary item (All or untyped) stay in the
                     // All family; chains anywhere else become members.
-                    if (fromNode.DefinitionNodeType == DefinitionNodeType.All || fromNode.DefinitionNodeType == DefinitionNodeType.Unspecified)
+                    if (fromNode.DefinitionNodeType == DefinitionNodeType.PrimaryItem || fromNode.DefinitionNodeType == DefinitionNodeType.NotSet)
                     {
-                        fromNode.DefinitionNodeType = DefinitionNodeType.All;
-                        toNode.DefinitionNodeType = DefinitionNodeType.All;
+                        fromNode.DefinitionNodeType = DefinitionNodeType.PrimaryItem;
+                        toNode.DefinitionNodeType = DefinitionNodeType.PrimaryItem;
                     }
                     else
                     {
-                        fromNode.DefinitionNodeType = DefinitionNodeType.MemberLevel1;
-                        toNode.DefinitionNodeType = DefinitionNodeType.MemberLevel1;
+                        fromNode.DefinitionNodeType = DefinitionNodeType.DomainMember;
+                        toNode.DefinitionNodeType = DefinitionNodeType.DomainMember;
                     }
                     toNode.IsUsable = arc.IsUsable;
                     break;
-                case DefinitionArcRole.DimensionDomain:
+                case DefinitionArcRole.DimensionToDomain:
                     if (!fromNode.IsTypedDimension)
                     {
                         fromNode.DefinitionNodeType = DefinitionNodeType.Dimension;
@@ -641,7 +641,7 @@ namespace TaxonomyParser
                     }
                     toNode.IsUsable = arc.IsUsable;
                     break;
-                case DefinitionArcRole.HypercubeDimension:
+                case DefinitionArcRole.HypercubeToDimension:
                     fromNode.DefinitionNodeType = DefinitionNodeType.Hypercube;
                     if (!toNode.IsTypedDimension)
                     {
@@ -666,7 +666,7 @@ namespace TaxonomyParser
             {
                 if (node.Children.Count == 0)
                 {
-                    node.DefinitionNodeType = DefinitionNodeType.MemberLevel1;
+                    node.DefinitionNodeType = DefinitionNodeType.DomainMember;
                 }
                 else
                 {
@@ -775,7 +775,7 @@ namespace TaxonomyParser
                         // Don't deep clone for hypercube declarations or hypercube dimensions
                         if (definitionArc.Arcrole == DefinitionArcRole.All ||
                             definitionArc.Arcrole == DefinitionArcRole.NotAll ||
-                            definitionArc.Arcrole == DefinitionArcRole.HypercubeDimension)
+                            definitionArc.Arcrole == DefinitionArcRole.HypercubeToDimension)
                         {
                             // Hypercube-related sources get a shallow clone so that each role has
                             // its own node without copying its subtree. Other sources reuse the

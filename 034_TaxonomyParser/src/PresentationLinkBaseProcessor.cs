@@ -288,7 +288,7 @@ namespace TaxonomyParser
 
                         // A standard label is fetched only when the arc asks for some other label
                         // role.
-                        if (toNode.LabelRole != LabelRole.Label)
+                        if (toNode.LabelRole != LabelRole.Standard)
                         {
                             toNode.StandardLabel = GetDisplayLabel(toNode, "http://www.xbrl.org/2003/role/label");
 
@@ -308,7 +308,7 @@ namespace TaxonomyParser
                         // The documentation label is dropped when it only repeats the standard
                         // label, or, for the plain label role, the display label.
                         if ((string.Equals(toNode.DocumentationLabel, toNode.StandardLabel, StringComparison.InvariantCulture)) ||
-                            (toNode.LabelRole == LabelRole.Label && string.Equals(toNode.DocumentationLabel, toNode.DisplayLabel, StringComparison.InvariantCulture)))
+                            (toNode.LabelRole == LabelRole.Standard && string.Equals(toNode.DocumentationLabel, toNode.DisplayLabel, StringComparison.InvariantCulture)))
                         {
                             toNode.DocumentationLabel = string.Empty;
                         }
@@ -361,11 +361,11 @@ namespace TaxonomyParser
             switch (preferredLabel)
             {
                 case "http://www.xbrl.org/2003/role/periodStartLabel":
-                    return PeriodRole.PeriodStart;
+                    return PeriodRole.StartDate;
                 case "http://www.xbrl.org/2003/role/periodEndLabel":
-                    return PeriodRole.PeriodEnd;
+                    return PeriodRole.EndDate;
                 default:
-                    return PeriodRole.NoRole;
+                    return PeriodRole.NotApplicable;
             }
         }
 
@@ -375,25 +375,25 @@ namespace TaxonomyParser
             switch (preferredLabel)
             {
                 case "http://www.xbrl.org/2003/role/label":
-                    return LabelRole.Label;
+                    return LabelRole.Standard;
                 case "http://www.xbrl.org/2009/role/negatedLabel":
-                    return LabelRole.NegatedLabel;
+                    return LabelRole.NegatedStandard;
                 case "http://www.xbrl.org/2003/role/terseLabel":
-                    return LabelRole.TerseLabel;
+                    return LabelRole.ShortStandard;
                 case "http://www.xbrl.org/2009/role/negatedTerseLabel":
-                    return LabelRole.NegatedTerseLabel;
+                    return LabelRole.NegatedShortStandard;
                 case "http://www.xbrl.org/2003/role/periodStartLabel":
-                    return LabelRole.PeriodStartLabel;
+                    return LabelRole.PeriodStart;
                 case "http://www.xbrl.org/2003/role/periodEndLabel":
-                    return LabelRole.PeriodEndLabel;
+                    return LabelRole.PeriodEnd;
                 case "http://www.xbrl.org/2009/role/netLabel":
-                    return LabelRole.NetLabel;
+                    return LabelRole.Net;
                 case "http://www.xbrl.org/2003/role/totalLabel":
-                    return LabelRole.TotalLabel;
+                    return LabelRole.Total;
                 case "http://www.xbrl.org/2009/role/negatedTotalLabel":
-                    return LabelRole.NegatedTotalLabel;
+                    return LabelRole.NegatedTotal;
                 default:
-                    return LabelRole.NoRole;
+                    return LabelRole.Other;
             }
         }
 

@@ -146,7 +146,7 @@ namespace TaxonomyParser
             {
                 // Take type definition from element and compare it later with the real one.
                 var xmlTypeElement = linkedElement.Element(XNameHelper.GetXName(Namespaces.Xsd, "complexType"));
-                var xbrlCustomType = TaxonomyElementProcessor.GetXbrlCustomTypeFromXElement(null, xmlTypeElement);
+                var xbrlCustomType = TaxonomyElementProcessor.GetXbrlCustomTypeFromXElement(null, xmlTypeElement, null, _taxonomy);
                 concept.Type = xbrlCustomType.TypeName;
                 concept.OverriddenTypeDefinition = xbrlCustomType;
             }

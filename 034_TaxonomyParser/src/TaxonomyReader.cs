@@ -63,11 +63,11 @@ namespace TaxonomyParser
         foreach (var referenceSource in _taxonomy.ReferenceDocuments.Values.ToList())
         {
           // parse all linkbaseRef's for each type
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.PresentationLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.CalculationLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.DefinitionLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.ReferenceLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.LabelLinkBase);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Presentation);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Calculation);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Definition);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Reference);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Label);
         }
 
         currentReferencedDocCount = _taxonomy.ReferenceDocuments.Values.Count;
@@ -363,7 +363,7 @@ namespace TaxonomyParser
 
       var specificLinkbaseRefs = GetTypeSpecificLinkbaseRefs(linkbaseRefs, GetLinkbaseTypeRole(type));
 
-      if (type == LinkbaseType.LabelLinkBase)
+      if (type == LinkbaseType.Label)
       {
         // Label linkbases are also picked up through the generic LinkbaseRef role.
         specificLinkbaseRefs.AddRange(GetTypeSpecificLinkbaseRefs(linkbaseRefs, "http://www.xbrl.org/2003/role/LinkbaseRef"));
@@ -484,19 +484,19 @@ namespace TaxonomyParser
     {
       switch (type)
       {
-        case LinkbaseType.PresentationLinkBase:
+        case LinkbaseType.Presentation:
           return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "presentationLink"));
 
-        case LinkbaseType.ReferenceLinkBase:
+        case LinkbaseType.Reference:
           return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "referenceLink"));
 
-        case LinkbaseType.LabelLinkBase:
+        case LinkbaseType.Label:
           return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "labelLink"));
 
-        case LinkbaseType.DefinitionLinkBase:
+        case LinkbaseType.Definition:
           return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink"));
 
-        case LinkbaseType.CalculationLinkBase:
+        case LinkbaseType.Calculation:
           return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "calculationLink"));
 
         default:
@@ -512,23 +512,23 @@ namespace TaxonomyParser
     {
       switch (type)
       {
-        case LinkbaseType.CalculationLinkBase:
+        case LinkbaseType.Calculation:
           _taxonomy.CalculationLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.DefinitionLinkBase:
+        case LinkbaseType.Definition:
           _taxonomy.DefinitionLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.LabelLinkBase:
+        case LinkbaseType.Label:
           _taxonomy.LabelLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.PresentationLinkBase:
+        case LinkbaseType.Presentation:
           _taxonomy.PresentationLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.ReferenceLinkBase:
+        case LinkbaseType.Reference:
           _taxonomy.ReferenceLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
@@ -541,19 +541,19 @@ namespace TaxonomyParser
     {
       switch (type)
       {
-        case LinkbaseType.PresentationLinkBase:
+        case LinkbaseType.Presentation:
           return "http://www.xbrl.org/2003/role/presentationLinkbaseRef";
 
-        case LinkbaseType.CalculationLinkBase:
+        case LinkbaseType.Calculation:
           return "http://www.xbrl.org/2003/role/calculationLinkbaseRef";
 
-        case LinkbaseType.ReferenceLinkBase:
+        case LinkbaseType.Reference:
           return "http://www.xbrl.org/2003/role/referenceLinkbaseRef";
 
-        case LinkbaseType.DefinitionLinkBase:
+        case LinkbaseType.Definition:
           return "http://www.xbrl.org/2003/role/definitionLinkbaseRef";
 
-        case LinkbaseType.LabelLinkBase:
+        case LinkbaseType.Label:
           return "http://www.xbrl.org/2003/role/labelLinkbaseRef";
 
         default:

@@ -17,7 +17,7 @@ namespace TaxonomyData
         public Dictionary<string, Dictionary<string, string>> DimensionDefaultsByHypercubeRole { get; set; } = new Dictionary<string, Dictionary<string, string>>();
         public List<DimensionNode> DimensionsWithoutHypercube { get; set; } = new List<DimensionNode>();
 
-        private ContextElementType _commonContext = ContextElementType.NotSpecified;
+        private ContextElementType _commonContext = ContextElementType.NotSet;
 
         /// <summary>
         /// Computed once and cached; if neither rule matches it stays NotSpecified and is checked
@@ -27,7 +27,7 @@ namespace TaxonomyData
         {
             get
             {
-                if (_commonContext == ContextElementType.NotSpecified)
+                if (_commonContext == ContextElementType.NotSet)
                 {
                     // Artificial hypercubes are ignored. With no hypercubes at all, both All
                     // checks are true and Segment, checked last, wins.

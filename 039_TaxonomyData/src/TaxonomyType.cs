@@ -4,6 +4,7 @@ namespace TaxonomyData
     {
         FixedFormatEba,
         FixedFormatEiopa,
-        FreeFormat
+        FreeFormat,
+        Poland
     }
 }
