@@ -510,11 +510,10 @@ namespace TaxonomyData
         /// <param name="rootTaxonomyNode"></param>
         /// <returns></returns>
         private static IEnumerable<TaxonomyNode> GetAllChildNodesIncludingRoot(TaxonomyNode rootTaxonomyNode) {
-            // Yield and Concat come from MoreLINQ. The root comes first, then each subtree
-            // depth-first.
+            // The root comes first, then each subtree depth-first.
             if (!rootTaxonomyNode.Children.Any()) { return rootTaxonomyNode.Yield(); }
 
-            return rootTaxonomyNode.Concat(rootTaxonomyNode.Children.SelectMany(GetAllChildNodesIncludingRoot));
+            return rootTaxonomyNode.Yield().Concat(rootTaxonomyNode.Children.SelectMany(GetAllChildNodesIncludingRoot));
         }
 
         /// <summary>
