@@ -4,6 +4,7 @@ using Data;
 using EnsureThat;
 using TaxonomyParser.TaxonomyConfiguration.Enums;
 using SuccincT.Functional;
+using EnsureThat;
 
 namespace Services.AutomaticIncludes
 {

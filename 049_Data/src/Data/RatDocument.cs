@@ -1,9 +1,7 @@
 using Common;
 using EnsureThat;
 using log4net;
-using MoreLinq;
 using Prism.Events;
-using Common.Domain.XbrlDisplayItemTree;
 using SuccincT.Options;
 using System.Collections.Generic;
 using System;
@@ -21,8 +19,6 @@ using Common.Events;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data.Events;
-using Data.PresentationLayer;
-using Data.PresentationLayer.DisplayUnit.Data.Contracts;
 using Data.DocumentSegments;
 using Data.Enums;
 using Data.Interfaces;
@@ -161,7 +157,7 @@ namespace Data
             set
             {
                 _isDpmDocument = value;
-                XbrlTags.OptimizeFor(value ? RatDocumentType.DPM : RatDocumentType.XBRL);
+                XbrlTags.OptimizeFor(value ? RatDocumentType.FixedFormat : RatDocumentType.FreeFormat);
             }
         }
         public ICustomValidationRulesRepository CustomValidationRules { get; }
