@@ -4,22 +4,22 @@ using System;
 namespace Services.Application.Contracts
 {
     /// <summary>
-    /// Flags can be combined with bitwise OR. For example, Report | Template equals 3.
+    /// Flags can be combined with bitwise OR. For example, ReportFile | TemplateFile equals 3.
     /// </summary>
     [Flags]
     public enum PathFilter
     {
-        Report = 1 << 0,
-        Template = 1 << 1,
-        ExcelXml = 1 << 2,
+        ReportFile = 1 << 0,
+        TemplateFile = 1 << 1,
+        ExcelOpenXml = 1 << 2,
         ExcelAll = 1 << 3,
         AllFiles = 1 << 4,
         Xml = 1 << 5,
-        Pdf = 1 << 6,
-        Word = 1 << 7,
-        Html = 1 << 8,
-        LegacyReport = 1 << 9,
-        LegacyTemplate = 1 << 10,
+        PdfFile = 1 << 6,
+        WordFile = 1 << 7,
+        HtmlFile = 1 << 8,
+        OldReportFile = 1 << 9,
+        OldTemplateFile = 1 << 10,
         TaxonomyPackage = 1 << 11
     }
 

@@ -84,7 +84,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to All files|*.*.
+        ///   Looks up a localized string similar to All files.
         /// </summary>
         public static string PathFilterAll {
             get {
@@ -93,7 +93,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Excel files|*.xls;*.xlsx.
+        ///   Looks up a localized string similar to Excel files.
         /// </summary>
         public static string PathFilterExcel {
             get {
@@ -102,7 +102,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to HTML files|*.htm;*.html.
+        ///   Looks up a localized string similar to HTML files.
         /// </summary>
         public static string PathFilterHtml {
             get {
@@ -111,7 +111,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Legacy report files|*.ra3.
+        ///   Looks up a localized string similar to Legacy report files.
         /// </summary>
         public static string PathFilterLegacyReport {
             get {
@@ -120,7 +120,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Legacy template files|*.ra2.
+        ///   Looks up a localized string similar to Legacy template files.
         /// </summary>
         public static string PathFilterLegacyTemplate {
             get {
@@ -129,7 +129,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to PDF files|*.pdf.
+        ///   Looks up a localized string similar to PDF files.
         /// </summary>
         public static string PathFilterPdf {
             get {
@@ -138,7 +138,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Report files|*.raportx.
+        ///   Looks up a localized string similar to Report files.
         /// </summary>
         public static string PathFilterReport {
             get {
@@ -147,7 +147,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Taxonomy package|*.zip.
+        ///   Looks up a localized string similar to Taxonomy package.
         /// </summary>
         public static string PathFilterTaxonomyPackage {
             get {
@@ -156,7 +156,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Template files|*.tmpltx.
+        ///   Looks up a localized string similar to Template files.
         /// </summary>
         public static string PathFilterTemplate {
             get {
@@ -165,7 +165,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Word documents|*.doc;*.docx.
+        ///   Looks up a localized string similar to Word documents.
         /// </summary>
         public static string PathFilterWord {
             get {
@@ -174,7 +174,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Xml files|*.xml.
+        ///   Looks up a localized string similar to Xml files.
         /// </summary>
         public static string PathFilterXml {
             get {
@@ -183,9 +183,7 @@ namespace Services.Application.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Exporting {0} items.
-        ///
-        ///Cannot overwrite file {1} as it&apos;s being used by another process.
+        ///   Looks up a localized string similar to Cannot overwrite file {0} as it&apos;s being used by another process.
         ///Close the file then try again.
         ///
         ///If you are still getting this error then:
