@@ -40,7 +40,7 @@ namespace Services.Application
         {
             // Puts topFilter first so the dialog selects it by default, then the other flags of
             // allFilters without repeating it.
-            return topFilter.Concat(SplitFilter(allFilters).Except(topFilter.Yield())).Into(CreateFilter);
+            return topFilter.Yield().Concat(SplitFilter(allFilters).Except(topFilter.Yield())).Into(CreateFilter);
         }
 
         private static IEnumerable<PathFilter> SplitFilter(PathFilter filter)
