@@ -7,6 +7,8 @@ using System.IO;
 
 namespace Services
 {
+	using Common.Encryption;
+
 	public class EncryptionWriter
 	{
 		private IUnityContainer _container;

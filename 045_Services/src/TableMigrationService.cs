@@ -8,7 +8,6 @@ using Data;
 using Data.Interfaces;
 using EnsureThat;
 using FixedFormatTables.Contracts;
-using MoreLinq;
 using Services.Contracts;
 using Tagging.Contracts;
 using ValidationMode = Tagging.Contracts.ValidationMode;
@@ -119,7 +118,7 @@ namespace Services
         {
             return sourceDocument.TypedDomainMembers
                 .Where(m => !destinationDocument.TypedDomainItems.Contains(m.Id) && 
-                            tableReferencesForMigration.Any(tdr => tdr.IsUsingTypedDomainMember(m, Axis.Vertical)))
+                            tableReferencesForMigration.Any(tdr => tdr.IsUsingTypedDomainMember(m, Axis.Y)))
                 .ToReadOnly();
         }
 
@@ -154,7 +153,7 @@ namespace Services
                 destinationDocument.TableReferences.SaveChanges();
 
                 _tableDefinitionProcessorFactory.CreateTaggingProccessor(taxonomy)
-                    .ProcessTable(newTableReference, taxonomyTableDefinition, ValidationMode.None, false);
+                    .ProcessTable(newTableReference, taxonomyTableDefinition, ValidationMode.Other, false);
 
                 _tableCalculationAddingService.AddCalculationsToTable(destinationDocument, newTableReference, false);
             }

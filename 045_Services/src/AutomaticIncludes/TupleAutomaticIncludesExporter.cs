@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Data;
+using EnsureThat;
+using TaxonomyParser.TaxonomyConfiguration.Enums;
 using SuccincT.Functional;
+using EnsureThat;
 
 namespace Services.AutomaticIncludes
 {
