@@ -13,9 +13,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public enum SubDocumentType { Main, Header, Footer, TextBox, Comment, Footnote, EndNote }
     public enum HeaderFooterType { First, Odd, Primary = Odd, Even }
     public enum SectionStartType { Continuous, Column, NextPage, OddPage, EvenPage }
-    public enum PageOrientation { Portrait, Landscape }
-    public enum PageMarginTypes { Normal, Narrow, Moderate, Wide, Custom }
-    public enum PaperTypes { Custom = 0, Letter = 1, A4 = 9 }
     public enum InsertOptions { KeepSourceFormatting, MatchDestinationFormatting, KeepTextOnly, UseDestinationStyles }
 
     /// <summary>A position in a document, compared by its offset.</summary>
