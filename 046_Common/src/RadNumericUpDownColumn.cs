@@ -9,6 +9,7 @@ namespace Common
     using System.Windows.Data;
     using Telerik.Windows;
     using Telerik.Windows.Data;
+    using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 
     /// <summary>
     /// Grid column that shows a bound number as a read-only label and edits it with a

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.Layout;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.Selection;
