@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Extensions;
 using EnsureThat;
-using MoreLinq;
+using JetBrains.Annotations;
 using SuccincT.Options;
 using TaxonomyData;
 
