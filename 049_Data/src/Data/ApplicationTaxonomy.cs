@@ -1072,7 +1072,7 @@ namespace Data
             }
 
             var elementLabelRole = $"{elementName}-{labelRole}";
-            var labelRoleWithDefaultPeriodRole = $"{elementName}-{PeriodRole.Default}";
+            var labelRoleWithDefaultPeriodRole = $"{elementName}-{PeriodRole.NotApplicable}";
             var nodes = _taxonomyNodesByLabelRole.TryGetValue(elementLabelRole) ??
                         _taxonomyNodesByLabelRole.TryGetValue(labelRoleWithDefaultPeriodRole) ??
                         _extensionTaxonomyNodesByLabelRole.TryGetValue(elementLabelRole) ??

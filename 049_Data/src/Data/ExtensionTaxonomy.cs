@@ -381,7 +381,7 @@ namespace Data
 
             var emptySectionHypercubeNode = new HypercubeNode
             {
-                ConjunctionType = HypercubeReferenceType.AllTrueThen,
+                ConjunctionType = HypercubeReferenceType.All,
                 ContextElement = ContextElementType.Scenario,
                 DisplayLabel = hypercubeDisplayLabel,
                 Id = sectionContext.CreateHypercubeId(ExtensionPrefix),

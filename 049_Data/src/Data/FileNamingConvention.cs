@@ -44,7 +44,7 @@ namespace Data
         public IReadOnlyCollection<ParameterBase> GetNonAutomaticParametersForInlineXbrl()
         {
             // Parameters from both XBRL and inline XBRL patterns, merged without repeats.
-            return GetNonAutomaticParameters(DocumentExportType.Xbrl, DocumentExportType.InlineXbrl);
+            return GetNonAutomaticParameters(DocumentExportType.Package, DocumentExportType.XHtml);
         }
 
         public IReadOnlyCollection<ParameterBase> GetNonAutomaticParameters(params DocumentExportType[] exportTypes)

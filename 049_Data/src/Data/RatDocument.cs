@@ -303,7 +303,7 @@ namespace Data
             get
             {
                 return Units.FirstOrDefault(u =>
-                    u.Numerator.Type == MeasureType.ISO4217
+                    u.Numerator.Type == MeasureType.Currency
                     && !u.IsDivide
                     && u.Numerator.Value == AuthorSettings.DefaultCurrencyUnit);
             }
@@ -824,7 +824,7 @@ namespace Data
         /// </summary>
         public DateTime GetCurrentPeriodClosingStartDate()
         {
-            return Periods.First(p => p.CategoryId == 2 && p.Role == PeriodRole.CurrentPeriodClose && p.IsDefault).StartDate;
+            return Periods.First(p => p.CategoryId == 2 && p.Role == PeriodRole.EndDate && p.IsDefault).StartDate;
         }
 
         public IEnumerable<ITypedDomainItem> GetTypedDomainItemsByTable(string tableId)

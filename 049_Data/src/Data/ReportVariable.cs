@@ -105,12 +105,11 @@ namespace Data
 
             switch (rvType)
             {
-                case ReportVariableType.Number:
-                case ReportVariableType.RunningTitleNumber:
+                case ReportVariableType.Scale:
                     type = DataType.Numeric;
                     break;
-                case ReportVariableType.Title:
-                case ReportVariableType.PublishingDate:
+                case ReportVariableType.PeriodStartDate:
+                case ReportVariableType.PeriodEndDate:
                     type = DataType.Date;
                     break;
             }

@@ -528,7 +528,7 @@ namespace Data
 
         public Enums.DataType DataType { get; set; }
 
-        public SubstitutionGroupType Type => SubstitutionGroupType.FactItem;
+        public SubstitutionGroupType Type => SubstitutionGroupType.Item;
 
         /// <summary>
         /// This method checks all items in the list for equality

@@ -73,7 +73,7 @@ namespace Data
             this.Numerator = numerator;
             this.Name = numerator.Description;
 
-            if (this.Numerator.Type == MeasureType.iso_4217)
+            if (this.Numerator.Type == MeasureType.Currency)
             {
                 this.Numerator.InActiveList = true;
             }

@@ -22,15 +22,15 @@ namespace Data.Helpers
                 case PeriodType.Duration:
                 case PeriodType.Instant:
                     // Tries an exact default match on category, role and type first, then falls
-                    // back to the default Current-role period of that category with any type.
+                    // back to the default period of that category with no particular role, of any type.
                     return periods.FirstOrDefault(period => period.CategoryId == periodCategoryId
                                                             && period.IsDefault && period.Role == labelType
                                                             && period.Type == periodType)
                            ?? periods.First(period => period.CategoryId == periodCategoryId
-                                                      && period.IsDefault && period.Role == TaxonomyData.PeriodRole.Current);
-                case PeriodType.CompanySpecific:
-                    // The role is ignored here, and First throws if no default company-specific
-                    // period exists for the category.
+                                                      && period.IsDefault && period.Role == TaxonomyData.PeriodRole.NotApplicable);
+                case PeriodType.NotApplicable:
+                    // The role is ignored here, and First throws if no default period of this type
+                    // exists for the category.
                     return periods.First(period => period.CategoryId == periodCategoryId
                                                    && period.IsDefault && period.Type == periodType);
             }

@@ -157,7 +157,7 @@ namespace Data
         /// empty version.
         /// </summary>
         public bool DoesSupportInlineXbrlAboveThanFirstVersion =>
-            ItemType == TaxonomySelectorItemType.Taxonomy &&
+            ItemType == TaxonomySelectorItemType.TaxonomyItem &&
             InlineXbrlSupportedVersion != "1.0";
 
         /// <summary>
