@@ -6,9 +6,10 @@ using System.Text;
 namespace Common
 {
     /// <summary>
-    /// Writes the bytes written to it as Base64 text, in the given encoding, to the output stream,
-    /// which it closes when disposed. Bytes that do not fill a group of three wait for the next
-    /// write; the last ones are written on disposal, '='-padded unless the padding mode is None.
+    /// Writes the bytes written to it as Base64 text, in the given encoding and led by its byte
+    /// order mark, to the output stream, which it closes when disposed. Bytes that do not fill a
+    /// group of three wait for the next write; the last ones are written on disposal, '='-padded
+    /// unless the padding mode is None.
     /// </summary>
     public sealed class ToBase64Stream : Stream
     {
@@ -23,6 +24,9 @@ namespace Common
             _output = output;
             _encoding = encoding;
             _padding = padding;
+
+            var preamble = encoding.GetPreamble();
+            _output.Write(preamble, 0, preamble.Length);
         }
 
         public override bool CanRead => false;

@@ -6,7 +6,7 @@ namespace Common.Encryption
 {
     /// <summary>
     /// Bytes that are encrypted or decrypted, readable and writable as text (in Encoding), Base64
-    /// or hex. Encoding is UTF-8 unless set.
+    /// or hex. Encoding is UTF-16 unless set, as the readers that decrypt text expect.
     /// </summary>
     public sealed class Data
     {
@@ -14,11 +14,11 @@ namespace Common.Encryption
 
         public Data()
         {
-            Encoding = Encoding.UTF8;
+            Encoding = Encoding.Unicode;
         }
 
         public Data(string text)
-            : this(text, Encoding.UTF8)
+            : this(text, Encoding.Unicode)
         {
         }
 
