@@ -63,11 +63,11 @@ namespace TaxonomyParser
         foreach (var referenceSource in _taxonomy.ReferenceDocuments.Values.ToList())
         {
           // parse all linkbaseRef's for each type
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.PresentationLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.CalculationLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.DefinitionLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.ReferenceLinkBase);
-          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.LabelLinkBase);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Presentation);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Calculation);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Definition);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Reference);
+          ParseLinkbaseRefs(referenceSource, _taxonomy.TaxonomyFolderPath, LinkbaseType.Label);
         }
 
         currentReferencedDocCount = _taxonomy.ReferenceDocuments.Values.Count;
@@ -121,13 +121,13 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseImportDirectives(XDocument taxonomyDoc, string taxonomyDocPath)
     {
-      var importXName = XNameHelper.GetXName(Namespaces.SchemaLocation, "import");
-      var schemaElement = taxonomyDoc.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "schema"));
+      var importXName = XNameHelper.GetXName(Namespaces.Xsd, "import");
+      var schemaElement = taxonomyDoc.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
       var importElementContainers = new List<XElement>();
       if (schemaElement != null)
       {
         importElementContainers.AddRange(schemaElement.Elements(importXName));
-        importElementContainers.AddRange(schemaElement.Elements(XNameHelper.GetXName(Namespaces.SchemaLocation, "include")));
+        importElementContainers.AddRange(schemaElement.Elements(XNameHelper.GetXName(Namespaces.Xsd, "include")));
         foreach (var importElementContainer in importElementContainers)
         {
           // Throws if an import or include has no schemaLocation attribute.
@@ -342,28 +342,28 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseLinkbaseRefs(TaxonomySchema taxonomy, string taxonomyFolderPath, LinkbaseType type)
     {
-      var schema = taxonomy.Document.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "schema"));
+      var schema = taxonomy.Document.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
       if (schema == null)
       {
         // A null Document, left by a failed load, throws NullReferenceException before this check
         // runs.
         throw new ArgumentException(@"TaxonomySchema did not contain a schema!");
       }
-      var annotation = schema.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "annotation"));
+      var annotation = schema.Element(XNameHelper.GetXName(Namespaces.Xsd, "annotation"));
       if (annotation == null)
       {
         return;
       }
-      var appinfo = annotation.Element(XNameHelper.GetXName(Namespaces.SchemaLocation, "appinfo"));
+      var appinfo = annotation.Element(XNameHelper.GetXName(Namespaces.Xsd, "appinfo"));
       if (appinfo == null)
       {
         return;
       }
-      var linkbaseRefs = appinfo.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "linkbaseRef")).ToList();
+      var linkbaseRefs = appinfo.Elements(XNameHelper.GetXName(Namespaces.link, "linkbaseRef")).ToList();
 
       var specificLinkbaseRefs = GetTypeSpecificLinkbaseRefs(linkbaseRefs, GetLinkbaseTypeRole(type));
 
-      if (type == LinkbaseType.LabelLinkBase)
+      if (type == LinkbaseType.Label)
       {
         // Label linkbases are also picked up through the generic LinkbaseRef role.
         specificLinkbaseRefs.AddRange(GetTypeSpecificLinkbaseRefs(linkbaseRefs, "http://www.xbrl.org/2003/role/LinkbaseRef"));
@@ -371,7 +371,7 @@ namespace TaxonomyParser
 
       foreach (var reference in specificLinkbaseRefs)
       {
-        var linkLocation = reference.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value;
+        var linkLocation = reference.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
         linkLocation = UriHelper.ReplaceAllSlashesWithDoubleBackslashes(linkLocation);
 
         var isValid = UriHelper.DoesContainProtocol(taxonomy.AbsoluteDirectoryPath) || UriHelper.DoesContainProtocol(linkLocation);
@@ -401,7 +401,7 @@ namespace TaxonomyParser
     /// </summary>
     private static ICollection<XElement> GetTypeSpecificLinkbaseRefs(IEnumerable<XElement> linkbaseRefs, string linkbaseTypeSchemaRole)
     {
-      return linkbaseRefs.Attributes(XNameHelper.GetXName(Namespaces.xLink, "role")).Where(x => x.Value == linkbaseTypeSchemaRole).Select(x => x.Parent).ToList();
+      return linkbaseRefs.Attributes(XNameHelper.GetXName(Namespaces.xlink, "role")).Where(x => x.Value == linkbaseTypeSchemaRole).Select(x => x.Parent).ToList();
     }
 
     /// <summary>
@@ -411,11 +411,11 @@ namespace TaxonomyParser
     /// </summary>
     private void ParseLinkbaseDocumentForImplicitFileLinks(XDocument linkbaseDocument, string linkAbsolutePath, string taxonomyFolderPath, LinkbaseType type)
     {
-      foreach (var linkbaseElement in linkbaseDocument.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "linkbase")))
+      foreach (var linkbaseElement in linkbaseDocument.Elements(XNameHelper.GetXName(Namespaces.link, "linkbase")))
       {
-        var linksWithFileReferences = linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "roleRef")).ToList();
+        var linksWithFileReferences = linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "roleRef")).ToList();
 
-        var implicitLinksCapableElements = GetTypeSpecificLinks(type, linkbaseElement).Select(link => link.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "loc")));
+        var implicitLinksCapableElements = GetTypeSpecificLinks(type, linkbaseElement).Select(link => link.Elements(XNameHelper.GetXName(Namespaces.link, "loc")));
 
         foreach (var implicitLinkCapableElement in implicitLinksCapableElements)
         {
@@ -477,27 +477,27 @@ namespace TaxonomyParser
     {
       // Drops the fragment, so "a.xsd#concept" and "a.xsd#other" yield one file "a.xsd". A missing
       // href attribute throws.
-      return implicitLinksCapableElements.Select(e => e.Attribute(XNameHelper.GetXName(Namespaces.xLink, "href")).Value.Split("#").First()).Distinct();
+      return implicitLinksCapableElements.Select(e => e.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value.Split("#").First()).Distinct();
     }
 
     private static IEnumerable<XElement> GetTypeSpecificLinks(LinkbaseType type, XElement linkbaseElement)
     {
       switch (type)
       {
-        case LinkbaseType.PresentationLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "presentationLink"));
+        case LinkbaseType.Presentation:
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "presentationLink"));
 
-        case LinkbaseType.ReferenceLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "referenceLink"));
+        case LinkbaseType.Reference:
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "referenceLink"));
 
-        case LinkbaseType.LabelLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "labelLink"));
+        case LinkbaseType.Label:
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "labelLink"));
 
-        case LinkbaseType.DefinitionLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "definitionLink"));
+        case LinkbaseType.Definition:
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "definitionLink"));
 
-        case LinkbaseType.CalculationLinkBase:
-          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.Linkbase, "calculationLink"));
+        case LinkbaseType.Calculation:
+          return linkbaseElement.Elements(XNameHelper.GetXName(Namespaces.link, "calculationLink"));
 
         default:
           throw new ArgumentOutOfRangeException(nameof(type), type, string.Format("Invalid Linkbase Type: {0}", type));
@@ -512,23 +512,23 @@ namespace TaxonomyParser
     {
       switch (type)
       {
-        case LinkbaseType.CalculationLinkBase:
+        case LinkbaseType.Calculation:
           _taxonomy.CalculationLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.DefinitionLinkBase:
+        case LinkbaseType.Definition:
           _taxonomy.DefinitionLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.LabelLinkBase:
+        case LinkbaseType.Label:
           _taxonomy.LabelLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.PresentationLinkBase:
+        case LinkbaseType.Presentation:
           _taxonomy.PresentationLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
-        case LinkbaseType.ReferenceLinkBase:
+        case LinkbaseType.Reference:
           _taxonomy.ReferenceLinkBase.AddIfDoesNotContain(linkAbsolutePath, linkbaseDocument);
           return;
 
@@ -541,19 +541,19 @@ namespace TaxonomyParser
     {
       switch (type)
       {
-        case LinkbaseType.PresentationLinkBase:
+        case LinkbaseType.Presentation:
           return "http://www.xbrl.org/2003/role/presentationLinkbaseRef";
 
-        case LinkbaseType.CalculationLinkBase:
+        case LinkbaseType.Calculation:
           return "http://www.xbrl.org/2003/role/calculationLinkbaseRef";
 
-        case LinkbaseType.ReferenceLinkBase:
+        case LinkbaseType.Reference:
           return "http://www.xbrl.org/2003/role/referenceLinkbaseRef";
 
-        case LinkbaseType.DefinitionLinkBase:
+        case LinkbaseType.Definition:
           return "http://www.xbrl.org/2003/role/definitionLinkbaseRef";
 
-        case LinkbaseType.LabelLinkBase:
+        case LinkbaseType.Label:
           return "http://www.xbrl.org/2003/role/labelLinkbaseRef";
 
         default:
