@@ -1,0 +1,101 @@
+using Common.Logging;
+using Data;
+using FixedFormatTables;
+using Prism.Events;
+using Prism.Logging;
+using Services;
+using Services.Application;
+using Services.Application.Contracts;
+using Services.CalculationAdaptor;
+using Services.Contracts.Data;
+using Services.Import;
+using Services.Interfaces;
+using Services.ReportVariables;
+using Services.Serialization;
+using Unity;
+using Unity.Lifetime;
+using Validation;
+using Xunit;
+
+namespace GalveRia.Tests.Services
+{
+    /// <summary>
+    /// The core services as the Bootstrapper joins them (its own registrations, the modules it
+    /// initialises, ServicesModule among them): the data service gives back the adaptors and
+    /// languages that start-up registers and carries a value over into a manual data object, and
+    /// the licensing service, given a licence it cannot read, reports unlicensed and grants
+    /// nothing.
+    /// </summary>
+    public class ServicesModuleTests
+    {
+        private static IUnityContainer CreateContainer()
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
+            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<global::Common.IContext>(new WpfContext());
+            // Start-up registers no encryption key (see the part's report); an empty one reads no
+            // licence.
+            container.RegisterInstance(new EncryptionKey(string.Empty));
+
+            new DataModule(container).Initialize();
+            new ServicesApplicationModule(container).Initialize();
+            new ImportModule(container).Initialize();
+            new SerializationModule(container).Initialize();
+            new ValidationModule(container).Initialize();
+            new FixedFormatTablesModule(container).Initialize();
+            new ServicesModule(container).Initialize();
+            return container;
+        }
+
+        [Fact]
+        public void AdaptorsAndLanguagesRegisteredAtStartUpAreReadBack()
+        {
+            var container = CreateContainer();
+            var dataService = container.Resolve<IDataService>();
+            var manualAdaptor = container.Resolve<ManualDataAdaptor>();
+
+            dataService.RegisterAdaptor(manualAdaptor, DataAdaptorScope.BothFormats);
+            dataService.RegisterAdaptor(container.Resolve<ReportVariableDataAdaptor>(), DataAdaptorScope.BothFormats);
+            dataService.RegisterAdaptor(container.Resolve<CalculationDataAdaptor>(), DataAdaptorScope.BothFormats);
+            dataService.RegisterLanguage("en-GB");
+            dataService.RegisterLanguage("de-DE");
+
+            Assert.Same(manualAdaptor, dataService.GetAdaptor(typeof(ManualDataAdaptor).FullName));
+            Assert.Equal("calc:", dataService.GetAdaptorDetails(typeof(CalculationDataAdaptor).FullName).DataTagTypePrefix);
+            Assert.Null(dataService.GetAdaptor("Services.UnknownDataAdaptor"));
+            Assert.Equal(new[] { "en-GB", "de-DE" }, dataService.GetSupportedLanguages());
+        }
+
+        [Fact]
+        public void ManualDataObjectTakesOverTheValueOfTheObjectItCopies()
+        {
+            var container = CreateContainer();
+            var dataService = container.Resolve<IDataService>();
+            var manualAdaptorType = typeof(ManualDataAdaptor).FullName;
+            dataService.RegisterAdaptor(container.Resolve<ManualDataAdaptor>(), DataAdaptorScope.BothFormats);
+            var source = dataService.GetDataObject(null, manualAdaptorType);
+            source.Value = "1234.5";
+
+            var copy = dataService.GetDataObject(manualAdaptorType, source);
+
+            Assert.NotSame(source, copy);
+            Assert.Equal("1234.5", copy.Value);
+            Assert.Equal(manualAdaptorType, copy.AdaptorType);
+        }
+
+        [Fact]
+        public void LicenceThatCannotBeReadLeavesTheProgramUnlicensed()
+        {
+            var licensingService = CreateContainer().Resolve<ILicensingService>();
+
+            licensingService.LoadLicense("not a licence", "ABCD-EFGH", false, true);
+
+            Assert.Equal(LicenseValidationResult.NotLicensed, licensingService.ValidateLicense());
+            Assert.False(licensingService.CheckAccess(typeof(ManualDataAdaptor)));
+            Assert.False(licensingService.CheckAccess(LicenseType.Evaluation));
+            Assert.Null(licensingService.GetDisplayDetails());
+        }
+    }
+}
