@@ -238,7 +238,7 @@ namespace Services.Application.Behaviors
 
         private static void AddBorderToTables(RadDocument document)
         {
-            var tables = document.EnumerateAllChildrenOfType<Table>();
+            var tables = document.EnumerateChildrenOfType<Table>();
             foreach (var table in tables)
             {
                 // Each table gets a single 1-unit black border so the cells stay visible in the

@@ -1,13 +1,13 @@
 namespace Common.Enums
 {
     /// <summary>
-    /// ExcelMl and Xlsx are separate Excel formats.
+    /// Xls and Xlsx are separate Excel formats.
     /// </summary>
     public enum ExportFormat
     {
         Html,
         Csv,
-        ExcelMl,
+        Xls,
         Pdf,
         Xlsx
     }
