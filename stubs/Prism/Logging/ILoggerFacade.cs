@@ -19,6 +19,7 @@ namespace Prism.Logging
     {
         None,
         High,
-        Medium
+        Medium,
+        Low
     }
 }
