@@ -4,7 +4,6 @@ namespace DocumentSegments.Services
     using DocumentAssembly.Postprocessors;
     using DocumentAssembly.Processors;
     using DocumentSegments.Contracts;
-    using DocumentSegments.Services.Factories;
     using EnsureThat;
     using System.Collections.Generic;
     using Data;

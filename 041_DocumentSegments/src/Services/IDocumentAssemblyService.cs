@@ -6,14 +6,10 @@ using Data;
 using DevExpress.XtraRichEdit.API.Native;
 
 using DocumentSegments.Services.Models;
-using DocumentSegments.Services.TagAnchors;
 
 using EnsureThat;
 
-using Services.Comparers;
 
-using static Common.ObjectMother.TextLogMessageBuilderFactory;
-using static Common.ObjectMother.TextLogMessageProducers;
 using static SuccincT.Functional.F;
 
 namespace DocumentSegments.Services

@@ -1,7 +1,5 @@
 using System;
-using Common.IdExtensions;
 using Common.ViewModelInfrastructure;
-using Common.Utilities;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Versioning;
 

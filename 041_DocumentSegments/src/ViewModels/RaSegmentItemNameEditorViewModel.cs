@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Common.Utilities;
 using DocumentSegments.Services;
 using DocumentSegments.Services.Hierarchy.CommandsAndQueries;
 using DocumentSegments.ViewModels.Validators;

@@ -1,8 +1,6 @@
 using System;
-using Common.WPF;
 using Common.Commands;
 using Common.Interaction;
-using Common.Interaction.InteractionRequest;
 using DocumentSegments.Events;
 using DocumentSegments.Services;
 using EnsureThat;

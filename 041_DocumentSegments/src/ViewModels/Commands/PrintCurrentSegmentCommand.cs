@@ -1,4 +1,3 @@
-using Common.WPF;
 using Common.Commands;
 using Common.DevExpressExtensions;
 using DevExpress.XtraRichEdit;

@@ -14,7 +14,6 @@ using EnsureThat;
 using MoreLinq;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;
-using Services.Contracts.CurrentDocument.SuppressionBookmarks;
 using Services.Presentation.Contracts;
 using SuccincT.Options;
 using Validation.Contracts.CustomValidation;

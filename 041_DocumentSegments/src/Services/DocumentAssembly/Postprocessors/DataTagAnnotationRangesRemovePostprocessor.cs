@@ -3,7 +3,6 @@ using Data.Interfaces;
 using Data.Services;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 {

@@ -1,7 +1,6 @@
 using Data;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 {

@@ -1,14 +1,12 @@
 using Common.Helpers;
 using Data;
 using Data.DocumentSegments;
-using Data.Infrastructure;
 using Data.Interfaces;
 using Data.Services;
 using DevExpress.Utils;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Postprocessors;
 using Services.Application.Contracts;
 using Services.Contracts;
 using Tagging.Contracts;

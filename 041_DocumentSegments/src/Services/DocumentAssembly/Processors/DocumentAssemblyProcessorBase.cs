@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DocumentSegments.Services.DocumentAssembly.Contracts;
 using Data.DocumentSegments;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DocumentSegments.Services.DocumentAssembly.Contracts;
 using DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors;
 using Common.Extensions;
 using EnsureThat;

@@ -2,7 +2,6 @@ using Data.DocumentSegments;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit.API.Native;
 using DocumentSegments.Contracts;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
 using Services.Contracts;
 using SuccincT.Functional;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using DocumentSegments.Services.Hierarchy.CommandsAndQueries;
 using Data.DocumentSegments;
 using EnsureThat;
 using Services.Contracts.Mapping;
-using Services.Contracts.Model;
 
 namespace DocumentSegments.Services.Hierarchy.Handlers
 {

@@ -1,8 +1,6 @@
 using Common.Helpers;
 using Data.DocumentSegments;
 using EnsureThat;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 using System.Collections.Generic;
 using System.Linq;
 

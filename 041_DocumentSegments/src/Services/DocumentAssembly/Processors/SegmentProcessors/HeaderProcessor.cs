@@ -1,7 +1,6 @@
 using Common.DevExpressExtensions;
 using Data.DocumentSegments;
 using DevExpress.XtraRichEdit.API.Native;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
 {

@@ -1,7 +1,6 @@
 using Data.DocumentSegments;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
 {

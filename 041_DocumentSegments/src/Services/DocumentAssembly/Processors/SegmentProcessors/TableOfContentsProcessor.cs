@@ -1,6 +1,5 @@
 using Data.DocumentSegments;
 using DevExpress.XtraRichEdit.API.Native;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
 {

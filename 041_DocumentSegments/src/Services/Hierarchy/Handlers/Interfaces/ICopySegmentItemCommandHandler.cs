@@ -1,0 +1,9 @@
+using Common.ServiceInfrastructure;
+using DocumentSegments.Services.Hierarchy.CommandsAndQueries;
+
+namespace DocumentSegments.Services.Hierarchy.Handlers
+{
+    internal interface ICopySegmentItemCommandHandler : ICommandHandler<CopySegmentItemCommand>
+    {
+    }
+}

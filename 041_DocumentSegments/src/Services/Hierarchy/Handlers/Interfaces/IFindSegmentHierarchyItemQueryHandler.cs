@@ -1,0 +1,10 @@
+using Common.ServiceInfrastructure;
+using Data.DocumentSegments;
+using DocumentSegments.Services.Hierarchy.CommandsAndQueries;
+
+namespace DocumentSegments.Services.Hierarchy.Handlers
+{
+    internal interface IFindSegmentHierarchyItemQueryHandler : IQueryHandler<FindSegmentHierarchyItemQuery, IRaSegmentHierarchyItem>
+    {
+    }
+}

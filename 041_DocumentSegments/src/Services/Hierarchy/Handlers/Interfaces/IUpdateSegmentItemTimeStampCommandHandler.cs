@@ -1,0 +1,9 @@
+using Common.ServiceInfrastructure;
+using DocumentSegments.Contracts.CommandsAndQueries;
+
+namespace DocumentSegments.Services.Hierarchy.Handlers
+{
+    internal interface IUpdateSegmentItemTimeStampCommandHandler : ICommandHandler<UpdateSegmentItemTimeStampCommand>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DocumentSegments.ViewModels
+{
+    /// <summary>
+    /// The dialog that creates a new segment folder.
+    /// </summary>
+    internal interface ICreateNewSegmentFolderDialogViewModel : IEditOrCreateNewSegmentFolderDialogViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DocumentSegments.ViewModels
+{
+    /// <summary>
+    /// The view model of the segments pane.
+    /// </summary>
+    public interface IRaSegmentHierarchyViewModel
+    {
+    }
+}
