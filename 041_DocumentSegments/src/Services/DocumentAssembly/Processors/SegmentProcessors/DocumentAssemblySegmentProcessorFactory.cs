@@ -2,6 +2,7 @@ using Common.Helpers;
 using Data.DocumentSegments;
 using EnsureThat;
 using System.Collections.Generic;
+using Microsoft.Collections.Extensions;
 using System.Linq;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
