@@ -24,6 +24,27 @@ namespace DocumentSegments.Services
             _logger = logger;
         }
 
+        public void ConfigureHeaderFooter(Document document)
+        {
+            Ensure.That(document, nameof(document)).IsNotNull();
+
+            foreach (var section in document.Sections)
+            {
+                TrySetStyleAndAddTabToFirstParagraphInFirstAndPrimaryHeadersOrFooters(document, section, "Header", (type, update) =>
+                {
+                    var header = section.BeginUpdateHeader(type);
+                    update(header);
+                    section.EndUpdateHeader(header);
+                });
+                TrySetStyleAndAddTabToFirstParagraphInFirstAndPrimaryHeadersOrFooters(document, section, "Footer", (type, update) =>
+                {
+                    var footer = section.BeginUpdateFooter(type);
+                    update(footer);
+                    section.EndUpdateFooter(footer);
+                });
+            }
+        }
+
         /// <summary>
         /// The style is looked up once and shared by both header or footer types; the caller
         /// decides whether each one is updated or created first.

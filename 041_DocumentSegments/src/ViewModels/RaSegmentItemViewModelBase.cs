@@ -19,12 +19,12 @@ namespace DocumentSegments.ViewModels
     /// </summary>
     internal abstract class RaSegmentItemViewModelBase : RaSegmentHierarchyItemViewModelBase, IRaSegmentItemViewModel
     {
-        protected readonly IRaSegmentHierarchyService SegmentHierarchyService;
+        protected readonly Services.IRaSegmentHierarchyService SegmentHierarchyService;
         protected readonly IRaCurrentDocumentService RaCurrentDocumentService;
         private readonly IEventAggregator _eventAggregator;
         private readonly ICurrentDocumentService _currentDocumentService;
 
-        protected RaSegmentItemViewModelBase(IRaSegmentHierarchyService segmentHierarchyService,
+        protected RaSegmentItemViewModelBase(Services.IRaSegmentHierarchyService segmentHierarchyService,
             IRaCurrentDocumentService raCurrentDocumentService,
             IEventAggregator eventAggregator,
             ICurrentDocumentService currentDocumentService,

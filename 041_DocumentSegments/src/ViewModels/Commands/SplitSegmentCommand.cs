@@ -24,12 +24,12 @@ namespace DocumentSegments.ViewModels.Commands
         /// Creates a new segment through the create dialog, then moves the content after the split
         /// position into it. The new segment is placed directly after the original.
         /// </summary>
-        private readonly IRaSegmentHierarchyService _segmentHierarchyService;
+        private readonly Services.IRaSegmentHierarchyService _segmentHierarchyService;
         private readonly IRaCurrentDocumentService _currentDocumentService;
         private readonly IRaSegmentContentService _segmentContentService;
         private readonly ILoggerFacade _logger;
 
-        public SplitSegmentCommand(IRaSegmentHierarchyService segmentHierarchyService, IRaCurrentDocumentService currentDocumentService,
+        public SplitSegmentCommand(Services.IRaSegmentHierarchyService segmentHierarchyService, IRaCurrentDocumentService currentDocumentService,
             IRaSegmentContentService segmentContentService, IRaSegmentHierarchyTreeViewModel treeViewModel, IRaSegmentItemOrderUpdateService segmentItemOrderUpdateService,
             IEventAggregator eventAggregator, Func<IRaSegmentItemContainerViewModel, ICreateNewSegmentDialogViewModel> createNewSegmentDialogViewModelFactory,
             ILoggerFacade logger)

@@ -5,6 +5,7 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
     using Data;
     using Data.Interfaces;
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Represents footnote duplication handler.
@@ -29,6 +30,14 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
             Ensure.That(xbrlFootnoteFactory, nameof(xbrlFootnoteFactory)).IsNotNull();
 
             _xbrlFootnoteFactory = xbrlFootnoteFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId)
+        {
+            var footnotes = sourceDocument.XbrlFootnotes.GetFootnotesBySegmentId(sourceSegmentId);
+
+            targetDocument.XbrlFootnotes.AddRange(footnotes.Select(f => _xbrlFootnoteFactory.Clone(f)));
+            targetDocument.XbrlFootnotes.SaveChanges();
         }
     }
 }

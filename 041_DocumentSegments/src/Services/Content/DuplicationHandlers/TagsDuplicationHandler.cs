@@ -5,6 +5,7 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
     using Data;
     using Data.Interfaces;
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Represents tags duplication handler.
@@ -28,6 +29,14 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
             Ensure.That(xbrlTagFactory, nameof(xbrlTagFactory)).IsNotNull();
 
             _xbrlTagFactory = xbrlTagFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId)
+        {
+            var tags = sourceDocument.XbrlTags.GetTagsByDocumentSegmentId(sourceSegmentId);
+
+            targetDocument.XbrlTags.AddRange(tags.Select(t => _xbrlTagFactory.Clone(t)));
+            targetDocument.XbrlTags.SaveChanges();
         }
     }
 }

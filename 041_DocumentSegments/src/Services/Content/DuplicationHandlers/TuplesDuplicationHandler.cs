@@ -5,6 +5,7 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
     using Data;
     using Data.Interfaces;
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Represents tuples duplication handler.
@@ -28,6 +29,14 @@ namespace DocumentSegments.Services.Content.DuplicationHandlers
             Ensure.That(xbrlTupleFactory, nameof(xbrlTupleFactory)).IsNotNull();
 
             _xbrlTupleFactory = xbrlTupleFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId)
+        {
+            var tuples = sourceDocument.XbrlTuples.GetTuplesByDocumentSegmentId(sourceSegmentId);
+
+            targetDocument.XbrlTuples.AddRange(tuples.Select(t => _xbrlTupleFactory.Clone(t)));
+            targetDocument.XbrlTuples.SaveChanges();
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace DocumentSegments.Services.Content.UpdateHadlers
 {
     using System;
+    using System.Linq;
 
     using Data;
     using Data.Interfaces;
@@ -23,6 +24,17 @@ namespace DocumentSegments.Services.Content.UpdateHadlers
             EnsureArg.IsNotNull(xbrlFootnoteFactory, nameof(xbrlFootnoteFactory));
 
             _xbrlFootnoteFactory = xbrlFootnoteFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId, Guid targetSegmentId)
+        {
+            var footnotes = sourceDocument.XbrlFootnotes.GetFootnotesBySegmentId(sourceSegmentId)
+                .Select(f => _xbrlFootnoteFactory.Create(f.Id, f.TagId, f.Content, targetSegmentId))
+                .ToList();
+
+            targetDocument.XbrlFootnotes.ClearDocumentSegment(targetSegmentId);
+            targetDocument.XbrlFootnotes.AddRange(footnotes);
+            targetDocument.XbrlFootnotes.SaveChanges();
         }
     }
 }

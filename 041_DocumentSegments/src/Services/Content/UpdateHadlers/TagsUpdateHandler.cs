@@ -1,6 +1,9 @@
 namespace DocumentSegments.Services.Content.UpdateHadlers
 {
     using System;
+    using System.Linq;
+
+    using Data;
 
     using Data.Interfaces;
 
@@ -26,6 +29,18 @@ namespace DocumentSegments.Services.Content.UpdateHadlers
             EnsureArg.IsNotNull(xbrlTagFactory, nameof(xbrlTagFactory));
 
             _xbrlTagFactory = xbrlTagFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId, Guid targetSegmentId)
+        {
+            var tags = sourceDocument.XbrlTags.GetTagsByDocumentSegmentId(sourceSegmentId)
+                .Select(t => _xbrlTagFactory.Clone(t))
+                .ToList();
+            tags.ForEach(t => t.DocumentSegmentId = targetSegmentId);
+
+            targetDocument.XbrlTags.ClearDocumentSegment(targetSegmentId);
+            targetDocument.XbrlTags.AddRange(tags);
+            targetDocument.XbrlTags.SaveChanges();
         }
     }
 }

@@ -1,6 +1,9 @@
 namespace DocumentSegments.Services.Content.UpdateHadlers
 {
     using System;
+    using System.Linq;
+
+    using Data;
 
     using Data.Interfaces;
 
@@ -26,6 +29,18 @@ namespace DocumentSegments.Services.Content.UpdateHadlers
             EnsureArg.IsNotNull(xbrlTupleFactory, nameof(xbrlTupleFactory));
 
             _xbrlTupleFactory = xbrlTupleFactory;
+        }
+
+        public void Handle(IRatDocument sourceDocument, IRatDocument targetDocument, Guid sourceSegmentId, Guid targetSegmentId)
+        {
+            var tuples = sourceDocument.XbrlTuples.GetTuplesByDocumentSegmentId(sourceSegmentId)
+                .Select(t => _xbrlTupleFactory.Clone(t))
+                .ToList();
+            tuples.ForEach(t => t.DocumentSegmentId = targetSegmentId);
+
+            targetDocument.XbrlTuples.ClearDocumentSegment(targetSegmentId);
+            targetDocument.XbrlTuples.AddRange(tuples);
+            targetDocument.XbrlTuples.SaveChanges();
         }
     }
 }
