@@ -1,10 +1,14 @@
-using System.Collections.Generic;
+using System;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using Polly.Registry;
+using Prism.Logging;
+using Prism.Modularity;
 using RecentDocuments;
 using RecentDocuments.Contracts;
+using Services.Application;
 using Services.Application.Contracts.Settings;
 using Unity;
 using Xunit;
@@ -14,24 +18,20 @@ namespace GalveRia.Tests.RecentDocuments
     /// <summary>
     /// Documents added through IRecentDocumentsService, as RecentDocumentsModule registers it, are
     /// kept newest first, once each, up to the maximum, in the module's user settings, and read
-    /// back by the next run's store. ServicesApplicationModule's settings container is not in the
-    /// build yet, so the two settings services here only hold what the module hands them.
+    /// back by the next run's store. A run starts as the Bootstrapper starts the modules: its
+    /// catalog lists RecentDocumentsModule before ServicesApplicationModule, on which it depends,
+    /// and the catalog hands them out in dependency order, so that the container builds
+    /// RecentDocumentsModule with the settings services ServicesApplicationModule registered.
     /// Paths are "C:\folder/name" so that both Windows and Mono split off the file name.
-    /// Initialize's view registration names a UserControl, which Mono can't load, so the run
-    /// calls the module's other registrations, in Initialize's order.
+    /// Each module's last registrations name WPF dialogs and views, which Mono can't load, so
+    /// ServicesApplicationModule stops there, and RecentDocumentsModule's other registrations run
+    /// in Initialize's order.
     /// </summary>
     public class RecentDocumentsTests
     {
-        private sealed class SettingsContainer : IApplicationSettingsContainer
+        private sealed class Logger : ILoggerFacade
         {
-            private readonly List<ApplicationSettingsBase> _settings = new List<ApplicationSettingsBase>();
-            public IEnumerable<ApplicationSettingsBase> SettingsCollection => _settings;
-            public void Register(ApplicationSettingsBase settings) => _settings.Add(settings);
-        }
-
-        private sealed class UpgradeService : IApplicationSettingsUpgradeService
-        {
-            public void UpgradeUserSettingsIfNeeded()
+            public void Log(string message, Category category, Priority priority)
             {
             }
         }
@@ -39,13 +39,30 @@ namespace GalveRia.Tests.RecentDocuments
         private static (IRecentDocumentsService Service, ApplicationSettingsBase Settings) StartRun()
         {
             var container = new UnityContainer();
-            var settingsContainer = new SettingsContainer();
-            var module = new RecentDocumentsModule(container, settingsContainer, new UpgradeService());
-            foreach (var step in new[] { "RegisterSettings", "RegisterViewModels", "RegisterServices", "RegisterFactories" })
+            container.RegisterInstance<ILoggerFacade>(new Logger());
+            container.RegisterInstance<IPolicyRegistry<string>>(new PolicyRegistry());
+            var catalog = new ModuleCatalog(new[]
             {
-                typeof(RecentDocumentsModule).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(module, null);
+                new ModuleInfo("RecentDocumentsModule", typeof(RecentDocumentsModule).AssemblyQualifiedName, "ServicesApplicationModule"),
+                new ModuleInfo("ServicesApplicationModule", typeof(ServicesApplicationModule).AssemblyQualifiedName)
+            });
+            foreach (var moduleInfo in catalog.InDependencyOrder())
+            {
+                var module = (IModule)container.Resolve(Type.GetType(moduleInfo.ModuleType, true));
+                if (module is RecentDocumentsModule)
+                {
+                    foreach (var step in new[] { "RegisterSettings", "RegisterViewModels", "RegisterServices", "RegisterFactories" })
+                    {
+                        typeof(RecentDocumentsModule).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(module, null);
+                    }
+                }
+                else
+                {
+                    var exception = Record.Exception(module.Initialize);
+                    Assert.True(exception is null || exception.Message.Contains("PresentationCore"), exception?.ToString());
+                }
             }
-            return (container.Resolve<IRecentDocumentsService>(), settingsContainer.SettingsCollection.Single());
+            return (container.Resolve<IRecentDocumentsService>(), container.Resolve<IApplicationSettingsContainer>().SettingsCollection.Single());
         }
 
         private static (IRecentDocumentsService Service, ApplicationSettingsBase Settings) StartFirstRun(int maximum)
