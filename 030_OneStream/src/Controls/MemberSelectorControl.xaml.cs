@@ -13,7 +13,7 @@ using OneStream.SingleDataAdaptorConfiguration;
 using OneStream.SetPovDefaults;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;
-using UIControls;
+using GalveRia.UIControls;
 using ICommand = System.Windows.Input.ICommand;
 using LinkedList = System.Collections.Generic.LinkedList<string>;
 
