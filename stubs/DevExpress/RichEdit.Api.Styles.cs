@@ -50,8 +50,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public interface CharacterPropertiesBase
     {
         void Reset();
-        void Reset(CharacterPropertiesMask mask);
-        void Assign(CharacterPropertiesBase source);
         string FontName { get; set; }
         string FontNameAscii { get; set; }
         string FontNameHighAnsi { get; set; }
@@ -92,8 +90,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public interface ParagraphPropertiesBase
     {
         void Reset();
-        void Reset(ParagraphPropertiesMask mask);
-        void Assign(ParagraphPropertiesBase source);
         ParagraphAlignment? Alignment { get; set; }
         bool? RightToLeft { get; set; }
         float? LeftIndent { get; set; }
@@ -130,7 +126,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public interface TableCellPropertiesBase
     {
         void Reset();
-        void Reset(TableCellPropertiesMask mask);
         Color? CellBackgroundColor { get; set; }
         TableCellVerticalAlignment? VerticalAlignment { get; set; }
         bool? NoWrap { get; set; }
@@ -144,7 +139,6 @@ namespace DevExpress.XtraRichEdit.API.Native
     public interface TablePropertiesBase
     {
         void Reset();
-        void Reset(TablePropertiesMask mask);
         float? TopPadding { get; set; }
         float? BottomPadding { get; set; }
         float? LeftPadding { get; set; }

@@ -439,6 +439,7 @@ namespace DevExpress.XtraRichEdit.Model
     public abstract class SectionHeaderFooterBase
     {
         public PieceTable PieceTable { get; set; }
+        public DevExpress.XtraRichEdit.API.Native.HeaderFooterType Type { get; set; }
     }
 
     public class SectionHeader : SectionHeaderFooterBase

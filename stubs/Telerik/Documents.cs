@@ -165,6 +165,10 @@ namespace Telerik.Windows.Documents
             Set(last, Length(last));
         }
 
+        public void MoveToFirstPositionInTableCell() => MoveToFirstPositionInTableCell(GetCurrentTableCell());
+
+        public void MoveToLastPositionInTableCell() => MoveToLastPositionInTableCell(GetCurrentTableCell());
+
         public void MoveToFirstPositionInTableCell(TableCell cell) => Set(FirstInline(cell), 0);
 
         public void MoveToLastPositionInTableCell(TableCell cell)

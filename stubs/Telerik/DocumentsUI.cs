@@ -10,7 +10,8 @@ using Telerik.Windows.Documents.Model;
 
 namespace Telerik.Windows.Documents.Layout
 {
-    public class LayoutElement
+    /// <summary>A layout element is a node too, so a box can stand where an element is looked at.</summary>
+    public class LayoutElement : DocumentElement
     {
         public RectangleF BoundingRectangle { get; set; }
         public SizeF Size => BoundingRectangle.Size;
@@ -26,8 +27,8 @@ namespace Telerik.Windows.Documents.Layout
 
         public DocumentElement AssociatedDocumentElement { get; }
         public virtual bool IsFormattingSymbol => false;
-        public LayoutBox Parent { get; set; }
-        public IList<LayoutBox> Children { get; } = new List<LayoutBox>();
+        public new LayoutBox Parent { get; set; }
+        public new IList<LayoutBox> Children { get; } = new List<LayoutBox>();
         public RectangleF ControlBoundingRectangle => BoundingRectangle;
         public int PageIndex { get; set; }
     }

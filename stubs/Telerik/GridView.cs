@@ -322,6 +322,9 @@ namespace Telerik.Windows.Controls
 
         public string DataFormatString { get; set; }
 
+        /// <summary>The editor's property that carries the bound value.</summary>
+        public DependencyProperty BindingTarget { get; set; }
+
         /// <summary>The value at DataMemberBinding's path on the item.</summary>
         public override object GetValueForItem(object item)
         {

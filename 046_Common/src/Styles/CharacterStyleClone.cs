@@ -4,6 +4,9 @@ using System;
 using System.Drawing;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Model;
+using UnderlineType = DevExpress.XtraRichEdit.API.Native.UnderlineType;
+using StrikeoutType = DevExpress.XtraRichEdit.API.Native.StrikeoutType;
+using ParagraphStyle = DevExpress.XtraRichEdit.API.Native.ParagraphStyle;
 
 #endregion
 

@@ -4,6 +4,12 @@ using System;
 using System.Drawing;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Model;
+using UnderlineType = DevExpress.XtraRichEdit.API.Native.UnderlineType;
+using StrikeoutType = DevExpress.XtraRichEdit.API.Native.StrikeoutType;
+using ParagraphStyle = DevExpress.XtraRichEdit.API.Native.ParagraphStyle;
+using ParagraphAlignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment;
+using ParagraphLineSpacing = DevExpress.XtraRichEdit.API.Native.ParagraphLineSpacing;
+using ParagraphFirstLineIndent = DevExpress.XtraRichEdit.API.Native.ParagraphFirstLineIndent;
 
 #endregion
 

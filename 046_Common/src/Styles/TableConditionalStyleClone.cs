@@ -1,6 +1,14 @@
 using System.Drawing;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Model;
+using UnderlineType = DevExpress.XtraRichEdit.API.Native.UnderlineType;
+using StrikeoutType = DevExpress.XtraRichEdit.API.Native.StrikeoutType;
+using ParagraphAlignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment;
+using ParagraphLineSpacing = DevExpress.XtraRichEdit.API.Native.ParagraphLineSpacing;
+using ParagraphFirstLineIndent = DevExpress.XtraRichEdit.API.Native.ParagraphFirstLineIndent;
+using TableCellBorders = DevExpress.XtraRichEdit.API.Native.TableCellBorders;
+using TableRowAlignment = DevExpress.XtraRichEdit.API.Native.TableRowAlignment;
+using TableLayoutType = DevExpress.XtraRichEdit.API.Native.TableLayoutType;
 
 namespace Common.Styles
 {
