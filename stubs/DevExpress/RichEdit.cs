@@ -73,14 +73,14 @@ namespace DevExpress.XtraRichEdit
 
     public class CalculateDocumentVariableEventArgs : EventArgs
     {
-        public CalculateDocumentVariableEventArgs(string variableName, IList<object> arguments)
+        public CalculateDocumentVariableEventArgs(string variableName, IList<Argument> arguments)
         {
             VariableName = variableName;
             Arguments = arguments;
         }
 
         public string VariableName { get; }
-        public IList<object> Arguments { get; }
+        public IList<Argument> Arguments { get; }
         public object Value { get; set; }
         public bool Handled { get; set; }
     }

@@ -895,6 +895,9 @@ namespace Telerik.Windows.Documents.Model
 
         public void PairWithStart(AnnotationRangeStart start) => _start = start;
 
+        /// <summary>A new start for this end, a copy of the start it is paired with.</summary>
+        protected virtual AnnotationRangeStart CreateRangeStartInstance() => (AnnotationRangeStart)_start?.CreateShallowCopy();
+
         public virtual bool SkipPositionBefore => false;
     }
 
@@ -1198,6 +1201,9 @@ namespace Telerik.Windows.Documents.Model
         }
 
         public void InvalidateLayout() => IsLayoutInvalid = true;
+
+        /// <summary>Inserts the inline at the caret, as the document's editor does.</summary>
+        public void InsertInline(Inline inline) => new RadDocumentEditor(this).InsertInline(inline);
 
         /// <summary>Removes the inlines from the start position's inline up to (not including) the end position's.</summary>
         public void DeleteRange(DocumentPosition start, DocumentPosition end)

@@ -327,6 +327,8 @@ namespace Telerik.Windows.Documents.Model
         public bool IsEmpty => !Document.EnumerateChildrenOfType<Inline>().Any();
 
         public IEnumerable<Block> EnumerateChildrenOfType() => Document.EnumerateChildrenOfType<Block>();
+
+        public IEnumerable<T> EnumerateChildrenOfType<T>() where T : DocumentElement => Document.EnumerateChildrenOfType<T>();
     }
 }
 
