@@ -1,40 +1,38 @@
 using System;
-using System.Linq;
 using Data;
 using Data.Interfaces;
-using TaxonomyData.Enums;
 using Unity;
 using Xunit;
 
 namespace GalveRia.Tests.Data
 {
     /// <summary>
-    /// Documents as DataModule registers them: each comes with repositories of its own, holds the
-    /// entities, periods and contexts added to it, and is found among the open documents, which
-    /// all resolvers share.
+    /// Typed domain members as DataModule's factory copies them when a document is copied: the copy
+    /// takes the new id, renders the same markup and holds copies of the nested members, so an edit
+    /// of the copy leaves the original as it was. (A whole RatDocument can't be made under Mono:
+    /// its author settings hold a WPF FontFamily.)
     /// </summary>
     public class DataModuleTests
     {
         [Fact]
-        public void DocumentsHaveTheirOwnContentAndAreFoundAmongTheOpenDocuments()
+        public void TypedDomainMembersAreCopiedDeepUnderTheNewId()
         {
             var container = new UnityContainer();
             new DataModule(container).Initialize();
-            var document = container.Resolve<IRatDocument>();
-            var other = container.Resolve<IRatDocument>();
-            var entity = new XbrlEntity { EntityIdentifier = "5299000J2N45DDNE4Y28" };
-            var period = new XbrlPeriod { Type = PeriodType.Instant, StartDate = new DateTime(2020, 12, 31) };
+            var factory = container.Resolve<ITypedDomainItemFactory>();
+            var nested = new TypedDomainItem { ElementName = "id", ElementValue = " 42 " };
+            var original = new TypedDomainItem { ElementName = "scheme", Items = { nested } };
+            var newId = Guid.NewGuid();
 
-            document.Entities.Add(entity);
-            document.Periods.Add(period);
-            document.Contexts.Add(new TagContext("c1", period.Id, entity.Id, period, entity, new BaseDomainMemberReference[0], new BaseDomainMemberReference[0]));
-            container.Resolve<IRatDocumentsRepository>().Add(document);
+            var copy = factory.Clone(original, newId);
 
-            Assert.Same(document, container.Resolve<IRatDocumentsRepository>().Find(document.Id));
-            Assert.False(container.Resolve<IRatDocumentsRepository>().Contains(other.Id));
-            Assert.NotSame(document.XbrlTags, other.XbrlTags);
-            Assert.Equal("c1", document.Contexts.Single().Id);
-            Assert.Empty(other.Contexts);
+            Assert.Equal(newId, copy.Id);
+            Assert.Equal("<scheme><id>42</id></scheme>", copy.ToString());
+            Assert.NotSame(nested, copy.Items[0]);
+            Assert.Equal(nested.Id, copy.Items[0].Id);
+            copy.Items[0].ElementValue = "43";
+            Assert.Equal("<scheme><id>42</id></scheme>", original.ToString());
+            Assert.False(original.Equals(copy));
         }
     }
 }
