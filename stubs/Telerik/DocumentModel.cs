@@ -50,10 +50,10 @@ namespace Telerik.Windows.Documents.Model
             }
         }
 
-        /// <summary>The descendants of type T, depth first in document order.</summary>
+        /// <summary>The descendants of type T, depth first in document order; callers may remove what they are handed.</summary>
         public IEnumerable<T> EnumerateChildrenOfType<T>() where T : DocumentElement
         {
-            foreach (var child in Children)
+            foreach (var child in Children.ToList())
             {
                 if (child is T match) yield return match;
                 foreach (var descendant in child.EnumerateChildrenOfType<T>()) yield return descendant;
