@@ -5,8 +5,6 @@ namespace Telerik.Windows.Controls.GridView
     public enum GridViewNewRowPosition
     {
         None,
-        Top,
-        Bottom,
-        Pinned
+        Top
     }
 }
