@@ -50,10 +50,10 @@ namespace Telerik.Windows.Documents.Model
             }
         }
 
-        /// <summary>The descendants of type T, depth first in document order.</summary>
+        /// <summary>The descendants of type T, depth first in document order; callers may remove what they are handed.</summary>
         public IEnumerable<T> EnumerateChildrenOfType<T>() where T : DocumentElement
         {
-            foreach (var child in Children)
+            foreach (var child in Children.ToList())
             {
                 if (child is T match) yield return match;
                 foreach (var descendant in child.EnumerateChildrenOfType<T>()) yield return descendant;
@@ -895,6 +895,9 @@ namespace Telerik.Windows.Documents.Model
 
         public void PairWithStart(AnnotationRangeStart start) => _start = start;
 
+        /// <summary>A new start for this end, a copy of the start it is paired with.</summary>
+        protected virtual AnnotationRangeStart CreateRangeStartInstance() => (AnnotationRangeStart)_start?.CreateShallowCopy();
+
         public virtual bool SkipPositionBefore => false;
     }
 
@@ -1198,6 +1201,9 @@ namespace Telerik.Windows.Documents.Model
         }
 
         public void InvalidateLayout() => IsLayoutInvalid = true;
+
+        /// <summary>Inserts the inline at the caret, as the document's editor does.</summary>
+        public void InsertInline(Inline inline) => new RadDocumentEditor(this).InsertInline(inline);
 
         /// <summary>Removes the inlines from the start position's inline up to (not including) the end position's.</summary>
         public void DeleteRange(DocumentPosition start, DocumentPosition end)

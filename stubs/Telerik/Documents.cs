@@ -165,6 +165,10 @@ namespace Telerik.Windows.Documents
             Set(last, Length(last));
         }
 
+        public void MoveToFirstPositionInTableCell() => MoveToFirstPositionInTableCell(GetCurrentTableCell());
+
+        public void MoveToLastPositionInTableCell() => MoveToLastPositionInTableCell(GetCurrentTableCell());
+
         public void MoveToFirstPositionInTableCell(TableCell cell) => Set(FirstInline(cell), 0);
 
         public void MoveToLastPositionInTableCell(TableCell cell)
@@ -323,6 +327,8 @@ namespace Telerik.Windows.Documents.Model
         public bool IsEmpty => !Document.EnumerateChildrenOfType<Inline>().Any();
 
         public IEnumerable<Block> EnumerateChildrenOfType() => Document.EnumerateChildrenOfType<Block>();
+
+        public IEnumerable<T> EnumerateChildrenOfType<T>() where T : DocumentElement => Document.EnumerateChildrenOfType<T>();
     }
 }
 
