@@ -1,5 +1,6 @@
 namespace GalveRia
 {
+    using GalveRia.Commands.Contracts;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -146,8 +147,8 @@ namespace GalveRia
             Func<IRecentDocumentsAndPlacesViewModel> recentDocumentsAndPlacesViewModelFactory,
             IFieldBasedTOCCommand fieldBasedTocCommand,
             Func<bool, IPrintDocumentCommand> printDocumentCommandFactory,
-            global::Commands.Contracts.IAlignOnDecimalsCommand alignOnDecimalsCommand,
-            global::Commands.Contracts.IRemoveAlignOnDecimalsCommand removeAlignOnDecimalsCommand,
+            GalveRia.Commands.Contracts.IAlignOnDecimalsCommand alignOnDecimalsCommand,
+            GalveRia.Commands.Contracts.IRemoveAlignOnDecimalsCommand removeAlignOnDecimalsCommand,
             Bookmarks.Contracts.IInsertCrossReferenceCommand insertCrossReferenceCommand,
             Bookmarks.Contracts.IInsertHyperlinkCommand insertHyperlinkCommand,
             Bookmarks.Contracts.IInsertNoteNumberCommand insertNoteNumberCommand,

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit.Keyboard;

@@ -1,5 +1,6 @@
 namespace GalveRia
 {
+    using GalveRia.Commands.Contracts;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;

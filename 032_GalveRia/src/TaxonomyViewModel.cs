@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System.Windows.Input;
 using EnsureThat;
 using GalveRia.Commands;

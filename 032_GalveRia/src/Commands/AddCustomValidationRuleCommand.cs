@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Data;
 using GalveRia.Properties;
 using Services.Interfaces;

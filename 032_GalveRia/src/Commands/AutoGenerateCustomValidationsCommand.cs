@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Unity;
 
 using Prism.Logging;

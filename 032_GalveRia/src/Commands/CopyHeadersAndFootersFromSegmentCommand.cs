@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System;
 using System.Linq;
 using GalveRia.Properties;

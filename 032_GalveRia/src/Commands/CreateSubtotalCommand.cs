@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using log4net;

@@ -1,5 +1,6 @@
 namespace GalveRia.Commands
 {
+	using GalveRia.Commands.Contracts;
 	using Common;
 	using Common.Commands;
 	using Common.DevExpressExtensions;

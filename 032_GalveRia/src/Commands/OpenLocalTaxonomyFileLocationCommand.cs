@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using GalveRia.Properties;
 using Services.Application.Contracts.MessageService;
 using Services.Presentation.Contracts;

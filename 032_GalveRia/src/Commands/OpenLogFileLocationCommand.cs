@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System.Diagnostics;
 using System.IO;
 using Common;

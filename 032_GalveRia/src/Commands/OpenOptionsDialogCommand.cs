@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using EnsureThat;
 using Prism.Logging;
 using GalveRia.Commands.Extensions;

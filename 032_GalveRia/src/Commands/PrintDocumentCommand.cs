@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System;
 using Data.Interfaces;
 using Prism.Logging;

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using EnsureThat;
 
 using Common;

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Common.Commands;
 using Common.Extensions;
 using EnsureThat;

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Data;
 using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;

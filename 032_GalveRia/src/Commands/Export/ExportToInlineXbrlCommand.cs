@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Services.Export.Contracts;
 using System;
 using System.Linq;

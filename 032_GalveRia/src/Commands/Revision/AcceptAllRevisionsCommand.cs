@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Data.Interfaces;
 using Services.Contracts.CurrentDocument;
 using EnsureThat;

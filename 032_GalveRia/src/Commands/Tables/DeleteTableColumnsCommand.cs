@@ -1,5 +1,6 @@
 namespace GalveRia.Commands.Tables
 {
+	using GalveRia.Commands.Contracts;
 	using System.Collections.Generic;
 	using System.Linq;
 	using Common.Extensions;

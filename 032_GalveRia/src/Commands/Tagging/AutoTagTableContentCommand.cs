@@ -1,5 +1,6 @@
 using prism = Prism.Logging;
 
+using GalveRia.Commands.Contracts;
 using DevExpress.XtraRichEdit.API.Native;
 using Common.Commands;
 using Common.Extensions;

@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using Common;
 using Common.Commands;
 using Data;

@@ -1,5 +1,6 @@
 namespace GalveRia.Commands.Tagging
 {
+   using GalveRia.Commands.Contracts;
    using System.Windows.Input;
 
    using Common.Commands;

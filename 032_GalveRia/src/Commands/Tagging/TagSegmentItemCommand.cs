@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using TaxonomyData;
 
 using ResourcesText = GalveRia.Properties.Resources;

@@ -1,5 +1,6 @@
 namespace GalveRia.Commands.Tagging
 {
+    using GalveRia.Commands.Contracts;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

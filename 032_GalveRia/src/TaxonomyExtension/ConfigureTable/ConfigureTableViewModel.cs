@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;

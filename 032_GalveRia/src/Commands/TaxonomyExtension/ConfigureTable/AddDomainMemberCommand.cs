@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System.Linq;
 using Data;
 using GalveRia.Interfaces;

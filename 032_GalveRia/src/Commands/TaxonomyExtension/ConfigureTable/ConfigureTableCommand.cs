@@ -1,3 +1,4 @@
+using GalveRia.Commands.Contracts;
 using System;
 using Common.Commands;
 using Common.Interaction;
