@@ -174,7 +174,7 @@ namespace Validation.Custom
         }
 
         private EditorCategorySourceModel CreateEditorCategorySourceModelFromItemContainer(
-            DocumentSegments.IRaSegmentItemContainer itemContainer,
+            Data.DocumentSegments.IRaSegmentItemContainer itemContainer,
             IReadOnlyCollection<ITagAnchor> anchors)
         {
             var model = new EditorCategorySourceModel
@@ -186,8 +186,8 @@ namespace Validation.Custom
             // the document.
             foreach (var child in itemContainer.Children.OrderBy(c => c.Order))
             {
-                var childContainer = child as DocumentSegments.IRaSegmentItemContainer;
-                var segment = child as DocumentSegments.IRaSegment;
+                var childContainer = child as Data.DocumentSegments.IRaSegmentItemContainer;
+                var segment = child as Data.DocumentSegments.IRaSegment;
 
                 // Both checks run independently, so an item that is both a container and a segment
                 // is added twice.
@@ -206,7 +206,7 @@ namespace Validation.Custom
         }
 
         private EditorCategorySourceModel CreateEditorCategorySourceModelFromSegment(
-            DocumentSegments.IRaSegment segment,
+            Data.DocumentSegments.IRaSegment segment,
             IEnumerable<ITagAnchor> anchors)
         {
             var model = new EditorCategorySourceModel { Name = segment.Name };

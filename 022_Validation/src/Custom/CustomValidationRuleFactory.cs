@@ -6,7 +6,6 @@ namespace Validation.Custom
     using Common;
     using Common.Extensions;
     using Common.Helpers;
-    using Contracts.Converters;
     using Data;
     using Data.Interfaces;
     using EnsureThat;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prism.Logging;
 using Data;
-using Data.LinkbaseData;
 using Validation.Taxonomy.DpmValidationRule;
 using IDpmValidationRule = Validation.Taxonomy.DpmValidationRule.IDpmValidationRule;
 using Validation.Taxonomy.FormulaParser;

@@ -4,7 +4,6 @@ using System.Linq;
 using Data;
 using Data.Enums;
 using Data.Interfaces;
-using Data.LinkbaseData;
 using Services.Contracts.Taxonomy;
 using SuccincT.Options;
 using Validation.Taxonomy.DpmValidationRule;

@@ -1,8 +1,6 @@
-using Common.Extensions.LINQ;
 using Common;
 using EnsureThat;
 using Data;
-using GalveRia.Taxonomy.Data;
 using System.Collections.Generic;
 using Validation.Properties;
 using Validation.Taxonomy.DpmRuleInitialization;

@@ -1,6 +1,5 @@
 using System.Xml.XPath;
 using EnsureThat;
-using Validation.Taxonomy.XPath.Impl;
 
 namespace Validation.Taxonomy.XPath
 {
