@@ -148,7 +148,7 @@ namespace Validation
 
         private static IValidationResult CreateInvalidNumericAnchorLocationValidationError(string name) => new ValidationResult
         {
-            Result = ValidationResultType.Fail,
+            Result = ValidationResultType.FailBlocking,
             Category = Resources.LayoutIssuesValidationCategory,
             Message = Resources.InvalidNumericAnchorLocationFailMessage,
             AnchorIds = new[] { name.GetTagAnchorId() }

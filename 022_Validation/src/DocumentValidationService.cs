@@ -221,7 +221,7 @@ namespace Validation
 
             // The user is asked only when some result is not Success; an empty result set counts
             // as all Success, so no question is shown.
-            if (!inconsistentDuplicateFactsValidationResult.All(r => r.Result == ValidationResultType.Success) &&
+            if (!inconsistentDuplicateFactsValidationResult.All(r => r.Result == ValidationResultType.Pass) &&
                 ShowInconsistentDuplicateFactsDetectedWarningQuestionMessage() == MessageBoxResult.Yes)
             {
                 _messageService.ShowInformation(Properties.Resources.InconsistentDuplicateFactsDetectedInformationMessage);
@@ -270,7 +270,7 @@ namespace Validation
             // Success results are kept only when the caller asks to show all results.
             return !shouldIgnoreSuccessfulResults
                 ? validationResults
-                : validationResults.Where(vr => vr.Result != ValidationResultType.Success);
+                : validationResults.Where(vr => vr.Result != ValidationResultType.Pass);
         }
     }
 }

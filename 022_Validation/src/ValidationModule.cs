@@ -129,7 +129,7 @@ namespace Validation
             ValidationConditionType.EqualTo.ToString());
 
          _container.RegisterType<IAuthorityValidator, OrComparisonValidator>(
-            ValidationConditionType.OrComparison.ToString());
+            ValidationConditionType.OR.ToString());
 
          _container.RegisterType<IAuthorityValidator, EqualToSetValidator>(
             ValidationConditionType.EqualToSet.ToString());
@@ -138,10 +138,10 @@ namespace Validation
             ValidationConditionType.NotEqualToSet.ToString());
 
          _container.RegisterType<IAuthorityValidator, AndComparisonValidator>(
-            ValidationConditionType.AndComparison.ToString());
+            ValidationConditionType.AND.ToString());
 
          _container.RegisterType<IAuthorityValidator, InconsistentDuplicateFactsValidator>(
-            ValidationConditionType.CheckInconsistentDuplicateFacts.ToString());
+            ValidationConditionType.DuplicateValue.ToString());
 
          _container.RegisterType<IAuthorityValidator, ParagraphValidator>(
             ValidationConditionType.Paragraph.ToString());

@@ -89,7 +89,7 @@ namespace Validation.Authority
         {
             return new ValidationResult
             {
-                Result = validationResult.PassOrFail ? ValidationResultType.Pass : ValidationResultType.Fail,
+                Result = validationResult.PassOrFail ? ValidationResultType.Pass : ValidationResultType.FailBlocking,
                 Category = validationResult.Category,
                 Message = validationResult.Message,
                 AnchorIds = validationResult.AnchorIds,

@@ -42,28 +42,29 @@ namespace Validation.Authority
             var list = new List<object>();
             switch (itemType)
             {
-                case ValidationXbrlItemTypeAndField.Periods:
+                case ValidationXbrlItemTypeAndField.Period_StartDate:
                     list.AddRange(document.Periods.Select(period => period));
                     break;
 
-                case ValidationXbrlItemTypeAndField.Tuples:
+                case ValidationXbrlItemTypeAndField.Tuple:
                     list.AddRange(document.XbrlTuples.Items);
                     break;
 
-                case ValidationXbrlItemTypeAndField.Tags:
+                case ValidationXbrlItemTypeAndField.Tag_ElementName:
                 // Tag, value and explicit-dimension rules all check the same set: every tag.
-                case ValidationXbrlItemTypeAndField.Value:
-                case ValidationXbrlItemTypeAndField.ExplicitDimension:
+                case ValidationXbrlItemTypeAndField.Tag_ActualValue:
+                case ValidationXbrlItemTypeAndField.Tag_DimensionDomainMember:
                     list.AddRange(document.XbrlTags.Items);
                     break;
 
-                case ValidationXbrlItemTypeAndField.Entities:
+                case ValidationXbrlItemTypeAndField.Entity_IdentifierSchemeValue:
+                case ValidationXbrlItemTypeAndField.Entity_IdentifierValue:
                     // Each distinct entity reference is validated once, even when many tags share
                     // it.
                     list.AddRange(document.XbrlTags.Items.Select(tag => tag.EntityReference).Distinct());
                     break;
 
-                case ValidationXbrlItemTypeAndField.MultipleTaxonomiesInDocument:
+                case ValidationXbrlItemTypeAndField.Document_TaxonomyEntry:
                     list.AddRange(document.TaxonomyReferences.GetAllTaxonomies());
                     break;
             }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Validation.Properties;
 using System;
 using Common.Extensions;
+using Validation.Authority.Validators;
 
 namespace Validation.Authority
 {

@@ -65,7 +65,7 @@ namespace Validation.Custom
                 Category = Resources.CustomRuleValidatorCategory,
                 Result = isPassed
                     ? ValidationResultType.Pass
-                    : ValidationResultType.Warning,
+                    : ValidationResultType.FailNonBlocking,
                 Message = GetResultMessage(isPassed, rule, ruleResult)
             };
         }

@@ -98,7 +98,7 @@ namespace Validation.Taxonomy
 				case DpmValidationResultType.Pass:
 				// Ignored rules count as success so that they never raise warnings or errors.
 				case DpmValidationResultType.Ignored:
-					return ValidationResultType.Success;
+					return ValidationResultType.Pass;
 
 				case DpmValidationResultType.Fail:
 				case DpmValidationResultType.Error:
@@ -106,13 +106,13 @@ namespace Validation.Taxonomy
 					// not blocking.
 					if (!isBlocking)
 					{
-						return ValidationResultType.Warning;
+						return ValidationResultType.FailNonBlocking;
 					}
-					return ValidationResultType.Error;
+					return ValidationResultType.FailBlocking;
 
 				default:
 					// Any unrecognised result type is treated as an error.
-					return ValidationResultType.Error;
+					return ValidationResultType.FailBlocking;
 			}
 		}
 

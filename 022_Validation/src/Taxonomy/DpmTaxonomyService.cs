@@ -24,7 +24,7 @@ namespace Validation.Taxonomy
         /// </summary>
         private readonly ITableCellData _monetaryTableCell = new TableCellData
         {
-            DataType = DataType.EstimatedOrContractualMonetary,
+            DataType = DataType.Numeric,
             TypeName = "xbrli:monetaryItemType"
         };
 

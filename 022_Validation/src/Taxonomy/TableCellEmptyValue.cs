@@ -33,6 +33,6 @@ namespace Validation.Taxonomy
         /// with value "0".
         /// </summary>
         public static readonly TableCellEmptyValue MissingInDocument =
-            new TableCellEmptyValue("0", new TableCellValueType(DataType.Monetary, "xbrli:monetaryItemType"));
+            new TableCellEmptyValue("0", new TableCellValueType(DataType.Numeric, "xbrli:monetaryItemType"));
     }
 }

@@ -10,7 +10,7 @@ namespace Validation.Taxonomy
     /// </summary>
     internal sealed class TableCellValueType
     {
-        public readonly static TableCellValueType StringType = new TableCellValueType(DataType.String, "xbrli:stringItemType");
+        public readonly static TableCellValueType StringType = new TableCellValueType(DataType.Text, "xbrli:stringItemType");
 
         public DataType DataType { get; }
         public string XbrlDataType { get; }

@@ -70,7 +70,7 @@ namespace Validation.Authority.Rules
           case ValidationConditionType.EqualTo:
             test = string.Format(Properties.Resources.AuthorityValidationRuleGetConditionDescriptionEqualTo, XbrlItemTypeAndField.GetDescription(), XbrlFieldValue);
             break;
-          case ValidationConditionType.Or:
+          case ValidationConditionType.OR:
             // Joins the child descriptions with the "or" resource; the first is trimmed of its
             // last character, presumably a full stop, and later ones start in lower case so the
             // result reads as one sentence.
@@ -103,7 +103,7 @@ namespace Validation.Authority.Rules
 
             test = orMessage.ToString();
             break;
-          case ValidationConditionType.And:
+          case ValidationConditionType.AND:
             // Built in the same way as Or, using the "and" separator.
             var andConditions = Children.Select(child => child.GetConditionDescription()).ToList();
             StringBuilder andMessage = new StringBuilder();
@@ -130,7 +130,7 @@ namespace Validation.Authority.Rules
 
             test = andMessage.ToString();
             break;
-          case ValidationConditionType.AndNot:
+          case ValidationConditionType.NOT:
             // Built in the same way as Or, using the "and not" separator between children.
             var andNotConditions = Children.Select(child => child.GetConditionDescription()).ToList();
             StringBuilder andNotMessage = new StringBuilder();

@@ -13,8 +13,8 @@ namespace Validation.Authority.Rules
         {
             // The pass message is shared with the text tag length rule rather than being specific
             // to empty tags.
-            ConditionType = ValidationConditionType.Empty;
-            XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Text;
+            ConditionType = ValidationConditionType.TextTagLength;
+            XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Tag_ActualValue;
             XbrlFieldDataType = typeof(string).FullName;
 
             Category = Resources.EmptyTagValidationCategory;
@@ -30,8 +30,8 @@ namespace Validation.Authority.Rules
     {
         public ParagraphValidationRule()
         {
-            ConditionType = ValidationConditionType.ParagraphsWithText;
-            XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.TextBlock;
+            ConditionType = ValidationConditionType.Paragraph;
+            XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Tag_ActualValue;
             Category = Resources.TagPositioningValidationCategory;
             PassMessage = Resources.ParagraphAuthorityValidationRulePassMessage;
         }

@@ -16,7 +16,7 @@ namespace Validation.Authority.Rules
     public InconsistentDuplicateFactsValidationRule()
     {
       ConditionType = ValidationConditionType.DuplicateValue;
-      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.DocumentXbrlItem;
+      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.NotSet;
       Category = Properties.Resources.InconsistentDuplicateFactsValidationCategory;
       PassMessage = Properties.Resources.DuplicateValueAuthorityValidationRulePassMessage;
     }

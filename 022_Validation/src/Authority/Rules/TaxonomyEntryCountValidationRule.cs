@@ -12,7 +12,7 @@ namespace Validation.Authority.Rules
     public TaxonomyEntryCountValidationRule(ValidationConfigurationDisplayItem authority)
     {
       ConditionType = ValidationConditionType.TaxonomyEntryCount;
-      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.TaxonomyReferences;
+      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.TaxonomyReference;
       Category = Properties.Resources.TaxonomyReferencesValidationCategory;
       PassMessage = Properties.Resources.TaxonomyEntryCountAuthorityValidationRulePassMessage;
       // The count validator casts this value to int, so it must hold an int.

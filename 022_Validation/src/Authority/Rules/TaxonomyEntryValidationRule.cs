@@ -11,8 +11,8 @@ namespace Validation.Authority.Rules
     /// </summary>
     public TaxonomyEntryValidationRule(ValidationConfigurationDisplayItem authority)
     {
-      ConditionType = ValidationConditionType.TaxonomyEntry;
-      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.TaxonomyReferences;
+      ConditionType = ValidationConditionType.SubmittableTaxonomyEntry;
+      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.TaxonomyReference;
       Category = Properties.Resources.TaxonomyReferencesValidationCategory;
       PassMessage = Properties.Resources.TaxonomyEntryAuthorityValidationRulePassMessage;
       DataSetOverride = authority.TaxonomyValidationItems.ToList();

@@ -12,8 +12,8 @@ namespace Validation.Authority.Rules
     /// </summary>
     public TuplesValidationRule()
     {
-      ConditionType = ValidationConditionType.TuplesContent;
-      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Tuples;
+      ConditionType = ValidationConditionType.Tuple;
+      XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Tuple;
       Category = Properties.Resources.TuplesValidationCategory;
       PassMessage = Properties.Resources.TuplesAuthorityValidationRulePassMessage;
     }

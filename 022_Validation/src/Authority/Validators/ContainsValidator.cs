@@ -21,7 +21,7 @@ namespace Validation.Authority.Validators
 		{
 			// Items that aren't tags, and rules not aimed at string tag-anchor fields, are skipped
 			// rather than failed.
-			if (!(item is IXbrlTag tag) || Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.TagAnchor || Rule.XbrlFieldDataType != "System.String")
+			if (!(item is IXbrlTag tag) || Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.Tag_ActualValue || Rule.XbrlFieldDataType != "System.String")
 			{
 				return AuthorityValidationResult.Skipped;
 			}

@@ -41,16 +41,16 @@ namespace Validation.Authority.Validators
 			{
 				case DataType.Date:
 					return ContainsDistinctDateValues(facts);
-				case DataType.Number:
+				case DataType.Numeric:
 					return ContainsDistinctNumericValues(facts);
-				case DataType.Yes_No:
+				case DataType.Boolean:
 					return ContainsDistinctEnumValues(facts);
-				case DataType.List:
+				case DataType.Enumeration:
 					return ContainsDistinctEnumValues(facts);
 				case DataType.Text:
 					return ContainsDistinctTextValues(facts, document.IsDPMDocument);
 
-				case DataType.Unspecified:
+				case DataType.NotSet:
 				default:
 					throw new InvalidOperationException("Tag DataType isn't set");
 			}
@@ -230,14 +230,14 @@ namespace Validation.Authority.Validators
 				case DataType.Date:
 					return fact.Item2.FormattedXbrlValue;
 
-				case DataType.Number:
+				case DataType.Numeric:
 					return GetDecimalsAndActualValuePairs(fact)
 						.Into(x => GetRoundedValue(x.actualValue, x.decimals));
 
-				case DataType.Yes_No:
+				case DataType.Boolean:
 					return fact.Item2.Value;
 
-				case DataType.List:
+				case DataType.Enumeration:
 					return fact.Item2.Value;
 
 				case DataType.Text:

@@ -43,7 +43,7 @@ namespace Validation.Authority.Validators
 		{
 			// Only the ElementName field is supported; a rule configured with any other field
 			// always fails.
-			if (Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.ElementName)
+			if (Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.Tag_ElementName)
 			{
 				return false;
 			}

@@ -31,7 +31,7 @@ namespace Validation.Authority.Validators
 			
 			switch (Rule.XbrlItemTypeAndField)
 			{
-				case ValidationXbrlItemTypeAndField.Period:
+				case ValidationXbrlItemTypeAndField.Period_StartDate:
 					if (item is XbrlPeriod xbrlPeriod)
 					{
 						// DateTime.Parse uses the current thread culture and throws when the
@@ -39,14 +39,14 @@ namespace Validation.Authority.Validators
 						pass = xbrlPeriod.StartDate == DateTime.Parse(Rule.XbrlFieldValue);
 					}
 					break;
-				case ValidationXbrlItemTypeAndField.ElementName:
+				case ValidationXbrlItemTypeAndField.Tag_ElementName:
 					if (item is XbrlTagData xbrlTagElementData)
 					{
 						pass = xbrlTagElementData.ElementName == Rule.XbrlFieldValue;
 						if (pass)
 						{
 							var valueTypeRules = Rule.Children.Count(child =>
-								child.ConditionType == ValidationConditionType.ValueType);
+								child.ConditionType == ValidationConditionType.Value);
 							// With exactly two ValueType children, the element-name match is
 							// replaced by a case-insensitive comparison of the two values they
 							// extract; any other count keeps the name match.
@@ -54,7 +54,7 @@ namespace Validation.Authority.Validators
 							{
 								var validationResult = new List<string>();
 								foreach (var valueRule in Rule.Children.Where(child =>
-									child.ConditionType == ValidationConditionType.ValueType))
+									child.ConditionType == ValidationConditionType.Value))
 								{
 									validationResult.Add(ProcessValueRule(valueRule, xbrlTagElementData, document));
 								}
@@ -67,13 +67,13 @@ namespace Validation.Authority.Validators
 						anchorId = GetAnchorId(xbrlTagElementData);
 					}
 					break;
-				case ValidationXbrlItemTypeAndField.EntityIdentifierScheme:
+				case ValidationXbrlItemTypeAndField.Entity_IdentifierSchemeValue:
 					if (item is XbrlEntity xbrlEntity)
 					{
 						pass = xbrlEntity.Scheme.SchemeUri == Rule.XbrlFieldValue;
 					}
 					break;
-				case ValidationXbrlItemTypeAndField.Value:
+				case ValidationXbrlItemTypeAndField.Tag_ActualValue:
 					if (item is XbrlTagData xbrlTagValueData)
 					{
 						var data = GetAnchorData((xbrlTagValueData), document);
@@ -108,7 +108,7 @@ namespace Validation.Authority.Validators
 						anchorId = GetAnchorId(xbrlTagValueData);
 					}
 					break;
-				case ValidationXbrlItemTypeAndField.EntityIdentifierValue:
+				case ValidationXbrlItemTypeAndField.Entity_IdentifierValue:
 					if (item is NamespaceReference xbrlEntityIdValue)
 					{
 						// The Entity Identifier is stored in a NamespaceReference object
@@ -116,7 +116,7 @@ namespace Validation.Authority.Validators
 						pass = xbrlEntityIdValue.Uri == Rule.XbrlFieldValue;
 					}
 					break;
-				case ValidationXbrlItemTypeAndField.Dimensions:
+				case ValidationXbrlItemTypeAndField.Tag_DimensionDomainMember:
 					if (item is XbrlTagData xbrlTagDimensionsData)
 					{
 						// Passes when the configured value matches a dimension member in either
@@ -159,11 +159,11 @@ namespace Validation.Authority.Validators
 		{
 			switch (valueRule.XbrlItemTypeAndField)
 			{
-				case ValidationXbrlItemTypeAndField.ElementName:
+				case ValidationXbrlItemTypeAndField.Tag_ElementName:
 					return tag.ElementName;
-				case ValidationXbrlItemTypeAndField.EntityIdentifier:
+				case ValidationXbrlItemTypeAndField.Entity_IdentifierValue:
 					return tag.EntityReference.EntityIdentifier;
-				case ValidationXbrlItemTypeAndField.Value:
+				case ValidationXbrlItemTypeAndField.Tag_ActualValue:
 					var data = GetAnchorData(tag, document);
 
 					switch (tag.DataType)

@@ -38,14 +38,14 @@ namespace Validation.Authority.Validators
             var anchorId = string.Empty;
             switch (Rule.XbrlItemTypeAndField)
             {
-                case ValidationXbrlItemTypeAndField.Period:
+                case ValidationXbrlItemTypeAndField.Period_StartDate:
                     var period = item as XbrlPeriod;
                     // Only the period start date is compared; the end date plays no part.
                     // Rule.XbrlFieldValue is parsed with the current culture, and a value that
                     // cannot be parsed throws here rather than failing the item.
                     passOrFail = (period != null) && (period.StartDate >= System.DateTime.Parse(Rule.XbrlFieldValue));
                     break;
-                case ValidationXbrlItemTypeAndField.ValueOfTaggedData:
+                case ValidationXbrlItemTypeAndField.Tag_ActualValue:
                     var tag = item as XbrlTagData;
                     if (tag != null)
                     {

@@ -38,13 +38,13 @@ namespace Validation.Authority.Validators
             var anchorId = string.Empty;
             switch (Rule.XbrlItemTypeAndField)
             {
-                case ValidationXbrlItemTypeAndField.Period:
+                case ValidationXbrlItemTypeAndField.Period_StartDate:
                     var period = item as XbrlPeriod;
                     // A start date exactly equal to the limit fails. The limit is parsed with the
                     // current culture and throws if it is malformed.
                     passOrFail = (period != null) && (period.StartDate > System.DateTime.Parse(Rule.XbrlFieldValue));
                     break;
-                case ValidationXbrlItemTypeAndField.ValueOfTaggedData:
+                case ValidationXbrlItemTypeAndField.Tag_ActualValue:
                     var tag = item as XbrlTagData;
                     if (tag != null)
                     {

@@ -80,7 +80,7 @@ namespace Validation.Authority.Validators
             var anchorId = string.Empty;
             switch (Rule.XbrlItemTypeAndField)
             {
-                case ValidationXbrlItemTypeAndField.Element:
+                case ValidationXbrlItemTypeAndField.Tag_ElementName:
                     var facts = document.XbrlTags.GetFactsByElementName(Rule.XbrlFieldValue);
                     // An empty tag set counts as "not present" even before the facts query is
                     // consulted.
@@ -94,7 +94,7 @@ namespace Validation.Authority.Validators
                         anchorId = facts.Select(tag => tag.AnchorId).DefaultIfEmpty(string.Empty).First();
                     }
                     break;
-                case ValidationXbrlItemTypeAndField.EntityIdentifierScheme:
+                case ValidationXbrlItemTypeAndField.Entity_IdentifierSchemeValue:
                     // This is a hard cast, so any item that is not an XbrlEntity throws
                     // InvalidCastException instead of being ignored.
                     var entities = items.Select(obj => (XbrlEntity)obj).ToList();
@@ -103,7 +103,7 @@ namespace Validation.Authority.Validators
                     // on to the child rule.
                     conditionallyValidatedItems.AddRange(entities.Where(entity => entity.Scheme.SchemeUri == Rule.XbrlFieldValue).Select(entity => (object)entity));
                     break;
-                case ValidationXbrlItemTypeAndField.DomainMemberNameWithAxis:
+                case ValidationXbrlItemTypeAndField.Tag_DimensionDomainMember:
                     // This is a hard cast to XbrlTagData, so the items must all be tags for this
                     // field type.
                     var tags = items.Select(obj => (XbrlTagData)obj).ToList();

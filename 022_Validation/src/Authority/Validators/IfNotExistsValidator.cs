@@ -75,7 +75,7 @@ namespace Validation.Authority.Validators
             // false, so the child rule always runs, but with an empty item list.
             var itemExists = false;
             var conditionallyValidatedItems = new List<object>();
-            if (Rule.XbrlItemTypeAndField == ValidationXbrlItemTypeAndField.Element)
+            if (Rule.XbrlItemTypeAndField == ValidationXbrlItemTypeAndField.Tag_ElementName)
             {
                 // The whole document is searched; the incoming items play no part in the existence
                 // test.

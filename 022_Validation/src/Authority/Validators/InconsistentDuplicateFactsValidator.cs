@@ -96,7 +96,7 @@ namespace Validation.Authority.Validators
 			// otherwise drop out of the comparison.
 			return new HashSet<string>(_filingIndicatorsService
 				.Execute(new GetAllFilingIndicatorsQuery(document.Id))
-				.Where(x => x.FilingState == FilingState.Reported)
+				.Where(x => x.FilingState == FilingState.Filed)
 				.Select(x => x.XbrlValue));
 		}
 

@@ -57,7 +57,7 @@ namespace Validation.Authority.Validators
             // is on or before the second. Every other configuration fails.
             var passOrFail = false;
             var anchorId = string.Empty;
-            if (Rule.XbrlItemTypeAndField == ValidationXbrlItemTypeAndField.ValueOfTaggedData
+            if (Rule.XbrlItemTypeAndField == ValidationXbrlItemTypeAndField.Tag_ActualValue
                 &&
                 Rule.XbrlFieldDataType == "System.DateTime")
             {
@@ -167,9 +167,9 @@ namespace Validation.Authority.Validators
             // parse as a date.
             switch (valueRule.XbrlItemTypeAndField)
             {
-                case ValidationXbrlItemTypeAndField.EntityIdentifier:
+                case ValidationXbrlItemTypeAndField.Entity_IdentifierValue:
                     return GetEntityIdentifier(tag, document);
-                case ValidationXbrlItemTypeAndField.ValueOfTaggedData:
+                case ValidationXbrlItemTypeAndField.Tag_ActualValue:
                     var anchorData = GetAnchorData(tag, document);
                     return anchorData.FormattedXbrlValue;
             }

@@ -71,7 +71,7 @@ namespace Validation.Authority.Validators
         private bool GetBooleanResult(IRatDocument document)
         {
             // Any field type other than Element always fails.
-            if (Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.Element)
+            if (Rule.XbrlItemTypeAndField != ValidationXbrlItemTypeAndField.Tag_ElementName)
             {
                 return false;
             }

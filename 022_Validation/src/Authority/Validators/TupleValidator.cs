@@ -37,7 +37,7 @@ namespace Validation.Authority.Validators
       // unless that method never returns null.
       var taxonomyNode = _taxonomyService.GetTaxonomy(taxonomyId).TryGetFirstTaxonomyNodeByElementName(elementName);
       var allItemsForTuple = GetAllItemsForTuple(item, document);
-      string message = _validationService.ValidateTuple(TupleValidationType.DefaultDerivedFromAbstract, taxonomyNode, allItemsForTuple, item.TaxonomyId);
+      string message = _validationService.ValidateTuple(TupleValidationType.Validation, taxonomyNode, allItemsForTuple, item.TaxonomyId);
       var isValid = string.IsNullOrEmpty(message);
 
       var validationResult = new AuthorityValidationResult()

@@ -174,11 +174,11 @@ namespace Validation
             if (!assertionResult.IsSuccess)
             {
                 // Any severity other than Warning makes a failed assertion an error.
-                var failedRuleValidationResultType = validationResult.Severity != Severity.Warning ? ValidationResultType.Error : ValidationResultType.Warning;
+                var failedRuleValidationResultType = validationResult.Severity != Severity.Warning ? ValidationResultType.FailBlocking : ValidationResultType.FailNonBlocking;
                 return failedRuleValidationResultType;
             }
 
-            return ValidationResultType.Success;
+            return ValidationResultType.Pass;
         }
 
         private static string RemovePlaceholders(string expression, IRatDocument document)

@@ -33,7 +33,7 @@ namespace Validation.Taxonomy.DpmValidationRule
                 GetPrecondition(xElement),
                 GetTables(xElement),
                 GetApplicableEntryPoints(xElement),
-                GetIfValueMissing(xElement) == IfValueMissingDpmValidationEnum.Ignore,
+                GetIfValueMissing(xElement) == IfValueMissingDpmValidationEnum.DoNotRunRule,
                 GetErrorMessage(xElement),
                 GetIsBlocking(xElement));
         }
@@ -250,7 +250,7 @@ namespace Validation.Taxonomy.DpmValidationRule
         private IfValueMissingDpmValidationEnum GetIfValueMissing(XElement xElement)
         {
             var element = GetElement("IfValueMissing", xElement);
-            return element != null ? EnumHelper.ToEnum<IfValueMissingDpmValidationEnum>(element.Value) : IfValueMissingDpmValidationEnum.Error;
+            return element != null ? EnumHelper.ToEnum<IfValueMissingDpmValidationEnum>(element.Value) : IfValueMissingDpmValidationEnum.TreatAsZero;
         }
 
         private string GetErrorMessage(XElement xElement)

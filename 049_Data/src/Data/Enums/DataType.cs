@@ -10,6 +10,7 @@ namespace Data.Enums
         Numeric, // monetary shares pure
         Enumeration, // eg aud usd
         Text,
-        QName
+        QName,
+        Boolean
     }
 }

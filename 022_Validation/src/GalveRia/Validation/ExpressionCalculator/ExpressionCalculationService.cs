@@ -296,7 +296,7 @@ namespace Validation.ExpressionCalculator
                         anchorId: anchorId,
                         anchorName: Properties.Resources.ExpressionAnchorNotFoundName,
                         anchorValue: "0.00",
-                        type: DataType.Number
+                        type: DataType.Numeric
                         );
                 }
             }
@@ -355,7 +355,7 @@ namespace Validation.ExpressionCalculator
                 return _validationService.GetTagDataType(tagAnchor.Data.Type, string.Empty);			
             }
 
-            return DataType.Number;
+            return DataType.Numeric;
         }
     }
 
@@ -396,7 +396,7 @@ namespace Validation.ExpressionCalculator
                         // descriptor.
                         _props.Add(new DynamicPropertyDescriptor(typeof(ExpressionDataBag), key, typeof(DateTime), p => _data[key], (p, newValue) => _data[key] = (DateTime)newValue, description));
                         break;
-                    case DataType.Number:
+                    case DataType.Numeric:
                         _data.Add(key, 0.0m);
                         _props.Add(new DynamicPropertyDescriptor(typeof(ExpressionDataBag), key, typeof(decimal), p => _data[key], (p, newValue) => _data[key] = (decimal)newValue, description));
                         break;
@@ -532,7 +532,7 @@ namespace Validation.ExpressionCalculator
                     // null.
                     _data[anchorName] = !string.IsNullOrEmpty(anchorValue) ? (DateTime?)DateTime.Parse(anchorValue, CultureInfo.InvariantCulture) : null;
                     break;
-                case DataType.Number:
+                case DataType.Numeric:
                     // Number text must be invariant-culture decimal text such as "1234.50".
                     // decimal.Parse throws on null, empty or non-numeric text.
                     _data[anchorName] = decimal.Parse(anchorValue, CultureInfo.InvariantCulture);
