@@ -151,7 +151,7 @@ namespace Validation
             Result = ValidationResultType.FailBlocking,
             Category = Resources.LayoutIssuesValidationCategory,
             Message = Resources.InvalidNumericAnchorLocationFailMessage,
-            AnchorIds = new[] { name.GetTagAnchorId() }
+            AnchorIds = new[] { BookmarkEx.GetTagAnchorId(name) }
         };
     }
 }

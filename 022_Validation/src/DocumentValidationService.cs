@@ -143,7 +143,7 @@ namespace Validation
                         documentForValidation,
                         authority,
                         progress,
-                        singleTableToValidate.OrValue(null));
+                        singleTableToValidate.OrValue(default(ITableReference)));
 
                 // The same flag drives both the authority filter below and the formula service's
                 // own filtering.

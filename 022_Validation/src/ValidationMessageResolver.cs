@@ -107,6 +107,12 @@ namespace Validation
                 .Into(CreateFactDisplayValue);
         }
 
+        private static IEnumerable<ITableDataCellItem> GetCells(string factId, IRatDocument document, FactGroupsContainer duplicatedFactGroupsContainer)
+        {
+            return GetTags(factId, document, duplicatedFactGroupsContainer)
+                .Select(t => document.TableCells.GetCellByAnchorRef(((IXbrlFact)t).AnchorId));
+        }
+
         private static string CreateTableCellReferenceCode(IRatDocument document, ITableDataCellItem cell)
         {
             return $"{GetTableCode(cell.Anchor.TableReferenceId, document)} {GetShortCellCodes(cell)}";

@@ -170,7 +170,7 @@ namespace Validation
          // passed through the constructor parameter named "rule", so each validator must keep that
          // parameter name.
          _container.RegisterInstance<Func<IAuthorityValidationRule, IAuthorityValidator>>(
-            rule => _container.Resolve<IAuthorityValidator>(rule.ConditionType.ToString(), new ParameterOverrides {{"rule", rule }}));
+            rule => _container.Resolve<IAuthorityValidator>(rule.ConditionType.ToString(), new ParameterOverride("rule", rule)));
 
          _container.RegisterType<IDistinctFactValuesDetector, DistinctFactValuesDetector>();
       }
@@ -309,7 +309,7 @@ namespace Validation
                   {"cellCodesCache", cellCodesCache},
                   {"tablesContainer", document},
                   {nameof(document), document},
-               })));
+               }.OnType<InnerExplosiveRulesInitializer>())));
 
          // Same override scheme as the inner initializer: the document serves as both
          // "tablesContainer" and "document", and the names must match
@@ -322,7 +322,7 @@ namespace Validation
                   {"cellCodesCache", cellCodesCache},
                   {"tablesContainer", document},
                   {nameof(document), document },
-               })));
+               }.OnType<OuterExplosiveRulesInitializer>())));
       }
 
       private void RegisterCustomXPathFunctionFactory()

@@ -25,7 +25,7 @@ namespace Validation.Custom
         public ICustomValidationRuleViewModel CreateSuppressIfAllValuesAreZeroRule(IReadOnlyCollection<string> anchorIds)
         {
             var rule = _customValidationRuleFactory.Create();
-            rule.Type = CustomValidationRuleType.Suppression;
+            rule.Type = CustomValidationRuleType.ContentSuppression;
             rule.InvariantExpression = GetInvariantExpression(anchorIds);
             rule.AnchorIds.AddRange(anchorIds);
 

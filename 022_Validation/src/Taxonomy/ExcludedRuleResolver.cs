@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Common.Extensions;
 using Common.Helpers;
-using MoreLinq;
 using Validation.Contracts;
 
 namespace Validation.Taxonomy

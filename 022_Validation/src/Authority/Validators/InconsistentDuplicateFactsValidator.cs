@@ -237,7 +237,7 @@ namespace Validation.Authority.Validators
 			var otherTagsList = tags.Except(currentTag.Yield()).ToList();
 			var otherTags = otherTagsList.Select(t => GetTagDisplayValue(document, t));
 			// The current tag's value comes first, for example "100" = "120" = "[fallback]".
-			var expression = string.Join(" = ", currentTagValue.Concat(otherTags));
+			var expression = string.Join(" = ", currentTagValue.Yield().Concat(otherTags));
 			// The difference is computed only against the first other tag, not every one.
 			var evaluationResult = GetEvaluationResult(document, currentTag, otherTagsList.First());
 			return (expression, evaluationResult);

@@ -159,7 +159,7 @@ namespace Validation
             // Every assertion after the first is cloned with its variables reordered to the first
             // assertion's name order. This keeps the positional {n} slots in the shared pattern
             // lined up with the right values.
-            return firstAssertion.Concat(result.Assertions.Skip(1).Select(a => a.Clone(OrderVariablesByIndex(a.ResolvedVariables, variableNamesByIndex)))).ToReadOnly();
+            return firstAssertion.Yield().Concat(result.Assertions.Skip(1).Select(a => a.Clone(OrderVariablesByIndex(a.ResolvedVariables, variableNamesByIndex)))).ToReadOnly();
         }
 
         private static IEnumerable<VariableResolutionResult> OrderVariablesByIndex(IEnumerable<VariableResolutionResult> variables, IDictionary<string, int> variableNamesByIndex)

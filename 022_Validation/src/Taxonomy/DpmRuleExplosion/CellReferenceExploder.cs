@@ -105,7 +105,7 @@ namespace Validation.Taxonomy.DpmRuleExplosion
             IEnumerable<CellExplosionInfo> codes)
         {
             return OrderByCellCode(ExplodeCellReference(cellReferenceToExplode, codes))
-                .Join(() => FormulaFiller.Comma);
+                .Join<IFormulaPart>(() => FormulaFiller.Comma);
         }
         
         private IEnumerable<ITableCellReference> ExplodeCellReference(

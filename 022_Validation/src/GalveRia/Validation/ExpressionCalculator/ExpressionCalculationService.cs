@@ -215,9 +215,9 @@ namespace Validation.ExpressionCalculator
 
         private void AddReportVariablesToDataBag(IExpressionDataBag dataBag)
         {
-            // Read-only variables are left out. Each variable is keyed by its display name and
+            // The artificial custom entry is left out. Each variable is keyed by its display name and
             // described with a "Report Variable - " prefix.
-            var reportVariables = _reportVariableService.GetReportVariables(includeReadonlyVariables: false);
+            var reportVariables = _reportVariableService.GetReportVariables(includeCustomEntry: false);
 
             foreach (var item in reportVariables)
             {
