@@ -148,10 +148,10 @@ namespace Validation
 
         private static IValidationResult CreateInvalidNumericAnchorLocationValidationError(string name) => new ValidationResult
         {
-            Result = ValidationResultType.Fail,
+            Result = ValidationResultType.FailBlocking,
             Category = Resources.LayoutIssuesValidationCategory,
             Message = Resources.InvalidNumericAnchorLocationFailMessage,
-            AnchorIds = new[] { name.GetTagAnchorId() }
+            AnchorIds = new[] { BookmarkEx.GetTagAnchorId(name) }
         };
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Data;
 using Data.Enums;
 using Data.Interfaces;
-using Data.LinkbaseData;
 using Services.Contracts.Taxonomy;
 using SuccincT.Options;
 using Validation.Taxonomy.DpmValidationRule;
@@ -25,7 +24,7 @@ namespace Validation.Taxonomy
         /// </summary>
         private readonly ITableCellData _monetaryTableCell = new TableCellData
         {
-            DataType = DataType.EstimatedOrContractualMonetary,
+            DataType = DataType.Numeric,
             TypeName = "xbrli:monetaryItemType"
         };
 

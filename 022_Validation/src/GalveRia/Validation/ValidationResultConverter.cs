@@ -159,7 +159,7 @@ namespace Validation
             // Every assertion after the first is cloned with its variables reordered to the first
             // assertion's name order. This keeps the positional {n} slots in the shared pattern
             // lined up with the right values.
-            return firstAssertion.Concat(result.Assertions.Skip(1).Select(a => a.Clone(OrderVariablesByIndex(a.ResolvedVariables, variableNamesByIndex)))).ToReadOnly();
+            return firstAssertion.Yield().Concat(result.Assertions.Skip(1).Select(a => a.Clone(OrderVariablesByIndex(a.ResolvedVariables, variableNamesByIndex)))).ToReadOnly();
         }
 
         private static IEnumerable<VariableResolutionResult> OrderVariablesByIndex(IEnumerable<VariableResolutionResult> variables, IDictionary<string, int> variableNamesByIndex)
@@ -174,11 +174,11 @@ namespace Validation
             if (!assertionResult.IsSuccess)
             {
                 // Any severity other than Warning makes a failed assertion an error.
-                var failedRuleValidationResultType = validationResult.Severity != Severity.Warning ? ValidationResultType.Error : ValidationResultType.Warning;
+                var failedRuleValidationResultType = validationResult.Severity != Severity.Warning ? ValidationResultType.FailBlocking : ValidationResultType.FailNonBlocking;
                 return failedRuleValidationResultType;
             }
 
-            return ValidationResultType.Success;
+            return ValidationResultType.Pass;
         }
 
         private static string RemovePlaceholders(string expression, IRatDocument document)
