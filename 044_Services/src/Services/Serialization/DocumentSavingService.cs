@@ -14,7 +14,6 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using Ionic.Zip;
-using Microsoft.Practices.ObjectBuilder2;
 using Prism.Events;
 using Services.Serialization.Contracts;
 using Services.Serialization.Writers;
@@ -144,7 +143,7 @@ namespace Services.Serialization
 			xmlWriter.WriteStartDocument();
 			xmlWriter.WriteStartElement("RatDocument");
 			// The version number lets the loader recognize files written by this layout.
-			xmlWriter.WriteAttributeString("Version", RatDocumentVersion.Latest.ToString());
+			xmlWriter.WriteAttributeString("Version", RatDocumentVersion.V1.ToString());
 
 			// Write helpers to document
 			foreach (var documentWriter in _ratDocumentWriterFactory.GetWriters())

@@ -47,7 +47,7 @@ namespace Services.Serialization.DocumentOpening
         private readonly ILoggerFacade _logger;
 
         protected override Option<RatDocumentVersion> DocumentVersion { get; } =
-            RatDocumentVersion.Legacy.Some<RatDocumentVersion>();
+            RatDocumentVersion.LegacyRa.Some<RatDocumentVersion>();
 
         public LegacyDocumentOpeningService(
             IRatDocumentReaderFactory ratDocumentReaderFactory,

@@ -36,9 +36,9 @@ namespace Services.Serialization.Readers.Configuration
       ForElement("DocumentData")
           .RegisterReader("DocumentDataReader", RatDocumentVersionRange.AllVersions);
 
-      // A section read only from V0 files. Later versions return no reader for it.
+      // A section read only from LegacyRa files. Later versions return no reader for it.
       ForElement("DocumentId")
-          .RegisterReader("LegacyRaDocumentIdReader", RatDocumentVersion.V0);
+          .RegisterReader("LegacyRaDocumentIdReader", RatDocumentVersion.LegacyRa);
 
       ForElement("DocumentSegments")
           .RegisterReader("DocumentSegmentsReader", RatDocumentVersionRange.AllVersions);
@@ -55,18 +55,18 @@ namespace Services.Serialization.Readers.Configuration
       ForElement("Frequency")
           .RegisterReader("FrequencyReader", RatDocumentVersionRange.AllVersions);
 
-      // Order matters: the V0 to V1 reader is listed first so it takes precedence over the
+      // Order matters: the LegacyRa to Ra reader is listed first so it takes precedence over the
       // all-versions reader for those files. Swapping them would hide it.
       ForElement("InlineTagAnchors")
           .RegisterReader(
               "InlineTagAnchorsReaderBase",
-              new RatDocumentVersionRange(RatDocumentVersion.V0, RatDocumentVersion.V1))
+              new RatDocumentVersionRange(RatDocumentVersion.LegacyRa, RatDocumentVersion.Ra))
           .RegisterReader("InlineTagAnchorsReader", RatDocumentVersionRange.AllVersions);
 
       ForElement("IsDPMDocument")
           .RegisterReader(
               "IsDpmDocumentReader",
-              new RatDocumentVersionRange(RatDocumentVersion.V0, RatDocumentVersion.V1));
+              new RatDocumentVersionRange(RatDocumentVersion.LegacyRa, RatDocumentVersion.Ra));
 
       ForElement("IsRefreshLinksSuccessful")
           .RegisterReader("IsRefreshLinksSuccessfulReader", RatDocumentVersionRange.AllVersions);
@@ -104,23 +104,23 @@ namespace Services.Serialization.Readers.Configuration
       ForElement("Tags")
           .RegisterReader("TagsReader", RatDocumentVersionRange.AllVersions);
 
-      // V0 files use the legacy reader; every later version falls through to TemplateIdReader.
+      // LegacyRa files use the legacy reader; every later version falls through to TemplateIdReader.
       ForElement("TemplateId")
-          .RegisterReader("LegacyRaTemplateIdReader", RatDocumentVersion.V0)
+          .RegisterReader("LegacyRaTemplateIdReader", RatDocumentVersion.LegacyRa)
           .RegisterReader("TemplateIdReader", RatDocumentVersionRange.AllVersions);
 
       ForElement("TemplatePath")
-          .RegisterReader("LegacyRaTemplatePathReader", RatDocumentVersion.V0);
+          .RegisterReader("LegacyRaTemplatePathReader", RatDocumentVersion.LegacyRa);
 
       ForElement("TemplateReferenceId")
           .RegisterReader("TemplateReferenceIdReader", RatDocumentVersionRange.AllVersions);
 
-      // Same pattern as InlineTagAnchors: the legacy reader covers V0 to V1 and must stay ahead of
+      // Same pattern as InlineTagAnchors: the legacy reader covers LegacyRa to Ra and must stay ahead of
       // the catch-all entry.
       ForElement("TemplateReferencePath")
           .RegisterReader(
               "LegacyTemplateReferencePathReader",
-              new RatDocumentVersionRange(RatDocumentVersion.V0, RatDocumentVersion.V1))
+              new RatDocumentVersionRange(RatDocumentVersion.LegacyRa, RatDocumentVersion.Ra))
           .RegisterReader("TemplateReferencePathReader", RatDocumentVersionRange.AllVersions);
 
       ForElement("Title")

@@ -73,10 +73,10 @@ namespace Services.Serialization.TaxonomyLoading.Tax
 		public string Extension { get; set; }
 
 		[XmlElement("Presentation")]
-		public List<Presentation> Presentations { get; set; } = new List<Presentation>();
+		public List<Validation> Presentations { get; set; } = new List<Validation>();
 
 		[XmlElement("Definition")]
-		public List<Definition> Definitions { get; set; } = new List<Definition>();
+		public List<Validation> Definitions { get; set; } = new List<Validation>();
 
 		/// <summary>
 		/// XmlArray lists sit inside a wrapper element named after the property, whereas XmlElement
@@ -95,12 +95,12 @@ namespace Services.Serialization.TaxonomyLoading.Tax
 		public List<Validation> Validations { get; set; } = new List<Validation>();
 
 		[XmlElement("DpmValidation")]
-		public List<DpmValidation> DpmValidations { get; set; } = new List<DpmValidation>();
+		public List<Validation> DpmValidations { get; set; } = new List<Validation>();
 
 		[XmlElement("FormulaLinkbaseValidation")]
-		public List<FormulaLinkbaseValidation> FormulaLinkbaseValidations { get; set; } = new List<FormulaLinkbaseValidation>();
+		public List<Validation> FormulaLinkbaseValidations { get; set; } = new List<Validation>();
 
 		[XmlElement("CalculationLinkbase")]
-		public List<CalculationLinkbase> CalculationLinkbases { get; set; } = new List<CalculationLinkbase>();
+		public List<Validation> CalculationLinkbases { get; set; } = new List<Validation>();
 	}
 }
