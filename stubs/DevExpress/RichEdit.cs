@@ -231,6 +231,7 @@ namespace DevExpress.XtraRichEdit.Internal
 
         public virtual void SaveDocument(string fileName, DocumentFormat documentFormat) => Document.SaveDocument(fileName, documentFormat);
         public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat) => Document.SaveDocument(stream, documentFormat);
+        public virtual void SaveDocument(System.IO.Stream stream, DocumentFormat documentFormat, EncryptionSettings encryptionSettings) => Document.SaveDocument(stream, documentFormat);
         public virtual void BeginUpdate() => Document.BeginUpdate();
         public virtual void EndUpdate() => Document.EndUpdate();
     }

@@ -44,8 +44,8 @@ namespace Services.Serialization
 
             return new ValueToZeroTransformationRule(
                 name: valueToZeroTransformationRuleElement.ParseStringType("name"),
-                valuePattern: CreateRegexFromXmlPattern(valueToZeroTransformationRuleElement.ParseStringType("pattern")),
-                zeroValue: valueToZeroTransformationRuleElement.ParseStringTypeOrDefault("value").AsStringOption());
+                validValueRegex: CreateRegexFromXmlPattern(valueToZeroTransformationRuleElement.ParseStringType("pattern")),
+                valueToUse: valueToZeroTransformationRuleElement.ParseStringTypeOrDefault("value").AsStringOption());
         }
 
         /// <summary>
@@ -66,23 +66,23 @@ namespace Services.Serialization
             int versionNumber)
         {
             var name = ruleElement.ParseStringType("name");
-            // Only DateTime and Decimal rules are supported; any other parsed data type throws
+            // Only Date and Numeric rules are supported; any other parsed data type throws
             // below.
             var datatype = EnumHelper.ToEnumUnsafely<DataType>(ruleElement.ParseStringType("datatype"));
 
             switch (datatype)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     // Registries below version 4 give dates as a culture plus a format string;
                     // from version 4 on they give a pattern, with optional culture, format start
                     // and language.
                     return versionNumber < 4
                         ? ParseDateTransformationRuleInOldFormat(name, datatype, ruleElement)
                         : ParseDateTransformationRuleInNewFormat(name, datatype, ruleElement);
-                case DataType.Decimal:
+                case DataType.Numeric:
                     return ParseNumericTransformationRule(name, datatype, ruleElement);
                 default:
-                    // Throws for any data type other than DateTime or Decimal, so one unsupported
+                    // Throws for any data type other than Date or Numeric, so one unsupported
                     // rule fails the whole registry load.
                     throw new ArgumentOutOfRangeException($"Unsupported transformation rule '{datatype}' data type");
             }

@@ -33,7 +33,7 @@ namespace Services.Serialization.Readers
 
 		private IRaSegmentHierarchy DeserializeDocumentSegments(string xml)
 		{
-			RaSegmentHierarchyRoot documentSegments = _xmlStringSerializer.Deserialize<RaSegmentHierarchyRoot>(xml);
+			DocumentSegments.RaSegmentHierarchyRoot documentSegments = _xmlStringSerializer.Deserialize<DocumentSegments.RaSegmentHierarchyRoot>(xml);
 			// The converter receives itself as an argument as well, and that is passed through
 			// unchanged.
 			return new RaSegmentHierarchy(_segmentSerializationConverter.ToRoot(documentSegments, _segmentSerializationConverter));

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 
 using EnsureThat;
 
@@ -23,6 +26,11 @@ namespace Services.Serialization.Readers
         {
             // Footnotes are appended to any the document already holds.
             document.XbrlFootnotes.AddRange(ReadFootnotes(ReadElement(xmlReader)));
+        }
+
+        private IEnumerable<IXbrlFootnote> ReadFootnotes(XElement footnotesElement)
+        {
+            return footnotesElement.Elements("Footnote").Select(_xbrlFootnoteFactory.FromXElement).ToList();
         }
     }
 }

@@ -199,10 +199,10 @@ namespace Services.Serialization.Readers
         {
             var element = tableSettingsElement.Element("NoteColumnPosition");
 
-            // The file stores the enum description, not its name. Absent means Right, and text
+            // The file stores the enum description, not its name. Absent means End, and text
             // matching no description makes First throw.
             document.TableSettings.NoteColumnPosition = element == null
-                    ? NoteColumnPosition.Right
+                    ? NoteColumnPosition.End
                     : EnumHelper.AsList<NoteColumnPosition>().First(x => x.GetDescription() == element.Value);
         }
 

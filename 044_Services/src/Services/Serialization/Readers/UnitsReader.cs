@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using EnsureThat;
-using MoreLinq;
 using Services.Serialization.Contracts;
 using SuccincT.Functional;
 using TaxonomyData;
@@ -70,7 +69,7 @@ namespace Services.Serialization.Readers
     /// <summary>
     /// A divide unit counts as per share when its numerator names a plain, non-divide currency unit
     /// and its denominator value is exactly "shares". For example, with a plain unit whose
-    /// numerator is USD, a unit USD/shares gets a Currency numerator and a PerShare denominator.
+    /// numerator is USD, a unit USD/shares gets a Currency numerator and a Shares denominator.
     /// </summary>
     private static void ChangePerShareUnitsTypes(IReadOnlyCollection<Data.XbrlUnit> units)
     {
@@ -92,7 +91,7 @@ namespace Services.Serialization.Readers
       foreach (var unit in perShareUnits)
       {
         unit.Numerator.Type = MeasureType.Currency;
-        unit.Denominator.Type = MeasureType.PerShare;
+        unit.Denominator.Type = MeasureType.Shares;
       }
     }
   }

@@ -53,7 +53,7 @@ namespace Services.Serialization.TaxonomyLoading
 			catch (Exception exception)
 			{
 				// The error is logged and then swallowed; the caller receives no exception.
-				Error(_logger, $"An error occurred when taxonomy extension deserialization: {exception}");
+				_logger.Error($"An error occurred when taxonomy extension deserialization: {exception}");
 				return Option.None<Extension>();
 			}
 		}

@@ -32,7 +32,7 @@ namespace Services.Serialization.TaxonomyLoading
             // for these paths.
             taxonomyGroupItem.AssemblyRef = taxonomyGroup.AssemblyRef ?? string.Empty;
 
-            taxonomyGroupItem.ItemType = TaxonomyData.TaxonomySelectorItemType.Taxonomies;
+            taxonomyGroupItem.ItemType = TaxonomyData.TaxonomySelectorItemType.TaxonomyGroup;
             taxonomyGroupItem.SchemaReference = taxonomyGroup.SchemaRef ?? string.Empty;
             // The schema name is taken from the label already set by the base helper, so this must
             // run after CreateTaxonomySelectorItem.
@@ -112,7 +112,7 @@ namespace Services.Serialization.TaxonomyLoading
             return new Precision
             (
                 significantDecimals: parsedPrecision.SignificantDecimals,
-                tablePrecisions: parsedPrecision.Tables.Select(ConvertTablePrecision)
+                tables: parsedPrecision.Tables.Select(ConvertTablePrecision)
             );
         }
 
@@ -122,7 +122,7 @@ namespace Services.Serialization.TaxonomyLoading
             return new TablePrecision
             (
                 parsedTablePrecision.Code,
-                columns: ValueListHelper.Split(parsedTablePrecision.Columns)
+                columnCodes: ValueListHelper.Split(parsedTablePrecision.Columns)
             );
         }
     }

@@ -20,7 +20,7 @@ namespace Services.Serialization.TaxonomyLoading
         public TaxonomySelectorItem Convert(TaxonomyItem taxonomyItem, TaxonomySelectorItem parentItem)
         {
             var taxonomyItemNode = CreateTaxonomySelectorItem(taxonomyItem, parentItem);
-            taxonomyItemNode.ItemType = TaxonomySelectorItemType.Entries;
+            taxonomyItemNode.ItemType = TaxonomySelectorItemType.TaxonomyItem;
             taxonomyItemNode.IsTaxonomy = true;
             taxonomyItemNode.DocumentationPath = taxonomyItem.ReleaseNotes ?? string.Empty;
             taxonomyItemNode.TypesPath = taxonomyItem.Types ?? string.Empty;

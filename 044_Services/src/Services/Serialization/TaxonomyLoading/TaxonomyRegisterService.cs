@@ -5,6 +5,7 @@ using EnsureThat;
 using Ionic.Zip;
 using JetBrains.Annotations;
 using Prism.Logging;
+using Common.Extensions;
 using Services.Serialization.Contracts.TaxonomyLoading;
 using Services.Serialization.Contracts.TaxonomyLoading.Tax;
 using SuccincT.Options;
