@@ -1,7 +1,6 @@
 using Data;
 using System.Collections.Generic;
 using System.Linq;
-using MoreLinq;
 using Common.Constants;
 using EnsureThat;
 using static EnsureThat.Ensure;
