@@ -3,7 +3,8 @@ using Common;
 namespace DataAdaptors.Common.Contracts
 {
     /// <summary>
-    /// Builds generic data connections from their stored XML and copies them under a new id.
+    /// Builds data connections from their stored XML, or as copies under a new id (Clone, through
+    /// IFactory, which the version synchronization takes).
     /// </summary>
     public interface IGenericDataConnectionFactory : IFactory<IGenericDataConnection>
     {
