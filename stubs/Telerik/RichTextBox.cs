@@ -43,6 +43,7 @@ namespace Telerik.Windows.Documents.Model
         void InsertTableRowAbove();
         void InsertTableColumn();
         void DeleteTableRow();
+        void DeleteTableRow(TableRow row);
         void DeleteTableColumn();
         void ChangeTableCellPadding(Padding padding);
         void ChangeTableCellHorizontalContentAlignment(RadTextAlignment alignment);
@@ -242,6 +243,12 @@ namespace Telerik.Windows.Documents.Model
         public void DeleteTableRow()
         {
             Document.CaretPosition.GetCurrentTableRow()?.RemoveFromParent();
+            Document.OnDocumentContentChanged();
+        }
+
+        public void DeleteTableRow(TableRow row)
+        {
+            row?.RemoveFromParent();
             Document.OnDocumentContentChanged();
         }
 
@@ -774,6 +781,7 @@ namespace Telerik.Windows.Controls
         public void InsertTableRowAbove() => _activeEditor.InsertTableRowAbove();
         public void InsertTableColumn() => _activeEditor.InsertTableColumn();
         public void DeleteTableRow() => _activeEditor.DeleteTableRow();
+        public void DeleteTableRow(TableRow row) => _activeEditor.DeleteTableRow(row);
         public void DeleteTableColumn() => _activeEditor.DeleteTableColumn();
         public void ChangeTableCellPadding(Padding padding) => _activeEditor.ChangeTableCellPadding(padding);
         public void ChangeTableCellHorizontalContentAlignment(RadTextAlignment alignment) => _activeEditor.ChangeTableCellHorizontalContentAlignment(alignment);
