@@ -9,9 +9,9 @@ namespace Services.Presentation.Contracts
         /// <summary>
         /// Gets the document positions at the start and end of a data tag annotation range.
         /// </summary>
-        DocumentPosition GetStart(DataTagAnnotationRangeStart inline);
+        Telerik.Windows.Documents.DocumentPosition GetStart(DataTagAnnotationRangeStart inline);
 
-        DocumentPosition GetEnd(DataTagAnnotationRangeStart inline);
+        Telerik.Windows.Documents.DocumentPosition GetEnd(DataTagAnnotationRangeStart inline);
     }
     // ReSharper restore InconsistentNaming
 }

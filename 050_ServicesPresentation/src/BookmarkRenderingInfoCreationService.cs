@@ -49,8 +49,8 @@ namespace Services.Presentation
 					bookmark.IsAnchorBookmark(),
 					BalanceType.None,
 					bookmarkHighlightingMode,
-					suppressionBookmark: bookmark.IsSuppressionBookmark(),
-					contentSuppression: document?.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name));
+					isSuppressionBookmark: bookmark.IsSuppressionBookmark(),
+					contentSuppressionType: document?.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name));
 			}
 
 			// Reached only with a found anchor, so document is non-null from here on.

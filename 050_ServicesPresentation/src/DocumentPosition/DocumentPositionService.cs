@@ -7,7 +7,7 @@ namespace Services.Presentation.DocumentPosition
 
     internal sealed class DocumentPositionService : IDocumentPositionService
     {
-        public DocumentPosition GetStart(DataTagAnnotationRangeStart inline)
+        public Telerik.Windows.Documents.DocumentPosition GetStart(DataTagAnnotationRangeStart inline)
         {
             return inline.Start();
         }
@@ -16,7 +16,7 @@ namespace Services.Presentation.DocumentPosition
         /// The end position is taken from the end of the paired range-end inline, not from the
         /// start inline.
         /// </summary>
-        public DocumentPosition GetEnd(DataTagAnnotationRangeStart inline)
+        public Telerik.Windows.Documents.DocumentPosition GetEnd(DataTagAnnotationRangeStart inline)
         {
             return inline.End.End();
         }

@@ -54,7 +54,7 @@ namespace Services.Presentation.DocumentStyles
 
 		public DocumentStylesSynchronizationService(
 			ICurrentDocumentService currentDocumentService,
-			Services.Presentation.DocumentStyles.StyleIndentation.IStyleIndentationUpdateService indentationUpdateService,
+			global::Services.Presentation.DocumentStyles.StyleIndentation.IStyleIndentationUpdateService indentationUpdateService,
 			IRatDocumentsRepository ratDocumentsRepository,
 			ILoggerFacade loggerFacade,
 			IStylesheetLoadService stylesheetLoadService)
