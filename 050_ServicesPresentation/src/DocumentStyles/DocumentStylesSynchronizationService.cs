@@ -16,7 +16,6 @@ using Data.Interfaces;
 using Common;
 using Common.Events;
 using Common.DevExpressExtensions;
-using Common.ExtensionMethods;
 using Prism.Logging;
 using Telerik.Windows.Documents.Model.Styles;
 using ParagraphProperties = DevExpress.XtraRichEdit.API.Native.ParagraphProperties;
