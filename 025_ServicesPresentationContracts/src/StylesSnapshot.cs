@@ -4,7 +4,6 @@ using Common.Comparers;
 using Common.DevExpressExtensions;
 using Common.Styles;
 using DevExpress.XtraRichEdit.API.Native;
-using MoreLinq;
 using CharacterStyleExtensions = Common.DevExpressExtensions.CharacterStyleExtensions;
 using ParagraphStyleExtensions = Common.DevExpressExtensions.ParagraphStyleExtensions;
 using TableStyleExtensions = Common.DevExpressExtensions.TableStyleExtensions;

@@ -10,10 +10,10 @@ namespace Services.Presentation
         public void Initialize(bool isReportAutomation, bool isXBRLTagging)
         {
             // Exactly one flag set picks its single mode; both set or neither set falls through to
-            // Mix.
+            // All.
             ApplicationMode =
-                isReportAutomation && !isXBRLTagging ? ApplicationMode.SetVariables : 
-                !isReportAutomation && isXBRLTagging ? ApplicationMode.ReferenceFinancialData : ApplicationMode.Mix;
+                isReportAutomation && !isXBRLTagging ? ApplicationMode.ReportAutomation : 
+                !isReportAutomation && isXBRLTagging ? ApplicationMode.XBRLTagging : ApplicationMode.All;
         }
 
         public ApplicationMode ApplicationMode

@@ -47,7 +47,7 @@ namespace Services.Presentation
 					IsReadOnly(document, bookmark),
 					false,
 					bookmark.IsAnchorBookmark(),
-					BalanceType.None,
+					BalanceType.NotApplicable,
 					bookmarkHighlightingMode,
 					isSuppressionBookmark: bookmark.IsSuppressionBookmark(),
 					contentSuppressionType: document?.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name));
@@ -76,13 +76,13 @@ namespace Services.Presentation
 			bookmark.TryGetTagAnchorId(out var tagAnchorId) && (document?.TagAnchors.TryFind(tagAnchorId)?.IsReadOnly ?? false);
 
 		/// <summary>
-		/// Balance applies only when every tag is string-typed; any other data type gives None. One
+		/// Balance applies only when every tag is string-typed; any other data type gives NotApplicable. One
 		/// distinct balance is returned as is, several give Mixed, and an empty tag list also gives
 		/// Mixed since TrySingle finds nothing.
 		/// </summary>
 		private BalanceType GetBalanceMetadataValue(IReadOnlyCollection<IXbrlTag> tags, ITagAnchor anchor)
 		{
-			var nonStringTags = tags.Any(t => t.DataType != DataType.String);
+			var nonStringTags = tags.Any(t => t.DataType != DataType.Text);
 
 			if (!nonStringTags)
 			{
@@ -93,7 +93,7 @@ namespace Services.Presentation
 					.OrValue(BalanceType.Mixed);
 			}
 
-			return BalanceType.None;
+			return BalanceType.NotApplicable;
 		}
 	}
 }

@@ -393,7 +393,7 @@ namespace Telerik.Windows.Documents.Model
 
         public double Left { get; }
         public double Top { get; }
-        public double Right { get; }
+        public double Right { get; set; }
         public double Bottom { get; }
         public double All => Left;
 
@@ -724,14 +724,14 @@ namespace Telerik.Windows.Documents.Model
 
         protected override LayoutBox CreateLayoutBox() => new TableLayoutBox(this);
 
-        /// <summary>The column's preferred width as its cells set it, or an even share of the page.</summary>
-        public double GetGridColumnWidth(int columnIndex)
+        /// <summary>The column's widest preferred width as its cells set it, or an even share of the page (Auto).</summary>
+        public TableWidthUnit GetGridColumnWidth(int columnIndex)
         {
             var widths = Rows.SelectMany(r => r.Cells).Where(c => c.ColumnIndex == columnIndex && c.ColumnSpan == 1 && c.PreferredWidth != null)
-                .Select(c => c.PreferredWidth.Value).ToList();
-            if (widths.Count > 0) return widths.Max();
+                .Select(c => c.PreferredWidth).ToList();
+            if (widths.Count > 0) return widths.OrderBy(w => w.Value).Last();
             var width = (Document?.SectionDefaultPageSize.Width ?? 816) - 192;
-            return ColumnsCount == 0 ? width : width / ColumnsCount;
+            return new TableWidthUnit(TableWidthUnitType.Auto, ColumnsCount == 0 ? width : width / ColumnsCount);
         }
 
         public void AddRowAtIndex(int index, TableRow row)
@@ -760,7 +760,7 @@ namespace Telerik.Windows.Documents.Model
     {
         public TableGrid(Table table)
         {
-            Columns = Enumerable.Range(0, table.ColumnsCount).Select(i => new TableGridColumn(table.GetGridColumnWidth(i))).ToList();
+            Columns = Enumerable.Range(0, table.ColumnsCount).Select(i => new TableGridColumn(table.GetGridColumnWidth(i).Value)).ToList();
         }
 
         public IList<TableGridColumn> Columns { get; }

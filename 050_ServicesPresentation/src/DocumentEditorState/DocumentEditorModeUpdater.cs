@@ -37,22 +37,22 @@ namespace Services.Presentation.DocumentEditorState
 
             if (document is null)
             {
-                _documentEditorState.SetDocumentEditorMode(DocumentEditorMode.None);
+                _documentEditorState.SetDocumentEditorMode(DocumentEditorMode.NoDocument);
 
                 return;
             }
 
             // Only template-linked documents query per-segment editing rights; an unlinked
-            // document is always UserReport.
+            // document is always Editable.
             if (document.IsLinkedToTemplate)
             {
                 _documentEditorState.SetDocumentEditorMode(IsCurrentSegmentEditingAllowed(document)
-                    ? DocumentEditorMode.RaTemplateEditBodyOnly
-                    : DocumentEditorMode.RaTemplateEditingNotAllowed);
+                    ? DocumentEditorMode.EditableLinkedToTemplate
+                    : DocumentEditorMode.ReadOnly);
             }
             else
             {
-                _documentEditorState.SetDocumentEditorMode(DocumentEditorMode.UserReport);
+                _documentEditorState.SetDocumentEditorMode(DocumentEditorMode.Editable);
             }
         }
 

@@ -41,15 +41,15 @@ namespace Services.Presentation.DocumentEditorState
         /// edited.
         /// </summary>
         public bool IsCurrentSegmentEditable
-            => EditorMode == DocumentEditorMode.UserReport ||
-               EditorMode == DocumentEditorMode.RaTemplateEditBodyOnly;
+            => EditorMode == DocumentEditorMode.Editable ||
+               EditorMode == DocumentEditorMode.EditableLinkedToTemplate;
 
         /// <summary>
         /// Both template modes count as linked, whether or not the segment can be edited.
         /// </summary>
         public bool IsCurrentDocumentLinkedToTemplate
-            => EditorMode == DocumentEditorMode.RaTemplateEditBodyOnly ||
-               EditorMode == DocumentEditorMode.RaTemplateEditingNotAllowed;
+            => EditorMode == DocumentEditorMode.EditableLinkedToTemplate ||
+               EditorMode == DocumentEditorMode.ReadOnly;
 
         public void SetDocumentEditorMode(DocumentEditorMode documentEditorMode)
         {

@@ -10,11 +10,11 @@ namespace Services.Presentation.DocumentEditorState
         public PageLayoutControl(SegmentType? segmentType)
         {
             // Any section type allows layout changes in general, but size, margins and orientation
-            // need exactly RaSection.
+            // need exactly Section.
             IsChangeAllowed = segmentType?.IsSection() ?? false;
-            IsSizeChangeAllowed = segmentType == SegmentType.RaSection;
-            IsMarginsChangeAllowed = segmentType == SegmentType.RaSection;
-            IsOrientationChangeAllowed = segmentType == SegmentType.RaSection;
+            IsSizeChangeAllowed = segmentType == SegmentType.Section;
+            IsMarginsChangeAllowed = segmentType == SegmentType.Section;
+            IsOrientationChangeAllowed = segmentType == SegmentType.Section;
         }
 
         public bool IsChangeAllowed { get; }

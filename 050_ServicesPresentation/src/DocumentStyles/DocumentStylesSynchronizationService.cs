@@ -90,9 +90,7 @@ namespace Services.Presentation.DocumentStyles
 
 			foreach (IRaSegmentContent segment in GetAllSegments().Except(new[] { oldSegment }))
 			{
-                // Colors are left out of the synchronization, so each segment keeps its own style
-                // colors.
-                styleSheet.Synchronize(segment.NewContent, color: false);
+                styleSheet.Synchronize(segment.NewContent);
 			}
 		}
 
@@ -572,7 +570,7 @@ namespace Services.Presentation.DocumentStyles
 
 		private static void CopyStyles(Document sourceDocument, Document destDocument)
 		{
-            new StyleSheet(sourceDocument).Synchronize(destDocument, color: false);
+            new StyleSheet(sourceDocument).Synchronize(destDocument);
 		}
 
 		private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)

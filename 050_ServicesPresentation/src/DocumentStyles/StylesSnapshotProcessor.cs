@@ -8,7 +8,6 @@ using Data.Interfaces;
 using Services.Contracts.CurrentDocument;
 using Services.Presentation.Contracts;
 using EnsureThat;
-using MoreLinq;
 using SuccincT.Options;
 
 namespace Services.Presentation.DocumentStyles

@@ -63,7 +63,7 @@ namespace Services.Presentation.DocumentTables
             // Success.
             if (!cellsFromFixedColumns.Any())
             {
-                return Contracts.DocumentTables.TableCellStopUpdateResult.CellsAreVariableWidth;
+                return Contracts.DocumentTables.TableCellStopUpdateResult.NoCellsFromFixedColumnsFound;
             }
 
             var editor = new RadDocumentEditor(document);
