@@ -128,6 +128,7 @@ namespace Services.Presentation
          _container.RegisterType<IDocumentStylesService, DocumentStylesService>();
          _container.RegisterType<IStylesheetLoadService, StylesheetLoadService>();
          _container.RegisterType<IStylesSnapshotProcessor, StylesSnapshotProcessor>();
+         _container.RegisterType<IReportOptionsSnapshotProcessor, ReportOptionsSnapshotProcessor>();
 
          // The factory resolves the singleton registered on the next line. Every handler interface
          // and IDocumentStylesSynchronizationService therefore reach the same synchronization
