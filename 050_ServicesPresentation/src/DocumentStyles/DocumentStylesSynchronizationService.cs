@@ -16,7 +16,6 @@ using Data.Interfaces;
 using Common;
 using Common.Events;
 using Common.DevExpressExtensions;
-using Common.ExtensionMethods;
 using Prism.Logging;
 using Telerik.Windows.Documents.Model.Styles;
 using ParagraphProperties = DevExpress.XtraRichEdit.API.Native.ParagraphProperties;
@@ -54,7 +53,7 @@ namespace Services.Presentation.DocumentStyles
 
 		public DocumentStylesSynchronizationService(
 			ICurrentDocumentService currentDocumentService,
-			Services.Presentation.DocumentStyles.StyleIndentation.IStyleIndentationUpdateService indentationUpdateService,
+			global::Services.Presentation.DocumentStyles.StyleIndentation.IStyleIndentationUpdateService indentationUpdateService,
 			IRatDocumentsRepository ratDocumentsRepository,
 			ILoggerFacade loggerFacade,
 			IStylesheetLoadService stylesheetLoadService)
@@ -91,9 +90,7 @@ namespace Services.Presentation.DocumentStyles
 
 			foreach (IRaSegmentContent segment in GetAllSegments().Except(new[] { oldSegment }))
 			{
-                // Colors are left out of the synchronization, so each segment keeps its own style
-                // colors.
-                styleSheet.Synchronize(segment.NewContent, color: false);
+                styleSheet.Synchronize(segment.NewContent);
 			}
 		}
 
@@ -573,7 +570,7 @@ namespace Services.Presentation.DocumentStyles
 
 		private static void CopyStyles(Document sourceDocument, Document destDocument)
 		{
-            new StyleSheet(sourceDocument).Synchronize(destDocument, color: false);
+            new StyleSheet(sourceDocument).Synchronize(destDocument);
 		}
 
 		private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
