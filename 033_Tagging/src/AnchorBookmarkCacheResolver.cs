@@ -49,7 +49,7 @@ namespace Tagging
         /// The anchor's taxonomy comes from its first tag only, so anchors with several tags are
         /// typed by that first tag's taxonomy.
         /// </summary>
-        public IReadOnlyCollection<(Bookmark AnchorBookmark, DataType AnchorDataType)> GetAnchorBookmarksWithDataTypes(Data.IRatDocument document, IEnumerable<Bookmark> anchorBookmarks)
+        public IReadOnlyCollection<(Bookmark AnchorBookmark, DataType DataType)> GetAnchorBookmarksWithDataTypes(Data.IRatDocument document, IEnumerable<Bookmark> anchorBookmarks)
         {
             return anchorBookmarks.Select(ab =>
             {

@@ -10,7 +10,7 @@ namespace Tagging
     /// </summary>
     internal sealed class TaggingDateValuePositionCalculationService : ITaggingDateValuePositionCalculationService
     {
-        public (DocumentPosition startPosition, DocumentPosition endPosition) CalculateDateTagPositions(DocumentPosition startPosition, DocumentPosition endPosition)
+        public (DocumentPosition newStartPosition, DocumentPosition newEndPosition) CalculateDateTagPositions(DocumentPosition startPosition, DocumentPosition endPosition)
         {
             // Copies are moved so the caller's positions stay unchanged.
             var newStartPosition = new DocumentPosition(startPosition);

@@ -31,7 +31,7 @@ namespace Tagging
             _documentPositionNavigationService = documentPositionNavigationService;
         }
 
-        public (DocumentPosition startPosition, DocumentPosition endPosition) CalculateNumericTagPositions(DocumentPosition startPosition, DocumentPosition endPosition, 
+        public (DocumentPosition newStartPosition, DocumentPosition newEndPosition) CalculateNumericTagPositions(DocumentPosition startPosition, DocumentPosition endPosition, 
             string taxonomyId, string dataType, IFormatProvider formatProvider)
         {
             var newStartPosition = new DocumentPosition(startPosition);

@@ -57,6 +57,14 @@ namespace Tagging.Scales
             return _settings.DefaultSourceDataScale;
         }
 
+        public IEnumerable<IScale> GetDestinationScales()
+        {
+            var document = _currentDocumentService.CurrentDocument;
+            var taxonomy = document == null ? Option<ApplicationTaxonomy>.None() : _documentTaxonomyFinder.TryGetTaxonomy(document);
+
+            return taxonomy.HasValue ? GetVariableAndDefaultScales(taxonomy.Value.VariableScales) : Scale.GetDefaultScales();
+        }
+
         public IEnumerable<IScale> GetDestinationScales(TaxonomySelectorItem taxonomy)
         {
             Ensure.That(taxonomy, nameof(taxonomy)).IsNotNull();

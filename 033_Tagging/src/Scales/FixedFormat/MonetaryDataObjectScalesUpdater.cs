@@ -1,6 +1,7 @@
 namespace Tagging.Scales.FixedFormat
 {
     using System.Collections.Generic;
+    using System.Linq;
 
     using Contracts.Scales;
 
@@ -41,6 +42,23 @@ namespace Tagging.Scales.FixedFormat
             this._validationService = validationService;
             this._currentDocumentService = currentDocumentService;
             this._documentTaxonomyFinder = documentTaxonomyFinder;
+        }
+
+        public void UpdateScalesForTagAnchor(ITagAnchor tagAnchor)
+        {
+            Ensure.That(tagAnchor, "tagAnchor").IsNotNull();
+
+            if (!this.IsScalesUpdateRequired(tagAnchor.Data))
+            {
+                return;
+            }
+
+            var document = _currentDocumentService.CurrentDocument;
+            var tag = tagAnchor.Tags.Any() ? document.XbrlTags.TryFind(tagAnchor.Tags.First()) : null;
+            if (tag != null)
+            {
+                this.UpdateScalesForFixedFormatTagAnchor(tagAnchor, tag.XbrlTypeName, this._documentTaxonomyFinder.GetTaxonomy(document));
+            }
         }
 
         public void UpdateScalesForTagAnchor(ITagAnchor tagAnchor, string taxonomyNodeType, ApplicationTaxonomy taxonomy)

@@ -1,0 +1,6 @@
+namespace Tagging.TableDefinitionTagging.DimensionalValidators
+{
+    internal interface IFullDimensionalValidator : IDimensionalValidator
+    {
+    }
+}

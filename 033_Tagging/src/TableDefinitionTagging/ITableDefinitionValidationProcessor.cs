@@ -1,0 +1,8 @@
+using Tagging.Contracts;
+
+namespace Tagging.TableDefinitionTagging
+{
+    internal interface ITableDefinitionValidationProcessor : ITableDefinitionProcessor
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tagging.TableDefinitionTagging.TableCellProcessors
+{
+	internal interface ITableCellValidationProcessor : ITableCellProcessor
+	{
+	}
+}

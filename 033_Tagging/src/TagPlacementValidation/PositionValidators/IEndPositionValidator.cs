@@ -1,0 +1,6 @@
+namespace Tagging.TagPlacementValidation.PositionValidators
+{
+	internal interface IEndPositionValidator : IEdgePositionValidator
+	{
+	}
+}
