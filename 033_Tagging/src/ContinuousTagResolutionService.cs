@@ -6,7 +6,6 @@ using EnsureThat;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Taxonomy.Contracts.Enums;
 using Tagging.Contracts;
 
 namespace Tagging

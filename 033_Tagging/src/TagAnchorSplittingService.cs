@@ -4,7 +4,6 @@ using System.Linq;
 using Common;
 using Common.Extensions;
 using Data;
-using Data.Entities;
 using Data.Interfaces;
 using EnsureThat;
 using Services.Contracts.Validation;
