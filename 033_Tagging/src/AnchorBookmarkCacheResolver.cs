@@ -65,7 +65,7 @@ namespace Tagging
         /// </summary>
         internal static string TryFindAnchorDocumentTaxonomy(Data.IRatDocument document, Data.ITagAnchor tagAnchor)
         {
-            return tagAnchor.Tags.TryFirst().FastMap(ti => document.XbrlTags.Find(ti).TaxonomyId).OrValue(null);
+            return tagAnchor.Tags.TryFirst().FastMap(ti => document.XbrlTags.Find(ti).TaxonomyId).OrValue((string)null);
         }
     }
 }

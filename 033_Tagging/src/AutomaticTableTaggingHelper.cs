@@ -100,7 +100,7 @@ namespace Tagging
                 if (TryGetConfiguredNode(configuredNodes, cellText).Match(out AutoTagRowViewModel configuredNode) &&
                     TryFindSingleTaxonomyNode(taxonomy, TryFindSingleNodeByName, configuredNode.TaxonomyNodeName)
                         .Match(out TaxonomyNode configuredTaxonomyNode) && 
-                    _validationService.GetTagDataType(configuredTaxonomyNode.Type, taxonomy) == DataType.Number)
+                    _validationService.GetTagDataType(configuredTaxonomyNode.Type, taxonomy) == DataType.Numeric)
                 {
                     nodeContexts.Add(new AutoTagNodeContext
                     {
@@ -111,7 +111,7 @@ namespace Tagging
                 }
                 else if (TryFindSingleTaxonomyNode(taxonomy, TryFindSingleNodeByLabel, cellText).Match(
                         out TaxonomyNode taxonomyNode) && 
-                         _validationService.GetTagDataType(taxonomyNode.Type, taxonomy) == DataType.Number)
+                         _validationService.GetTagDataType(taxonomyNode.Type, taxonomy) == DataType.Numeric)
                 {
                     nodeContexts.Add(new AutoTagNodeContext
                     {

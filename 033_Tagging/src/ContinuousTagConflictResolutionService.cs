@@ -62,7 +62,7 @@ namespace Tagging
             // Nested tags are taken out before the overlap pass, so a removed tag is never
             // compared again or chosen as the longest.
             var containerWithoutNestedTags = GetContinuousTagGroupContainerWithoutNestedTags(
-                filteredContinuousTagGroupContainer, nestedTags.ToHashSet());
+                filteredContinuousTagGroupContainer, MoreEnumerable.ToHashSet(nestedTags));
 
             var overlappingTags = GetTagsFromContainer(containerWithoutNestedTags, tagBookmarksById,
                 (bookmarksById, tags) => GetOverlappingTags(documentContent, bookmarksById, tags));
@@ -185,7 +185,7 @@ namespace Tagging
                 return GetOverlappingTags(document, tagBookmarksById, tags.Skip(1).ToList());
             }
 
-            var overlappingTags = firstTag.Concat(overlappingTagsInFirstTag).ToList();
+            var overlappingTags = new[] { firstTag }.Concat(overlappingTagsInFirstTag).ToList();
 
             // Keep the tag whose bookmark covers the longest text; the other overlapping tags are removed.
             var tagWithPossiblyLargeText = overlappingTags

@@ -39,12 +39,12 @@ namespace Tagging
             hash = hash * HashCodeBase + tag.FactName.GetHashCode();
 
             // Empty unit or tuple parts are skipped so they add nothing to the hash.
-            if (!tag.UnitRef.IsNullOrEmpty())
+            if (!string.IsNullOrEmpty(tag.UnitRef))
             {
                 hash = hash * HashCodeBase + tag.UnitRef.GetHashCode();
             }
 
-            if (!tag.Tuple.Item1.IsNullOrEmpty())
+            if (!string.IsNullOrEmpty(tag.Tuple.Item1))
             {
                 hash = hash * HashCodeBase + tag.Tuple.Item1.GetHashCode();
             }

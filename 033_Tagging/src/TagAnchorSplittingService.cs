@@ -80,6 +80,11 @@ namespace Tagging
             document.TagAnchors.SaveChanges();
         }
 
+        private static IReadOnlyCollection<IGrouping<string, IXbrlTag>> GetTagGroupsByXbrlType(ITagAnchor tagAnchor, IRatDocument document)
+        {
+            return tagAnchor.Tags.Select(id => document.XbrlTags.Find(id)).GroupBy(t => t.XbrlType).ToReadOnly();
+        }
+
         private static string CreateId()
         {
             return Guid.NewGuid().ToString();
@@ -115,7 +120,7 @@ namespace Tagging
         private void UpdateTagAnchorDataObjectXbrlValue(ITagAnchor newTagAnchor, IXbrlTag tag, IRatDocument document)
         {
             newTagAnchor.Data.FormattedXbrlValue = _validationService.GetFormattedValue(newTagAnchor.Data,
-                                                                                             null,
+                                                                                             (string)null,
                                                                                              true,
                                                                                              tag.ElementName,
                                                                                              document.IsDPMDocument,

@@ -54,6 +54,11 @@ namespace Tagging
             }
         }
 
+        private void UpdateAnchorsTypeIfInvalid(IRatDocument document, IEnumerable<IXbrlTag> tags)
+        {
+            _tagDataComplexTypeResolver.EnsureAnchorDataTypesAreValid(GetUniqueTagAnchorIds(tags).Select(id => document.TagAnchors.Find(id)));
+        }
+
         private static IEnumerable<string> GetUniqueTagAnchorIds(IEnumerable<IXbrlTag> tags)
         {
             return tags.Select(t => t.AnchorRef).Distinct();

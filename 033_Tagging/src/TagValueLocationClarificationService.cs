@@ -223,7 +223,7 @@ namespace Tagging
                     selectedText = ClarifyNumericTagValueLocation(document, tagDataContainer, selectedText, selectedTagCount);
                     break;
                 // Text and unset values are tagged exactly as selected, with no trimming.
-                case DataType.Unset:
+                case DataType.NotSet:
                 case DataType.Text:
                     tagDataContainer.RequiresInsertion = false;
                     break;
@@ -484,7 +484,7 @@ namespace Tagging
 
         private bool CanStringBeParsedIntoDecimal(string text)
         {
-            return text.TryFormatDecimalString(_currentDocumentService.CurrentDocument.FormatCulture, out var _);
+            return StringHelper.TryFormatDecimalString(text, _currentDocumentService.CurrentDocument.FormatCulture, out var _);
         }
 
         private static string GetNewTagText(SplitTagDataTextResult tagDataContainer, API.Native.Document document, string oldText)

@@ -62,7 +62,7 @@ namespace Tagging
             // An explicit context element wins; only None falls back to the first enabled
             // hypercube whose dimensions are all complete, and if none qualifies the result is
             // None again.
-            var context = contextElement == ContextElementType.None ? GetValidHypercubeContext(hypercubeList) : contextElement;
+            var context = contextElement == ContextElementType.NotSet ? GetValidHypercubeContext(hypercubeList) : contextElement;
             // For None (or any other value) neither content list is touched, so the selected
             // dimensions are dropped rather than assigned.
             switch (context)
@@ -150,7 +150,7 @@ namespace Tagging
         private ContextElementType GetValidHypercubeContext(IEnumerable<HypercubeNode> hypercubes)
         {
             var context = hypercubes.FirstOrDefault(h => h.IsEnabled && AreAllDimensionsComplete(h));
-            return context?.ContextElement ?? ContextElementType.None;
+            return context?.ContextElement ?? ContextElementType.NotSet;
         }
 
         private bool AreAllDimensionsComplete(HypercubeNode hypercube)
@@ -158,7 +158,7 @@ namespace Tagging
             // All returns true for a hypercube with no dimensions, so such a hypercube counts as
             // complete.
             return hypercube.Dimensions.All(dimension =>
-                dimension.State == DimensionState.Valid || dimension.State == DimensionState.ValidWithChoiceOptions);
+                dimension.State == DimensionState.DefaultComplete || dimension.State == DimensionState.ExplicitComplete);
         }
     }
 }

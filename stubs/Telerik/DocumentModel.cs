@@ -898,7 +898,7 @@ namespace Telerik.Windows.Documents.Model
         public virtual bool SkipPositionBefore => false;
     }
 
-    public class BookmarkRangeStart : AnnotationRangeStart
+    public class BookmarkRangeStart : AnnotationRangeStart, IBookmarkRangeMarker
     {
         public BookmarkRangeStart() { }
 
@@ -916,7 +916,7 @@ namespace Telerik.Windows.Documents.Model
         }
     }
 
-    public class BookmarkRangeEnd : AnnotationRangeEnd
+    public class BookmarkRangeEnd : AnnotationRangeEnd, IBookmarkRangeMarker
     {
     }
 

@@ -56,7 +56,7 @@ namespace Telerik.Windows.Documents
 
         public int LocationInInline => _offset;
 
-        public PositionHandler CurrentPositionHandler => new PositionHandler(this);
+        public PositionHandler CurrentPositionHandler => _inline is Span ? new SpanBoxPositionHandler(this) : new PositionHandler(this);
 
         public PointF Location => _inline?.FirstLayoutBox.BoundingRectangle.Location ?? PointF.Empty;
 
@@ -164,6 +164,10 @@ namespace Telerik.Windows.Documents
             var last = paragraph?.EnumerateChildrenOfType<Inline>().LastOrDefault();
             Set(last, Length(last));
         }
+
+        public void MoveToFirstPositionInTableCell() => MoveToFirstPositionInTableCell(GetCurrentTableCell());
+
+        public void MoveToLastPositionInTableCell() => MoveToLastPositionInTableCell(GetCurrentTableCell());
 
         public void MoveToFirstPositionInTableCell(TableCell cell) => Set(FirstInline(cell), 0);
 

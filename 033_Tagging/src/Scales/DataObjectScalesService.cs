@@ -93,7 +93,7 @@ namespace Tagging.Scales
             var numericType = _validationService.GetNumericType(dataObject.Type, taxonomyId);
 
             // For an unknown numeric type the source scale is left unchanged.
-            if (numericType == NumericTypeEnum.Unknown)
+            if (numericType == NumericTypeEnum.NotSet)
             {
                 return;
             }
@@ -115,9 +115,9 @@ namespace Tagging.Scales
                 case NumericTypeEnum.Monetary:
                     return document.AuthorSettings.DefaultDestinationScale;
                 case NumericTypeEnum.Pure:
-                case NumericTypeEnum.Integer:
-                case NumericTypeEnum.Decimal:
-                case NumericTypeEnum.Percent:
+                case NumericTypeEnum.Shares:
+                case NumericTypeEnum.PerShare:
+                case NumericTypeEnum.Other:
                     return Scale.Absolute;
                 default:
                     // Unknown, and any value not listed, throws here; callers must filter it out

@@ -99,9 +99,9 @@ namespace Tagging.TableDefinitionTagging
         {
             ProcessCells(GetFirstRowCells(), mode, shouldAddDefaultMembers);
 
-            // The index is built only in ProcessTable mode, so in other modes the later rows must
+            // The index is built only in RefreshLinks mode, so in other modes the later rows must
             // not query it.
-            if (mode == ValidationMode.ProcessTable)
+            if (mode == ValidationMode.RefreshLinks)
             {
                 ValidDimensionalKeysIndex.BuildIndex();
             }

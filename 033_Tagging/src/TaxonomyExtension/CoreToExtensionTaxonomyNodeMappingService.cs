@@ -84,7 +84,7 @@ namespace Tagging.TaxonomyExtension
         {
             string message = GetCurrentlyTaggingWarningMessage(taxonomyNode, operation);
 
-            return _messageService.ShowYesNoWarningQuestion(message, isGlobal: false) == MessageBoxResult.Yes;
+            return _messageService.ShowYesNoWarningQuestion(message, false) == MessageBoxResult.Yes;
         }
 
         public void RestoreTaxonomyNodesFromTags(IEnumerable<IXbrlTag> tags)
@@ -180,7 +180,7 @@ namespace Tagging.TaxonomyExtension
 
         private string GetCurrentlyTaggingWarningMessage(TaxonomyNode taxonomyNode, Enums.TaggingOperation operation)
         {
-            string templateMessage = operation == Enums.TaggingOperation.AutoTagging ? 
+            string templateMessage = operation == Enums.TaggingOperation.AutoTag ? 
                                      Properties.Resources.AutoTaggingWrongRoleDetectedWaringMessage : 
                                      Properties.Resources.CurrentlyTaggingViewWrongRoleSelectedWaringMessage;
 
@@ -208,7 +208,7 @@ namespace Tagging.TaxonomyExtension
         {
             string message = CreateMessageWithRoles(Properties.Resources.AttemptToAddExtensionTaxonomyNodeToAnotherSectionWarningMessage, taxonomyNode);
 
-            return _messageService.ShowYesNoWarningQuestion(message, isGlobal: false) == MessageBoxResult.Yes;
+            return _messageService.ShowYesNoWarningQuestion(message, false) == MessageBoxResult.Yes;
         }
 
         /// <summary>

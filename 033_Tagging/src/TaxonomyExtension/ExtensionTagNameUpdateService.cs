@@ -121,7 +121,7 @@ namespace Tagging.TaxonomyExtension
         private static TaxonomyNode CreateUpdatedTaxonomyNode(TaxonomyNode taxonomyNode, string oldPrefix, string newPrefix)
         {
             // We can pass false here, since the manually created nodes are atomic (have no children).
-            var updatedTaxonomyNode = taxonomyNode.Clone(cloneReferenceKey: false, cloneUniqueId: false);
+            var updatedTaxonomyNode = taxonomyNode.Clone(false, false);
 
             // We need to set the unique id explicit, since the clone method above does not clone the unique id.
             updatedTaxonomyNode.UniqueId = taxonomyNode.UniqueId;

@@ -109,7 +109,7 @@ namespace Tagging.TaxonomyExtension
             // A selection name equal to a node name left behind in the section is dropped. For
             // example, moving {A, B} while another B stays leaves just {A}.
             var taxonomyNodeNamesInSelectionNotCoveredOutside = taxonomyNodeNamesInsideSelection.Except(taxonomyNodeNamesInsideSelection.Intersect(taxonomyNodeNamesOutsideSelection)).ToList();
-            return taxonomyNodeNamesInSelectionNotCoveredOutside.ToHashSet();
+            return MoreEnumerable.ToHashSet(taxonomyNodeNamesInSelectionNotCoveredOutside);
         }
 
         private static void ReassignTagsToSection(IEnumerable<IXbrlTag> tags, string sectionNodeId)

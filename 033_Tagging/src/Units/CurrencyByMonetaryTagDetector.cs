@@ -50,7 +50,7 @@ namespace Tagging.Units
             domainMembers.Any(IsNonDefaultCurrencyUsageIndicator);
 
         private static bool IsNonDefaultCurrencyUsageIndicator(ExplicitDomainMemberReference domainMember) =>
-            Constants.NonDefaultCurrencyUsageIndicators.Contains(domainMember);
+            Tagging.Contracts.Constants.NonDefaultCurrencyUsageIndicators.Contains(domainMember);
 
         /// <summary>
         /// When several currency dimensions are present, only the first one counts.
@@ -59,7 +59,7 @@ namespace Tagging.Units
             domainMembers.FirstOrDefault(IsCurrencyHoldingDimension);
 
         private static bool IsCurrencyHoldingDimension(ExplicitDomainMemberReference domainMember) =>
-            Constants.CurrencyHoldingDimensionNames.Contains(domainMember.Dimension);
+            Tagging.Contracts.Constants.CurrencyHoldingDimensionNames.Contains(domainMember.Dimension);
 
         /// <summary>
         /// Takes the text after the last ':' as the symbol. A member with no separator is used

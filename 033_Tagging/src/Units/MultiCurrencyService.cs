@@ -63,12 +63,12 @@ namespace Tagging.Units
 
         private static bool IsNonDefaultCurrencyUsageIndicator(BaseDomainMemberReference memberReference)
         {
-            return Constants.NonDefaultCurrencyUsageIndicators.Contains(memberReference);
+            return Tagging.Contracts.Constants.NonDefaultCurrencyUsageIndicators.Contains(memberReference);
         }
 
         private static bool IsNonDefaultCurrencyHoldingZDimension(IEnumerable<BaseDomainMemberReference> dimensionMembers)
         {
-            return dimensionMembers.Any(m => Constants.CurrencyHoldingDimensionNames.Contains(m.Dimension));
+            return dimensionMembers.Any(m => Tagging.Contracts.Constants.CurrencyHoldingDimensionNames.Contains(m.Dimension));
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Tagging
             // Alt then still asks for a single tag.
             return documentTableCell == null ?
                 UpdateSelectionPositioningOutsideTable(document, documentPosition, dataType, taxonomyId, tagType, isCtrlPressed, isAltPressed) :
-                isAltPressed ? TaggingOperation.Single : TaggingOperation.None;
+                isAltPressed ? TaggingOperation.AlternateTag : TaggingOperation.Normal;
         }
 
         /// <summary>
@@ -80,18 +80,17 @@ namespace Tagging
                         // Ctrl alone gives Column, Alt alone gives Single, and Ctrl with Alt gives
                         // None even though the row range was selected.
                         return isCtrlPressed && !isAltPressed
-                            ? TaggingOperation.Column
-                            : isCtrlPressed ? TaggingOperation.None : TaggingOperation.Single;
+                            ? TaggingOperation.EntireRowOrParagraph
+                            : isCtrlPressed ? TaggingOperation.Normal : TaggingOperation.AlternateTag;
                     }
 
                     break;
-                case DataType.TextBlock:
-                case DataType.FixedFormatTable:
+                case DataType.Text:
                     // Clicking inside the current text selection keeps it, so a hand-made text
                     // selection is not shrunk to one word.
                     if (document.Selection.Contains(documentPosition))
                     {
-                        return TaggingOperation.None;
+                        return TaggingOperation.Normal;
                     }
 
                     if (isCtrlPressed)
@@ -101,7 +100,7 @@ namespace Tagging
                         // paragraph.
                         document.Selection = document.CreateRange(documentParagraphRange.Start, documentParagraphRange.Length - 1);
 
-                        return TaggingOperation.Column;
+                        return TaggingOperation.EntireRowOrParagraph;
                     }
 
                     break;
@@ -109,16 +108,16 @@ namespace Tagging
 
             SelectWord(document, documentPosition, dataType, taxonomyId, tagType);
 
-            return TaggingOperation.None;
+            return TaggingOperation.Normal;
         }
 
         private TaggingOperation UpdateSelectionPositioningOutsideTable(Document document, DocumentPosition documentPosition, DataType dataType, string taxonomyId, string tagType, bool isCtrlPressed, bool isAltPressed)
         {
-            var result = TaggingOperation.None;
+            var result = TaggingOperation.Normal;
 
-            if (isCtrlPressed && !isAltPressed && (dataType == DataType.TextBlock || dataType == DataType.FixedFormatTable))
+            if (isCtrlPressed && !isAltPressed && dataType == DataType.Text)
             {
-                result = TaggingOperation.Column;
+                result = TaggingOperation.EntireRowOrParagraph;
 
                 var documentParagraphRange = document.Paragraphs.Get(documentPosition).Range;
                 // Outside tables the paragraph range is also trimmed of leading and trailing

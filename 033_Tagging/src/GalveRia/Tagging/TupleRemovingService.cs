@@ -60,7 +60,7 @@ namespace Tagging
 
         private static ISet<string> GetTagAnchorIds(IRatDocument document)
         {
-            return document.DocumentSegments.GetAllSegments().SelectMany(GetTagAnchorIds).ToHashSet();
+            return MoreEnumerable.ToHashSet(document.DocumentSegments.GetAllSegments().SelectMany(GetTagAnchorIds));
         }
 
         private static IEnumerable<string> GetTagAnchorIds(IRaSegmentContent segment)
@@ -97,7 +97,7 @@ namespace Tagging
             var displayItems = GetTagsByTupleRef(document, tuple).Where(t => tagAnchorIds.Contains(t.AnchorRef))
                 .Union(GetTuplesByTupleRef(document, tuple).OfType<IXbrlDisplayItem>()).ToList();
 
-            return string.IsNullOrWhiteSpace(_validationService.ValidateTuple(TupleValidationType.Before, tupleDefinition, displayItems, tuple.TaxonomyId));
+            return string.IsNullOrWhiteSpace(_validationService.ValidateTuple(TupleValidationType.Validation, tupleDefinition, displayItems, tuple.TaxonomyId));
         }
 
         private bool TryGetTupleDefinition(IXbrlTuple tuple, out TaxonomyNode tupleDefinition)
@@ -126,6 +126,11 @@ namespace Tagging
 
             // Recursion ends when no associated tuples remain; an empty input returns at once.
             return topLevelAssociatedTuples.Any() ? tuples.Concat(RemoveTuplesInternal(document, topLevelAssociatedTuples)) : tuples;
+        }
+
+        private static IReadOnlyCollection<IXbrlTuple> GetTopLevelAssociatedTuples(IRatDocument document, IEnumerable<IXbrlTuple> tuples)
+        {
+            return tuples.Where(t => t.HasTupleRef).Select(t => document.XbrlTuples.TryFind(t.TupleRef)).Where(t => t != null).Distinct().ToReadOnly();
         }
 
         private static void RemoveTupleReferenceFromAssociatedTags(IRatDocument document, IXbrlTuple tuple)

@@ -76,7 +76,7 @@ namespace Tagging.Scales.FixedFormat
 
         private static bool IsNonNumeric(NumericTypeEnum numericType)
         {
-            return numericType == NumericTypeEnum.NonNumeric;
+            return numericType == NumericTypeEnum.NotSet;
         }
 
         private void SetDestinationScale(

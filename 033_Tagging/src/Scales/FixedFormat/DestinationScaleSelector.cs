@@ -27,7 +27,7 @@ namespace Tagging.Scales.FixedFormat
             Ensure.That(typeName, "typeName").IsNotNullOrEmpty();
 
             // Non-numeric tags have no scale; callers must filter them out beforehand.
-            if (numericType == NumericTypeEnum.NonNumeric)
+            if (numericType == NumericTypeEnum.NotSet)
             {
                 throw new InvalidOperationException("Scale value is requested for a non-numeric tag.");
             }

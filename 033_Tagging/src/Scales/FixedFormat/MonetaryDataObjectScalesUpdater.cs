@@ -98,7 +98,7 @@ namespace Tagging.Scales.FixedFormat
 
         private bool IsMonetaryDataObject(IGenericDataObject dataObject)
         {
-            return _validationService.GetNumericType(dataObject.Type) == NumericTypeEnum.Monetary;
+            return _validationService.GetNumericType(dataObject.Type, _documentTaxonomyFinder.GetTaxonomy(_currentDocumentService.CurrentDocument)) == NumericTypeEnum.Monetary;
         }
 
         private void UpdateScalesForFixedFormatTagAnchor(ITagAnchor tagAnchor, string taxonomyNodeType, ApplicationTaxonomy taxonomy)

@@ -28,7 +28,7 @@ namespace Tagging.Scales.FixedFormat
             Ensure.That(typeName, "typeName").IsNotNullOrEmpty();
             Ensure.That(dataAdaptorType, "dataAdaptorType").IsNotNullOrEmpty();
 
-            if (numericType == NumericTypeEnum.NonNumeric)
+            if (numericType == NumericTypeEnum.NotSet)
             {
                 throw new InvalidOperationException("Scale value is requested for a non-numeric tag.");
             }

@@ -40,7 +40,7 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
 
          this.ContextElement = this._taxonomy.Definition.CommonContext;
           // None means no common context exists, so the cell is logged as non-valid and rejected.
-          if (this.ContextElement == ContextElementType.None)
+          if (this.ContextElement == ContextElementType.NotSet)
           {
               this._logger.Error("Dimensionally non-valid cell was found in CommonContextValidator");
               return false;

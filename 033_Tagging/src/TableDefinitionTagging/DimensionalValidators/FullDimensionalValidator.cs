@@ -34,7 +34,7 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
          this._currentDocumentService = currentDocumentService;
          this.SelectedDimensionMembers = selectedDimensionMembers;
          // Starts as None so a cell stays invalid unless a valid hypercube sets the context.
-         this.ContextElement = ContextElementType.None;
+         this.ContextElement = ContextElementType.NotSet;
       }
 
       public HypercubeNode ValidHyperCube { get; private set; }
@@ -82,7 +82,7 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
 
       protected bool IsContextSet()
       {
-         return this.ContextElement != ContextElementType.None;
+         return this.ContextElement != ContextElementType.NotSet;
       }
 
       private HypercubeNode GetValidHypercube(IEnumerable<HypercubeNode> hypercubes)
@@ -95,7 +95,7 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
       private bool AreAllDimensionsComplete(HypercubeNode hypercube)
       {
          // A hypercube with no dimensions counts as complete.
-         return hypercube.Dimensions.All(dimension => dimension.State == DimensionState.PreselectExists || dimension.State == DimensionState.AllSelected);
+         return hypercube.Dimensions.All(dimension => dimension.State == DimensionState.DefaultComplete || dimension.State == DimensionState.ExplicitComplete);
       }
    }
 }

@@ -40,9 +40,9 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
       {
          base.Validate(taxonomyNode, hypercubeRole, mode);
 
-         // Keys are recorded only for yellow-cell validation and only when a valid hypercube was
+         // Keys are recorded only in RefreshLinks mode and only when a valid hypercube was
          // found.
-         if (this.ValidHyperCube != null && mode == ValidationMode.ValidateYellowCell)
+         if (this.ValidHyperCube != null && mode == ValidationMode.RefreshLinks)
          {
             this._validDimensionalKeys.AddDimensionalKey(this.SelectedDimensionMembers, taxonomyNode);
          }
@@ -50,9 +50,9 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
 
       private void TryFindDimensionallyEqualFirstRowCell(TaxonomyNode taxonomyNode, ValidationMode mode)
       {
-         // Outside yellow-cell mode the cell is accepted without a key lookup. A match leaves
+         // Outside RefreshLinks mode the cell is accepted without a key lookup. A match leaves
          // ValidHyperCube null here, as no hypercube validation runs.
-         if (mode != ValidationMode.ValidateYellowCell || this._validDimensionalKeys.ContainsDimensionalKey(this.SelectedDimensionMembers, taxonomyNode))
+         if (mode != ValidationMode.RefreshLinks || this._validDimensionalKeys.ContainsDimensionalKey(this.SelectedDimensionMembers, taxonomyNode))
          {
             this.ContextElement = this.Taxonomy.Definition.CommonContext;
          }
