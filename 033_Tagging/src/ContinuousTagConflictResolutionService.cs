@@ -189,7 +189,7 @@ namespace Tagging
 
             // Keep the tag whose bookmark covers the longest text; the other overlapping tags are removed.
             var tagWithPossiblyLargeText = overlappingTags
-                .MaxBy(t => document.GetText(tagBookmarksById[t.AnchorRef].Range).Length);
+                .MaxBy(t => document.GetText(tagBookmarksById[t.AnchorRef].Range).Length).First();
 
             var remainingOverlappingTags = overlappingTags.Except(tagWithPossiblyLargeText.Yield()).ToList();
             // The kept tag stays in the remaining list, so it is compared again as the new first
