@@ -61,7 +61,7 @@ namespace Tagging.TagPlacementValidation.ParagraphValidators
         {
             return paragraph.EnumerateChildrenOfType<AnnotationMarkerBase>()
                             .OfType<IAnchorPresenter>()
-                            .Where(anchor => anchor.DataType == DataType.TextBlock);
+                            .Where(anchor => anchor.DataType == DataType.Text);
         }
 
         /// <summary>

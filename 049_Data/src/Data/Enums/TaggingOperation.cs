@@ -11,6 +11,11 @@ namespace Data.Enums
         Normal,
         AlternateTag,
         EntireRowOrParagraph,
-        AutoTag
+        AutoTag,
+        AddTag,
+        AddTags,
+        ChangeTagAndPeriod,
+        ReplaceTagValue,
+        Edit
     }
 }
