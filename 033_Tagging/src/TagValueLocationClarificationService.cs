@@ -6,17 +6,12 @@ using Common;
 using Common.DevExpressExtensions;
 using Common.Extensions;
 using Common.Helpers;
-using Common.MessageBoxInteractions;
 using Data;
-using Data.Entities;
 using Data.Enums;
-using Data.SubscriptionModel;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
-using Data.Fundamentals.Entities.TableSettings;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;
-using Services.Contracts.Services;
 using SuccincT.Options;
 using Tagging.Contracts;
 using API = DevExpress.XtraRichEdit.API;
@@ -228,7 +223,7 @@ namespace Tagging
                     selectedText = ClarifyNumericTagValueLocation(document, tagDataContainer, selectedText, selectedTagCount);
                     break;
                 // Text and unset values are tagged exactly as selected, with no trimming.
-                case DataType.Unset:
+                case DataType.NotSet:
                 case DataType.Text:
                     tagDataContainer.RequiresInsertion = false;
                     break;
@@ -489,7 +484,7 @@ namespace Tagging
 
         private bool CanStringBeParsedIntoDecimal(string text)
         {
-            return text.TryFormatDecimalString(_currentDocumentService.CurrentDocument.FormatCulture, out var _);
+            return StringHelper.TryFormatDecimalString(text, _currentDocumentService.CurrentDocument.FormatCulture, out var _);
         }
 
         private static string GetNewTagText(SplitTagDataTextResult tagDataContainer, API.Native.Document document, string oldText)

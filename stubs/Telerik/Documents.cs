@@ -56,7 +56,7 @@ namespace Telerik.Windows.Documents
 
         public int LocationInInline => _offset;
 
-        public PositionHandler CurrentPositionHandler => new PositionHandler(this);
+        public PositionHandler CurrentPositionHandler => _inline is Span ? new SpanBoxPositionHandler(this) : new PositionHandler(this);
 
         public PointF Location => _inline?.FirstLayoutBox.BoundingRectangle.Location ?? PointF.Empty;
 
