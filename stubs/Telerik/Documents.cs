@@ -691,10 +691,10 @@ namespace Telerik.Windows.Documents.Model.Styles
 
         public StyleDefinition GetValueOrNull(string name) => this.FirstOrDefault(s => s.Name == name);
 
-        /// <summary>The style by name; with includeDefault, the document's default style of the same
+        /// <summary>The style by name; with includeImplicitStyles, the document's default style of the same
         /// type stands in for a missing one.</summary>
-        public StyleDefinition GetValueOrNull(string name, bool includeDefault) =>
-            GetValueOrNull(name) ?? (includeDefault ? this.FirstOrDefault(s => s.IsDefault) : null);
+        public StyleDefinition GetValueOrNull(string name, bool includeImplicitStyles) =>
+            GetValueOrNull(name) ?? (includeImplicitStyles ? this.FirstOrDefault(s => s.IsDefault) : null);
 
         public bool Contains(string name) => GetValueOrNull(name) != null;
 

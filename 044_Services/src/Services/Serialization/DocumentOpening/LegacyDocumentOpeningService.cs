@@ -27,6 +27,10 @@ using Telerik.Windows.Documents.FormatProviders;
 using Telerik.Windows.Documents.FormatProviders.OpenXml.Docx;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.Model.Styles;
+using Field = DevExpress.XtraRichEdit.API.Native.Field;
+using Paragraph = Telerik.Windows.Documents.Model.Paragraph;
+using Table = Telerik.Windows.Documents.Model.Table;
+using TableCell = Telerik.Windows.Documents.Model.TableCell;
 
 namespace Services.Serialization.DocumentOpening
 {
@@ -191,7 +195,7 @@ namespace Services.Serialization.DocumentOpening
         private void RemoveLeadingTabsInTableCells(RadDocument document)
         {
             _decimalTabStopService.RemoveLeadingTabs(
-                document.EnumerateChildrenOfType<TableCell>(), document, isAlignmentSetWithDecimalTab: false);
+                document.EnumerateChildrenOfType<TableCell>(), document, shouldRightAlignCell: false);
         }
 
         private static void HandleIndentationZeroDeviations(RadDocument document)
