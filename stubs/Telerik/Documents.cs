@@ -668,7 +668,7 @@ namespace Telerik.Windows.Documents.Model.Styles
 
     public class TableProperties
     {
-        public double? TableIndent { get; set; }
+        public double TableIndent { get; set; }
         public TableBorders Borders { get; set; }
         public Padding TableCellPadding { get; set; }
         public double? CellSpacing { get; set; }

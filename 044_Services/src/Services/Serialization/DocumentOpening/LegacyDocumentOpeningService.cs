@@ -5,7 +5,6 @@ using Data.DocumentSegments;
 using Data.Interfaces;
 using EnsureThat;
 using Ionic.Zip;
-using MoreLinq;
 using Prism.Logging;
 using Common;
 using Common.DevExpressExtensions;

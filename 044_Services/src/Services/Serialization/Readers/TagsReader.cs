@@ -89,7 +89,7 @@ namespace Services.Serialization.Readers
 			ReadTupleOrder(xmlReader, tag);
 
 			string dataType = xmlReader.GetAttributeValue("dataType");
-			tag.DataType = dataType != null ? EnumHelper.ToEnum<DataType>(dataType) : DataType.Undefined;
+			tag.DataType = dataType != null ? EnumHelper.ToEnum<DataType>(dataType) : DataType.NotSet;
 
 			// The child elements are read last, because the DataObject case checks IsOverridden,
 			// which must already be set from the attributes.
