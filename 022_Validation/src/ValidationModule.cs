@@ -129,7 +129,7 @@ namespace Validation
             ValidationConditionType.EqualTo.ToString());
 
          _container.RegisterType<IAuthorityValidator, OrComparisonValidator>(
-            ValidationConditionType.OrComparison.ToString());
+            ValidationConditionType.OR.ToString());
 
          _container.RegisterType<IAuthorityValidator, EqualToSetValidator>(
             ValidationConditionType.EqualToSet.ToString());
@@ -138,10 +138,10 @@ namespace Validation
             ValidationConditionType.NotEqualToSet.ToString());
 
          _container.RegisterType<IAuthorityValidator, AndComparisonValidator>(
-            ValidationConditionType.AndComparison.ToString());
+            ValidationConditionType.AND.ToString());
 
          _container.RegisterType<IAuthorityValidator, InconsistentDuplicateFactsValidator>(
-            ValidationConditionType.CheckInconsistentDuplicateFacts.ToString());
+            ValidationConditionType.DuplicateValue.ToString());
 
          _container.RegisterType<IAuthorityValidator, ParagraphValidator>(
             ValidationConditionType.Paragraph.ToString());
@@ -170,7 +170,7 @@ namespace Validation
          // passed through the constructor parameter named "rule", so each validator must keep that
          // parameter name.
          _container.RegisterInstance<Func<IAuthorityValidationRule, IAuthorityValidator>>(
-            rule => _container.Resolve<IAuthorityValidator>(rule.ConditionType.ToString(), new ParameterOverrides {{"rule", rule }}));
+            rule => _container.Resolve<IAuthorityValidator>(rule.ConditionType.ToString(), new ParameterOverride("rule", rule)));
 
          _container.RegisterType<IDistinctFactValuesDetector, DistinctFactValuesDetector>();
       }
@@ -309,7 +309,7 @@ namespace Validation
                   {"cellCodesCache", cellCodesCache},
                   {"tablesContainer", document},
                   {nameof(document), document},
-               })));
+               }.OnType<InnerExplosiveRulesInitializer>())));
 
          // Same override scheme as the inner initializer: the document serves as both
          // "tablesContainer" and "document", and the names must match
@@ -322,7 +322,7 @@ namespace Validation
                   {"cellCodesCache", cellCodesCache},
                   {"tablesContainer", document},
                   {nameof(document), document },
-               })));
+               }.OnType<OuterExplosiveRulesInitializer>())));
       }
 
       private void RegisterCustomXPathFunctionFactory()
