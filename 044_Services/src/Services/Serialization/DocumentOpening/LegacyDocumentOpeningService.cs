@@ -5,7 +5,6 @@ using Data.DocumentSegments;
 using Data.Interfaces;
 using EnsureThat;
 using Ionic.Zip;
-using MoreLinq;
 using Prism.Logging;
 using Common;
 using Common.DevExpressExtensions;
@@ -27,6 +26,10 @@ using Telerik.Windows.Documents.FormatProviders;
 using Telerik.Windows.Documents.FormatProviders.OpenXml.Docx;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.Model.Styles;
+using Field = DevExpress.XtraRichEdit.API.Native.Field;
+using Paragraph = Telerik.Windows.Documents.Model.Paragraph;
+using Table = Telerik.Windows.Documents.Model.Table;
+using TableCell = Telerik.Windows.Documents.Model.TableCell;
 
 namespace Services.Serialization.DocumentOpening
 {
@@ -191,7 +194,7 @@ namespace Services.Serialization.DocumentOpening
         private void RemoveLeadingTabsInTableCells(RadDocument document)
         {
             _decimalTabStopService.RemoveLeadingTabs(
-                document.EnumerateChildrenOfType<TableCell>(), document, isAlignmentSetWithDecimalTab: false);
+                document.EnumerateChildrenOfType<TableCell>(), document, shouldRightAlignCell: false);
         }
 
         private static void HandleIndentationZeroDeviations(RadDocument document)
