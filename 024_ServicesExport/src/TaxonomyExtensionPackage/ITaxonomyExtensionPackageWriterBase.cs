@@ -11,7 +11,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 		void WriteRoleRefElement(string roleUri, string href);
 		void WriteLinkRoleStartElement(string localName, string roleValue);
 		void WriteLocatorElement(string fullName, string duplicatedNodeIndex, string id = null);
-		void WriteArcElement(string arcRole, string fromNodeName, string toNodeName, string duplicatedNodeIndex, string duplicatedParentNodeIndex, int order, bool shouldWriteOrder,  string weight = null, TaxonomyData.ContextElementType contextElementType = TaxonomyData.ContextElementType.None);
+		void WriteArcElement(string arcRole, string fromNodeName, string toNodeName, string duplicatedNodeIndex, string duplicatedParentNodeIndex, int order, bool shouldWriteOrder,  string weight = null, TaxonomyData.ContextElementType contextElementType = TaxonomyData.ContextElementType.NotSet);
 
 		/// <summary>
 		/// Writes a locator for name and, when parentName is not blank, an arc from parent to it.
@@ -25,6 +25,6 @@ namespace Services.Export.TaxonomyExtensionPackage
 			int order,
 			string weight = null,
 			string id = null,
-			TaxonomyData.ContextElementType contextElementType = TaxonomyData.ContextElementType.None);
+			TaxonomyData.ContextElementType contextElementType = TaxonomyData.ContextElementType.NotSet);
 	}
 }

@@ -10,7 +10,7 @@ namespace Services.Export.TaxonomyExtensionPackage
         {
         }
 
-        public (ISet<TaxonomyNode> reportedTree, int order) WritePresentationSection(IReadOnlyCollection<TaxonomyNode> sectionTaxonomyNodes, TaxonomyNode section)
+        public (ISet<TaxonomyNode> reportedTaxonomyNodes, int presentationOrder) WritePresentationSection(IReadOnlyCollection<TaxonomyNode> sectionTaxonomyNodes, TaxonomyNode section)
         {
             // The section id is used as the extended link role. The element stays open; callers
             // close it with WriteEndElement.
@@ -28,7 +28,7 @@ namespace Services.Export.TaxonomyExtensionPackage
             Writer.WriteEndElement();
         }
 
-        public override void WriteNode(string arcRole, string name, string parentName, string duplicatedNodeIndex, string duplicatedParentNodeIndex, bool shouldWriteOrder, int order, string weight = null, string id = null, ContextElementType contextElementType = ContextElementType.None)
+        public override void WriteNode(string arcRole, string name, string parentName, string duplicatedNodeIndex, string duplicatedParentNodeIndex, bool shouldWriteOrder, int order, string weight = null, string id = null, ContextElementType contextElementType = ContextElementType.NotSet)
         {
             // Same as the base method except that arcs always use the parent-child arcrole and
             // ignore weight and context element.

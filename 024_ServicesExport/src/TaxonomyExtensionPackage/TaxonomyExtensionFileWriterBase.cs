@@ -137,7 +137,7 @@ namespace Services.Export.TaxonomyExtensionPackage
             int order, 
             bool shouldWriteOrder, 
             string weight = null,
-            ContextElementType contextElementType = ContextElementType.None)
+            ContextElementType contextElementType = ContextElementType.NotSet)
         {
             var type = arcRole switch
             {
@@ -175,7 +175,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 
             // Dimension attributes are added only for the "all" arcrole and only when a context
             // element is given.
-            if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.None)
+            if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.NotSet)
             {
                 var contextElementValue = contextElementType == ContextElementType.Scenario ? "scenario" : "segment";
                 Writer.WriteAttributeString("xbrldt", "contextElement", "http://xbrl.org/2005/xbrldt", contextElementValue);
@@ -186,7 +186,7 @@ namespace Services.Export.TaxonomyExtensionPackage
         }
 
         public virtual void WriteNode(string arcRole, string name, string parentName, string duplicatedNodeIndex, string duplicatedParentNodeIndex, bool shouldWriteOrder, int order,
-            string weight = null, string id = null, ContextElementType contextElementType = ContextElementType.None)
+            string weight = null, string id = null, ContextElementType contextElementType = ContextElementType.NotSet)
         {
             WriteLocatorElement(name, duplicatedNodeIndex, id);
             if (string.IsNullOrWhiteSpace(parentName))

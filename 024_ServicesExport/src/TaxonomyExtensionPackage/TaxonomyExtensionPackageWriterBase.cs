@@ -141,7 +141,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 			int order,
 			bool shouldWriteOrder,
 			string weight = null,
-			ContextElementType contextElementType = ContextElementType.None)
+			ContextElementType contextElementType = ContextElementType.NotSet)
 		{
 			// Any arc role other than these three is written as a definitionArc.
 			var arcChildName = 
@@ -179,7 +179,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 				XmlWriter.WriteAttributeString("order", $"{order}.0");
 			}
 
-			if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.None)
+			if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.NotSet)
 			{
 				var contextElementValue = contextElementType == ContextElementType.Scenario ? "scenario" : "segment";
 				XmlWriter.WriteAttributeString("xbrldt", "contextElement", "http://xbrl.org/2005/xbrldt", contextElementValue);
@@ -199,7 +199,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 			int order,
 			string weight = null,
 			string id = null,
-			ContextElementType contextElementType = ContextElementType.None)
+			ContextElementType contextElementType = ContextElementType.NotSet)
 		{
 			WriteLocatorElement(name, duplicatedNodeIndex, id);
 
