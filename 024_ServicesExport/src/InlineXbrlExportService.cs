@@ -6,7 +6,6 @@ using System.Text;
 using Common.Constants;
 using Common.Helpers;
 using EnsureThat;
-using MoreLinq;
 using Data;
 using Data.Enums;
 using Data.Interfaces;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Common.Extensions;
-using MoreLinq;
 using TaxonomyData;
 
 namespace Services.Export.TaxonomyExtensionPackage

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using MoreLinq;
 using Common.Comparers;
 using Common.Extensions;
 using System.IO.Compression;

@@ -6,7 +6,7 @@ using System.Xml;
 using System.Xml.Schema;
 using Common.Extensions;
 using Common.Helpers;
-using MoreLinq;
+using static MoreLinq.Extensions.DistinctByExtension;
 using Data;
 using TaxonomyData;
 using TaxonomyData.Enums;

@@ -10,7 +10,7 @@ using Common.Extensions;
 using Common.Helpers;
 using Data;
 using Data.Interfaces;
-using MoreLinq;
+using static MoreLinq.Extensions.DistinctByExtension;
 using Services.Contracts;
 using Services.Export.Contracts.Models;
 using Services.Export.Encoding;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using Common.Comparers;
 using Common.Extensions;
-using MoreLinq;
 using TaxonomyData;
 
 namespace Services.Export.TaxonomyExtensionPackage

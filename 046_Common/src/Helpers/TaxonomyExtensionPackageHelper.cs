@@ -12,7 +12,7 @@ namespace Common.Helpers
       /// The first run of 3 to 6 digits gets "a" appended, e.g. "210000" becomes "210000a"; Replace
       /// changes every occurrence of that run.
       /// </summary>
-      public static string GetSubsectionUri(string sectionUri)
+      public static string GetSubsectionUri(this string sectionUri)
       {
          var sectionNumber = SectionNumberRegex.Match(sectionUri).Value;
          var subsectionNumber = sectionNumber + "a";
