@@ -3,7 +3,6 @@ using Common.Extensions;
 using Common.Helpers;
 using EnsureThat;
 using FormatProviders.Xbrl.Contracts;
-using FormatProviders.Xbrl.Contracts.GenericArtefacts;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using CommonServiceLocator;
 using Prism.Logging;
@@ -28,12 +27,9 @@ using Data;
 using Data.Enums;
 using MoreLinq;
 using Services.Contracts;
-using Services.Contracts.Extensions;
 using Tagging.Contracts;
 using TaxonomyData;
 using TaxonomyData.Extensions;
-using TaxonomyData.Linkbases;
-using TaxonomyData.Linkbases.Contracts;
 using SuccincT.Options;
 
 namespace Services.Export
