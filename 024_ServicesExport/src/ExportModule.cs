@@ -87,11 +87,11 @@ namespace Services.Export
       _container.RegisterInstance<Func<string, TaxonomySelectorItem, Option<XmlEnvelope>, IDocumentExporter>>(
         (format, authority, xmlEnvelope) =>
           _container.Resolve<IDocumentExporter>(format,
-            new ParameterOverrides {{"authority", authority}}, new ParameterOverrides {{"xmlEnvelope", xmlEnvelope}}));
+            new ParameterOverride("authority", authority), new ParameterOverride("xmlEnvelope", xmlEnvelope)));
 
       // The same as above, but only "authority" is overridden.
       _container.RegisterInstance<Func<string, TaxonomySelectorItem, IDocumentExporter>>((format, authority) =>
-        _container.Resolve<IDocumentExporter>(format, new ParameterOverrides {{"authority", authority}}));
+        _container.Resolve<IDocumentExporter>(format, new ParameterOverride("authority", authority)));
 
       // Resolves the exporter for the format with no parameter overrides.
       _container.RegisterInstance<Func<string, IDocumentExporter>>((format) =>

@@ -73,7 +73,7 @@ namespace Services.Export
       switch (exportFormat)
       {
         case "html":
-          documentExportType = DocumentExportType.Html;
+          documentExportType = DocumentExportType.PackageReport;
           break;
         case "xhtml":
           documentExportType = DocumentExportType.XHtml;

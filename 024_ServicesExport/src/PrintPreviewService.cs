@@ -43,7 +43,7 @@ namespace Services.Export
                 printPreviewDialog.PrintPreviewViewModel.ShowOrHideComments = showOrHideComments;
                 // Ties the dialog to the main window. ShowDialog blocks until the preview is
                 // closed.
-                printPreviewDialog.Owner = Application.Current.MainWindow;
+                printPreviewDialog.Owner = System.Windows.Application.Current.MainWindow;
                 printPreviewDialog.ShowDialog();
             });
         }

@@ -46,8 +46,8 @@ namespace Services.Export.Commands
 		{
 			// Validation always passes and carries no authority, so no naming convention applies
 			// and the default file name is used.
-			return await Task.FromResult(new XbrlDocumentValidationResult(isXbrlDocumentValid: false, null, null, shouldGoToNextStep: true, shouldUsePagedExport: false, shouldCalculateHashes: false,
-				shouldCompressExportToZip: false, shouldExportAsJson: false, false, null));
+			return await Task.FromResult(new XbrlDocumentValidationResult(false, null, null, true, false, false,
+				false, false, false, null));
 		}
 
 		protected override ExportSettings CreateDefaultExportSettings()

@@ -87,19 +87,19 @@ namespace Services.Export.Commands
 					{
 						// Passing the authority makes GetExportSettings name the file from the
 						// convention parameters.
-						return new XbrlDocumentValidationResult(isXbrlDocumentValid: false, authority, null, isXhtmlDocument, false, false, false, false,
+						return new XbrlDocumentValidationResult(false, authority, null, isXhtmlDocument, false, false, false, false,
 							false, xHtmlExportingParamValues);
 					}
 					else
 					{
 						//блокировка создания файла
-						return new XbrlDocumentValidationResult(isXbrlDocumentValid: false, null, null, false, false, false, false, false, false, null);
+						return new XbrlDocumentValidationResult(false, null, null, false, false, false, false, false, false, null);
 					}
 				}
 			}
 
-			return new XbrlDocumentValidationResult(isXbrlDocumentValid: false, null, null, shouldGoToNextStep: true, shouldUsePagedExport: false, shouldCalculateHashes: false,
-				shouldCompressExportToZip: false, shouldExportAsJson: false, false, null);
+			return new XbrlDocumentValidationResult(false, null, null, true, false, false,
+				false, false, false, null);
 		}
 
 		private static string GetAuthorityId(IRatDocument document, ApplicationTaxonomy taxonomy)

@@ -67,8 +67,8 @@ namespace Services.Export.DocumentExporters
         private static string GetDocumentTitle(IRatDocument document)
         {
             return document.IsSaved
-                ? Path.GetFileName(document.FilePath) + " - " + Properties.Resources.PrintPreviewDialogTitlePart + " - " + Constants.ApplicationInfo.Name
-                : Properties.Resources.PrintPreviewDialogTitlePart + " - " + Constants.ApplicationInfo.Name;
+                ? Path.GetFileName(document.FilePath) + " - " + Properties.Resources.PrintPreviewDialogTitlePart + " - " + Common.Constants.ApplicationInfo.Name
+                : Properties.Resources.PrintPreviewDialogTitlePart + " - " + Common.Constants.ApplicationInfo.Name;
         }
 
         /// <summary>
