@@ -15,12 +15,13 @@ namespace DevExpress.XtraPrinting
 
     public enum ImageSizeMode { Normal, StretchImage, AutoSize, CenterImage, ZoomImage, Squeeze, Cover, Tile }
 
-    public enum PdfImageQuality { Lowest, Low, Medium, High, Highest }
+    public enum PdfJpegImageQuality { Lowest, Low, Medium, High, Highest }
 
     public class PdfExportOptions
     {
         public bool ConvertImagesToJpeg { get; set; }
-        public PdfImageQuality ImageQuality { get; set; }
+        public PdfJpegImageQuality ImageQuality { get; set; }
+        public int RasterizationResolution { get; set; }
     }
 
 }
