@@ -67,7 +67,7 @@ namespace Services.Export
       var assemblyResult =
         await Task.Run(() => _documentAssemblyService.AssembleDocumentFromSegments(document, shouldShowHiddenSectionContent));
 
-      if (assemblyResult.Status == AssembledDocumentStatus.AllSegmentsAreHiddenOrSuppressed)
+      if (assemblyResult.Status == AssembledDocumentStatus.AllSegmentsSuppressed)
       {
         ShowAllSegmentsAreHiddenOrSuppressedMessage();
         return null;
@@ -98,7 +98,7 @@ namespace Services.Export
       
       // When the user declines, focus moves to the message panel, which now lists the orphaned
       // tags.
-      DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagePanel));
+      DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MessagesPane));
       
       return null;
     }
@@ -142,7 +142,7 @@ namespace Services.Export
       {
         Status = MessageItemStatusEnum.Error,
         Date = DateTime.Now,
-        Category = MessageCategoryType.OrphanedTags,
+        Category = MessageCategoryType.DocumentAssembly,
         FullSegmentName = segmentFullName,
         Message = string.Format(Resources.OrphanedTagMessage, tag.ElementName),
       };
