@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using Common.Comparers;
 using Common.Extensions;
-using MoreLinq;
 using TaxonomyData;
 
 namespace Services.Export.TaxonomyExtensionPackage
@@ -141,7 +140,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 			int order,
 			bool shouldWriteOrder,
 			string weight = null,
-			ContextElementType contextElementType = ContextElementType.None)
+			ContextElementType contextElementType = ContextElementType.NotSet)
 		{
 			// Any arc role other than these three is written as a definitionArc.
 			var arcChildName = 
@@ -179,7 +178,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 				XmlWriter.WriteAttributeString("order", $"{order}.0");
 			}
 
-			if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.None)
+			if (arcRole == "http://xbrl.org/int/dim/arcrole/all" && contextElementType != ContextElementType.NotSet)
 			{
 				var contextElementValue = contextElementType == ContextElementType.Scenario ? "scenario" : "segment";
 				XmlWriter.WriteAttributeString("xbrldt", "contextElement", "http://xbrl.org/2005/xbrldt", contextElementValue);
@@ -199,7 +198,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 			int order,
 			string weight = null,
 			string id = null,
-			ContextElementType contextElementType = ContextElementType.None)
+			ContextElementType contextElementType = ContextElementType.NotSet)
 		{
 			WriteLocatorElement(name, duplicatedNodeIndex, id);
 
