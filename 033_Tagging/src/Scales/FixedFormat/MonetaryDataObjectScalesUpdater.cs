@@ -1,6 +1,7 @@
 namespace Tagging.Scales.FixedFormat
 {
     using System.Collections.Generic;
+    using System.Linq;
 
     using Contracts.Scales;
 
@@ -43,6 +44,23 @@ namespace Tagging.Scales.FixedFormat
             this._documentTaxonomyFinder = documentTaxonomyFinder;
         }
 
+        public void UpdateScalesForTagAnchor(ITagAnchor tagAnchor)
+        {
+            Ensure.That(tagAnchor, "tagAnchor").IsNotNull();
+
+            if (!this.IsScalesUpdateRequired(tagAnchor.Data))
+            {
+                return;
+            }
+
+            var document = _currentDocumentService.CurrentDocument;
+            var tag = tagAnchor.Tags.Any() ? document.XbrlTags.TryFind(tagAnchor.Tags.First()) : null;
+            if (tag != null)
+            {
+                this.UpdateScalesForFixedFormatTagAnchor(tagAnchor, tag.XbrlTypeName, this._documentTaxonomyFinder.GetTaxonomy(document));
+            }
+        }
+
         public void UpdateScalesForTagAnchor(ITagAnchor tagAnchor, string taxonomyNodeType, ApplicationTaxonomy taxonomy)
         {
             Ensure.That(tagAnchor, "tagAnchor").IsNotNull();
@@ -80,7 +98,7 @@ namespace Tagging.Scales.FixedFormat
 
         private bool IsMonetaryDataObject(IGenericDataObject dataObject)
         {
-            return _validationService.GetNumericType(dataObject.Type) == NumericTypeEnum.Monetary;
+            return _validationService.GetNumericType(dataObject.Type, _documentTaxonomyFinder.GetTaxonomy(_currentDocumentService.CurrentDocument)) == NumericTypeEnum.Monetary;
         }
 
         private void UpdateScalesForFixedFormatTagAnchor(ITagAnchor tagAnchor, string taxonomyNodeType, ApplicationTaxonomy taxonomy)
