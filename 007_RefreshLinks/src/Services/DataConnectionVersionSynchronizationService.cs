@@ -1,3 +1,4 @@
+using Common;
 using DataAdaptors.Common.Contracts;
 
 namespace RefreshLinks.Services
@@ -7,7 +8,7 @@ namespace RefreshLinks.Services
     /// instances.
     /// </summary>
     internal sealed class DataConnectionVersionSynchronizationService
-        : VersionSynchronizationServiceBase<IGenericDataConnection>,
+        : VersionSynchronizationServiceBase<IRepository<IGenericDataConnection>, IGenericDataConnection>,
                     IDataConnectionVersionSynchronizationService
     {
         public DataConnectionVersionSynchronizationService(IGenericDataConnectionFactory genericDataConnectionFactory)

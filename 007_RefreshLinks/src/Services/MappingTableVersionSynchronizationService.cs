@@ -1,3 +1,4 @@
+using Common;
 using Data;
 using Data.Interfaces;
 
@@ -7,7 +8,7 @@ namespace RefreshLinks.Services
     /// Binds the shared version-sync logic to mapping tables through their factory.
     /// </summary>
     internal sealed class MappingTableVersionSynchronizationService
-        : VersionSynchronizationServiceBase<MappingTable>,
+        : VersionSynchronizationServiceBase<IRepository<MappingTable>, MappingTable>,
                 IMappingTableVersionSynchronizationService
     {
         public MappingTableVersionSynchronizationService(IMappingTableFactory mappingTableFactory)

@@ -1,0 +1,8 @@
+using Data.Interfaces;
+
+namespace RefreshLinks.Services
+{
+    internal interface ICustomValidationRuleVersionSynchronizationService : IVersionSynchronizationService<ICustomValidationRulesRepository, ICustomValidationRuleViewModel>
+    {
+    }
+}

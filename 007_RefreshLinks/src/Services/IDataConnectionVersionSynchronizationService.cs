@@ -1,0 +1,9 @@
+using Common;
+using DataAdaptors.Common.Contracts;
+
+namespace RefreshLinks.Services
+{
+    internal interface IDataConnectionVersionSynchronizationService : IVersionSynchronizationService<IRepository<IGenericDataConnection>, IGenericDataConnection>
+    {
+    }
+}

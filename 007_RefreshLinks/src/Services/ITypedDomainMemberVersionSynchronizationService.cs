@@ -1,0 +1,9 @@
+using Data;
+using Data.Interfaces;
+
+namespace RefreshLinks.Services
+{
+    internal interface ITypedDomainMemberVersionSynchronizationService : IVersionSynchronizationService<ITypedDomainItemsRepository, ITypedDomainItem>
+    {
+    }
+}
