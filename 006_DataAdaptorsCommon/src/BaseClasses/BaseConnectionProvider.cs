@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Common;
-using Common.Configuration.Extensions;
 using Common.Extensions;
 using Data;
 using DataAdaptors.Common.Contracts;

@@ -1,10 +1,11 @@
+using Common;
+
 namespace Data.Interfaces
 {
-    public interface IMappingTableFactory
+    /// <summary>
+    /// Copies a mapping table with copies of its columns and entries.
+    /// </summary>
+    public interface IMappingTableFactory : IFactory<MappingTable>
     {
-        /// <summary>
-        /// Copies the table with copies of its columns and entries.
-        /// </summary>
-        MappingTable Clone(MappingTable mappingTable);
     }
 }
