@@ -43,6 +43,8 @@ namespace DataAdaptors.Common {
             // manager is given.
             _container.RegisterType<IGenericDataConnection, GenericDataConnection.GenericDataConnection>();
 
+            _container.RegisterType<global::Common.ViewModelInfrastructure.IPropertyChangeTracker<GenericDataConnection.GenericDataConnection>, GenericDataConnection.GenericDataConnectionChangeTracker>();
+
             // The Func factory passes the id through and always forces allowsAutomationPanelUpdate
             // to false. The override names must match the constructor parameter names exactly, or
             // the overrides are silently ignored.

@@ -72,7 +72,7 @@ namespace RefreshLinks
         {
             // Formatters are keyed by synchronization type, one per type, so the key here must
             // match what the factory below looks up.
-            _container.RegisterType<IMessageFormatter, CustomValidationRuleMessageFormatter>(SynchronizationType.CustomValidationRules.ToString());
+            _container.RegisterType<IMessageFormatter, CustomValidationRuleMessageFormatter>(SynchronizationType.CustomValidationRule.ToString());
             _container.RegisterType<IMessageFormatter, GenericDataConnectionMessageFormatter>(SynchronizationType.GenericDataConnection.ToString());
             _container.RegisterType<IMessageFormatter, MappingTableMessageFormatter>(SynchronizationType.MappingTable.ToString());
             _container.RegisterType<IMessageFormatter, SegmentItemMessageFormatter>(SynchronizationType.SegmentItem.ToString());

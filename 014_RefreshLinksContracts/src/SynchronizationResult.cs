@@ -5,8 +5,8 @@ namespace RefreshLinks.Contracts
     /// </summary>
     public enum SynchronizationResult
     {
-        Pass,
+        Success,
 
-        Fail
+        Error
     }
 }

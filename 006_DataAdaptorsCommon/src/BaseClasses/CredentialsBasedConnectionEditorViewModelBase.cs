@@ -3,7 +3,6 @@ using Common.Commands;
 using Common.Enums;
 using Common.Extensions;
 using DataAdaptors.Common.Contracts;
-using DataAdaptors.Common.Extensions;
 using DataAdaptors.Common.Properties;
 using EnsureThat;
 using Prism.Logging;

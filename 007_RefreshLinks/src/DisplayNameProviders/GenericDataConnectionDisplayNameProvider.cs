@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using RefreshLinks.DataAdaptors.Common.Contracts;
+using DataAdaptors.Common.Contracts;
 
 namespace RefreshLinks.DisplayNameProviders
 {

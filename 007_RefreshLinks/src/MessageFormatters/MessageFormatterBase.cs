@@ -40,16 +40,16 @@ namespace RefreshLinks.MessageFormatters
         }
 
         /// <summary>
-        /// Only Pass and Fail are handled. Any other result value throws before the action is
+        /// Only Success and Error are handled. Any other result value throws before the action is
         /// looked at.
         /// </summary>
         public string GetMessage(SynchronizationAction action, SynchronizationResult result, string name, string additionalInfo)
         {
             switch (result)
             {
-                case SynchronizationResult.Pass:
+                case SynchronizationResult.Success:
                     return GetPassMessage(action, name, additionalInfo);
-                case SynchronizationResult.Fail:
+                case SynchronizationResult.Error:
                     return GetFailMessage(action, name, additionalInfo);
                 default:
                     // Catches values cast into the enum that have no named member, so they fail
@@ -62,11 +62,11 @@ namespace RefreshLinks.MessageFormatters
         {
             switch (action)
             {
-                case SynchronizationAction.Added:
+                case SynchronizationAction.Add:
                     return GetMessage(AddedPassedMessage, name, additionalInfo);
-                case SynchronizationAction.Updated:
+                case SynchronizationAction.Update:
                     return GetMessage(UpdatedPassedMessage, name, additionalInfo);
-                case SynchronizationAction.Removed:
+                case SynchronizationAction.Remove:
                     return GetMessage(RemovedPassedMessage, name, additionalInfo);
                 default:
                     // Added, Updated and Removed are the only actions with templates; any other
@@ -79,11 +79,11 @@ namespace RefreshLinks.MessageFormatters
         {
             switch (action)
             {
-                case SynchronizationAction.Added:
+                case SynchronizationAction.Add:
                     return GetMessage(AddedFailedMessage, name, additionalInfo);
-                case SynchronizationAction.Updated:
+                case SynchronizationAction.Update:
                     return GetMessage(UpdatedFailedMessage, name, additionalInfo);
-                case SynchronizationAction.Removed:
+                case SynchronizationAction.Remove:
                     return GetMessage(RemovedFailedMessage, name, additionalInfo);
                 default:
                     throw new ArgumentOutOfRangeException("action", action, null);

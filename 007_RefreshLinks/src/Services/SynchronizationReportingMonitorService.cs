@@ -75,16 +75,16 @@ namespace RefreshLinks.Services
     {
       switch (type)
       {
-        case SynchronizationType.DataTransferSource:
-          return MessageCategoryType.DataConnectionData;
-        case SynchronizationType.DataTransferTarget:
-          return MessageCategoryType.FieldLinksData;
-        case SynchronizationType.DataTransferTemplate:
-          return MessageCategoryType.CommonTextsData;
-        case SynchronizationType.DocumentSegments:
-          return MessageCategoryType.DocumentSegmentsInformation;
-        case SynchronizationType.TypedDomains:
-          return MessageCategoryType.TagsInformation;
+        case SynchronizationType.CustomValidationRule:
+          return MessageCategoryType.CustomValidationRuleUpdate;
+        case SynchronizationType.GenericDataConnection:
+          return MessageCategoryType.DataConnectionUpdate;
+        case SynchronizationType.MappingTable:
+          return MessageCategoryType.MappingTableUpdate;
+        case SynchronizationType.SegmentItem:
+          return MessageCategoryType.SegmentUpdate;
+        case SynchronizationType.TypedDomainItem:
+          return MessageCategoryType.TypedDomainMemberUpdate;
         default:
           throw new ArgumentOutOfRangeException("type", type, null);
       }

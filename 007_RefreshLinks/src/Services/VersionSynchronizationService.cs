@@ -65,7 +65,7 @@ namespace RefreshLinks.Services
 
             // Raised once per call with every per-item outcome, so listeners see added, removed
             // and updated results together for this kind.
-            ReportSynchronizationResults(synchronizationResults, SynchronizationType.TypedDomainMember);
+            ReportSynchronizationResults(synchronizationResults, SynchronizationType.TypedDomainItem);
         }
         
         /// <summary>
@@ -99,7 +99,7 @@ namespace RefreshLinks.Services
                 _dataConnectionVersionSynchronizationService.Synchronize(sourceDocument.Connections,
                     destinationDocument.Connections, versionChangeResult);
 
-            ReportSynchronizationResults(synchronizationResults, SynchronizationType.DataConnection);
+            ReportSynchronizationResults(synchronizationResults, SynchronizationType.GenericDataConnection);
         }
         
         /// <summary>

@@ -46,11 +46,11 @@ namespace RefreshLinks.Services
 
         private SynchronizationResultItem AddItem(IIdentity item, TRepository source, TRepository destination)
         {
-            // An item listed as added but missing from the source is reported as Failed instead of
+            // An item listed as added but missing from the source is reported as Error instead of
             // throwing.
             if (!source.Contains(item.Id))
             {
-                return new SynchronizationResultItem(item, SynchronizationAction.Add, SynchronizationResult.Failed);
+                return new SynchronizationResultItem(item, SynchronizationAction.Add, SynchronizationResult.Error);
             }
 
             // A factory clone goes into the destination so the two documents never share an entity
@@ -59,7 +59,7 @@ namespace RefreshLinks.Services
 
             destination.Add(clone);
 
-            return new SynchronizationResultItem(item, SynchronizationAction.Add, SynchronizationResult.Succeeded);
+            return new SynchronizationResultItem(item, SynchronizationAction.Add, SynchronizationResult.Success);
         }
 
         private TEntity CloneItem(Guid itemId, TRepository repository)
@@ -76,17 +76,17 @@ namespace RefreshLinks.Services
 
         private static SynchronizationResultItem RemoveItem(IIdentity item, TRepository repository)
         {
-            // Removing an item the destination does not hold is a Failed result, not an error.
+            // Removing an item the destination does not hold is an Error result, not an exception.
             if (!repository.Contains(item.Id))
             {
                 return new SynchronizationResultItem(item, SynchronizationAction.Remove,
-                    SynchronizationResult.Failed);
+                    SynchronizationResult.Error);
             }
 
             repository.Remove(repository.Find(item.Id));
 
             return new SynchronizationResultItem(item, SynchronizationAction.Remove,
-                SynchronizationResult.Succeeded);
+                SynchronizationResult.Success);
         }
         
         private IEnumerable<SynchronizationResultItem> UpdateItems(IEnumerable<IVersionable> items, TRepository source, TRepository destination)
@@ -97,7 +97,7 @@ namespace RefreshLinks.Services
         /// <summary>
         /// An update is a remove followed by an add of a fresh clone. If the remove fails because
         /// the item is absent, the add still runs, so the item ends up added although Update
-        /// reports Failed.
+        /// reports Error.
         /// </summary>
         private SynchronizationResultItem UpdateItem(IIdentity item, TRepository source, TRepository destination)
         {
@@ -108,15 +108,15 @@ namespace RefreshLinks.Services
         }
 
         /// <summary>
-        /// Succeeds only when both halves succeed. For example, remove Failed and add Succeeded
-        /// gives Failed.
+        /// Succeeds only when both halves succeed. For example, remove Error and add Success
+        /// gives Error.
         /// </summary>
         private static SynchronizationResult GetUpdatingStatus(SynchronizationResultItem removingResult, SynchronizationResultItem addingResult)
         {
-            return removingResult.Result == SynchronizationResult.Succeeded &&
-                   addingResult.Result == SynchronizationResult.Succeeded
-                ? SynchronizationResult.Succeeded
-                : SynchronizationResult.Failed;
+            return removingResult.Result == SynchronizationResult.Success &&
+                   addingResult.Result == SynchronizationResult.Success
+                ? SynchronizationResult.Success
+                : SynchronizationResult.Error;
         }
     }
 
