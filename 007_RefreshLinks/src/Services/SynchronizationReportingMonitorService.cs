@@ -65,7 +65,7 @@ namespace RefreshLinks.Services
 
     private static MessageItemStatusEnum GetMessageItemStatus(SynchronizationResult result)
     {
-      return result == SynchronizationResult.Success ? MessageItemStatusEnum.Success : MessageItemStatusEnum.Failure;
+      return result == SynchronizationResult.Success ? MessageItemStatusEnum.Done : MessageItemStatusEnum.Error;
     }
 
     /// <summary>
