@@ -10,7 +10,6 @@ namespace GalveRia.Tests.DataAdaptorsCommon
     /// </summary>
     public class ChunkRangePartitionerTests
     {
-
         [Fact]
         public void RangeChunksCoverEveryItemOnceAndTheFirstTakesTheRemainder()
         {
