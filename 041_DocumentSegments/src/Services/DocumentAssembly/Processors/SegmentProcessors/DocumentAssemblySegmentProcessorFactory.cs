@@ -1,9 +1,8 @@
 using Common.Helpers;
 using Data.DocumentSegments;
 using EnsureThat;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors;
-using DocumentSegments.Contracts.Services.DocumentAssembly.Processors.SegmentProcessors;
 using System.Collections.Generic;
+using Microsoft.Collections.Extensions;
 using System.Linq;
 
 namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessors
