@@ -4,6 +4,7 @@ using Common.Extensions;
 using Data;
 using Data.Events;
 using Data.Interfaces;
+using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.GenericDataConnection;
 using DocumentSegments.Contracts.CommandsAndQueries;
 using DocumentSegments.Contracts;
