@@ -7,6 +7,7 @@ using Calculations.Properties;
 using Common.Extensions;
 using Data;
 using MoreLinq;
+using TaxonomyData.Enums;
 using Services.Contracts;
 using SuccincT.Options;
 using ValidationRules.Models;

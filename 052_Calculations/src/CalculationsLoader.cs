@@ -9,7 +9,6 @@ using SuccincT.Options;
 using System;
 using EnsureThat;
 using static EnsureThat.Ensure;
-using static Common.Constants.LoggingConstants;
 
 namespace Calculations
 {
@@ -18,13 +17,13 @@ namespace Calculations
         private readonly ICalculationHierarchyParser _calculationHierarchyParser;
         private readonly ICoreCalculationsHierarchyRepository _coreCalculationsHierarchyRepository;
         private readonly ICalculationEntryPointsRepository _calculationEntryPointsRepository;
-        private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
+        private readonly Repositories.IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
         private readonly ILoggerFacade _logger;
 
         public CalculationsLoader(ICalculationHierarchyParser calculationHierarchyParser,
                                   ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
                                   ICalculationEntryPointsRepository calculationEntryPointsRepository,
-                                  IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
+                                  Repositories.IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
                                   ILoggerFacade logger)
         {
             That(calculationHierarchyParser, nameof(calculationHierarchyParser)).IsNotNull();

@@ -201,7 +201,7 @@ namespace Calculations.Contracts.Models
         /// <summary>
         /// Gets all values, including those from direct children.
         /// </summary>
-        public IEnumerable<string> Values => Value.Concat(Children.Select(c => c.Value));
+        public IEnumerable<string> Values => Value.Yield().Concat(Children.Select(c => c.Value));
 
         /// <summary>
         /// Tries to find a child node.
@@ -377,7 +377,7 @@ namespace Calculations.Contracts.Models
             switch (Weight)
             {
                 // Only weights 0, 1 and -1 are mapped; decimal 1.0 also matches the case 1 branch.
-                case 0: return RollupType.None;
+                case 0: return RollupType.NotApplicable;
                 case 1: return RollupType.Add;
                 case -1: return RollupType.Subtract;
                 default: throw new ArgumentOutOfRangeException($"Unsupported '{Weight}' weight");
@@ -408,7 +408,7 @@ namespace Calculations.Contracts.Models
         private static IEnumerable<CalculationNode> GetAllNodes(CalculationNode calculationNode)
         {
             // Pre-order: the node itself comes before its descendants, each child subtree in turn.
-            return calculationNode.Concat(calculationNode.Children.SelectMany(GetAllNodes));
+            return calculationNode.Yield().Concat(calculationNode.Children.SelectMany(GetAllNodes));
         }
 
         private static void ChangeNodePropertyInSubtree(CalculationNode calculationNode, Action<CalculationNode> changeProperty)

@@ -187,7 +187,7 @@ namespace Calculations.Contracts.Models
             // Picks the segment with the most digits and dots; e.g. "abc/12.3-x" splits into abc,
             // 12.3, x and yields "12.3"; on a tie MaxBy returns the first.
             return sectionId.Split(new[] {"/", "-"}, StringSplitOptions.RemoveEmptyEntries)
-                            .MaxBy(rp => rp.Count(c => char.IsDigit(c) || c == '.'));
+                            .MaxBy(rp => rp.Count(c => char.IsDigit(c) || c == '.')).First();
         }
 
         private static void OnCalculationsChanged(object sender, NotifyCollectionChangedEventArgs e)

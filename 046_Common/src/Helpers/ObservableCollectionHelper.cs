@@ -12,7 +12,7 @@ namespace Common.Helpers
       /// index before any change event is handled.
       /// </summary>
       public static ObservableCollection<T> InitializeIndexableCollection<T>(
-         IEnumerable<T> elements)
+         this IEnumerable<T> elements)
          where T : class, IIndexable
       {
          var collection = new ObservableCollection<T>(elements);

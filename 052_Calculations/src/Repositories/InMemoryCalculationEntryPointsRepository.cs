@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Calculations.Contracts;
 using Calculations.Models.Hierarchy;
-using MoreLinq;
 
 namespace Calculations.Repositories
 {

@@ -63,7 +63,7 @@ namespace Calculations.Repositories
             FindCalculations(string tableCode, IExcludedRuleResolver excludedRuleResolver)
         {
             return FindCalculations(tableCode)
-                .Where(c => !excludedRuleResolver.IsRuleExcluded(c.RuleId));
+                .Where(c => !excludedRuleResolver.IsExcludedRule(c.Id));
         }
 
         public IEnumerable<Calculation> FindCalculations(IEnumerable<string> calculationIds)

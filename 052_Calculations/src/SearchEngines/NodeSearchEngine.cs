@@ -3,7 +3,6 @@ using System.Linq;
 using Calculations.Contracts;
 using Calculations.Contracts.Models;
 using Common.Constants;
-using MoreLinq;
 using SuccincT.Functional;
 
 namespace Calculations.SearchEngines

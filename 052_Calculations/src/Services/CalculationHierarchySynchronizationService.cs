@@ -24,7 +24,7 @@ using SuccincT.Options;
 
             private readonly ICalculationEntryPointsRepository _calculationEntryPointsRepository;
 
-            private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
+            private readonly Repositories.IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
 
             private readonly IContext _context;
 
@@ -34,7 +34,7 @@ using SuccincT.Options;
             public CalculationHierarchySynchronizationService(
                 ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
                 ICalculationEntryPointsRepository calculationEntryPointsRepository,
-                IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
+                Repositories.IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
                 IContext context)
             {
                 Ensure.That(coreCalculationsHierarchyRepository, nameof(coreCalculationsHierarchyRepository)).IsNotNull();

@@ -189,7 +189,7 @@ namespace Calculations.Services
         private static IValidationResult CreateBalancesFailValidationResult(CalculationRelationship relationship) =>
             new ValidationResult
             {
-                Result = ValidationResultType.Fail,
+                Result = ValidationResultType.FailBlocking,
                 Category = CalculationsResource.InvalidCalculationWeightCategory,
                 Message = String.Format(CalculationsResource.InvalidCalculationWeightValidationMessagePattern,
                     relationship.ChildCalculationNode.Label,
@@ -216,7 +216,7 @@ namespace Calculations.Services
         private static IValidationResult CreatePeriodsFailValidationResult(CalculationRelationship relationship, string sectionCode) =>
             new ValidationResult
             {
-                Result = ValidationResultType.Warning,
+                Result = ValidationResultType.FailNonBlocking,
                 Category = String.Format(CalculationsResource.CalculationIdPattern, sectionCode, relationship.ParentCalculationNode.Label),
                 Message = String.Format(CalculationsResource.InconsistentCalculationPeriodValidationMessagePattern,
                     relationship.ParentCalculationNode.Label,

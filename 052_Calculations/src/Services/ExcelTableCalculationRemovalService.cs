@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using MoreLinq;
 using SuccincT.Options;
 
 using Calculations.Contracts;

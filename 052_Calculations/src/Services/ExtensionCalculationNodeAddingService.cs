@@ -26,11 +26,11 @@ namespace Calculations.Services
     internal sealed class ExtensionCalculationNodeAddingService : IExtensionCalculationNodeAddingService
     {
         private readonly ICoreCalculationsHierarchyRepository _coreCalculationsHierarchyRepository;
-        private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
+        private readonly Repositories.IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
         private readonly IDocumentTaxonomyFinder _documentTaxonomyFinder;
 
         public ExtensionCalculationNodeAddingService(ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
-                                                     IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
+                                                     Repositories.IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
                                                      IDocumentTaxonomyFinder documentTaxonomyFinder)
         {
             Ensure.That(coreCalculationsHierarchyRepository, nameof(coreCalculationsHierarchyRepository)).IsNotNull();

@@ -11,9 +11,9 @@ namespace Calculations.Services
 {
     internal sealed class ExtensionCalculationNodeEditingService : IExtensionCalculationNodeEditingService
     {
-        private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
+        private readonly Repositories.IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
 
-        public ExtensionCalculationNodeEditingService(IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository)
+        public ExtensionCalculationNodeEditingService(Repositories.IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository)
         {
             Ensure.That(extensionCalculationHierarchyRepository, nameof(extensionCalculationHierarchyRepository)).IsNotNull();
 

@@ -6,7 +6,7 @@ using Calculations.Repositories;
 using Common.Collections;
 using Common.Extensions;
 using EnsureThat;
-using MoreLinq;
+using static MoreLinq.Extensions.SkipLastExtension;
 using TaxonomyData;
 
 namespace Calculations.Services

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Common.Extensions;
 using MoreLinq;
 
 namespace Calculations.Models.Extensions
@@ -46,9 +47,9 @@ namespace Calculations.Models.Extensions
 
         static IEnumerable<Variable> GetAllVariables(this Calculation calculation)
         {
-            // This uses the MoreLinq head-and-tail Concat, which puts the result variable before
+            // The result variable comes before
             // the operands.
-            return calculation.ResultVariable.Concat(calculation.Variables);
+            return calculation.ResultVariable.Yield().Concat(calculation.Variables);
         }
     }
 }
