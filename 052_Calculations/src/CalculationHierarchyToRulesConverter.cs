@@ -71,7 +71,7 @@ namespace Calculations
             // A node yields a rule only when at least one child takes part in the rollup; nodes
             // with no contributing children are skipped, but their subtrees are still walked
             // below.
-            var validationRuleOption = calculationNode.Children.Any(cn => cn.RollupType != RollupType.None)
+            var validationRuleOption = calculationNode.Children.Any(cn => cn.RollupType != RollupType.NotApplicable)
                 ? ToValidationRule(severity, hypercubeRole, sectionCode, calculationNode, languageCode).Some()
                 : Option<ValidationRule>.None();
             var validationRulesFromChildren = calculationNode.Children.Any()
@@ -80,7 +80,7 @@ namespace Calculations
 
             // The node's own rule comes first, followed by the rules from its descendants in
             // depth-first order.
-            return validationRuleOption.MatchResult(vr => vr.Concat(validationRulesFromChildren), validationRulesFromChildren);
+            return validationRuleOption.MatchResult(vr => vr.Yield().Concat(validationRulesFromChildren), validationRulesFromChildren);
         }
 
         private static ValidationRule ToValidationRule(string severity,
@@ -117,7 +117,7 @@ namespace Calculations
             // First() means "the total".
             return new ExpressionVariable(0, calculationNode.Weight, calculationNode.Value, calculationNode.Label)
                 .Concat(calculationNode.Children
-                                       .Where(c => c.RollupType != RollupType.None)
+                                       .Where(c => c.RollupType != RollupType.NotApplicable)
                                        .Select((c, i) => new ExpressionVariable(i + 1, c.Weight, c.Value, c.Label)))
                 .ToReadOnly();
         }
@@ -166,12 +166,12 @@ namespace Calculations
                                                                                                                                                         {
                                                                                                                                                             Name = v.Name,
                                                                                                                                                             FallbackValue = index != 0 ? "0" : null,
-                                                                                                                                                            FilterSet = new FilterSet(new ConceptNameFilter(v.Value) { IsFromCalculation = true })
+                                                                                                                                                            FilterSet = new FilterSet(new ConceptNameFilter(v.Value, false) { IsFromCalculation = true })
                                                                                                                                                         });
 
         private static FilterBase CreateHypercubeFilter(string hypercubeRole) => new HypercubeFilter(hypercubeRole);
 
-        private static ConceptDataTypeFilter CreateNumericConceptDataTypeFilter() => new ConceptDataTypeFilter("xs:decimal");
+        private static ConceptDataTypeFilter CreateNumericConceptDataTypeFilter() => new ConceptDataTypeFilter("xs:decimal", false, false, false);
 
         private static IEnumerable<ValidationRule> AddIndicesToDuplicatedValidationRuleIds(IEnumerable<ValidationRule> validationRules)
         {

@@ -62,7 +62,7 @@ namespace Calculations.SearchEngines
             var keyValue = GetCellCode(sheetCode, variable.CellAddress.RowCode, variable.CellAddress.ColumnCode);
 
             // Returns None instead of throwing when the key is absent.
-            return tagAnchorsByCellCode.TryGetValue(keyValue);
+            return tagAnchorsByCellCode.TryGetValue(keyValue).ToOption();
         }
 
         private static ITableDataCellItem FindCell(IRatDocument document, ITagAnchor tagAnchor)
