@@ -116,7 +116,7 @@ namespace Calculations
             // numbered from 1 in order. Later code relies on this: Skip(1) means "the parts", and
             // First() means "the total".
             return new ExpressionVariable(0, calculationNode.Weight, calculationNode.Value, calculationNode.Label)
-                .Concat(calculationNode.Children
+                .Yield().Concat(calculationNode.Children
                                        .Where(c => c.RollupType != RollupType.NotApplicable)
                                        .Select((c, i) => new ExpressionVariable(i + 1, c.Weight, c.Value, c.Label)))
                 .ToReadOnly();
