@@ -4,7 +4,6 @@ using System.Linq;
 using Common;
 using Common.Extensions;
 using Data;
-using Data.Entities;
 using Data.Interfaces;
 using EnsureThat;
 using Services.Contracts.Validation;
@@ -81,6 +80,11 @@ namespace Tagging
             document.TagAnchors.SaveChanges();
         }
 
+        private static IReadOnlyCollection<IGrouping<string, IXbrlTag>> GetTagGroupsByXbrlType(ITagAnchor tagAnchor, IRatDocument document)
+        {
+            return tagAnchor.Tags.Select(id => document.XbrlTags.Find(id)).GroupBy(t => t.XbrlType).ToReadOnly();
+        }
+
         private static string CreateId()
         {
             return Guid.NewGuid().ToString();
@@ -116,7 +120,7 @@ namespace Tagging
         private void UpdateTagAnchorDataObjectXbrlValue(ITagAnchor newTagAnchor, IXbrlTag tag, IRatDocument document)
         {
             newTagAnchor.Data.FormattedXbrlValue = _validationService.GetFormattedValue(newTagAnchor.Data,
-                                                                                             null,
+                                                                                             (string)null,
                                                                                              true,
                                                                                              tag.ElementName,
                                                                                              document.IsDPMDocument,
