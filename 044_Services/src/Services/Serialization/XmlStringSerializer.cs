@@ -53,7 +53,7 @@ namespace Services.Serialization
             CreateSerializer(serializationObject.GetType())
                 .Serialize(xmlWriter, serializationObject, CreateEmptyNamespaces());
 
-        private XmlSerializer CreateSerializer(Type type) => new XmlSerializer(type);
+        private System.Xml.Serialization.XmlSerializer CreateSerializer(Type type) => new System.Xml.Serialization.XmlSerializer(type);
 
         private XmlSerializerNamespaces CreateEmptyNamespaces()
         {

@@ -20,7 +20,7 @@ namespace Services.Serialization.TaxonomyLoading
     internal class TaxonomyMetadataReader : ITaxonomyMetadataReader
     {
         private readonly ILoggerFacade _logger;
-        private readonly XmlSerializer _serializer = new XmlSerializer(typeof(TaxonomyMetadata), string.Empty);
+        private readonly System.Xml.Serialization.XmlSerializer _serializer = new System.Xml.Serialization.XmlSerializer(typeof(TaxonomyMetadata), string.Empty);
         protected readonly ITaxonomyFileReader TaxonomyFileReader;
 
         public TaxonomyMetadataReader(ITaxonomyFileReader taxonomyFileReader, ILoggerFacade logger)
