@@ -15,7 +15,7 @@ namespace Services.Serialization.TaxonomyLoading
     {
         private const string TaxonomyConfigurationFileName = "TaxonomyConfiguration.xml";
         private readonly ILoggerFacade _logger;
-        private readonly XmlSerializer _serializer;
+        private readonly System.Xml.Serialization.XmlSerializer _serializer;
         protected readonly ITaxonomyFileReader TaxonomyFileReader;
 
         public TaxonomyConfigurationReaderBase(
@@ -29,7 +29,7 @@ namespace Services.Serialization.TaxonomyLoading
             _logger = logger;
             // The empty default namespace lets the configuration XML be read without a namespace
             // on its elements.
-            _serializer = new XmlSerializer(typeof(TaxonomyConfiguration), string.Empty);
+            _serializer = new System.Xml.Serialization.XmlSerializer(typeof(TaxonomyConfiguration), string.Empty);
         }
 
         /// <summary>
