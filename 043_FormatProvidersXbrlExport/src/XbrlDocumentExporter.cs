@@ -16,6 +16,7 @@ using Data.Extensions;
 using Data.Interfaces;
 using Services.Contracts;
 using Services.Contracts.Validation;
+using Services.Export.Contracts.Models;
 using SuccincT.Functional;
 using SuccincT.Options;
 using System;
@@ -45,6 +46,7 @@ namespace FormatProviders.Xbrl.Export
         /// </summary>
         private HtmlDocumentWriter _writer;
         private IRatDocument _ratDocument;
+        private string _year;
         /// <summary>
         /// Caches formatted dates, because the same period dates recur across contexts.
         /// </summary>
@@ -67,11 +69,12 @@ namespace FormatProviders.Xbrl.Export
             _textFilteringService = textFilteringService;
         }
 
-        public ISet<string> Export(IRatDocument document, Stream output, XmlFormatSettings settings, string extensionPackageFileNameBase, Option<XmlEnvelope> xmlEnvelope)
+        public ISet<string> Export(IRatDocument document, Stream output, XmlFormatSettings settings, ExportSettings exportSettings, Option<XmlEnvelope> xmlEnvelope)
         {
             _ratDocument = document;
+            _year = exportSettings.Year;
 
-            var usedPrefixes = ExportDocumentInternal(output, settings, extensionPackageFileNameBase, xmlEnvelope);
+            var usedPrefixes = ExportDocumentInternal(output, settings, exportSettings.ExtensionPackageFileNameBase, xmlEnvelope);
 
             return usedPrefixes;
         }
@@ -307,7 +310,7 @@ namespace FormatProviders.Xbrl.Export
             {
                 // The extension schema reference, when present, replaces every taxonomy's own
                 // reference, so each loop iteration writes the same href.
-                var taxonomyRef = _ratDocument.AuthorSettings.TryGetTaxonomyExtensionSchemaRef(extensionPackageFileNameBase, out var taxonomyExtensionRef)
+                var taxonomyRef = _ratDocument.AuthorSettings.TryGetTaxonomyExtensionSchemaRef(extensionPackageFileNameBase, _year, out var taxonomyExtensionRef)
                     ? taxonomyExtensionRef
                     : identifier.SchemaReference;
 
@@ -580,7 +583,7 @@ namespace FormatProviders.Xbrl.Export
                     _writer.WriteValue(tag.Data.Value);
                     break;
 
-                case DataType.String:
+                case DataType.Text:
                     // Overridden strings are written raw without filtering, and a blank value
                     // yields an empty element. Non-overridden strings are escaped and stripped of
                     // characters invalid in XML.
@@ -595,12 +598,6 @@ namespace FormatProviders.Xbrl.Export
                     {
                         _writer.WriteValue(_textFilteringService.RemoveInvalidForXmlCharacters(GetDataObjectValue(tag.Data)));
                     }
-                    break;
-
-                case DataType.XHMTL:
-                    // XHTML is emitted as raw markup, so the value must already be well-formed
-                    // XML.
-                    _writer.WriteRawValue(tag.Data.Value); // XHTML content (not CDATA)
                     break;
 
                 default:

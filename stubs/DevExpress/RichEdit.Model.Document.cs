@@ -18,6 +18,7 @@ namespace DevExpress.XtraRichEdit.Model
         public DocumentModel()
         {
             MainPieceTable = new PieceTable(this);
+            AddService<DevExpress.XtraRichEdit.Services.IShapeImageService>(new DevExpress.XtraRichEdit.Services.ShapeImageService());
         }
 
         public PieceTable MainPieceTable { get; }
@@ -175,6 +176,7 @@ namespace DevExpress.XtraRichEdit.Model
 
     public class SectionCollection : List<Section>
     {
+        public Section this[SectionIndex index] => this[(int)index];
     }
 
     public class BookmarkCollection : List<Bookmark>
@@ -200,9 +202,18 @@ namespace DevExpress.XtraRichEdit.Model
         public List<ListLevel> Levels { get; } = new List<ListLevel>();
     }
 
-    public class ListLevel
+    /// <summary>A list level that may restart its numbering at a value of its own.</summary>
+    public interface IOverrideListLevel
+    {
+        bool OverrideStart { get; }
+        int NewStart { get; }
+    }
+
+    public class ListLevel : IOverrideListLevel
     {
         public ListLevelProperties ListLevelProperties { get; } = new ListLevelProperties();
+        public bool OverrideStart { get; set; }
+        public int NewStart { get; set; }
     }
 
     public class ListLevelProperties
@@ -331,6 +342,8 @@ namespace DevExpress.XtraRichEdit.Model
         public bool Hidden { get; set; }
         public CharacterFormattingScript Script { get; set; }
         public virtual string GetPlainText(StringBuilder textBuffer) => textBuffer.ToString(Math.Min(StartIndex, textBuffer.Length), Math.Max(0, Math.Min(Length, textBuffer.Length - StartIndex)));
+        /// <summary>The run's characters from offset <paramref name="from"/> to offset <paramref name="to"/>, both included.</summary>
+        public string GetText(StringBuilder textBuffer, int from, int to) => textBuffer.ToString(StartIndex + from, Math.Max(0, Math.Min(to - from + 1, textBuffer.Length - StartIndex - from)));
 
         public int FontCacheIndex { get; set; }
         public int ForeColorIndex { get; set; }
@@ -838,6 +851,7 @@ namespace DevExpress.XtraRichEdit.Model
     public class TableProperties
     {
         public bool RightToLeft { get; set; }
+        public TablePropertiesOptions Info { get; } = new TablePropertiesOptions();
     }
 
     public class TableRowProperties

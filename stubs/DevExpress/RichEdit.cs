@@ -248,6 +248,8 @@ namespace DevExpress.XtraRichEdit.Internal
         public DocumentModel DocumentModel { get; }
         public PieceTable PieceTable { get; protected set; }
         protected virtual bool ShouldExportHiddenText => false;
+        /// <summary>How deep in fields the run being exported sits; the model here holds no fields, so 0.</summary>
+        protected int FieldLevel { get; set; }
 
         public virtual void Export()
         {

@@ -9,6 +9,6 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         /// <summary>
         /// The flag says whether the tag has no text type.
         /// </summary>
-        IReadOnlyCollection<(XtraModel.Bookmark TagBookkmark, bool HasNoTextType)> GetBoundaryTagBookmarksHavingTextType((RowWrapper TopBoundaryRow, RowWrapper BottomBoundaryRow) boundaryRows);
+        IReadOnlyCollection<(XtraModel.Bookmark tagBookmark, bool canHaveContent)> GetBoundaryTagBookmarksHavingTextType((RowWrapper firstRow, RowWrapper lastRow) boundaryRows);
     }
 }

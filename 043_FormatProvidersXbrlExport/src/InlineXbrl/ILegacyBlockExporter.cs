@@ -10,7 +10,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         /// Whether the block is its parent's last child decides how the block is closed.
         /// </summary>
         void ExportBlock(
-            (XtraModel.Paragraph Start, XtraModel.Paragraph End) boundaryParagraphs,
+            (XtraModel.Paragraph StartParagraph, XtraModel.Paragraph EndParagraph) boundaryParagraphs,
             Action exportBlock, object blockContainer, object parentBlockContainer, bool isLastChildBlock);
 
         /// <summary>
@@ -18,7 +18,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         /// opened.
         /// </summary>
         BlockExportingContext ExportStartOfBlock(
-            (XtraModel.Paragraph Start, XtraModel.Paragraph End) boundaryParagraphs,
+            (XtraModel.Paragraph StartParagraph, XtraModel.Paragraph EndParagraph) boundaryParagraphs,
             object blockContainer, object parentBlockContainer, bool isLastChildBlock);
 
         void ExportEndOfBlock(BlockExportingContext blockExportingContext);

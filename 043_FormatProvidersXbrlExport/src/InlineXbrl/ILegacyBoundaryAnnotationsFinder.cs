@@ -12,6 +12,6 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 		/// <summary>
 		/// The tuple gives the first and last paragraph of the range to search.
 		/// </summary>
-		IReadOnlyCollection<(Bookmark bookmark, bool isExtensionTag)> GetBoundaryTagBookmarksHavingTextType((Paragraph start, Paragraph end) boundaryParagraphs);
+		IReadOnlyCollection<(Bookmark TagBookmark, bool IsStart)> GetBoundaryTagBookmarksHavingTextType((Paragraph start, Paragraph end) boundaryParagraphs);
 	}
 }

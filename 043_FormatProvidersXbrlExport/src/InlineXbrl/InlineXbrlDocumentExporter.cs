@@ -8,8 +8,6 @@ using Data;
 using DevExpress.XtraRichEdit.API.Native;
 using EnsureThat;
 using FormatProviders.Xbrl.Contracts;
-using FormatProviders.Xbrl.Export.InlineXbrl.CssClassContainers;
-using FormatProviders.Xbrl.Export.InlineXbrl.DocumentElements;
 using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using FormatProviders.Xbrl.Export.InlineXbrl.HtmlDocumentPartExporters;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;

@@ -17,13 +17,13 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
     using Data.Enums;
     using FormatProviders.Xbrl.Contracts;
     using EnsureThat;
-    using MoreLinq;
     using DocumentFormat = DevExpress.XtraRichEdit.DocumentFormat;
+    using Bookmark = DevExpress.XtraRichEdit.Model.Bookmark;
     using SuccincT.Options;
 
     internal sealed class InlineXbrlExportingContext : IInlineXbrlExportingContext
     {
-        private readonly Services.Contracts.Validation.IValidationService _validationService;
+        private readonly global::Services.Contracts.Validation.IValidationService _validationService;
         private readonly ISet<string> _overlappingTagAnchorIds;
         private readonly IDictionary<string, TagAnchorExporters.ITagAnchorExporter> _anchorExportersById = new Dictionary<string, TagAnchorExporters.ITagAnchorExporter>();
         private readonly Stack<Bookmark> _nestedTags = new Stack<Bookmark>();
@@ -36,7 +36,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             new Dictionary<string, RowWrapper>();
 
         public InlineXbrlExportingContext(
-            Services.Contracts.Validation.IValidationService validationService,
+            global::Services.Contracts.Validation.IValidationService validationService,
             InlineXbrlExportSettings settings,
             Data.IRatDocument document,
             Infrastructure.IHtmlWriter writer,
@@ -392,8 +392,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         private static IReadOnlyList<Bookmark> CreateContinuationTagBookmarksCache(
             IEnumerable<(Bookmark Tag, DataType DataType)> tagBookmarksWithDataTypes) =>
             tagBookmarksWithDataTypes
-                .Where(x => x.DataType.IsTextType() ||
-                            x.DataType == DataType.Choice)
+                .Where(x => x.DataType.IsTextType())
                 .Select(x => x.Tag)
                 .ToList();
 

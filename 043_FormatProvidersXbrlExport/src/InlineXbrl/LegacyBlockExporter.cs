@@ -272,7 +272,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
                 // still produced by ordinary iteration, so its end id must stay visible.
                 _context.TagBookmarkStartIdsToIgnore.Add(tagBookmark.GetTagAnchorId());
 
-                if (_tagAnnotationExporter.TryExportTagAnnotationRangeStart(tagBookmark, isContinuous: true))
+                if (_tagAnnotationExporter.TryExportTagAnnotationRangeStart(tagBookmark, areContinuousTags: true))
                 {
                     _context.PushContinuousTagContext(blockContainer, tagBookmark);
                     exportedTagBookmarks.Add(tagBookmark);

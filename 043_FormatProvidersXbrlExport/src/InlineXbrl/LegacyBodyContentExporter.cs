@@ -20,7 +20,6 @@ using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using FormatProviders.Xbrl.Export.InlineXbrl.Services;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
-using MoreLinq;
 using SuccincT.Functional;
 using SuccincT.Options;
 

@@ -19,10 +19,12 @@ using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
 using FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters;
-using MoreLinq;
 using Services.Contracts.Validation;
 using SuccincT.Options;
 using Tagging.Contracts;
+using Bookmark = DevExpress.XtraRichEdit.Model.Bookmark;
+using Paragraph = DevExpress.XtraRichEdit.Model.Paragraph;
+using Section = DevExpress.XtraRichEdit.Model.Section;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl
 {
@@ -292,7 +294,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             tagAnchor.Tags
                 .TryFirst()
                 .FastMap(ti => document.XbrlTags.Find(ti).TaxonomyId)
-                .OrValue(null);
+                .OrValue((string?)null);
 
         private static IReadOnlyList<Bookmark> CreateTextTypeTagBookmarksCache(
             IEnumerable<(Bookmark Bookmark, DataType DataType)> tagBookmarksWithDataTypes) =>

@@ -12,7 +12,6 @@ using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
 using FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters;
-using FormatProviders.Xbrl.Export.Models;
 using MoreLinq;
 using SuccincT.Options;
 using Tagging.Contracts;
@@ -101,7 +100,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
          {
             // When the whole passage continues, every tag is treated as already started and only
             // continuation parts are opened.
-            anchorExporter.StartExportingContinuousTagParts(startWasExported: true);
+            anchorExporter.StartExportingContinuousTagParts(areContinuousTags: true);
             return;
          }
 
@@ -238,7 +237,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
          // them.
          anchorExporter.StartExportingTags(firstInContinuousTagGroup.Select(t => t.tag), styleContainer, true);
          // Middle parts are always continuations of a start already exported.
-         anchorExporter.StartExportingContinuousTagParts(GetTagIdsWithContinuousTagIds(middleInContinuousTagGroup), startWasExported: true);
+         anchorExporter.StartExportingContinuousTagParts(GetTagIdsWithContinuousTagIds(middleInContinuousTagGroup), areContinuousTags: true);
          // Last parts use the caller's flag, so a closing part can still be continued by the next
          // passage.
          anchorExporter.StartExportingContinuousTagParts(GetTagIdsWithContinuousTagIds(lastInContinuousTagGroup), areContinuousTags);

@@ -16,7 +16,7 @@ using FormatProviders.Xbrl.Export.InlineXbrl.Services;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
 using SuccincT.Options;
 using static Common.Extensions.EnumerableExtensions;
-using static Common.Extensions.ObjectExtensions;
+using static Common.Extensions.ObjectEx;
 using static Common.Extensions.OptionExtensions;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl
@@ -113,7 +113,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 		}
 
 
-		private string GetPageStyleDefinition(Page page) => StyleHelper.GetStyleDefinition(sd => _blockStyleDefinitionService.AppendWidthAndHeightProperties(sd, page.Bounds, heightCorrection: CalculatePageHeightCorrectionInPx()));
+		private string GetPageStyleDefinition(Page page) => StyleHelper.GetStyleDefinition(sd => _blockStyleDefinitionService.AppendWidthAndHeightProperties(sd, page.Bounds, widthCorrectionInPx: 0, heightCorrectionInPx: CalculatePageHeightCorrectionInPx()));
 
 		private float CalculatePageHeightCorrectionInPx()
 		{
@@ -232,7 +232,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 			// The class and the inline style are written to the span, not to the outer positioned
 			// div.
 			_context.TryWriteDocumentElementClass(_spanStyleDefinitionService.GetSpanClass(rowWrapper.Row.Paragraph, styleContainer, styleContainer.FontSize), "s");
-			_context.TryWriteDocumentElementStyle(_spanStyleDefinitionService.GetSpanStyle(rowWrapper, styleContainer, listBox.NumberingListText));
+			_context.TryWriteDocumentElementStyle(_spanStyleDefinitionService.GetSpanStyle(rowWrapper, styleContainer, listBox.NumberingListText, shouldAddBoxLeftOffsetIfNeeded: false));
 
 			_writer.WriteValue(listBox.NumberingListText);
 

@@ -184,7 +184,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         {
             DataType tagDataType = _context.DataTypesByTagBookmark[tagBookmark];
 
-            if (tagDataType.IsTextType() || tagDataType == DataType.TextBlock)
+            if (tagDataType.IsTextType())
             {
                 return TagSpanStyleContainer.Empty;
             }

@@ -46,14 +46,14 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
                 startRowWrapper.Column.Area.Columns.First().Rows.First() == startRowWrapper &&
                 endRowWrapper.Column.Area.Columns.Last().Rows.Last() == endRowWrapper)
             {
-                return new ValidationLocationResult(isSuccess: true, anchoredObject: endRowWrapper.Column.Area, tagBookmark);
+                return new ValidationLocationResult(isValid: true, blockContainer: endRowWrapper.Column.Area, tagBookmark);
             }
 
             if (startRowWrapper.Column != endRowWrapper.Column &&
                 startRowWrapper.Column.Rows.First() == startRowWrapper &&
                 endRowWrapper.Column.Rows.Last() == endRowWrapper)
             {
-                return new ValidationLocationResult(isSuccess: true, anchoredObject: endRowWrapper.Column, tagBookmark);
+                return new ValidationLocationResult(isValid: true, blockContainer: endRowWrapper.Column, tagBookmark);
             }
 
             // Within a single column the tag may only be anchored when the current block is a row.
@@ -64,8 +64,8 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             }
 
             return new ValidationLocationResult(
-                isSuccess: true,
-                anchoredObject: endRowWrapper, 
+                isValid: true,
+                blockContainer: endRowWrapper, 
                 tagBookmark);
         }
 

@@ -177,6 +177,8 @@ namespace Data
 
         void AddNamespacesRequiredForXbrlBasedFormat();
 
+        void AddNamespaceForExtensionIfNeeded();
+
         /// <summary>
         /// Derived from the document's periods, giving the start of the current closing period.
         /// </summary>

@@ -933,7 +933,7 @@ namespace Data
         /// when any explicit dimension or member starts with the extension prefix. The prefix test
         /// has no separator, so "ab" also matches "abc:...".
         /// </summary>
-        private void AddNamespaceForExtensionIfNeeded()
+        public void AddNamespaceForExtensionIfNeeded()
         {
             string extensionPrefix = AuthorSettings.GetExtensionPrefixOrDefault();
 

@@ -176,22 +176,12 @@ namespace FormatProviders.Xbrl
                                 return _container.Resolve<DateTagAnchorExporter>(parameterOverride);
                             }
 
-                            case DataType.Integer:
+                            case DataType.Numeric:
                             {
                                 return _container.Resolve<NumericTagAnchorExporter>(parameterOverride);
                             }
 
-                            case DataType.Monetary:
-                            {
-                                return _container.Resolve<TextTagAnchorExporter>(parameterOverride);
-                            }
-
                             case DataType.Text:
-                            {
-                                return _container.Resolve<TextTagAnchorExporter>(parameterOverride);
-                            }
-
-                            case DataType.TextBlock:
                             {
                                 return _container.Resolve<TextTagAnchorExporter>(parameterOverride);
                             }

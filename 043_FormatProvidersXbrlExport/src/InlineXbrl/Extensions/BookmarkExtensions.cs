@@ -7,11 +7,11 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Extensions
     {
         public static bool IsAnchorBookmark(this XtraModel.Bookmark bookmark)
         {
-            return bookmark.Name.IsAnchorBookmark();
+            return BookmarkEx.IsAnchorBookmark(bookmark.Name);
         }
         public static string GetTagAnchorId(this XtraModel.Bookmark tagBookmark)
         {
-            return tagBookmark.Name.GetTagAnchorId();
+            return BookmarkEx.GetTagAnchorId(tagBookmark.Name);
         }
 
         public static XtraModel.Paragraph GetStartParagraph(this XtraModel.Bookmark tagBookmark, XtraModel.PieceTable pieceTable)

@@ -5,6 +5,11 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Extensions
 {
     internal static class TableCellRowExtensions
     {
+        public static System.Drawing.Rectangle GetCellBounds(this TableCellRow cellRow)
+        {
+            return cellRow.CellViewInfo.TableViewInfo.GetCellBounds(cellRow.CellViewInfo);
+        }
+
         /// <summary>
         /// Because of cell margins xbrl viewer makes wrong confrol elements coordinates.
         /// So we have to make correction for widths and top property of result CSS block.

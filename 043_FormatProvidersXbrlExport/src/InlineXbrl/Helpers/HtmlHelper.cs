@@ -7,6 +7,7 @@ using System.Windows.Media;
 using DevExpress.Office.NumberConverters;
 using Telerik.Windows.Documents.Model;
 using XtraModel = DevExpress.XtraRichEdit.Model;
+using NumberingFormat = DevExpress.Office.NumberConverters.NumberingFormat;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
 {
@@ -115,12 +116,12 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
                 (byte)((opacityInverse * background.B) + (opacity * foreground.B)));
         }
 
-        public static string ColorToStringBlended(System.Drawing.Color color)
+        public static string ColorToStringBlended(this System.Drawing.Color color)
         {
             return ColorToStringBlended(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
         }
 
-        public static string ColorToStringBlended(System.Windows.Media.Color color)
+        public static string ColorToStringBlended(this System.Windows.Media.Color color)
         {
             // Translucent colours are flattened against white, since ColorToString cannot express
             // alpha.
@@ -196,7 +197,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
             return $"{border.Thickness.ToString(CultureInfo.InvariantCulture)}px {BorderStyleToString(border.Style)} {ColorToString(border.Color)}";
         }
 
-        public static string ToPixels(float value)
+        public static string ToPixels(this float value)
         {
             return $"{value.ToString(CultureInfo.InvariantCulture)}px";
         }
@@ -206,12 +207,12 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
             return $"{value.ToString(CultureInfo.InvariantCulture)}%";
         }
 
-        public static string ToInvariant(float value)
+        public static string ToInvariant(this float value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static string ToInvariant(int value)
+        public static string ToInvariant(this int value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
         }
@@ -227,7 +228,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
             };
         }
 
-        public static string ToTextDecorationLineStyle(XtraModel.UnderlineType underlineType)
+        public static string ToTextDecorationLineStyle(this XtraModel.UnderlineType underlineType)
         {
             // Unknown underline types fall back to a solid line instead of failing.
             return underlineType switch
@@ -242,7 +243,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
             };
         }
 
-        public static string ToTextDecorationLineStyle(XtraModel.StrikeoutType strikeoutType)
+        public static string ToTextDecorationLineStyle(this XtraModel.StrikeoutType strikeoutType)
         {
             return strikeoutType switch
             {
@@ -264,7 +265,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
             };
         }
 
-        public static string ListFormatToTag(NumberingFormat numberingFormat)
+        public static string ListFormatToTag(this NumberingFormat numberingFormat)
         {
             // Only bullets become an unordered list; None also yields an ordered list tag, its
             // markers hidden by ListFormatToType.
@@ -273,7 +274,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
                 OrderedListTag;
         }
 
-        public static string ListFormatToType(NumberingFormat numberingFormat)
+        public static string ListFormatToType(this NumberingFormat numberingFormat)
         {
             // Unlike the other mappers this one throws for any format it does not list, so new
             // numbering formats must be added here.

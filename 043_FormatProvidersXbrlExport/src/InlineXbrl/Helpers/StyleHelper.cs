@@ -15,7 +15,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
         /// <summary>
         /// Throws on a null style name.
         /// </summary>
-        public static bool IsHeadingStyle(string styleName)
+        public static bool IsHeadingStyle(this string styleName)
         {
             return HeadingStyleNameRegex.IsMatch(styleName);
         }
@@ -24,12 +24,12 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
         /// Takes the last character as the heading level, so it needs a name that ends in a digit
         /// from 1 to 6. Example: "Heading3" gives "h3".
         /// </summary>
-        public static string GetHtmlHeadingTag(string styleName)
+        public static string GetHtmlHeadingTag(this string styleName)
         {
             return "h" + styleName.Substring(styleName.Length - 1);
         }
 
-        public static void AppendProperty(StringBuilder styleBuilder, string propertyName, string propertyValue)
+        public static void AppendProperty(this StringBuilder styleBuilder, string propertyName, string propertyValue)
         {
             styleBuilder.Append(GetProperty(propertyName, propertyValue));
         }

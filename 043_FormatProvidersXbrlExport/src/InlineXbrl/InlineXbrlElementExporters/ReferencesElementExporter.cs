@@ -12,7 +12,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.InlineXbrlElementExporters
         {
             context.Writer.StartTag("ix", "references", context.Settings.Namespace);
             WriteReferencesTagAttributes(context);
-            ExportTaxonomyReferences(context.Writer, context.Document, extensionPackageFileNameBase);
+            ExportTaxonomyReferences(context.Writer, context.Document, extensionPackageFileNameBase, context.Settings.Year);
             context.Writer.EndTag();
         }
 
@@ -23,19 +23,19 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.InlineXbrlElementExporters
             context.Writer.AddXmlAttribute("lang", context.Settings.LanguageCode);
         }
 
-        private static void ExportTaxonomyReferences(IHtmlWriter writer, Data.IRatDocument document, string extensionPackageFileNameBase)
+        private static void ExportTaxonomyReferences(IHtmlWriter writer, Data.IRatDocument document, string extensionPackageFileNameBase, string year)
         {
             foreach (var taxonomy in document.TaxonomyReferences.GetAllTaxonomies())
             {
-                ExportTaxonomyReference(writer, taxonomy, document.AuthorSettings, extensionPackageFileNameBase);
+                ExportTaxonomyReference(writer, taxonomy, document.AuthorSettings, extensionPackageFileNameBase, year);
             }
         }
 
-        private static void ExportTaxonomyReference(IHtmlWriter writer, Data.Interfaces.ITaxonomyIdentifier taxonomy, Data.IAuthorSettings authorSettings, string extensionPackageFileNameBase)
+        private static void ExportTaxonomyReference(IHtmlWriter writer, Data.Interfaces.ITaxonomyIdentifier taxonomy, Data.IAuthorSettings authorSettings, string extensionPackageFileNameBase, string year)
         {
             // When an extension schema ref exists for the package, it replaces every taxonomy's
             // own reference, so all schemaRef elements then point at the same extension schema.
-            var schemaRef = authorSettings.TryGetTaxonomyExtensionSchemaRef(extensionPackageFileNameBase, out var extensionSchemaRef) ? extensionSchemaRef : taxonomy.SchemaReference;
+            var schemaRef = authorSettings.TryGetTaxonomyExtensionSchemaRef(extensionPackageFileNameBase, year, out var extensionSchemaRef) ? extensionSchemaRef : taxonomy.SchemaReference;
 
             // Written with the linkbase namespace and no explicit prefix, which is why "link" is
             // preset among the used prefixes.

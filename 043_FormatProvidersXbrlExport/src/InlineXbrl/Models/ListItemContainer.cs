@@ -34,7 +34,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Models
         private static IEnumerable<ListItem> GetAllListItems(IEnumerable<ListItem> listItems)
         {
             // Flattens the tree depth first, with each item before its descendants.
-            return listItems.SelectMany(li => li.Concat(GetAllListItems(li.ListItems)));
+            return listItems.SelectMany(li => li.Yield().Concat(GetAllListItems(li.ListItems)));
         }
     }
 }

@@ -47,7 +47,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Models
         {
             // The first row is the one with the smallest top coordinate, not the first one in the
             // list.
-            return GetCellRows(tableCellRow).MinBy(cr => cr.Bounds.Top) == tableCellRow;
+            return GetCellRows(tableCellRow).MinBy(cr => cr.Bounds.Top).First() == tableCellRow;
         }
 
         public bool IsLastRow(TableCellRow tableCellRow)
@@ -69,13 +69,21 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Models
 
             var cellBounds = tableCellRow.CellViewInfo.TableViewInfo.GetCellBounds(tableCellRow.CellViewInfo);
             var otherRows = rows.Except(tableCellRow.Yield()).ToList();
-            var firstRow = otherRows.MinBy(r => r.Bounds.Top);
+            var firstRow = otherRows.MinBy(r => r.Bounds.Top).First();
             return cellBounds.Bottom - firstRow.Bounds.Top - otherRows.Sum(r => r.Bounds.Height);
         }
 
         public bool DoAllParagraphsInCellHaveSameRightIndent(TableCellRow tableCellRow)
         {
             return GetCellRows(tableCellRow).Select(cr => cr.Paragraph.RightIndent).Distinct().Count() == 1;
+        }
+
+        /// <summary>
+        /// The cell's top row; throws when the cell was not among the rows given to the constructor.
+        /// </summary>
+        public TableCellRow GetFirstCellRow(TableCell cell)
+        {
+            return _tableCellRowsByCellByTable[cell.Table][cell].MinBy(cr => cr.Bounds.Top).First();
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ using DevExpress.XtraRichEdit.Layout;
 using DevExpress.XtraRichEdit.Model;
 using DevExpress.XtraRichEdit.Services;
 using Data.Interfaces;
+using IDocumentFactory = Data.Interfaces.IDocumentFactory;
 using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;

@@ -14,13 +14,11 @@ using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Model;
 using DevExpress.XtraRichEdit.Layout;
 using EnsureThat;
-using FormatProviders.Xbrl.Export.InlineXbrl.Builders;
 using FormatProviders.Xbrl.Export.InlineXbrl.Extensions;
 using FormatProviders.Xbrl.Export.InlineXbrl.Helpers;
 using FormatProviders.Xbrl.Export.InlineXbrl.Infrastructure;
 using FormatProviders.Xbrl.Export.InlineXbrl.Models;
 using FormatProviders.Xbrl.Export.InlineXbrl.Styles;
-using PageOrientation = Common.Enums.PageOrientation;
 using SpacingBox = DevExpress.XtraRichEdit.Layout.SpacingBox;
 using SuccincT.Functional;
 using SuccincT.Options;
@@ -29,7 +27,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Drawing;
-using MoreLinq;
+using static MoreLinq.Extensions.SkipLastExtension;
 using VerticalAlignment = DevExpress.XtraRichEdit.Model.VerticalAlignment;
 
 namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
@@ -614,7 +612,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
         }
 
         /// <summary>
-        /// True only in the page body with a nested tag whose data type is neither text nor tuple;
+        /// True only in the page body with a nested tag whose data type is not text;
         /// content inside such a tag is dropped from the output.
         /// </summary>
         private bool IsInsideNonContinuationTag(bool isPageBody)
@@ -622,7 +620,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             if (!isPageBody || !_context.GetNestedTags().Any()) return false;
 
             var type = _context.DataTypesByTagBookmark[_context.PeekNestedTag()];
-            return !(type.IsTextType() || type == DataType.Tuple);
+            return !type.IsTextType();
         }
 
         /// <summary>

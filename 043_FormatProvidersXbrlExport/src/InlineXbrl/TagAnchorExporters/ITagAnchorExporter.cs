@@ -22,9 +22,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 		/// <summary>
 		/// Pairs each tag with the identifier of its continuation part.
 		/// </summary>
-		void StartExportingContinuousTagParts(IEnumerable<(string tagId, string continuousTagId)> tagIdsWithContinuousTagIds, bool areContinuousTags);
+		void StartExportingContinuousTagParts(IEnumerable<(string TagId, string ContinuousTagId)> tagIdsWithContinuousTagIds, bool areContinuousTags);
 
-		void StartExportingContinuousTagParts(IEnumerable<(string tagId, bool isContinuousTag)> tagIdsWithIsContinuousTags);
+		void StartExportingContinuousTagParts(IEnumerable<(string TagId, bool IsContinuousTag)> tagIdsWithIsContinuousTags);
 
 		/// <summary>
 		/// Continues parts with no new identifiers given.
@@ -39,6 +39,6 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 		/// <summary>
 		/// Gives each tag id with its continuation id so later parts can link to them.
 		/// </summary>
-		IReadOnlyCollection<(string tagId, string continuousTagId)> GetTagIdsWithContinuousTagIds();
+		IReadOnlyCollection<(string TagId, string ContinuousTagId)> GetTagIdsWithContinuousTagIds();
 	}
 }
