@@ -61,7 +61,7 @@ namespace Tagging
         private IGenericDataObject GetManualDataObjectHavingDefaultNumericValue(IRatDocument document, string manualDataAdaptorNumericType, XbrlEntity entity, XbrlPeriod period)
         {
             var xbrlType = _manualDataAdaptorFactory().GetActualTypeName(null, manualDataAdaptorNumericType);
-            var numericType = _validationService.GetNumericType(xbrlType, null);
+            var numericType = _validationService.GetNumericType(xbrlType, (ApplicationTaxonomy)null);
             // The unit is picked from the numeric type rather than passed in, so monetary and
             // decimal tags each get the unit their type maps to.
             var taggingContext = new TaggingContext(period, entity.Id) { UnitId = _tagUnitService.GetUnitForType(numericType).Id };

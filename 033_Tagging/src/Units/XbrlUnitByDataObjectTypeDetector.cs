@@ -21,51 +21,49 @@ namespace Tagging.Units
         }
 
         /// <summary>
-        /// Text has no unit and returns null. Percent, Number and CurrencyPercent pick the first
-        /// unit whose numerator type matches, so CurrencyPercent resolves through ContextualUnits
-        /// here. First throws when the settings list holds no matching unit.
+        /// NotSet has no unit and returns null. Pure, Shares and Other pick the first unit whose
+        /// numerator type matches. First throws when the settings list holds no matching unit.
         /// </summary>
         public XbrlUnit GetXbrlUnit(NumericTypeEnum numericType) =>
         numericType switch
         {
-            NumericTypeEnum.Text => null,
-            NumericTypeEnum.CompanyCurrency => _reportingSettingsService.CurrentCurrency,
-            NumericTypeEnum.RatioCurrencyPerShare => _reportingSettingsService.Units.First(u => u.IsDivide &&
+            NumericTypeEnum.NotSet => null,
+            NumericTypeEnum.Monetary => _reportingSettingsService.CurrentCurrency,
+            NumericTypeEnum.PerShare => _reportingSettingsService.Units.First(u => u.IsDivide &&
                                                                                                 u.Numerator.Value == _reportingSettingsService.CurrentCurrency.Numerator.Value &&
-                                                                                                u.Denominator.Type == MeasureType.SharesOutstanding),
-            NumericTypeEnum.Percent or
-            NumericTypeEnum.Number or
-            NumericTypeEnum.CurrencyPercent => _reportingSettingsService.Units.First(u => u.Numerator.Type == GetNumeratorType(numericType)),
+                                                                                                u.Denominator.Type == MeasureType.Shares),
+            NumericTypeEnum.Pure or
+            NumericTypeEnum.Shares or
+            NumericTypeEnum.Other => _reportingSettingsService.Units.First(u => u.Numerator.Type == GetNumeratorType(numericType)),
             _ => throw new ArgumentOutOfRangeException("Unknown NumericTypeEnum value " + numericType.ToString())
 
         };
 
         /// <summary>
-        /// Returns the units offered for a numeric type. The direct mapping sends CurrencyPercent
-        /// to Units rather than ContextualUnits.
+        /// Returns the units offered for a numeric type.
         /// </summary>
         public IReadOnlyCollection<XbrlUnit> GetXbrlUnits(IReadOnlyCollection<XbrlUnit> units, NumericTypeEnum numericType)
         {
-            MeasureType numeratorType = GetNumeratorType(numericType, shouldUseDirectMapping: true);
+            MeasureType numeratorType = GetNumeratorType(numericType);
 
-            // The pattern with the when guard lets String through only for CompanyCurrency, while
-            // ContextualUnits and SharesOutstanding always pass. RatioCurrencyPerShare also maps
-            // to String, fails that guard, and falls to the divide-unit case below.
+            // The pattern with the when guard lets Currency through only for Monetary, while Pure
+            // and Shares always pass. PerShare also maps to Currency, fails that guard, and falls
+            // to the divide-unit case below.
             return numeratorType switch
             {
-                MeasureType.XbrlElementName => CollectionEx.Empty<XbrlUnit>(),
-                MeasureType.String or
-                MeasureType.ContextualUnits or
-                MeasureType.SharesOutstanding when numeratorType != MeasureType.String ||
-                                                   numericType is NumericTypeEnum.CompanyCurrency
+                MeasureType.NotSet => CollectionEx.Empty<XbrlUnit>(),
+                MeasureType.Currency or
+                MeasureType.Pure or
+                MeasureType.Shares when numeratorType != MeasureType.Currency ||
+                                                   numericType is NumericTypeEnum.Monetary
                 => units.Where(u => u.Numerator.Type == numeratorType && u.Numerator.InActiveList && !u.IsDivide)
                         .ToReadOnly(),
-                MeasureType.String when numericType is NumericTypeEnum.RatioCurrencyPerShare
-                => units.Where(u => u.IsDivide && u.Numerator.Type == MeasureType.String && u.Numerator.InActiveList && 
-                                    u.Denominator.Type == MeasureType.SharesOutstanding)
+                MeasureType.Currency when numericType is NumericTypeEnum.PerShare
+                => units.Where(u => u.IsDivide && u.Numerator.Type == MeasureType.Currency && u.Numerator.InActiveList && 
+                                    u.Denominator.Type == MeasureType.Shares)
                         .ToReadOnly(),
-                MeasureType.Units
-                => units.Where(u => u.Numerator.InActiveList || u.Numerator.Type == MeasureType.Units)
+                MeasureType.Other
+                => units.Where(u => u.Numerator.InActiveList || u.Numerator.Type == MeasureType.Other)
                         .OrderBy(u => u.Name)
                         .ToReadOnly(),
                 _ => throw new ArgumentOutOfRangeException($"Unknown '{numeratorType}' measure type")
@@ -76,15 +74,15 @@ namespace Tagging.Units
         /// Both unit methods rely on this mapping, so changing an entry changes what GetXbrlUnit
         /// and GetXbrlUnits return together.
         /// </summary>
-        private static MeasureType GetNumeratorType(NumericTypeEnum numericType, bool shouldUseDirectMapping = false) =>
+        private static MeasureType GetNumeratorType(NumericTypeEnum numericType) =>
         numericType switch
         {
-            NumericTypeEnum.Text => MeasureType.XbrlElementName,
-            NumericTypeEnum.CompanyCurrency => MeasureType.String,
-            NumericTypeEnum.RatioCurrencyPerShare => MeasureType.String,
-            NumericTypeEnum.Percent => MeasureType.SharesOutstanding,
-            NumericTypeEnum.Number => MeasureType.ContextualUnits,
-            NumericTypeEnum.CurrencyPercent => shouldUseDirectMapping ? MeasureType.Units : MeasureType.ContextualUnits,
+            NumericTypeEnum.NotSet => MeasureType.NotSet,
+            NumericTypeEnum.Monetary => MeasureType.Currency,
+            NumericTypeEnum.PerShare => MeasureType.Currency,
+            NumericTypeEnum.Pure => MeasureType.Pure,
+            NumericTypeEnum.Shares => MeasureType.Shares,
+            NumericTypeEnum.Other => MeasureType.Other,
             _ => throw new ArgumentOutOfRangeException($"Unknown '{numericType}' numeric type")
         };
     }
