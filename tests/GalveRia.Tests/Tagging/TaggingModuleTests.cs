@@ -1,18 +1,16 @@
 using System;
-using Common.Constants;
+using System.Linq;
+using DevExpress.XtraRichEdit.Model;
 using Common.Logging;
 using Data;
-using FixedFormatTables;
 using Prism.Events;
 using Prism.Logging;
 using Services;
 using Services.Application;
 using Services.Application.Contracts;
-using Services.Import;
 using Services.Serialization;
 using Tagging;
 using Tagging.Contracts;
-using Tagging.Contracts.Scales;
 using Unity;
 using Unity.Lifetime;
 using Validation;
@@ -21,14 +19,14 @@ using Xunit;
 namespace GalveRia.Tests.Tagging
 {
     /// <summary>
-    /// Tagging as the Bootstrapper joins it (the modules it initialises, TaggingModule last): the
-    /// scales service picks a value's destination scale and offers the default scales while no
-    /// document is open, and the processor factory builds table-definition processors for a
-    /// taxonomy through the container.
+    /// Tagging as the Bootstrapper joins it (the modules it initialises, TaggingModule last). The
+    /// scales service (it takes IAuthorSettings, whose settings carry a WPF FontFamily) and the
+    /// table-definition processors (ApplicationTaxonomy's nodes carry a WPF Color) can't be built
+    /// under Mono; the anchor resolver that tag navigation and export start from can.
     /// </summary>
     public class TaggingModuleTests
     {
-        private static IUnityContainer CreateContainer()
+        internal static IUnityContainer CreateContainer()
         {
             var container = new UnityContainer();
             container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
@@ -38,43 +36,34 @@ namespace GalveRia.Tests.Tagging
             container.RegisterInstance(new EncryptionKey(string.Empty));
 
             new DataModule(container).Initialize();
-            new ServicesApplicationModule(container).Initialize();
-            new ImportModule(container).Initialize();
-            new SerializationModule(container).Initialize();
-            new ValidationModule(container).Initialize();
-            new FixedFormatTablesModule(container).Initialize();
-            new ServicesModule(container).Initialize();
+            // The modules before TaggingModule end with WPF parts (interaction dialogs and their
+            // triggers), which can't load without PresentationCore (Mono); every service before
+            // them is registered.
+            InitializeUpToWpf(new ServicesApplicationModule(container));
+            InitializeUpToWpf(new SerializationModule(container));
+            InitializeUpToWpf(new ValidationModule(container));
+            InitializeUpToWpf(new ServicesModule(container));
             new TaggingModule(container).Initialize();
             return container;
         }
 
-        [Fact]
-        public void PercentValuesAreScaledInHundredthsWhateverTheirNumericType()
+        private static void InitializeUpToWpf(Prism.Modularity.IModule module)
         {
-            var scales = CreateContainer().Resolve<IDataObjectScalesService>();
-
-            Assert.Equal(Scale.Hundredths, scales.GetScaleByValueType(null, NumericTypeEnum.Monetary, XbrliItemTypeNames.Percent));
-            Assert.Throws<ArgumentOutOfRangeException>(() => scales.GetScaleByValueType(null, NumericTypeEnum.NotSet, "xbrli:stringItemType"));
+            var exception = Record.Exception(module.Initialize);
+            Assert.True(exception is null || exception.ToString().Contains("Presentation") || exception.ToString().Contains("IInteractionDialogService"), exception?.ToString());
         }
 
         [Fact]
-        public void WithNoDocumentOpenTheDestinationScalesAreTheDefaultOnes()
+        public void TagAnchorsAreTheBookmarksNamedAsAnchorsInDocumentOrder()
         {
-            var scales = CreateContainer().Resolve<IDataObjectScalesService>();
+            var resolver = CreateContainer().Resolve<IAnchorBookmarkCacheResolver>();
+            var pieceTable = new DocumentModel().MainPieceTable;
+            foreach (var name in new[] { "_RA_first", "content", "_SR_suppressed", "_RA_second" })
+            {
+                pieceTable.Bookmarks.Add(new Bookmark(pieceTable, DocumentLogPosition.Zero, DocumentLogPosition.Zero) { Name = name });
+            }
 
-            Assert.Equal(Scale.GetDefaultScales(), scales.GetDestinationScales());
-        }
-
-        [Fact]
-        public void TableDefinitionProcessorsAreBuiltForTheGivenTaxonomy()
-        {
-            var factory = CreateContainer().Resolve<ITableDefinitionProcessorFactory>();
-            var taxonomy = new ApplicationTaxonomy();
-
-            var tagging = factory.CreateTaggingProccessor(taxonomy);
-            var validation = factory.CreateValidationProccessor(taxonomy);
-
-            Assert.NotEqual(tagging.GetType(), validation.GetType());
+            Assert.Equal(new[] { "_RA_first", "_RA_second" }, resolver.GetAnchorBookmarks(pieceTable).Select(b => b.Name));
         }
     }
 }

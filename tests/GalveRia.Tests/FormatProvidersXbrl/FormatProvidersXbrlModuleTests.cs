@@ -1,0 +1,60 @@
+using System;
+using System.Reflection;
+using Data.Enums;
+using FormatProviders.Xbrl;
+using FormatProviders.Xbrl.Contracts;
+using Unity;
+using Xunit;
+
+namespace GalveRia.Tests.FormatProvidersXbrl
+{
+    /// <summary>
+    /// The XBRL exporters as FormatProvidersXbrlModule registers them after the modules the
+    /// Bootstrapper lists before it. A document can't be built under Mono (its author settings carry
+    /// a WPF FontFamily), so the exporters' own services are followed instead: the text filter
+    /// every fact value goes through and the choice of fact writer by data type. The services are
+    /// internal, so they are named by type name.
+    /// </summary>
+    public class FormatProvidersXbrlModuleTests
+    {
+        private static readonly Assembly Program = typeof(IXbrlDocumentExporter).Assembly;
+
+        private static IUnityContainer CreateContainer()
+        {
+            var container = Tagging.TaggingModuleTests.CreateContainer();
+            new FormatProvidersXbrlModule(container).Initialize();
+            return container;
+        }
+
+        private static object Resolve(IUnityContainer container, string typeName) =>
+            container.Resolve(Program.GetType(typeName, throwOnError: true), null);
+
+        [Fact]
+        public void FactTextLosesTheControlCharactersXmlDoesNotAllow()
+        {
+            var container = CreateContainer();
+            var filter = Resolve(container, "FormatProviders.Xbrl.Export.ITextFilteringService");
+
+            var filtered = filter.GetType().GetMethod("RemoveInvalidForXmlCharacters").Invoke(filter, new object[] { "Revenue\x0B 2024\x08\x0C" });
+
+            Assert.Equal("Revenue 2024", filtered);
+            Assert.NotNull(container.Resolve<IXbrlDocumentExporter>());
+        }
+
+        [Fact]
+        public void FactWritersAreChosenForDatesNumbersAndTextOnly()
+        {
+            var exporterType = Program.GetType("FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters.ITagAnchorExporter", throwOnError: true);
+            var contextType = Program.GetType("FormatProviders.Xbrl.Export.InlineXbrl.IInlineXbrlExportingContext", throwOnError: true);
+            var factory = (Delegate)CreateContainer().Resolve(typeof(Func<,,>).MakeGenericType(typeof(DataType), contextType, exporterType), null);
+
+            Exception Invoke(DataType dataType) =>
+                Record.Exception(() => factory.DynamicInvoke(dataType, null)).InnerException;
+
+            // An enumeration fact has no writer; a numeric one has, and fails only for want of an
+            // exporting context.
+            Assert.IsType<ArgumentOutOfRangeException>(Invoke(DataType.Enumeration));
+            Assert.IsNotType<ArgumentOutOfRangeException>(Invoke(DataType.Numeric));
+        }
+    }
+}
