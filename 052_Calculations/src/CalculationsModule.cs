@@ -92,8 +92,6 @@ namespace Calculations
             _container.RegisterType<IExcelTableCalculationRemovalService, ExcelTableCalculationRemovalService>();
             _container.RegisterType<IUsedTagsCalculationHierarchyNodeIndexSearchService,
                 UsedTagsCalculationHierarchyNodeIndexSearchService>();
-            _container.RegisterType<Contracts.Services.IExtensionCalculationNodeAddingService,
-                ExtensionCalculationNodeAddingService>();
             _container.RegisterType<Contracts.Services.IExtensionCalculationNodeEditingService,
                 ExtensionCalculationNodeEditingService>();
             _container.RegisterType<Contracts.Services.IExtensionCalculationNodeRemovalService,

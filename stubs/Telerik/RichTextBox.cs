@@ -541,7 +541,7 @@ namespace Telerik.Windows.Documents.RichTextBoxCommands
         {
             CopyCommand = new EditorCommand(box, (b, p) => b.Copy());
             CutCommand = new EditorCommand(box, (b, p) => b.Cut());
-            PasteCommand = new EditorCommand(box, (b, p) => b.Paste());
+            PasteCommand = new PasteCommand(box);
             DeleteCommand = new EditorCommand(box, (b, p) => b.ActiveDocumentEditor.Delete(p is bool back && back));
             SelectAllCommand = new EditorCommand(box, (b, p) => b.Document.Selection.SelectAll());
             UndoCommand = new UnsupportedCommand(box);

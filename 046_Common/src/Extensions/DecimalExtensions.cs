@@ -12,6 +12,8 @@ namespace Common.Extensions {
 
         public static bool IsNotEqual(this decimal a, decimal b) => !a.IsEqual(b);
 
+        public static decimal Abs(this decimal value) => Math.Abs(value);
+
         public static bool IsLessEqualThan(this decimal a, decimal b) => a.IsEqual(b) || a < b;
 
         public static bool IsGreaterEqualThan(this decimal a, decimal b) => a.IsEqual(b) || a > b;

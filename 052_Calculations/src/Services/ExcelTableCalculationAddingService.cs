@@ -219,9 +219,9 @@ namespace Calculations.Services
 		{
 			// The note names cells by row and column code rather than by worksheet address, so it
 			// reads like the table's own notation.
-			string rowCode = rowIndex.GetRowCodeDisplayValue().LowercaseFirstChar();
+			string rowCode = CellCodeStringHelper.GetRowCode(rowIndex).LowercaseFirstChar();
 			object[] columnCodes = columnNames
-				.Select(cn => _cellToolTipProvider.GetFormattedCellCode($"{rowCode} {cn}", caseSensitive: true))
+				.Select(cn => _cellToolTipProvider.GetFormattedCellCode($"{rowCode} {cn}", isExcelComment: true))
 				.ToArray();
 			string commentText = string.Format(expressionPattern, columnCodes);
 

@@ -1,6 +1,5 @@
 using Common.Enums;
 using Common.Extensions;
-using Common.Models;
 using Data;
 using Data.Interfaces;
 using MoreLinq;
@@ -169,7 +168,7 @@ namespace Validation.FormulaLinkbase.Models {
         /// </summary>
         private IDictionary<string, HashSet<IXbrlFact>> CacheFactsByExplicitDimensionValues() =>
             _facts.SelectMany(GetExplicitConstraintValuesWithFacts).GroupBy(cvwf => cvwf.Item1)
-                .ToDictionary(g => g.Key, g => g.Select(cvwf => cvwf.Item2).ToHashSet(), StringComparer.Ordinal);
+                .ToDictionary(g => g.Key, g => Enumerable.ToHashSet(g.Select(cvwf => cvwf.Item2)), StringComparer.Ordinal);
 
         private static IEnumerable<(string,IXbrlFact)> GetExplicitConstraintValuesWithFacts(IXbrlFact fact)
             => fact.ScenarioContent

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Extensions;
 using Data;
 using SuccincT.Options;
+using Validation.FormulaLinkbase.Contracts;
+using Validation.FormulaLinkbase.Models.Filters;
 using Validation.FormulaLinkbase.Models.Values;
 using Validation.FormulaLinkbase.Models.Variables;
 using FactItems =
@@ -96,6 +99,28 @@ namespace Validation.FormulaLinkbase.Models
         public IEnumerable<(string variableName, FactValueBase factValue)> GetValuesForResolvedVariables(IEnumerable<string> variableNames)
         {
             return variableNames.Select(x => (x, GetValueForResolvedVariable(x)));
+        }
+
+        /// <summary>
+        /// Each parameter is declared with the type of its resolved value.
+        /// </summary>
+        public IEnumerable<(string Name, Type Type)> GetParametersWithTypes()
+        {
+            return Parameters.Select(p => (p.Name, p.Value.GetType()));
+        }
+
+        public IEnumerable<(string Name, object Value)> GetParametersWithValues()
+        {
+            return Parameters.Select(p => (p.Name, p.Value));
+        }
+
+        /// <summary>
+        /// Parameters involve no facts; a value with no string form is listed with no values.
+        /// </summary>
+        public IEnumerable<VariableResolutionResult> GetParameterResolutionResults()
+        {
+            return Parameters.Select(p => new VariableResolutionResult(p.Name, Enumerable.Empty<string>(),
+                p.GetValueInStringFormat().MatchResult(v => v.Yield(), Enumerable.Empty<string>())));
         }
 
 

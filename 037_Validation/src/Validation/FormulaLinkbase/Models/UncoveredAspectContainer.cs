@@ -14,7 +14,7 @@ namespace Validation.FormulaLinkbase.Models {
             Dimensions = dimensions;
             // The dimension set is kept by reference; changing it afterwards changes the hash of a
             // stored key.
-            Aspects = aspects.ToHashSet();
+            Aspects = Enumerable.ToHashSet(aspects);
         }
  
         public ISet<string> Dimensions { get; }

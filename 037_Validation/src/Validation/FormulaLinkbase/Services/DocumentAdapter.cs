@@ -82,10 +82,10 @@ namespace Validation.FormulaLinkbase.Services
             }
 
             var (entity, period) = _filingIndicatorsService.Execute(new GetFilingIndicatorsEntityAndPeriodQuery(document.Id));
-            // Indicators in the Unknown state are excluded, and only TaggedAndFiled counts as
+            // Indicators in the NonFiled state are excluded, and only Filed counts as
             // filed. The query runs lazily when the sequence is enumerated.
             return _filingIndicatorsService.Execute(new GetAllFilingIndicatorsQuery(document.Id))
-                .Where(x => x.FilingState != FilingState.Unknown)
+                .Where(x => x.FilingState != FilingState.NonFiled)
                 .Select(x => CreateFilingIndicatorFact(x, entity, period));
         }
 
@@ -96,7 +96,7 @@ namespace Validation.FormulaLinkbase.Services
         {
             return new FilingIndicatorFact(
                 f.XbrlValue,
-                f.FilingState == FilingState.TaggedAndFiled,
+                f.FilingState == FilingState.Filed,
                 entity.Id,
                 period,
                 f.ConditionValue,

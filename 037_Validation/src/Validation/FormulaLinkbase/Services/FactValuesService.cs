@@ -32,18 +32,17 @@ namespace Validation.FormulaLinkbase.Services
 
             switch (fact.Item2.DataType)
             {
-                case DataType.DTNumber:
+                case DataType.Numeric:
                     return GetNumericFactValue(document, fact, factId);
-                case DataType.DTDate:
+                case DataType.Date:
                     return GetDateFactValue(fact, factId);
-                case DataType.DTBoolean:
-                case DataType.DTPureNumber:
-                    // Boolean and pure number facts that don't parse as true or false are kept as
-                    // text instead of failing.
+                case DataType.Boolean:
+                    // Boolean facts that don't parse as true or false are kept as text instead of
+                    // failing.
                     return !bool.TryParse(GetFactValue(fact), out var boolValue)
                         ? new Models.StringValue(GetFactValue(fact), factId)
                         : (Models.FactValueBase)new Models.BooleanValue(boolValue, factId);
-                case DataType.DTString:
+                case DataType.Text:
                     return new Models.StringValue(fact.Item1.Data.GetTrimmedValueIfFixedFormat(document.IsDPMDocument), factId);
                 default:
                     throw new ArgumentOutOfRangeException($"Unknown xbrl fact '{fact.Item2.DataType}' type");

@@ -21,6 +21,7 @@ using Validation.FormulaLinkbase.Models.Assertions;
 using Validation.FormulaLinkbase.Models.Parameters;
 using Validation.FormulaLinkbase.Repositories;
 using Calculations.Contracts;
+using ValidationResult = Validation.FormulaLinkbase.Contracts.ValidationResult;
 
 namespace Validation.FormulaLinkbase.Services
 {
@@ -203,7 +204,7 @@ namespace Validation.FormulaLinkbase.Services
         }
 
         private static ConcurrentProgressReporter CreateProgressReporter(IProgress<ProgressReportData> progress, int totalRulesCount) =>
-             new ConcurrentProgressReporter(progress, Properties.Resources.ValidationProgressMessage_3_args, totalRulesCount);
+             new ConcurrentProgressReporter(progress, Properties.Resources.DpmRuleValidatorProgress_3_args, totalRulesCount);
         private void LogValidationResults(IEnumerable<(string RuleId, Stopwatch Watch)> valRuleIdsWithWatch)
         {
             _logger.Info("Validation rules execution time in descending order:" + Environment.NewLine +

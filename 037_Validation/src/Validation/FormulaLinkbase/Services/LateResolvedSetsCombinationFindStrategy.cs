@@ -5,7 +5,6 @@ using Data;
 using SuccincT.Functional;
 using Validation.FormulaLinkbase.Models;
 using Validation.FormulaLinkbase.Models.Assertions;
-using Validation.FormulaLinkbase.Models.Results;
 using Validation.FormulaLinkbase.Models.Values;
 using Validation.FormulaLinkbase.Models.Variables;
 

@@ -25,7 +25,7 @@ namespace Validation.FormulaLinkbase.Services
             this._logger = logger;
         }
 
-        public IEnumerable<Validation.FormulaLinkbase.Models.ValidationRule> ParseValidationRules(IEnumerable<ValidationRules.Models.ValidationRule> rules, string languageCode)
+        public IEnumerable<global::Validation.FormulaLinkbase.Models.ValidationRule> ParseValidationRules(IEnumerable<ValidationRules.Models.ValidationRule> rules, string languageCode)
         {
             // Choose keeps only the rules that parsed, so a bad rule never stops the others from
             // loading. The sequence is lazy: parsing and error logging happen on enumeration and
@@ -33,14 +33,14 @@ namespace Validation.FormulaLinkbase.Services
             return rules.Select(r => this.TryParseValidationRule(r, languageCode)).Choose();
         }
 
-        private Option<Validation.FormulaLinkbase.Models.ValidationRule> TryParseValidationRule(ValidationRules.Models.ValidationRule rule, string languageCode)
+        private Option<global::Validation.FormulaLinkbase.Models.ValidationRule> TryParseValidationRule(ValidationRules.Models.ValidationRule rule, string languageCode)
         {
             try
             {
-                return new Validation.FormulaLinkbase.Models.ValidationRule(
+                return new global::Validation.FormulaLinkbase.Models.ValidationRule(
                     rule.Id,
                     CreateAssertion(rule.Assertion),
-                    rule.Severity.ToEnum<Validation.FormulaLinkbase.Contracts.Severity>(),
+                    rule.Severity.ToEnum<global::Validation.FormulaLinkbase.Contracts.Severity>(),
                     CreateMessagesByLanguageCode(rule.Labels, languageCode),
                     CreateMessagesByLanguageCode(rule.Errors, languageCode),
                     rule.DisplayExpression);
@@ -50,11 +50,11 @@ namespace Validation.FormulaLinkbase.Services
                 // The whole exception, stack trace included, goes into the log along with the rule
                 // id, so a skipped rule can be traced back to its stored definition.
                 this._logger.Error($"An error occurred when parsing '{rule.Id}' validation rule: {ex}");
-                return Option<Validation.FormulaLinkbase.Models.ValidationRule>.None();
+                return Option<global::Validation.FormulaLinkbase.Models.ValidationRule>.None();
             }
         }
 
-        private static Validation.FormulaLinkbase.Models.Assertions.IAssertion CreateAssertion(AssertionBase assertion)
+        private static global::Validation.FormulaLinkbase.Models.Assertions.IAssertion CreateAssertion(AssertionBase assertion)
         {
             var pivotVariable = TryGetPivotVariable(assertion);
             // The pivot is found before any variable is parsed, because it must be kept out of the
@@ -66,7 +66,7 @@ namespace Validation.FormulaLinkbase.Services
             switch (assertion)
             {
                 case ValueAssertion valueAssertion:
-                    return new Validation.FormulaLinkbase.Models.Assertions.ValueAssertion(
+                    return new global::Validation.FormulaLinkbase.Models.Assertions.ValueAssertion(
                         ValueListHelper.Split(valueAssertion.FilingIndicatorsListString),
                         valueAssertion.Expression,
                         valueAssertion.EvaluationExpression.AsStringOption(),
@@ -75,16 +75,16 @@ namespace Validation.FormulaLinkbase.Services
                         ParseFilters(valueAssertion.FilterSet),
                         valueAssertion.CalculationNodeId.AsStringOption().FastMap(Guid.Parse),
                         valueAssertion.ShouldUseImplicitFiltering,
-                        valueAssertion.GroupingType.ToEnum<Validation.FormulaLinkbase.Models.Assertions.GroupingType>(),
+                        valueAssertion.GroupingType.ToEnum<global::Validation.FormulaLinkbase.Models.Assertions.GroupingType>(),
                         pivotVariable.HasValue);
                 case ExistenceAssertion existenceAssertion:
-                    return new Validation.FormulaLinkbase.Models.Assertions.ExistenceAssertion(
+                    return new global::Validation.FormulaLinkbase.Models.Assertions.ExistenceAssertion(
                         ValueListHelper.Split(existenceAssertion.FilingIndicatorsListString),
                         existenceAssertion.Expression,
                         variables,
                         ParseFilters(existenceAssertion.FilterSet),
                         existenceAssertion.ShouldUseImplicitFiltering,
-                        existenceAssertion.GroupingType.ToEnum<Validation.FormulaLinkbase.Models.Assertions.GroupingType>(),
+                        existenceAssertion.GroupingType.ToEnum<global::Validation.FormulaLinkbase.Models.Assertions.GroupingType>(),
                         pivotVariable.HasValue);
             }
 
@@ -114,18 +114,18 @@ namespace Validation.FormulaLinkbase.Services
             return pivotVariable.Match(out var v) ? assertion.Variables.Except(v.Yield()) : assertion.Variables;
         }
 
-        private static Validation.FormulaLinkbase.Models.Variables.VariableBase ParseVariable(VariableBase variable)
+        private static global::Validation.FormulaLinkbase.Models.Variables.VariableBase ParseVariable(VariableBase variable)
         {
             switch (variable)
             {
                 case FactVariable factVariable:
-                    return new Validation.FormulaLinkbase.Models.Variables.FactVariable(
+                    return new global::Validation.FormulaLinkbase.Models.Variables.FactVariable(
                         factVariable.Name,
                         ParseFilters(factVariable.FilterSet),
                         factVariable.FallbackValue.AsStringOption(),
                         factVariable.IsBindAsSequence);
                 case GeneralVariable generalVariable:
-                    return new Validation.FormulaLinkbase.Models.Variables.GeneralVariable(
+                    return new global::Validation.FormulaLinkbase.Models.Variables.GeneralVariable(
                         generalVariable.Name,
                         generalVariable.Expression,
                         generalVariable.IsBindAsSequence);
@@ -148,12 +148,12 @@ namespace Validation.FormulaLinkbase.Services
             return filters.Select(ParseFilter);
         }
 
-        private static Validation.FormulaLinkbase.Models.Filters.FactFilterBase ParseFilter(FilterBase filter)
+        private static global::Validation.FormulaLinkbase.Models.Filters.FactFilterBase ParseFilter(FilterBase filter)
         {
             switch (filter)
             {
                 case ConceptNameFilter conceptNameFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.ConceptNameFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.ConceptNameFilter(
                                ValueListHelper.Split(conceptNameFilter.NamesListString),
                                conceptNameFilter.ShouldCoverAspects,
                                conceptNameFilter.IsComplement)
@@ -161,7 +161,7 @@ namespace Validation.FormulaLinkbase.Services
                                    IsFromCalculation = conceptNameFilter.IsFromCalculation
                                };
                 case ExcludeFilter excludeFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.ExcludeDimensionsFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.ExcludeDimensionsFilter(
                         ValueListHelper.Split(excludeFilter.DimensionsListString),
                         excludeFilter.ShouldCoverAspects);
                 case ExplicitFilter explicitFilter:
@@ -192,7 +192,7 @@ namespace Validation.FormulaLinkbase.Services
                         typedFilter.IsComplement,
                         typedFilter.ShouldCoverAspects);
                 case MatchFilter matchFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.MatchDimensionFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.MatchDimensionFilter(
                         matchFilter.Variable,
                         matchFilter.Dimension,
                         matchFilter.ShouldMatchAny,
@@ -208,7 +208,7 @@ namespace Validation.FormulaLinkbase.Services
                         matchScenarioFilter.ShouldMatchAny,
                         matchScenarioFilter.ShouldCoverAspects);
                 case GeneralFilter generalFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.GeneralFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.GeneralFilter(
                         generalFilter.Expression,
                         ValueListHelper.Split(generalFilter.ReferencedVariablesListString).ToReadOnly(),
                         generalFilter.IsComplement);
@@ -216,15 +216,15 @@ namespace Validation.FormulaLinkbase.Services
                     // Nested And and Or filters are parsed recursively and materialised with
                     // ToReadOnly, so an unknown inner filter throws while the outer filter is
                     // being built.
-                    return new Validation.FormulaLinkbase.Models.Filters.AndFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.AndFilter(
                         ParseFilters(andFilter.Filters).ToReadOnly(),
                         andFilter.IsComplement);
                 case OrFilter orFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.OrFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.OrFilter(
                         ParseFilters(orFilter.Filters).ToReadOnly(),
                         orFilter.IsComplement);
                 case AspectFilter aspectCoverFilter:
-                    return new Validation.FormulaLinkbase.Models.Filters.AspectCoverFilter(
+                    return new global::Validation.FormulaLinkbase.Models.Filters.AspectCoverFilter(
                         ValueListHelper.Split(aspectCoverFilter.AspectsListString).Select(x => x.ToEnum<Models.Aspect>()),
                         aspectCoverFilter.ShouldCoverAspects);
                 case ConceptDataTypeFilter conceptDataTypeFilter:

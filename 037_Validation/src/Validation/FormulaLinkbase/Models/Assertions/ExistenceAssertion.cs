@@ -169,7 +169,7 @@ namespace Validation.FormulaLinkbase.Models.Assertions
 
             return evaluator.Evaluate(
                 Expression,
-                (numberOfAssertions.Name, (object)numberOfAssertions.Count).Concat(
+                (numberOfAssertions.Name, (object)numberOfAssertions.Count).Yield().Concat(
                     context.Parameters.Select(p => (p.Name, (object)p.Value))));
         }
 

@@ -37,7 +37,7 @@ namespace Validation.FormulaLinkbase.Models.Filters
 
         private static ISet<XbrlPeriod> GetPeriods(IEnumerable<IXbrlFact> facts)
         {
-            return facts.Select(f => f.PeriodReference).ToHashSet();
+            return Enumerable.ToHashSet(facts.Select(f => f.PeriodReference));
         }
     }
 }

@@ -8,6 +8,12 @@ namespace Validation.FormulaLinkbase.Models.Values
 	internal sealed class NumericValue : SingularValueBase<decimal>
 	{
 		/// <summary>
+		/// The allowance a plain number carries: the tolerance within which two amounts count as
+		/// equal.
+		/// </summary>
+		public static readonly decimal CommonAccuracy = Common.Extensions.DecimalExtensions.Tolerance;
+
+		/// <summary>
 		/// Kept with the value but not used by equality or by any operator here.
 		/// </summary>
 		public decimal Threshold { get; }

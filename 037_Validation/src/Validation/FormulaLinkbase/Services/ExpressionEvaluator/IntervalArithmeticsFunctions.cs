@@ -424,7 +424,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         /// is merged in. Any element that is not a NumericValue makes the cast throw.
         /// </summary>
         public FactValueBase Min(params FactValueBase[] values)
-            => values.Cast<NumericValue>().MinBy(x => x.Value);
+            => values.Cast<NumericValue>().MinBy(x => x.Value).First();
 
         public FactValueBase Min(FactValueBase left, decimal right)
             => Min(left, GetNumeric(right));
@@ -434,7 +434,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         /// its own.
         /// </summary>
         public FactValueBase Min(decimal left, params FactValueBase[] values)
-            => GetNumeric(left).Concat(values.SelectMany(GetNumerics)).MinBy(x => x.Value);
+            => GetNumeric(left).Yield().Concat(values.SelectMany(GetNumerics)).MinBy(x => x.Value).First();
 
         public decimal Min(decimal left, decimal right)
             => Math.Min(left, right);
@@ -444,13 +444,13 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         /// make the cast throw.
         /// </summary>
         public FactValueBase Max(params FactValueBase[] values)
-            => values.Cast<NumericValue>().MaxBy(x => x.Value);
+            => values.Cast<NumericValue>().MaxBy(x => x.Value).First();
 
         public FactValueBase Max(FactValueBase left, decimal right)
             => Max(left, GetNumeric(right));
 
         public FactValueBase Max(decimal left, params FactValueBase[] values)
-            => GetNumeric(left).Concat(values.SelectMany(GetNumerics)).MaxBy(x => x.Value);
+            => GetNumeric(left).Yield().Concat(values.SelectMany(GetNumerics)).MaxBy(x => x.Value).First();
 
         /// <summary>
         /// Sets are flattened, so their elements are summed individually. Empty strings and empty
@@ -460,7 +460,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
             => values.SelectMany(GetNumerics).ToReadOnly().Into(SumImpl);
 
         public FactValueBase Sum(decimal left, params FactValueBase[] values) =>
-            GetNumeric(left).Concat(values.SelectMany(GetNumerics)).ToReadOnly().Into(SumImpl);
+            GetNumeric(left).Yield().Concat(values.SelectMany(GetNumerics)).ToReadOnly().Into(SumImpl);
 
         /// <summary>
         /// The arguments are swapped to reach the overload that takes the decimal first. The order

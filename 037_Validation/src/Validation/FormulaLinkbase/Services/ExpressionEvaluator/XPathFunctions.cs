@@ -191,7 +191,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public IEnumerable<FactValueBase> DistinctValues(FactValueBase value)
         {
             var factValueSet = value as FactValueSet;
-            if (factValueSet == null)
+            if (factValueSet is null)
             {
                 throw new ArgumentException($"Unsupported '{value.GetType().Name}' value type");
             }
@@ -309,10 +309,10 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public decimal Min(decimal left, decimal right) => Math.Min(left, right);
 
         public decimal Min(decimal left, params FactValueBase[] values) =>
-            left.Concat(values.SelectMany(GetNumerics)).Min();
+            left.Yield().Concat(values.SelectMany(GetNumerics)).Min();
 
         public decimal Min(FactValueBase left, params decimal[] values) =>
-            GetNumeric(left).Concat(values).Min();
+            GetNumeric(left).Yield().Concat(values).Min();
 
         /// <summary>
         /// This has the same rules as Min: only NumericValue arguments are accepted, and there must
@@ -333,10 +333,10 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public decimal Max(decimal left, decimal right) => Math.Max(left, right);
 
         public decimal Max(decimal left, params FactValueBase[] values) =>
-            left.Concat(values.SelectMany(GetNumerics)).Max();
+            left.Yield().Concat(values.SelectMany(GetNumerics)).Max();
 
         public decimal Max(FactValueBase left, params decimal[] values) =>
-            GetNumeric(left).Concat(values).Max();
+            GetNumeric(left).Yield().Concat(values).Max();
 
         /// <summary>
         /// Average throws when no numbers result, for example when called with no arguments or with
@@ -350,7 +350,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public decimal Sum(params FactValueBase[] values) => values.SelectMany(GetNumerics).Sum();
 
         public decimal Sum(decimal left, params FactValueBase[] values) =>
-            left.Concat(values.SelectMany(GetNumerics)).Sum();
+            left.Yield().Concat(values.SelectMany(GetNumerics)).Sum();
 
         /// <summary>
         /// Using GetNumerics rather than GetNumeric lets a set or an empty entry stand as the first

@@ -52,7 +52,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         {
             // The members go into a hash set so each fact costs one lookup. Repeated members have
             // no effect.
-            var membersSet = members.ToHashSet();
+            var membersSet = Enumerable.ToHashSet(members);
 
             return value
                 .GetInvolvedFactIds()
@@ -131,7 +131,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public IXbrlFact GetAssociatedFact(Document document, FactValueBase value)
         {
             return TryGetFact(value, document)
-                .OrValue(null);
+                .OrValue((IXbrlFact) null);
         }
 
         public FactValueBase GetFactValueByLocalName(string localName, Document document)
@@ -140,14 +140,14 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
                 .GetFactsByLocalName(localName)
                 .TryFirst()
                 .FastMap(document.GetValueForFact)
-                .OrValue(null);
+                .OrValue((FactValueBase) null);
         }
 
         public IXbrlFact GetCorrespondingFilingIndicator(Document document, FactValueBase value)
         {
             return TryGetFact(value, document)
                 .FastMap(f => (f as FilingIndicatorFact) ?? document.TryFindFilingIndicatorByFact(f))
-                .OrValue(null);
+                .OrValue((FilingIndicatorFact) null);
         }
 
         public IXbrlFact GetInstanceFact(Document document, int index)
@@ -189,7 +189,8 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         public string FactIdentifierValue(FactValueBase value, Document document)
         {
             // Uses the first involved fact. First throws when the value involves no facts.
-            return document.FindFact(value.GetInvolvedFactIds().First()).EntityReference.EntityIdentifier;
+            var fact = document.FindFact(value.GetInvolvedFactIds().First());
+            return document.GetEntities().First(e => e.Id == fact.EntityRef).EntityIdentifier;
         }
 
         public XbrlPeriod Period(FactValueBase value, Document document)
