@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using Common.Events;
+using Common.Logging;
+using Prism.Logging;
+using Services.Contracts.Events;
+using SuccincT.Options;
+using Unity;
+using Validation.FormulaLinkbase;
+using ValidationRules.Models;
+using ValidationRules.Models.Assertions;
+using ValidationRules.Models.Filters;
+using ValidationRules.Models.Filters.BaseFilters;
+using ValidationRules.Models.Variables;
+using Xunit;
+
+namespace GalveRia.Tests.ValidationFormulaLinkbase
+{
+    /// <summary>
+    /// Formula linkbase rules as ValidationLinkbaseModule registers them: the rules a taxonomy
+    /// ships are parsed into the rules repository when they are loaded, one that can't be parsed
+    /// is left out, and the entry point's disabled rules are kept. (The repository is internal to
+    /// the program, so the test reads it by reflection; a whole document can't be made under Mono
+    /// to run the rules on.)
+    /// </summary>
+    public class ValidationLinkbaseModuleTests
+    {
+        private static IUnityContainer CreateContainer()
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
+            new ValidationLinkbaseModule(container).Initialize();
+            return container;
+        }
+
+        private static ValidationRule CreateRule(string id, string calculationNodeId = null) =>
+            new ValidationRule(id, "Error", new[] { new RuleAttribute("en", "Assets are not negative") },
+                new RuleAttribute[0], "{a} >= 0",
+                new ValueAssertion(null, "a >= 0", true,
+                    new VariableBase[] { new FactVariable("a", false, null, new FilterSet(new ConceptNameFilter("ex:Assets", true))) },
+                    new FilterSet(new FilterBase[0]))
+                {
+                    GroupingType = "CartesianProduct",
+                    CalculationNodeId = calculationNodeId
+                });
+
+        private static string Serialize(global::ValidationRules.Models.Validation validation)
+        {
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                new XmlSerializer(typeof(global::ValidationRules.Models.Validation)).Serialize(writer, validation);
+            }
+
+            return text.ToString();
+        }
+
+        [Fact]
+        public void LoadedRulesAreParsedIntoTheRepositoryLeavingOutOneThatCannotBeParsed()
+        {
+            var container = CreateContainer();
+            var entryPoint = new EntryPoint("http://example.com/ep/full", new[] { new Precondition("true", "v0010_m v0020_m") })
+            {
+                DisabledRuleListString = "v0030_m"
+            };
+            var sourceXml = Serialize(new global::ValidationRules.Models.Validation(new[] { entryPoint }, new Parameter[0],
+                new[] { CreateRule("v0010_m"), CreateRule("v0020_m", "not a guid") }));
+
+            container.Resolve<IHandles<FormulaLinkbaseValidationsLoadedEvent>>("UpdateRepositoryOnValidationSourceLoadedMonitor")
+                .Handle(new FormulaLinkbaseValidationsLoadedEvent(sourceXml, "full", "en"));
+
+            var repositoryType = typeof(ValidationLinkbaseModule).Assembly
+                .GetType("Validation.FormulaLinkbase.Repositories.IValidationRulesRepository", true);
+            var repository = container.Resolve(repositoryType);
+            IEnumerable<object> GetRules(string id) =>
+                (IEnumerable<object>) repositoryType.GetMethod("GetRules").Invoke(repository, new object[] { new[] { id } });
+
+            var rule = Assert.Single(GetRules("v0010_m"));
+            Assert.Throws<KeyNotFoundException>(() => GetRules("v0020_m").ToList());
+            Assert.Equal("v0010_m", rule.GetType().GetProperty("Id").GetValue(rule));
+            Assert.Equal("Assets are not negative", rule.GetType().GetMethod("TryGetDescription").Invoke(rule, new object[] { "en" }));
+            Assert.Equal("v0030_m", ((Option<string>) repositoryType.GetProperty("DisabledRuleListString").GetValue(repository)).Value);
+        }
+    }
+}
