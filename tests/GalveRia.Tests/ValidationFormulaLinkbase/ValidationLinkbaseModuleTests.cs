@@ -29,6 +29,9 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
     /// </summary>
     public class ValidationLinkbaseModuleTests
     {
+        private static readonly Type RepositoryType = typeof(ValidationLinkbaseModule).Assembly
+            .GetType("Validation.FormulaLinkbase.Repositories.IValidationRulesRepository", true);
+
         private static IUnityContainer CreateContainer()
         {
             var container = new UnityContainer();
@@ -73,17 +76,32 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
             container.Resolve<IHandles<FormulaLinkbaseValidationsLoadedEvent>>("UpdateRepositoryOnValidationSourceLoadedMonitor")
                 .Handle(new FormulaLinkbaseValidationsLoadedEvent(sourceXml, "full", "en"));
 
-            var repositoryType = typeof(ValidationLinkbaseModule).Assembly
-                .GetType("Validation.FormulaLinkbase.Repositories.IValidationRulesRepository", true);
-            var repository = container.Resolve(repositoryType);
+            var repository = container.Resolve(RepositoryType);
             IEnumerable<object> GetRules(string id) =>
-                (IEnumerable<object>) repositoryType.GetMethod("GetRules").Invoke(repository, new object[] { new[] { id } });
+                (IEnumerable<object>) RepositoryType.GetMethod("GetRules").Invoke(repository, new object[] { new[] { id } });
 
             var rule = Assert.Single(GetRules("v0010_m"));
             Assert.Throws<KeyNotFoundException>(() => GetRules("v0020_m").ToList());
             Assert.Equal("v0010_m", rule.GetType().GetProperty("Id").GetValue(rule));
             Assert.Equal("Assets are not negative", rule.GetType().GetMethod("TryGetDescription").Invoke(rule, new object[] { "en" }));
-            Assert.Equal("v0030_m", ((Option<string>) repositoryType.GetProperty("DisabledRuleListString").GetValue(repository)).Value);
+            Assert.Equal("v0030_m", ((Option<string>) RepositoryType.GetProperty("DisabledRuleListString").GetValue(repository)).Value);
+        }
+
+        [Fact]
+        public void RulesLoadedWithoutSourceLeaveTheRepositoryEmpty()
+        {
+            var container = CreateContainer();
+            var monitor = container.Resolve<IHandles<FormulaLinkbaseValidationsLoadedEvent>>("UpdateRepositoryOnValidationSourceLoadedMonitor");
+            monitor.Handle(new FormulaLinkbaseValidationsLoadedEvent(Serialize(new global::ValidationRules.Models.Validation(
+                new[] { new EntryPoint("full", new[] { new Precondition("true", "v0010_m") }) }, new Parameter[0],
+                new[] { CreateRule("v0010_m") })), "full", "en"));
+
+            var repository = container.Resolve(RepositoryType);
+            Assert.False((bool) RepositoryType.GetProperty("IsEmpty").GetValue(repository));
+
+            monitor.Handle(new FormulaLinkbaseValidationsLoadedEvent(" ", "full", "en"));
+
+            Assert.True((bool) RepositoryType.GetProperty("IsEmpty").GetValue(repository));
         }
     }
 }
