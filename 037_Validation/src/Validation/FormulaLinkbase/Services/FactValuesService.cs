@@ -43,6 +43,8 @@ namespace Validation.FormulaLinkbase.Services
                         ? new Models.StringValue(GetFactValue(fact), factId)
                         : (Models.FactValueBase)new Models.BooleanValue(boolValue, factId);
                 case DataType.Text:
+                case DataType.Enumeration:
+                case DataType.QName:
                     return new Models.StringValue(fact.Item1.Data.GetTrimmedValueIfFixedFormat(document.IsDPMDocument), factId);
                 default:
                     throw new ArgumentOutOfRangeException($"Unknown xbrl fact '{fact.Item2.DataType}' type");
