@@ -92,6 +92,8 @@ namespace Calculations
             _container.RegisterType<IExcelTableCalculationRemovalService, ExcelTableCalculationRemovalService>();
             _container.RegisterType<IUsedTagsCalculationHierarchyNodeIndexSearchService,
                 UsedTagsCalculationHierarchyNodeIndexSearchService>();
+            _container.RegisterType<Contracts.Services.IExtensionCalculationNodeAddingService,
+                ExtensionCalculationNodeAddingService>();
             _container.RegisterType<Contracts.Services.IExtensionCalculationNodeEditingService,
                 ExtensionCalculationNodeEditingService>();
             _container.RegisterType<Contracts.Services.IExtensionCalculationNodeRemovalService,

@@ -100,10 +100,10 @@ namespace Calculations.Services
             }
             else
             {
-                // Fallback when no core nodes exist: one node with the link-to-next-node rollup
-                // weight and no children.
+                // Fallback when no core nodes exist: one node with no children that rolls up into
+                // nothing yet, so its weight doesn't contribute to a total.
                 var calculationNode = new CalculationNode(extensionCalculationSection.Id,
-                    RollupType.LinkToNextNode.GetWeight(),
+                    RollupType.NotApplicable.GetWeight(),
                     extensionTaxonomyNode.Name,
                     extensionTaxonomyNode.StandardLabel,
                     extensionTaxonomyNode.Id,
