@@ -392,7 +392,8 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         private static IReadOnlyList<Bookmark> CreateContinuationTagBookmarksCache(
             IEnumerable<(Bookmark Tag, DataType DataType)> tagBookmarksWithDataTypes) =>
             tagBookmarksWithDataTypes
-                .Where(x => x.DataType.IsTextType())
+                .Where(x => x.DataType.IsTextType() ||
+                            x.DataType == DataType.Enumeration)
                 .Select(x => x.Tag)
                 .ToList();
 
