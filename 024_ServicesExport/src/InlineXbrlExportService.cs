@@ -126,7 +126,7 @@ namespace Services.Export
             {
                 // Without the BasicPlus license, each entity identifier is replaced by a random
                 // 32-character hex string, the GUID with its dashes removed.
-                if (!_licensingService.CheckAccess(LicenseType.BasicPlus))
+                if (!_licensingService.CheckAccess(LicenseType.Full))
                 {
                     document.Entities.ToList().ForEach(entity => entity.EntityIdentifier = Guid.NewGuid().ToString().Replace("-", ""));
                 }
@@ -181,7 +181,7 @@ namespace Services.Export
 
                         tagAnchor.Data.XbrlExportFormat = formatSettings;
                         tagAnchor.Data.FormattedXbrlValue =
-                            _validationService.GetFormattedValue(tagAnchor.Data, null, formatSettings, true, useDPM: document.IsDPMDocument, tagAnchor: tagAnchor);
+                            _validationService.GetFormattedValue(tagAnchor.Data, null, formatSettings, true, null, isDpmMode: document.IsDPMDocument, anchor: tagAnchor);
                     }
                 }
 
@@ -220,7 +220,7 @@ namespace Services.Export
                             // Extra string tags on one anchor are hidden for authorities limited
                             // to inline XBRL 1.0, which cannot nest facts; the first tag on the
                             // anchor stays visible.
-                            if (xbrlTag.DataType == DataType.String)
+                            if (xbrlTag.DataType == DataType.Text)
                             {
                                 xbrlTag.IsHidden = IsNestedNumeric(authorityNode, tags, xbrlTag)
                                                    // Checking for the nil tag should display setting if it flagged maintain unchanged is set.
@@ -235,7 +235,7 @@ namespace Services.Export
 
                             // A monetary fact whose shown text differs from its XBRL value is
                             // flagged as overridden.
-                            if (xbrlTag.DataType == DataType.Monetary && xbrlTag.Data.FormattedDisplayValue != xbrlTag.Data.FormattedXbrlValue)
+                            if (xbrlTag.DataType == DataType.Numeric && xbrlTag.Data.FormattedDisplayValue != xbrlTag.Data.FormattedXbrlValue)
                             {
                                 xbrlTag.IsOverridden = true;
                             }

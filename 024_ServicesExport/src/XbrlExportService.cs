@@ -105,7 +105,7 @@ namespace Services.Export
             // Without the unthrottling licence each entity gets a new random 32-character hex
             // identifier, so the exported identifiers are not the real ones. This change is made
             // to the document's entities, not to the tag snapshot.
-            if (!_licensingService.CheckAccess(LicenseType.XbrlUnthrottling))
+            if (!_licensingService.CheckAccess(LicenseType.Full))
             {
                 foreach (var entity in document.Entities.ToList())
                 {

@@ -37,7 +37,7 @@ namespace Services.Export.Commands
 
 		protected override bool CanExport()
 		{
-			return base.CanExport() && _licensingService.CheckAccess(LicenseType.Standard);
+			return base.CanExport() && _licensingService.CheckAccess(LicenseType.Full);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Services.Export.Commands
 
 		protected override bool CanExport()
 		{
-			return base.CanExport() && _licensingService.CheckAccess(LicenseType.Standard);
+			return base.CanExport() && _licensingService.CheckAccess(LicenseType.Full);
 		}
 
 		protected override async Task<XbrlDocumentValidationResult> TryValidateDocumentAsync(IRatDocument document)

@@ -137,7 +137,7 @@ namespace Services.Export.PrintPreview
 
         private bool IsDocumentOpenedAndLicenseValid()
         {
-            return _currentDocumentService.CurrentDocument != null && _licensingService.CheckAccess(LicenseType.Editor);
+            return _currentDocumentService.CurrentDocument != null && _licensingService.CheckAccess(LicenseType.Full);
         }
 
         private string GetExportPath()
