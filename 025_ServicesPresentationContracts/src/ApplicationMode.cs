@@ -7,6 +7,8 @@ namespace Services.Presentation.Contracts
     {
         ReportAutomation,
         XBRLTagging,
-        All
+        All,
+        DataCapture,
+        SelectFile
     }
 }

@@ -1,6 +1,5 @@
 using DocumentCreationInfrastructure.Contracts;
 using Services.Interfaces;
-using Services.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +39,7 @@ namespace DocumentCreationInfrastructure.Services
             //load currencies
 
             var unitsLoadedFromXbrl = _xmlSerializationService.LoadMeasures(Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration\\"), "Measures.xml")).
-                Select(measure => new DP.XbrlUnit(measure)).Where(u => u.Numerator.Type == TD.MeasureType.SIMPLE && u.IsDivide == false).ToList();
+                Select(measure => new DP.XbrlUnit(measure)).Where(u => u.Numerator.Type == TD.MeasureType.Currency && u.IsDivide == false).ToList();
 
             // Only simple, non-divided units marked active go in the first block, sorted by
             // description.

@@ -60,11 +60,11 @@ namespace DocumentCreationInfrastructure.Services
             Ensure.That(destinationScale, nameof(destinationScale)).IsNotNull();
             Ensure.That(sourceScale, nameof(sourceScale)).IsNotNull();
 
-            var newDocument = _documentService.OpenExistingDocument(templatePath, RatDocumentDataBundle.None, true);
+            var newDocument = _documentService.OpenExistingDocument(templatePath, RatDocumentDataBundle.WholeDocument, true);
 
             // Clearing the path keeps a later save from overwriting the template file.
             newDocument.FilePath = string.Empty;
-            newDocument.Type = DocumentType.Authoring;
+            newDocument.Type = DocumentType.Report;
 
             // The scales on the newly loaded document are now from the template. If the selected destination
             // scale or source scale are different, we have to set a flag on the document so that, on next
@@ -168,7 +168,7 @@ namespace DocumentCreationInfrastructure.Services
                     .TagAnchors
                     .Items
                     .Where(ta => ta.Data != null
-                                 && _validationService.GetTagDataType(ta.Data.Type) == DataType.Monetary);
+                                 && _validationService.GetTagDataType(ta.Data.Type) == DataType.Numeric);
 
             foreach (var tag in tagsUsingDefaultDestinationScale)
             {
@@ -396,7 +396,7 @@ namespace DocumentCreationInfrastructure.Services
             return new XbrlPeriod(DefaultIdIfEmpty(period.PeriodOpeningId))
             {
                 IsDefault = true,
-                Role = TaxonomyData.PeriodRole.Before,
+                Role = TaxonomyData.PeriodRole.StartDate,
                 Name = XbrlPeriod.PeriodOpeningName,
                 Type = TaxonomyData.Enums.PeriodType.Instant,
                 StartDate = period.PeriodStartDate.AddDays(-1)
@@ -412,7 +412,7 @@ namespace DocumentCreationInfrastructure.Services
             return new XbrlPeriod(DefaultIdIfEmpty(period.PeriodClosingId))
             {
                 IsDefault = true,
-                Role = TaxonomyData.PeriodRole.After,
+                Role = TaxonomyData.PeriodRole.EndDate,
                 Name = XbrlPeriod.PeriodClosingName,
                 Type = TaxonomyData.Enums.PeriodType.Instant,
                 StartDate = period.PeriodEndDate
@@ -424,7 +424,7 @@ namespace DocumentCreationInfrastructure.Services
             return new XbrlPeriod(DefaultIdIfEmpty(period.PeriodDurationId))
             {
                 IsDefault = true,
-                Role = TaxonomyData.PeriodRole.Duration,
+                Role = TaxonomyData.PeriodRole.NotApplicable,
                 Name = XbrlPeriod.PeriodMovementName,
                 Type = TaxonomyData.Enums.PeriodType.Duration,
                 StartDate = period.PeriodStartDate,

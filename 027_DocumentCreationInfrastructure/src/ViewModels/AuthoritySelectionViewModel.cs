@@ -84,7 +84,7 @@ namespace DocumentCreationInfrastructure.ViewModels
                 SelectedAuthority = value is null ? null : value.Children.FirstOrDefault();
 
                 OnPropertyChanged();
-                ValidateAsync();
+                ValidateAsync(nameof(SelectedJurisdiction));
             }
         }
 

@@ -37,7 +37,7 @@ namespace Dialogs.NewDocumentWizard.Services
             var licensedMeasures = _xmlSerializationService
                 .LoadMeasures(Path.Combine(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"Configuration\"), @"Measures.xml"))
                 .Select(measure => new XbrlUnit(measure))
-                .Where(u => u.Numerator.Type == MeasureType.Baseline && !u.IsDivide)
+                .Where(u => u.Numerator.Type == MeasureType.Currency && !u.IsDivide)
                 .ToList();
 
             var licenseedMeasure = licensedMeasures.Where(curr => curr.Numerator.InActiveList);

@@ -49,7 +49,7 @@ namespace Dialogs.NewDocumentWizard.Services
 			{
 				// The new document always gets the FreeFormat type, whatever the file type being
 				// imported.
-				return _documentService.ImportDocument(new NewDocumentSettings(DocumentType.FreeFormat, _defaultSettings, _units),
+				return _documentService.ImportDocument(new NewDocumentSettings(DocumentType.Report, _defaultSettings, _units),
 					new ImportedDocumentSettings(path, fileType, documentServer));
 			}
 			catch (Exception e)

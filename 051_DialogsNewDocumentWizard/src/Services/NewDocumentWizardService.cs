@@ -75,9 +75,9 @@ namespace Dialogs.NewDocumentWizard.Services
                 // Fixed format reports are always structured. ReportType is set after the view
                 // model is resolved but before the dialog is shown. The later Authority and
                 // Taxonomy fills depend on it to skip the free-format-without-XBRL early return.
-                if (_documentType == NewDocumentWizardDocumentType.FixedFormatReport)
+                if (_documentType == NewDocumentWizardDocumentType.BlankDPM)
                 {
-                    _documentInformation.ReportType = ReportType.Structured;
+                    _documentInformation.ReportType = ReportType.FixedFormat;
                 }
 
                 // A cancelled dialog returns null, and any values the pages already filled in are
@@ -104,7 +104,7 @@ namespace Dialogs.NewDocumentWizard.Services
             // treated as coming from a template.
             if (viewModel.IsBlankReport)
             {
-                _documentInformation.ReportType = ReportType.Blank;
+                _documentInformation.ReportType = ReportType.FreeFormatBlank;
 
                 return;
             }
@@ -138,7 +138,7 @@ namespace Dialogs.NewDocumentWizard.Services
             }
 
             // Structured reports always need XBRL output, whatever the XBRL page said.
-            if (_documentInformation.ReportType == ReportType.Structured)
+            if (_documentInformation.ReportType == ReportType.FixedFormat)
             {
                 _documentInformation.IsXbrlOutputRequired = true;
             }
@@ -187,13 +187,13 @@ namespace Dialogs.NewDocumentWizard.Services
             // Fixed format reports have no periods page input here. They get one yearly period set
             // built from the report date with zero counts. In this run it replaces any periods the
             // periods page may set.
-            if (_documentType == NewDocumentWizardDocumentType.FixedFormatReport)
+            if (_documentType == NewDocumentWizardDocumentType.BlankDPM)
             {
                 _documentInformation.Periods = _periodsService.GetPeriods(
                                     0,
                                     0,
                                     _documentInformation.ReportDate,
-                                    Frequency.Yearly,
+                                    Frequency.Annual,
                                     string.Empty).Select(PeriodViewModelToPeriod).ToList().AsReadOnly();
             }
         }
@@ -201,8 +201,8 @@ namespace Dialogs.NewDocumentWizard.Services
         public void FillReportPeriodsViewModelData(ReportPeriodsViewModel viewModel)
         {
             _documentInformation.PeriodsMode = viewModel.IsForPeriodEnding
-                                                   ? PeriodsMode.PeriodEnding
-                                                   : PeriodsMode.TransitionPeriod;
+                                                   ? PeriodsMode.ForThePeriodEnding
+                                                   : PeriodsMode.AsAt;
             _documentInformation.Frequency = viewModel.SelectedFrequency;
             _documentInformation.ComparativePeriodsCount = viewModel.ComparativePeriodsCount;
 
@@ -276,7 +276,7 @@ namespace Dialogs.NewDocumentWizard.Services
         /// </summary>
         protected virtual void RegisterNewDocumentWizardTaxonomyService(IUnityContainer childContainer)
         {
-            if (_documentType == NewDocumentWizardDocumentType.FixedFormatReport)
+            if (_documentType == NewDocumentWizardDocumentType.BlankDPM)
             {
                 childContainer.RegisterType<INewDocumentWizardTaxonomyService, NewDocumentWizardFixedFormatTaxonomyService>(
                     new ContainerControlledLifetimeManager());
@@ -317,7 +317,7 @@ namespace Dialogs.NewDocumentWizard.Services
                 .RegisterType<XbrlDefaultAuthorityViewModel>(new ContainerControlledLifetimeManager())
                 .RegisterType<ReportPeriodsViewModel>(new ContainerControlledLifetimeManager());
 
-            if (_documentType == NewDocumentWizardDocumentType.FixedFormatReport)
+            if (_documentType == NewDocumentWizardDocumentType.BlankDPM)
             {
                 RegisterFixedFormatPageParts(childContainer);
 
@@ -342,7 +342,7 @@ namespace Dialogs.NewDocumentWizard.Services
 
         private void RegisterPages(IUnityContainer childContainer)
         {
-            if (_documentType == NewDocumentWizardDocumentType.FixedFormatReport)
+            if (_documentType == NewDocumentWizardDocumentType.BlankDPM)
             {
                 RegisterFixedFormatPages(childContainer);
 
@@ -411,14 +411,14 @@ namespace Dialogs.NewDocumentWizard.Services
 
             switch (_documentType)
             {
-                case NewDocumentWizardDocumentType.FreeFormatReport:
+                case NewDocumentWizardDocumentType.Blank:
                     wizardViewModel = childContainer.Resolve<FreeFormatNewReportWizardViewModel>(
                         new ParameterOverride("fromTemplateTemplateName", ""));
                     break;
-                case NewDocumentWizardDocumentType.FixedFormatReport:
+                case NewDocumentWizardDocumentType.BlankDPM:
                     wizardViewModel = childContainer.Resolve<FixedFormatNewReportWizardViewModel>();
                     break;
-                case NewDocumentWizardDocumentType.FromTemplate:
+                case NewDocumentWizardDocumentType.Template:
                     wizardViewModel = childContainer.Resolve<FreeFormatNewReportWizardViewModel>(
                         new ParameterOverride("fromTemplateTemplateName",
                             description));
@@ -432,7 +432,7 @@ namespace Dialogs.NewDocumentWizard.Services
         /// True only for a non-structured report where XBRL output was not asked for.
         /// </summary>
         private bool IsFreeFormatDocumentWithoutXbrlOutput() =>
-            _documentInformation.ReportType != ReportType.Structured &&
+            _documentInformation.ReportType != ReportType.FixedFormat &&
             !_documentInformation.IsXbrlOutputRequired;
 
         /// <summary>

@@ -124,7 +124,7 @@ namespace Dialogs.NewDocumentWizard.Services
 					return dateTime.AddYears(-1);
 				case Frequency.Biannual:
 					return dateTime.AddMonths(-6);
-				case Frequency.Quarter:
+				case Frequency.Quarterly:
 					return dateTime.AddMonths(-3);
 				// Any frequency other than annual, biannual or quarter is treated as monthly.
 				default:

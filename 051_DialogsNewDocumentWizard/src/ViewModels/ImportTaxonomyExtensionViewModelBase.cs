@@ -98,7 +98,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels
         private async Task DoImportTaxonomyExtensionFromDocumentAsync()
         {
             var documentPath =
-                _pathSelectionService.TryGetOpenPath(PathFilter.DefaultDocumentPathFilter);
+                _pathSelectionService.TryGetOpenPath(PathFilter.ReportFile);
 
             if (string.IsNullOrWhiteSpace(documentPath))
             {
@@ -108,7 +108,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels
             // Opening the document runs off the UI thread; only filing indicators are requested,
             // which is enough to read the taxonomy references and author settings used below.
             var document = await Task.Run(() =>
-                _documentService.OpenExistingDocument(documentPath, RatDocumentDataBundle.FilingIndicators, false));
+                _documentService.OpenExistingDocument(documentPath, RatDocumentDataBundle.NewDocumentWizardData, false));
 
             // A document with no taxonomy references leaves LoadedTaxonomyIdentifier as it was,
             // null after a taxonomy change.

@@ -8,6 +8,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.DefaultsPageViewModels
 
     using Validators;
 
+    using Common.Extensions;
     using Common.ViewModelInfrastructure;
 
     using Data;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data;
 using Dialogs.NewDocumentWizard.Events;

@@ -94,7 +94,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
                 var defaultPeriod = template.Periods.FirstOrDefault(p =>
                     p.IsDefault &&
                     p.Type == PeriodType.Instant &&
-                    p.Role == PeriodRole.Ending &&
+                    p.Role == PeriodRole.EndDate &&
                     p.CategoryId == 2);
                 if (defaultPeriod != null)
                 {

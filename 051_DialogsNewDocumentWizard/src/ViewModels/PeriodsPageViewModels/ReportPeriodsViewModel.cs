@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Xml;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data;
 using Data.Enums;
@@ -265,11 +266,11 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
             // Index 0 is the current period, followed by ComparativePeriodsCount comparatives,
             // giving count + 1 periods.
             var newPeriods = _periodsService.GetPeriods(
-                convertToComparativePeriodIndex: 0,
+                startIndex: 0,
                 comparativePeriodsCount: ComparativePeriodsCount,
                 reportDate: _reportDate,
                 frequency: SelectedFrequency,
-                cultureName: ReportFormatCulture).ToList();
+                culture: ReportFormatCulture).ToList();
 
             // Handlers go on the new items before they are added to the list. The old items' weak
             // handlers are not removed.
@@ -320,7 +321,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
 
         private void GetPeriodsMode(IRatDocument template)
         {
-            if (template.PeriodsMode != null && template.PeriodsMode.Value == PeriodsMode.PointInTime)
+            if (template.PeriodsMode != null && template.PeriodsMode.Value == PeriodsMode.AsAt)
             {
                 IsForPeriodEnding = false;
                 IsAsAt = true;
@@ -337,9 +338,9 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
             // Newest first, so index i in each list lines up with period i, where 0 is the current
             // period.
             var periods = template.Periods.OrderByDescending(p => p.StartDate);
-            _openingPeriodsIds = periods.Where(p => p.Role == PeriodRole.Beginning).Select(p => p.Id).ToList();
-            _closingPeriodsIds = periods.Where(p => p.Role == PeriodRole.Ending).Select(p => p.Id).ToList();
-            _durationPeriodsIds = periods.Where(p => p.Role == PeriodRole.None).Select(p => p.Id).ToList();
+            _openingPeriodsIds = periods.Where(p => p.Role == PeriodRole.StartDate).Select(p => p.Id).ToList();
+            _closingPeriodsIds = periods.Where(p => p.Role == PeriodRole.EndDate).Select(p => p.Id).ToList();
+            _durationPeriodsIds = periods.Where(p => p.Role == PeriodRole.NotApplicable).Select(p => p.Id).ToList();
         }
 
         private int GetMinimalComparativePeriodsCount(IRatDocument template)
@@ -442,11 +443,11 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
         private void AddNewComparativePeriods(int value)
         {
             var addedPeriods = _periodsService.GetPeriods(
-                convertToComparativePeriodIndex: _comparativePeriodsCount + 1,
+                startIndex: _comparativePeriodsCount + 1,
                 comparativePeriodsCount: value,
                 reportDate: Periods[_comparativePeriodsCount].PeriodStartDate,
                 frequency: SelectedFrequency,
-                cultureName: ReportFormatCulture).ToList();
+                culture: ReportFormatCulture).ToList();
             AttachHandlers(addedPeriods);
             _periods.AddRange(addedPeriods);
         }

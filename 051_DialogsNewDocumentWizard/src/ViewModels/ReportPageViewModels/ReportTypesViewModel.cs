@@ -126,7 +126,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 
         private async void DoOpenDocument()
         {
-            var path = _pathSelectionService.TryGetOpenPath(PathFilter.WordOpenDialog);
+            var path = _pathSelectionService.TryGetOpenPath(PathFilter.WordFile);
             // A cancelled or empty path leaves the current selection untouched.
             if (string.IsNullOrWhiteSpace(path))
             {
@@ -320,7 +320,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
             }
             if (extension.StartsWith(".doc"))
             {
-                return SupportedFileType.Word;
+                return SupportedFileType.WordDocX;
             }
             throw new ArgumentOutOfRangeException($"Unknown '{extension}' extension type");
         }

@@ -51,7 +51,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
         {
             // This assumes the published taxonomy is never null, since the subscription has no
             // filter.
-            HandleOnSelectedTaxonomyChanged(selectedTaxonomy.IsTaxonomyExtensionSupported);
+            HandleOnSelectedTaxonomyChanged(selectedTaxonomy.IsTaxonomyExtensionSupported, null);
         }
 
         private void OnTemplateChangedEventPublished(Data.IRatDocument template)
