@@ -94,7 +94,7 @@ namespace Controls.TableEditor.ViewModels
 		private void ProcessCellDragOver(DragDropPayload payload)
 		{
 			payload.DragItem.DragCueText = Resources.TagSingleCellDragCueText;
-			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagDataItemCell;
+			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagTableCell;
 
 			// Drag-over fires repeatedly while the pointer stays on one cell; this guard keeps the
 			// selection from being cleared and rebuilt on every event.
@@ -112,7 +112,7 @@ namespace Controls.TableEditor.ViewModels
 		private void ProcessHeaderDragOver(DragDropPayload payload)
 		{
 			payload.DragItem.DragCueText = Resources.TagMultipleCellsDragCueText;
-			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagMultipleDataItemCells;
+			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagMultipleTableCells;
 
 			if (payload.Header.IsDraggedOver)
 			{
@@ -126,7 +126,7 @@ namespace Controls.TableEditor.ViewModels
 		private void ProcessTypedDimensionHeaderDragOver(DragDropPayload payload)
 		{
 			payload.DragItem.DragCueText = Resources.TagMultipleCellsDragCueText;
-			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagMultipleDataItemCells;
+			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.TagMultipleTableCells;
 
 			if (payload.TypedDimensionHeader.IsDraggedOver)
 			{
@@ -145,7 +145,7 @@ namespace Controls.TableEditor.ViewModels
 		{
 			ClearHeaderAndCellSelection();
 			payload.DragItem.DragCueText = string.Empty;
-			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.None;
+			payload.DragItem.DragCueAction = Data.TaxonomyViewDragCueAction.NotSet;
 		}
 
 		private void SelectDraggedOverCell(DataCellViewModel dataCell)

@@ -28,7 +28,7 @@ namespace Controls.TableEditor.ViewModels.DataCells {
 
             AnchorId = _cell.TagIdRef;
             // Computed once, so a change to the item's DataType later is not reflected.
-            IsNumberOrDate = _cell.DataType == DataType.Numeric || _cell.DataType == DataType.DateTime;
+            IsNumberOrDate = _cell.DataType == DataType.Numeric || _cell.DataType == DataType.Date;
 
             RefreshValue();
         }

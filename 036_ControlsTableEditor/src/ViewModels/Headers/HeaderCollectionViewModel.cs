@@ -10,6 +10,7 @@ using IContext = Common.IContext;
 
 using EnsureThat;
 
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 
 using System.Windows.Data;

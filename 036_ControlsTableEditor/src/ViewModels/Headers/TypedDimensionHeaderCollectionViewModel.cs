@@ -7,6 +7,7 @@ using Controls.TableEditor.ViewModels.DataCells;
 using Services.Application.Contracts;
 using IContext = Common.IContext;
 
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 
 using System.Windows.Data;
