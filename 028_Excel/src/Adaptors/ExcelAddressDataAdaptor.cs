@@ -7,18 +7,13 @@ namespace Excel.Adaptors
     using Common.Enums;
     using Common.Helpers;
     using Common.Interfaces;
-    using Contracts.Factories;
-    using Contracts.Interfaces;
     using Data;
-    using Data.Mapping.Enums;
     using Data.Enums;
     using Data.Interfaces;
     using FlexCel.Core;
     using FlexCel.XlsAdapter;
     using Services.Contracts;
     using Services.Contracts.Data;
-    using Services.Contracts.Excel;
-    using Services.Contracts.Factories;
     using Services.Contracts.Mapping;
     using Services.Contracts.ReportVariables;
     using Services.Contracts.Tagging;

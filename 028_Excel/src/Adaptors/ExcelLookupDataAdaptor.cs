@@ -18,33 +18,14 @@ using EnsureThat;
 using Excel.Properties;
 using FlexCel.XlsAdapter;
 using Services.Application.Contracts;
-using Services.Application.Contracts.ApplicationEvents.Document;
-using Services.Application.Contracts.ApplicationEvents.TagEditor;
-using Services.Application.Contracts.Common;
-using Services.Application.Contracts.CustomProcessing;
-using Services.Application.Contracts.DataFlow.ActionProcessor;
-using Services.Application.Contracts.DataFlow.DataExchangeSource;
-using Services.Application.Contracts.DataFlow.TorreTo.ActionItems;
-using Services.Application.Contracts.Document;
-using Services.Application.Contracts.DocumentSegments;
-using Services.Application.Contracts.Excel;
-using Services.Application.Contracts.ExportAction;
-using Services.Application.Contracts.Security;
-using Services.Application.Contracts.Status;
-using Services.Application.Contracts.Status.Services;
-using Services.Application.Contracts.Tagging;
-using Services.Application.Contracts.UserInterface;
 using Services.Contracts;
 using Services.Contracts.Data;
-using Services.Contracts.Excel;
 using Services.Contracts.Mapping;
 using Services.Contracts.ReportVariables;
 using Services.Contracts.Tagging;
 using Services.Contracts.Validation;
 using Services.Interfaces;
-using Services.Messaging;
 using TaxonomyData;
-using ReportContext = Data.ReportContext;
 
 namespace Excel.Adaptors
 {

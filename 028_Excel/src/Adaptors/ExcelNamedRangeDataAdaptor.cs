@@ -25,7 +25,6 @@ namespace Excel.Adaptors
 
     using DocumentSegments.Contracts;
 
-    using Excel.Extensions;
     using Excel.NamedRange;
     using Excel.Properties;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Common.Enums;
-using Excel.Common.Enums;
 
 namespace Excel.NamedRange
 {
