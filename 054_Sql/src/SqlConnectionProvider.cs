@@ -82,7 +82,7 @@ namespace Sql
                 MappingColumnHeaderPrefix = GetMappingPrefix(Version, Resources.SqlDataAdaptorDisplayLabel),
                 EditorTypeName = typeof(SqlDataConnectionEditorViewModel).AssemblyQualifiedName,
                 UserInterfaceDictionaryUri = "/GalveRia.Sql;component/ConnectionResources.xaml",
-                DisplayOrder = ConnectionProviderOrder.Normal03,
+                DisplayOrder = ConnectionProviderOrder.Sql,
                 SupportedVersions = SupportedVersions,
                 AdaptorType = DataAdaptorType
             };
@@ -97,7 +97,7 @@ namespace Sql
                 .Where(conn => SupportedConnectionTypes.Contains(conn.ConnectionType))
                 .ToList()
                 .OfType<SqlDataConnection>()
-                .Where(c => c.Status == Common.Enums.DataAdaptorStatus.Connected);
+                .Where(c => c.Status == Common.Enums.DataAdaptorStatus.Pass);
 
             foreach (var sqlDataConnection in sqlConnections)
             {

@@ -47,7 +47,7 @@ namespace Sql
             RegisterFactories();
             RegisterServices();
             RegisterInteractionRequests();
-            RegisterDataAdaptor<SqlDataAdaptor>(DataAdaptorScope.Document);
+            RegisterDataAdaptor<SqlDataAdaptor>(DataAdaptorScope.BothFormats);
         }
 
         private void RegisterInteractionRequests()

@@ -101,9 +101,9 @@ namespace Services.Import.DocumentSegments
             // Generated on every call but only used when a hidden segment is added.
             var hiddenSegmentId = Guid.NewGuid();
 
-            // Hidden content supplied outside taxonomy mode is dropped.
+            // Hidden content supplied outside XBRL tagging mode is dropped.
             var isDlpSegment = hiddenSegmentContent.HasValue &&
-                               _applicationModeState.ApplicationMode == ApplicationMode.Taxonomy;
+                               _applicationModeState.ApplicationMode == ApplicationMode.XBRLTagging;
 
             _segmentHierarchyService.Execute(new AddNewRootSegmentWithoutContentCommand(target.Id, segmentId,
                 GetSegmentType(content), _headerFooterService.HasLinkToPreviousSectionHeader(target, content.Sections.First(), content),
@@ -127,7 +127,7 @@ namespace Services.Import.DocumentSegments
         static SegmentType GetSegmentType(Document segmentContent)
         {
             var firstSection = segmentContent.Sections.First();
-            return firstSection.StartType != SectionStartType.Continuous ? SegmentType.NormalSegment : SegmentType.ContinuousSegment;
+            return firstSection.StartType != SectionStartType.Continuous ? SegmentType.Section : SegmentType.ContinuousSection;
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace Services.Import.DocumentSegments
 
         static SegmentType GetLegacySegmentType(RadDocument segmentContent)
         {
-            return segmentContent.IsFirstSectionContinuous() ? SegmentType.ContinuousSegment : SegmentType.NormalSegment;
+            return segmentContent.IsFirstSectionContinuous() ? SegmentType.ContinuousSection : SegmentType.Section;
         }
     }
 }

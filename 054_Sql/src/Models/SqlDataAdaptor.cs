@@ -74,18 +74,17 @@ namespace Sql.Models
         /// the connection id.
         /// </summary>
         public static new DataAdaptorInfo Info = new DataAdaptorInfo(
-                displayLabel: Properties.Resources.SqlDataAdaptorDisplayLabel,
-                type: SqlConnectionProvider.ConnectionType,
-                iconPath: "pack://application:,,,/GalveRia.Sql;component/Images/Sql16.png",
-                dataAdaptorResourceDictionary: "/GalveRia.Sql;component/AdaptorResources.xaml",
-                adaptorClassName: typeof(SqlDataAdaptor).FullName,
-                supportsMultiple: true,
-                supportsConfiguration: false,
-                supportsSingle: true,
-                connectionProvider: typeof(SqlConnectionProvider).AssemblyQualifiedName,
-                typePrefix: "sql:",
-                priority: DataAdaptorOrder.ThreeHundred, 
-                isUniversal: false);
+                displayName: Properties.Resources.SqlDataAdaptorDisplayLabel,
+                adaptorName: SqlConnectionProvider.ConnectionType,
+                icon: "pack://application:,,,/GalveRia.Sql;component/Images/Sql16.png",
+                userInterfaceDictionaryUri: "/GalveRia.Sql;component/AdaptorResources.xaml",
+                typeName: typeof(SqlDataAdaptor).FullName,
+                supportsMultiConfiguration: true,
+                supportsRefreshLinks: true,
+                supportsIndividualConfiguration: true,
+                connectionProviderType: typeof(SqlConnectionProvider).AssemblyQualifiedName,
+                dataTagTypePrefix: "sql:",
+                displayOrder: DataAdaptorOrder.Sql);
 
         #endregion Properties
 
@@ -209,7 +208,7 @@ namespace Sql.Models
                 }
                 // Only opened connections become tagging nodes; closed ones stay in the document
                 // but are not listed.
-                if (connection.Status == DataAdaptorStatus.Opened)
+                if (connection.Status == DataAdaptorStatus.Pass)
                 {
                     connections.Add(connection.ToTaxonomyNodeSlim(new KeyValuePair<string, string>(string.Empty, string.Empty)));
                 }
@@ -250,7 +249,7 @@ namespace Sql.Models
             // Only the first cell of the anchor is read, and only when it holds a value; otherwise
             // the object keeps whatever value GetDataObject left on it. tagAnchor must be non-null
             // when updateValue is true, since its Id is read here.
-            if (updateValue && sqlDataConnection.GetCellsData(tagAnchor.Id).First().Match(out var potentialValue))
+            if (updateValue && sqlDataConnection.GetCellsData(new[] { tagAnchor.Id }).First().Match(out var potentialValue))
             {
                 SetDataObjectValue(returnGenericDataObject, potentialValue, document.IsDPMDocument);
             }
@@ -262,7 +261,7 @@ namespace Sql.Models
             IRatDocument document)
         {
             item.Data.AdaptorLastReadValue = readValueString.Value;
-            item.Data.AdaptorStatus = DataAdaptorStatus.Opened;
+            item.Data.AdaptorStatus = DataAdaptorStatus.Pass;
             // An action item is made only when the read value differs from the stored one; null
             // means nothing to refresh. The last read value and the opened status are recorded
             // either way.
@@ -270,7 +269,7 @@ namespace Sql.Models
             {
                 return new RefreshLinksActionItem
                 {
-                    Action = RefreshLinksAction.RefreshValue,
+                    Action = RefreshLinksAction.UpdateValue,
                     Anchor = item,
                     ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(item, document),
                     FullSegmentName = GetFullSegmentName(document.Id, item),
@@ -339,7 +338,7 @@ namespace Sql.Models
             var dataType = ValidationService.GetTagDataType(fromDataObj.Type, taxonomyId);
             // For QName and enumeration types the technical value is looked up before validation;
             // other types are validated as read.
-            var newValue = dataType == DataType.QName || dataType == DataType.Enumerations
+            var newValue = dataType == DataType.QName || dataType == DataType.Enumeration
                                 ? ValidationService.GetQnameTechnicalValueIfPresent(typeName, elementName, taxonomyId,
                                                                                     isDpmDocument, value)
                                 : value;

@@ -275,7 +275,7 @@ namespace Sql.Models
         {
             if (this.LoginInfo.IsCancelledLoggingProcess)
             {
-                this.Status = DataAdaptorStatus.Disconnected;
+                this.Status = DataAdaptorStatus.Fail;
                 return;
             }
 
@@ -303,7 +303,7 @@ namespace Sql.Models
                 // catch block sets it back to Closed, although _connection still holds the opened
                 // connection.
                 this.State = ConnectionState.Opened;
-                this.Status = DataAdaptorStatus.Connected;
+                this.Status = DataAdaptorStatus.Pass;
                 this.LastError = null;
                 this.CheckTables();
             }
@@ -337,7 +337,7 @@ namespace Sql.Models
                 }
 
                 this.State = ConnectionState.Closed;
-                this.Status = DataAdaptorStatus.Disconnected;
+                this.Status = DataAdaptorStatus.Fail;
             }
         }
 

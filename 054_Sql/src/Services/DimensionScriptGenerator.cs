@@ -7,7 +7,6 @@ using Common.Collections;
 using Common.Extensions;
 using Data;
 using Data.Interfaces;
-using Data.Mapping;
 using EnsureThat;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;

@@ -12,7 +12,6 @@ using Data.Interfaces;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.Exceptions;
-using DataAdaptors.Common.Extensions;
 using DataAdaptors.Common.Properties;
 using DataAdaptors.Common.RefreshLinksService;
 using EnsureThat;
@@ -81,7 +80,7 @@ namespace Sql.Services
 
             foreach (var item in items)
             {
-                item.Data.AdaptorStatus = DataAdaptorStatus.Disconnected;
+                item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
             }
 
             refreshProcessInfo.StatusItem.RegisterErrors(items.Count);
@@ -119,7 +118,7 @@ namespace Sql.Services
             foreach (var item in items)
             {
                 AddMessageItem(refreshProcessInfo, item, message);
-                item.Data.AdaptorStatus = DataAdaptorStatus.Disconnected;
+                item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
             }
 
             refreshProcessInfo.StatusItem.RegisterErrors(items.Count);
@@ -149,9 +148,9 @@ namespace Sql.Services
 
             refreshProcessInfo.AddMessage(new MessageItem
             {
-                Category = MessageCategoryType.WorkbenchInformation,
+                Category = MessageCategoryType.DataAdaptorRefreshSummary,
                 Date = DateTime.Now,
-                Status = success ? MessageItemStatusEnum.Completed : MessageItemStatusEnum.Failed,
+                Status = success ? MessageItemStatusEnum.Done : MessageItemStatusEnum.Error,
                 Message = success
                     ? string.Format(RefreshValuesSuccessMessage, totalItems)
                     : string.Format(RefreshValuesNotSuccessMessage, totalItems,
@@ -253,9 +252,9 @@ namespace Sql.Services
                 var connection = TryFindConnectionById(refreshProcessInfo.Document, group.Key);
                 var connectionItems = group.ToList();
 
-                // Only connections whose status is Connected go on to be read. Every other group
+                // Only connections whose status is Pass go on to be read. Every other group
                 // is reported as failed here and is left out of the returned list.
-                if (connection == null || connection.Status != DataAdaptorStatus.Connected)
+                if (connection == null || connection.Status != DataAdaptorStatus.Pass)
                 {
                     ProcessFailedConnectionError(refreshProcessInfo, connection, connectionItems);
                 }
@@ -305,7 +304,7 @@ namespace Sql.Services
         private static bool IsProcessingSuccessful(RefreshProcessInfo<TAdaptor> refreshProcessInfo)
         {
             var status = refreshProcessInfo.StatusItem.Status;
-            return status == RefreshLinksStatus.Completed || status == RefreshLinksStatus.CompletedWithErrors;
+            return status == RefreshLinksStatus.Done || status == RefreshLinksStatus.AbortedOrDoneSomeErrors;
         }
 
         private static void UpdateStatusItemErrors(RefreshProcessInfo<TAdaptor> refreshProcessInfo, int errorsCount)
@@ -313,7 +312,7 @@ namespace Sql.Services
             refreshProcessInfo.StatusItem.ErrorsFound += errorsCount;
             // Any connection-level error forces the status to FailedWithErrors, so the summary
             // message reports a failure.
-            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.FailedWithErrors;
+            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.Failed;
             // How errors move progress depends on the mode. In linear mode the interval is a
             // divisor: with an interval of 4, 10 errors add 2 because of integer division.
             // Otherwise the interval is a multiplier: with an interval of 4, 10 errors add 40.
@@ -326,7 +325,7 @@ namespace Sql.Services
         {
             foreach (var item in items)
             {
-                item.Data.AdaptorStatus = DataAdaptorStatus.Disconnected;
+                item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
             }
         }
 

@@ -95,7 +95,7 @@ namespace Sql.Services
             else
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Success;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             SendMessages(refreshProcessInfo);
@@ -110,7 +110,7 @@ namespace Sql.Services
                 return false;
             }
 
-            return connection.Status == DataAdaptorStatus.Active;
+            return connection.Status == DataAdaptorStatus.Pass;
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace Sql.Services
                         {
                             Status = MessageItemStatusEnum.Warning,
                             Date = DateTime.Now,
-                            Category = MessageCategoryType.Warning,
+                            Category = MessageCategoryType.DataAdaptorRefresh,
                             Table = table.Reference.GetTableName(),
                             Message = string.Format(Resources.SqlTableHasNoCellsWarning, connectionInfo.Connection!.Database, table.Reference.Name, contextId!)
                         });
@@ -161,7 +161,7 @@ namespace Sql.Services
                 {
                     Status = MessageItemStatusEnum.Warning,
                     Date = DateTime.Now,
-                    Category = MessageCategoryType.Warning,
+                    Category = MessageCategoryType.DataAdaptorRefresh,
                     Message = e.Message
                 });
 

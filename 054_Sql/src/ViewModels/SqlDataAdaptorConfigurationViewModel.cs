@@ -135,20 +135,20 @@ namespace Sql.ViewModels
             IsDataAdaptorFetchedValueValid = false;
             try
             {
-                if (SelectedConnection.Status == Common.Enums.DataAdaptorStatus.Ok)
+                if (SelectedConnection.Status == Common.Enums.DataAdaptorStatus.Pass)
                 {
                     // Single throws unless exactly one result comes back for the anchor; the catch
                     // below then marks the connection invalid.
-                    var cellsData = _connectionToPass.GetCellsData(AnchorId);
+                    var cellsData = _connectionToPass.GetCellsData(new[] { AnchorId });
                     if (!cellsData.Single().Match(out var result))
                     {
                         IsConnectionValid = false;
                         IsDataAdaptorFetchedValueValid = false;
                         return;
                     }
-                    // For example, an empty result for an Integer cell outside a DPM document
+                    // For example, an empty result for a numeric cell outside a DPM document
                     // becomes "0"; DPM documents keep the empty string.
-                    if (!Document.IsDPMDocument && DataType == Data.Enums.DataType.Integer && string.IsNullOrEmpty(result))
+                    if (!Document.IsDPMDocument && DataType == Data.Enums.DataType.Numeric && string.IsNullOrEmpty(result))
                     {
                         // Assume that empty string without Enumeration data type equals 0.
                         result = "0";
@@ -192,7 +192,7 @@ namespace Sql.ViewModels
             }
         }
 
-        private bool HasEnumDataType() => DataType == Data.Enums.DataType.Enumeration || DataType == Data.Enums.DataType.SingleValueChoice;
+        private bool HasEnumDataType() => DataType == Data.Enums.DataType.Enumeration;
 
         private void ValidateResult()
         {

@@ -8,7 +8,6 @@ using Common;
 using Common.Commands;
 using Common.Enums;
 using Common.Extensions;
-using Common.Validation;
 using Data;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
@@ -195,7 +194,7 @@ namespace Sql.ViewModels
         {
             // All stays true for an empty list, so with no connections the passed message is
             // shown.
-            var isAllPassed = Connections.All(c => c.Status == DataAdaptorStatus.Passed);
+            var isAllPassed = Connections.All(c => c.Status == DataAdaptorStatus.Pass);
             MessageService.ShowInformation(
                 isAllPassed ? Sql.Properties.Resources.SqlTestConnectionResultPassed : Sql.Properties.Resources.SqlTestConnectionResultFailed);
         }

@@ -26,7 +26,7 @@ namespace Sql.ViewModels
         /// non-whitespace text.
         /// </summary>
         private static bool BeNotEmptyForNonWindowsAuthentication(SqlLogInViewModel vm, string value)
-            => vm.SelectedAuthenticationMode.AuthenticationMethod == AuthenticationMethod.WindowsAuthentication ||
+            => vm.SelectedAuthenticationMode.AuthenticationMethod == AuthenticationMethod.Windows ||
                 !string.IsNullOrWhiteSpace(value);
     }
 }
