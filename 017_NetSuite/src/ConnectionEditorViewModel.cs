@@ -143,7 +143,7 @@ namespace NetSuite
 			connection.OpenConnectionToServer();
 			// OpenApplication is skipped if the user cancelled the login or the server connection
 			// stayed Disconnected. A null loginInfo does not count as cancelled.
-			if (loginInfo?.IsCancelledLoggingProcess != true && connection.ConnectionState != NetSuiteConnectionState.Disconnected)
+			if (loginInfo?.IsCancelledLoggingProcess != true && connection.ConnectionState != NetSuiteConnectionState.ConnectionClosed)
 			{
 				connection.OpenApplication(true);
 			}
@@ -153,7 +153,7 @@ namespace NetSuite
 		{
 			// The error is shown only for a connected connection that checks fingerprints and
 			// whose config fingerprint does not match.
-			if (connection.ConnectionState == NetSuiteConnectionState.Disconnected || !connection.IsCheckFingerPrint() || connection.DoesConfigFingerPrintMatched(connection.FingerPrint))
+			if (connection.ConnectionState == NetSuiteConnectionState.ConnectionClosed || !connection.IsCheckFingerPrint() || connection.DoesConfigFingerPrintMatched(connection.FingerPrint))
 			{
 				return;
 			}

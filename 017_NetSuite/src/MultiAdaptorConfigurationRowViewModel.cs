@@ -129,7 +129,7 @@ namespace NetSuite
                 if (DataObject.Configuration["ConnectionId"] != value)
                 {
                     //changing that configuration value make the row invalid
-                    Status = DataAdaptorStatus.Unknown;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
                 }
 
@@ -188,7 +188,7 @@ namespace NetSuite
                 if (DataObject.Configuration["CellTextOption"] != value.Name)
                 {
                     //Changing CellText value make the row invalid.
-                    Status = DataAdaptorStatus.Unknown;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
                 }
 
@@ -253,7 +253,7 @@ namespace NetSuite
         /// In DPM documents, enum and integer values are shown through their enum text
         /// (LastReadEnumValue or FormattedDisplayValue) rather than the raw value.
         /// </summary>
-        private bool IsDpmEnum => _parent.Document.IsDPMDocument && (DataType == DataType.Enum || DataType == DataType.Integer);
+        private bool IsDpmEnum => _parent.Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName);
 
         public string LastReadValueFormatted
         {
@@ -277,7 +277,7 @@ namespace NetSuite
         {
             // Status is stored on the data object. With no data object it always reads as Unknown,
             // and the setter only raises the notification.
-            get => DataObject?.AdaptorStatus ?? DataAdaptorStatus.Unknown;
+            get => DataObject?.AdaptorStatus ?? DataAdaptorStatus.Unvalidated;
 
             set
             {
@@ -325,7 +325,7 @@ namespace NetSuite
             _parent = parent;
             _dataService = container.Resolve<IDataService>();
             _mappingService = container.Resolve<IMappingService>();
-            Status = DataAdaptorStatus.Unknown;
+            Status = DataAdaptorStatus.Unvalidated;
 
             _data = new Dictionary<string, object>();
         }
@@ -521,7 +521,7 @@ namespace NetSuite
         {
             // Reads MetadataCacheItem.Label without a null check, so GetMappedItem must return an
             // item here. The label is cached for IsValidMappedMember.
-            CustomNetSuiteMetadataCacheItem mappedNetSuiteMetadataItem = NetSuiteHelper.GetMappedItem(MappingIdentifierType.Task, _parent.Document, DataObject, _mappingService,
+            CustomNetSuiteMetadataCacheItem mappedNetSuiteMetadataItem = NetSuiteHelper.GetMappedItem(MappingIdentifierType.EntityIdentifier, _parent.Document, DataObject, _mappingService,
                 SelectedConnection);
             _mappedEntityValue = mappedNetSuiteMetadataItem.MetadataCacheItem.Label;
             CustomNetSuiteMetadataCacheItem formattedItem = NetSuiteHelper.GetMappedFormattedItem(mappedNetSuiteMetadataItem);
@@ -647,7 +647,7 @@ namespace NetSuite
                     !binder.Name.Contains(nameof(NetSuiteCacheItemConstants.DisplayText)) &&
                     !binder.Name.Contains(nameof(NetSuiteCacheItemConstants.IsValid)))
                 {
-                    Status = DataAdaptorStatus.Unknown;
+                    Status = DataAdaptorStatus.Unvalidated;
                     //changing the members make the row invalid.
                     _parent.RaiseSetIsDirtyDocumentEvent();
                     string pathKey = binder.Name;

@@ -14,8 +14,9 @@ namespace NetSuite
     using Common.ViewModelInfrastructure;
     using Controls;
     using Data;
+    using global::Data;
     using global::Data.Enums;
-    using Data.Interfaces;
+    using global::Data.Interfaces;
     using DataConnections;
     using EnsureThat;
     using global::Services.Contracts;
@@ -336,8 +337,8 @@ namespace NetSuite
             // value. All other types are checked against the culture-formatted text.
             ValidationResult result = _validationService.ValidateValue(
                                                     Document.FormatCulture,
-                                                    row.DataType == DataType.Enumerated
-                                                    || row.DataType == DataType.EnumeratedSet
+                                                    row.DataType == DataType.Enumeration
+                                                    || row.DataType == DataType.QName
                                                         ? lastReadValue
                                                         : formattedValue,
                                                     configType,
@@ -350,10 +351,10 @@ namespace NetSuite
             // service.
             if (!string.IsNullOrEmpty(formattedValue) || hasEmptyValue)
             {
-                return result.IsValid ? DataAdaptorStatus.Ok : DataAdaptorStatus.Warning;
+                return result.IsValid ? DataAdaptorStatus.Pass : DataAdaptorStatus.Fail;
             }
 
-            return DataAdaptorStatus.Warning;
+            return DataAdaptorStatus.Fail;
         }
 
         /// <summary>
@@ -372,7 +373,7 @@ namespace NetSuite
 
                 // Status and validity are reset first so a row that fails part-way never keeps a
                 // previous Ok result.
-                row.Status = DataAdaptorStatus.None;
+                row.Status = DataAdaptorStatus.Unvalidated;
 
                 row.SetAllOtherDimensionsSelectedDynamicMembersInvalid();
                 row.LastReadValueValid = false;
@@ -395,12 +396,12 @@ namespace NetSuite
                     }
                     else
                     {
-                        row.Status = DataAdaptorStatus.Warning;
+                        row.Status = DataAdaptorStatus.Fail;
                     }
                 }
                 catch
                 {
-                    row.Status = DataAdaptorStatus.Warning;
+                    row.Status = DataAdaptorStatus.Fail;
                 }
             }
         }
@@ -435,7 +436,7 @@ namespace NetSuite
             string enumText = string.Empty;
             string enumValue = string.Empty;
 
-            if (row.DataType == DataType.Enumerated || row.DataType == DataType.EnumeratedSet)
+            if (row.DataType == DataType.Enumeration || row.DataType == DataType.QName)
             {
                 EnumMember member =
                     EnumMember.Empty;
@@ -472,7 +473,7 @@ namespace NetSuite
 
             // Don't put empty value in the cell if the document is not DPM and DataType is Monetary
             if (!Document.IsDPMDocument 
-                && row.DataType == DataType.Monetary 
+                && row.DataType == DataType.Numeric 
                 && string.IsNullOrEmpty(enumValue))
             {
                 row.LastReadValue = "0";
@@ -490,11 +491,11 @@ namespace NetSuite
             if (row.AreAllDimensionMembersValid() && row.SelectedCellTextItemValid)
             {
                 row.Status = ValidateAndGetDataAdaptorStatus(row);
-                row.LastReadValueValid = row.Status != DataAdaptorStatus.Warning;
+                row.LastReadValueValid = row.Status != DataAdaptorStatus.Fail;
             }
             else
             {
-                row.Status = DataAdaptorStatus.Warning;
+                row.Status = DataAdaptorStatus.Fail;
             }
         }
 

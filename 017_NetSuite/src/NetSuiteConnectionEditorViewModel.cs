@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Data;
 using DataAdaptors.Common.Contracts;
 using EnsureThat;
@@ -96,6 +97,14 @@ namespace NetSuite
         public override NetSuiteDataConnection CreateConnection(IGenericDataConnection connection)
         {
             return _connectionFactory.CreateFrom(connection);
+        }
+
+        /// <summary>
+        /// NetSuite connections take part in the entity mapping only.
+        /// </summary>
+        protected override IEnumerable<MappingIdentifierType> GetMappingTypes()
+        {
+            return new[] { MappingIdentifierType.EntityIdentifier };
         }
 
         #endregion

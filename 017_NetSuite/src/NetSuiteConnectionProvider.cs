@@ -151,7 +151,7 @@ namespace NetSuite
 
             // A closed state after a login the user cancelled is not an error, so the error
             // message is shown only when logging in was not cancelled.
-            if (!connection.LoginInfo.IsCancelledLoggingProcess && connection.ConnectionState == ConnectionState.Closed)
+            if (!connection.LoginInfo.IsCancelledLoggingProcess && connection.ConnectionState == NetSuite.Helpers.Enums.NetSuiteConnectionState.ConnectionClosed)
             {
                 MessageService.ShowError(string.Format(Resources.NetSuiteConnectionProviderServerConnectionEstablishingError, connection.Name),
                     Resources.NetSuiteConnectionProviderInitialiseErrorCaption);
@@ -186,7 +186,7 @@ namespace NetSuite
             // Only connections whose type is one of the supported versioned types and that are
             // currently connected are closed; the filtered list is materialised before the loop so
             // closing cannot alter the sequence being enumerated.
-            foreach (var connection in ratDocument.Connections.Items.Where(conn => supportedConnectionTypes.Contains(conn.ConnectionType)).OfType<NetSuiteDataConnection>().Where(connection => connection.Status == Common.Enums.DataAdaptorStatus.Connected).ToReadOnly())
+            foreach (var connection in ratDocument.Connections.Items.Where(conn => supportedConnectionTypes.Contains(conn.ConnectionType)).OfType<NetSuiteDataConnection>().Where(connection => connection.Status == Common.Enums.DataAdaptorStatus.Pass).ToReadOnly())
             {
                 connection.CloseConnection();
             }
@@ -222,7 +222,7 @@ namespace NetSuite
             MappingColumnHeaderPrefix = GetMappingPrefix(Version, DataAdaptorTypeMappingPrefix),
             EditorTypeName = typeof(NetSuiteConnectionEditorViewModel).AssemblyQualifiedName,
             UserInterfaceDictionaryUri = "/GalveRia.NetSuite;component/ConnectionResources.xaml",
-            DisplayOrder = ConnectionProviderOrder.Groundswell,
+            DisplayOrder = ConnectionProviderOrder.NetSuite,
             AdaptorType = DataAdaptorType,
             SupportedVersions = SupportedVersions
         };

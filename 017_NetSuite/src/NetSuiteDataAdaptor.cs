@@ -454,7 +454,7 @@ namespace NetSuite
                 // Single() throws unless the document has exactly one entity. The mapped value
                 // computed here is not stored.
                 var entity = document.Entities.Single();
-                MappingService.GetMappedValue(MappingIdentifierType.Entities, hfmConnection.UniqueId, entity.EntityIdentifier);
+                MappingService.GetMappedValue(MappingIdentifierType.EntityIdentifier, hfmConnection.UniqueId, entity.EntityIdentifier, false);
 
                 returnDataObject.Configuration[NetSuiteConstants.Instance.EntityPath] = string.Empty;
                 returnDataObject.Configuration[NetSuiteConstants.Instance.DepartmentPath] = string.Empty;
@@ -550,7 +550,7 @@ namespace NetSuite
                     string cultureBasedValue = DataService.GetFormatCultureBasedValue(string.Empty, (dataObject ?? returnDataObject).Type, valueToSet);
                     // Outside DPM documents, an empty monetary value becomes "0" rather than
                     // staying blank.
-                    if (valueDataType == DataType.Monetary && string.IsNullOrEmpty(cultureBasedValue) && !document.IsDPMDocument)
+                    if (valueDataType == DataType.Numeric && string.IsNullOrEmpty(cultureBasedValue) && !document.IsDPMDocument)
                     {
                         cultureBasedValue = "0";
                     }
@@ -600,7 +600,7 @@ namespace NetSuite
                     // The tagging context's entity must match exactly one document entity, or
                     // Single() throws.
                     var entity = document.Entities.Where(entity => entity.Id == returnValue.TaggingContext.EntityId).Single();
-                    var mappedEntity = MappingService.GetMappedValue(MappingIdentifierType.Entities, connection.UniqueId, entity.EntityIdentifier);
+                    var mappedEntity = MappingService.GetMappedValue(MappingIdentifierType.EntityIdentifier, connection.UniqueId, entity.EntityIdentifier, false);
 
                     if (!string.IsNullOrEmpty(mappedEntity))
                     {
@@ -647,8 +647,8 @@ namespace NetSuite
                 // Both Single() calls require exactly one matching period. Otherwise this throws,
                 // even though the results are not used afterwards.
                 var taggingContextPeriodCategory = document.Periods.Where(period => period.Id == returnValue.TaggingContext.PeriodId).Select(period => period.CategoryId).Single();
-                var taggingContextPeriod = document.Periods.Where(period => period.Type == PeriodType.DurationForward &&
-                                                            period.Role == TaxonomyData.PeriodRole.EndOfPeriodsForwardPairProduct &&
+                var taggingContextPeriod = document.Periods.Where(period => period.Type == PeriodType.Duration &&
+                                                            period.Role == TaxonomyData.PeriodRole.EndDate &&
                                                             period.IsDefault == true &&
                                                             period.CategoryId == taggingContextPeriodCategory).Single();
             }
@@ -761,7 +761,7 @@ namespace NetSuite
                                                 if (itemDataObject != null)
                                                 {
                                                     item.Data.AdaptorLastReadValue = itemDataObject.Value;
-                                                    item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataRead;
+                                                    item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Pass;
 
                                                     // A change action is produced only when the
                                                     // validated value differs from the current one. The
@@ -770,7 +770,7 @@ namespace NetSuite
                                                     {
                                                         returnValue.Add(new RefreshLinksActionItem
                                                         {
-                                                            Action = RefreshLinksAction.ChangeValue,
+                                                            Action = RefreshLinksAction.UpdateValue,
                                                             Anchor = item,
                                                             ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(item, document),
                                                             FullSegmentName = GetFullSegmentName(document.Id, item),
@@ -794,7 +794,7 @@ namespace NetSuite
                                                 var message = string.Format(Resources.NetSuiteDataAdaptorInvalidSelectedMembersMessage, localHfmConnection.Name);
                                                 messages.Add(GetMessageItem(document, item, message));
                                                 statusItem.RegisterError();
-                                                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataNotRead;
+                                                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Unvalidated;
                                             }
 
                                             if (isLiniarProgressUpdate)
@@ -822,7 +822,7 @@ namespace NetSuite
                                             var message = string.Format(Resources.NetSuiteDataAdaptorErrorOnFetchingValueMessage, localHfmConnection.Name);
                                             messages.Add(GetMessageItem(document, item, message));
                                             statusItem.RegisterError();
-                                            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataReadError;
+                                            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
 
                                             Logger.ErrorFormat("HFM Data Adaptor - Refresh Links Values -Exception at AnchorID={0}, Type={1}", item.Id, item.Data.Type);
                                             Logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", ex, ex.Message, ex.StackTrace);
@@ -837,11 +837,11 @@ namespace NetSuite
                                     // If a cloned chunk connection fails to open, the whole group
                                     // is marked as a read error. However, only this chunk's items
                                     // are counted as errors.
-                                    connectionGroupList.ForEach(item => item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataReadError);
+                                    connectionGroupList.ForEach(item => item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail);
 
                                     var errorsFound = chunkEndIndex - chunkStartIndex;
                                     statusItem.ErrorsFound += errorsFound;
-                                    statusItem.Status = RefreshLinksStatus.Error;
+                                    statusItem.Status = RefreshLinksStatus.Failed;
                                     statusItem.PercentageComplete += isLiniarProgressUpdate ? errorsFound / progressValueUpdateInterval :
                                                                                               errorsFound * progressValueUpdateInterval;
                                 }
@@ -860,9 +860,9 @@ namespace NetSuite
                     {
                         var message = String.Format(Resources.NetSuiteDataAdaptorConnectionNotOpenMessage, hfmConnection.Name);
                         messages.Add(GetMessageItem(document, message));
-                        connectionGroupList.ForEach(item => item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataReadError);
+                        connectionGroupList.ForEach(item => item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail);
                         statusItem.ErrorsFound += connectionGroupList.Count;
-                        statusItem.Status = RefreshLinksStatus.Error;
+                        statusItem.Status = RefreshLinksStatus.Failed;
                         statusItem.PercentageComplete += isLiniarProgressUpdate ? connectionGroupList.Count / progressValueUpdateInterval :
                                                                                    connectionGroupList.Count * progressValueUpdateInterval;
                     }
@@ -872,12 +872,12 @@ namespace NetSuite
                     // Connection is null, mark as failed
                     foreach (var item in connectionGroupList)
                     {
-                        item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.DataReadError;
+                        item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
                         messages.Add(GetMessageItem(document, item, Resources.NetSuiteDataAdaptorConnectionNullMessage));
                     }
 
                     statusItem.ErrorsFound += connectionGroupList.Count;
-                    statusItem.Status = RefreshLinksStatus.Error;
+                    statusItem.Status = RefreshLinksStatus.Failed;
                     statusItem.PercentageComplete += isLiniarProgressUpdate ? connectionGroupList.Count / progressValueUpdateInterval :
                                                                                connectionGroupList.Count * progressValueUpdateInterval;
                 }
@@ -888,7 +888,7 @@ namespace NetSuite
             if (groupedAnchors.Count == 0)
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Success;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             // Report refresh links complete message
@@ -896,14 +896,14 @@ namespace NetSuite
             {
                 var culture = new System.Globalization.CultureInfo(document.FormatCulture);
 
-                if (statusItem.Status == RefreshLinksStatus.Success ||
-                    statusItem.Status == RefreshLinksStatus.Warning)
+                if (statusItem.Status == RefreshLinksStatus.Done ||
+                    statusItem.Status == RefreshLinksStatus.AbortedOrDoneSomeErrors)
                 {
                     messages.Add(new MessageItem
                     {
-                        Category = MessageCategoryType.Task,
+                        Category = MessageCategoryType.DataAdaptorRefresh,
                         Date = DateTime.Now,
-                        Status = MessageItemStatusEnum.Success,
+                        Status = MessageItemStatusEnum.Done,
                         Message = string.Format(Resources.NetSuiteRefreshLinksValuesSuccessMessage,
                                                 anchorItemsToPerformRefreshLinksOn.Count.ToString(culture.NumberFormat))
                     });
@@ -912,7 +912,7 @@ namespace NetSuite
                 {
                     messages.Add(new MessageItem
                     {
-                        Category = MessageCategoryType.Task,
+                        Category = MessageCategoryType.DataAdaptorRefresh,
                         Date = DateTime.Now,
                         Status = MessageItemStatusEnum.Error,
                         Message = string.Format(Resources.NetSuiteRefreshLinksValuesNotSuccessMessage,
@@ -964,9 +964,9 @@ namespace NetSuite
 
             var fromDataObjType = ValidationService.GetTagDataType(fromDataObj.Type, taxonomyId);
             var technicalMember = value;
-            // For graph and string types, the value is mapped to its QName technical value when
+            // For enumeration and QName types, the value is mapped to its QName technical value when
             // one is present, before it is validated.
-            if (fromDataObjType == DataType.Graph || fromDataObjType == DataType.String)
+            if (fromDataObjType == DataType.Enumeration || fromDataObjType == DataType.QName)
             {
                 technicalMember = ValidationService.GetQnameTechnicalValueIfPresent(typeName, elementName, taxonomyId, isDPMDocument, value);
             }

@@ -19,7 +19,7 @@ namespace NetSuite
             var rowVm = item as MultiAdaptorConfigurationRowViewModel;
 
             if (rowVm != null
-                && rowVm.Status == DataAdaptorStatus.ConfigurationIncomplete)
+                && rowVm.Status == DataAdaptorStatus.Fail)
             {
                 // Field must be set before styling runs; a null Field throws on EndsWith.
                 var fieldCompare = Field;

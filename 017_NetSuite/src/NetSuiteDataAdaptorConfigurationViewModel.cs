@@ -12,7 +12,6 @@ using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.Data;
 using DataAdaptors.Common.GenericDataConnection;
-using DataAdaptors.Common.Helpers;
 using EnsureThat;
 using FluentValidation;
 using log4net;
@@ -23,14 +22,12 @@ using static NetSuite.Helpers.Enums;
 using NetSuite.Properties;
 using NetSuite.Services;
 using Services.Application.Contracts;
-using Services.Common.Helpers;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Data;
 using Services.Contracts.Mapping;
 using Services.Contracts.Validation;
 using Services.Presentation.Contracts;
 using TaxonomyData;
-using TaxonomyData.Model;
 
 namespace NetSuite
 {
@@ -217,7 +214,7 @@ namespace NetSuite
 
             // DPM enumeration and domain figures record the label as the last read value; all
             // others record the raw value.
-            if (Document.IsDPMDocument && (DataType == DataType.DomainMemberType || DataType == DataType.EnumerationItemType))            
+            if (Document.IsDPMDocument && (DataType == DataType.QName || DataType == DataType.Enumeration))            
                 DataObject.AdaptorLastReadValue = DataAdaptorFetchedEnumValue;            
             else            
                 DataObject.AdaptorLastReadValue = DataAdaptorFetchedValue;
@@ -348,7 +345,7 @@ namespace NetSuite
             {
                 // Enumeration and domain figures are validated on the raw value; all other types
                 // use the culture-formatted text.
-                string strValue = (DataType == DataType.DomainMemberType || DataType == DataType.EnumerationItemType) ?
+                string strValue = (DataType == DataType.QName || DataType == DataType.Enumeration) ?
                     DataAdaptorFetchedValue : DataAdaptorFetchedValueFormatted;
 
                 ValidationResult isValidResult = ValidationService.ValidateValue(Document.FormatCulture, strValue, DataObject.Type, ElementName, TaxonomyId, Document.IsDPMDocument);
@@ -464,14 +461,14 @@ namespace NetSuite
 
             // A blank numeric result outside DPM documents counts as zero. For example, an empty
             // fetch on a monetary figure becomes "0" and then passes validation.
-            if (!Document.IsDPMDocument && (DataType == DataType.NumericItemType) && string.IsNullOrWhiteSpace(strRetValue))            
+            if (!Document.IsDPMDocument && (DataType == DataType.Numeric) && string.IsNullOrWhiteSpace(strRetValue))            
                 strRetValue = "0";
             
 
             // For DPM enumeration and domain figures, the raw text is matched against the
             // enumeration's labels and values. The label is shown and the value is stored. When
             // nothing matches, both fields keep the raw text and validation decides.
-            if(Document.IsDPMDocument && (DataType == DataType.DomainMemberType || DataType == DataType.EnumerationItemType))
+            if(Document.IsDPMDocument && (DataType == DataType.QName || DataType == DataType.Enumeration))
             {
                 // GetEnumMember returns null when no member matches, so the result is read through
                 // ?. below.
@@ -552,7 +549,7 @@ namespace NetSuite
 
         private CustomNetSuiteMetadataCacheItem GetMappedEntityItem()
         {
-            return GetMappedItem(MappingIdentifierType.Entity, out _mappedEntityValue);
+            return GetMappedItem(MappingIdentifierType.EntityIdentifier, out _mappedEntityValue);
         }
 
         private CustomNetSuiteMetadataCacheItem GetMappedItem(MappingIdentifierType mappingType, out string mappedValue)

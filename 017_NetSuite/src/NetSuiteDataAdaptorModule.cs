@@ -86,7 +86,7 @@ namespace NetSuite
 
         private void RegisterDataAdaptors()
         {
-            RegisterDataAdaptor<NetSuiteDataAdaptor>(DataAdaptorScope.Document);
+            RegisterDataAdaptor<NetSuiteDataAdaptor>(DataAdaptorScope.BothFormats);
         }
 
         private void RegisterConnectionFormFactories()

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Common;
 using Common.Events;
 using Common.ViewModelInfrastructure;
 using DataAdaptors.Common;
@@ -21,11 +22,13 @@ using Unity.Resolution;
 using NetSuite.DataConnections;
 using NetSuite.Properties;
 using NetSuite.Services;
+using static NetSuite.Helpers.Enums;
 using Services.Application.Contracts.Events;
 using Services.Contracts.Data;
 using Services.Presentation.Contracts;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 
 namespace NetSuite
 {
@@ -143,7 +146,7 @@ namespace NetSuite
                 if (!isValueChanged) return;
 
                 // Notify the user when the connection changes
-                this.OnPropertyChanged(this.GetPropertyName(p => p.SelectedConnectionName));
+                this.OnPropertyChanged(nameof(SelectedConnectionName));
             }
         }
 
@@ -235,7 +238,7 @@ namespace NetSuite
                 this._connections.Add(conn);
             }
             
-            this.OnPropertyChanged(GetPropertyName(m => m.Connections));
+            this.OnPropertyChanged(nameof(Connections));
             if (this._selectedConnection == null)
             {
                 this.SelectedConnection = this._connections.FirstOrDefault();
@@ -248,10 +251,10 @@ namespace NetSuite
                 this.SelectedConnection = connection ?? this._connections.FirstOrDefault();
             }
 
-            // A selected connection in the error state marks rows as excluded; LoadRows resets
+            // A selected connection that is closed marks rows as excluded; LoadRows resets
             // this flag to false before calling here.
             if (this._selectedConnection != null &&
-                this._selectedConnection.ConnectionState == NetSuiteDataConnection.Constants.ConnectionState.Error)
+                this._selectedConnection.ConnectionState == NetSuiteConnectionState.ConnectionClosed)
             {
                 this.AreRowsExcluded = true;
             }
@@ -402,7 +405,7 @@ namespace NetSuite
                         // the rows gets a connection to pass to the adaptor to establish mapping, etc. - If we do not pass in the override then when the container constructs the 
                         // call uses the "..(params IGenericDataConnection[] conns)...." overload resolution which seems to not accept implicit casts from the IGenericDataconnection
                         // interface to the specific concrete NetSuiteDataConnection and hence it is null. 
-                        var dataTable = this._container.Resolve<MultiAdaptorConfigurationTableViewModel>(unityOverrides);
+                        var dataTable = this._container.Resolve<MultiAdaptorConfigurationTableViewModel>(unityOverrides.OnType<MultiAdaptorConfigurationTableViewModel>());
 
                         dataTable.Initialise();
                         this.Tables.Add(dataTable);
@@ -459,7 +462,7 @@ namespace NetSuite
                                     }
                                 };
 
-                                var newTable = this._container.Resolve<MultiAdaptorConfigurationTableViewModel>(unityOverrides);
+                                var newTable = this._container.Resolve<MultiAdaptorConfigurationTableViewModel>(unityOverrides.OnType<MultiAdaptorConfigurationTableViewModel>());
 
                                 newTable.Initialise();
                                 this.Tables.Add(newTable);
@@ -593,7 +596,7 @@ namespace NetSuite
         /// </summary>
         public override GridViewExportSource ExportSource
         {
-            get { return GridViewExportSource.GenericAdaptorExcelExport; }
+            get { return GridViewExportSource.NetSuite; }
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace DataAdaptors.Common.BaseClasses
                    Date = DateTime.Now,
                    AnchorID = anchor?.Id ?? string.Empty, 
                    Status = MessageItemStatusEnum.Information,
-                   Category = MessageCategoryType.Validation,
+                   Category = MessageCategoryType.DataObjectMappingCheck,
                    Message = message
                };
 

@@ -132,7 +132,7 @@ namespace DataAdaptors.Common.RefreshLinksService {
         public void RegisterErrors(int errorCount) {
             // Any reported error switches the whole status to Error; later successful items do not
             // reset it.
-            this.StatusItem.Status = RefreshLinksStatus.Error;
+            this.StatusItem.Status = RefreshLinksStatus.Failed;
             this.StatusItem.ErrorsFound += errorCount;
 
             // Failed items still count as processed, so progress can reach the total.

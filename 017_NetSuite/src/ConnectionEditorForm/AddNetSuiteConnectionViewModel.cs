@@ -148,7 +148,7 @@ namespace NetSuite.ConnectionEditorForm
 			_newConnection.Role = _newConnection.GetRoleForAccount(SelectedAccount.InternalId);
 			// Marked as syncing before the metadata download, so the saved connection carries that
 			// status.
-			_newConnection.Status = DataAdaptorStatus.Syncing;
+			_newConnection.Status = DataAdaptorStatus.Unvalidated;
 
 			_newConnection.StoreFingerPrintInConfig();
 

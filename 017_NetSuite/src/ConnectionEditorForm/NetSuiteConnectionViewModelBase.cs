@@ -4,9 +4,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Common.Collections;
+using Common.Commands;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using DataAdaptors.Common.BaseClasses;
+using EnsureThat;
+using GalaSoft.MvvmLight.CommandWpf;
 using NetSuite.Data;
 using NetSuite.DataConnections;
 using static NetSuite.Helpers.Enums;
@@ -36,12 +39,35 @@ namespace NetSuite.ConnectionEditorForm
 
 		public ICommand ConnectToWebServiceCommand { get; }
 
+		protected NetSuiteConnectionViewModelBase(IBusyService busyService, IMessageService messageService, ILoggerFacade logger,
+			ConnectionEditorViewModel parent)
+		{
+			Ensure.That(busyService, nameof(busyService)).IsNotNull();
+			Ensure.That(messageService, nameof(messageService)).IsNotNull();
+			Ensure.That(logger, nameof(logger)).IsNotNull();
+			Ensure.That(parent, nameof(parent)).IsNotNull();
+
+			_busyService = busyService;
+			MessageService = messageService;
+			Logger = logger;
+			Parent = parent;
+
+			Accounts = new SyncObservableCollection<LoginAccount>();
+			AccountTypes = new SyncObservableCollection<string>();
+			Applications = new SyncObservableCollection<string>();
+
+			// Save is enabled only while the validator reports no errors.
+			SaveCommand = new AsyncRelayCommand(DoSaveAsync, CanSave);
+			CancelCommand = new RelayCommand(DoCancel);
+			ConnectToWebServiceCommand = new AsyncRelayCommand(DoConnectToWebServiceAsync);
+		}
+
 		public ConnectionEditorViewModel Parent { get; }
 
 		public string Name
 		{
 			get { return _name; }
-			set { SetAndValidateValue(ref _name, value, () => Name); }
+			set { SetAndValidateValue(ref _name, value); }
 		}
 
 		public SyncObservableCollection<LoginAccount> Accounts { get; }
@@ -49,19 +75,19 @@ namespace NetSuite.ConnectionEditorForm
 		public LoginAccount SelectedAccount
 		{
 			get { return _selectedAccount; }
-			set { SetAndValidateValue(ref _selectedAccount, value, OnAccountChanged, () => SelectedAccount); }
+			set { SetAndValidateValue(ref _selectedAccount, value, OnAccountChanged); }
 		}
 
 		public string SelectedAccountType
 		{
 			get { return _selectedAccountType; }
-			set { SetAndValidateValue(ref _selectedAccountType, value, OnAccountTypeChanged, () => SelectedAccountType); }
+			set { SetAndValidateValue(ref _selectedAccountType, value, OnAccountTypeChanged); }
 		}
 
 		public bool IsDisconnected
 		{
 			get { return _isDisconnected; }
-			set { SetValue(ref _isDisconnected, value, OnIsDisconnectedChanged, () => IsDisconnected); }
+			set { SetValue(ref _isDisconnected, value, OnIsDisconnectedChanged); }
 		}
 
 		public SyncObservableCollection<string> AccountTypes { get; }
@@ -73,7 +99,7 @@ namespace NetSuite.ConnectionEditorForm
 		public string SelectedApplication
 		{
 			get { return _selectedApplication; }
-			set { SetAndValidateValue(ref _selectedApplication, value, OnApplicationChanged, () => SelectedApplication); }
+			set { SetAndValidateValue(ref _selectedApplication, value, OnApplicationChanged); }
 		}
 
 		public string Domain

@@ -11,6 +11,8 @@ using System.Windows.Media;
 using Common.ViewModelInfrastructure;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
+using VirtualizationMode = Telerik.Windows.Controls.TreeView.VirtualizationMode;
 
 namespace NetSuite.Controls
 {

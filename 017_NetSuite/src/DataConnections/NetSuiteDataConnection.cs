@@ -360,7 +360,7 @@ namespace NetSuite.DataConnections
                 }
 
                 //Change status of credentials
-                Status = HasFingerPrintMismatch() ? DataAdaptorStatus.CredentialsInvalid : DataAdaptorStatus.ValidCredentials;
+                Status = HasFingerPrintMismatch() ? DataAdaptorStatus.Fail : DataAdaptorStatus.Pass;
 
                 ConnectionState = NetSuiteConnectionState.ApplicationOpen;
 

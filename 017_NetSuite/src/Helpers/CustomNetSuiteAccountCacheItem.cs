@@ -248,7 +248,7 @@ namespace NetSuite.Helpers
                 IsUsable = true,
                 IsAbstract = false,
                 PeriodType = PeriodType.Duration,
-                SubstitutionGroup = SubstitutionGroupType.HypercubeItem
+                SubstitutionGroup = SubstitutionGroupType.HyperCube
             };
 
             // Children are converted recursively with the same prefix and extraInfo.

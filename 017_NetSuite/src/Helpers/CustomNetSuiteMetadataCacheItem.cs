@@ -1,3 +1,4 @@
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data.Interfaces;
 using DataAdaptors.Common.Models;
@@ -297,7 +298,7 @@ namespace NetSuite.Helpers
                 IsUsable = true,
                 IsAbstract = false,
                 PeriodType = PeriodType.Duration,
-                SubstitutionGroup = SubstitutionGroupType.HypercubeItem
+                SubstitutionGroup = SubstitutionGroupType.HyperCube
             };
 
             // Children are converted recursively with the same prefix and extraInfo.

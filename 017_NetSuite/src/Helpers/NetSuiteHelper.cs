@@ -704,7 +704,7 @@ namespace NetSuite.Helpers
 
             if (parentNode != null)
             {
-                List<T> toReadOnly = parentNode.Children.Cast<T>().ToReadOnly();
+                List<T> toReadOnly = parentNode.Children.Cast<T>().ToList();
                 T child = tryGetCustomCacheItemFromChildren(toReadOnly, itemLabel);
 
                 if (child != null)
