@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using EnumExtensions;
 
 namespace Essbase
 {
@@ -39,10 +38,10 @@ namespace Essbase
         {
             NotSet,
 
-            [EnumDescription("Could not retrieve appropriate metadata. Make sure you specify a valid cube and a valid database in the connection string, and a valid dimension name in the stored procedure (Unknown member.)")]
+            [Description("Could not retrieve appropriate metadata. Make sure you specify a valid cube and a valid database in the connection string, and a valid dimension name in the stored procedure (Unknown member.)")]
             UnknownMember = 1260046, // ADOMD error: 1260046
             
-            [EnumDescription("Connection was lost, please reestablish connection after pressing OK button (session terminated unexpectedly.)")]
+            [Description("Connection was lost, please reestablish connection after pressing OK button (session terminated unexpectedly.)")]
             SessionTerminated = 1051021, // ADOMD error: 1051021
         }
     }

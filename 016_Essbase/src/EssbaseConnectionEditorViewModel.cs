@@ -18,7 +18,6 @@ using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using Essbase.ConfigureParameters;
 using Essbase.Data;
-using Essbase.DataMonitoring;
 using Essbase.EssbaseConnectionForm;
 using Essbase.SettingsDialog;
 using EnsureThat;
@@ -184,6 +183,11 @@ namespace Essbase
          Connections.Add(connection);
       }
 
+
+      protected override IEnumerable<MappingIdentifierType> GetMappingTypes()
+      {
+          return EssbaseDataAdaptor.MappingTypes;
+      }
 
       protected override void TestConnections(bool isExternalCall)
       {

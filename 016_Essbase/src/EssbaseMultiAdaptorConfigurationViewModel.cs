@@ -17,7 +17,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using DataAdaptors.Common.ReportAdaptorSelection;
 using Services.Presentation.Contracts;
 using EnsureThat;
 using Services.Contracts.Data;

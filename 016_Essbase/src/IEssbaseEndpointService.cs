@@ -2,7 +2,6 @@ using static Services.Application.Contracts.Constants;
 using Common;
 using Services.Application.Contracts;
 using Services.Contracts;
-using Services.Contracts.Services;
 using Essbase.ConfigureParameters;
 using Essbase.Data;
 using Essbase.Data.Interfaces;

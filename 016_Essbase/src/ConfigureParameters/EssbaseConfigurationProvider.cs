@@ -3,7 +3,6 @@ using static Services.Application.Contracts.Constants;
 using Common;
 using Essbase.Properties;
 using Services.Contracts;
-using Services.Contracts.Services;
 
 namespace Essbase.ConfigureParameters
 {

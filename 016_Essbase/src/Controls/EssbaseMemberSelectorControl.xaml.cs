@@ -11,7 +11,7 @@ using System.Windows.Input;
 using System;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Telerik.Windows.Controls.Carousel.Primitives;
+using Telerik.Windows;
 using Common.ViewModelInfrastructure;
 using System.Text.RegularExpressions;
 using System.Windows.Controls.Primitives;

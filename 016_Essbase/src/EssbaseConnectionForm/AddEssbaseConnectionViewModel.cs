@@ -11,6 +11,7 @@ namespace Essbase.EssbaseConnectionForm
     using EnsureThat;
     using static Essbase.Enums;
     using Common.Extensions;
+    using FluentValidation;
 
     /// <summary>
     /// Form state for creating a new connection; every server, application and database choice is

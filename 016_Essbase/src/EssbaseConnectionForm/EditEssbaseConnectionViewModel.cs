@@ -20,6 +20,7 @@ namespace Essbase.EssbaseConnectionForm
     using Essbase.Remapping;
     using Common.Enums;
     using Common.Extensions;
+    using FluentValidation;
 
     /// <summary>
     /// Form state for editing a saved connection. Changes go to a working copy; the original is

@@ -1,8 +1,6 @@
 using Data;
 using DataAdaptors.Common.GenericDataConnection;
-using Essbase.Interfaces;
 using Essbase.Properties;
-using DataAdaptors.Common.Providers;
 
 namespace Essbase.Services
 {

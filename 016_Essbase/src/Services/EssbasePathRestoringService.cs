@@ -3,7 +3,6 @@ using DataAdaptors.Common.GenericDataConnection;
 using Essbase.Data;
 using System;
 using System.Collections.Generic;
-using DataAdaptors.Common.Providers;
 
 namespace Essbase.Services
 {

@@ -1,7 +1,7 @@
 using System;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
-using Essbase.Data.Web.Properties;
+using Essbase.Properties;
 using EnsureThat;
 
 namespace Essbase.Data.Web.Internal

@@ -1,6 +1,6 @@
 using System.ServiceModel.Channels;
 using System.Xml;
-using Essbase.Data.Web.Properties;
+using Essbase.Properties;
 using EnsureThat;
 
 namespace Essbase.Data.Web.Internal

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
+using Data;
+using DataAdaptors.Common.Contracts;
+using DataAdaptors.Common.GenericDataConnection;
+using DataAdaptors.Common.RefreshLinksService;
+using Essbase.Properties;
+using Essbase.RefreshLinks.Models;
+
+namespace Essbase.RefreshLinks
+{
+    /// <summary>
+    /// What EssbaseRefreshLinksConnectionService offers to the Essbase adaptor; the module registers it under this contract.
+    /// </summary>
+    internal interface IEssbaseRefreshLinksConnectionService
+    {
+        IReadOnlyCollection<EssbaseConnectionInfo> CreateConnectionInfos(RefreshProcessInfo<EssbaseDataAdaptor> refreshProcessInfo);
+    }
+}
