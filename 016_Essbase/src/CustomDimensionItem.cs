@@ -64,10 +64,10 @@ namespace Essbase
         /// </summary>
         public string DisplayText => this.DimensionType switch
         {
-            global::Data.MappingIdentifierType.EntityDimension => string.Format(Resources.CustomDimensionEntityText, this.Dimension.Name),
-            global::Data.MappingIdentifierType.IndependentYearDimension => string.Format(Resources.CustomDimensionPeriodYearText, this.Dimension.Name),
-            global::Data.MappingIdentifierType.IndependentMonthDimension => string.Format(Resources.CustomDimensionPeriodMonthText, this.Dimension.Name),
-            global::Data.MappingIdentifierType.IndependentUnitDimension => string.Format(Resources.CustomDimensionUnitText, this.Dimension.Name),
+            global::Data.MappingIdentifierType.EntityIdentifier => string.Format(Resources.CustomDimensionEntityText, this.Dimension.Name),
+            global::Data.MappingIdentifierType.PeriodYear => string.Format(Resources.CustomDimensionPeriodYearText, this.Dimension.Name),
+            global::Data.MappingIdentifierType.PeriodMonth => string.Format(Resources.CustomDimensionPeriodMonthText, this.Dimension.Name),
+            global::Data.MappingIdentifierType.UnitValue => string.Format(Resources.CustomDimensionUnitText, this.Dimension.Name),
             _ => this.Dimension.Name,
         };
 

@@ -55,7 +55,7 @@ namespace Essbase
          Func<EssbaseConnectionEditorViewModel, EditEssbaseConnectionViewModel> editFormFactory,
          Func<EssbaseConnectionEditorViewModel, ViewEssbaseConnectionViewModel> viewFormFactory,
          ILoggerFacade loggerFacade)
-         : base(busyService: busyService, documentEditorState: documentEditorState, loggerFacade: loggerFacade, dataService: dataService, mappingService: mappingService, messageService: messageService)
+         : base(busyService: busyService, documentEditorState: documentEditorState, logger: loggerFacade, dataService: dataService, mappingService: mappingService, messageService: messageService)
       {
          Header = new ConnectionEditorHeaderInfo
                   {
@@ -223,7 +223,7 @@ namespace Essbase
          DomainEvents.Raise(new SendUserNotificationMessagesEvent(new MessageItem
                                                                   {
                                                                      Status = MessageItemStatusEnum.Warning,
-                                                                     Category = MessageCategoryType.ConnectionValidation,
+                                                                     Category = MessageCategoryType.Connection,
                                                                      Date = DateTime.Now,
                                                                      Message = String.Format(Properties.Resources.ConnectionEditorViewModelConnFromTemplateAndCustomDimChangedMessage, connection.Name)
                                                                   }));

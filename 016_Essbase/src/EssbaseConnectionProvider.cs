@@ -104,7 +104,7 @@ namespace Essbase
                    MappingColumnHeaderPrefix = GetMappingPrefix(Version, DATA_ADAPTOR_TYPE_MAPPING_PREFIX),
                    EditorTypeName = typeof (EssbaseConnectionEditorViewModel).AssemblyQualifiedName,
                    UserInterfaceDictionaryUri = "/GalveRia.Essbase;component/ConnectionResources.xaml",
-                   DisplayOrder = global::Data.Enums.ConnectionProviderOrder.ThirdParty,
+                   DisplayOrder = global::Data.Enums.ConnectionProviderOrder.Essbase,
                    SupportedVersions = SupportedVersions,
                    AdaptorType = DATA_ADAPTOR_TYPE
                 };
@@ -212,7 +212,7 @@ namespace Essbase
       {
          // The list is materialised before the status filter so closing connections cannot alter
          // the sequence being enumerated; only connected ones of a supported type are closed.
-         foreach (var connection in ratDocument.Connections.Items.Where(conn => SupportedConnectionTypes.Contains(conn.ConnectionType)).OfType<EssbaseDataConnection>().ToList().Where(c => c.Status == Common.Enums.DataAdaptorStatus.Connected))
+         foreach (var connection in ratDocument.Connections.Items.Where(conn => SupportedConnectionTypes.Contains(conn.ConnectionType)).OfType<EssbaseDataConnection>().ToList().Where(c => c.Status == Common.Enums.DataAdaptorStatus.Pass))
          {
             connection.SetConnectionNullAndClosed();
          }

@@ -146,7 +146,7 @@ namespace Essbase
         internal RefreshLinksActionItem CreateRefreshLinksItem(ITagAnchor item, IGenericDataObject readValueString, IRatDocument document)
         {
             item.Data.AdaptorLastReadValue = readValueString.Value;
-            item.Data.AdaptorStatus = DataAdaptorStatus.Available;
+            item.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
             if (readValueString.Value != item.Data.Value)
             {
@@ -205,7 +205,7 @@ namespace Essbase
             var type = this.ValidationService.GetTagDataType(completeDataObject.Type, taxonomyId);
             // Boolean and date values are switched to their technical QName form before
             // validation. All other types are validated as read.
-            var targetValue = type == DataType.Bool || type == DataType.Date
+            var targetValue = type == DataType.Boolean || type == DataType.Date
                                   ? this.ValidationService.GetQnameTechnicalValueIfPresent(
                                       typeName, elementName, taxonomyId, isDPMDocument, value)
                                   : value;
@@ -235,13 +235,19 @@ namespace Essbase
         /// <summary>
         /// The info that describes the DataAdaptor.
         /// </summary>
-        public static DataAdaptorInfo Info { get; } = new DataAdaptorInfo
-        {
-            AdaptorName = typeof(EssbaseDataAdaptor).FullName,
-            DisplayName = Resources.DataAdaptorDisplayName,
-            ShortName = Resources.DataAdaptorShortname,
-            DataAdaptorCategory = DataAdaptorCategory.LicensedAdaptor
-        };
+        public static DataAdaptorInfo Info { get; } = new DataAdaptorInfo(
+            EssbaseConnectionProvider.ConnectionType,
+            EssbaseConnectionProvider.ConnectionType,
+            @"pack://application:,,,/GalveRia.Essbase;component/Images/Essbase16.png",
+            "/GalveRia.Essbase;component/AdaptorResources.xaml",
+            typeof(EssbaseDataAdaptor).FullName,
+            true,
+            true,
+            true,
+            typeof(EssbaseConnectionProvider).AssemblyQualifiedName,
+            "ess:",
+            global::Data.Enums.DataAdaptorOrder.Essbase,
+            false);
 
         public override DataAdaptorInfo GetInfo()
         {
@@ -477,8 +483,8 @@ namespace Essbase
         private MemberInfo GetConfigKeys(EssbaseDimension dimension, EssbaseDataConnection connection)
         {
             return new MemberInfo(
-                labelKey: EssbaseHelper.GetConfigKeyForLabel(dimension.CustomDimension.UniqueName, connection.DimensionMappings),
-                pathKey: EssbaseHelper.GetConfigKeyForPath(dimension.CustomDimension.UniqueName, connection.DimensionMappings));
+                label: EssbaseHelper.GetConfigKeyForLabel(dimension.CustomDimension.UniqueName, connection.DimensionMappings),
+                path: EssbaseHelper.GetConfigKeyForPath(dimension.CustomDimension.UniqueName, connection.DimensionMappings));
         }
 
         private void SetConfigValues(IGenericDataObject dataObject, MemberInfo configKeys, MemberInfo memberValues)
@@ -531,7 +537,7 @@ namespace Essbase
             string newValue = DataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, potentialValue);
             // Outside DPM documents, an empty monetary value becomes "0", for example an empty
             // cell read gives "0".
-            if (dataType == DataType.Monetary && string.IsNullOrEmpty(newValue) && !isDPMDocument)
+            if (dataType == DataType.Numeric && string.IsNullOrEmpty(newValue) && !isDPMDocument)
             {
                 // Fail safe because monetary values should never be empty
                 newValue = "0";

@@ -19,7 +19,7 @@ namespace Essbase
             var viewModel = item as EssbaseMultiAdaptorConfigurationRowViewModel;
             // Only rows in error status are styled. Returning null keeps the default style for
             // every other cell.
-            if (viewModel != null && viewModel.Status == DataAdaptorStatus.Error)
+            if (viewModel != null && viewModel.Status == DataAdaptorStatus.Fail)
             {
                 // Every field starting with "Dim" is checked as a dimension member, with the field
                 // name passed through to identify which one.

@@ -225,16 +225,16 @@ namespace Essbase
               {
                 switch (ActualDimensionType)
                 {
-                  case MappingIdentifierType.Entity:
+                  case MappingIdentifierType.EntityIdentifier:
                     dimDisplayText = string.Format(Resources.CustomDimensionEntityText, DimensionInfo.CustomDimension.Dimension.Name);
                     break;
-                  case MappingIdentifierType.Year:
+                  case MappingIdentifierType.PeriodYear:
                     dimDisplayText = string.Format(Resources.CustomDimensionPeriodYearText, DimensionInfo.CustomDimension.Dimension.Name);
                     break;
-                  case MappingIdentifierType.Period:
+                  case MappingIdentifierType.PeriodMonth:
                     dimDisplayText = string.Format(Resources.CustomDimensionPeriodMonthText, DimensionInfo.CustomDimension.Dimension.Name);
                     break;
-                  case MappingIdentifierType.Value:
+                  case MappingIdentifierType.UnitValue:
                     dimDisplayText = string.Format(Resources.CustomDimensionUnitText, DimensionInfo.CustomDimension.Dimension.Name);
                     break;
                 }
@@ -415,17 +415,17 @@ namespace Essbase
                 // listed leave the existing type unchanged.
                 switch (ActualDimensionType)
                 {
-                  case MappingIdentifierType.Entity:
-                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.Entity;
+                  case MappingIdentifierType.EntityIdentifier:
+                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.EntityIdentifier;
                     break;
-                  case MappingIdentifierType.Year:
-                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.Year;
+                  case MappingIdentifierType.PeriodYear:
+                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.PeriodYear;
                     break;
-                  case MappingIdentifierType.Period:
-                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.Period;
+                  case MappingIdentifierType.PeriodMonth:
+                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.PeriodMonth;
                     break;
-                  case MappingIdentifierType.Value:
-                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.Value;
+                  case MappingIdentifierType.UnitValue:
+                    DimensionInfo.CustomDimension.DimensionType = MappingIdentifierType.UnitValue;
                     break;
                 }
               }
@@ -495,16 +495,16 @@ namespace Essbase
               {
                 switch (ActualDimensionType)
                 {
-                  case MappingIdentifierType.Entity:
+                  case MappingIdentifierType.EntityIdentifier:
                     isMemberValidForDimensionType = EssbaseHelper.IsMappedEntityValid(SelectedCustomMember.MemberInfo.DisplayLabel, DimensionInfo);
                     break;
-                  case MappingIdentifierType.Year:
+                  case MappingIdentifierType.PeriodYear:
                     isMemberValidForDimensionType = EssbaseHelper.IsMappedYearValid(SelectedCustomMember.MemberInfo.DisplayLabel, DimensionInfo);
                     break;
-                  case MappingIdentifierType.Period:
+                  case MappingIdentifierType.PeriodMonth:
                     isMemberValidForDimensionType = EssbaseHelper.IsMappedPeriodValid(SelectedCustomMember.MemberInfo.DisplayLabel, DimensionInfo);
                     break;
-                  case MappingIdentifierType.Value:
+                  case MappingIdentifierType.UnitValue:
                     isMemberValidForDimensionType = EssbaseHelper.IsMappedValueValid(SelectedCustomMember.MemberInfo.DisplayLabel, DimensionInfo);
                     break;
                   default:

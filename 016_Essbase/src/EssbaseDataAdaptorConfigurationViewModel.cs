@@ -182,7 +182,7 @@ namespace Essbase
                 {
                     // For DPM enum types the stored last read value is the enum label, not the
                     // underlying value.
-                    if (DataType == DataType.EnumString || DataType == DataType.EnumDecimal)
+                    if (DataType == DataType.Enumeration || DataType == DataType.QName)
                     {
                         DataObject.AdaptorLastReadValue = DataAdaptorFetchedEnumValue;
                     }
@@ -275,14 +275,14 @@ namespace Essbase
 
                 // For non-DPM monetary values an empty cell is treated as zero, so "" becomes "0"
                 // and can pass validation.
-                if (!Document.IsDPMDocument && DataType == DataType.MonetaryString && string.IsNullOrEmpty(fetchedValue))
+                if (!Document.IsDPMDocument && DataType == DataType.Numeric && string.IsNullOrEmpty(fetchedValue))
                 {
                     fetchedValue = "0";
                 }
 
                 if (Document.IsDPMDocument)
                 {
-                    if (DataType == DataType.EnumString || DataType == DataType.EnumDecimal)
+                    if (DataType == DataType.Enumeration || DataType == DataType.QName)
                     {
                         var enumMemberByValue = GetEnumMember(fetchedValue);
                         // When no member matches, the raw fetched text is used as both the label
@@ -401,7 +401,7 @@ namespace Essbase
             {
                 // Enum types validate the raw fetched value; all other types validate the
                 // formatted text in the document's culture.
-                var validation = ValidationService.ValidateValue(Document.FormatCulture, (DataType == DataType.EnumString || DataType == DataType.EnumDecimal) ? DataAdaptorFetchedValue : DataAdaptorFetchedValueFormatted, DataObject.Type, ElementName, TaxonomyId, Document.IsDPMDocument);
+                var validation = ValidationService.ValidateValue(Document.FormatCulture, (DataType == DataType.Enumeration || DataType == DataType.QName) ? DataAdaptorFetchedValue : DataAdaptorFetchedValueFormatted, DataObject.Type, ElementName, TaxonomyId, Document.IsDPMDocument);
                 IsDataAdaptorFetchedValueValid = validation.IsValid;
             }
 
@@ -574,7 +574,7 @@ namespace Essbase
 
                     if (Document.IsDPMDocument)
                     {
-                        if (DataType == DataType.EnumString || DataType == DataType.EnumDecimal)
+                        if (DataType == DataType.Enumeration || DataType == DataType.QName)
                         {
                             // For enum types the saved value is shown only when it resolves to an
                             // enum member with a label. Otherwise both displayed values are

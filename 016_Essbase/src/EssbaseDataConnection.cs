@@ -483,7 +483,7 @@ namespace Essbase
                 {
                     ConnectionMetadataStatus = EssbaseConnectionStatus.Fail;
 
-                    Status = DataAdaptorStatus.ConnectionFailed;
+                    Status = DataAdaptorStatus.Fail;
 
                     return;
                 }
@@ -513,11 +513,11 @@ namespace Essbase
                         {
                             Message = string.Format(Properties.Resources.EssbaseDataConnectionFingerPrintMisMatchMEssage, Name),
                             Date = DateTime.Now,
-                            Category = MessageCategoryType.InputsAndData,
+                            Category = MessageCategoryType.DataAdaptorRefresh,
                             Status = MessageItemStatusEnum.Error
                         });
 
-                        Status = DataAdaptorStatus.ConnectionFailed;
+                        Status = DataAdaptorStatus.Fail;
                         // A mismatch closes the connection state but keeps _connection and the
                         // session key. The data connection is reported as failed, and the mismatch
                         // is surfaced through the message panel.
@@ -526,7 +526,7 @@ namespace Essbase
                     }
                     else
                     {
-                        Status = DataAdaptorStatus.ConnectionPassed;
+                        Status = DataAdaptorStatus.Pass;
                         resultConnectingToServerResult = EssbaseConnectionStatus.Pass;
                     }
                 }
@@ -560,7 +560,7 @@ namespace Essbase
 
             ConnectionState = EssbaseConnectionState.ConnectionClosed;
 
-            Status = DataAdaptorStatus.ConnectionFailed;
+            Status = DataAdaptorStatus.Fail;
         }
 
         internal string GetLabelFromDataObjectConfig(string dimUniqName, IGenericDataObject dataObject, DimensionMappings dimensionMappings)
@@ -887,8 +887,8 @@ namespace Essbase
                             Id = "ess_" + UniqueId + "#" + dim.CustomDimension.Dimension.UniqueName + "#" + dim.CustomDimension.Dimension.UniqueName + "#" + dim.CustomDimension.Dimension.UniqueName,
                             IsUsable = true,
                             IsAbstract = false,
-                            PeriodType = PeriodType.None,
-                            SubstitutionGroup = SubstitutionGroupType.XBRLItem
+                            PeriodType = PeriodType.NotApplicable,
+                            SubstitutionGroup = SubstitutionGroupType.Item
                         });
                 }
                 else

@@ -166,7 +166,7 @@ namespace Essbase
                 if (DataObject.Configuration["ConnectionId"] != value)
 				{
 					// when connection changes the data need to be re-read
-				    Status = DataAdaptorStatus.NotRead;
+				    Status = DataAdaptorStatus.Unvalidated;
 
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
@@ -219,7 +219,7 @@ namespace Essbase
                 {
                     if (_parent.Document.IsDPMDocument)
                     {
-                        if(DataType == DataType.TextBoolean || DataType == DataType.TextEnum)
+                        if(DataType == DataType.Enumeration || DataType == DataType.QName)
                             return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue);
                     }
                     return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadValue);
@@ -229,7 +229,7 @@ namespace Essbase
                     string result = string.Empty;
                     if (_parent.Document.IsDPMDocument)
                     {                       
-                        if (DataType == DataType.TextBoolean || DataType == DataType.TextEnum)
+                        if (DataType == DataType.Enumeration || DataType == DataType.QName)
                             result = LastReadEnumValue;
                         else
                             result = LastReadValue;
@@ -258,7 +258,7 @@ namespace Essbase
             {
                 if (_parent.Document.IsDPMDocument)
                 {
-                    if (DataType == DataType.TextEnum || DataType == DataType.TextBoolean)
+                    if (DataType == DataType.QName || DataType == DataType.Enumeration)
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                 }
 
@@ -278,7 +278,7 @@ namespace Essbase
 					return DataObject.AdaptorStatus;
                 }
 
-                return DataAdaptorStatus.NotRead;
+                return DataAdaptorStatus.Unvalidated;
 			}
 			set
 			{
@@ -386,7 +386,7 @@ namespace Essbase
                         // keys must not reset the status or mark the document dirty.
                         if (!binder.Name.Contains("Collection") && !binder.Name.Contains("DisplayItemType") && !binder.Name.Contains("DisplayText") && !binder.Name.Contains("IsValid"))
                         {
-                            Status = DataAdaptorStatus.NotRead;
+                            Status = DataAdaptorStatus.Unvalidated;
                             _parent.RaiseSetIsDirtyDocumentEvent();
 
                             var key = binder.Name;
@@ -556,7 +556,7 @@ namespace Essbase
             var validationService = _container.Resolve<IValidationService>();
             _dataService = _container.Resolve<IDataService>();
 	        _mappingService = _container.Resolve<IMappingService>();
-			Status = DataAdaptorStatus.NotRead;
+			Status = DataAdaptorStatus.Unvalidated;
 
             data = new Dictionary<string, object>();
         }
@@ -688,6 +688,17 @@ namespace Essbase
         {
             return _parent.Connection.ValidateMember(dimensionUniqName, EssbaseHelper.GetQueryBasedPath(memberPath));
         }
+
+        /// <summary>
+        /// The mapping types a row resolves its mapped members by: the four EssbasePov maps.
+        /// </summary>
+        public static IReadOnlyList<MappingIdentifierType> AvailableMappingTypes { get; } = new[]
+        {
+            MappingIdentifierType.EntityIdentifier,
+            MappingIdentifierType.PeriodYear,
+            MappingIdentifierType.PeriodMonth,
+            MappingIdentifierType.UnitValue
+        };
 
 	    internal CustomMemberItem GetMappedItem(MappingIdentifierType mappingType)
 		{

@@ -8,6 +8,8 @@ using Data;
 using Services.Application.Contracts.Events;
 using DataAdaptors.Common.BaseClasses;
 using Telerik.Windows.Controls;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
+using static Essbase.Enums;
 using Kent.Boogaart.HelperTrinity;
 using System;
 using System.Collections.Generic;
@@ -105,7 +107,7 @@ namespace Essbase
             }
         }
 
-        public override GridViewExportSource ExportSource => GridViewExportSource.AdaptorTestResults;
+        public override GridViewExportSource ExportSource => GridViewExportSource.Essbase;
 
         public ObservableCollection<EssbaseDataConnection> Connections
         {
@@ -208,9 +210,9 @@ namespace Essbase
             }
             OnPropertyChanged("Connections");
             RestoreSelectedConnection();
-            // AreRowsExcluded is set only when the restored connection is Available; LoadRows
+            // AreRowsExcluded is set only when the restored connection is open; LoadRows
             // clears it first, so otherwise it stays false.
-            if (_selectedConnection?.ConnectionState != ConnectionState.Available)
+            if (_selectedConnection?.ConnectionState != EssbaseConnectionState.ConnectionOpen)
                 return;
             AreRowsExcluded = true;
         }

@@ -292,7 +292,7 @@ namespace Essbase
         /// </summary>
         private DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue, string typeName, ITagAnchor anchor)
         {
-            var status = DataAdaptorStatus.Error;
+            var status = DataAdaptorStatus.Fail;
             // Only the first tag of the anchor is used for validation.
             var tag = anchor.Tags.FirstOrDefault();
             var elementName = String.Empty;
@@ -307,7 +307,7 @@ namespace Essbase
             var result = _validationService.ValidateValue(Document.FormatCulture,lastReadValue, typeName, elementName, taxonomyId, Document.IsDPMDocument);
             if (result.IsValid)
             {
-                status = DataAdaptorStatus.OK;
+                status = DataAdaptorStatus.Pass;
             }
             return status;
         }
@@ -333,9 +333,9 @@ namespace Essbase
             // This is the result of the ChunkPartitioner
             
             IEnumerable<RangeChunkInfo<EssbaseDataConnection>> chunks = new ChunkRangePartitioner<EssbaseDataConnection>(
-                    new ChunkPartitionerSettings(minChunkSize: 1,
-                                                 maxNumberOfChunks: 1,
-                                                 minRecordsToUseMultipleChunks: 100))
+                    new ChunkPartitionerSettings(preferredCellGroupSize: 1,
+                                                 maxDegreeOfParallelism: 1,
+                                                 minItemsPerParallel: 100))
                     .CreateChunks(rows.Count);
 
             // Blocks the caller until every chunk task has finished. All chunks share
@@ -399,7 +399,7 @@ namespace Essbase
                             //2nd condition will be hitting this if, when default dimensions are clicked resulting in output as zero /
                             // and excel sheet contains # as values.
 
-                        if (!Document.IsDPMDocument && row.DataType == DataType.Decimal && string.IsNullOrEmpty(fetchedValueBasedOnEnumMemberSelected))
+                        if (!Document.IsDPMDocument && row.DataType == DataType.Numeric && string.IsNullOrEmpty(fetchedValueBasedOnEnumMemberSelected))
                             {
                                 row.LastReadValue = "0";
                             }
@@ -420,19 +420,19 @@ namespace Essbase
                             
                             
                             // this will ensure that the a valid row can accept only valid value
-                            row.LastReadValueValid = row.Status != DataAdaptorStatus.Error;
+                            row.LastReadValueValid = row.Status != DataAdaptorStatus.Fail;
                         }
                         else
                         {
                             //this condition hits when the use currently does not have default dimension
                             //configured and status is error because the columns are shown as invalid. 
-                            row.Status = DataAdaptorStatus.Error;
+                            row.Status = DataAdaptorStatus.Fail;
                         }
                     }
                     catch
                     {
                         // Set the status to Error in case of Validation
-                        row.Status = DataAdaptorStatus.Error;
+                        row.Status = DataAdaptorStatus.Fail;
                     }
                 }
                 // If we had a complete chunk of data processed we need to update the progress of this method
@@ -453,7 +453,7 @@ namespace Essbase
         /// </summary>
         private void ResetRowState(EssbaseMultiAdaptorConfigurationRowViewModel row)
         {
-            row.Status = DataAdaptorStatus.Undefined;
+            row.Status = DataAdaptorStatus.Unvalidated;
             row.SetAllOtherDimensionsSelectedDynamicMembersInvalid();
             row.LastReadValueValid = false;
         }
@@ -525,10 +525,10 @@ namespace Essbase
                 // when the cube lacks that dimension. IsConnectionChanged relies on this to
                 // compare against an empty configuration value.
                 _defaultedDimensionColumns.Clear();
-                _defaultedDimensionColumns.Add(MappingIdentifierType.Entity, string.Empty);
-                _defaultedDimensionColumns.Add(MappingIdentifierType.Year, string.Empty);
-                _defaultedDimensionColumns.Add(MappingIdentifierType.Month, string.Empty);
-                _defaultedDimensionColumns.Add(MappingIdentifierType.Unit, string.Empty);
+                _defaultedDimensionColumns.Add(MappingIdentifierType.EntityIdentifier, string.Empty);
+                _defaultedDimensionColumns.Add(MappingIdentifierType.PeriodYear, string.Empty);
+                _defaultedDimensionColumns.Add(MappingIdentifierType.PeriodMonth, string.Empty);
+                _defaultedDimensionColumns.Add(MappingIdentifierType.UnitValue, string.Empty);
 
                 GridViewColumn status = null,
                     position = null, containerName = null, lastReadValue = null, sourceValue = null;
@@ -542,35 +542,35 @@ namespace Essbase
                 // Checks only if we do have dimensions part of the constructor
                 if (Connection.DimensionsCache.Any())
                 {
-                    var entity = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.Entity);
-                    var year = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.Year);
-                    var month = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.Month);
-                    var unit = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.Unit);
+                    var entity = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.EntityIdentifier);
+                    var year = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.PeriodYear);
+                    var month = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.PeriodMonth);
+                    var unit = Connection.DimensionsCache.FirstOrDefault(dim => dim.DimensionType == MappingIdentifierType.UnitValue);
 
                     // Check if any IDimension is not null and update the controls and dictionaries for those changes
                     // This is mainly done because the IDimension is the one thats have the selected Member of the Actual Dimension not the Member 
                     if (entity != null)
                     {
                         dimensions.Add(entity);
-                        _defaultedDimensionColumns[MappingIdentifierType.Entity] = entity.CustomDimension.UniqueName;
+                        _defaultedDimensionColumns[MappingIdentifierType.EntityIdentifier] = entity.CustomDimension.UniqueName;
                     }
 
                     if (year != null)
                     {
                         dimensions.Add(year);
-                        _defaultedDimensionColumns[MappingIdentifierType.Year] = year.CustomDimension.UniqueName;
+                        _defaultedDimensionColumns[MappingIdentifierType.PeriodYear] = year.CustomDimension.UniqueName;
                     }
 
                     if (month != null)
                     {
                         dimensions.Add(month);
-                        _defaultedDimensionColumns[MappingIdentifierType.Month] = month.CustomDimension.UniqueName;
+                        _defaultedDimensionColumns[MappingIdentifierType.PeriodMonth] = month.CustomDimension.UniqueName;
                     }
 
                     if (unit != null)
                     {
                         dimensions.Add(unit);
-                        _defaultedDimensionColumns[MappingIdentifierType.Unit] = unit.CustomDimension.UniqueName;
+                        _defaultedDimensionColumns[MappingIdentifierType.UnitValue] = unit.CustomDimension.UniqueName;
                     }
 
                     // Verifying that there is some other dimension relay different of undefined and add to the list of IDimensions
@@ -651,22 +651,22 @@ namespace Essbase
                         {
                             switch (dim.DimensionType.Value)
                             {
-                                case MappingIdentifierType.Entity:
+                                case MappingIdentifierType.EntityIdentifier:
                                     headerText = String.Format(Essbase.Properties.Resources
                                         .EssbaseMultiAdaptorTableViewModelEntityColumnHeader,
                                         dim.CustomDimension.Dimension.Name);
                                     break;
-                                case MappingIdentifierType.Year:
+                                case MappingIdentifierType.PeriodYear:
                                     headerText = String.Format(Essbase.Properties.Resources
                                         .EssbaseMultiAdaptorTableViewModelYearColumnHeader,
                                         dim.CustomDimension.Dimension.Name);
                                     break;
-                                case MappingIdentifierType.Month:
+                                case MappingIdentifierType.PeriodMonth:
                                     headerText = String.Format(Essbase.Properties.Resources
                                         .EssbaseMultiAdaptorTableViewModelMonthColumnHeader,
                                         dim.CustomDimension.Dimension.Name);
                                     break;
-                                case MappingIdentifierType.Unit:
+                                case MappingIdentifierType.UnitValue:
                                     headerText = String.Format(Essbase.Properties.Resources
                                     .EssbaseMultiAdaptorTableViewModelUnitColumnHeader,
                                     dim.CustomDimension.Dimension.Name);

@@ -203,17 +203,17 @@ namespace Essbase.EssbaseConnectionForm
             {
                 await Task.Run(() =>
                 {
-                    // Runs off the UI thread; alwaysContinue lets loading go on past errors, and
+                    // Runs off the UI thread; the server is pinged first, and
                     // the result is read from the status afterwards.
-                    connection.OpenConnectionToServer(Essbase.Data.MetadataLoadingType.ReloadFingerPrintMatched, alwaysContinue: true, busyState: busyState);
+                    connection.OpenConnectionToServer(Essbase.Data.MetadataLoadingType.ReloadFingerPrintMatched, shouldPing: true, busyState: busyState);
                 });
 
                 if (connection.ConnectionMetadataStatus == EssbaseConnectionStatus.Fail)
                 {
-                    connection.Status = Common.Enums.DataAdaptorStatus.Disconnected;
+                    connection.Status = Common.Enums.DataAdaptorStatus.Unvalidated;
                     return false;
                 }
-                connection.Status = Common.Enums.DataAdaptorStatus.Connected;
+                connection.Status = Common.Enums.DataAdaptorStatus.Pass;
 
                 return true;
             }
@@ -226,7 +226,7 @@ namespace Essbase.EssbaseConnectionForm
 
         protected override IValidator GetValidator()
         {
-            return new EssbaseConnectionViewModelValidator(addingConnection: true);
+            return new EssbaseConnectionViewModelValidator(isInAddMode: true);
         }
     }
 }

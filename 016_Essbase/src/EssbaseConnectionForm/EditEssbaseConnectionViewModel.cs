@@ -390,24 +390,24 @@ namespace Essbase.EssbaseConnectionForm
         {
             _newConnection.StoreFingerPrintInConfig();
             _newConnection.ConnectionState = EssbaseConnectionState.ConnectionOpen;
-            _newConnection.Status = DataAdaptorStatus.Connected;
+            _newConnection.Status = DataAdaptorStatus.Pass;
         }
 
         private async Task<bool> TryLoadEditedConnectionMetadata(EssbaseDataConnection connection, BusyState busyState)
         {
             await Task.Run(() =>
             {
-                connection.OpenConnectionToServer(Essbase.Data.MetadataLoadingType.Reload, alwaysContinue: true, busyState: busyState);
+                connection.OpenConnectionToServer(Essbase.Data.MetadataLoadingType.Reload, shouldPing: true, busyState: busyState);
             });
 
             // A fingerprint mismatch only matters when report data uses the connection; an unused
             // one is accepted as connected.
             if (connection.ConnectionMetadataStatus == EssbaseConnectionStatus.FingerPrintMismatchOnly && IsUnusedConnection(connection))
             {
-                connection.Status = DataAdaptorStatus.Connected;
+                connection.Status = DataAdaptorStatus.Pass;
             }
 
-            var isSaved = connection.Status == DataAdaptorStatus.Connected;
+            var isSaved = connection.Status == DataAdaptorStatus.Pass;
             if (isSaved)
             {
                 connection.StoreFingerPrintInConfig();
@@ -515,7 +515,7 @@ namespace Essbase.EssbaseConnectionForm
 
         protected override IValidator GetValidator()
         {
-            return new EssbaseConnectionViewModelValidator(addingConnection: false);
+            return new EssbaseConnectionViewModelValidator(isInAddMode: false);
         }
     }
 }

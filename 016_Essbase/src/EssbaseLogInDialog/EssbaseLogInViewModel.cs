@@ -98,7 +98,7 @@ namespace Essbase.EssbaseLogInDialog
         /// </summary>
         private bool IsConnectionSuccessful()
         {
-            return _connection.Status == DataAdaptorStatus.Connected
+            return _connection.Status == DataAdaptorStatus.Pass
                       || _connection.ConnectionMetadataStatus == EssbaseConnectionStatus.FingerPrintMismatchOnly;
         }
         #endregion

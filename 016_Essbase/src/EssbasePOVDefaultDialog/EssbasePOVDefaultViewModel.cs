@@ -130,13 +130,13 @@ namespace Essbase.EssbasePOVDefaultDialog
         {
             switch (mappingType)
             {
-                case MappingIdentifierType.Entity:
+                case MappingIdentifierType.EntityIdentifier:
                     return SelectedEntityDimension;
-                case MappingIdentifierType.Year:
+                case MappingIdentifierType.PeriodYear:
                     return SelectedYearDimension;
-                case MappingIdentifierType.Month:
+                case MappingIdentifierType.PeriodMonth:
                     return SelectedMonthDimension;
-                case MappingIdentifierType.Unit:
+                case MappingIdentifierType.UnitValue:
                     return SelectedUnitDimension;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(mappingType), mappingType, null);
@@ -147,16 +147,16 @@ namespace Essbase.EssbasePOVDefaultDialog
         {
             switch (mappingType)
             {
-                case MappingIdentifierType.Entity:
+                case MappingIdentifierType.EntityIdentifier:
                     SelectedEntityDimension = value;
                     break;
-                case MappingIdentifierType.Year:
+                case MappingIdentifierType.PeriodYear:
                     SelectedYearDimension = value;
                     break;
-                case MappingIdentifierType.Month:
+                case MappingIdentifierType.PeriodMonth:
                     SelectedMonthDimension = value;
                     break;
-                case MappingIdentifierType.Unit:
+                case MappingIdentifierType.UnitValue:
                     SelectedUnitDimension = value;
                     break;
                 default:

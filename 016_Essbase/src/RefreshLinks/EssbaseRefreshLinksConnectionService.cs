@@ -41,7 +41,7 @@ namespace Essbase.RefreshLinks
         List<ITagAnchor> connectionItems = anchorsGroup.ToList();
         // A missing connection and one whose generic status is not Ok both skip the typed
         // connection; all their cells are marked failed.
-        if (connection == null || connection.Status != Common.Enums.DataAdaptorStatus.Ok)
+        if (connection == null || connection.Status != Common.Enums.DataAdaptorStatus.Pass)
         {
           ProcessFailedConnectionError(refreshProcessInfo, connection, connectionItems);
           continue;
@@ -113,7 +113,7 @@ namespace Essbase.RefreshLinks
       {
         return false;
       }
-      return connection.Status == Common.Enums.DataAdaptorStatus.Ok;
+      return connection.Status == Common.Enums.DataAdaptorStatus.Pass;
     }
 
     /// <summary>
@@ -140,15 +140,15 @@ namespace Essbase.RefreshLinks
     {
       foreach (ITagAnchor item in items)
       {
-        item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Failed;
+        item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
       }
     }
 
     private static string GetConnectionErrorMessage(EssbaseDataConnection connection)
     {
-      // Any state other than Disconnected is reported as a fingerprint mismatch; only Disconnected
+      // Any state other than closed is reported as a fingerprint mismatch; only a closed connection
       // gets the "not open" message.
-      if (connection.ConnectionState != Contracts.ConnectionState.Disconnected)
+      if (connection.ConnectionState != Enums.EssbaseConnectionState.ConnectionClosed)
       {
         return string.Format(Resources.EssbaseDataAdaptorFingerPrintMismatchMessage, connection.Name);
       }

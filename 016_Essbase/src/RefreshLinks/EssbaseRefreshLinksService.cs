@@ -69,7 +69,7 @@ namespace Essbase.RefreshLinks
             else
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.SUCCESS;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             // Messages are sent after the summary is added so the summary goes out in the same
@@ -266,7 +266,7 @@ namespace Essbase.RefreshLinks
 
             foreach (var tagAnchor in items)
             {
-                tagAnchor.Data.AdaptorStatus = DataAdaptorStatus.Disconnected;
+                tagAnchor.Data.AdaptorStatus = DataAdaptorStatus.Unvalidated;
             }
 
             // The error count grows by the number of affected anchors, so the summary reports each
@@ -284,9 +284,9 @@ namespace Essbase.RefreshLinks
             bool isProcessingSuccessful = IsProcessingSuccessful(refreshProcessInfo);
             var summaryMessage = new MessageItem
             {
-                Category = MessageCategoryType.REFRESH_LINKS_STATUS,
+                Category = MessageCategoryType.DataAdaptorRefresh,
                 Date = DateTime.Now,
-                Status = isProcessingSuccessful ? MessageItemStatusEnum.SUCCESS : MessageItemStatusEnum.ERROR,
+                Status = isProcessingSuccessful ? MessageItemStatusEnum.Done : MessageItemStatusEnum.Error,
                 Message = isProcessingSuccessful
                     ? string.Format(Essbase.Properties.Resources.EssbaseRefreshLinksValuesSuccessMessage, totalItemsPulledMessage)
                     : string.Format(Essbase.Properties.Resources.EssbaseRefreshLinksValuesNotSuccessMessage, totalItemsPulledMessage, FormatNumber(refreshProcessInfo.StatusItem.ErrorsFound, cultureInfo)),
@@ -307,8 +307,8 @@ namespace Essbase.RefreshLinks
         private static bool IsProcessingSuccessful(RefreshProcessInfo<EssbaseDataAdaptor> refreshProcessInfo)
         {
             RefreshLinksStatus processingStatus = refreshProcessInfo.StatusItem.Status;
-            return processingStatus == RefreshLinksStatus.SUCCESS ||
-                processingStatus == RefreshLinksStatus.WARNINGS;
+            return processingStatus == RefreshLinksStatus.Done ||
+                processingStatus == RefreshLinksStatus.AbortedOrDoneSomeErrors;
         }
 
         private void AddMessageItem(RefreshProcessInfo<EssbaseDataAdaptor> refreshProcessInfo, string message)

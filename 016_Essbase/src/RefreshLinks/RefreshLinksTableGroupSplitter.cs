@@ -75,7 +75,7 @@ namespace Essbase.RefreshLinks
 
     private (bool, RequestHypercube) IsPerfectTable(RefreshLinksTable table, EssbaseConnectionInfo connectionInfo)
     {
-      RequestHypercube requestHypercube = RequestHypercube.Parse(table.Items.Select(t => t.DataObject).ToReadOnly(), connectionInfo.Connection);
+      RequestHypercube requestHypercube = RequestHypercube.Parse(table.Items.Select(t => t.DataObject).ToReadOnly(), connectionInfo.Connection, false);
       return (IsPerfectTable(table, requestHypercube), requestHypercube);
     }
 

@@ -88,7 +88,7 @@ namespace Essbase.RefreshLinks
       // strings.
       IEnumerable<string> errorMessageParts = pathChanges.Select(x => string.Format(Properties.Resources.MemberPathChangeWarning, x.Item1, x.Item2));
       MessageItem messageItem = GetMessageItem(refreshProcessInfo, item, string.Join(Environment.NewLine, errorMessageParts));
-      messageItem.Status = Data.MessageItemStatusEnum.Error;
+      messageItem.Status = global::Data.MessageItemStatusEnum.Error;
       return messageItem;
     }
     
