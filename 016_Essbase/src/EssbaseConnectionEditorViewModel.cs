@@ -18,7 +18,6 @@ using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using Essbase.ConfigureParameters;
 using Essbase.Data;
-using Essbase.DataMonitoring;
 using Essbase.EssbaseConnectionForm;
 using Essbase.SettingsDialog;
 using EnsureThat;
@@ -56,7 +55,7 @@ namespace Essbase
          Func<EssbaseConnectionEditorViewModel, EditEssbaseConnectionViewModel> editFormFactory,
          Func<EssbaseConnectionEditorViewModel, ViewEssbaseConnectionViewModel> viewFormFactory,
          ILoggerFacade loggerFacade)
-         : base(busyService: busyService, documentEditorState: documentEditorState, loggerFacade: loggerFacade, dataService: dataService, mappingService: mappingService, messageService: messageService)
+         : base(busyService: busyService, documentEditorState: documentEditorState, logger: loggerFacade, dataService: dataService, mappingService: mappingService, messageService: messageService)
       {
          Header = new ConnectionEditorHeaderInfo
                   {
@@ -185,6 +184,11 @@ namespace Essbase
       }
 
 
+      protected override IEnumerable<MappingIdentifierType> GetMappingTypes()
+      {
+          return EssbaseDataAdaptor.MappingTypes;
+      }
+
       protected override void TestConnections(bool isExternalCall)
       {
          // Connections are tested grouped by URL, which is passed as the key selector.
@@ -219,7 +223,7 @@ namespace Essbase
          DomainEvents.Raise(new SendUserNotificationMessagesEvent(new MessageItem
                                                                   {
                                                                      Status = MessageItemStatusEnum.Warning,
-                                                                     Category = MessageCategoryType.ConnectionValidation,
+                                                                     Category = MessageCategoryType.Connection,
                                                                      Date = DateTime.Now,
                                                                      Message = String.Format(Properties.Resources.ConnectionEditorViewModelConnFromTemplateAndCustomDimChangedMessage, connection.Name)
                                                                   }));

@@ -127,7 +127,7 @@ namespace DataAdaptors.Common.BaseClasses
                     {
                         // For DPM enum data points the underlying enum value is formatted instead
                         // of the display label.
-                        if (DataType == DataType.Enumeration)
+                        if (DataType == DataType.Enumeration || DataType == DataType.QName)
                         {
                             // In case it is Enum DP, we have to use the underlying enum value instead of displayValue (value - Label)
                             return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataAdaptorFetchedEnumValue);
@@ -137,7 +137,7 @@ namespace DataAdaptors.Common.BaseClasses
                     return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataAdaptorFetchedValue);
                 }
 
-                return Document.IsDPMDocument && (DataType == DataType.Enumeration)
+                return Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName)
                     ? DataAdaptorFetchedEnumValue
                     : DataAdaptorFetchedValue;
             }
@@ -235,7 +235,7 @@ namespace DataAdaptors.Common.BaseClasses
             {
                 // Needs Document and DataObject to be set; for DPM enum data points the formatted
                 // display value is used in place of the raw value.
-                if (Document.IsDPMDocument && (DataType == DataType.Enumeration))
+                if (Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName))
                 {
                     return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                 }
