@@ -99,7 +99,7 @@ namespace OneStream
             IEnumerable<OneStreamDataConnection> connections =
                 from connection in document.Connections.Items.Where(conn => SupportedConnectionTypes.Contains(conn.ConnectionType)).ToList()
                     .OfType<OneStreamDataConnection>()
-                where connection.Status == DataAdaptorStatus.Opened
+                where connection.Status == DataAdaptorStatus.Pass
                 select connection;
 
             foreach (OneStreamDataConnection connection in connections)
@@ -117,6 +117,6 @@ namespace OneStream
         /// <summary>
         /// Opening from the provider may show the login dialog when credentials are needed.
         /// </summary>
-        protected override void Connect(OneStreamDataConnection connection) => connection.Open(showLoginDialog: true);
+        protected override void Connect(OneStreamDataConnection connection) => connection.Open(shouldForceLogin: true);
     }
 }

@@ -98,7 +98,7 @@ namespace OneStream
                                 { "conn", parameters.Connection },
                                 { "parent", parameters.Parent },
                                 { "showTable", parameters.ShowTable }
-                            }))));
+                            }.OnType<MultiAdaptorTableViewModel>()))));
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace OneStream
 
         private void RegisterDataAdaptors()
         {
-            RegisterDataAdaptor<OneStreamDataAdaptor>(DataAdaptorScope.InstanceOnly);
+            RegisterDataAdaptor<OneStreamDataAdaptor>(DataAdaptorScope.BothFormats);
         }
     }
 }

@@ -63,8 +63,8 @@ namespace HFM
 
         private void RegisterDataAdaptors()
         {
-            RegisterDataAdaptor<HFMDataAdaptor>(DataAdaptorScope.DataLibrary);
-            RegisterDataAdaptor<HFM_11_1_2_3_DataAdaptor>(DataAdaptorScope.DataLibrary);
+            RegisterDataAdaptor<HFMDataAdaptor>(DataAdaptorScope.BothFormats);
+            RegisterDataAdaptor<HFM_11_1_2_3_DataAdaptor>(DataAdaptorScope.BothFormats);
         }
 
         private void RegisterConnectionFormFactories()

@@ -109,14 +109,14 @@ namespace DataAdaptors.Common.BaseClasses
         /// <returns>message with contextual data e.g. segment name, table name, position</returns>
         public MessageItem GetMessageItem(IRatDocument document, ITagAnchor anchor, string message)
         {
-            // The message starts out as informational validation with a local timestamp. Without
+            // The message starts out as an informational data adaptor refresh message with a local timestamp. Without
             // an anchor, AnchorID is empty and no context is added.
             var messageItem = new MessageItem
                {
                    Date = DateTime.Now,
                    AnchorID = anchor?.Id ?? string.Empty, 
                    Status = MessageItemStatusEnum.Information,
-                   Category = MessageCategoryType.Validation,
+                   Category = MessageCategoryType.DataAdaptorRefresh,
                    Message = message
                };
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data;
 using Data.Enums;
@@ -126,7 +127,7 @@ namespace DataAdaptors.Common.BaseClasses
                     {
                         // For DPM enum data points the underlying enum value is formatted instead
                         // of the display label.
-                        if (DataType == DataType.DataPointEnum || DataType == DataType.DataPointEnumSet)
+                        if (DataType == DataType.Enumeration)
                         {
                             // In case it is Enum DP, we have to use the underlying enum value instead of displayValue (value - Label)
                             return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataAdaptorFetchedEnumValue);
@@ -136,7 +137,7 @@ namespace DataAdaptors.Common.BaseClasses
                     return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataAdaptorFetchedValue);
                 }
 
-                return Document.IsDPMDocument && (DataType == DataType.DataPointEnum || DataType == DataType.DataPointEnumSet)
+                return Document.IsDPMDocument && (DataType == DataType.Enumeration)
                     ? DataAdaptorFetchedEnumValue
                     : DataAdaptorFetchedValue;
             }
@@ -234,7 +235,7 @@ namespace DataAdaptors.Common.BaseClasses
             {
                 // Needs Document and DataObject to be set; for DPM enum data points the formatted
                 // display value is used in place of the raw value.
-                if (Document.IsDPMDocument && (DataType == DataType.DataPointEnum || DataType == DataType.DataPointEnumSet))
+                if (Document.IsDPMDocument && (DataType == DataType.Enumeration))
                 {
                     return DataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                 }

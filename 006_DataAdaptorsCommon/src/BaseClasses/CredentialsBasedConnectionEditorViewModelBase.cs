@@ -239,8 +239,8 @@ namespace DataAdaptors.Common.BaseClasses
             foreach (var connection in Connections)
             {
                 connection.Status = IsTestPassedConnection(connection)
-                    ? DataAdaptorStatus.Valid
-                    : DataAdaptorStatus.Invalid;
+                    ? DataAdaptorStatus.Pass
+                    : DataAdaptorStatus.Fail;
             }
         }
         #endregion

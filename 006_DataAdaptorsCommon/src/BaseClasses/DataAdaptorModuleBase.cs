@@ -40,13 +40,13 @@ namespace DataAdaptors.Common.BaseClasses
         /// </summary>
         /// <typeparam name="T">Type of the dataadaptor implementation</typeparam>
         /// <param name="scope">Lifespan</param>
-        protected void RegisterDataAdaptor<T>(DataAdaptorScope scope = DataAdaptorScope.STA)
+        protected void RegisterDataAdaptor<T>(DataAdaptorScope scope = DataAdaptorScope.BothFormats)
             where T : global::Data.IDataAdaptor
         {
             // The adaptor is resolved through the container so its dependencies get injected, and
             // only then handed to the data service.
             var adaptor = Container.Resolve<T>();
-            // The default scope is STA unless the caller says otherwise.
+            // The default scope is both formats unless the caller says otherwise.
             _dataService.RegisterAdaptor(adaptor, scope);
         }
     }

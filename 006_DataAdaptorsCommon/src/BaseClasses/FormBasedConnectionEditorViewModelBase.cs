@@ -100,7 +100,7 @@ namespace DataAdaptors.Common.BaseClasses
         {
             get
             {
-                return _documentEditorState.EditorMode == Services.Presentation.Contracts.DocumentEditorMode.Edit;
+                return _documentEditorState.EditorMode == Services.Presentation.Contracts.DocumentEditorMode.Editable;
             }
         }
 

@@ -130,9 +130,9 @@ namespace DataAdaptors.Common.RefreshLinksService {
         /// </summary>
         /// <param name="errorCount">The errorCount<see cref="int"/>.</param>
         public void RegisterErrors(int errorCount) {
-            // Any reported error switches the whole status to Error; later successful items do not
+            // Any reported error switches the whole status to AbortedOrDoneSomeErrors; later successful items do not
             // reset it.
-            this.StatusItem.Status = RefreshLinksStatus.Error;
+            this.StatusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
             this.StatusItem.ErrorsFound += errorCount;
 
             // Failed items still count as processed, so progress can reach the total.

@@ -19,6 +19,9 @@ namespace GalveRia.UIControls
         public static readonly DependencyProperty InputModeProperty =
             DependencyProperty.Register(nameof(InputMode), typeof(InputMode), typeof(SearchTextBox), new PropertyMetadata(InputMode.None));
 
+        public static readonly DependencyProperty ResultsTextProperty =
+            DependencyProperty.Register(nameof(ResultsText), typeof(string), typeof(SearchTextBox), new PropertyMetadata(string.Empty));
+
         public event RoutedEventHandler Search
         {
             add => AddHandler(SearchEvent, value);
@@ -35,6 +38,15 @@ namespace GalveRia.UIControls
         {
             get => (InputMode)GetValue(InputModeProperty);
             set => SetValue(InputModeProperty, value);
+        }
+
+        /// <summary>
+        /// What the last search found, as the member selectors word it.
+        /// </summary>
+        public string ResultsText
+        {
+            get => (string)GetValue(ResultsTextProperty);
+            set => SetValue(ResultsTextProperty, value);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)

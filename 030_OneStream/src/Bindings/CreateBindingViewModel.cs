@@ -212,7 +212,7 @@ namespace OneStream.Bindings
                 _logger.Error(exception.ToString());
 
                 var result = _messageService.ShowYesNoWarningQuestion(
-                    string.Format(Resources.CreateBindingAzureAdErrorMessage, exception.Message), defaultYes: false);
+                    string.Format(Resources.CreateBindingAzureAdErrorMessage, exception.Message), isConfirmationDefault: false);
 
                 if (result != MessageBoxResult.Yes)
                 {
@@ -241,7 +241,7 @@ namespace OneStream.Bindings
                     _logger.Error(exception.ToString());
 
                     var result = _messageService.ShowYesNoWarningQuestion(
-                        string.Format(Resources.CreateBindingOneStreamErrorMessage, exception.Message), defaultYes: false);
+                        string.Format(Resources.CreateBindingOneStreamErrorMessage, exception.Message), isConfirmationDefault: false);
 
                     if (result != MessageBoxResult.Yes)
                     {

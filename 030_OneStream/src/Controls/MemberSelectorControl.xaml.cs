@@ -15,6 +15,7 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;
 using GalveRia.UIControls;
 using ICommand = System.Windows.Input.ICommand;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 using LinkedList = System.Collections.Generic.LinkedList<string>;
 
 namespace OneStream.Controls
@@ -164,7 +165,7 @@ namespace OneStream.Controls
                 FindMatches(searchList, item, string.Empty);
             }
 
-            SearchTextBox.ResultsText = _linkedList.Count > 0 ? string.Format(Resources.MemberSelectorControlSearchFoundText, _searchFoundValue, _linkedList.Count) : Resources.MemberSelectorControlSearchNotFoundText;
+            SearchTextBox.ResultsText = _linkedList.Count > 0 ? string.Format(DataAdaptors.Common.Properties.Resources.MemberSelectorControlSearchFoundText, _searchFoundValue, _linkedList.Count) : DataAdaptors.Common.Properties.Resources.MemberSelectorControlSearchNotFoundText;
         }
 
         private string[] SplitText(string str)
@@ -346,7 +347,7 @@ namespace OneStream.Controls
 
             _searchFoundValue = _linkedList.ToList().IndexOf(_linkedListNode.Value) + 1;
 
-            SearchTextBox.ResultsText = string.Format(Resources.MemberSelectorControlSearchFoundText, _searchFoundValue, _linkedList.Count);
+            SearchTextBox.ResultsText = string.Format(DataAdaptors.Common.Properties.Resources.MemberSelectorControlSearchFoundText, _searchFoundValue, _linkedList.Count);
 
             TreeView.BringPathIntoView(_linkedListNode.Value);
             var tn = TreeView.GetItemByPath(_linkedListNode.Value);

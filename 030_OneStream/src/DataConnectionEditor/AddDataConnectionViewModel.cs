@@ -53,7 +53,7 @@ namespace OneStream.DataConnectionEditor
 				var succeeded = await TrySavePropertiesToConnectionAsync(_newConnection);
 				if (!succeeded)
 					return;
-				Parent.SaveConnection(_newConnection, isNew: true);
+				Parent.SaveConnection(_newConnection, showMappingPanel: true);
 			}
 		}
 

@@ -92,7 +92,7 @@ namespace OneStream.DataConnectionEditor
                 return;
             }
 
-            connection.Open(attemptAutomaticConnectionEstablishment: true);
+            connection.Open(shouldForceLogin: true);
         }
 
         protected override void CheckOpenedConnection(OneStreamDataConnection connection)
@@ -111,7 +111,7 @@ namespace OneStream.DataConnectionEditor
         {
             // Counts by Status rather than State, so the figure reports recorded test results,
             // e.g. 3 of 5 passed.
-            int validConnections = Connections.Count(c => c.Status == DataAdaptorStatus.Passed);
+            int validConnections = Connections.Count(c => c.Status == DataAdaptorStatus.Pass);
             MessageService.ShowInformation(string.Format(DataAdaptors.Common.Properties.Resources.TestConnectionResultMessage, validConnections, Connections.Count));
         }
 
@@ -143,7 +143,7 @@ namespace OneStream.DataConnectionEditor
             // responsive while busy.
             await Task.Run(() =>
             {
-                connection.Open(attemptAutomaticConnectionEstablishment: true);
+                connection.Open(shouldForceLogin: true);
             });
 
             // Only a successful open marks the editor dirty; a failed or cancelled attempt leaves

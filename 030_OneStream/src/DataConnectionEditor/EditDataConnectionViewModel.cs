@@ -1,4 +1,5 @@
 using System.Linq;
+using Common.Extensions;
 using System.Threading.Tasks;
 using DataAdaptors.Common;
 using System;
@@ -61,7 +62,7 @@ namespace OneStream.DataConnectionEditor
 				// to it see the saved state.
 				_oldConnection.InjectFrom(_newConnection);
 				_oldConnection.State = ConnectionState.Opened;
-				Parent.SaveConnection(_oldConnection, isNew: false);
+				Parent.SaveConnection(_oldConnection, showMappingPanel: false);
 			}
 		}
 

@@ -124,7 +124,7 @@ namespace OneStream.LogIn
                     await PingApplicationAsync();
                     // Runs on a worker thread so the dialog stays responsive; showLoginDialog is
                     // false so the open cannot raise this same dialog again.
-                    await Task.Run(() => _connection.Open(showLoginDialog: false));
+                    await Task.Run(() => _connection.Open(shouldForceLogin: false));
                     // The user name is saved once the open call returns, even if the connection
                     // ends up not opened.
                     SaveCredentials();

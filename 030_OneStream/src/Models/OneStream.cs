@@ -25,11 +25,11 @@ namespace OneStream.Models
 		/// </summary>
 		static OneStreamDimension()
 		{
-			Time = new MappedOneStreamDimension("Time", MappingIdentifierType.Name);
-			Entity = new MappedOneStreamDimension("Entity");
+			Time = new MappedOneStreamDimension("Time", MappingIdentifierType.PeriodTime);
+			Entity = new MappedOneStreamDimension("Entity", MappingIdentifierType.EntityIdentifier);
 			// Consolidation is passed to the buffer script under the argument name "Currency"
 			// instead of its own name.
-			Consolidation = new MappedOneStreamDimension("Consolidation", MappingIdentifierType.Label) { BufferArgumentName = "Currency" };
+			Consolidation = new MappedOneStreamDimension("Consolidation", MappingIdentifierType.UnitValue) { BufferArgumentName = "Currency" };
 			MappedDimensions = new MappedOneStreamDimension[] { Time, Entity, Consolidation };
 
 			Scenario = new PovOneStreamDimension("Scenario");

@@ -163,7 +163,7 @@ namespace OneStream.Models
 
             if (validConnection != null)
             {
-                returnObj.SetConnectionId(validConnection.UniqueId);
+                GenericDataConnection.SetConnectionId(returnObj, validConnection.UniqueId);
             }
 
             return returnObj;
@@ -239,7 +239,7 @@ namespace OneStream.Models
 
 
                 // Connections that are not Ready are left out of the tree.
-                if (conn.Status != DataAdaptorStatus.Ready)
+                if (conn.Status != DataAdaptorStatus.Pass)
                 {
                     continue;
                 }
@@ -252,7 +252,7 @@ namespace OneStream.Models
             //if we get all the connections with no filters, and then open the credentials dialog if one does not have credentials, we filter it maintaining correct behaviour
             var connectionsWithCredentials = rootNode.Children;
             // If no connection was Ready, nothing is shown rather than an empty header node.
-            if (connectionsWithCredentials.IsEmpty())
+            if (!connectionsWithCredentials.Any())
             {
                 return new List<TaxonomyNodeSlim>();
             }
@@ -326,7 +326,7 @@ namespace OneStream.Models
                 dim => type.Substring(Info.DataTagTypePrefix.Length).StartsWith(dim.Name));
 
             bool HasCurrentAdaptor(IGenericDataObject taggedObject, string x)
-                => taggedObject != null && Equals(taggedObject.GetConnectionId(), x);
+                => taggedObject != null && Equals(GenericDataConnection.GetConnectionId(taggedObject), x);
 
             // Non-Account explicit dimensions get the first root path of their tree, or empty when
             // the connection lacks the dimension; UD dimensions change only when an
@@ -368,7 +368,7 @@ namespace OneStream.Models
             bool diffTags = false;
             if (dataObject != null)
             {
-                var oldConnectionId = dataObject.GetConnectionId();
+                var oldConnectionId = GenericDataConnection.GetConnectionId(dataObject);
 
                 // A tagged object with no connection id is treated as new, so the Account branch
                 // below rebuilds it from scratch.
@@ -441,7 +441,7 @@ namespace OneStream.Models
             var member = type.Substring(iFirst + 1, iLast - (iFirst + 1));
             if (dataObject == null && currentDimension == OneStreamDimension.Account)
             {
-                result.SetConnectionId(connectionId);
+                GenericDataConnection.SetConnectionId(result, connectionId);
                 result.Value = text;
                 result.TaggingContext = taggingContext;
 				// Assumes a connection was found; an Account tag whose connection id is absent
@@ -483,7 +483,7 @@ namespace OneStream.Models
                     var value = DataService.GetFormatCultureBasedValue(string.Empty, (dataObject ?? result).Type, valueRead);
 
                     // An empty decimal shows as "0" except in DPM documents, where it stays empty.
-                    if (templateType == DataType.Decimal && string.IsNullOrEmpty(value) && !document.IsDPMDocument)
+                    if (templateType == DataType.Numeric && string.IsNullOrEmpty(value) && !document.IsDPMDocument)
                     {
                         value = "0";
                     }

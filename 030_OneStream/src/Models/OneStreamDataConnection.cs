@@ -206,7 +206,7 @@ namespace OneStream.Models
             // After a cancelled login, stay inactive instead of prompting again on every open.
             if (LoginInfo.IsCancelledLoggingProcess)
             {
-                Status = DataAdaptorStatus.Inactive;
+                Status = DataAdaptorStatus.Unvalidated;
                 return;
             }
 
@@ -225,7 +225,7 @@ namespace OneStream.Models
             {
                 _oneStreamApiService.Logon(this);
                 State = ConnectionState.Opened;
-                Status = DataAdaptorStatus.Active;
+                Status = DataAdaptorStatus.Pass;
                 ClearLastError();
 
                 // Metadata is loaded only when a cube is chosen and nothing is cached yet. A
@@ -238,7 +238,7 @@ namespace OneStream.Models
                 _logger.Error(e.ToString());
                 LastError = e.Message;
                 State = ConnectionState.Closed;
-                Status = DataAdaptorStatus.Inactive;
+                Status = DataAdaptorStatus.Unvalidated;
             }
         }
 

@@ -24,7 +24,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
             {
                 if (!row.HasDimension(Field))
                     return DisabledStyle;
-                if (row.Status == DataAdaptorStatus.Erroneous)
+                if (row.Status == DataAdaptorStatus.Fail)
                 {
                     if (OneStreamDimension.TryByName(Field).Match(out OneStreamDimension dimension))
                     {

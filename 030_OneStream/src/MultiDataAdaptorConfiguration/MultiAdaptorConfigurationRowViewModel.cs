@@ -4,9 +4,7 @@ using Common.Extensions;
 using Common.Interfaces;
 using Data;
 using Data.Enums;
-using Data.Factories;
 using DataAdaptors.Common.Properties;
-using DataAdaptors.Handlers;
 using CommonServiceLocator;
 using Unity;
 using OneStream.SingleDataAdaptorConfiguration;
@@ -59,7 +57,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
             _mappingService = container.Resolve<IMappingService>();
             _memberResolvingService = container.Resolve<IMemberResolvingService>();
 
-            Status = DataAdaptorStatus.Empty;
+            Status = DataAdaptorStatus.Unvalidated;
 
             data = new Dictionary<string, object>();
         }
@@ -123,7 +121,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
                 // document is marked dirty before the id is stored.
                 if (DataAdaptors.Common.GenericDataConnection.GenericDataConnection.GetConnectionId(DataObject) != value)
                 {
-                    Status = DataAdaptorStatus.Empty;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
                 }
                 DataAdaptors.Common.GenericDataConnection.GenericDataConnection.SetConnectionId(DataObject, value);
@@ -159,14 +157,14 @@ namespace OneStream.MultiDataAdaptorConfiguration
                     // Text and date values in DPM documents are shown through the enum value,
                     // other types through the raw last read value; formatting is applied only when
                     // the read was valid.
-                    if (_parent.Document.IsDPMDocument && (DataType == DataType.Text || DataType == DataType.DateTime))
+                    if (_parent.Document.IsDPMDocument && (DataType == DataType.Text || DataType == DataType.Date))
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue);
                     else
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadValue);
                 }
                 else
                 {
-                    if (_parent.Document.IsDPMDocument && (DataType == DataType.Text || DataType == DataType.DateTime))
+                    if (_parent.Document.IsDPMDocument && (DataType == DataType.Text || DataType == DataType.Date))
                         return LastReadEnumValue;
                     else
                         return LastReadValue;
@@ -178,7 +176,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
         {
             get
             {
-                if (_parent.Document.IsDPMDocument && (DataType == DataType.DateTime || DataType == DataType.Text))
+                if (_parent.Document.IsDPMDocument && (DataType == DataType.Date || DataType == DataType.Text))
                     return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                 else
                     return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.Value);
@@ -188,7 +186,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
         public DataAdaptorStatus Status
         {
             // Without a data object the row always reports Empty, and setting a status is dropped.
-            get => DataObject?.AdaptorStatus ?? DataAdaptorStatus.Empty;
+            get => DataObject?.AdaptorStatus ?? DataAdaptorStatus.Unvalidated;
             set
             {
                 if (DataObject != null)
@@ -266,7 +264,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
                                 value = GetDefaultMember(dimension);
                             }
 
-                            Status = DataAdaptorStatus.Empty;
+                            Status = DataAdaptorStatus.Unvalidated;
                             _parent.RaiseSetIsDirtyDocumentEvent();
 
                             var member = (MemberViewModel)value;

@@ -100,7 +100,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
         }
 
         /// <inheritdoc/>
-        public override GridViewExportSource ExportSource => GridViewExportSource.MultiRelational;
+        public override GridViewExportSource ExportSource => GridViewExportSource.OneStream;
 
         private ObservableCollection<OneStreamDataConnection> _connections;
         public ObservableCollection<OneStreamDataConnection> Connections
@@ -181,7 +181,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
 
             // Rows are only marked as excluded when the restored connection is connected.
             // Otherwise the false value set by LoadRows remains.
-            if (_selectedConnection?.State != ConnectionState.Connected)
+            if (_selectedConnection?.State != ConnectionState.Opened)
             {
                 return;
             }

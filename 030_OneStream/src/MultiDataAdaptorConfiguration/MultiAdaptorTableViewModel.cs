@@ -27,7 +27,7 @@ using DataAdaptors.Common.RefreshLinksService.Partitioners;
 using EnsureThat;
 using OneStream.Controls;
 using OneStream.Models;
-using OneStream.Resources;
+using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 using OneStream.SingleDataAdaptorConfiguration;
 using Services.Contracts;
 using Services.Contracts.Data;
@@ -160,7 +160,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
                 if (anchor.Data == null)
                     continue;
 
-                var dataType = DataType.String;
+                var dataType = DataType.Text;
                 var taxonomyId = String.Empty;
                 var elementName = String.Empty;
 
@@ -252,9 +252,9 @@ namespace OneStream.MultiDataAdaptorConfiguration
 
         private DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue, string typeName, ITagAnchor anchor)
         {
-            // The status starts as Warning and becomes Success only when the validation service
+            // The status starts as Fail and becomes Pass only when the validation service
             // accepts the value.
-            var status = DataAdaptorStatus.Warning;
+            var status = DataAdaptorStatus.Fail;
 
             // A cell with no tag is validated with an empty element name and an empty taxonomy id.
             var xbrlTagId = anchor.Tags.FirstOrDefault();
@@ -271,7 +271,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
 
             if (validationResult.IsValid)
             {
-                status = DataAdaptorStatus.Success;
+                status = DataAdaptorStatus.Pass;
             }
             return status;
         }
@@ -345,20 +345,20 @@ namespace OneStream.MultiDataAdaptorConfiguration
                         }
 
                         // The value is checked only when every dimension member is valid.
-                        // Otherwise the row is a Warning and LastReadValueValid stays false from
+                        // Otherwise the row is a Fail and LastReadValueValid stays false from
                         // the reset.
                         if (row.AreAllDimensionValid())
                         {
                             row.Status = ValidateAndGetDataAdaptorStatus(_dataService.GetFormatCultureBasedValue(Document.FormatCulture, row.DataObject.Type, row.LastReadValue), row.DataObject.Type,
                             row.Anchor);
-                            row.LastReadValueValid = !(row.Status == DataAdaptorStatus.Warning);
+                            row.LastReadValueValid = !(row.Status == DataAdaptorStatus.Fail);
                         }
                         else
-                            row.Status = DataAdaptorStatus.Warning;
+                            row.Status = DataAdaptorStatus.Fail;
                     }
                     catch
                     {
-                        row.Status = DataAdaptorStatus.Warning;
+                        row.Status = DataAdaptorStatus.Fail;
                     }
                 }
 
@@ -379,7 +379,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
 
         private void ResetRowState(MultiAdaptorConfigurationRowViewModel row)
         {
-            row.Status = DataAdaptorStatus.NotValidated;
+            row.Status = DataAdaptorStatus.Unvalidated;
             row.SetAllDimensionsSelectedMembersInvalid();
             row.LastReadValueValid = false;
         }

@@ -136,7 +136,7 @@ namespace OneStream.Services
             if (total == 0)
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Completed;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             if (anchorsToRefreshLinks.Count > 0)
@@ -146,7 +146,7 @@ namespace OneStream.Services
                 CultureInfo info = new CultureInfo(document.FormatCulture);
                 // Any status other than Completed or Canceled, such as Errors set by
                 // UpdateErrorsFound, produces the failure summary with the error count.
-                if (statusItem.Status == RefreshLinksStatus.Completed || statusItem.Status == RefreshLinksStatus.Canceled)
+                if (statusItem.Status == RefreshLinksStatus.Done || statusItem.Status == RefreshLinksStatus.AbortedOrDoneSomeErrors)
                 {
                     Data.MessageItem summaryMessage = CreateSummarySuccessMessage(anchorsToRefreshLinks, info);
                     refreshProcessInfo.AddMessage(summaryMessage);
@@ -298,7 +298,7 @@ namespace OneStream.Services
 
             foreach (Data.ITagAnchor item in items)
             {
-                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.BadReferenceOrWrongConfiguration;
+                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
             }
 
             refreshProcessInfo.StatusItem.RegisterErrors(items.Count);
@@ -366,7 +366,7 @@ namespace OneStream.Services
         {
             foreach (Data.ITagAnchor item in connectionAnchors)
             {
-                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.BadReferenceOrWrongConfiguration;
+                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
                 refreshProcessInfo.AddMessage(refreshProcessInfo.Adaptor.GetMessageItem(refreshProcessInfo.Document, item,
                     DataAdaptors.Common.Properties.Resources.RefreshLinksConnectionNotExistMessage));
             }
@@ -380,7 +380,7 @@ namespace OneStream.Services
         {
             // Sets the overall status to Errors, so these items lead to the failure summary.
             refreshProcessInfo.StatusItem.ErrorsFound += items.Count;
-            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.Errors;
+            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
             UpdatePercentageComplete(refreshProcessInfo, items);
         }
 
@@ -391,7 +391,7 @@ namespace OneStream.Services
         {
             foreach (Data.ITagAnchor item in connectionAnchors)
             {
-                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.BadReferenceOrWrongConfiguration;
+                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
             }
 
             string message = string.Format(Resources.RefreshLinksConnectionNotEstablished, dataConnection.Name);
@@ -407,7 +407,7 @@ namespace OneStream.Services
             {
                 refreshProcessInfo.AddMessage(refreshProcessInfo.Adaptor.GetMessageItem(refreshProcessInfo.Document, item, messageText));
                 refreshProcessInfo.StatusItem.RegisterError();
-                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.BadReferenceOrWrongConfiguration;
+                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
             }
 
             // items is never empty here, because groups come from non-empty chunk partitions, so
@@ -443,7 +443,7 @@ namespace OneStream.Services
         private void ProcessValidValue(Data.ITagAnchor item, Data.IGenericDataObject readValueString, RefreshProcessInfo<OneStreamDataAdaptor> refreshProcessInfo)
         {
             item.Data.AdaptorLastReadValue = readValueString.Value;
-            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.OK;
+            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Pass;
             if (readValueString.Value == item.Data.Value)
             {
                 return;
@@ -451,7 +451,7 @@ namespace OneStream.Services
 
             refreshProcessInfo.AddActionItem(new Data.RefreshLinksActionItem
             {
-                Action = Data.RefreshLinksAction.UpdateTagValueToMatchAdaptor,
+                Action = Data.RefreshLinksAction.UpdateValue,
                 Anchor = item,
                 ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(item, refreshProcessInfo.Document),
                 FullSegmentName = refreshProcessInfo.Adaptor.GetFullSegmentName(refreshProcessInfo.Document.Id, item),
@@ -492,8 +492,7 @@ namespace OneStream.Services
             }
 
             Data.Enums.DataType dataType = _validationService.GetTagDataType(item.Data.Type, taxonomyId);
-            string technicalValue = (dataType == Data.Enums.DataType.QnameEnum ||
-                                     dataType == Data.Enums.DataType.Qname)
+            string technicalValue = dataType == Data.Enums.DataType.QName
                 ? _validationService.GetQnameTechnicalValueIfPresent(item.Data.Type, elementName, taxonomyId, isDPM, readValue)
                 : readValue;
 
@@ -526,9 +525,9 @@ namespace OneStream.Services
         {
             return new Data.MessageItem
             {
-                Category = Data.MessageCategoryType.Informational,
+                Category = Data.MessageCategoryType.DataAdaptorRefresh,
                 Date = DateTime.Now,
-                Status = Data.MessageItemStatusEnum.Success,
+                Status = Data.MessageItemStatusEnum.Done,
                 Message = string.Format(Resources.RefreshLinksSummarySuccessMessage, anchorsToRefreshLinks.Count.ToString(info.NumberFormat))
             };
         }
@@ -537,9 +536,9 @@ namespace OneStream.Services
         {
             return new Data.MessageItem
             {
-                Category = Data.MessageCategoryType.Informational,
+                Category = Data.MessageCategoryType.DataAdaptorRefresh,
                 Date = DateTime.Now,
-                Status = Data.MessageItemStatusEnum.Failure,
+                Status = Data.MessageItemStatusEnum.Error,
                 Message = string.Format(Resources.RefreshLinksSummaryFailMessage, anchorsToRefreshLinks.Count.ToString(info.NumberFormat), statusItem.ErrorsFound.ToString(info.NumberFormat))
             };
         }

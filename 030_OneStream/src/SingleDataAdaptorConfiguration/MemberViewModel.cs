@@ -199,7 +199,7 @@ namespace OneStream.SingleDataAdaptorConfiguration
                         return string.Empty;
                     }
 
-                    if (CustomDisplayItemsType != MemberSelectorDisplayItemType.Code &&
+                    if (CustomDisplayItemsType != MemberSelectorDisplayItemType.ShowName &&
                         !string.IsNullOrWhiteSpace(MemberInfo.ChildDescription) &&
                         !string.Equals(MemberInfo.Child, MemberInfo.ChildDescription))
                     {

@@ -316,7 +316,7 @@ namespace OneStream.SingleDataAdaptorConfiguration
 
             DataAdaptorFetchedValue = string.Empty;
             IsDataAdaptorFetchedValueValid = false;
-            IsConnectionValid = SelectedConnection.Status == DataAdaptorStatus.Active;
+            IsConnectionValid = SelectedConnection.Status == DataAdaptorStatus.Pass;
 
             try
             {
@@ -334,7 +334,7 @@ namespace OneStream.SingleDataAdaptorConfiguration
                         if (!ConnectionToPass.HasError)
                         {
                             // For non-DPM monetary elements, an empty cell counts as "0".
-                            if (!Document.IsDPMDocument && DataType == DataType.Monetary && string.IsNullOrEmpty(value))
+                            if (!Document.IsDPMDocument && DataType == DataType.Numeric && string.IsNullOrEmpty(value))
                             {
                                 value = "0";
                             }
@@ -393,7 +393,7 @@ namespace OneStream.SingleDataAdaptorConfiguration
 
         private bool HasEnumDataType()
         {
-            return DataType == DataType.Enumeration || DataType == DataType.EnumerationBoolean;
+            return DataType == DataType.Enumeration || DataType == DataType.Boolean;
         }
 
         private void ValidateResult()
