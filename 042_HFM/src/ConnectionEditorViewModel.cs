@@ -94,6 +94,11 @@ namespace HFM
             Connections.Add(connection);
         }
 
+        protected override System.Collections.Generic.IEnumerable<global::Data.MappingIdentifierType> GetMappingTypes()
+        {
+            return BaseClasses.HFMDataAdaptorBase.MappingTypes;
+        }
+
         protected override object CreateAddForm()
         {
             return _addFormFactory(this);
@@ -135,7 +140,7 @@ namespace HFM
 
             // The application is opened only if login was not cancelled and the server connection
             // did not end up Disconnected. A null loginInfo counts as not cancelled.
-            if (loginInfo?.IsCancelledLoggingProcess != true && connection.ConnectionState != HFMConnectionState.Disconnected)
+            if (loginInfo?.IsCancelledLoggingProcess != true && connection.ConnectionState != HFMConnectionState.ConnectionClosed)
             {
                 connection.OpenApplication(true);
             }
@@ -145,7 +150,7 @@ namespace HFM
         {
             // No error is shown when the connection is disconnected, when fingerprint checking is
             // off for it, or when the stored fingerprint still matches.
-            if (connection.ConnectionState == HFMConnectionState.Disconnected || !connection.IsCheckFingerPrint() ||
+            if (connection.ConnectionState == HFMConnectionState.ConnectionClosed || !connection.IsCheckFingerPrint() ||
                 connection.DoesConfigFingerPrintMatched(connection.FingerPrint)) return;
 
             MessageService.ShowError(string.Format(Resources.ConnectionEditorViewModelConnFromTemplateAndCustomDimChangedMessage,

@@ -7,7 +7,7 @@ using Common.Extensions;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using Data.Interfaces;
 using EnsureThat;
 using FluentValidation;
@@ -15,7 +15,6 @@ using HFM.BaseClasses;
 using HFM.Data;
 using HFM.DataConnections;
 using HFM.Helpers;
-using HFM.Helpers.DataModel;
 using static HFM.Helpers.Enums;
 using HFM.Properties;
 using log4net;
@@ -137,7 +136,7 @@ namespace HFM
 
 			// For DPM documents with enum or boolean data the label of the matched enum member is
 			// kept as the last read value, while the member value goes to DataAdaptorFetchedValue.
-			if (Document.IsDPMDocument && (DataType == DataType.Enum || DataType == DataType.Boolean))
+			if (Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.Boolean))
 			{
 				DataObject.AdaptorLastReadValue = DataAdaptorFetchedEnumValue;
 			}
@@ -306,22 +305,22 @@ namespace HFM
 
 		private CustomHFMMetadataCacheItem GetMappedEntityItem()
 		{
-			return GetMappedItem(MappingIdentifierType.Entity, out _mappedEntityValue);
+			return GetMappedItem(MappingIdentifierType.EntityIdentifier, out _mappedEntityValue);
 		}
 
 		private CustomHFMMetadataCacheItem GetMappedPeriodItem()
 		{
-			return GetMappedItem(MappingIdentifierType.Period, out _mappedPeriodValue);
+			return GetMappedItem(MappingIdentifierType.PeriodMonth, out _mappedPeriodValue);
 		}
 
 		private CustomHFMMetadataCacheItem GetMappedValueItem()
 		{
-			return GetMappedItem(MappingIdentifierType.Value, out _mappedValueValue);
+			return GetMappedItem(MappingIdentifierType.UnitValue, out _mappedValueValue);
 		}
 
 		private CustomHFMMetadataCacheItem GetMappedYearItem()
 		{
-			return GetMappedItem(MappingIdentifierType.Year, out _mappedYearValue);
+			return GetMappedItem(MappingIdentifierType.PeriodYear, out _mappedYearValue);
 		}
 
 		private CustomHFMMetadataCacheItem GetMappedItem(MappingIdentifierType mappingType,
@@ -714,7 +713,7 @@ namespace HFM
 			}
 			// Enum and boolean values are validated in raw form, because the formatted text can be
 			// empty for them.
-			var textToValidate = DataType == DataType.Enum || DataType == DataType.Boolean ? DataAdaptorFetchedValue : DataAdaptorFetchedValueFormatted;
+			var textToValidate = DataType == DataType.Enumeration || DataType == DataType.Boolean ? DataAdaptorFetchedValue : DataAdaptorFetchedValueFormatted;
 			var result = ValidationService.ValidateValue(Document.FormatCulture, textToValidate,
 				DataObject.Type, ElementName, TaxonomyId, Document.IsDPMDocument);
 			if (string.IsNullOrEmpty(DataAdaptorFetchedValueFormatted) && !string.IsNullOrWhiteSpace(DataAdaptorFetchedValue))
@@ -814,7 +813,7 @@ namespace HFM
 			{
 				valueToValidate = "0";
 			}
-			if (Document.IsDPMDocument && (DataType == DataType.Enum || DataType == DataType.Boolean))
+			if (Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.Boolean))
 			{
 				var eMember = GetEnumMember(valueToValidate);
 				// The lookup matches by label or by value, so either form is stored as the member

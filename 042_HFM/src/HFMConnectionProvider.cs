@@ -35,7 +35,7 @@ namespace HFM
         public static string ConnectionType => GetConnectionType(Version, DATA_ADAPTOR_TYPE);
         public override string ConnectionTypeName => ConnectionType;
         
-        public override Data.ConnectionProviderInfo GetInfo()
+        public override global::Data.ConnectionProviderInfo GetInfo()
         {
             return GetInfo("/GalveRia.HFM;component/ConnectionResources.xaml", Version, SupportedVersions, typeof(HFMConnectionEditorViewModel));
         }
@@ -75,7 +75,7 @@ namespace HFM
             return connection;
         }
 
-        public override void CloseConnections(Data.IRatDocument ratDocument)
+        public override void CloseConnections(global::Data.IRatDocument ratDocument)
         {
             // Closes the document's connections of every supported type, including those stored
             // without a version.

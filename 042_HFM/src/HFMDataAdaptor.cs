@@ -31,7 +31,7 @@ using System.Windows;
 
 namespace HFM
 {
-    [Data.LicensedAdaptor]
+    [global::Data.LicensedAdaptor]
     public class HFMDataAdaptor : BaseClasses.HFMDataAdaptorBase
     {
         #region  MEMBERS
@@ -54,12 +54,12 @@ namespace HFM
         public HFMDataAdaptor(
             Func<HFMMultiAdaptorConfigurationViewModel> hfmMultiAdaptorConfigurationViewModelFactory,
             Func<HFMDataAdaptorConfigurationViewModel> hfmDataAdaptorConfigurationViewModelFactory,
-            Data.Interfaces.IGenericDataObjectFactory genericDataObjectFactory,
+            global::Data.Interfaces.IGenericDataObjectFactory genericDataObjectFactory,
             IDataService dataService,
             IMappingService mappingService,
             IValidationService validationService,
             DocumentSegments.Contracts.IRaSegmentHierarchyService segmentHierarchyService,
-            Data.Interfaces.IRatDocumentsRepository ratDocumentsRepository,
+            global::Data.Interfaces.IRatDocumentsRepository ratDocumentsRepository,
             IAnchorPositionService anchorPositionService,
             ITagAnchorNamingService tagAnchorNamingService)
             : base(genericDataObjectFactory,
@@ -83,14 +83,14 @@ namespace HFM
 
         #region PUBLIC METHODS
       
-        public override Data.Enums.DataAdaptorOrder DisplayOrder { get; } = Data.Enums.DataAdaptorOrder.Hfm;
+        public override global::Data.Enums.DataAdaptorOrder DisplayOrder { get; } = global::Data.Enums.DataAdaptorOrder.HFM;
 
-        public override Data.ISingleDataAdaptorConfigurationViewModel GetSingleConfigurationViewModel()
+        public override global::Data.ISingleDataAdaptorConfigurationViewModel GetSingleConfigurationViewModel()
         {
             return _hfmDataAdaptorConfigurationViewModelFactory();
         }
 
-        public override Data.IMultipleDataAdaptorConfigurationViewModel GetMultiConfigurationViewModel()
+        public override global::Data.IMultipleDataAdaptorConfigurationViewModel GetMultiConfigurationViewModel()
         {
             return _hfmMultiAdaptorConfigurationViewModelFactory();
         }
@@ -99,7 +99,7 @@ namespace HFM
         /// The required keys are added with empty values, so later lookups by these keys find an
         /// entry. Values that already exist are kept.
         /// </summary>
-        protected override void AddConfigurationKeys(Data.IGenericDataObject dataObject)
+        protected override void AddConfigurationKeys(global::Data.IGenericDataObject dataObject)
         {
             if (!dataObject.Configuration.ContainsKey("ConnectionId"))
                 dataObject.Configuration.Add("ConnectionId", string.Empty);
@@ -122,13 +122,13 @@ namespace HFM
             return new HFMDataConnection(genericConnection);
         }
 
-        public override Data.IGenericDataObject SetDefaultConnection(Data.IGenericDataObject returnObj, IEnumerable<IGenericDataConnection> connections)
+        public override global::Data.IGenericDataObject SetDefaultConnection(global::Data.IGenericDataObject returnObj, IEnumerable<IGenericDataConnection> connections)
         {
             return SetDefaultConnection<HFMDataConnection>(returnObj, connections);
         }
 
-        public override IEnumerable<Data.RefreshLinksActionItem> RefreshLinksValues(Data.IRatDocument document,
-            ref Data.RefreshLinksStatusItem statusItem,
+        public override IEnumerable<global::Data.RefreshLinksActionItem> RefreshLinksValues(global::Data.IRatDocument document,
+            ref global::Data.RefreshLinksStatusItem statusItem,
             List<string> anchorIdsToPerformRefreshLinksOn)
         {
             // A ref parameter cannot be captured by the lambdas that run the parallel chunks, so
@@ -136,11 +136,11 @@ namespace HFM
             return RefreshLinksValues(document, statusItem, anchorIdsToPerformRefreshLinksOn);
         }
 
-        public override Data.IGenericDataObject GetDataTagDataObject(string type,
+        public override global::Data.IGenericDataObject GetDataTagDataObject(string type,
             string text,
-            Data.IRatDocument document,
-            Data.TaggingContext taggingContext,
-            Data.ITagAnchor tagAnchor,
+            global::Data.IRatDocument document,
+            global::Data.TaggingContext taggingContext,
+            global::Data.ITagAnchor tagAnchor,
             bool updateValue)
         {
             var returnValue = tagAnchor?.Data;
@@ -622,26 +622,26 @@ namespace HFM
                         {
                             // GetCellData must return a ValueItem. Any other result becomes null
                             // after the "as" cast, and reading FormattedValue then throws.
-                            readValue = (connectionToUse.GetCellData(GetMappedValueDataObjects(returnTaggingObject, document, connectionToUse)) as Data.ValueItem).FormattedValue;
+                            readValue = (connectionToUse.GetCellData(GetMappedValueDataObjects(returnTaggingObject, document, connectionToUse)) as global::Data.ValueItem).FormattedValue;
 
                             var dataType = ValidationService.GetTagDataType(returnTaggingObject.Type);
                             var rawValue = readValue ?? string.Empty;
                             var formattedValue = DataService.GetFormatCultureBasedValue(string.Empty, returnTaggingObject.Type, rawValue);
                             // An empty numeric reading is stored as "0" except in DPM documents,
                             // where it stays empty.
-                            if (dataType == Data.Enums.DataType.Numban && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
+                            if (dataType == global::Data.Enums.DataType.Numeric && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
                                 formattedValue = "0";
 
                             returnTaggingObject.Value = formattedValue;
                         }
                         else
                         {
-                            readValue = (connectionToUse.GetCellData(GetMappedValueDataObjects(returnValue, document, connectionToUse)) as Data.ValueItem).FormattedValue;
+                            readValue = (connectionToUse.GetCellData(GetMappedValueDataObjects(returnValue, document, connectionToUse)) as global::Data.ValueItem).FormattedValue;
 
                             var dataType = ValidationService.GetTagDataType(returnValue.Type);
                             var rawValue = readValue ?? string.Empty;
                             var formattedValue = DataService.GetFormatCultureBasedValue(string.Empty, returnValue.Type, rawValue);
-                            if (dataType == Data.Enums.DataType.Numban && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
+                            if (dataType == global::Data.Enums.DataType.Numeric && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
                                 formattedValue = "0";
 
                             returnValue.Value = formattedValue;
@@ -713,13 +713,13 @@ namespace HFM
 
         #region PUBLIC
 
-        public override Data.IGenericDataObject GetMappedValueDataObjects(Data.IGenericDataObject genericDataObject, Data.IRatDocument document,
+        public override global::Data.IGenericDataObject GetMappedValueDataObjects(global::Data.IGenericDataObject genericDataObject, global::Data.IRatDocument document,
             HFMConnectionBase hfmConnectionBase)
         {
             return GetMappedValueDataObjects(genericDataObject, document, hfmConnectionBase as HFMDataConnection);
         }
 
-        public Data.IGenericDataObject GetMappedValueDataObjects(Data.IGenericDataObject genericDataObject, Data.IRatDocument document,
+        public global::Data.IGenericDataObject GetMappedValueDataObjects(global::Data.IGenericDataObject genericDataObject, global::Data.IRatDocument document,
             HFMDataConnection hfmConnection)
         {
             // The work is done on a clone, so the defaults filled in below never change the
@@ -754,7 +754,7 @@ namespace HFM
                             entity => entity.Id == returnValue.TaggingContext.EntityId)
                         .Single();
 
-                    var mappedValue = MappingService.GetMappedValue(Data.MappingIdentifierType.EntityIdentifier,
+                    var mappedValue = MappingService.GetMappedValue(global::Data.MappingIdentifierType.EntityIdentifier,
                         hfmConnection.UniqueId, taggingEntity.EntityIdentifier, false);
 
                     if (!string.IsNullOrEmpty(mappedValue))
@@ -813,7 +813,7 @@ namespace HFM
 
                 var hfmPeriod = document.Periods.Where(period =>
                     period.Type == TaxonomyData.Enums.PeriodType.Instant &&
-                    period.Role == TaxonomyData.PeriodRole.Closing &&
+                    period.Role == TaxonomyData.PeriodRole.EndDate &&
                     period.IsDefault &&
                     period.CategoryId == taggingContextPeriodCategory).Single();
 
@@ -826,7 +826,7 @@ namespace HFM
                 {
                     // The mapped label only takes effect if the connection's metadata knows it. An
                     // unmapped or unknown label leaves the path empty.
-                    var mappedValue = MappingService.GetMappedValue(Data.MappingIdentifierType.PeriodIdentifier,
+                    var mappedValue = MappingService.GetMappedValue(global::Data.MappingIdentifierType.PeriodMonth,
                         hfmConnection.UniqueId, hfmMonthFormat, false);
 
                     if (!string.IsNullOrEmpty(mappedValue))
@@ -847,7 +847,7 @@ namespace HFM
 
                 if (string.IsNullOrEmpty(returnValue.Configuration[HFMConstants.Instance.YearPath]))
                 {
-                    var mappedValue = MappingService.GetMappedValue(Data.MappingIdentifierType.YearIdentifier,
+                    var mappedValue = MappingService.GetMappedValue(global::Data.MappingIdentifierType.PeriodYear,
                         hfmConnection.UniqueId, hfmYearFormat, false);
 
                     if (!string.IsNullOrEmpty(mappedValue))
@@ -878,7 +878,7 @@ namespace HFM
                         taggingUnit = taxonomyUnit.Numerator.Value;
                     }
 
-                    var mappedValue = MappingService.GetMappedValue(Data.MappingIdentifierType.MonetaryUnitIdentifier,
+                    var mappedValue = MappingService.GetMappedValue(global::Data.MappingIdentifierType.UnitValue,
                         hfmConnection.UniqueId, taggingUnit, false);
 
                     if (!string.IsNullOrEmpty(mappedValue))
@@ -905,14 +905,14 @@ namespace HFM
 
         #region PRIVATE
 
-        private IEnumerable<Data.RefreshLinksActionItem> RefreshLinksValues(Data.IRatDocument document,
-            Data.RefreshLinksStatusItem statusItem,
+        private IEnumerable<global::Data.RefreshLinksActionItem> RefreshLinksValues(global::Data.IRatDocument document,
+            global::Data.RefreshLinksStatusItem statusItem,
             List<string> anchorIdsToPerformRefreshLinksOn)
         {
-            var messages = new ConcurrentBag<Data.MessageItem>();
-            var returnValue = new ConcurrentBag<Data.RefreshLinksActionItem>();
+            var messages = new ConcurrentBag<global::Data.MessageItem>();
+            var returnValue = new ConcurrentBag<global::Data.RefreshLinksActionItem>();
 
-            var anchorsToProcess = new List<Data.ITagAnchor>();
+            var anchorsToProcess = new List<global::Data.ITagAnchor>();
 
             if (anchorIdsToPerformRefreshLinksOn == null)
             {
@@ -1021,7 +1021,7 @@ namespace HFM
                                             if (localHfmConnection.DataObjectIsValid(hfmGenericDataObject))
                                             {
                                                 // Get value from HFM
-                                                var valueFromHfm = (localHfmConnection.GetCellData(hfmGenericDataObject) as Data.ValueItem).FormattedValue;
+                                                var valueFromHfm = (localHfmConnection.GetCellData(hfmGenericDataObject) as global::Data.ValueItem).FormattedValue;
                                                 // The raw reading is recorded first, so it is kept
                                                 // even if conversion below yields nothing. A
                                                 // successful conversion overwrites it with the
@@ -1046,14 +1046,14 @@ namespace HFM
                                                 if (readValueDataObject != null)
                                                 {
                                                     anchor.Data.AdaptorLastReadValue = readValueDataObject.Value;
-                                                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Valid;
+                                                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
                                                     // If values are different add to action items
                                                     if (readValueDataObject.Value != anchor.Data.Value)
                                                     {
-                                                        returnValue.Add(new Data.RefreshLinksActionItem()
+                                                        returnValue.Add(new global::Data.RefreshLinksActionItem()
                                                         {
-                                                            Action = Data.RefreshLinksAction.UpdateValue,
+                                                            Action = global::Data.RefreshLinksAction.UpdateValue,
                                                             Anchor = anchor,
                                                             ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(anchor, document),
                                                             FullSegmentName = GetFullSegmentName(document.Id, anchor),
@@ -1079,7 +1079,7 @@ namespace HFM
                                                 var errorMessage = string.Format(Resources.HFMDataAdaptorInvalidSelectedMembersMessage, localHfmConnection.Name);
                                                 messages.Add(GetMessageItem(document, anchor, errorMessage));
                                                 statusItem.RegisterError();
-                                                anchor.Data.AdaptorStatus = DataAdaptorStatus.Error;
+                                                anchor.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                                             }
 
                                             if (isLiniarProgressUpdate)
@@ -1099,7 +1099,7 @@ namespace HFM
                                             var errorMessage = string.Format(Resources.HFMDataAdaptorErrorOnFetchingValueMessage, localHfmConnection.Name);
                                             messages.Add(GetMessageItem(document, anchor, errorMessage));
                                             statusItem.RegisterError();
-                                            anchor.Data.AdaptorStatus = DataAdaptorStatus.Fatal;
+                                            anchor.Data.AdaptorStatus = DataAdaptorStatus.Fail;
 
                                             // One failing anchor is logged and marked Fatal, and
                                             // the chunk moves on to the next anchor.
@@ -1115,12 +1115,12 @@ namespace HFM
 
                                     connectionGroupList.ForEach(item =>
                                     {
-                                        item.Data.AdaptorStatus = DataAdaptorStatus.Fatal;
+                                        item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                                     });
 
                                     var anchorsProcessed = currentChunkEnd - currentChunkStep;
                                     statusItem.ErrorsFound += anchorsProcessed;
-                                    statusItem.Status = Data.RefreshLinksStatus.Fatal;
+                                    statusItem.Status = global::Data.RefreshLinksStatus.Failed;
                                     statusItem.PercentageComplete += isLiniarProgressUpdate ? anchorsProcessed / progressValueUpdateInterval : anchorsProcessed * progressValueUpdateInterval;
                                 }
 
@@ -1143,11 +1143,11 @@ namespace HFM
 
                         connectionGroupList.ForEach(item =>
                         {
-                            item.Data.AdaptorStatus = DataAdaptorStatus.Fatal;
+                            item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         });
 
                         statusItem.ErrorsFound += connectionGroupList.Count;
-                        statusItem.Status = Data.RefreshLinksStatus.Fatal;
+                        statusItem.Status = global::Data.RefreshLinksStatus.Failed;
                         statusItem.PercentageComplete += isLiniarProgressUpdate ? connectionGroupList.Count / progressValueUpdateInterval : connectionGroupList.Count * progressValueUpdateInterval;
                     }
                 }
@@ -1155,12 +1155,12 @@ namespace HFM
                 {
                     foreach (var item in connectionGroupList)
                     {
-                        item.Data.AdaptorStatus = DataAdaptorStatus.Fatal;
+                        item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         messages.Add(GetMessageItem(document, item, Resources.HFMDataAdaptorConnectionNullMessage));
                     }
 
                     statusItem.ErrorsFound += connectionGroupList.Count;
-                    statusItem.Status = Data.RefreshLinksStatus.Fatal;
+                    statusItem.Status = global::Data.RefreshLinksStatus.Failed;
                     statusItem.PercentageComplete += isLiniarProgressUpdate ? connectionGroupList.Count / progressValueUpdateInterval : connectionGroupList.Count * progressValueUpdateInterval;
                 }
             }
@@ -1169,7 +1169,7 @@ namespace HFM
             if (groups.Count == 0)
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = Data.RefreshLinksStatus.Success;
+                statusItem.Status = global::Data.RefreshLinksStatus.Done;
             }
 
             if (anchorsToProcess.Count > 0)
@@ -1177,23 +1177,23 @@ namespace HFM
                 var cultureInfo = new CultureInfo(document.FormatCulture);
                 // The summary is chosen from the final status, which any Fatal group or anchor
                 // error has already set.
-                if (statusItem.Status == Data.RefreshLinksStatus.Success || statusItem.Status == Data.RefreshLinksStatus.Warning)
+                if (statusItem.Status == global::Data.RefreshLinksStatus.Done || statusItem.Status == global::Data.RefreshLinksStatus.AbortedOrDoneSomeErrors)
                 {
-                    messages.Add(new Data.MessageItem()
+                    messages.Add(new global::Data.MessageItem()
                     {
-                        Category = Data.MessageCategoryType.RefreshLinks,
+                        Category = global::Data.MessageCategoryType.DataAdaptorRefreshSummary,
                         Date = DateTime.Now,
-                        Status = Data.MessageItemStatusEnum.Success,
+                        Status = global::Data.MessageItemStatusEnum.Done,
                         Message = string.Format(Resources.HFMRefreshLinksValuesSuccessMessage, anchorsToProcess.Count.ToString(cultureInfo.NumberFormat))
                     });
                 }
                 else
                 {
-                    messages.Add(new Data.MessageItem()
+                    messages.Add(new global::Data.MessageItem()
                     {
-                        Category = Data.MessageCategoryType.RefreshLinks,
+                        Category = global::Data.MessageCategoryType.DataAdaptorRefreshSummary,
                         Date = DateTime.Now,
-                        Status = Data.MessageItemStatusEnum.Fatal,
+                        Status = global::Data.MessageItemStatusEnum.Error,
                         Message = string.Format(Resources.HFMRefreshLinksValuesNotSuccessMessage, anchorsToProcess.Count.ToString(cultureInfo.NumberFormat), statusItem.ErrorsFound.ToString(cultureInfo.NumberFormat))
                     });
                 }
@@ -1227,10 +1227,10 @@ namespace HFM
             }
         }
 
-        private Data.IGenericDataObject GetReadValueDataObject(string culture, string typeName, string value, Data.IGenericDataObject fromDataObj, string elementName, string taxonomyId,
+        private global::Data.IGenericDataObject GetReadValueDataObject(string culture, string typeName, string value, global::Data.IGenericDataObject fromDataObj, string elementName, string taxonomyId,
                 bool isDPMDocument)
         {
-            Data.IGenericDataObject toDataObj = null;
+            global::Data.IGenericDataObject toDataObj = null;
 
             // Outside DPM documents an empty reading counts as "0"; inside them it stays empty.
             if (!isDPMDocument && string.IsNullOrEmpty(value))
@@ -1241,8 +1241,8 @@ namespace HFM
             var rawValue = value;
             // Boolean and monetary values may need to be turned into their QName technical value
             // before validation.
-            if (dataType == Data.Enums.DataType.Boolean ||
-                    dataType == Data.Enums.DataType.Monetary
+            if (dataType == global::Data.Enums.DataType.Boolean ||
+                    dataType == global::Data.Enums.DataType.Numeric
                 )
                 rawValue = ValidationService.GetQnameTechnicalValueIfPresent(typeName, elementName, taxonomyId, isDPMDocument, value);
 

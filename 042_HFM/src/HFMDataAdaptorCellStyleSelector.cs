@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.Windows;
-using HFM.HFMData;
 using Common.Enums;
 
 namespace HFM
@@ -19,14 +18,14 @@ namespace HFM
         public string Field { get; set; }
 
         /// <summary>
-        /// Style to be applied to rows whose status is <see cref="DataAdaptorStatus.Error"/>.
+        /// Style to be applied to rows whose status is <see cref="DataAdaptorStatus.Fail"/>.
         /// </summary>
         public Style ErrorStyle { get; set; }
 
         public override Style SelectStyle(object item, DependencyObject container)
         {
             MultiAdaptorConfigurationRowViewModel row = item as MultiAdaptorConfigurationRowViewModel;
-            if (row != null && row.Status == DataAdaptorStatus.Error)
+            if (row != null && row.Status == DataAdaptorStatus.Fail)
             {
                 // Every field whose name ends in "Path" is treated as a dimension column and
                 // checked by its own name; other fields must match a case exactly.

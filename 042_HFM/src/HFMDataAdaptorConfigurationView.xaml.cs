@@ -5,7 +5,6 @@ using Telerik.Windows.Data;
 
 using Data;
 using DataAdaptors.Common;
-using HFM.HFMData;
 
 namespace HFM
 {

@@ -7,7 +7,6 @@ using DataAdaptors.Common.GenericDataConnection;
 using DataAdaptors.Common;
 using Services;
 using Services.Presentation.Contracts;
-using HFM.HFMData;
 using Data;
 using Services.Contracts.Data;
 using Services.Contracts.Validation;

@@ -6,7 +6,6 @@ using DataAdaptors.Common.GenericDataConnection;
 using DataAdaptors.Common;
 using Services;
 using Services.Presentation.Contracts;
-using HFM.HFMData;
 using Data;
 using Services.Contracts.Data;
 using Services.Contracts.Validation;
@@ -39,7 +38,7 @@ namespace HFM
         {
             get
             {
-                return GridViewExportSource.HFM;
+                return GridViewExportSource.Hfm;
             }
         }
 

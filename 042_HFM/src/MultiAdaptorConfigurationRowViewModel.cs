@@ -10,7 +10,7 @@ using Common.Enums;
 using Common.Extensions;
 using Common.Interfaces;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using DataAdaptors.Common.GenericDataConnection;
 using HFM.Data;
 using HFM.Helpers;
@@ -177,7 +177,7 @@ namespace HFM
             {
                 if (DataObject.Configuration["ConnectionId"] != value)
                 {
-                    Status = DataAdaptorStatus.Invalid;
+                    Status = DataAdaptorStatus.Fail;
                     _parent.RaiseSetIsDirtyDocumentEvent();
                 }
                 DataObject.Configuration["ConnectionId"] = value;
@@ -239,7 +239,7 @@ namespace HFM
                     // empty string, so selecting the default can still mark the row dirty.
                     if (DataObject.Configuration["CellTextOption"] != value.Name)
                     {
-                        Status = DataAdaptorStatus.Invalid;
+                        Status = DataAdaptorStatus.Fail;
                         _parent.RaiseSetIsDirtyDocumentEvent();
                     }
                     // The default option is persisted as an empty string, which the getter maps
@@ -337,7 +337,7 @@ namespace HFM
                 {
                     if (_parent.Document.IsDPMDocument)
                     {
-                        if (DataType == DataType.Enum || DataType == DataType.Boolean)
+                        if (DataType == DataType.Enumeration || DataType == DataType.Boolean)
                         {
                             return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue);
                         }
@@ -348,7 +348,7 @@ namespace HFM
                 string lastReadValue = string.Empty;
                 if (_parent.Document.IsDPMDocument)
                 {
-                    if (DataType == DataType.Enum || DataType == DataType.Boolean)
+                    if (DataType == DataType.Enumeration || DataType == DataType.Boolean)
                     {
                         lastReadValue = LastReadEnumValue;
                         return lastReadValue;
@@ -365,7 +365,7 @@ namespace HFM
             {
                 if (_parent.Document.IsDPMDocument)
                 {
-                    if (DataType == DataType.Boolean || DataType == DataType.Enum)
+                    if (DataType == DataType.Boolean || DataType == DataType.Enumeration)
                     {
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue); 
                     }
@@ -382,7 +382,7 @@ namespace HFM
                 {
                     return DataObject.AdaptorStatus;
                 }
-                return DataAdaptorStatus.Invalid;
+                return DataAdaptorStatus.Fail;
             }
             set
             {
@@ -501,7 +501,7 @@ namespace HFM
                 // the row invalid and the document dirty and persists the path and label.
                 if (!binder.Name.Contains("Collection") && !binder.Name.Contains("DisplayItemType") && !binder.Name.Contains("DisplayText") && !binder.Name.Contains("IsValid"))
                 {
-                    Status = DataAdaptorStatus.Invalid;
+                    Status = DataAdaptorStatus.Fail;
                     _parent.RaiseSetIsDirtyDocumentEvent();//Required for individual row changes
                     string itemName = binder.Name;
                     // Strips the last four characters, so "AccountPath" yields "Account" and the
@@ -822,7 +822,7 @@ namespace HFM
             _validationService = _container.Resolve<IValidationService>();
             _dataService = _container.Resolve<IDataService>();
             _mappingService = _container.Resolve<IMappingService>();
-            Status = DataAdaptorStatus.Invalid;
+            Status = DataAdaptorStatus.Fail;
             // The dictionary is created after Status is set, which is harmless because the Status
             // setter does not touch it.
             data = new Dictionary<string, object>();
@@ -1018,7 +1018,7 @@ namespace HFM
 
         private CustomHFMMetadataCacheItem GetMappedValueItem()
         {
-            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.Value);
+            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.UnitValue);
             // Dereferences the result, so GetMappedItem must never return null here, or this
             // throws.
             _mappedValueValue = item.MappedValue;
@@ -1033,7 +1033,7 @@ namespace HFM
 
         private CustomHFMMetadataCacheItem GetMappedYearItem()
         {
-            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.Year);
+            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.PeriodYear);
             _mappedYearValue = item.MappedValue;
             item.HFMMappedItemType = HFMMappingDimensionType.Year;
             return item;
@@ -1041,7 +1041,7 @@ namespace HFM
 
         private CustomHFMMetadataCacheItem GetMappedEntityItem()
         {
-            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.Entity);
+            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.EntityIdentifier);
             _mappedEntityValue = item.MappedValue;
             item.HFMMappedItemType = HFMMappingDimensionType.Entity;
             return item;
@@ -1049,7 +1049,7 @@ namespace HFM
 
         private CustomHFMMetadataCacheItem GetMappedPeriodItem()
         {
-            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.Period);
+            CustomHFMMetadataCacheItem item = GetMappedItemInternal(MappingIdentifierType.PeriodMonth);
             _mappedPeriodValue = item.MappedValue;
             item.HFMMappedItemType = HFMMappingDimensionType.Period;
             return item;

@@ -9,6 +9,7 @@ using Telerik.Windows.Data;
 using System.ComponentModel;
 using SuccincT.Functional;
 using Common.ViewModelInfrastructure;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 using DataAdaptors.Common.Contracts;
 using Telerik.Windows.Controls;
 using Data;
@@ -17,8 +18,6 @@ using Unity.Resolution;
 using Services.Presentation.Contracts;
 using Services.Contracts.Data;
 using System.Windows;
-using HFM.HFMData;
-using DataAdaptors.Common.Enumerations;
 using Data.Interfaces;
 
 using Common;
@@ -29,17 +28,13 @@ using DataAdaptors.Common;
 using Services.Contracts.Validation;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Mapping;
-using Data.Interfaces.Factories;
 using System.Windows.Controls;
 using Common.Enums;
 using log4net;
-using Data.Interfaces.BaseClasses;
 using CommonServiceLocator;
 using HFM.BaseClasses;
 using HFM.DataConnections;
-using Common.ViewModelInfrastructure.Mediator.Messaging;
 using System.Windows.Threading;
-using Common.ViewModelInfrastructure.Mediator.Messages;
 using Services.Application.Contracts.Events;
 using DataAdaptors.Common.BaseClasses;
 using Polly;
@@ -264,9 +259,9 @@ namespace HFM
                 SelectedConnection = conn ?? _connections.FirstOrDefault();
             }
 
-            // A missing connection means its rows cannot be exported, so the UI is told that rows
+            // A closed connection means its rows cannot be exported, so the UI is told that rows
             // are excluded.
-            if (_selectedConnection != null && _selectedConnection.ConnectionState == Connection.ConnectionState.Missing)
+            if (_selectedConnection != null && _selectedConnection.ConnectionState == HFM.Helpers.Enums.HFMConnectionState.ConnectionClosed)
             {
                 AreRowsExcluded = true;
             }
@@ -330,7 +325,7 @@ namespace HFM
                             SelectedTable = null;
                         }
 
-                        MultiAdaptorConfigurationTableViewModel oTableViewModel = _container.Resolve<MultiAdaptorConfigurationTableViewModel>(parameterOverrides);
+                        MultiAdaptorConfigurationTableViewModel oTableViewModel = _container.Resolve<MultiAdaptorConfigurationTableViewModel>(parameterOverrides.OnType<MultiAdaptorConfigurationTableViewModel>());
                         oTableViewModel.Initialise();
 
                         Tables.Add(oTableViewModel);
@@ -373,7 +368,7 @@ namespace HFM
                                     { "showTable", true }
                                 };
 
-                                MultiAdaptorConfigurationTableViewModel oTableViewModel = _container.Resolve<MultiAdaptorConfigurationTableViewModel>(parameterOverrides);
+                                MultiAdaptorConfigurationTableViewModel oTableViewModel = _container.Resolve<MultiAdaptorConfigurationTableViewModel>(parameterOverrides.OnType<MultiAdaptorConfigurationTableViewModel>());
                                 oTableViewModel.Initialise();
 
                                 Tables.Add(oTableViewModel);

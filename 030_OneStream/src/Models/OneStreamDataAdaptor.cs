@@ -40,7 +40,18 @@ namespace OneStream.Models
         /// <summary>
         /// The data adaptor info
         /// </summary>
-        public static DataAdaptorInfo Info;
+        public static DataAdaptorInfo Info { get; } = new DataAdaptorInfo(
+            Properties.Resources.DataAdaptorDisplayName,
+            OneStreamConnectionProvider.ConnectionType,
+            "pack://application:,,,/GalveRia.OneStream;component/Images/OneStream16.png",
+            "/GalveRia.OneStream;component/AdaptorResources.xaml",
+            typeof(OneStreamDataAdaptor).FullName,
+            true,
+            true,
+            true,
+            typeof(OneStreamConnectionProvider).AssemblyQualifiedName,
+            "onestream:",
+            DataAdaptorOrder.OneStream);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OneStreamDataAdaptor"/> class.
@@ -194,7 +205,7 @@ namespace OneStream.Models
         /// <summary>
         /// Returns the list of mapping identifier types.
         /// </summary>
-        public static IReadOnlyList<MappingIdentifierType> MappingTypes { get; }
+        public static IReadOnlyList<MappingIdentifierType> MappingTypes { get; } = OneStreamDimension.MappedDimensions.Select(d => d.Mapping).ToList();
 
         /// <summary>
         /// Gets all the root nodes for this document (context).

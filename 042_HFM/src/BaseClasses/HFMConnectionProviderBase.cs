@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using DataAdaptors.Common.GenericDataConnection;
@@ -45,7 +45,7 @@ namespace HFM.BaseClasses
                 MappingColumnHeaderPrefix = GetMappingPrefix(version, DATA_ADAPTOR_TYPE_MAPPING_PREFIX),
                 EditorTypeName = editorType.AssemblyQualifiedName,
                 UserInterfaceDictionaryUri = userInterfaceDict,
-                DisplayOrder = ConnectionProviderOrder.More122,
+                DisplayOrder = ConnectionProviderOrder.HFM,
                 SupportedVersions = supportedVersions,
                 AdaptorType = DATA_ADAPTOR_TYPE
             };
@@ -85,7 +85,7 @@ namespace HFM.BaseClasses
                 .OfType<HFMConnectionBase>();
             foreach (var conn in allConnections)
             {
-                if (conn.Status == DataAdaptorStatus.Open)
+                if (conn.Status == DataAdaptorStatus.Pass)
                 {
                     conn.CloseConnection();
                 }
@@ -97,7 +97,7 @@ namespace HFM.BaseClasses
             ConnectToServer(connection);
             // A state still at Created after the server step means the server connection failed; a
             // cancelled login skips the error and the application step.
-            if (!connection.LoginInfo.IsCancelledLoggingProcess && connection.ConnectionState == HFMConnectionState.Created)
+            if (!connection.LoginInfo.IsCancelledLoggingProcess && connection.ConnectionState == HFMConnectionState.ConnectionClosed)
             {
                 MessageService.ShowError(
                     string.Format(Resources.HFMConnectionProviderServerConnectionEstablishingError,
@@ -126,7 +126,7 @@ namespace HFM.BaseClasses
             // user is not prompted again for each connection on it.
             if (!WasConnectionToEndpointCanceled(connection))
             {
-                connection.OpenApplication();
+                connection.OpenApplication(false);
             }
         }
 

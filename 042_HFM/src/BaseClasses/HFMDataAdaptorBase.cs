@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.Contracts;
 using DocumentSegments.Contracts;
@@ -25,6 +25,17 @@ namespace HFM.BaseClasses
     public abstract class HFMDataAdaptorBase : BaseDataAdaptor, IDataAdaptor, IDataTagProvider
     {
         protected readonly global::Data.Interfaces.IGenericDataObjectFactory GenericDataObjectFactory;
+
+        /// <summary>
+        /// The document values an HFM point of view is mapped from: entity, year, period and value.
+        /// </summary>
+        public static System.Collections.Generic.IReadOnlyList<global::Data.MappingIdentifierType> MappingTypes { get; } = new[]
+        {
+            global::Data.MappingIdentifierType.EntityIdentifier,
+            global::Data.MappingIdentifierType.PeriodYear,
+            global::Data.MappingIdentifierType.PeriodMonth,
+            global::Data.MappingIdentifierType.UnitValue
+        };
         protected abstract string AdaptorPrefix { get; }
         public abstract DataAdaptorOrder DisplayOrder { get; }
         protected abstract string AdaptorResources { get; }
@@ -200,7 +211,7 @@ namespace HFM.BaseClasses
 
                 if (connection.ConnectionState == HFMConnectionState.ApplicationOpen)
                 {
-                    mainNode.Children.Add(connection.ToTaxonomyNodeSlim(new KeyValuePair<string, string>(string.Empty, string.Empty)));
+                    mainNode.Children.Add(((global::Data.Interfaces.IConvertToTaxonomyNodeSlim)connection).ToTaxonomyNodeSlim(new KeyValuePair<string, string>(string.Empty, string.Empty)));
                 }
             }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Common.Enums;
+using Common.Extensions;
 using DataAdaptors.Common.BaseClasses;
 using DataAdaptors.Common.GenericDataConnection;
 using FluentValidation;
@@ -167,7 +168,7 @@ namespace HFM.ConnectionEditorForm
         private void SavePropertiesToConnection()
         {
             _newConnection.Name = Name?.Trim();
-            _newConnection.Status = DataAdaptorStatus.Enabled;
+            _newConnection.Status = DataAdaptorStatus.Pass;
             foreach (var povDefault in HfmPov.AllConnectionDefaults)
             {
                 // PovDefaults must be set by now; each default stores both its label and its path

@@ -251,7 +251,7 @@ namespace HFM.ConnectionEditorForm
 
             using (GetBusyStateToken(Resources.LoadingDimensionsBusyMessage))
             {
-                await _newConnection.OpenApplicationAsync(isApplicationChanged: true);
+                await _newConnection.OpenApplicationAsync(applicationChanged: true);
             }
         }
 

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Common.Commands;
+using Common.Collections;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using EnsureThat;

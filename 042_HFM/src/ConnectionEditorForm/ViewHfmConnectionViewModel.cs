@@ -41,7 +41,7 @@ namespace HFM.ConnectionEditorForm
             {
                 return;
             }
-            Endpoints.Add(new EndpointViewModel(connection.EndpointName));
+            Endpoints.Add(new EndpointViewModel(connection.EndpointName, null));
             // Single() is safe here because the list was cleared and one item added just above.
             SelectedEndpoint = Endpoints.Single();
         }

@@ -17,6 +17,7 @@ namespace HFM.Controls
 	using static HFM.Helpers.Enums;
 
 	using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
+	using VirtualizationMode = Telerik.Windows.Controls.TreeView.VirtualizationMode;
 
 	public partial class HFMMemberSelectorControl : UserControl
 	{

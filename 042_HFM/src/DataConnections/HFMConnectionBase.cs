@@ -32,7 +32,7 @@ namespace HFM.DataConnections
 {
     public abstract class HFMConnectionBase : CredentialsBasedDataConnection, IEquatable<HFMConnectionBase>
     {
-        protected static log4net.ILog Log = LogHelper.GetLogger();
+        protected static log4net.ILog Log = log4net.LogManager.GetLogger(typeof(HFMConnectionBase));
         public event EventHandler<EventArgs> ConnectionTimedOut;
         private HFMConnectionState _connectionState;
 
@@ -276,9 +276,9 @@ namespace HFM.DataConnections
             // "-" and empty values are never valid.
             if (mappedValue != "-" && !string.IsNullOrEmpty(mappedValue))
             {
-                if (mappingType == HFMMappingDimensionType.Account)
+                if (mappingType == HFMMappingDimensionType.Entity)
                 {
-                    // For account mappings, only the part after the first '.' is checked, and it
+                    // For entity mappings, only the part after the first '.' is checked, and it
                     // is checked as an Entity member. Example: "A100.E1" checks "E1", while "E1"
                     // alone checks "E1". The result is false when no metadata is loaded.
                     var hfmMappedValues = mappedValue.Split('.');
@@ -364,8 +364,8 @@ namespace HFM.DataConnections
                 // and the data service reports that this connection is in use by the document.
                 // Otherwise the status is Valid.
                 Status = HasFingerPrintMismatch() && !CheckConnectionNotInUse()
-                    ? DataAdaptorStatus.FingerPrintMismatch
-                    : DataAdaptorStatus.Valid;
+                    ? DataAdaptorStatus.Fail
+                    : DataAdaptorStatus.Pass;
                 ConnectionState = HFM.Helpers.Enums.HFMConnectionState.ApplicationOpen;
                 return true;
             }

@@ -89,7 +89,7 @@ namespace HFM.DataConnections
                 // Replacing the metadata always rebuilds the mapper and empties the dimension tree
                 // cache, so trees built from the previous metadata cannot be served again.
                 // Assigning null leaves the connection with no mapper.
-                Mapper = (value != null) ? new HFM_11_1_2_3_DataMapper(this.metaData) : (HFMDataMapperBase)null;
+                Mapper = (value != null) ? new HFM_11_1_2_3_DataMapper(this.metaData) : (IHfmDataMapper)null;
                 DimensionTreeCache.Clear();
             }
         }

@@ -5,6 +5,7 @@ namespace HFM.HFMLogIn {
 
     using Common.Commands;
     using Common.ViewModelInfrastructure;
+    using global::Data;
 
     using EnsureThat;
 

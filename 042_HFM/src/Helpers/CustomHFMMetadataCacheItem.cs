@@ -379,8 +379,8 @@ namespace HFM.Helpers
                                Id = idString,
                                IsUsable = true,
                                IsAbstract = false,
-                               PeriodType = TaxonomyData.Enums.PeriodType.instant,
-                               SubstitutionGroup = TaxonomyData.SubstitutionGroupType.item
+                               PeriodType = TaxonomyData.Enums.PeriodType.Instant,
+                               SubstitutionGroup = TaxonomyData.SubstitutionGroupType.Item
                            };
 
             foreach (var child in this.Children)

@@ -16,7 +16,6 @@ namespace HFM.Helpers {
     using Properties;
     using global::Data;
     using HFM.Data;
-    using ViewModels.Shared;
     using Services.Contracts.Mapping;
     using HFM.Data.Interfaces;
     using HFM.Data.Hfm11121;
@@ -598,7 +597,7 @@ namespace HFM.Helpers {
         /// A null, empty or whitespace path gives an empty list, so callers can test Count instead
         /// of null.
         /// </summary>
-        internal static IReadOnlyList<string> GetLabelsFromPath(string path) {
+        internal static IReadOnlyList<string> GetLabelsFromPath(this string path) {
             if (string.IsNullOrWhiteSpace(path)) {
                 return new string[0];
             }

@@ -27,10 +27,10 @@ namespace HFM.Helpers
         {
             if (hFmDimensionType == Enums.HFMDimensionType.Account)
             {
-                return HFMHelper.GenerateAccountTree(toList, imageSource, Enums.HFMItemType.HFM11121AccountItem).ToList();
+                return HFMHelper.GenerateAccountTree(toList, imageSource, Enums.HFMItemType.HFM11121AccountItem).ToList<object>();
             }
 
-            return HFMHelper.GenerateTree(toList, imageSource, Enums.HFMItemType.HFM11121MetaDataItem).ToList();
+            return HFMHelper.GenerateTree(toList, imageSource, Enums.HFMItemType.HFM11121MetaDataItem).ToList<object>();
         }
     }
 }

@@ -1,5 +1,3 @@
-using Common.Services.Helpers;
-using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

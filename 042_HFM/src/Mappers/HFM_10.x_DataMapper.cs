@@ -1,10 +1,8 @@
-using HFM.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using HFM.Constants;
 using HFM.Data.Interfaces;
-using HFM.Extensions;
 using static HFM.Helpers.Enums;
 using HFM.Properties;
 

@@ -3,10 +3,7 @@ using HFM.Helpers;
 using static HFM.Helpers.Enums;
 using HFM.Properties;
 using Resources = HFM.Properties.Resources;
-using Common.Log4net.Interfaces;
-using Common.Services.Configuration;
 using DataAdaptors.Common.Models;
-using Common.Services.Configuration.Legacy;
 using System;
 
 namespace HFM.Models

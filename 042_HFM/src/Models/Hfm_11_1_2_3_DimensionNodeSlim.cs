@@ -1,7 +1,4 @@
-using Common.Log4net.Interfaces;
-using Common.Services.Configuration;
 using DataAdaptors.Common.Models;
-using Common.Services.Configuration.Legacy;
 using GalveRia.HFMDataAdaptor;
 using System;
 using HFM.Constants;

@@ -151,7 +151,7 @@ namespace HFM.WebServiceAdaptor
             // Removes any existing ClientCredentials behavior first, since an endpoint's behavior
             // collection accepts only one behavior of each type.
             _webServiceClient.Endpoint.Behaviors.Remove<System.ServiceModel.Description.ClientCredentials>();
-            _webServiceClient.Endpoint.Behaviors.Add(credentials);
+            _webServiceClient.Endpoint.Behaviors.Add((System.ServiceModel.Description.ClientCredentials)credentials);
         }
 
         /// <summary>
@@ -496,16 +496,16 @@ namespace HFM.WebServiceAdaptor
         private HfmPovData CreatePovData(IGenericDataObject dataObject, IDictionary<string, string> customDimensionMappings)
         {
             return new HfmPovData(
-                accountPovInfo: GetPovInfo(dataObject, MetaData.Account, HfmPov.Account),
-                customDimensionPovInfos: GetCustomDimensionsInfo(dataObject, customDimensionMappings),
-                entityPovInfo: GetPovInfo(dataObject, MetaData.Entities, HfmPov.Entity),
-                parentEntityId: GetParentEntityId(dataObject, MetaData.Entities),
-                yearPovInfo: GetPovInfo(dataObject, MetaData.Years, HfmPov.Year),
-                periodPovInfo: GetPovInfo(dataObject, MetaData.Periods, HfmPov.Period),
-                valuePovInfo: GetPovInfo(dataObject, MetaData.Values, HfmPov.Value),
-                scenarioPovInfo: GetPovInfo(dataObject, MetaData.Scenarios, HfmPov.Scenario),
-                viewPovInfo: GetPovInfo(dataObject, MetaData.Views, HfmPov.View),
-                icpPovInfo: GetPovInfo(dataObject, MetaData.ICPs, HfmPov.Icp));
+                account: GetPovInfo(dataObject, MetaData.Account, HfmPov.Account),
+                custom: GetCustomDimensionsInfo(dataObject, customDimensionMappings),
+                entity: GetPovInfo(dataObject, MetaData.Entities, HfmPov.Entity),
+                parentEntityID: GetParentEntityId(dataObject, MetaData.Entities),
+                year: GetPovInfo(dataObject, MetaData.Years, HfmPov.Year),
+                period: GetPovInfo(dataObject, MetaData.Periods, HfmPov.Period),
+                value: GetPovInfo(dataObject, MetaData.Values, HfmPov.Value),
+                scenario: GetPovInfo(dataObject, MetaData.Scenarios, HfmPov.Scenario),
+                view: GetPovInfo(dataObject, MetaData.Views, HfmPov.View),
+                icp: GetPovInfo(dataObject, MetaData.ICPs, HfmPov.Icp));
         }
 
         private static HfmPovInfo GetPovInfo(IGenericDataObject dataObject, IReadOnlyCollection<IHfmMetadataItem> members, HfmPov pov)

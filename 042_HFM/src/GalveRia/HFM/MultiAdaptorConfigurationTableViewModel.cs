@@ -5,7 +5,7 @@ using Common;
 using Common.Enums;
 using Common.ViewModelInfrastructure;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using Data.Interfaces;
 using HFM.Controls;
 using HFM.Helpers;
@@ -23,7 +23,6 @@ using HFM.DataConnections;
 using Common.Converters;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Telerik.Windows.Controls.Input;
 using Common.Testing;
 using System.Windows;
 using System.Windows.Threading;
@@ -241,7 +240,7 @@ namespace HFM
                     if (anchor.Data == null)
                         continue;
 
-                    var dataType = DataType.String;
+                    var dataType = DataType.Text;
                     var taxoId = string.Empty;
                     var elementName = string.Empty;
 
@@ -385,7 +384,7 @@ namespace HFM
 
             // validate
             var result = _validationService.ValidateValue(Document.FormatCulture,
-                ((row.DataType == DataType.Enum) || (row.DataType == DataType.EnumMember))
+                ((row.DataType == DataType.Enumeration) || (row.DataType == DataType.Enumeration))
                     ? unformattedValue
                     : formattedValue, dataModelType, row.ElementName, row.TaxonomyId, Document.IsDPMDocument);
 
@@ -394,15 +393,15 @@ namespace HFM
             // left to the validator.
             if ((string.IsNullOrEmpty(formattedValue)) && (!valueIsEmpty))
             {
-                return DataAdaptorStatus.DataError;
+                return DataAdaptorStatus.Fail;
             }
 
             if (!result.IsValid)
             {
-                return DataAdaptorStatus.DataError;
+                return DataAdaptorStatus.Fail;
             }
 
-            return DataAdaptorStatus.Valid;
+            return DataAdaptorStatus.Pass;
         }
 
         /// <summary>
@@ -422,7 +421,7 @@ namespace HFM
                 _parent.UpdateBusyMessage(rowNum, rowCount);
 
                 // no current error for this row so try get value
-                row.Status = DataAdaptorStatus.None;
+                row.Status = DataAdaptorStatus.Unvalidated;
                 // Dimension and value validity are reset before the fetch, so a row that fails
                 // part way never keeps flags from an earlier run.
                 row.SetAllOtherDimensionsSelectedDynamicMembersInvalid();
@@ -445,12 +444,12 @@ namespace HFM
                         SetDataAdaptorFetchedValue(row, cellData);
                     }
                     else
-                        row.Status = row.Status = DataAdaptorStatus.DataError;
+                        row.Status = row.Status = DataAdaptorStatus.Fail;
 
                 }
                 catch
                 {
-                    row.Status = row.Status = DataAdaptorStatus.DataError;
+                    row.Status = row.Status = DataAdaptorStatus.Fail;
                 }
             }
         }
@@ -488,7 +487,7 @@ namespace HFM
             // For enum types the fetched text may be either a member label or a member value. Both
             // are compared after trimming, and the label is stored for display and the value for
             // validation. When no member matches, the fetched text is used for both.
-            if ((row.DataType == DataType.Enum) || (row.DataType == DataType.EnumMember))
+            if ((row.DataType == DataType.Enumeration) || (row.DataType == DataType.Enumeration))
             {
                 // EnumMember.Empty stays in place when nothing was fetched, and its Value decides
                 // which branch below is taken.
@@ -522,7 +521,7 @@ namespace HFM
             }
 
             // for non dpm set to zero
-            if (!Document.IsDPMDocument && row.DataType == DataType.Double && string.IsNullOrEmpty(enumActualValue))
+            if (!Document.IsDPMDocument && row.DataType == DataType.Numeric && string.IsNullOrEmpty(enumActualValue))
             {
                 row.LastReadValue = "0";
             }
@@ -541,11 +540,11 @@ namespace HFM
             if (row.AreAllDimensionMembersValid() && row.SelectedCellTextItemValid)
             {
                 row.Status = ValidateAndGetDataAdaptorStatus(row);
-                row.LastReadValueValid = (row.Status == DataAdaptorStatus.DataError) ?
+                row.LastReadValueValid = (row.Status == DataAdaptorStatus.Fail) ?
                          false : true;
          }
             else
-                row.Status = DataAdaptorStatus.DataError;
+                row.Status = DataAdaptorStatus.Fail;
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Enums;
 using Data;
-using Data.Enums;
+using global::Data.Enums;
 using Data.Interfaces;
 using DataAdaptors.Common;
 using DataAdaptors.Common.Contracts;
@@ -86,7 +86,7 @@ namespace HFM.HFM_11._1._2._3
         /// Gets the display order.
         /// Controls the order shown in menus
         /// </summary>
-        public override DataAdaptorOrder DisplayOrder { get; } = DataAdaptorOrder.Hfm11123;
+        public override DataAdaptorOrder DisplayOrder { get; } = DataAdaptorOrder.HFM_11_1_2_3;
 
         /// <summary>
         /// Gets the connection provider.
@@ -600,7 +600,7 @@ namespace HFM.HFM_11._1._2._3
                             var value1 = DataService.GetFormatCultureBasedValue(string.Empty, newDataObject.Type, updateValue1);
                             // An empty numeric value becomes "0", except in DPM documents, where
                             // an empty value is kept as is.
-                            if (dataType == DataType.Double && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
+                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
                             {
                                 value1 = "0";
                             }
@@ -612,7 +612,7 @@ namespace HFM.HFM_11._1._2._3
                             var dataType = ValidationService.GetTagDataType(dataObject.Type);
                             var updateValue1 = value ?? string.Empty;
                             var value1 = DataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, updateValue1);
-                            if (dataType == DataType.Double && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
+                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
                             {
                                 value1 = "0";
                             }
@@ -688,7 +688,7 @@ namespace HFM.HFM_11._1._2._3
                         document.Entities.Single(entity => entity.Id == returnValue.TaggingContext.EntityId);
                     var entityIdentifier =
                         MappingService.GetMappedValue(
-                            MappingIdentifierType.XbrlDimensionEntity,
+                            MappingIdentifierType.EntityIdentifier,
                             hfmConnection.UniqueId,
                             taggingContextEntity.EntityIdentifier, false);
                     if (!string.IsNullOrEmpty(entityIdentifier))
@@ -748,7 +748,7 @@ namespace HFM.HFM_11._1._2._3
                     document.Periods.Where(
                             period =>
                                 period.Type == TaxonomyData.Enums.PeriodType.Duration &&
-                                period.Role == TaxonomyData.PeriodRole.Primary &&
+                                period.Role == TaxonomyData.PeriodRole.EndDate &&
                                 period.IsDefault &&
                                 period.CategoryId == taggingContextPeriodCategory)
                         .Single();
@@ -761,7 +761,7 @@ namespace HFM.HFM_11._1._2._3
                 {
                     var periodIdentifier =
                         MappingService.GetMappedValue(
-                            MappingIdentifierType.XbrlDimensionPeriod,
+                            MappingIdentifierType.PeriodMonth,
                             hfmConnection.UniqueId,
                             periodValue, false);
                     if (!string.IsNullOrEmpty(periodIdentifier))
@@ -782,7 +782,7 @@ namespace HFM.HFM_11._1._2._3
                 {
                     var yearIdentifier =
                         MappingService.GetMappedValue(
-                            MappingIdentifierType.XbrlDimensionYear,
+                            MappingIdentifierType.PeriodYear,
                             hfmConnection.UniqueId,
                             year, false);
                     if (!string.IsNullOrEmpty(yearIdentifier))
@@ -814,7 +814,7 @@ namespace HFM.HFM_11._1._2._3
 
                     var valueIdentifier =
                         MappingService.GetMappedValue(
-                            MappingIdentifierType.XbrlDimensionUnit,
+                            MappingIdentifierType.UnitValue,
                             hfmConnection.UniqueId,
                             unitValue, false);
                     if (!string.IsNullOrEmpty(valueIdentifier))
@@ -859,7 +859,7 @@ namespace HFM.HFM_11._1._2._3
             // The read value is recorded and the status is set to Deleted before comparing, so
             // this happens whether or not an action item is returned.
             item.Data.AdaptorLastReadValue = readValueString.Value;
-            item.Data.AdaptorStatus = DataAdaptorStatus.Deleted;
+            item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
 
             // Returns null when the read value equals the stored value, meaning nothing changed.
             // The from and to values are formatted for the document's culture.
@@ -867,7 +867,7 @@ namespace HFM.HFM_11._1._2._3
             {
                 return new RefreshLinksActionItem
                 {
-                    Action = RefreshLinksAction.AnchorReadBadData,
+                    Action = RefreshLinksAction.BreakLink,
                     Anchor = item,
                     ContainerName = this._tagAnchorNamingService.GetTagAnchorShortName(item, document),
                     FullSegmentName = this.GetFullSegmentName(document.Id, item),
@@ -906,7 +906,7 @@ namespace HFM.HFM_11._1._2._3
             var valueToValidate = value;
             // QName and Enum values are replaced by their technical value before they are
             // validated and stored.
-            if (tagDataType == DataType.QName || tagDataType == DataType.Enum)
+            if (tagDataType == DataType.QName || tagDataType == DataType.Enumeration)
             {
                 valueToValidate = this.ValidationService.GetQnameTechnicalValueIfPresent(typeName, elementName, taxonomyId, isDPMDocument, value);
             }

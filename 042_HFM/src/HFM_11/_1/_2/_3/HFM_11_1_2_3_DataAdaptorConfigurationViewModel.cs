@@ -1,7 +1,7 @@
 namespace HFM.HFM_11._1._2._3 {
     using System.Collections.Generic;
 
-    using Data.Interfaces;
+    using global::Data.Interfaces;
 
     using DataAdaptors.Common.Contracts;
 

@@ -76,7 +76,7 @@ namespace HFM.HFM_11._1._2._3 {
         /// </summary>
         public override Common.GridViewExportSource ExportSource {
             get {
-                return Common.GridViewExportSource.HFMRuleGrid;
+                return Common.GridViewExportSource.Hfm11123;
             }
         }
     }

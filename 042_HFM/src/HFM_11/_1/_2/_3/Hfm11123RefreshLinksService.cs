@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Common;
 using Common.Events;
 using Data;
-using Data.Adaptors;
 using Data.Events;
 using HFM.Data.Exceptions;
 using DataAdaptors.Common.Contracts;
@@ -71,7 +70,7 @@ namespace HFM.HFM_11._1._2._3
             else
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Finalized;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             SendMessages(refreshProcessInfo);
@@ -130,7 +129,7 @@ namespace HFM.HFM_11._1._2._3
 
                 // Missing or inactive connections fail their whole group up front and are not
                 // read.
-                if (genericConnection == null || genericConnection.Status != Common.Enums.DataAdaptorStatus.Active)
+                if (genericConnection == null || genericConnection.Status != Common.Enums.DataAdaptorStatus.Pass)
                 {
                     ProcessFailedConnectionError(refreshProcessInfo, genericConnection, connectionItems);
                     continue;
@@ -237,7 +236,7 @@ namespace HFM.HFM_11._1._2._3
 
             // A closed connection gets the not-open message; any other invalid state is reported
             // as a fingerprint mismatch.
-            var error = connection.ConnectionState == Helpers.Enums.HFMConnectionState.Closed
+            var error = connection.ConnectionState == Helpers.Enums.HFMConnectionState.ConnectionClosed
                     ? string.Format(Resources.HFM11123DataAdaptorConnectionNotOpenMessage, connection.Name)
                     : string.Format(Resources.HFM11123DataAdaptorFingerPrintMismatchMessage, connection.Name);
 
@@ -249,7 +248,7 @@ namespace HFM.HFM_11._1._2._3
         {
             foreach (var item in items)
             {
-                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Failed;
+                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
             }
         }
 
@@ -364,7 +363,7 @@ namespace HFM.HFM_11._1._2._3
 
             AddMessageItem(refreshProcessInfo, item, errorMessage);
             refreshProcessInfo.StatusItem.RegisterError();
-            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Invalid;
+            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
         }
 
         private static IReadOnlyList<string> ReadValues(HFMConnectionBase individualHFMConnection,
@@ -494,7 +493,7 @@ namespace HFM.HFM_11._1._2._3
 
             AddMessageItem(refreshProcessInfo, item, errorMessage);
 
-            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Failed;
+            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
             refreshProcessInfo.StatusItem.RegisterError();
 
             _logger.Log($"HFM 11.1.2.3 Data Adaptor - Refresh Links Values - Exception at AnchorID={item.Id}, Type={item.Data.Type}\n{exception}", Category.Exception, Priority.None);
@@ -511,7 +510,7 @@ namespace HFM.HFM_11._1._2._3
         private static void UpdateStatusItemErrors(RefreshProcessInfo refreshProcessInfo, int errorsCount)
         {
             refreshProcessInfo.StatusItem.ErrorsFound += errorsCount;
-            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.Complete;
+            refreshProcessInfo.StatusItem.Status = RefreshLinksStatus.Done;
             // Linear mode (many items) adds errors/interval percent, which truncates to 0 when
             // errors are fewer than the interval; otherwise errors times percent per item.
             refreshProcessInfo.StatusItem.PercentageComplete += refreshProcessInfo.IsLinearProgressUpdate

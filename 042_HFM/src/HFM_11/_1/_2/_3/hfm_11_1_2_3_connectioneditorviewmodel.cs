@@ -1,11 +1,11 @@
-using DataAdaptors.Common.DataConnections;
 using HFM.ConnectionEditorForm;
+using Data;
 using EnsureThat;
 
 namespace HFM.HFM_11._1._2._3
 {
    using System.Collections.Generic;
-   using Data;
+   using global::Data;
    using DataAdaptors.Common.Contracts;
    using global::HFM.DataConnections;
 

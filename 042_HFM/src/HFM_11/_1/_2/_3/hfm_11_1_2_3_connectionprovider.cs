@@ -6,7 +6,7 @@ namespace HFM.HFM_11._1._2._3
    using System;
    using System.Collections.Generic;
    using DataAdaptors.Common.Contracts;
-   using Data;
+   using global::Data;
    using Services.Application.Contracts.MessageService;
    using DataAdaptors.Common.BaseClasses;
    using HFM.BaseClasses;
