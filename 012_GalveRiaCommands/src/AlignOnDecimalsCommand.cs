@@ -2,7 +2,6 @@ using System.Windows.Input;
 using GalveRia.Commands.Contracts;
 using Common.Commands;
 using Data.Interfaces;
-using Data.Settings.Document;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;
 using Services.Presentation.Contracts.DocumentTables;

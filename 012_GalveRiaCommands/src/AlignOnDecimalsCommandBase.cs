@@ -71,7 +71,7 @@ namespace GalveRia.Commands
             TableCellStopUpdateResult result = action(GetSelectedTableCells(), GetCurrentSegment().Content);
             // Only this one result is reported to the user; every other result value ends the
             // command silently.
-            if (result == TableCellStopUpdateResult.NoFixedColumnsFound)
+            if (result == TableCellStopUpdateResult.NoCellsFromFixedColumnsFound)
             {
                 _messageService.ShowInformation(Properties.Resources.AlignOnDecimalsNoFixedColumnCellsMessage);
             }

@@ -465,7 +465,7 @@ namespace GalveRia
 
 		private void UpdateContextualSelectedTagDebitCreditIndicator()
 		{
-			var balance = BalanceType.None;
+			var balance = BalanceType.NotApplicable;
 
 			if (CurrentDocument != null)
 			{
@@ -473,7 +473,7 @@ namespace GalveRia
 
 				// A debit or credit balance is shown only when every selected tag is monetary and
 				// all come from one taxonomy; All is true for an empty selection, which then gives
-				// no balances and stays None.
+				// no balances and stays NotApplicable.
 				if (selectedTags.All(tag => tag.DataType == DataType.Monetary)) //we can't have a debit or credit(balance) flag if there are more then one fact in the selection, all need to have the same balance
 				{
 					if (selectedTags.Select(tag => tag.TaxonomyId).Distinct().Count() == 1) //need to make sure that we do not have a mixture of monetary tags from different taxonomies [1124191] we cannot get the balance for tags if they belong to more than one taxonomy
@@ -485,7 +485,7 @@ namespace GalveRia
 							balances.Add(result);
 						});
 						// A balance is shown only when every tag returns the same one; for example
-						// Debit, Debit gives Debit, while Debit, Credit gives None.
+						// Debit, Debit gives Debit, while Debit, Credit gives NotApplicable.
 						var match = balances.ToList().Distinct().ToList();	//if all tags have the same balance flag, we can now display it, otherwise we show none
 						if (match.Count == 1)
 						{

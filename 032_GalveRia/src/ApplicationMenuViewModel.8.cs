@@ -102,7 +102,7 @@ namespace GalveRia
 		{
 			switch (_taxonomyRegisterService.Register(taxFile))
 			{
-				case TaxonomyRegisterResult.NewRegistered:
+				case TaxonomyRegisterResult.Added:
 					_messageService.ShowInformation(Properties.Resources.TaxonomyRegisterAdded);
 					break;
 				case TaxonomyRegisterResult.Updated:
@@ -111,7 +111,7 @@ namespace GalveRia
 				case TaxonomyRegisterResult.Rejected:
 					_messageService.ShowWarning(Properties.Resources.TaxonomyRegisterRejected);
 					break;
-				case TaxonomyRegisterResult.AlreadyExist:
+				case TaxonomyRegisterResult.Exist:
 					_messageService.ShowInformation(Properties.Resources.TaxonomyRegisterExist);
 					break;
 				case TaxonomyRegisterResult.Failed:

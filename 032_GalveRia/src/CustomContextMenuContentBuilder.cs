@@ -246,7 +246,7 @@ namespace GalveRia
                            Header = Properties.Resources.CustomContextMenuBuilderSplitDocumentSegment,
                            Icon = ImageRelativePath + "SplitDocumentSegment.png",
                            Command = _container.Resolve<ISplitDocumentSegmentCommand>(),
-                           IsEnabled = _documentEditorState.EditorMode == DocumentEditorMode.Normal,
+                           IsEnabled = _documentEditorState.EditorMode == DocumentEditorMode.Editable,
                        };
         }
 

@@ -715,7 +715,7 @@ namespace GalveRia
             {
                 Content = Properties.Resources.CustomContextMenuBuilderSplitDocumentSegment,
                 Command = this._splitDocumentSegmentCommand,
-                IsEnabled = this._documentEditorState.EditorMode == DocumentEditorMode.Edit,
+                IsEnabled = this._documentEditorState.EditorMode == DocumentEditorMode.Editable,
                 Glyph = new BitmapImage(new Uri("/Images/Small/SplitDocumentSegment.png", UriKind.Relative))
             });
 

@@ -2,3 +2,4 @@
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Mvvm")]
+[assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Regions")]

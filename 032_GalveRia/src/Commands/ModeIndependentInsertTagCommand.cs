@@ -43,12 +43,12 @@ namespace GalveRia.Commands
             {
                 var editorResolved = _container.Resolve<EditorViewModel>();
 
-                if (!editorResolved.TagSelectionCommand.CanExecute(TaggingOperation.Insert))
+                if (!editorResolved.TagSelectionCommand.CanExecute(TaggingOperation.Normal))
                 {
                     return;
                 }
 
-                editorResolved.TagSelectionCommand.Execute(TaggingOperation.Insert);
+                editorResolved.TagSelectionCommand.Execute(TaggingOperation.Normal);
             }
         }
 

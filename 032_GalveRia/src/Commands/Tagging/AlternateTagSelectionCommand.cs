@@ -31,12 +31,12 @@ namespace GalveRia.Commands.Tagging
 
         private void DoAlternateTagSelection()
         {
-            ((ICommand) _tagSelectionCommand).Execute(TaggingOperation.Value);
+            ((ICommand) _tagSelectionCommand).Execute(TaggingOperation.AlternateTag);
         }
 
         /// <summary>
         /// The command is enabled for more than one selection, or when the start and end of the
-        /// selection fall in different cells. The wrapped command must also allow Value.
+        /// selection fall in different cells. The wrapped command must also allow AlternateTag.
         /// </summary>
         private bool CanAlternateTagSelection()
         {
@@ -44,7 +44,7 @@ namespace GalveRia.Commands.Tagging
             return (document.Selections.Count > 1 ||
                     document.GetFromCurrentSubDocument(sd => sd.Tables.GetTableCell(document.Selection.Start) !=
                                                              sd.Tables.GetTableCell(document.Selection.End)))
-                   && ((ICommand) _tagSelectionCommand).CanExecute(TaggingOperation.Value);
+                   && ((ICommand) _tagSelectionCommand).CanExecute(TaggingOperation.AlternateTag);
         }
     }
 }

@@ -160,7 +160,7 @@ namespace GalveRia.Commands.Tagging
 						continue;
 					}
 					return _coreToExtensionTaxonomyNodeMappingService.ShouldContinueTagOperationAfterWarningMessage(
-						autoTagNodeContext.TaxonomyNode, TaggingOperation.AutoTagTableContent);
+						autoTagNodeContext.TaxonomyNode, TaggingOperation.AutoTag);
 				}
 			}
 
@@ -193,7 +193,7 @@ namespace GalveRia.Commands.Tagging
 					if (autoTagNodeContexts.TryFirst(c => c.Range == selectionRange).Match(out var context))
 					{
 						_automaticTableTaggingHelper.SelectTableRow(context, selectionRange);
-						await _tagSelectionCommand.ExecuteAsync(TaggingOperation.AutoTagTableContent);
+						await _tagSelectionCommand.ExecuteAsync(TaggingOperation.AutoTag);
 						busyStateToken.State.Message = string.Format(
 							Properties.Resources.AutoTagTableContentCommandBusyProgressMessage,
 							(double)++processedSelectionRanges / allSelectionRanges.Count);

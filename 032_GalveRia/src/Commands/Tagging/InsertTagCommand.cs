@@ -43,19 +43,19 @@ namespace GalveRia.Commands.Tagging
         {
             // Re-checked at execution because the enabled state may be stale by the time the
             // command runs; a disabled selection route silently does nothing.
-            if (_tagSelectionCommand.CanExecute(TaggingOperation.InsertTag) == false)
+            if (_tagSelectionCommand.CanExecute(TaggingOperation.Normal) == false)
             {
                 return;
             }
 
-            _tagSelectionCommand.Execute(TaggingOperation.InsertTag);
+            _tagSelectionCommand.Execute(TaggingOperation.Normal);
         }
 
         private bool CanInsertTag()
         {
             // Enabled if any one route can run, so the button can be enabled even when DoInsertTag
             // itself would return without acting.
-            return _tagSelectionCommand.CanExecute(TaggingOperation.InsertTag)
+            return _tagSelectionCommand.CanExecute(TaggingOperation.Normal)
                    || _tagSegmentItemCommand.CanExecute(null)
                    || _autoTagTableContentCommand.CanExecute(null);
         }

@@ -145,7 +145,7 @@ namespace GalveRia.Commands.Tagging
                 return;
             }
 
-            if (!_coreToExtensionTaxonomyNodeMappingService.CanTagAccordingToCurrentlyTaggingControlState(_taxonomyViewModel.CurrentTaxonomy, _taxonomyViewModel.SelectedNode, TaggingOperation.InsertTag))
+            if (!_coreToExtensionTaxonomyNodeMappingService.CanTagAccordingToCurrentlyTaggingControlState(_taxonomyViewModel.CurrentTaxonomy, _taxonomyViewModel.SelectedNode, TaggingOperation.Normal))
             {
                 return;
             }

@@ -580,7 +580,7 @@ namespace GalveRia.Commands.Tagging
         {
             // A description is asked for only when the selection includes the start of the first
             // cell of its row.
-            return (taggingOperation == TaggingOperation.TagCell || taggingOperation == TaggingOperation.TagRow || taggingOperation == TaggingOperation.AutoTag)
+            return (taggingOperation == TaggingOperation.AddTag || taggingOperation == TaggingOperation.AddTags || taggingOperation == TaggingOperation.AutoTag)
                    && selection.Contains(document.Tables.GetTableCell(selection.NormalizedStart).Row.FirstCell.Range.Start);
         }
 
@@ -630,7 +630,7 @@ namespace GalveRia.Commands.Tagging
             // For row or auto tagging, a previous-period container takes the anchor id of the
             // container just before it as its roll-forward link, so containers must be ordered
             // current then previous. The first container never links.
-            return (operation == TaggingOperation.TagRow || operation == TaggingOperation.AutoTag) &&
+            return (operation == TaggingOperation.AddTags || operation == TaggingOperation.AutoTag) &&
                    listToTag[index].Category == GalveRia.Properties.Resources.PeriodCategoryPreviousPeriod && index > 0 ? listToTag[index - 1].AnchorRef : string.Empty;
         }
 
