@@ -521,7 +521,6 @@ namespace GalveRia
         #endregion
 
         #region Tag and Output Visual styling
-        private CundfTagVisualisationStyle _cundfTagVisualisationStyle = new CundfTagVisualisationStyle();
         #endregion
 
         #region Anchor context automation - on move to another anchor must check for time period and entity changes

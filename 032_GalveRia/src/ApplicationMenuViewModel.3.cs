@@ -12,20 +12,13 @@ using Unity;
 using Polly;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using Prism.ViewModel;
 using GalveRia;
-using Calculations.Contracts.Enums;
 using DataAdaptors.Common;
-using Dialogs.MainWindow;
-using Dialogs.MainWindow.ViewModels;
 using Dialogs.NewDocumentWizard;
-using Dialogs.NewDocumentWizard.Models;
 using Dialogs.NewDocumentWizard.ViewModels;
-using GalveRia.Professional;
 using Services.Application.Contracts;
 using Services.Presentation.Contracts;
 using Sql;
-using GalveRia.UIControls.CustomDateTimePicker;
 using SuccincT.Functional;
 
 namespace GalveRia
@@ -38,7 +31,6 @@ namespace GalveRia
 	using Common.Events;
 	using Data;
 	using Data.Events;
-	using Data.Exceptions;
 	using Properties;
 	using Services.Contracts;
 	using Services.Application;
@@ -46,48 +38,21 @@ namespace GalveRia
 	using Services.Presentation;
 	using DataAdaptors.Common.Contracts;
 	using Calculations.Contracts;
-	using Calculations.Contracts.Extensions;
-	using DataAdaptors.Common.Contracts.EOperations.Units;
-	using DataAdaptors.Common.Contracts.EOperations.References;
 	using FixedFormatTables.Contracts;
 	using PeriodCategory = Data.PeriodCategory;
 	using DocumentSegments.Contracts.Events;
 	using ExplorerPanel;
 	using Services.Presentation.Contracts.Events;
 	using Services.Contracts.Events;
-	using Services.Contracts.Enums;
 	using TaxonomyData;
 	using Tagging.Contracts;
 	using Tagging.Contracts.Units;
-	using Taxonomies;
-	using Filings;
-	using Dialogs.RollForward;
 	using Telerik.Windows.Documents.Layout;
-	using GalveRia.MfWidgets.SearchWindow;
 	using System.Windows.Documents;
-	using Dialogs.Plugins;
-	using Dialogs.UserGuide;
-	using Dialogs.UpdateMapping;
-	using Dialogs.MergeDocument;
-	using Dialogs.AuditingModeConfiguration;
-	using Dialogs.ManageFilingIndicators;
-	using Dialogs.Feedback;
-	using Dialogs.DocumentProperties;
-	using Dialogs.EditorPage;
-	using Dialogs.CreateProReferenceTables;
-	using Dialogs.CompareDocuments;
-	using Dialogs.CalculationExplorer;
-	using Dialogs.AboutBox;
-	using Dialogs.TableProperties;
-	using Computations;
 	using DocumentManagement.Contracts.Events;
 	using Services;
 	using Validation.Contracts;
 	using System.IO;
-	using Filings.XBRLProcessor;
-	using Specialized.XBRLProcessor.Interface;
-	using Dialogs.BulkUpdatesDialog.ViewModels;
-	using Dialogs.BulkUpdatesDialog.Models;
 
 	public partial class ApplicationMenuViewModel : ViewModel, IDataErrorInfo, IBulkUpdateManager, IReportingSettingsService, ITaxonomyTaggingModeService, IHandles<CurrentDocumentSegmentChangedEvent>, IHandles<SegmentCreatedAndAddedToHierarchyEvent>, IHandles<AnchorsCollectionChangedEvent>, IHandles<TagsCollectionChangedEvent>, IHandles<BackstageStatusChangeRequestedEvent>, IHandles<ResetAdaptorsAndAuthoritiesRequestedEvent>, IHandles<CurrentDocumentChangedEvent>, IHandles<ChangeSelectionRequestedEvent>, IHandles<UpdateTagsRequestedEvent>, IHandles<MigrateInitializedTablesRequestedEvent>, IHandles<DocumentTablesInitializedEvent>, IHandles<CommandThatRequiresTagsSynchronizationExecutingEvent>, IHandles<CommandThatRequiresTagsSynchronizationExecutedEvent>, IHandles<DocumentLockChangedEvent>, IHandles<ActiveTaxonomyChangedEvent>, IDocumentEditorStateAware
 	{

@@ -16,7 +16,6 @@ namespace GalveRia
     using Common.Events;
     using Common.Extensions;
     using Common.Helpers;
-    using Common.ModuleLocator;
     using Common.ViewModelInfrastructure;
 
     using DocumentSegments.Contracts.Events;
@@ -25,19 +24,15 @@ namespace GalveRia
     using Data;
     using Data.Events;
     using Data.Interfaces;
-    using GalveRia.DialogService;
     using Dialogs;
     using FixedFormatTables.Contracts;
     using GalveRia.Properties;
     using Services;
     using Services.Application.Events;
-    using Services.Application.Extensions;
-    using Services.Application.ViewModels.Interfaces;
     using Services.Contracts;
     using Services.Contracts.Events;
     using Services.Presentation.Contracts;
     using Services.Presentation.Contracts.Events;
-    using Sql.DocumentSegments;
 
     using SuccincT.Options;
 

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Commands.Contracts;
 using DevExpress.Xpf.RichEdit;
 using log4net;
 using Unity;

@@ -7,7 +7,6 @@ using Common.Events;
 using Common.Helpers;
 using Common.Properties;
 using Common.ViewModelInfrastructure;
-using GalveRia.CustomFindAndReplaceDialog;
 using Data.Events;
 using GalveRia.DataTagsPanel;
 using FixedFormatTables.Contracts;

@@ -1,5 +1,4 @@
 using GalveRia.Commands.Contracts;
-using Commands.Contracts;
 using DocumentSegments.Contracts;
 using EnsureThat;
 using GalveRia.Commands;

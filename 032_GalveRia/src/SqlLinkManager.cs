@@ -1,5 +1,4 @@
 using Common;
-using Core_WPF.Windows.Interaction;
 using DataAdaptors.Common.Contracts;
 using Sql.Models;
 using DevExpress.Xpf.Core.Native.SplashScreen;
@@ -9,12 +8,9 @@ using Services.Contracts.Data;
 using Services.Contracts.CurrentDocument;
 using Tagging.Contracts;
 using Tagging.Contracts.Scales;
-using GalveRia.ViewModels;
 using Services;
-using GalveRia.ViewModels.TableEditors;
 using Services.CalculationAdaptor;
 using Data;
-using Data.Common;
 using Data.Interfaces;
 using Services.Application.Contracts;
 using System;

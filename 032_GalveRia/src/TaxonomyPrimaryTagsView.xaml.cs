@@ -16,7 +16,6 @@ using Unity;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.TreeView;
 using Telerik.Windows.DragDrop;
-using Telerik.Windows.DragDrop.Behaviors;
 
 
 namespace GalveRia

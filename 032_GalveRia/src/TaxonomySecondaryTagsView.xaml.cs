@@ -15,7 +15,6 @@ namespace GalveRia
     using TaxonomyData;
     using UIControls;
     using Telerik.Windows.DragDrop;
-    using Telerik.Windows.DragDrop.Behaviors;
     using Telerik.Windows;
     using log4net;
 

@@ -22,7 +22,6 @@ using log4net;
 using Unity;
 using GalveRia.Commands.TaxonomyExtension.SecondaryItem;
 using GalveRia.Commands.TaxonomyExtension.Tag;
-using Dialogs.NewDocumentWizard.Wizard.NewDocument;
 using GalveRia.Interfaces;
 
 using Services.Contracts;

@@ -234,6 +234,21 @@ namespace Telerik.Windows.Controls
             if (this is GridViewBoundColumnBase bound && source is GridViewBoundColumnBase from) bound.DataMemberBinding = from.DataMemberBinding;
         }
 
+        public Style EditorStyle { get; set; }
+
+        /// <summary>Writes the editor's value to the item and gives the errors that follow; a plain column has none.</summary>
+        public virtual IList<string> UpdateSourceWithEditorValue(GridViewCell gridViewCell) => new List<string>();
+
+        public virtual object GetNewValueFromEditor(object editor) =>
+            editor is CheckBox checkBox ? (object)checkBox.IsChecked : (editor as TextBox)?.Text;
+
+        /// <summary>Readies the editor and gives the value from before the edit, which cancelling restores.</summary>
+        protected virtual object PrepareCellForEdit(FrameworkElement editingElement, RoutedEventArgs editingEventArgs) =>
+            PrepareCellForEditBase(editingElement, editingEventArgs);
+
+        protected object PrepareCellForEditBase(FrameworkElement editingElement, RoutedEventArgs editingEventArgs) =>
+            GetValueForItem(editingElement?.DataContext);
+
         public virtual FrameworkElement CreateCellElement(GridViewCell cell, object dataItem) =>
             new TextBlock { Text = Convert.ToString(GetValueForItem(dataItem)) };
 
@@ -347,6 +362,19 @@ namespace Telerik.Windows.Controls
 
     public class GridViewCheckBoxColumn : GridViewBoundColumnBase
     {
+        public bool AutoSelectOnEdit { get; set; }
+
+        public override FrameworkElement CreateCellElement(GridViewCell cell, object dataItem) => CreateCellElementBase(cell, dataItem);
+
+        public override FrameworkElement CreateCellEditElement(GridViewCell cell, object dataItem)
+        {
+            var checkBox = CreateCellElementBase(cell, dataItem);
+            checkBox.Style = EditorStyle;
+            return checkBox;
+        }
+
+        protected FrameworkElement CreateCellElementBase(GridViewCell cell, object dataItem) =>
+            new CheckBox { IsChecked = GetValueForItem(dataItem) as bool? };
     }
 
     public class GridViewComboBoxColumn : GridViewBoundColumnBase

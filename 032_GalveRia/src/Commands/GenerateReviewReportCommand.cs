@@ -17,7 +17,6 @@ using Services;
 using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;
-using Services.Contracts.Document;
 using Services.Export.Contracts;
 using Services.Presentation.Contracts;
 using GalveRia.ValidateDocumentDialog;

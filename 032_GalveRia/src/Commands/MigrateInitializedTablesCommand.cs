@@ -1,6 +1,5 @@
 using EnsureThat;
 using Prism.Logging;
-using GalveRia.Commands.Extensions;
 using Common.Extensions;
 using Data;
 using Services;

@@ -11,7 +11,6 @@ using Common.ViewModelInfrastructure;
 using Data;
 using Data.Enums;
 using Data.Interfaces;
-using Data.Types;
 using Dialogs.NewDocumentWizard.Events;
 using Dialogs.NewDocumentWizard.Interfaces;
 using DocumentCreationInfrastructure.Contracts;

@@ -1,7 +1,6 @@
 using GalveRia.Commands.Contracts;
 using EnsureThat;
 using Prism.Logging;
-using GalveRia.Commands.Extensions;
 using Common.Commands;
 using Common.Events;
 using Common.Extensions;

@@ -2,6 +2,7 @@ namespace GalveRia.Commands
 {
 	using System;
 	using Common.Commands;
+	using Contracts;
 	using Common.Extensions;
 	using Common.Interaction;
 	using Data;

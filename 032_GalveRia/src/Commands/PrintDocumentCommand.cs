@@ -9,7 +9,6 @@ using Services.Contracts.CurrentDocument;
 using Services.Export.Commands;
 using Services.Export.Contracts;
 using Services.Export.Contracts.Models;
-using Services.Export.Enums;
 
 namespace GalveRia.Commands
 {

@@ -21,7 +21,6 @@ using Data.Interfaces;
 using Services;
 using Services.Contracts;
 using Services.Contracts.CurrentDocument;
-using Services.Contracts.POCO;
 using Presentation.Common;
 
 using DragEventArgs = Telerik.Windows.DragDrop.DragEventArgs;

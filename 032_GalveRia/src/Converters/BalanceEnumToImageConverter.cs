@@ -99,18 +99,18 @@ namespace GalveRia.Converters
         #endregion
     }
 
-    [System.Windows.Data.ValueConversion(typeof(Data.BlockTagType), typeof(System.Windows.Visibility))]
+    [System.Windows.Data.ValueConversion(typeof(Data.TagType), typeof(System.Windows.Visibility))]
     public class BlockTagTypeToVisibilityConverter : System.Windows.Data.IValueConverter
     {
-        public Data.BlockTagType TagType { get; set; }
+        public Data.TagType TagType { get; set; }
 
         #region Members of IValueConverter
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var visible = System.Windows.Visibility.Collapsed;
-            // The unboxing cast throws for any value that is not a BlockTagType.
-            if ((Data.BlockTagType)value == TagType)
+            // The unboxing cast throws for any value that is not a TagType.
+            if ((Data.TagType)value == TagType)
             {
                 visible = System.Windows.Visibility.Visible;
             }

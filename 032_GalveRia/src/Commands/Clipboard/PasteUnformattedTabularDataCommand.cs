@@ -7,7 +7,6 @@ using Common.Commands;
 using Common.Extensions;
 using Common.TelerikExtensions;
 using EnsureThat;
-using Dialogs.AutoFillColumnsDialog;
 using Services.Application.Contracts;
 using Services.Contracts.CurrentDocument;
 using Telerik.Windows.Documents.Model;

@@ -585,7 +585,7 @@ namespace GalveRia.Commands.OverrideInEditor
         }
     }
 
-    internal sealed class CustomShowAllFieldCodesCommand : ShowAllFieldCodesCommand
+    internal sealed class CustomShowAllFieldCodesCommand : DevExpress.XtraRichEdit.Commands.ShowAllFieldCodesCommand
     {
         public CustomShowAllFieldCodesCommand(IRichEditControl control)
             : base(control) { }

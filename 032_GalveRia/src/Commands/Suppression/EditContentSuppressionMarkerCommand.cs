@@ -16,7 +16,6 @@ using Common.Enums;
 using Common.Events;
 using Common.DevExpressExtensions;
 using SuccincT.Options;
-using Common.Prism.EventAggregator;
 using Common.Extensions;
 
 namespace GalveRia.Commands.Suppression

@@ -10,6 +10,7 @@ using Services.Contracts.CurrentDocument;
 using Services.Presentation.Contracts;
 using EnsureThat;
 using Common.Commands;
+using GalveRia.Commands.Contracts;
 using Common.Enums;
 using Common.DevExpressExtensions;
 using SuccincT.Options;

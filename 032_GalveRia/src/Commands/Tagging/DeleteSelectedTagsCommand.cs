@@ -6,7 +6,6 @@ namespace GalveRia.Commands.Tagging
    using System.Threading.Tasks;
 
    using Common.Commands;
-   using Common.DataExtensions;
    using Common.DevExpressExtensions;
    using Common.Extensions;
 
@@ -30,7 +29,6 @@ namespace GalveRia.Commands.Tagging
    using Services.Application.Contracts;
    using Services.Application.Contracts.MessageService;
    using Services.Contracts.CurrentDocument;
-   using Services.Contracts.Extensions;
    using Services.Contracts.Taxonomy;
    using Services.Contracts.Tagging;
    using Services.Presentation.Contracts;

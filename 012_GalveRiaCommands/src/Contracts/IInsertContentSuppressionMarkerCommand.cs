@@ -1,0 +1,8 @@
+using System.Windows.Input;
+
+namespace GalveRia.Commands.Contracts
+{
+    public interface IInsertContentSuppressionMarkerCommand : ICommand
+    {
+    }
+}
