@@ -51,10 +51,7 @@ using Telerik.Windows.Documents.Selection;
 using TaxonomyData;
 using TaxonomyData.Enums;
 
-using ClipboardCommand = Telerik.Windows.RichTextBoxUI.UiCommands.ClipboardCommand;
-using DataTag = Data.IDataTag;
 using Document = Telerik.Windows.Documents.Model.Document;
-using IParagraph = Data.DocumentSegments.Contracts.Model.IParagraph;
 using ValidationResult = Services.Contracts.Validation.ValidationResult;
 
 namespace GalveRia

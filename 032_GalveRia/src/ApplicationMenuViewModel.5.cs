@@ -57,13 +57,9 @@ using Validation.Contracts;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.RichTextBoxUI;
 
-using DataConstants = Common.Constants.DataConstants;
 using Point = System.Windows.Point;
 using XbrlUnit = Data.XbrlUnit;
 using Telerik.Windows.Controls.RichTextBoxUI.Dialogs;
-using IDocumentSegmentContext = Data.IDocumentSegmentContext;
-using EditorMode = Services.Presentation.Contracts.EditorMode;
-using DataPackageDocumentSegmentContext = Data.DataPackageDocumentSegmentContext;
 using CheckBox = System.Windows.Controls.CheckBox;
 
 namespace GalveRia

@@ -24,7 +24,7 @@ namespace GalveRia.Commands
 	using FlexCel.Core;
 	using FlexCel.XlsAdapter;
 	using Unity;
-	using Microsoft.Practices.ObjectBuilder2;
+	using MoreLinq;
 	using Prism.Logging;
 	using Properties;
 	using Services.Application.Contracts;

@@ -1,5 +1,6 @@
 using GalveRia.Commands.Contracts;
 using System;
+using Data;
 using Data.Interfaces;
 using Prism.Logging;
 using Services.Application.Contracts;

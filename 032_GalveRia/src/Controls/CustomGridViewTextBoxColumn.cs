@@ -66,7 +66,7 @@ namespace Controls
             value.UpdateSource();
 
             // Errors are read after UpdateSource, so they reflect the value just pushed.
-            result.AddRange(Validation.GetErrors(element).Select(error => error.ErrorContent.ToString()));
+            result.AddRange(System.Windows.Controls.Validation.GetErrors(element).Select(error => error.ErrorContent.ToString()));
 
             return result;
         }
