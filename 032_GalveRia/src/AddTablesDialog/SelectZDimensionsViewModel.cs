@@ -8,7 +8,6 @@ using System.Text;
 using Unity;
 
 using log4net;
-using NumericExtensions = Common.Extensions.NumericExtensions;
 using Common.Extensions;
 using Kent.Boogaart.HelperTrinity.Extensions;
 

@@ -11,7 +11,6 @@ using Data;
 using Data.Interfaces;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;
-using Services.Data;
 using Validation.Contracts.CustomValidation;
 using Validation.Contracts.ExpressionCalculator;
 using System;

@@ -22,8 +22,6 @@ namespace GalveRia.CalculationHierarchyPane
 
     using TaxonomyData.Enums;
 
-    using ViewModels;
-
     /// <summary>
     /// Pane state for the taxonomy's calculation tree. The tree holds at most one hierarchy, which
     /// DoCollapseAll relies on through Single.

@@ -1,5 +1,4 @@
 using Unity;
-using Unity.Injection;
 
 using Common.Extensions;
 using Data;

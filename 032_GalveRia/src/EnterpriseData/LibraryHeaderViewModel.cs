@@ -3,8 +3,6 @@ using Unity;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Common.ViewModelInfrastructure;
-using Data.Services.ReportingStructure.ServiceData;
-using Enterprise.ServiceData.Services.ReportingStructure;
 using Prism.Events;
 using Services.Application.Contracts;
 using Services.Presentation.Contracts;

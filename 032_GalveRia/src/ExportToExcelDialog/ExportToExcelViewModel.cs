@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using EnsureThat;
+using FluentValidation;
 using JetBrains.Annotations;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using Common.ViewModelInfrastructure;

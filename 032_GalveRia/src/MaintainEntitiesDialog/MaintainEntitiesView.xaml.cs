@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GalveRia.UIControls;
-using GalveRia.UIControls.Extensions;
 using Telerik.Windows.Controls;
 
 namespace GalveRia.MaintainEntitiesDialog

@@ -1,6 +1,7 @@
 using Data;
 using Data.Interfaces;
 using Services.Contracts.CurrentDocument;
+using GalveRia.DpmServices;
 
 namespace GalveRia.SecondaryTagging
 {

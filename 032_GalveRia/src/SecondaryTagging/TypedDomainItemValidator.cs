@@ -6,6 +6,7 @@ using Data.Interfaces;
 using Common;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Validation;
+using GalveRia.DpmServices;
 
 namespace GalveRia.SecondaryTagging
 {

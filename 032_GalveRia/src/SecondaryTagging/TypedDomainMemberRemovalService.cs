@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Data.Interfaces;
 using GalveRia.CustomSecondaryTags;
+using GalveRia.DpmServices;
 
 namespace GalveRia.SecondaryTagging
 {

@@ -9,7 +9,6 @@ namespace GalveRia.TaggingInfrastructure
     using CommonServiceLocator;
     using Unity;
     using Properties;
-    using Services.Contracts.BasicEntity;
     using Services.Contracts.Taxonomy;
     using Services.Contracts.Tagging;
     using System;

@@ -7,7 +7,6 @@ namespace GalveRia.TagsPaneView
     using System.Windows;
 
     using Common;
-    using Common.CustomCollections;
     using Common.Extensions;
     using Common.ViewModelInfrastructure;
 
@@ -22,8 +21,6 @@ namespace GalveRia.TagsPaneView
     using GalveRia.Properties;
     using GalveRia.TaggingInfrastructure;
 
-    using Services.Application.Contracts.Services.Enums;
-    using Services.Contracts.Settings;
     using Services.Contracts.Taxonomy;
     using Services.Contracts.Validation;
     using Services.Contracts.CurrentDocument;

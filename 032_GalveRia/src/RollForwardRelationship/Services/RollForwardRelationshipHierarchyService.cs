@@ -117,7 +117,7 @@ namespace GalveRia.RollForwardRelationship.Services
             IRaSegmentItemContainer itemContainer,
             IReadOnlyCollection<ITagAnchor> anchors,
             IRatDocument document,
-            RollForwardRelationship.Data.RollForwardRelationshipFilter contextFilter)
+            RollForwardRelationshipFilter contextFilter)
         {
             var folderItems = new List<RollForwardRelationshipHierarchyNode>();
 

@@ -27,7 +27,7 @@ namespace GalveRia.RollForwardRelationship.Services
 
         public void SetRelationships(
             IReadOnlyList<ITagAnchor> tagAnchors,
-            RollForwardRelationship.Data.RollForwardRelationshipProgress progress)
+            RollForwardRelationshipProgress progress)
         {
             var baskets = GroupByBaskets(tagAnchors);
             // Basket i links to basket i + 2, the same kind of period one step later, so the last
@@ -43,7 +43,7 @@ namespace GalveRia.RollForwardRelationship.Services
                 }
         }
 
-        public void ClearRelationships(IReadOnlyList<ITagAnchor> tagAnchors, RollForwardRelationship.Data.RollForwardRelationshipProgress progress)
+        public void ClearRelationships(IReadOnlyList<ITagAnchor> tagAnchors, RollForwardRelationshipProgress progress)
         {
             foreach (var tagAnchor in tagAnchors)
                 if (!string.IsNullOrWhiteSpace(tagAnchor.RollForwardDO))
