@@ -6,7 +6,6 @@ using Common;
 using Data;
 using Data.Interfaces;
 using FixedFormatTables.Contracts;
-using GalveRia.Professional;
 using Services;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Prism.Logging;
 
 using GalveRia.Commands;
-using GalveRia.Commands.Tagging;
 using Common.Events;
 using Common.Extensions;
 using Common.ViewModelInfrastructure;

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telerik.Windows.DragDrop;
-using Telerik.Windows.DragDrop.Behaviors;
 using Application = System.Windows.Application;
 using UserControl = System.Windows.Controls.UserControl;
 using DragEventArgs = Telerik.Windows.DragDrop.DragEventArgs;

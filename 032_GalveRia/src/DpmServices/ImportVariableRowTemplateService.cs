@@ -28,7 +28,6 @@ namespace GalveRia.DpmServices
 	using Tagging.Contracts.Units;
 	using Tagging.Contracts;
 	using TaxonomyData;
-	using TaxonomyData.ExtendedSemantics;
 	using TablesImportDialog;
 
 	internal sealed class ImportVariableRowTemplateService : IImportVariableRowTemplateService

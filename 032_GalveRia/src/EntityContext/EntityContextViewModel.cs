@@ -21,7 +21,6 @@ namespace GalveRia.EntityContext
     using System.ComponentModel;
     using System.Linq;
     using System.Linq.Expressions;
-    using System.Runtime.CompilerServices;
     using System.Text.RegularExpressions;
     using System.Windows;
     using System.Windows.Input;

@@ -24,12 +24,9 @@ namespace GalveRia.FormattedTables
     using RollForwardRelationship.Services;
     using Services;
     using Services.Application.Contracts;
-    using Services.Contracts.AutoSave;
-    using Services.Contracts.Configuration;
     using Services.Contracts.CurrentDocument;
     using Services.Contracts.Data;
     using Services.Contracts.Events;
-    using Services.Contracts.Monitoring;
     using Services.Interfaces;
     using Services.Presentation.Contracts;
     using Services.Presentation.Contracts.DocumentTables;
@@ -44,7 +41,6 @@ namespace GalveRia.FormattedTables
     using Tagging.Contracts;
 
     using Color = System.Drawing.Color;
-    using MessageBoxButtons = Services.Presentation.Contracts.MessageBoxButtons;
 
     #endregion
 

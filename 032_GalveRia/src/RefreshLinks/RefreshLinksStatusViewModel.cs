@@ -30,8 +30,6 @@ using FlexCel.Render;
 using Kent.Boogaart.HelperTrinity.Extensions;
 using log4net;
 using Unity;
-using GalveRia.Infrastructure.Commands;
-using GalveRia.Infrastructure.ViewManagement;
 using GalveRia.Properties;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts;

@@ -11,15 +11,12 @@ namespace GalveRia.TagsPaneView
     using System.Linq;
     using System.Text;
     using System.Windows;
-    using ApplicationTaxonomy;
     using Common;
     using Common.Extensions;
     using Common.Interfaces;
     using Common.ViewModelInfrastructure;
     using Controls.TableEditor.ViewModels;
-    using Cover;
     using Data;
-    using Data.Availabilities;
     using Data.Enums;
     using Data.Extensions;
     using Data.Interfaces;
@@ -27,11 +24,8 @@ namespace GalveRia.TagsPaneView
     using Properties;
     using Services;
     using Services.Contracts.Taxonomy;
-    using Services.Contracts.Table;
     using Services.Contracts.Validation;
-    using Services.DocumentFormat;
     using Services.Helpers;
-    using Services.Presentation.Contracts.Cover;
     using TaxonomyData;
     using Telerik.Windows.Controls;
     using Task = System.Threading.Tasks.Task;

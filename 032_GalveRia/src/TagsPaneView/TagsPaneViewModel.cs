@@ -27,7 +27,6 @@ using GalveRia.Commands.Contracts;
 using GalveRia.Commands.Tagging;
 using GalveRia.Commands.Tuple;
 using Data;
-using Data.Configuration;
 using Data.Enums;
 using Data.Events;
 using Data.Extensions;
@@ -35,8 +34,6 @@ using Data.Interfaces;
 using DocumentManagement.Contracts.Events;
 using GalveRia.Properties;
 using Services.Application.Contracts.MessageService;
-using Services.Application.Contracts.MessageService.Dialogs;
-using Services.Application.Contracts.MessageService.Strategies;
 using Services.Contracts.CurrentDocument;
 using Services.Contracts.Data;
 using Services.Contracts.Taxonomy;
@@ -53,6 +50,8 @@ using Common.Events;
 using Common.Extensions;
 using Common.Helpers;
 using Common.ViewModelInfrastructure;
+using TaxonomyData.Enums;
+using DataAdaptors.Common.Contracts;
 
 namespace GalveRia.TagsPaneView
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using Common;
-using Common.DateFormat;
 using Common.Enums;
 using Common.Extensions;
 using Common.Interaction;
