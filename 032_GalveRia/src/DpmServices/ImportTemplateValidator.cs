@@ -10,7 +10,6 @@ using Data.Interfaces;
 using Data.Extensions;
 using FlexCel.Core;
 using Common.Extensions;
-using SpreadsheetServices.Extensions;
 using GalveRia.TaggingInfrastructure;
 
 namespace GalveRia.DpmServices
@@ -55,6 +54,18 @@ namespace GalveRia.DpmServices
         {
             // FlexCel sheet indexes are 1-based.
             return new HashSet<string>(Enumerable.Range(1, file.SheetCount).Select(file.GetSheetName));
+        }
+
+        /// <summary>
+        /// The cell named ranges of each sheet, keyed by sheet name; the export scopes them to their sheet.
+        /// </summary>
+        private static IReadOnlyDictionary<string, IReadOnlyCollection<string>> GetNamedRangeNamesBySheetName(XlsFile file)
+        {
+            return Enumerable.Range(1, file.NamedRangeCount)
+                .Select(file.GetNamedRange)
+                .Where(nr => nr.NameSheetIndex > 0)
+                .GroupBy(nr => file.GetSheetName(nr.NameSheetIndex))
+                .ToDictionary(g => g.Key, g => GetCellNamedRangeNames(g));
         }
 
         private static IReadOnlyCollection<string> GetCellNamedRangeNames(IEnumerable<TXlsNamedRange> sheetNamedRanges)
