@@ -662,7 +662,7 @@ namespace GalveRia.AddTablesDialog
 					// updates, which all work on the table as it stands in the document.
 					ratdoc.TableReferences.Add(itr);
 					ratdoc.TableReferences.SaveChanges();
-					CreateTableTaggingProcessor(InitialiseDataPoints).ProcessTable(itr, tableLayoutDefinition, ValidationMode.Permissive, false);
+					CreateTableTaggingProcessor(InitialiseDataPoints).ProcessTable(itr, tableLayoutDefinition, ValidationMode.Other, false);
 					_tableCalculationAddingService.AddCalculationsToTable(ratdoc, itr, false);
 					_avm.UpdateInlineTagsInternal(
 						ratdoc.TagAnchors.GetAnchorsByTableId(itr.ReferenceId).Select(ta => ta.Id), false, true);

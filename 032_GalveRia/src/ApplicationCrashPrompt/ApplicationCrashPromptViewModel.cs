@@ -196,7 +196,7 @@ namespace GalveRia.ApplicationCrashPrompt
             {
                 // Success is reported only when the save completed; any other result passes
                 // without a message.
-                if (await SaveCurrentDocumentAsync() == SaveFileResult.SaveCompleted)
+                if (await SaveCurrentDocumentAsync() == SaveFileResult.Success)
                 {
                     ReportRecoverySucess();
                 }

@@ -74,7 +74,7 @@ namespace GalveRia.AutoTagPane
 
         private string GetSaveFileName()
         {
-            return _pathSelectionService.TryGetSavePath(GetExportToExcelFileName(), PathFilter.Excel);
+            return _pathSelectionService.TryGetSavePath(GetExportToExcelFileName(), PathFilter.ExcelAll);
         }
 
         private string GetExportToExcelFileName()

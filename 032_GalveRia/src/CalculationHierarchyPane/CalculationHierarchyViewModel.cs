@@ -82,7 +82,7 @@ namespace GalveRia.CalculationHierarchyPane
 
         public RollupType SelectedRollupType
         {
-            get => CalculationHierarchySelectedNode is CalculationNode selectedNode ? selectedNode.RollupType : RollupType.None;
+            get => CalculationHierarchySelectedNode is CalculationNode selectedNode ? selectedNode.RollupType : RollupType.NotApplicable;
             set
             {
                 // Selecting a section or the root leaves the setter doing nothing, while the

@@ -36,11 +36,11 @@ namespace GalveRia.ContentSuppression
                 {
                     switch (annotation.SuppressionType)
                     {
-                        case ContentSuppressionType.Rows:
+                        case ContentSuppressionType.RowSuppression:
                             DrawRowSuppressionMarker(tableCellLayoutBox.ControlBoundingRectangle);
                             break;
 
-                        case ContentSuppressionType.Columns:
+                        case ContentSuppressionType.ColumnSuppression:
                             DrawColumnSuppressionMarker(tableCellLayoutBox.ControlBoundingRectangle);
                             break;
                         

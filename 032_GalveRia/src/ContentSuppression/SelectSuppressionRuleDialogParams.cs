@@ -76,7 +76,7 @@ namespace GalveRia.ContentSuppression
         private static string GetContentSuppressionTypeTitlePart(ContentSuppressionType contentSuppressionType)
         {
             // Any type other than Rows is shown as Columns.
-            return contentSuppressionType == ContentSuppressionType.Rows ? Properties.Resources.SelectSuppressionRuleViewModelRowSuppressionType : Properties.Resources.SelectSuppressionRuleViewModelColumnSuppressionType;
+            return contentSuppressionType == ContentSuppressionType.RowSuppression ? Properties.Resources.SelectSuppressionRuleViewModelRowSuppressionType : Properties.Resources.SelectSuppressionRuleViewModelColumnSuppressionType;
         }
     }
 }

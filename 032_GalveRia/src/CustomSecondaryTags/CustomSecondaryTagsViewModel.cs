@@ -211,7 +211,7 @@ namespace GalveRia.CustomSecondaryTags
             return
                 parameter is TypedDimensionViewModel &&
                 _currentDocumentService.CurrentDocument != null &&
-                _documentEditorState.EditorMode == DocumentEditorMode.Normal;
+                _documentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace GalveRia.CustomSecondaryTags
             return
                 parameter is TypedDomainItemViewModel &&
                 _currentDocumentService.CurrentDocument != null &&
-                _documentEditorState.EditorMode == DocumentEditorMode.Normal;
+                _documentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         public void ExecuteEditCommand(object parameter)
@@ -259,7 +259,7 @@ namespace GalveRia.CustomSecondaryTags
             return
                 parameter is TypedDomainItemViewModel &&
                 _currentDocumentService.CurrentDocument != null &&
-                _documentEditorState.EditorMode == DocumentEditorMode.Normal;
+                _documentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         /// <summary>
@@ -687,7 +687,7 @@ namespace GalveRia.CustomSecondaryTags
 
         private void SetFocusToCustomSecondaryTagsPane()
         {
-            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.CustomSecondaryTagsPane));
+            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.CustomSecondaryTags));
         }
 
         private void ClearAddEditForm()
@@ -699,12 +699,12 @@ namespace GalveRia.CustomSecondaryTags
         {
             // The suggested file name is the dimension label plus " - Import Template"; this casts
             // SelectedItem, which the command's CanExecute has already checked is a dimension.
-            return _pathSelectionService.TryGetSavePath(((TypedDimensionViewModel)SelectedItem).DisplayLabel + " - Import Template", PathFilter.XlsType);
+            return _pathSelectionService.TryGetSavePath(((TypedDimensionViewModel)SelectedItem).DisplayLabel + " - Import Template", PathFilter.ExcelAll);
         }
 
         private string GetPathToOpenFromOpenDialog()
         {
-            return _pathSelectionService.TryGetOpenPath(PathFilter.XlsOrXlsxType);
+            return _pathSelectionService.TryGetOpenPath(PathFilter.ExcelAll);
         }
 
         private XlsFile CreateFile(string fileToSave)

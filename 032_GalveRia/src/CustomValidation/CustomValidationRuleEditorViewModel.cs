@@ -162,7 +162,7 @@ namespace GalveRia.CustomValidation
             // Setting the type here triggers OnPropertyChanged, which raises RuleExpression again.
             // At this point Rule is still null, so this assignment must stay before any binding
             // reads RuleExpression.
-            SelectedRuleType = CustomValidationRuleType.General;
+            SelectedRuleType = CustomValidationRuleType.ValidationRule;
             CustomCategories = new List<EditorCategorySourceModel>(customCategoriesService.GetDataObjectsCustomCategories());
         }
 
@@ -258,7 +258,7 @@ namespace GalveRia.CustomValidation
 
                         switch(SelectedRuleType)
                         {
-                        case CustomValidationRuleType.General:
+                        case CustomValidationRuleType.ValidationRule:
                             _isExpressionResultValid = result.IsSuccessful;
                             if (!_isExpressionResultValid)
                             {

@@ -124,7 +124,7 @@ namespace GalveRia.CustomValidation
 
         private bool CanExecuteAddCommand(object parameter)
         {
-            return _currentDocumentService.CurrentDocument != null && DocumentEditorState.EditorMode == DocumentEditorMode.Edit;
+            return _currentDocumentService.CurrentDocument != null && DocumentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         private void ExecuteAddCommand(object parameter)
@@ -231,7 +231,7 @@ namespace GalveRia.CustomValidation
 
         private bool CanExecuteDeleteCommand(object parameter)
         {
-            return _currentDocumentService.CurrentDocument != null && SelectedRules.Any() && DocumentEditorState.EditorMode == DocumentEditorMode.Edit;
+            return _currentDocumentService.CurrentDocument != null && SelectedRules.Any() && DocumentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         private void ExecuteDeleteCommand(object parameter)
@@ -266,7 +266,7 @@ namespace GalveRia.CustomValidation
 
         private bool CanExecuteDuplicateCommand(object parameter)
         {
-            return _currentDocumentService.CurrentDocument != null && IsSingleSelection() && DocumentEditorState.EditorMode == DocumentEditorMode.Edit;
+            return _currentDocumentService.CurrentDocument != null && IsSingleSelection() && DocumentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         private void ExecuteDuplicateCommand(object parameter)

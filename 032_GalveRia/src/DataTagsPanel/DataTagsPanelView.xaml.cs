@@ -91,7 +91,7 @@ namespace GalveRia.DataTagsPanel
                 // Resets the cue on every drag-over event over the tree, so no cue text from a
                 // drop target elsewhere is shown here.
                 dragItem.DragCueText = string.Empty;
-                dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+                dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
             }
             // Always reports Copy over the tree, even for a payload without a
             // TaxonomyViewDragItem.

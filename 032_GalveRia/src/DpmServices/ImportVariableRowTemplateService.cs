@@ -629,7 +629,7 @@ namespace GalveRia.DpmServices
 
 			SetBlockedCells(targetTable);
 
-			CreateTableTaggingProcessor(progress, targetTable.Definition).ProcessTable(targetTable.Reference, targetTable.Definition, ValidationMode.Lenient);
+			CreateTableTaggingProcessor(progress, targetTable.Definition).ProcessTable(targetTable.Reference, targetTable.Definition, ValidationMode.Other);
 			_tableCalculationAddingService.AddCalculationsToTable(_currentDocumentService.CurrentDocument, targetTable.Reference);
 		}
 
@@ -901,7 +901,7 @@ namespace GalveRia.DpmServices
 				{
 					Category = MessageCategoryType.Tables,
 					Date = DateTime.Now,
-					Status = MessageItemStatusEnum.Info,
+					Status = MessageItemStatusEnum.Information,
 					Table = table.Reference.GetTableName(),
 					Message = message
 				};

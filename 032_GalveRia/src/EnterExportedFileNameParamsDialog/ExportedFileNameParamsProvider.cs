@@ -70,7 +70,7 @@ namespace GalveRia.EnterExportedFileNameParamsDialog
                 throw new InvalidOperationException($"Unsupported '{exportFormat}' export format");
             }
 
-            return DocumentExportType.Xhtml;
+            return DocumentExportType.XHtml;
         }
 
         private EnterExportedFileNameParamsDialogViewModel RaiseEnterExportedFileNameParamsDialogRequest(IEnumerable<ParameterBase> nonAutomaticParameters)

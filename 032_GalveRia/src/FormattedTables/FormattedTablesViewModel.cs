@@ -366,13 +366,13 @@ namespace GalveRia.FormattedTables
 
             switch (_tableSettings.CurrencyScaleOption)
             {
-                case TableHeaderCurrencyScaleEnum.DisplayCurrency:
+                case TableHeaderCurrencyScaleEnum.Currency:
                     headerRowsTypes.Add(QuickTableHeaderRowType.Currency);
                     break;
-                case TableHeaderCurrencyScaleEnum.DisplayScale:
+                case TableHeaderCurrencyScaleEnum.Scale:
                     headerRowsTypes.Add(QuickTableHeaderRowType.Scale);
                     break;
-                case TableHeaderCurrencyScaleEnum.DisplayBoth:
+                case TableHeaderCurrencyScaleEnum.CurrencyAndScale:
                     if (_tableSettings.SeparateRowsForCurrencyAndScale)
                     {
                         headerRowsTypes.Add(QuickTableHeaderRowType.Currency);
@@ -528,7 +528,7 @@ namespace GalveRia.FormattedTables
                                     // First throws if the report variables hold no BaseCurrency
                                     // variable. The same applies to CurrencyScale below and to
                                     // StartDate/EndDate in GetPeriodReportVariable.
-                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.BaseCurrency);
+                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportCurrency);
                                     AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
                                 }
                                 else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.SampledData)
@@ -541,7 +541,7 @@ namespace GalveRia.FormattedTables
                             {
                                 if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.ManualEntry)
                                 {
-                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.CurrencyScale);
+                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportScale);
                                     AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
                                 }
                                 else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.SampledData)
@@ -599,7 +599,7 @@ namespace GalveRia.FormattedTables
         private IReportVariable GetPeriodReportVariable(XbrlPeriod period)
         {
             // Hardcoded as it would be the same for all other cases
-            var reportVariableType = period.CategoryId == 2 ? ReportVariableType.StartDate : ReportVariableType.EndDate;
+            var reportVariableType = period.CategoryId == 2 ? ReportVariableType.PeriodStartDate : ReportVariableType.PeriodEndDate;
 
             return _reportVariables.First(rv => rv.VariableType == reportVariableType);
         }
@@ -770,7 +770,7 @@ namespace GalveRia.FormattedTables
             // border is set.
             Option<int> lineThickness = _tableSettings.HeaderLineStyle switch
             {
-                QuickTableLineStyle.Thin => 1,
+                QuickTableLineStyle.Single => 1,
                 QuickTableLineStyle.Thick => 2,
                 _ => Option<int>.None()
             };
@@ -789,8 +789,8 @@ namespace GalveRia.FormattedTables
             // no border.
             for (int cellIndex = 0; cellIndex < row.Cells.Count; cellIndex++)
             {
-                if (_tableSettings.LineSpan == QuickTableLineSpan.All
-                    || _tableSettings.LineSpan == QuickTableLineSpan.ColumnsOnly
+                if (_tableSettings.LineSpan == QuickTableLineSpan.WholeTable
+                    || _tableSettings.LineSpan == QuickTableLineSpan.NumericColumns
                     && cellIndex != descriptionColumnIndex
                     && cellIndex != noteColumnIndex)
                 {
@@ -822,7 +822,7 @@ namespace GalveRia.FormattedTables
             // returns to the editor.
             _newCurrentDocumentEditorService.CurrentDocumentEditor.Refresh();
 
-            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Editor));
+            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Report));
         }
 
         private static IReadOnlyCollection<string> GetTagAnchorIdsFromContent(Document document, Table table)

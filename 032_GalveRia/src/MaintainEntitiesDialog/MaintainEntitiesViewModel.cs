@@ -1389,7 +1389,7 @@ namespace GalveRia.MaintainEntitiesDialog
 
         private string GetPathToSaveFromSaveDialog()
         {
-            return _pathSelectionService.TryGetSavePath("GalveRia Entity Data", PathFilter.XlsExcelWorkbookSave);
+            return _pathSelectionService.TryGetSavePath("GalveRia Entity Data", PathFilter.ExcelOpenXml);
         }
 
         private bool CanExecuteProcessImportTemplateCommand(object parameter)
@@ -1420,7 +1420,7 @@ namespace GalveRia.MaintainEntitiesDialog
 
         private string GetPathToOpenFromOpenDialog()
         {
-            return _pathSelectionService.TryGetOpenPath(PathFilter.XlsExcelWorkbookXlsmOpen);
+            return _pathSelectionService.TryGetOpenPath(PathFilter.ExcelAll);
         }
 
         internal void Initialise(ReportingTypeDataViewModel reportingType)

@@ -122,7 +122,7 @@ namespace GalveRia.Options
         /// </summary>
         private void DoLoadStylesheet()
         {
-            string path = _pathSelectionService.TryGetOpenPath(PathFilter.XML);
+            string path = _pathSelectionService.TryGetOpenPath(PathFilter.Xml);
 
             // A null or blank path means the user cancelled the file dialog, so nothing is loaded
             // and no warning is shown.
@@ -157,7 +157,7 @@ namespace GalveRia.Options
         /// </summary>
         private void DoExportStylesheet()
         {
-            string path = _pathSelectionService.TryGetSavePath(StylesheetDefaultSaveName, PathFilter.XML);
+            string path = _pathSelectionService.TryGetSavePath(StylesheetDefaultSaveName, PathFilter.Xml);
 
             // Cancelling the save dialog gives a null or blank path and ends the export silently.
             if (string.IsNullOrWhiteSpace(path))

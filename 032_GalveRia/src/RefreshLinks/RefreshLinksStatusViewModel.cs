@@ -626,7 +626,7 @@ namespace RefreshLinks
             // DPM documents get an extra values item that drives the variable row table import.
             if (currentDocument.IsDPMDocument)
             {
-                var newItem = new RefreshLinksStatusItem("Variable Row Templates", RefreshLinksOperation.VariableRowTemplate);
+                var newItem = new RefreshLinksStatusItem("Variable Row Templates", RefreshLinksOperation.VariableRowTemplates);
                 newItem.PropertyChanged += newItem_PropertyChanged;
 
                 ValuesStatusItems.Add(newItem);
@@ -706,10 +706,10 @@ namespace RefreshLinks
 
                 switch (statusItem.Operation)
                 {
-                    case RefreshLinksOperation.DataAdapters:
+                    case RefreshLinksOperation.DataAdaptorValues:
                         this.ProcessDataAdaptorsValues(statusItem, currentDocument);
                         break;
-                    case RefreshLinksOperation.VariableRowTemplate:
+                    case RefreshLinksOperation.VariableRowTemplates:
                         this.ProcessVariableRowTemplates(statusItem);
                         break;
                 }
@@ -726,7 +726,7 @@ namespace RefreshLinks
 
             switch (statusItem.Operation)
             {
-                case RefreshLinksOperation.DataSegments:
+                case RefreshLinksOperation.DocumentSegments:
                     actionItem = _refreshLinksService.DetectDocumentSegmentsChanges(statusItem, currentTemplate, currentDocument);
                     break;
                 case RefreshLinksOperation.CustomSecondaryTags:
@@ -735,10 +735,10 @@ namespace RefreshLinks
                 case RefreshLinksOperation.DataConnections:
                     actionItem = _refreshLinksService.DetectDataConnectionsChanges(statusItem, currentTemplate, currentDocument);
                     break;
-                case RefreshLinksOperation.MappingTables:
+                case RefreshLinksOperation.Mappings:
                     actionItem = _refreshLinksService.DetectMappingTablesChanges(statusItem, currentTemplate, currentDocument);
                     break;
-                case RefreshLinksOperation.ValidationRules:
+                case RefreshLinksOperation.CustomValidationRules:
                     actionItem = _refreshLinksService.DetectCustomValidationRulesChanges(statusItem, currentTemplate, currentDocument);
                     break;
             }
@@ -762,7 +762,7 @@ namespace RefreshLinks
                                                         SelectedTablesReferenceIds.Contains(editor.Reference.ReferenceId)).ToList()
                                     : tableViewModel.Tables.Where(editor => !string.IsNullOrEmpty(editor.Reference.ConnectionId)).ToList();
 
-            statusItem.Status = RefreshLinksStatus.Processing;
+            statusItem.Status = RefreshLinksStatus.InProgress;
 
             foreach (ITableEditor table in tablesToUpdate)
             {
@@ -798,10 +798,10 @@ namespace RefreshLinks
 
             // A single failed table keeps the item failed. Progress is still set to 100 in both
             // branches.
-            if (statusItem.Status != RefreshLinksStatus.Failed && statusItem.Status != RefreshLinksStatus.FailedWithUncompletedOperation)
+            if (statusItem.Status != RefreshLinksStatus.Failed && statusItem.Status != RefreshLinksStatus.Failed)
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Completed;
+                statusItem.Status = RefreshLinksStatus.Done;
                 statusItem.StatusMessage = (statusItem.ChangesFound > 0
                     ? string.Format(Resources.RefreshLinksStatusViewModelProcessDataAdaptorsValuesChangesFoundVariableRowString, statusItem.ChangesFound)
                     : Resources.RefreshLinksStatusViewModelProcessDataAdaptorsValuesNoChangesFoundVariableRowString) ?? string.Empty;
@@ -819,7 +819,7 @@ namespace RefreshLinks
             return new MessageItem
             {
                 Date = DateTime.Now,
-                Status = MessageItemStatusEnum.Undefined,
+                Status = MessageItemStatusEnum.NotSet,
                 Category = MessageCategoryType.GenerationError,
                 Table = table.Reference.Name,
                 Message = connection == null
@@ -863,7 +863,7 @@ namespace RefreshLinks
             }
 
             statusItem.PercentageComplete = 100;
-            statusItem.Status = RefreshLinksStatus.FailedWithUncompletedOperation;
+            statusItem.Status = RefreshLinksStatus.Failed;
             statusItem.StatusMessage = Resources.RefreshLinksStatusViewModelCannotFindOriginatingTemplate;
         }
 
@@ -907,7 +907,7 @@ namespace RefreshLinks
             {
                 // Auto-close only happens when there is nothing to apply and every values item
                 // completed. Any failure or pending change leaves the dialog open for review.
-                if (_valuesActionItems.Count == 0 && ValuesStatusItems.All(item => item.Status == RefreshLinksStatus.Completed))
+                if (_valuesActionItems.Count == 0 && ValuesStatusItems.All(item => item.Status == RefreshLinksStatus.Done))
                 {
                     var uniqueAdaptors = _dataService.GetAvailableAdaptors(currentDocument).Select(ad => ad.TypeName).ToList();
 

@@ -814,7 +814,7 @@ namespace GalveRia.ReviewReport
                 foreach (var validationResult in failedValidationResults.OrderBy(r => r.Result))
                 {
                     _reviewReportTableService.AddDefaultStyleTableRowWithValues(table,
-                        validationResult.Result == ValidationResultType.Error ? "Blocking" : "Non-blocking",
+                        validationResult.Result == ValidationResultType.FailBlocking ? "Blocking" : "Non-blocking",
                         string.IsNullOrEmpty(validationResult.Category) ? " " : validationResult.Category,
                         string.IsNullOrEmpty(validationResult.Message) ? " " : validationResult.Message);
                 }
@@ -827,7 +827,7 @@ namespace GalveRia.ReviewReport
 
         private IReadOnlyCollection<IValidationResult> GetFailedValidationResults()
         {
-            return _vvm.ValidationResults.OrderBy(vr => vr.Category).Where(vr => vr.Result != ValidationResultType.Success).ToReadOnly();
+            return _vvm.ValidationResults.OrderBy(vr => vr.Category).Where(vr => vr.Result != ValidationResultType.Pass).ToReadOnly();
         }
 
         /// <summary>
@@ -1284,11 +1284,11 @@ namespace GalveRia.ReviewReport
                     var wider = node.WiderAnchoringTagName.MatchResult(
                         n => showXbrlElementNames
                             ? n
-                            : taxonomy.GetLabelByElementNameAndRole(n, LabelRole.StandardLabel.ToString(), node.GetSectionNode().Id), string.Empty);
+                            : taxonomy.GetLabelByElementNameAndRole(n, LabelRole.Standard.ToString(), node.GetSectionNode().Id), string.Empty);
                     var narrower = node.NarrowerAnchoringTagNames.MatchResult(
                         n => showXbrlElementNames
                             ? string.Join(", ", n)
-                            : string.Join(", ", n.Select(en => taxonomy.GetLabelByElementNameAndRole(en, LabelRole.StandardLabel.ToString(), node.GetSectionNode().Id))), string.Empty);
+                            : string.Join(", ", n.Select(en => taxonomy.GetLabelByElementNameAndRole(en, LabelRole.Standard.ToString(), node.GetSectionNode().Id))), string.Empty);
                     _reviewReportTableService.AddDefaultStyleTableRowWithValues(table, node.StandardLabel, wider, narrower);
                 }
             }

@@ -552,7 +552,7 @@ namespace GalveRia.TagsPaneView
         {
             get
             {
-                return DataObject == null || !IsCaseTypeEnabled ? CaseType.Normal : DataObject.CaseType;
+                return DataObject == null || !IsCaseTypeEnabled ? CaseType.DoNotChange : DataObject.CaseType;
             }
             set
             {

@@ -310,10 +310,10 @@ namespace GalveRia.TagsPaneView
             {
                 if (DisplayItem.DataType != DataType.Numeric)
                 {
-                    return BalanceType.None;
+                    return BalanceType.NotApplicable;
                 }
 
-                // Only numeric tags have a balance. Every other type reports None, whatever the
+                // Only numeric tags have a balance. Every other type reports NotApplicable, whatever the
                 // taxonomy says.
                 return _parent.GetBalanceForTag(ReportTextDataObject, DisplayItem);
             }

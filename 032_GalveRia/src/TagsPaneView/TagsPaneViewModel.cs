@@ -605,7 +605,7 @@ namespace GalveRia.TagsPaneView
 
         private void ExecuteFindInTaxonomyCommand(object parameter)
         {
-            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyViewer));
+            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyPrimaryTagsViewer));
             var taxonomyView = _container.Resolve<TaxonomyViewModel>();
             // The element name is put in quotes, so the taxonomy viewer searches for that exact
             // name.
@@ -1994,7 +1994,7 @@ namespace GalveRia.TagsPaneView
                 _forceRefreshTagsInProcess = true;
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if ((_avm != null) && _avm.ActivePane == PaneType.TagsPaneView && ContainerGridView != null)
+                    if ((_avm != null) && _avm.ActivePane == PaneType.Tags && ContainerGridView != null)
                     {
                         var ids = GetAnchorIds(selectedItems);
                         if (ids.Count > 0)

@@ -109,14 +109,14 @@ namespace GalveRia.TaxonomySelector
 				// needs to change.
 				if (DoesDocumentContainSingleSelectedTaxonomy())
 				{
-					TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.None;
+					TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.DoNothing;
 				}
 				else if (DoesDocumentContainTags())
 				{
 					TaxonomyUpdateRequestType = GetTaxonomyUpdateRequestTypeBasedOnUserResponse();
 					// None here means the user declined. Returning keeps the dialog open, unlike
 					// None from the same-taxonomy case, which still confirms.
-					if (TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.None)
+					if (TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.DoNothing)
 					{
 						return;
 					}
@@ -170,7 +170,7 @@ namespace GalveRia.TaxonomySelector
 		private TaxonomyUpdateRequestType GetTaxonomyUpdateRequestTypeBasedOnUserResponse()
 		{
 			if (!ShouldMigrateToTaxonomy())
-				return TaxonomyUpdateRequestType.None;
+				return TaxonomyUpdateRequestType.DoNothing;
 			else
 				return TaxonomyUpdateRequestType.MigrateTagsToTaxonomy;
 

@@ -65,7 +65,7 @@ namespace GalveRia.ValidateDocumentDialog
                 await _validationViewModel.RefreshValidationsAsync(true);
                 if (_validationViewModel.IsDocumentSuccessfullyValidated)
                 {
-                    DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.ValidationMessagesList));
+                    DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Validation));
                 }
                 else
                 {

@@ -267,7 +267,7 @@ namespace GalveRia.ValidationView
                 return;
 
             // set focus to Taxonomy Viewer
-            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyViewer));
+            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyPrimaryTagsViewer));
 
             // enter search text into Taxonomy Viewer and initiate the search
             var tvm = _container.Resolve<TaxonomyViewModel>();
@@ -306,7 +306,7 @@ namespace GalveRia.ValidationView
             // selection came from this view, and the flag is cleared there.
             _isFromValidationsSelectCustomValidation = true;
             _cvvm.SelectRow(SelectedResult.CustomRuleId);
-            _avm.SetFocusCommand.Execute(SetFocusTo.CustomValidation);
+            _avm.SetFocusCommand.Execute(SetFocusTo.CustomValidations);
         }
 
         #endregion
@@ -681,9 +681,9 @@ namespace GalveRia.ValidationView
                 _ = _taxonomyService.GetTaxonomy(currentTaxonomyUniqueId, defaultAuthorityId, populateDimensionMetadata: true, createConstraintSetInstancesForTaxonomyForAllModels: false);
             }
 
-            if (IsDocumentSuccessfullyValidated && _avm.ActivePane != PaneType.Reports)
+            if (IsDocumentSuccessfullyValidated && _avm.ActivePane != PaneType.Report)
             {
-                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.RulesValidationsGridView));
+                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Validation));
             }
 
             // Passing true forces a full collection before returning, trading time for a lower

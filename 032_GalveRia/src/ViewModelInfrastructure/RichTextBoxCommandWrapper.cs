@@ -73,7 +73,7 @@ namespace GalveRia.ViewModelInfrastructure
                 _canExecute = _avm.CurrentDocument != null && wrappedCanExecute;
                 // Undefined means no licence restriction, which is the result of the two-argument
                 // constructor.
-                if (this._requiredLicenseType != LicenseType.Undefined)
+                if (this._requiredLicenseType != LicenseType.NotSet)
                 {
                     _canExecute = _canExecute && _licenseService.CheckAccess(this._requiredLicenseType);
                 }

@@ -213,7 +213,7 @@ namespace GalveRia.RollForwardRelationship.Services
         {
             switch (segmentType)
             {
-                case SegmentType.GenericSection:
+                case SegmentType.Section:
                     return RollForwardRelationshipHierarchyFolderType.Section;
                 case SegmentType.ContinuousSection:
                     return RollForwardRelationshipHierarchyFolderType.ContinuousSection;

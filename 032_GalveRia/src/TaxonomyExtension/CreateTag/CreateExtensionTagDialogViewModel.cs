@@ -209,7 +209,7 @@ namespace GalveRia.TaxonomyExtension.CreateTag
         {
             return ShouldShowInstantPeriodTaxonomyNodes
                 ? node.PeriodType == PeriodType.Instant
-                : node.PeriodType == PeriodType.Movement;
+                : node.PeriodType == PeriodType.Duration;
         }
 
         private static TaxonomyNode GetTaxonomyNodeForSettingProperties(TaxonomyNode baseTaxonomyNode)

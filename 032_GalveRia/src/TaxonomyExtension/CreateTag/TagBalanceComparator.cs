@@ -33,13 +33,13 @@ namespace GalveRia.TaxonomyExtension.CreateTag
 
                 case BalanceType.Debit:
                 {
-                    // With Debit selected the order is Debit, Credit, Undefined.
-                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.Undefined))
+                    // With Debit selected the order is Debit, Credit, NotApplicable.
+                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.NotApplicable))
                     {
                         return -1;
                     }
 
-                    if (x == BalanceType.Undefined || (x == BalanceType.Credit && y == BalanceType.Debit))
+                    if (x == BalanceType.NotApplicable || (x == BalanceType.Credit && y == BalanceType.Debit))
                     {
                         return 1;
                     }
@@ -47,15 +47,15 @@ namespace GalveRia.TaxonomyExtension.CreateTag
                     break;
                 }
 
-                case BalanceType.Undefined:
+                case BalanceType.NotApplicable:
                 {
-                    // With Undefined selected the order is Undefined, Credit, Debit.
-                    if (x == BalanceType.Undefined || (x == BalanceType.Credit && y == BalanceType.Debit))
+                    // With NotApplicable selected the order is NotApplicable, Credit, Debit.
+                    if (x == BalanceType.NotApplicable || (x == BalanceType.Credit && y == BalanceType.Debit))
                     {
                         return -1;
                     }
 
-                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.Undefined) )
+                    if ((x == BalanceType.Debit) || (x == BalanceType.Credit && y == BalanceType.NotApplicable) )
                     {
                         return 1;
                     }
