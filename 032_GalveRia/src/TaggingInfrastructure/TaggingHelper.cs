@@ -21,6 +21,7 @@ namespace GalveRia.TaggingInfrastructure
     using TaxonomyData;
     using Telerik.Windows.Documents;
     using Telerik.Windows.Documents.Model;
+    using TaxonomyData.Enums;
     using ITaxonomyService = Services.Contracts.Taxonomy.ITaxonomyService;
     using DevEx = DevExpress.XtraRichEdit.API.Native;
     #endregion Namespaces
@@ -75,7 +76,7 @@ namespace GalveRia.TaggingInfrastructure
         {
             var stateChangedNode = h;
             // One enabled dimension on the changed hypercube disables every other hypercube.
-            var isAnyDimNodeEnabled = stateChangedNode.Dimensions.Any(dim => dim.State == DimensionState.Enable);
+            var isAnyDimNodeEnabled = stateChangedNode.Dimensions.Any(dim => dim.State == DimensionState.ExplicitComplete);
 
             // Every hypercube is re-enabled first, so clearing the last enabled dimension restores
             // them all.
@@ -127,7 +128,7 @@ namespace GalveRia.TaggingInfrastructure
                 {
                     // A hypercube with no dimensions counts as complete, because All is true on an
                     // empty sequence.
-                    if (h.Dimensions.All(node => node.State == DimensionState.Inherit | node.State == DimensionState.Enable))
+                    if (h.Dimensions.All(node => node.State == DimensionState.DefaultComplete | node.State == DimensionState.ExplicitComplete))
                     {
                         returnData = h;
                         break;
@@ -190,23 +191,23 @@ namespace GalveRia.TaggingInfrastructure
                     switch (category)
                     {
                         case 1:
-                            switch (referencedPeriods[0].Role)
+                            switch (referencedPeriods[0].Type)
                             {
-                                case PeriodRole.Instant:
+                                case PeriodType.Instant:
                                     tagVisualStyle.Color1 = (Color) ColorConverter.ConvertFromString("#FFCC99");
                                     tagVisualStyle.Color2 = (Color) ColorConverter.ConvertFromString("#FFB266");
                                     tagVisualStyle.Color3 = (Color) ColorConverter.ConvertFromString("#FF9933");
                                     tagVisualStyle.Color4 = (Color) ColorConverter.ConvertFromString("#FF8000");
                                     tagVisualStyle.FontColor = (Color) ColorConverter.ConvertFromString("#000000");
                                     break;
-                                case PeriodRole.Duration:
+                                case PeriodType.Duration:
                                     tagVisualStyle.Color1 = (Color) ColorConverter.ConvertFromString("#FAAD9E");
                                     tagVisualStyle.Color2 = (Color) ColorConverter.ConvertFromString("#F7856E");
                                     tagVisualStyle.Color3 = (Color) ColorConverter.ConvertFromString("#F55C3D");
                                     tagVisualStyle.Color4 = (Color) ColorConverter.ConvertFromString("#F2330D");
                                     tagVisualStyle.FontColor = (Color) ColorConverter.ConvertFromString("#000000");
                                     break;
-                                case PeriodRole.Forever:
+                                case PeriodType.NotApplicable:
                                     // This case builds a new style object, whereas the other cases
                                     // change the default one in place. The result is the same
                                     // either way.
@@ -223,23 +224,23 @@ namespace GalveRia.TaggingInfrastructure
 
                             break;
                         case 2:
-                            switch (referencedPeriods[0].Role)
+                            switch (referencedPeriods[0].Type)
                             {
-                                case PeriodRole.Instant:
+                                case PeriodType.Instant:
                                     tagVisualStyle.Color1 = (Color) ColorConverter.ConvertFromString("#BDDBD6");
                                     tagVisualStyle.Color2 = (Color) ColorConverter.ConvertFromString("#59A699");
                                     tagVisualStyle.Color3 = (Color) ColorConverter.ConvertFromString("#339988");
                                     tagVisualStyle.Color4 = (Color) ColorConverter.ConvertFromString("#04574B");
                                     tagVisualStyle.FontColor = (Color) ColorConverter.ConvertFromString("#FFFFFF");
                                     break;
-                                case PeriodRole.Duration:
+                                case PeriodType.Duration:
                                     tagVisualStyle.Color1 = (Color) ColorConverter.ConvertFromString("#DFDBF0");
                                     tagVisualStyle.Color2 = (Color) ColorConverter.ConvertFromString("#7E70C2");
                                     tagVisualStyle.Color3 = (Color) ColorConverter.ConvertFromString("#3D29A3");
                                     tagVisualStyle.Color4 = (Color) ColorConverter.ConvertFromString("#180A5C");
                                     tagVisualStyle.FontColor = (Color) ColorConverter.ConvertFromString("#FFFFFF");
                                     break;
-                                case PeriodRole.Forever:
+                                case PeriodType.NotApplicable:
                                     tagVisualStyle.Color1 = (Color) ColorConverter.ConvertFromString("#CFE5FC");
                                     tagVisualStyle.Color2 = (Color) ColorConverter.ConvertFromString("#3D99F5");
                                     tagVisualStyle.Color3 = (Color) ColorConverter.ConvertFromString("#0066CC");
