@@ -54,16 +54,16 @@ namespace FixedFormatTables.ViewModels
 
         /// <summary>
         /// Writes the backing fields directly so no change notification fires during construction.
-        /// Any state other than Positive or Negative leaves both unchecked.
+        /// Any state other than Filed or FiledNegatively leaves both unchecked.
         /// </summary>
         private void InitializeFilingState(FilingState filingState)
         {
             switch (filingState)
             {
-                case FilingState.Positive:
+                case FilingState.Filed:
                     _isPositiveChecked = true;
                     break;
-                case FilingState.Negative:
+                case FilingState.FiledNegatively:
                     _isNegativeChecked = true;
                     break;
             }

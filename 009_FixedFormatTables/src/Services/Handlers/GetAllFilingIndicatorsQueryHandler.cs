@@ -118,18 +118,18 @@ namespace FixedFormatTables.Services.Handlers
 
         /// <summary>
         /// Tables with data, or an explicit positive mark, make the indicator filed. Only otherwise
-        /// does a negative mark give FilingIndicatorSetToFalse; with neither mark it is None.
+        /// does a negative mark give FiledNegatively; with neither mark it is NonFiled.
         /// </summary>
         private static FilingState GetFilingState(AutomaticInclude filingIndicator, bool isReported, IRatDocument document)
         {
             if (!isReported && !document.PositiveFilingIndicators.Contains(new Guid(filingIndicator.UniqueID)))
             {
                 return document.NegativeFilingIndicators.Contains(new Guid(filingIndicator.UniqueID))
-                    ? FilingState.FilingIndicatorSetToFalse
-                    : FilingState.None;
+                    ? FilingState.FiledNegatively
+                    : FilingState.NonFiled;
             }
 
-            return FilingState.FilingIndicatorsTable;
+            return FilingState.Filed;
         }
     }
 }

@@ -43,12 +43,12 @@ namespace FixedFormatTables.Services.Handlers
             var identifier = GetFirstReferencedTaxonomyIdentifier(document);
             var taxonomy = GetTaxonomyByTaxonomyIdentifier(identifier);
             // The period and label types come from the presentation node searched as
-            // "find:filingIndicator". The period is resolved as an instant against the document's
-            // own periods.
+            // "find:filingIndicator". The period is looked up in the document's current period
+            // category.
             var presentationNode = TaxonomyNode.SearchTaxonomyNodeTree(taxonomy.Presentation, "find:filingIndicator");
 
             return TaggingHelper.GetPeriodReference(
-                document.Periods, presentationNode.PeriodType, presentationNode.LabelType, InstanceType.InstantInstance);
+                document.Periods, presentationNode.PeriodType, presentationNode.LabelType, XbrlPeriod.CurrentPeriodCategoryId);
         }
 
         private static XbrlEntity GetDefaultEntity(IRatDocument document)

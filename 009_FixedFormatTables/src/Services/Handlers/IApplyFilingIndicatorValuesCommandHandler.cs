@@ -1,0 +1,9 @@
+using Common.ServiceInfrastructure;
+using FixedFormatTables.Contracts.CommandsAndQueries;
+
+namespace FixedFormatTables.Services.Handlers
+{
+    internal interface IApplyFilingIndicatorValuesCommandHandler : ICommandHandler<ApplyFilingIndicatorValuesCommand>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Commands;
+
+namespace FixedFormatTables.ViewModels.Commands
+{
+    internal interface IApplyFilingIndicatorValuesCommand : IAsyncCommand<ApplyFilingIndicatorValuesCommandPayload>
+    {
+    }
+}
