@@ -30,7 +30,7 @@ namespace RefreshLinks.Services
             // the status item always has text.
             return _dataService.GetAvailableAdaptors(document)
                                                                 .Where(a => a.SupportsRefreshLinks && (a.TypeName != typeof(global::Services.CalculationAdaptor.CalculationDataAdaptor).FullName))
-                                                                .Select(dataAdaptor => new RefreshLinksStatusItem(dataAdaptor.DisplayName ?? "", RefreshLinksOperation.CalculateLinks, dataAdaptor.TypeName))
+                                                                .Select(dataAdaptor => new RefreshLinksStatusItem(dataAdaptor.DisplayName ?? "", RefreshLinksOperation.DataAdaptorValues, dataAdaptor.TypeName))
                                                                 .ToReadOnly();
         }
 
@@ -100,12 +100,12 @@ namespace RefreshLinks.Services
         private void UpdateStatusItemStatusProperties(RefreshLinksStatusItem statusItem)
         {
             // An error status set by the adaptor is kept; only otherwise is the item marked
-            // Successful. Both paths report 100 percent because processing has ended either way.
-            if (statusItem.Status != RefreshLinksStatus.AdaptorErrorsFound
-                     && statusItem.Status != RefreshLinksStatus.MajorErrorsFound)
+            // Done. Both paths report 100 percent because processing has ended either way.
+            if (statusItem.Status != RefreshLinksStatus.AbortedOrDoneSomeErrors
+                     && statusItem.Status != RefreshLinksStatus.Failed)
             {
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.Successful;
+                statusItem.Status = RefreshLinksStatus.Done;
 
                 // For example, 3 changes gives the changes-found message with 3; zero gives the
                 // no-changes message.

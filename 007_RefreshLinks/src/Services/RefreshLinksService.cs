@@ -84,7 +84,7 @@ namespace RefreshLinks.Services
     {
       Ensure.That(statusItem, "statusItem").IsNotNull();
 
-      statusItem.Status = RefreshLinksStatus.Busy;
+      statusItem.Status = RefreshLinksStatus.InProgress;
       statusItem.StatusMessage = Resources.ProcessStatusItemsProcessBusyMessage;
       statusItem.PercentageComplete = 0;
     }
@@ -105,7 +105,7 @@ namespace RefreshLinks.Services
 
       UpdateStatusItemWithResult(statusItem, changeResult);
 
-      return CreateRefreshLinksActionItem(RefreshLinksAction.SynchronizeDocumentSegments, changeResult);
+      return CreateRefreshLinksActionItem(RefreshLinksAction.UpdateDocumentSegments, changeResult);
     }
 
     public RefreshLinksActionItem DetectCustomSecondaryTagsChanges(RefreshLinksStatusItem statusItem, IRatDocument template, IRatDocument document)
@@ -118,7 +118,7 @@ namespace RefreshLinks.Services
 
       UpdateStatusItemWithResult(statusItem, changeResult);
 
-      return CreateRefreshLinksActionItem(RefreshLinksAction.SynchronizeTypedDomainMembers, changeResult);
+      return CreateRefreshLinksActionItem(RefreshLinksAction.UpdateCustomSecondaryTags, changeResult);
     }
 
     public RefreshLinksActionItem DetectDataConnectionsChanges(RefreshLinksStatusItem statusItem, IRatDocument template, IRatDocument document)
@@ -144,7 +144,7 @@ namespace RefreshLinks.Services
 
       UpdateStatusItemWithResult(statusItem, changeResult);
 
-      return CreateRefreshLinksActionItem(RefreshLinksAction.SynchronizeMappingTables, changeResult);
+      return CreateRefreshLinksActionItem(RefreshLinksAction.UpdateMappings, changeResult);
     }
 
     public RefreshLinksActionItem DetectCustomValidationRulesChanges(RefreshLinksStatusItem statusItem, IRatDocument template, IRatDocument document)
@@ -157,7 +157,7 @@ namespace RefreshLinks.Services
 
       UpdateStatusItemWithResult(statusItem, changeResult);
 
-      return CreateRefreshLinksActionItem(RefreshLinksAction.SynchronizeCustomValidationRules, changeResult);
+      return CreateRefreshLinksActionItem(RefreshLinksAction.UpdateCustomValidationRules, changeResult);
     }
 
     /// <summary>
@@ -168,19 +168,19 @@ namespace RefreshLinks.Services
     {
       switch (actionItem.Action)
       {
-        case RefreshLinksAction.SynchronizeDocumentSegments:
+        case RefreshLinksAction.UpdateDocumentSegments:
           _segmentHierarchyService.Execute(new SynchronizeDocumentSegmentsCommand(document.Id, template.Id));
           break;
-        case RefreshLinksAction.SynchronizeTypedDomainMembers:
+        case RefreshLinksAction.UpdateCustomSecondaryTags:
           _versionSynchronizationService.SynchronizeTypedDomainMembers(template.Id, document.Id, actionItem.ChangeInfo);
           break;
-        case RefreshLinksAction.SynchronizeCustomValidationRules:
+        case RefreshLinksAction.UpdateCustomValidationRules:
           _versionSynchronizationService.SynchronizeCustomValidationRules(template.Id, document.Id, actionItem.ChangeInfo);
           break;
         case RefreshLinksAction.UpdateDataConnections:
           UpdateDataConnections(actionItem, template, document);
           break;
-        case RefreshLinksAction.SynchronizeMappingTables:
+        case RefreshLinksAction.UpdateMappings:
           _versionSynchronizationService.SynchronizeMappingTables(template.Id, document.Id, actionItem.ChangeInfo);
           break;
         default: //do nothing
@@ -206,27 +206,27 @@ namespace RefreshLinks.Services
 
     private static RefreshLinksStatusItem CreateDocumentSegmentsRefreshLinksStatusItem()
     {
-      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsDocumentSegments, RefreshLinksOperation.ProcessDocumentSegments);
+      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsDocumentSegments, RefreshLinksOperation.DocumentSegments);
     }
 
     private static RefreshLinksStatusItem CreateDataConnectionsRefreshLinksStatusItem()
     {
-      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsDataConnections, RefreshLinksOperation.ProcessDataConnections);
+      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsDataConnections, RefreshLinksOperation.DataConnections);
     }
 
     private static RefreshLinksStatusItem CreateMappingTablesRefreshLinksStatusItem()
     {
-      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsMappingTables, RefreshLinksOperation.ProcessMappingTables);
+      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsMappingTables, RefreshLinksOperation.Mappings);
     }
 
     private static RefreshLinksStatusItem CreateCustomSecondaryTagsRefreshLinksStatusItem()
     {
-      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsCustomSecondaryTags, RefreshLinksOperation.ProcessCustomSecondaryTags);
+      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsCustomSecondaryTags, RefreshLinksOperation.CustomSecondaryTags);
     }
 
     private static RefreshLinksStatusItem CreateCustomValidationRulesRefreshLinksStatusItem()
     {
-      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsCustomValidationRules, RefreshLinksOperation.ProcessCustomValidationRules);
+      return new RefreshLinksStatusItem(Resources.RefreshLinksStatusItemsCustomValidationRules, RefreshLinksOperation.CustomValidationRules);
     }
 
     /// <summary>
@@ -258,7 +258,7 @@ namespace RefreshLinks.Services
       statusItem.ChangesFound = result.AddedItems.Count + result.UpdatedItems.Count + result.RemovedItems.Count;
       statusItem.StatusMessage = statusItem.ChangesFound > 0 ? string.Format(Resources.ProcessDataAdaptorsValuesChangesFoundString, statusItem.ChangesFound) : Resources.NoChangesFoundString;
       statusItem.PercentageComplete = 100;
-      statusItem.Status = RefreshLinksStatus.Completed;
+      statusItem.Status = RefreshLinksStatus.Done;
     }
 
     private static RefreshLinksActionItem CreateRefreshLinksActionItem(RefreshLinksAction action, VersionChangeResult result)
