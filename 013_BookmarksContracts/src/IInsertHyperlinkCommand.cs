@@ -1,0 +1,8 @@
+using Common.Commands;
+
+namespace Bookmarks.Contracts
+{
+    public interface IInsertHyperlinkCommand : IAsyncCommand
+    {
+    }
+}

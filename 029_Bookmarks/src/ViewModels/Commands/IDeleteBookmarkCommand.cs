@@ -1,0 +1,8 @@
+using Common.Commands;
+
+namespace Bookmarks.ViewModels.Commands
+{
+    internal interface IDeleteBookmarkCommand : IAsyncCommand<DeleteBookmarkCommandPayload>
+    {
+    }
+}
