@@ -1,4 +1,5 @@
 using System;
+using Bookmarks.Contracts;
 
 namespace Bookmarks.Models
 {

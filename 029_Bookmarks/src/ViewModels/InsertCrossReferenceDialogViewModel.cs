@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Input;
 using EnsureThat;
+using Common.Extensions;
 using Common.Interaction;
 using Bookmarks.Contracts;
 using Bookmarks.Contracts.Interaction;

@@ -8,6 +8,7 @@ namespace Bookmarks.ViewModels
     using Bookmarks.ViewModels.Validators;
     using FluentValidation;
     using Common.Commands;
+    using Common.Extensions;
     using Common.Helpers;
     using Common.Interaction;
     using EnsureThat;

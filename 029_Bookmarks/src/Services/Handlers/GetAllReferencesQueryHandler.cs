@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Bookmarks.Contracts;
 using Bookmarks.Models;
 using Bookmarks.Services.CommandsAndQueries;
 using Common;
@@ -86,7 +87,7 @@ namespace Bookmarks.Services.Handlers
             var isNoteReference = bookmark.Name.StartsWith(NoteNameHelper.NotePrefix);
             return new Reference
             {
-                Id = bookmark.AnnotationID.IntToGuid(),
+                Id = bookmark.AnnotationID.ToGuid(),
                 Name = isNoteReference ? NoteNameHelper.FromAnnotationRangeName(bookmark.Name) : bookmark.Name,
                 OriginalName = bookmark.Name,
                 Type = isNoteReference ? ReferenceType.Note : ReferenceType.Bookmark,
