@@ -102,11 +102,11 @@ namespace DocumentManagement
         /// </summary>
         private void RegisterOpenFileProcessors()
         {
-            RegisterOpenFileProcessor<LockFileProcessor>();
+            RegisterOpenFileProcessor<OpenFile.Services.OpenFileProcessors.LockFileProcessor>();
             RegisterOpenFileProcessor<ResolveCircularReferencesProcessor>();
             RegisterOpenFileProcessor<SetCurrentDocumentProcessor>();
-            RegisterOpenFileProcessor<MessagePanelProcessor>();
-            RegisterOpenFileProcessor<RecentDocumentsProcessor>();
+            RegisterOpenFileProcessor<OpenFile.Services.OpenFileProcessors.MessagePanelProcessor>();
+            RegisterOpenFileProcessor<OpenFile.Services.OpenFileProcessors.RecentDocumentsProcessor>();
             RegisterOpenFileProcessor<FillEmptyTimeStampsProcessor>();
         }
 
@@ -163,9 +163,9 @@ namespace DocumentManagement
             _container.RegisterType<ISaveFileProcessor, DirtyDocumentProcessor>("DirtyDocumentProcessor");
             // LockFileProcessor, RecentDocumentsProcessor and MessagePanelProcessor are registered
             // here as save processors as well as open processors above.
-            _container.RegisterType<ISaveFileProcessor, LockFileProcessor>("LockFileProcessor");
-            _container.RegisterType<ISaveFileProcessor, RecentDocumentsProcessor>("RecentDocumentsProcessor");
-            _container.RegisterType<ISaveFileProcessor, MessagePanelProcessor>("MessagePanelProcessor");
+            _container.RegisterType<ISaveFileProcessor, SaveFile.Services.SaveFileProcessors.LockFileProcessor>("LockFileProcessor");
+            _container.RegisterType<ISaveFileProcessor, SaveFile.Services.SaveFileProcessors.RecentDocumentsProcessor>("RecentDocumentsProcessor");
+            _container.RegisterType<ISaveFileProcessor, SaveFile.Services.SaveFileProcessors.MessagePanelProcessor>("MessagePanelProcessor");
             // Aliased in the usings to the SaveFile.Services interface, so this registration does
             // not bind a same-named interface from another namespace.
             _container.RegisterType<IDocumentTypeDetector, DocumentTypeDetector>();

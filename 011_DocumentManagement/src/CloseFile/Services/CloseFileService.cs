@@ -97,7 +97,7 @@ namespace DocumentManagement.CloseFile.Services
             else
                 await CloseDocumentAsync();
 
-            return CloseFileResult.Closed;
+            return CloseFileResult.Success;
         }
 
 

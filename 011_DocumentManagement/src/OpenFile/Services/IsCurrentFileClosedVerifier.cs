@@ -39,7 +39,7 @@ namespace DocumentManagement.OpenFile.Services
         private async Task<bool> TryCloseCurrentFileAsync()
         {
             return await _closeFileService.CloseFileAsync() ==
-                CloseFileResult.FileClosed;
+                CloseFileResult.Success;
         }
     }
 }

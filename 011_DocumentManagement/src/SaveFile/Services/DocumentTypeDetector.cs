@@ -23,12 +23,12 @@ namespace DocumentManagement.SaveFile.Services
             Ensure.That(filePath, "filePath").IsNotNullOrWhiteSpace();
 
             // Report is checked first, so a path matching both report and template is classified
-            // as Report; a path matching neither gives None.
+            // as Report; a path matching neither gives NotSet.
             return FileHelper.IsReport(filePath) 
                 ? DocumentType.Report 
                 : FileHelper.IsTemplate(filePath) 
                     ? DocumentType.Template 
-                    : DocumentType.None;
+                    : DocumentType.NotSet;
         }
     }
 }

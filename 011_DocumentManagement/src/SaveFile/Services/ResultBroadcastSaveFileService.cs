@@ -64,7 +64,7 @@ namespace DocumentManagement.SaveFile.Services
                     var completedEvent = new SaveCompletedEvent(document);
                     DomainEvents.Raise(completedEvent);
                     break;
-                case SaveFileResult.SaveCanceled:
+                case SaveFileResult.Cancelled:
                     var cancelledEvent = new SaveCancelledEvent();
                     DomainEvents.Raise(cancelledEvent);
                     break;

@@ -62,29 +62,29 @@ namespace DocumentManagement.SaveFile.Services
 
         /// <summary>
         /// Returns the filter list and the preselected filter. If the taxonomy supports extensions,
-        /// only XBRL is offered, whatever type was requested.
+        /// only report files are offered, whatever type was requested.
         /// </summary>
         private static (PathFilter, PathFilter) GetFilters(IRatDocument document, DocumentType documentType, bool doesTaxonomySupportExtension)
         {
             if (doesTaxonomySupportExtension)
             {
-                return (PathFilter.XBRL, PathFilter.XBRL);
+                return (PathFilter.ReportFile, PathFilter.ReportFile);
             }
 
             switch (documentType)
             {
-                // Unknown offers all filters. The preselected one follows the document's current
+                // NotSet offers all filters. The preselected one follows the document's current
                 // type.
-                case DocumentType.Unknown:
-                    return document.Type == DocumentType.InstanceExtensions
-                        ? (PathFilter.XBRL, PathFilter.All)
-                        : (PathFilter.RTF, PathFilter.All);
+                case DocumentType.NotSet:
+                    return document.Type == DocumentType.Report
+                        ? (PathFilter.ReportFile, PathFilter.AllFiles)
+                        : (PathFilter.TemplateFile, PathFilter.AllFiles);
 
-                case DocumentType.InstanceExtensions:
-                    return (PathFilter.XBRL, PathFilter.XBRL);
+                case DocumentType.Report:
+                    return (PathFilter.ReportFile, PathFilter.ReportFile);
 
                 case DocumentType.Template:
-                    return (PathFilter.RTF, PathFilter.RTF);
+                    return (PathFilter.TemplateFile, PathFilter.TemplateFile);
 
                 default:
                     throw new ArgumentOutOfRangeException($"Unknown '{documentType}' document type");

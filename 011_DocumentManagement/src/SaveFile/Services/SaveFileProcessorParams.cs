@@ -16,9 +16,9 @@ namespace DocumentManagement.SaveFile.Services
             Ensure.That(document, nameof(document)).IsNotNull();
             Ensure.That(filePath, nameof(filePath)).IsNotNullOrWhiteSpace();
 
-            // Unknown cannot be saved, so it is rejected here rather than partway through the
+            // NotSet cannot be saved, so it is rejected here rather than partway through the
             // processors.
-            if (documentType == DocumentType.Unknown)
+            if (documentType == DocumentType.NotSet)
             {
                 throw new ArgumentException(nameof(documentType));
             }

@@ -80,7 +80,7 @@ namespace DocumentManagement.SaveFile.Services
         {
             Ensure.That(document, nameof(document)).IsNotNull();
 
-            // The warning turns a template into instance extensions. That changed type is carried
+            // The warning turns a template into a report. That changed type is carried
             // into the retry after a locked-file warning, but not into the retry after an
             // unrecognised type.
             var actualDocumentType = documentType;
@@ -88,15 +88,15 @@ namespace DocumentManagement.SaveFile.Services
             if (documentType == DocumentType.Template && doesTaxonomySupportExtension)
             {
                 ShowTemplateExtensionsWarningMessage();
-                actualDocumentType = DocumentType.InstanceExtensions;
+                actualDocumentType = DocumentType.Report;
             }
 
             // The originally requested type is passed, not the adjusted one. The filter logic
-            // reaches XBRL through the extension flag anyway.
+            // reaches the report filter through the extension flag anyway.
             var saveFilePath = GetSaveFilePath(document, documentType, doesTaxonomySupportExtension);
             if (!IsFilePathSelected(saveFilePath))
             {
-                return SaveFileResult.SaveCanceled;
+                return SaveFileResult.Cancelled;
             }
 
             // Overwriting the document's own path is allowed even if it is locked, because the
@@ -171,7 +171,7 @@ namespace DocumentManagement.SaveFile.Services
 
         private static bool IsValidDocumentType(DocumentType actualDocumentType)
         {
-            return actualDocumentType != DocumentType.Unknown;
+            return actualDocumentType != DocumentType.NotSet;
         }
 
         private async Task ProcessDocumentAsync(SaveFileProcessorParams @params)

@@ -21,7 +21,7 @@ namespace DocumentManagement.OpenFile.Services.OpenFileProcessors
 
         protected override void ProcessImpl(IRatDocument document, string filePath)
         {
-            if (document.Type != DocumentType.FreeFormat) return;
+            if (document.IsDPMDocument) return;
 
             _segmentHierarchyService.Execute(new FillSegmentEmptyTimeStampsCommand(document.Id));
         }

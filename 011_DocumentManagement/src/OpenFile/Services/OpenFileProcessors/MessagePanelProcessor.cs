@@ -23,8 +23,8 @@ namespace DocumentManagement.OpenFile.Services.OpenFileProcessors
         {
             _messagePanel.AddMessage(new MessageItem
             {
-                Status = MessageItemStatusEnum.Successful,
-                Category = MessageCategoryType.Success,
+                Status = MessageItemStatusEnum.Done,
+                Category = MessageCategoryType.LoadDocument,
                 Message = string.Format(GetMessagePattern(filePath), filePath),
                 Date = DateTime.Now
             });

@@ -58,7 +58,7 @@ namespace DocumentManagement.OpenFile.Services.Validation
             // Only the first taxonomy reference is used; a document with none throws instead of
             // failing validation.
             return document.TaxonomyReferences.GetAllTaxonomies().TryFirst()
-                .FastMap(ti => _taxonomyService.LoadTaxonomies(new List<ITaxonomyIdentifier> { ti }, true).First())
+                .FastMap<ITaxonomyIdentifier, ApplicationTaxonomy>(ti => _taxonomyService.LoadTaxonomies(new List<ITaxonomyIdentifier> { ti }, true).First())
                 .OrValue(() => { throw new System.InvalidOperationException("Fixed format document should contain a taxonomy reference"); });
         }
 

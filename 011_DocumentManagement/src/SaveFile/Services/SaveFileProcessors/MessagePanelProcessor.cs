@@ -25,8 +25,8 @@ namespace DocumentManagement.SaveFile.Services.SaveFileProcessors
             _messagePanel.AddMessage(
                 new MessageItem
                 {
-                    Status = MessageItemStatusEnum.Info,
-                    Category = MessageCategoryType.Info,
+                    Status = MessageItemStatusEnum.Information,
+                    Category = MessageCategoryType.SaveDocument,
                     Message = string.Format(Resources.SaveFileCommandDocumentSavedMessage, @params.FilePath),
                     Date = DateTime.Now
                 });
