@@ -40,7 +40,7 @@ namespace DocumentManagement.OpenFile.Services.Validation
             {
                 // A table whose definition id is missing from the taxonomy counts as incompatible.
                 bool isValid = definitionIds
-                    .TryGetValue(tableReference.DefinitionId)
+                    .TryGetValue(tableReference.DefinitionId).ToOption()
                     .FastMap(td => AreTablesCompatible(td, tableReference, document))
                     .OrValue(false);
 
