@@ -50,7 +50,7 @@ namespace GalveRia
         {
             // The licence is checked on every execution, not in CanAddCustomValidationRule, so an
             // unlicensed user can still press the command and be told why it failed.
-            if (!_licensingService.CheckAccessAndNotifyOnFailure(LicenseType.CustomValidation))
+            if (!_licensingService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
             {
                 return;
             }

@@ -461,10 +461,6 @@ namespace GalveRia
         #endregion
 
         #region Cursor position - Report content area
-        private Int32? _docPositionInt;
-        private Int32? _docEndPositionInt = null;
-        private Boolean _doesDocumentContainSelection;
-        private int? _selectedTextLength;
         public void SaveCursorPosition()
         {
             _doesDocumentContainSelection = (NewEditor.Document.Selections.Count > 0);

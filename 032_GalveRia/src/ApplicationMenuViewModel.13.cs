@@ -24,6 +24,7 @@ using Data;
 using Data.DocumentSegments;
 using Data.Enums;
 using Data.Events;
+using Data.Interfaces;
 using Data.Services;
 using DataAdaptors.Common.Exceptions;
 using DocumentManagement.Contracts;
@@ -51,7 +52,6 @@ using Telerik.Windows.Documents.Selection;
 using TaxonomyData;
 using TaxonomyData.Enums;
 
-using Document = Telerik.Windows.Documents.Model.Document;
 using ValidationResult = Services.Contracts.Validation.ValidationResult;
 
 namespace GalveRia
@@ -571,7 +571,7 @@ namespace GalveRia
 			_availableTemplates.Clear();
 
 			//Check whether we are licensed to create a new document (which entails the user having a valid license and an assocatiated taxonomy for this license)
-			if (!_licenseService.CheckAccess(LicenseType.MultipleReportingFramework))
+			if (!_licenseService.CheckAccess(LicenseType.Full))
 			{
 				return;
 			}
@@ -600,7 +600,7 @@ namespace GalveRia
 		private void AddFromTemplateFreeFormatTemplatesIfAvailable()
 		{
 			//We must check that we are not using Basic version. This is handled by the CheckAccess method, since NewFromTemplate is a Professional option
-			if (!_licenseService.CheckAccess(LicenseType.MultipleReportingFramework))
+			if (!_licenseService.CheckAccess(LicenseType.Full))
 			{			
 				return;
 			}

@@ -39,7 +39,7 @@ namespace GalveRia
 	using DataAdaptors.Common.Contracts;
 	using Calculations.Contracts;
 	using FixedFormatTables.Contracts;
-	using PeriodCategory = Data.PeriodCategory;
+	using PeriodCategory = GalveRia.PeriodCategory;
 	using DocumentSegments.Contracts.Events;
 	using ExplorerPanel;
 	using Services.Presentation.Contracts.Events;
@@ -679,7 +679,7 @@ namespace GalveRia
 				// always allowed.
 				if (!value)
 				{
-					allowUpdateMapping = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.ProTagging);
+					allowUpdateMapping = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full);
 				}
 
 				if (allowUpdateMapping)
@@ -761,7 +761,7 @@ namespace GalveRia
 				// checks the licence.
 				if (value)
 				{
-					allowCreation = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.ProTagging);
+					allowCreation = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full);
 				}
 
 				// When the licence check fails the mode stays off. The notification still fires,

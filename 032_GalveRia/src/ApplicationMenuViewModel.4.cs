@@ -681,7 +681,7 @@ namespace GalveRia
         {
             get
             {
-                return ContextualSelectedTagDataObject != null && _licenseService.CheckAccess(LicenseType.ProfessionalPriveliges)
+                return ContextualSelectedTagDataObject != null && _licenseService.CheckAccess(LicenseType.Full)
                     && _contextualSelectedTagDataObjectAdaptorTypeCanChange;
             }
 

@@ -456,7 +456,7 @@ namespace GalveRia
 
             Logger.InfoFormat("Execute refresh links.");
 
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.BasicEdit))
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                 return;
             // The flag is set only after the closing, locked and licence checks pass, so an early
             // return never leaves it set.
@@ -567,7 +567,7 @@ namespace GalveRia
 
             Logger.InfoFormat("Execute refresh links for current table only.");
 
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.BasicEdit))
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                 return;
             IsRefreshLinksInProgress = true;
             ClearAnySelection();
@@ -604,7 +604,7 @@ namespace GalveRia
 
             Logger.InfoFormat("Execute refresh links for selected tables.");
 
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.BasicEdit))
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                 return;
             var cells = new List<ITableDataCellItem>();
             var getSelectedTablesDialog = _container.Resolve<GetSelectedDPMTablesDialog>();

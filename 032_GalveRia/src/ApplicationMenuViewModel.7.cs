@@ -320,7 +320,7 @@ namespace GalveRia
 		/// </summary>
 		public void ConfigurePanelsByPackage()
 		{
-			_dataTagsPaneHidden = !_licenseService.CheckAccess(Data.LicenseType.Premium);
+			_dataTagsPaneHidden = !_licenseService.CheckAccess(Data.LicenseType.Full);
 			OnPropertyChanged("DataTagsPaneHidden");
 			SetFocusCommand.Execute(SetFocusTo.AutoTagPane);
 		}
@@ -347,11 +347,11 @@ namespace GalveRia
 			// anchor is missing, the result is false.
 			if (CurrentDocument.IsDPMDocument)
 			{
-				return _licenseService.CheckAccess(Data.LicenseType.Premium);
+				return _licenseService.CheckAccess(Data.LicenseType.Full);
 			}
 			return (from b in CurrentDocument.CurrentSegment.NewContent.Bookmarks.Where((Bookmark b) => b.IsAnchorBookmark())
 				where b.GetTagAnchorId() == tagAnchorId
-				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(Data.LicenseType.Premium)).MatchResult(false);
+				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(Data.LicenseType.Full)).MatchResult(false);
 		}
 
 		public void ProcessAnchorSettingsChanges(RefreshLinksAutoBreakLinkOption option, IEnumerable<ITagAnchor> anchors)

@@ -12,8 +12,6 @@ namespace GalveRia
     using System.Windows.Input;
     using System.Windows.Media.Imaging;
 
-    using global::Commands.Contracts;
-
     using DevExpress.Office;
     using DevExpress.Office.Utils;
     using DevExpress.Xpf.Bars;
@@ -26,6 +24,7 @@ namespace GalveRia
     using DevExpress.XtraSpellChecker;
 
     using IBarItem = DevExpress.Xpf.Bars.IBarItem;
+    using DragEventArgs = System.Windows.DragEventArgs;
 
     using CommonServiceLocator;
     using Unity;

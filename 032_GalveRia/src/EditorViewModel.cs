@@ -228,7 +228,7 @@ namespace GalveRia
         /// </summary>
         private bool CanExecutePrintPreviewCommand(object parameter)
         {
-            return _avm.CurrentDocument != null && !_avm.IsWorking && _licenseService.CheckAccess(LicenseType.Professional);
+            return _avm.CurrentDocument != null && !_avm.IsWorking && _licenseService.CheckAccess(LicenseType.Full);
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace GalveRia
                     // run-time mode only the first message is shown; in other modes a second
                     // paragraph is appended. Without Experience access a generic try-again message
                     // is shown.
-                    _messageService.ShowError(_licenseService.CheckAccess(LicenseType.Experience)
+                    _messageService.ShowError(_licenseService.CheckAccess(LicenseType.Full)
                         ? _avm.ApplicationModeState == ApplicationMode.RunTime
                             ? Properties.Resources.InsertTagCommandTagExistingModeMessage1
                             : Properties.Resources.InsertTagCommandTagExistingModeMessage1 +

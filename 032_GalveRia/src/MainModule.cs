@@ -162,7 +162,7 @@ namespace GalveRia
 
             // The full namespace is written out because the short names could refer to another
             // type among the imported namespaces.
-            _container.RegisterType<GalveRia.TagFootnote.Commands.IAddOrEditTagFootnoteCommand, GalveRia.TagFootnote.Commands.AddOrEditTagFootnoteCommand>();
+            _container.RegisterType<GalveRia.Commands.Contracts.IAddOrEditTagFootnoteCommand, GalveRia.TagFootnote.Commands.AddOrEditTagFootnoteCommand>();
             _container.RegisterType<IRemoveTagFootnotesCommand, RemoveTagFootnotesCommand>();
 
             _container.RegisterType<IUpdateImportTemplateCommand, UpdateImportTemplateCommand>();

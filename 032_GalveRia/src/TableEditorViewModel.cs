@@ -493,7 +493,7 @@ namespace GalveRia
         {
             // Users without the PowerUser license stop here before the validation view model is
             // resolved.
-            if (!_tdevm.CheckLicenseAccess(LicenseType.PowerUser))
+            if (!_tdevm.CheckLicenseAccess(LicenseType.Full))
                 return;
 
             var cvvm = _container.Resolve<CustomValidation.CustomValidationViewModel>();

@@ -36,6 +36,7 @@ using GalveRia.Commands;
 using GalveRia.Commands.Contracts;
 using GalveRia.CopyDataAdaptorsDialog;
 using GalveRia.CustomSecondaryTags;
+using GalveRia.SecondaryTagging;
 using Data;
 using Data.Enums;
 using Data.Events;

@@ -27,7 +27,7 @@ namespace GalveRia.Commands
         private void DoAddCustomValidationRule()
         {
             // Check is valid customer
-            bool isLicensed = _licensingService.CheckAccessAndNotifyOnFailure(LicenseType.Enterprise);
+            bool isLicensed = _licensingService.CheckAccessAndNotifyOnFailure(LicenseType.Full);
             
             if (!isLicensed)
             {

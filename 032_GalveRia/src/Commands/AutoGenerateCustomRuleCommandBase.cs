@@ -59,7 +59,7 @@ namespace GalveRia.Commands
             Logger.Info("Auto-Generate custom rule");
 
             // Check is valid customer
-            bool isLicensed = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Enterprise);
+            bool isLicensed = _licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full);
 
             if (!isLicensed)
             {

@@ -60,7 +60,7 @@ namespace GalveRia.Commands
         {
             _logger.Info("Run roll forward.");
             // The licence service notifies the user itself on failure, so this only returns.
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.RollForward))
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
             {
                 return;
             }

@@ -86,7 +86,7 @@ namespace GalveRia.Commands
                 case SetFocusTo.HypercubesMapping:
                     // Returns before the backstage is closed, so the screen stays as it was when
                     // no mapping licence is found.
-                    if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Mapping))
+                    if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                     {
                         return;
                     }
@@ -308,7 +308,7 @@ namespace GalveRia.Commands
                     }
                     break;
                 case SetFocusTo.Mapping:
-                    if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Mapping))
+                    if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                     {
                         return;
                     }
@@ -318,7 +318,7 @@ namespace GalveRia.Commands
                     break;
                 case SetFocusTo.Adapters:
                     {
-                        if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Mapping))
+                        if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                         {
                             return;
                         }

@@ -50,7 +50,7 @@ namespace GalveRia.Commands
         {
             // Stops at once when the licence check fails. The licensing service shows its own
             // notice.
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(Data.LicenseType.DataConnectionManager)) return;
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(Data.LicenseType.Full)) return;
 
             // Ensure that there is at least one non-internal data adaptor available.
             if (_avm.AvailableAdaptors.All(IsInternalAdapter))

@@ -10,6 +10,6 @@ namespace GalveRia.DpmServices;
 
 public interface ISqlVariableRowSourceResolver
 {
-    IReadOnlyCollection<(ITableEditor, IVariableRowSource)> Resolve(
+    IReadOnlyCollection<(ITableEditor table, IVariableRowSource source)> Resolve(
         SqlDataConnection sqlConnection, IReadOnlyCollection<ITableEditor> tableGroup);
 }

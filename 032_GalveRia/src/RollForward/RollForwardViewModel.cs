@@ -89,7 +89,7 @@ namespace GalveRia.RollForward
         protected override bool CanConfirm()
         {
             // Confirm needs a Professional licence and no validation errors.
-            return _licenseService.CheckAccess(Data.LicenseType.Professional) && !HasErrors;
+            return _licenseService.CheckAccess(Data.LicenseType.Full) && !HasErrors;
         }
 
         protected override async Task DoConfirmAsync()

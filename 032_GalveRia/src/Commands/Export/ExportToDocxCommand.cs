@@ -45,7 +45,7 @@ namespace GalveRia.Commands.Export
             // Export needs both the base conditions and Word export licence access; either failing
             // disables the command.
             return base.CanExport()
-                   && _licensingService.CheckAccess(LicenseType.WordExportLevel);
+                   && _licensingService.CheckAccess(LicenseType.Full);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace GalveRia.Commands.Export
             // A missing current document yields false rather than throwing, because of the
             // null-conditional access and the comparison with true.
             return _currentDocumentService.CurrentDocument?.AuthorSettings.IsXbrlOutputRequired == true &&
-                   _licensingService.CheckAccess(LicenseType.Export);
+                   _licensingService.CheckAccess(LicenseType.Full);
         }
 
         protected override ExportSettings CreateDefaultExportSettings()

@@ -75,7 +75,7 @@ namespace GalveRia.Commands.Tables
             DomainEvents.Raise(new BackstageStatusChangeRequestedEvent(false));
             // A missing licence ends the command here after the licensing service has told the
             // user; no dialog is shown.
-            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.EditFormattedTables))
+            if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
             {
                 return;
             }

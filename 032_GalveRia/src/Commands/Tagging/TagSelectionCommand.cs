@@ -417,7 +417,7 @@ namespace GalveRia.Commands.Tagging
                         }
                         else if (operation != TaggingOperation.AutoTag)
                         {
-                            if (_licenseService.CheckAccess(LicenseType.XBRL_Reporting_Automation))
+                            if (_licenseService.CheckAccess(LicenseType.Full))
                             {
                                 _logger.Info("Tag insertion failed : " + GalveRia.Properties.Resources.InsertTagCommandTagExistingModeMessage1);
                                 _messageService.ShowError(Properties.Settings.Default.IsReportAutomation
