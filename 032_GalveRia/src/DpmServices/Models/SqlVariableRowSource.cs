@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Data;
 using Data.Interfaces;
-using Services.Sql;
 using Sql.Models;
 using Sql.Services;
 
