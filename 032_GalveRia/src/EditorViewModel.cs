@@ -251,7 +251,7 @@ namespace GalveRia
         /// actual type, possibly using dataObject, which may be null. Then the taxonomy id is
         /// chosen, and finally the validation service decides.
         /// </summary>
-        private Enums.DataType GetDataType(IGenericDataObject dataObject, TaxonomyNodeBase payload)
+        private Data.Enums.DataType GetDataType(IGenericDataObject dataObject, TaxonomyNodeBase payload)
         {
             var actualType = _taxonomyService.IsDataTagType(_currentDocumentService.CurrentDocument, payload.Type)
                 ? _taxonomyService.GetDataTagActualType(_currentDocumentService.CurrentDocument, dataObject, payload.Type)
@@ -333,7 +333,7 @@ namespace GalveRia
                 // A named Event-type tag dropped with this break gesture does not tag the
                 // selection. It asks for the current segment to be tagged instead and skips the
                 // rest of the method.
-                if (enumDataType == Enums.DataType.Event && !string.IsNullOrWhiteSpace(payload.Name))
+                if (enumDataType == Data.Enums.DataType.Event && !string.IsNullOrWhiteSpace(payload.Name))
                 {
                     // This needs the current document to have a CurrentSegment; a null segment
                     // throws here.
