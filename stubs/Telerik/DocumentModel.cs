@@ -1153,7 +1153,7 @@ namespace Telerik.Windows.Documents.Model
         public LineSpacingType LineSpacingType { get; set; }
         public Padding ParagraphDefaultSpacingAfter { get; set; }
         public bool IsLayoutInvalid { get; private set; } = true;
-        public Size DesiredSize { get; private set; }
+        public SizeF DesiredSize { get; private set; }
         public bool IsInUpdate => _updateCount > 0;
 
         public event EventHandler DocumentContentChanged;
@@ -1168,9 +1168,9 @@ namespace Telerik.Windows.Documents.Model
 
         public void Measure(Size availableSize)
         {
-            DesiredSize = new Size(
-                double.IsInfinity(availableSize.Width) ? SectionDefaultPageSize.Width : availableSize.Width,
-                double.IsInfinity(availableSize.Height) ? SectionDefaultPageSize.Height * Math.Max(1, Sections.Count) : availableSize.Height);
+            DesiredSize = new SizeF(
+                (float)(double.IsInfinity(availableSize.Width) ? SectionDefaultPageSize.Width : availableSize.Width),
+                (float)(double.IsInfinity(availableSize.Height) ? SectionDefaultPageSize.Height * Math.Max(1, Sections.Count) : availableSize.Height));
         }
 
         /// <summary>Stacks the blocks one line each down the page, so that boxes have places.</summary>
@@ -1197,7 +1197,7 @@ namespace Telerik.Windows.Documents.Model
         {
             if (!IsLayoutInvalid) return;
             Measure(MAX_DOCUMENT_SIZE);
-            Arrange(new RectangleF(0, 0, (float)DesiredSize.Width, (float)DesiredSize.Height));
+            Arrange(new RectangleF(PointF.Empty, DesiredSize));
         }
 
         public void InvalidateLayout() => IsLayoutInvalid = true;
