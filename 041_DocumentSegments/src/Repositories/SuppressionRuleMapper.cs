@@ -20,7 +20,7 @@ namespace DocumentSegments.Repositories
         {
             // Every mapped rule becomes UserDefined; only the repository's built-in rule is
             // Default. Only the id, name and order carry over.
-            return new SuppressionRule(rule.Id, SuppressionRuleType.UserDefined)
+            return new SuppressionRule(rule.Id, SuppressionRuleType.Custom)
             {
                 Name = rule.Name,
                 Order = rule.Order

@@ -65,7 +65,7 @@ namespace DocumentSegments.Repositories
 
         private SuppressionRule CreateSuppressIfAllNumericsAreZeroRule()
         {
-            return new SuppressionRule(Guid.NewGuid(), SuppressionRuleType.Default)
+            return new SuppressionRule(Guid.NewGuid(), SuppressionRuleType.SegmentItemSingleton)
             {
                 Name = Properties.Resources.SuppressIfAllNumericsAreZero
             };

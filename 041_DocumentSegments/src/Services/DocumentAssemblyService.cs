@@ -9,7 +9,6 @@ using Data;
 using Data.DocumentSegments;
 using Data.Interfaces;
 using EnsureThat;
-using MoreLinq;
 using Services.Contracts;
 using DocumentSegments.Contracts;
 using DocumentSegments.Contracts.CommandsAndQueries;
@@ -343,7 +342,7 @@ namespace DocumentSegments.Services
                 new AddNewRootSegmentWithoutContentCommand(
                     dest.Id,
                     destinationRootSegmentId,
-                    SegmentType.Default));
+                    SegmentType.Section));
 
             dest.DocumentSegments.Add(new RaSegmentContent(destinationRootSegmentId, sourceContent));
         }

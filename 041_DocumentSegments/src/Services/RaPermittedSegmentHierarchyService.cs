@@ -10,6 +10,7 @@ namespace DocumentSegments.Services
     using Common.ServiceInfrastructure;
     using DocumentSegments.Converters;
     using Data.DocumentSegments;
+    using SegmentFolderType = Data.DocumentSegments.SegmentFolderType;
     using Common.Extensions;
     using SuccincT.Options;
     using global::Services.Presentation.Contracts;
@@ -118,14 +119,14 @@ namespace DocumentSegments.Services
                 // that child is then rejected as hidden, or as an empty folder, the folder gets no
                 // child and nothing later is tried. For example, children A(1, hidden) and B(2)
                 // give nothing.
-                case SegmentFolderType.FirstPermitted:
+                case SegmentFolderType.Variation:
                     var firstPermittedChildResult = GetFirstPermittedDirectChild(documentId, orderedChildren);
 
                     return firstPermittedChildResult.MatchResult(
                         c => new[] { GetPermittedSegmentItem(documentId, parent, c) }.Choose(),
                         Enumerable.Empty<IRaSegmentItem>());
 
-                case SegmentFolderType.All:
+                case SegmentFolderType.Grouping:
                     return GetPermittedSegmentItems(documentId, parent, orderedChildren);
 
                 default:
@@ -147,7 +148,7 @@ namespace DocumentSegments.Services
         /// rule; a null rule always means not suppressed.
         /// </summary>
         private bool IsSuppressed(System.Guid documentId, IRaSegmentItem segmentItem) =>
-            _applicationModeState.ApplicationMode != global::Services.Presentation.Contracts.ApplicationMode.Editor &&
+            _applicationModeState.ApplicationMode != global::Services.Presentation.Contracts.ApplicationMode.ReportAutomation &&
             segmentItem.SuppressionRule != null &&
             _suppressionRulesExecutionService.Execute(documentId, segmentItem);
     }

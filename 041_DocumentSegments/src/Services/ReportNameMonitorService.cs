@@ -47,7 +47,7 @@ namespace DocumentSegments.Services
     {
       var changeRootNameCommand = new ChangeRootNameCommand(_currentDocumentService.CurrentDocument.Id)
       {
-        NewName = @event.Variables.First(v => v.VariableType == ReportVariableType.SystemVariable).Value
+        NewName = @event.Variables.First(v => v.VariableType == ReportVariableType.ReportName).Value
       };
 
       _segmentHierarchyService.Execute(changeRootNameCommand);
@@ -61,7 +61,7 @@ namespace DocumentSegments.Services
     {
       return 
         _currentDocumentService.CurrentDocument != null && 
-        @event.Variables.Any(v => v.VariableType == ReportVariableType.SystemVariable);
+        @event.Variables.Any(v => v.VariableType == ReportVariableType.ReportName);
     }
   }
 }

@@ -62,7 +62,7 @@ namespace DocumentSegments.Services
     /// </summary>
     private ICustomValidationRuleViewModel TryGetSuppressionRule(IRatDocument document, IRaSegmentItem segmentItem)
     {
-      bool isPerformSuppressionIfAllValuesAreZeroRuleType = segmentItem.SuppressionRule.SuppressionRuleType == SuppressionRuleType.PerformSuppressionIfAllValuesAreZeroRule;
+      bool isPerformSuppressionIfAllValuesAreZeroRuleType = segmentItem.SuppressionRule.SuppressionRuleType == SuppressionRuleType.SegmentItemSingleton;
 
       if (isPerformSuppressionIfAllValuesAreZeroRuleType)
       {

@@ -38,7 +38,7 @@ namespace DocumentSegments.ViewModels
             // DocumentType is captured once at construction; later document changes do not update
             // the template flags.
             PageNumberSettings = pageNumberSettingsViewModelFactory();
-            DocumentType = raCurrentDocumentService.CurrentDocument.DocumentType;
+            DocumentType = (DocumentType)raCurrentDocumentService.CurrentDocument.DocumentType;
         }
 
         #region IEditOrCreateNewSegmentDialogViewModel

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Commands;
+using Common.Extensions;
 using Common.Events;
 using Common.Interaction;
 using Data.DocumentSegments;

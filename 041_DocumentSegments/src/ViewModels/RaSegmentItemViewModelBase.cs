@@ -123,7 +123,7 @@ namespace DocumentSegments.ViewModels
         private void OnTrackableContentAdded(TrackableSegmentItemContentAddedEventPayload payload)
         {
             // New trackable content is put into the body.
-            AttachChild(payload.TrackableContent, addToBody:true);
+            AttachChild(payload.TrackableContent, true);
         }
     }
 }

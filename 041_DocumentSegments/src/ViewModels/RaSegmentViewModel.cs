@@ -213,7 +213,7 @@ namespace DocumentSegments.ViewModels
         {
             // This returns early for untracked properties and whenever cascading is on. The
             // timestamp is then updated only for a tracked edit while cascading is off.
-            if (_propertyChangeTracker.GetPropertyTrackingState(eventArgs.PropertyName) == PropertyTrackingState.None || ShouldCascadeSegmentChangesFromTemplateToReports)
+            if (_propertyChangeTracker.GetPropertyTrackingState(eventArgs.PropertyName) == PropertyTrackingState.NotTracked || ShouldCascadeSegmentChangesFromTemplateToReports)
                 return;
 
             // The base method is called directly, because the override would return early while

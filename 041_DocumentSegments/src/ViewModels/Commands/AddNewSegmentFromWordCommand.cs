@@ -93,7 +93,7 @@ namespace DocumentSegments.ViewModels.Commands
 		/// </summary>
 		private async void DoAddSegmentFromWord(object a)
 		{
-			string path = _pathSelectionService.TryGetOpenPath(global::Services.Application.Contracts.PathFilter.Doc);
+			string path = _pathSelectionService.TryGetOpenPath(global::Services.Application.Contracts.PathFilter.WordFile);
 
 			// An empty or whitespace path means no file was chosen, so the command ends quietly
 			// with no message.
@@ -132,7 +132,7 @@ namespace DocumentSegments.ViewModels.Commands
 		/// </summary>
 		private bool CanAddSegmentFromWord(object a)
 		{
-			return _documentEditorState.EditorMode == DocumentEditorMode.Editor
+			return _documentEditorState.EditorMode == DocumentEditorMode.Editable
 				&& TreeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel;
 		}
 
@@ -140,14 +140,14 @@ namespace DocumentSegments.ViewModels.Commands
 		{
 			// The busy token spans the whole background import and is released even when the
 			// import throws.
-			using (_busyService.GetBusyStateToken())
+			using (_busyService.GetBusyStateToken("MainBusyState"))
 			{
 				// The import runs on a worker thread so the UI stays responsive during the busy
 				// state.
 				return await Task.Run(
 					() =>
 					{
-						Document segmentContent = _fileService.Import(path, SupportedFileType.Docx);
+						Document segmentContent = _fileService.Import(path, SupportedFileType.WordDocX);
 						return segmentContent;
 					});
 			}
@@ -158,7 +158,7 @@ namespace DocumentSegments.ViewModels.Commands
 			string path)
 		{
 			string defaultName = Path.GetFileNameWithoutExtension(path);
-			const SegmentType defaultSegmentType = SegmentType.Content;
+			const SegmentType defaultSegmentType = SegmentType.Section;
 			// Header and footer link flags are read from the first section of the imported
 			// content, so an empty Sections collection throws here.
 			bool setHeaderLinkEnabled = HasLinkToPreviousSectionHeader(segmentContent);

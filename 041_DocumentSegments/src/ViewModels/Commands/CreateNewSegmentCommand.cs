@@ -43,7 +43,7 @@ namespace DocumentSegments.ViewModels.Commands
         {
             // New segments can be created only in segment-edit mode and only inside a container
             // item.
-            return (_documentEditorState.EditorMode == DocumentEditorMode.SegmentEdit) && (TreeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel);
+            return (_documentEditorState.EditorMode == DocumentEditorMode.Editable) && (TreeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel);
         }
     }
 

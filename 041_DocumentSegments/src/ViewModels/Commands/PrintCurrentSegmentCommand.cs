@@ -67,7 +67,7 @@ namespace DocumentSegments.ViewModels.Commands
 		{
 			// The busy token is released when the invoked delegate returns, which includes the
 			// time the preview dialog stays open.
-			using (_busyService.GetBusyStateToken())
+			using (_busyService.GetBusyStateToken("MainBusyState"))
 			{
 				_context.Invoke(() =>
 				{

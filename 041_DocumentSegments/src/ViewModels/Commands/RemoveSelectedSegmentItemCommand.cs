@@ -68,7 +68,7 @@ namespace DocumentSegments.ViewModels.Commands
         /// </summary>
         private async Task DoRemoveSelectedSegmentItem()
         {
-            IRaSegmentItemViewModel selectedSegmentItem = _treeViewModel.SegmentItemSelector.SelectedItem;
+            IRaSegmentItemViewModel selectedSegmentItem = (IRaSegmentItemViewModel)_treeViewModel.SegmentItemSelector.SelectedItem;
 
             // The main busy state is raised before the confirmation prompt and lowered in the
             // finally block, so it is released whether the user declines, the removal throws or it
@@ -157,12 +157,12 @@ namespace DocumentSegments.ViewModels.Commands
         }
 
         /// <summary>
-        /// Removal is offered only in the standard editor mode, and only when the selector allows
+        /// Removal is offered only in the editable mode, and only when the selector allows
         /// removing the selected segment or folder.
         /// </summary>
         private bool CanRemoveSelectedSegmentItem()
         {
-            return _documentEditorState.EditorMode == DocumentEditorMode.Standard &&
+            return _documentEditorState.EditorMode == DocumentEditorMode.Editable &&
                 (_treeViewModel.SegmentItemSelector.CanRemoveSelectedSegment() 
                 || _treeViewModel.SegmentItemSelector.CanRemoveSelectedFolder());
         }
@@ -179,13 +179,13 @@ namespace DocumentSegments.ViewModels.Commands
         
         private void IncreaseBusinessMainBusyState()
         {
-            IBusyState busyState = _busyService.GetBusyState("MainBusyState");
+            BusyState busyState = _busyService.GetBusyState("MainBusyState");
             busyState.IncreaseBusiness();
         }
 
         private void DecreaseBusinessMainBusyState()
         {
-            IBusyState busyState = _busyService.GetBusyState("MainBusyState");
+            BusyState busyState = _busyService.GetBusyState("MainBusyState");
             busyState.DecreaseBusiness();
         }
     }

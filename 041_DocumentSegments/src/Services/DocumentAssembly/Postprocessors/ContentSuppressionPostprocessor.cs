@@ -55,7 +55,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Suppression is skipped while tags are being modified, so the rows and columns stay
             // visible and can still be edited.
-            if (_applicationModeState.ApplicationMode == ApplicationMode.ModifyingTags)
+            if (_applicationModeState.ApplicationMode == ApplicationMode.XBRLTagging)
             {
                 return;
             }
@@ -81,10 +81,10 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Kept as a set because overlapping markers or spanned cells can report the same
             // column more than once, and the count below must be of distinct columns.
-            var columnIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.Column, suppressionRuleById, document)
+            var columnIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document)
                 .ToHashSet();
 
-            var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.Row, suppressionRuleById, document);
+            var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document);
 
             // If every grid column or every row is marked, the whole table is removed rather than
             // leaving an empty shell. The column total is the sum of first-row spans, so cells
@@ -143,7 +143,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         private ContentSuppressionType TryGetContentSuppressionType(Bookmark bookmark)
         {
             // A bookmark without a recorded type is treated as a row marker.
-            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name).OrValue(() => ContentSuppressionType.Row);
+            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name).OrValue(() => ContentSuppressionType.RowSuppression);
         }
 
         private IReadOnlyCollection<int> GetSuppressedRowOrColumnIndices(SubDocument subDocument, TableInfo tableInfo, IEnumerable<Bookmark> suppressionMarkers, IDictionary<Guid, ICustomValidationRuleViewModel> suppressionRuleById, IRatDocument document)
@@ -192,13 +192,13 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 
         private SuppressionConditionType GetSuppressionConditionType(Bookmark bookmark)
         {
-            // A missing condition type defaults to "rule is active".
-            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetSuppressionConditionType(bookmark.Name).OrValue(() => SuppressionConditionType.RuleIsActive);
+            // A missing condition type defaults to a separate rule.
+            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetSuppressionConditionType(bookmark.Name).OrValue(() => SuppressionConditionType.SeparateRule);
         }
 
         private ICustomValidationRuleViewModel CreateSuppressIfAllValuesAreZeroRule(SubDocument subDocument, TableInfo tableInfo, Bookmark suppressionMarker, IRatDocument document)
         {
-            var coveredAnchorIds = _contentSuppressionMarkerService.GetCoveredAnchorIds(subDocument, tableInfo, document, suppressionMarker, DataType.Table);
+            var coveredAnchorIds = _contentSuppressionMarkerService.GetCoveredAnchorIds(subDocument, tableInfo, document, suppressionMarker, DataType.Numeric);
             return _customSuppressionRuleFactory.CreateSuppressIfAllValuesAreZeroRule(coveredAnchorIds);
         }
 
@@ -226,12 +226,12 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             switch (TryGetContentSuppressionType(bookmark))
             {
-                case ContentSuppressionType.Row:
+                case ContentSuppressionType.RowSuppression:
                     var mergedCellProperties = tableInfo.GetMergedCellProperties(cell.GetInnerCell());
                     // Row markers cover every row of a vertically merged cell, so a cell spanning
                     // rows 3 to 5 yields 3, 4 and 5.
                     return Enumerable.Range(cell.Row.Index, mergedCellProperties.RowSpan);
-                case ContentSuppressionType.Column:
+                case ContentSuppressionType.ColumnSuppression:
                     // Column markers cover every grid column the cell spans, starting at its grid
                     // column index.
                     return Enumerable.Range(cell.GetColumnIndexInTable(), cell.ColumnSpan);

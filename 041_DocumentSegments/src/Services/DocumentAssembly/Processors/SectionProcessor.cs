@@ -98,14 +98,14 @@ namespace DocumentSegments.Services.DocumentAssembly.Processors
                 return;
             }
 
-            // Appendix sections start on a new page and Annex sections continue on the current
+            // Section segments start on a new page and continuous sections continue on the current
             // one; other types keep the start type they already have.
             switch (segmentType)
             {
-                case SegmentType.Appendix:
+                case SegmentType.Section:
                     section.StartType = SectionStartType.NextPage;
                     break;
-                case SegmentType.Annex:
+                case SegmentType.ContinuousSection:
                     section.StartType = SectionStartType.Continuous;
                     break;
             }

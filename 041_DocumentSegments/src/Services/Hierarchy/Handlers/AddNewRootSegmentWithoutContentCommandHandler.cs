@@ -91,7 +91,7 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
       var result = new RaSegment(command.HiddenSegmentId.Value)
       {
         Name = "Hidden",
-        SegmentType = SegmentType.Mandatory,        
+        SegmentType = SegmentType.Section,        
         TimeStamp = _timeStampGenerator.GenerateTimeStamp(),
         IsHidden = true,
         ShouldBeIncludedInHiddenSection = true

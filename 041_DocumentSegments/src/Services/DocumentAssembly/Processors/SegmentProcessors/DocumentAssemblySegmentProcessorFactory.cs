@@ -43,11 +43,11 @@ namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessor
 
         private void RegisterProcessors()
         {
-            // Header, footer and page-number handling apply only to Normal and FinalSignature
+            // Header, footer and page-number handling apply only to Section and ContinuousSection
             // segments. Other segment types keep their own settings.
-            RegisterProcessor(_headerProcessor, SegmentType.Normal, SegmentType.FinalSignature);
-            RegisterProcessor(_footerProcessor, SegmentType.Normal, SegmentType.FinalSignature);
-            RegisterProcessor(_pageNumbersProcessor, SegmentType.Normal, SegmentType.FinalSignature);
+            RegisterProcessor(_headerProcessor, SegmentType.Section, SegmentType.ContinuousSection);
+            RegisterProcessor(_footerProcessor, SegmentType.Section, SegmentType.ContinuousSection);
+            RegisterProcessor(_pageNumbersProcessor, SegmentType.Section, SegmentType.ContinuousSection);
 
             // The table-of-contents processor is registered for every value of SegmentType, so
             // newly added segment types get it without further changes.
