@@ -81,8 +81,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Kept as a set because overlapping markers or spanned cells can report the same
             // column more than once, and the count below must be of distinct columns.
-            var columnIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document)
-                .ToHashSet();
+            var columnIndicesToDelete = new HashSet<int>(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document));
 
             var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document);
 
