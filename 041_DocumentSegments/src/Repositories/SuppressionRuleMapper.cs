@@ -18,8 +18,8 @@ namespace DocumentSegments.Repositories
         /// <exception cref="ArgumentNullException"><paramref name="rule"/> is <c>null</c>.</exception>
         public SuppressionRule Map(ICustomValidationRuleViewModel rule)
         {
-            // Every mapped rule becomes UserDefined; only the repository's built-in rule is
-            // Default. Only the id, name and order carry over.
+            // Every mapped rule becomes Custom; only the repository's built-in rule is
+            // SegmentItemSingleton. Only the id, name and order carry over.
             return new SuppressionRule(rule.Id, SuppressionRuleType.Custom)
             {
                 Name = rule.Name,
