@@ -1,5 +1,4 @@
 using GalveRia.Commands.Contracts;
-using Commands.Contracts;
 using DocumentSegments.Contracts;
 using EnsureThat;
 using GalveRia.Commands;
@@ -246,7 +245,7 @@ namespace GalveRia
                            Header = Properties.Resources.CustomContextMenuBuilderSplitDocumentSegment,
                            Icon = ImageRelativePath + "SplitDocumentSegment.png",
                            Command = _container.Resolve<ISplitDocumentSegmentCommand>(),
-                           IsEnabled = _documentEditorState.EditorMode == DocumentEditorMode.Normal,
+                           IsEnabled = _documentEditorState.EditorMode == DocumentEditorMode.Editable,
                        };
         }
 

@@ -1,5 +1,6 @@
 using GalveRia.Commands.Contracts;
 using System;
+using Data;
 using Data.Interfaces;
 using Prism.Logging;
 using Services.Application.Contracts;
@@ -9,7 +10,6 @@ using Services.Contracts.CurrentDocument;
 using Services.Export.Commands;
 using Services.Export.Contracts;
 using Services.Export.Contracts.Models;
-using Services.Export.Enums;
 
 namespace GalveRia.Commands
 {

@@ -7,7 +7,6 @@ namespace GalveRia.TagsPaneView
     using System.Windows;
 
     using Common;
-    using Common.CustomCollections;
     using Common.Extensions;
     using Common.ViewModelInfrastructure;
 
@@ -22,8 +21,6 @@ namespace GalveRia.TagsPaneView
     using GalveRia.Properties;
     using GalveRia.TaggingInfrastructure;
 
-    using Services.Application.Contracts.Services.Enums;
-    using Services.Contracts.Settings;
     using Services.Contracts.Taxonomy;
     using Services.Contracts.Validation;
     using Services.Contracts.CurrentDocument;
@@ -313,10 +310,10 @@ namespace GalveRia.TagsPaneView
             {
                 if (DisplayItem.DataType != DataType.Numeric)
                 {
-                    return BalanceType.None;
+                    return BalanceType.NotApplicable;
                 }
 
-                // Only numeric tags have a balance. Every other type reports None, whatever the
+                // Only numeric tags have a balance. Every other type reports NotApplicable, whatever the
                 // taxonomy says.
                 return _parent.GetBalanceForTag(ReportTextDataObject, DisplayItem);
             }

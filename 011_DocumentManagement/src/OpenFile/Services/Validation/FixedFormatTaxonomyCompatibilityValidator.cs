@@ -40,7 +40,7 @@ namespace DocumentManagement.OpenFile.Services.Validation
             {
                 // A table whose definition id is missing from the taxonomy counts as incompatible.
                 bool isValid = definitionIds
-                    .TryGetValue(tableReference.DefinitionId)
+                    .TryGetValue(tableReference.DefinitionId).ToOption()
                     .FastMap(td => AreTablesCompatible(td, tableReference, document))
                     .OrValue(false);
 
@@ -58,7 +58,7 @@ namespace DocumentManagement.OpenFile.Services.Validation
             // Only the first taxonomy reference is used; a document with none throws instead of
             // failing validation.
             return document.TaxonomyReferences.GetAllTaxonomies().TryFirst()
-                .FastMap(ti => _taxonomyService.LoadTaxonomies(new List<ITaxonomyIdentifier> { ti }, true).First())
+                .FastMap<ITaxonomyIdentifier, ApplicationTaxonomy>(ti => _taxonomyService.LoadTaxonomies(new List<ITaxonomyIdentifier> { ti }, true).First())
                 .OrValue(() => { throw new System.InvalidOperationException("Fixed format document should contain a taxonomy reference"); });
         }
 
