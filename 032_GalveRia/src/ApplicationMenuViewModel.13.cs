@@ -20,70 +20,38 @@ using Common.Logging;
 using Common.Properties;
 using GalveRia.Commands;
 using GalveRia.Commands.Contracts;
-using Controls.Command.Contracts;
 using Data;
-using Data.Contracts;
-using Data.Contracts.Validation;
 using Data.DocumentSegments;
-using Data.DocumentSegments.Services;
 using Data.Enums;
 using Data.Events;
 using Data.Services;
-using DataAdaptors.Common.Converters;
 using DataAdaptors.Common.Exceptions;
-using DataAdaptors.Common.Tagging;
-using DataAdaptors.Common.Tagging.Input;
-using DataAdaptors.Common.Tagging.Results;
-using DataAdaptors.Common.Validation;
 using DocumentManagement.Contracts;
-using GalveRia.Domains;
-using GalveRia.DPM.Events;
-using GalveRia.EditorInfrastructure;
-using Enterprise.ServiceData.Contracts;
-using Excel.Common;
-using Excel.Components;
 using FixedFormatTables.Contracts;
-using FixedFormatTables.Contracts.Config;
-using FixedFormatTables.Contracts.Element;
-using FixedFormatTables.Contracts.Events;
-using FixedFormatTables.Contracts.Serialization;
-using FixedFormatTables.Contracts.Serialization.Net;
 using FlexCel.Core;
 using Services;
 using Services.Application;
 using Services.Application.Events;
 using Services.Contracts;
 using Services.Contracts.Events;
-using Services.Contracts.Exceptions;
 using Services.Contracts.Validation;
-using Services.Contracts.ViewModels;
 using Services.Presentation.Contracts;
 using Services.Presentation.Contracts.Events;
-using Services.Presentation.Contracts.ViewModels;
 using Services.Serialization.Contracts;
 using Tagging.Contracts;
-using Tagging.Contracts.Services;
 using TaxonomyData.Enums;
-using GalveRia.Types;
 using GalveRia.UIControls.Controls;
-using GalveRia.Utils;
 using Validation.Contracts;
 
 using Telerik.Windows.Documents.Base;
 using Telerik.Windows.Documents.Model;
 using Telerik.Windows.Documents.RichTextBoxCommands;
 using Telerik.Windows.Documents.Selection;
-using Telerik.Windows.RichTextBoxUI;
-using Telerik.Windows.RichTextBoxUI.UiCommands;
 
 using TaxonomyData;
-using TaxonomyData.Config;
 using TaxonomyData.Enums;
 
-using ClipboardCommand = Telerik.Windows.RichTextBoxUI.UiCommands.ClipboardCommand;
-using DataTag = Data.IDataTag;
 using Document = Telerik.Windows.Documents.Model.Document;
-using IParagraph = Data.DocumentSegments.Contracts.Model.IParagraph;
 using ValidationResult = Services.Contracts.Validation.ValidationResult;
 
 namespace GalveRia
@@ -465,7 +433,7 @@ namespace GalveRia
 
 		private void UpdateContextualSelectedTagDebitCreditIndicator()
 		{
-			var balance = BalanceType.None;
+			var balance = BalanceType.NotApplicable;
 
 			if (CurrentDocument != null)
 			{
@@ -473,7 +441,7 @@ namespace GalveRia
 
 				// A debit or credit balance is shown only when every selected tag is monetary and
 				// all come from one taxonomy; All is true for an empty selection, which then gives
-				// no balances and stays None.
+				// no balances and stays NotApplicable.
 				if (selectedTags.All(tag => tag.DataType == DataType.Monetary)) //we can't have a debit or credit(balance) flag if there are more then one fact in the selection, all need to have the same balance
 				{
 					if (selectedTags.Select(tag => tag.TaxonomyId).Distinct().Count() == 1) //need to make sure that we do not have a mixture of monetary tags from different taxonomies [1124191] we cannot get the balance for tags if they belong to more than one taxonomy
@@ -485,7 +453,7 @@ namespace GalveRia
 							balances.Add(result);
 						});
 						// A balance is shown only when every tag returns the same one; for example
-						// Debit, Debit gives Debit, while Debit, Credit gives None.
+						// Debit, Debit gives Debit, while Debit, Credit gives NotApplicable.
 						var match = balances.ToList().Distinct().ToList();	//if all tags have the same balance flag, we can now display it, otherwise we show none
 						if (match.Count == 1)
 						{

@@ -22,8 +22,6 @@ namespace GalveRia.CalculationHierarchyPane
 
     using TaxonomyData.Enums;
 
-    using ViewModels;
-
     /// <summary>
     /// Pane state for the taxonomy's calculation tree. The tree holds at most one hierarchy, which
     /// DoCollapseAll relies on through Single.
@@ -84,7 +82,7 @@ namespace GalveRia.CalculationHierarchyPane
 
         public RollupType SelectedRollupType
         {
-            get => CalculationHierarchySelectedNode is CalculationNode selectedNode ? selectedNode.RollupType : RollupType.None;
+            get => CalculationHierarchySelectedNode is CalculationNode selectedNode ? selectedNode.RollupType : RollupType.NotApplicable;
             set
             {
                 // Selecting a section or the root leaves the setter doing nothing, while the

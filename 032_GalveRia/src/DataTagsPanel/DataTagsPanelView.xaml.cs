@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telerik.Windows.DragDrop;
-using Telerik.Windows.DragDrop.Behaviors;
 using Application = System.Windows.Application;
 using UserControl = System.Windows.Controls.UserControl;
 using DragEventArgs = Telerik.Windows.DragDrop.DragEventArgs;
@@ -92,7 +91,7 @@ namespace GalveRia.DataTagsPanel
                 // Resets the cue on every drag-over event over the tree, so no cue text from a
                 // drop target elsewhere is shown here.
                 dragItem.DragCueText = string.Empty;
-                dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+                dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
             }
             // Always reports Copy over the tree, even for a payload without a
             // TaxonomyViewDragItem.

@@ -1,5 +1,4 @@
 using Unity;
-using Unity.Injection;
 
 using Common.Extensions;
 using Data;
@@ -71,7 +70,7 @@ namespace GalveRia.EnterExportedFileNameParamsDialog
                 throw new InvalidOperationException($"Unsupported '{exportFormat}' export format");
             }
 
-            return DocumentExportType.Xhtml;
+            return DocumentExportType.XHtml;
         }
 
         private EnterExportedFileNameParamsDialogViewModel RaiseEnterExportedFileNameParamsDialogRequest(IEnumerable<ParameterBase> nonAutomaticParameters)
