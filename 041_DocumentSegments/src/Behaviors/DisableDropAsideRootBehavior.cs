@@ -66,7 +66,7 @@ namespace DocumentSegments.Behaviors
             }
 
             // Taxonomy drags show their own cue, so clearing the action and the text hides it.
-            taxonomyViewDragItem.DragCueAction = Data.TaxonomyViewDragCueAction.None;
+            taxonomyViewDragItem.DragCueAction = Data.TaxonomyViewDragCueAction.NotSet;
             taxonomyViewDragItem.DragCueText = string.Empty;
         }
     }

@@ -150,13 +150,13 @@ namespace DocumentSegments.Behaviors
         {
             if (IsDocumentLinkedToTemplate())
             {
-                dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+                dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                 dragItem.DragCueText = Resources.OutlinePanelModificationProhibitionDragCueText;
 
                 return;
             }
 
-            dragItem.DragCueAction = TaxonomyViewDragCueAction.TagSegment;
+            dragItem.DragCueAction = TaxonomyViewDragCueAction.TagSegmentItem;
             dragItem.DragCueText = Resources.TagSegmentItemDragCueText;
         }
 

@@ -77,7 +77,7 @@ namespace DocumentSegments.Behaviors
         private static void HandleTaxonomyItemDrop(Data.TaxonomyViewDragItem taxonomyViewDragItem, Option<DocumentSegments.ViewModels.IRaSegmentHierarchyItemViewModel> draggedItem)
         {
             // A cue action of none means the drag-over stage refused this drop.
-            if (taxonomyViewDragItem.DragCueAction == Data.TaxonomyViewDragCueAction.None)
+            if (taxonomyViewDragItem.DragCueAction == Data.TaxonomyViewDragCueAction.NotSet)
             {
                 return;
             }

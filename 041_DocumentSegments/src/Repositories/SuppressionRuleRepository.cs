@@ -39,7 +39,7 @@ namespace DocumentSegments.Repositories
         {
             // The built-in rule always comes first, ahead of the document rules mapped from the
             // current document.
-            return _suppressIfAllNumericsAreZeroRule
+            return _suppressIfAllNumericsAreZeroRule.Yield()
                 .Concat(_currentDocumentService.CurrentDocument.CustomValidationRules
                     .GetContentSuppressionRules()
                     .Select(_mapper.Map))

@@ -294,10 +294,9 @@ namespace DocumentSegments.Services
 
         static ISet<string> GetSegmentTagAnnotationIds(IRaSegmentContent segmentContent)
         {
-            return segmentContent.NewContent.Bookmarks
+            return Enumerable.ToHashSet(segmentContent.NewContent.Bookmarks
                 .Where(b => b.IsAnchorBookmark())
-                .Select(b => b.GetTagAnchorId())
-                .ToHashSet();
+                .Select(b => b.GetTagAnchorId()));
         }
 
         void AddAssembledDocumentAsSingleSegment(
@@ -330,7 +329,7 @@ namespace DocumentSegments.Services
 
             _segmentItemTagAnchorResolutionService
                 .AssignValuesToSegmentItemTagAnchors(assembledDocument, sourceDocument,
-                    assembledContent.Concat(hiddenSegmentContents).ToReadOnly());
+                    assembledContent.Yield().Concat(hiddenSegmentContents).ToReadOnly());
         }
 
         void AddSegmentToRepository(Document sourceContent, IRatDocument dest)
@@ -391,9 +390,9 @@ namespace DocumentSegments.Services
 
         void ResolveContinuousTagConflicts(IRatDocument document, IEnumerable<IRaSegment> permittedSegments)
         {
-            var hiddenSegments = permittedSegments
+            var hiddenSegments = Enumerable.ToHashSet(permittedSegments
                 .Where(s => s.ShouldBeIncludedInHiddenSection)
-                .Select(s => s.Id).ToHashSet();
+                .Select(s => s.Id));
 
             _continuousTagConflictResolutionService
                 .ResolveConflicts(document, hiddenSegments);

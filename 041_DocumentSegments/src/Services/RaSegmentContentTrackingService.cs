@@ -89,7 +89,7 @@ namespace DocumentSegments.Services
         private static IEnumerable<IRaSegmentItemViewModel> GetAllSegmentItems(IEnumerable<IRaSegmentItemViewModel> segmentItems)
         {
             return segmentItems.SelectMany(si => si is IRaSegmentFolderViewModel folderVM ?
-                                                 si.Concat(GetAllSegmentItems(folderVM.Children)) :
+                                                 si.Yield().Concat(GetAllSegmentItems(folderVM.Children)) :
                                                  si.Yield());
         }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Common.Commands;
 using Common.Events;
+using Common.Extensions;
 using Common.Interaction;
 using Data.DocumentSegments;
 using DocumentSegments.Contracts.Events;

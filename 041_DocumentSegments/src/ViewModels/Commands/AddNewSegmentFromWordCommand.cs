@@ -132,7 +132,7 @@ namespace DocumentSegments.ViewModels.Commands
 		/// </summary>
 		private bool CanAddSegmentFromWord(object a)
 		{
-			return _documentEditorState.EditorMode == DocumentEditorMode.Editor
+			return _documentEditorState.EditorMode == DocumentEditorMode.Editable
 				&& TreeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel;
 		}
 
@@ -147,7 +147,7 @@ namespace DocumentSegments.ViewModels.Commands
 				return await Task.Run(
 					() =>
 					{
-						Document segmentContent = _fileService.Import(path, SupportedFileType.Docx);
+						Document segmentContent = _fileService.Import(path, SupportedFileType.WordDocX);
 						return segmentContent;
 					});
 			}

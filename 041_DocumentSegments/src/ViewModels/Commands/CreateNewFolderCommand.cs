@@ -101,7 +101,7 @@ namespace DocumentSegments.ViewModels.Commands
 		}
 		private bool CanCreateNewItem()
 		{
-			return _documentEditorState.EditorMode == DocumentEditorMode.Editor && 
+			return _documentEditorState.EditorMode == DocumentEditorMode.Editable && 
 				   _treeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel;
 		}
 

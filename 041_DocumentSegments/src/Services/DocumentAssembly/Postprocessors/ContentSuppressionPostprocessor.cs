@@ -81,10 +81,9 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Kept as a set because overlapping markers or spanned cells can report the same
             // column more than once, and the count below must be of distinct columns.
-            var columnIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.Column, suppressionRuleById, document)
-                .ToHashSet();
+            var columnIndicesToDelete = Enumerable.ToHashSet(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document));
 
-            var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.Row, suppressionRuleById, document);
+            var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document);
 
             // If every grid column or every row is marked, the whole table is removed rather than
             // leaving an empty shell. The column total is the sum of first-row spans, so cells
@@ -143,7 +142,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         private ContentSuppressionType TryGetContentSuppressionType(Bookmark bookmark)
         {
             // A bookmark without a recorded type is treated as a row marker.
-            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name).OrValue(() => ContentSuppressionType.Row);
+            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetContentSuppressionType(bookmark.Name).OrValue(() => ContentSuppressionType.RowSuppression);
         }
 
         private IReadOnlyCollection<int> GetSuppressedRowOrColumnIndices(SubDocument subDocument, TableInfo tableInfo, IEnumerable<Bookmark> suppressionMarkers, IDictionary<Guid, ICustomValidationRuleViewModel> suppressionRuleById, IRatDocument document)
@@ -226,12 +225,12 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             switch (TryGetContentSuppressionType(bookmark))
             {
-                case ContentSuppressionType.Row:
+                case ContentSuppressionType.RowSuppression:
                     var mergedCellProperties = tableInfo.GetMergedCellProperties(cell.GetInnerCell());
                     // Row markers cover every row of a vertically merged cell, so a cell spanning
                     // rows 3 to 5 yields 3, 4 and 5.
                     return Enumerable.Range(cell.Row.Index, mergedCellProperties.RowSpan);
-                case ContentSuppressionType.Column:
+                case ContentSuppressionType.ColumnSuppression:
                     // Column markers cover every grid column the cell spans, starting at its grid
                     // column index.
                     return Enumerable.Range(cell.GetColumnIndexInTable(), cell.ColumnSpan);

@@ -109,7 +109,7 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
                 return segmentItem.Yield();
             }
 
-            return segmentItem.Concat(parentSegmentFolder.Children.SelectMany(FlattenNode));
+            return segmentItem.Yield().Concat(parentSegmentFolder.Children.SelectMany(FlattenNode));
         }
     }
 }

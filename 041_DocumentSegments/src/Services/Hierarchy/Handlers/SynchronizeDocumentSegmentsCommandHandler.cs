@@ -298,7 +298,7 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
 
         private static void ReportSynchronizationResults(IReadOnlyCollection<SynchronizationResultItem> results)
         {
-            DomainEvents.Raise(new RefreshLinksSynchronizationFinishedEvent(results, SynchronizationType.SegmentHierarchy));
+            DomainEvents.Raise(new RefreshLinksSynchronizationFinishedEvent(results, SynchronizationType.SegmentItem));
         }
     }
 
