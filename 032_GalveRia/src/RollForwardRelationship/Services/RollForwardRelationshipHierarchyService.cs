@@ -117,7 +117,7 @@ namespace GalveRia.RollForwardRelationship.Services
             IRaSegmentItemContainer itemContainer,
             IReadOnlyCollection<ITagAnchor> anchors,
             IRatDocument document,
-            RollForwardRelationship.Data.RollForwardRelationshipFilter contextFilter)
+            RollForwardRelationshipFilter contextFilter)
         {
             var folderItems = new List<RollForwardRelationshipHierarchyNode>();
 
@@ -213,7 +213,7 @@ namespace GalveRia.RollForwardRelationship.Services
         {
             switch (segmentType)
             {
-                case SegmentType.GenericSection:
+                case SegmentType.Section:
                     return RollForwardRelationshipHierarchyFolderType.Section;
                 case SegmentType.ContinuousSection:
                     return RollForwardRelationshipHierarchyFolderType.ContinuousSection;
