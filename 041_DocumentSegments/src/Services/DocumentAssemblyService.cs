@@ -293,10 +293,9 @@ namespace DocumentSegments.Services
 
         static ISet<string> GetSegmentTagAnnotationIds(IRaSegmentContent segmentContent)
         {
-            return segmentContent.NewContent.Bookmarks
+            return Enumerable.ToHashSet(segmentContent.NewContent.Bookmarks
                 .Where(b => b.IsAnchorBookmark())
-                .Select(b => b.GetTagAnchorId())
-                .ToHashSet();
+                .Select(b => b.GetTagAnchorId()));
         }
 
         void AddAssembledDocumentAsSingleSegment(
@@ -329,7 +328,7 @@ namespace DocumentSegments.Services
 
             _segmentItemTagAnchorResolutionService
                 .AssignValuesToSegmentItemTagAnchors(assembledDocument, sourceDocument,
-                    assembledContent.Concat(hiddenSegmentContents).ToReadOnly());
+                    assembledContent.Yield().Concat(hiddenSegmentContents).ToReadOnly());
         }
 
         void AddSegmentToRepository(Document sourceContent, IRatDocument dest)
@@ -390,9 +389,9 @@ namespace DocumentSegments.Services
 
         void ResolveContinuousTagConflicts(IRatDocument document, IEnumerable<IRaSegment> permittedSegments)
         {
-            var hiddenSegments = permittedSegments
+            var hiddenSegments = Enumerable.ToHashSet(permittedSegments
                 .Where(s => s.ShouldBeIncludedInHiddenSection)
-                .Select(s => s.Id).ToHashSet();
+                .Select(s => s.Id));
 
             _continuousTagConflictResolutionService
                 .ResolveConflicts(document, hiddenSegments);

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Common.Commands;
 using Common.Extensions;
 using Common.Events;
+using Common.Extensions;
 using Common.Interaction;
 using Data.DocumentSegments;
 using DocumentSegments.Contracts.Events;
