@@ -39,7 +39,7 @@ namespace DocumentSegments.Services.Content
             var styleSheet = new StyleSheet(document);
             // Names of every bookmark in the source, so anything else that shows up after copying
             // can be dropped from the parts.
-            var bookmarkNames = Enumerable.ToHashSet(document.Bookmarks.Select(b => b.Name));
+            var bookmarkNames = new HashSet<string>(document.Bookmarks.Select(b => b.Name));
             var bookmarkContextsBySection = GetBookmarkContextsBySection(document);
             // The result is evaluated lazily, so each enumeration builds new documents from the
             // current state of the source.

@@ -55,7 +55,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Suppression is skipped while tags are being modified, so the rows and columns stay
             // visible and can still be edited.
-            if (_applicationModeState.ApplicationMode == ApplicationMode.ModifyingTags)
+            if (_applicationModeState.ApplicationMode == ApplicationMode.XBRLTagging)
             {
                 return;
             }
@@ -81,7 +81,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
         {
             // Kept as a set because overlapping markers or spanned cells can report the same
             // column more than once, and the count below must be of distinct columns.
-            var columnIndicesToDelete = Enumerable.ToHashSet(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document));
+            var columnIndicesToDelete = new HashSet<int>(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document));
 
             var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document);
 
@@ -191,13 +191,13 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 
         private SuppressionConditionType GetSuppressionConditionType(Bookmark bookmark)
         {
-            // A missing condition type defaults to "rule is active".
-            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetSuppressionConditionType(bookmark.Name).OrValue(() => SuppressionConditionType.RuleIsActive);
+            // A missing condition type defaults to a separate rule.
+            return _currentDocumentService.CurrentDocument.SuppressionBookmarks.TryGetSuppressionConditionType(bookmark.Name).OrValue(() => SuppressionConditionType.SeparateRule);
         }
 
         private ICustomValidationRuleViewModel CreateSuppressIfAllValuesAreZeroRule(SubDocument subDocument, TableInfo tableInfo, Bookmark suppressionMarker, IRatDocument document)
         {
-            var coveredAnchorIds = _contentSuppressionMarkerService.GetCoveredAnchorIds(subDocument, tableInfo, document, suppressionMarker, DataType.Table);
+            var coveredAnchorIds = _contentSuppressionMarkerService.GetCoveredAnchorIds(subDocument, tableInfo, document, suppressionMarker, DataType.Numeric);
             return _customSuppressionRuleFactory.CreateSuppressIfAllValuesAreZeroRule(coveredAnchorIds);
         }
 
