@@ -11,6 +11,7 @@ using DataAdaptors.Common.GenericDataConnection;
 using Common;
 using Common.Enums;
 using Common.Extensions;
+using Common.Helpers;
 using Common.ViewModelInfrastructure;
 using Data;
 using HFM;
@@ -32,7 +33,7 @@ namespace HFM.DataConnections
 {
     public abstract class HFMConnectionBase : CredentialsBasedDataConnection, IEquatable<HFMConnectionBase>
     {
-        protected static log4net.ILog Log = log4net.LogManager.GetLogger(typeof(HFMConnectionBase));
+        protected static log4net.ILog Log = LogHelper.GetLogger();
         public event EventHandler<EventArgs> ConnectionTimedOut;
         private HFMConnectionState _connectionState;
 
