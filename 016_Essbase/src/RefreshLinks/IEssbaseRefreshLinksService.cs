@@ -1,17 +1,5 @@
-using Essbase.RefreshLinks.Models;
-using Essbase.Services;
-using Prism.Logging;
-using Data;
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using Data.Events;
-using System.Globalization;
-using Common.Events;
-using Common.Enums;
-using Common.Extensions;
-using DataAdaptors.Common.RefreshLinksService;
-using System.Threading.Tasks;
+using Data;
 
 namespace Essbase.RefreshLinks
 {

@@ -1,22 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Globalization;
-using System.Linq;
-using System.Text.RegularExpressions;
-using Common.Collections;
-using Common.Extensions;
 using Data;
-using DataAdaptors.Common.Models;
-using Essbase.ConfigureParameters;
 using Essbase.Data;
-using Essbase.Data.Exceptions;
-using Essbase.Data.Interfaces;
 using Essbase.RefreshLinks.Models;
-using Prism.Logging;
-using Services.Contracts.Data;
-using DataAdaptors.Common.Exceptions;
-using System.Threading;
 
 namespace Essbase.Services
 {
