@@ -9,6 +9,15 @@ namespace Services.Presentation.Contracts
         XBRLTagging,
         All,
         DataCapture,
-        SelectFile
+        SelectFile,
+
+        // Modes of other versions, which the shell's files compare against; Initialize never
+        // picks them.
+        SegmentSplitter,
+        RunTime,
+        AdvancedData,
+        Automatic,
+        Value,
+        Client
     }
 }

@@ -18,6 +18,46 @@ namespace TaxonomyData
         EndDate,
 
         [Description("Not Applicable")]
-        NotApplicable
+        NotApplicable,
+
+        // Roles of other versions, which 032's period, roll-forward and table files use.
+        [Description("Default")]
+        Default,
+
+        [Description("Current")]
+        Current,
+
+        [Description("Comparative")]
+        Comparative,
+
+        [Description("Future")]
+        Future,
+
+        [Description("Period")]
+        Period,
+
+        [Description("Opening Period")]
+        OpeningPeriod,
+
+        [Description("Closing Period")]
+        ClosingPeriod,
+
+        [Description("Depreciation")]
+        Depreciation,
+
+        [Description("Amortization")]
+        Amortization,
+
+        [Description("Reporting Date")]
+        ReportingDate,
+
+        [Description("End Period")]
+        EndPeriod,
+
+        [Description("Is Period Last")]
+        IsPeriodLast,
+
+        [Description("Is Period Last Inventory Period")]
+        IsPeriodLastInventoryPeriod
     }
 }

@@ -11,6 +11,7 @@ namespace Data.Enums
         Enumeration, // eg aud usd
         Text,
         QName,
-        Boolean
+        Boolean,
+        Event
     }
 }
