@@ -9,6 +9,7 @@ using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
 using Services.Import;
+using Services.Contracts;
 using Services.Interfaces;
 using Services.ReportVariables;
 using Services.Serialization;
@@ -24,7 +25,9 @@ namespace GalveRia.Tests.Services
     /// initialises, ServicesModule among them): the data service gives back the adaptors and
     /// languages that start-up registers and carries a value over into a manual data object, and
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
-    /// nothing.
+    /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
+    /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; the value
+    /// parsing runs everywhere. Modules stop at their first WPF registration under Mono.
     /// </summary>
     public class ServicesModuleTests
     {
@@ -39,17 +42,23 @@ namespace GalveRia.Tests.Services
             // licence.
             container.RegisterInstance(new EncryptionKey(string.Empty));
 
-            new DataModule(container).Initialize();
-            new ServicesApplicationModule(container).Initialize();
-            new ImportModule(container).Initialize();
-            new SerializationModule(container).Initialize();
-            new ValidationModule(container).Initialize();
-            new FixedFormatTablesModule(container).Initialize();
-            new ServicesModule(container).Initialize();
+            Initialize(new DataModule(container));
+            Initialize(new ServicesApplicationModule(container));
+            Initialize(new ImportModule(container));
+            Initialize(new SerializationModule(container));
+            Initialize(new ValidationModule(container));
+            Initialize(new FixedFormatTablesModule(container));
+            Initialize(new ServicesModule(container));
             return container;
         }
 
-        [Fact]
+        private static void Initialize(Prism.Modularity.IModule module)
+        {
+            var e = Record.Exception(() => module.Initialize());
+            Assert.True(e is null || e.ToString().Contains("Presentation"), e?.ToString());
+        }
+
+        [WindowsFact]
         public void AdaptorsAndLanguagesRegisteredAtStartUpAreReadBack()
         {
             var container = CreateContainer();
@@ -68,7 +77,7 @@ namespace GalveRia.Tests.Services
             Assert.Equal(new[] { "en-GB", "de-DE" }, dataService.GetSupportedLanguages());
         }
 
-        [Fact]
+        [WindowsFact]
         public void ManualDataObjectTakesOverTheValueOfTheObjectItCopies()
         {
             var container = CreateContainer();
@@ -85,7 +94,7 @@ namespace GalveRia.Tests.Services
             Assert.Equal(manualAdaptorType, copy.AdaptorType);
         }
 
-        [Fact]
+        [WindowsFact]
         public void LicenceThatCannotBeReadLeavesTheProgramUnlicensed()
         {
             var licensingService = CreateContainer().Resolve<ILicensingService>();
@@ -96,6 +105,26 @@ namespace GalveRia.Tests.Services
             Assert.False(licensingService.CheckAccess(typeof(ManualDataAdaptor)));
             Assert.False(licensingService.CheckAccess(LicenseType.Evaluation));
             Assert.Null(licensingService.GetDisplayDetails());
+        }
+        [Fact]
+        public void CulturedReadingComesFirstAndInvariantTextIsReadWhenItFails()
+        {
+            var parsing = CreateContainer().Resolve<IValueParsingService>();
+            var german = new System.Globalization.CultureInfo("de-DE").NumberFormat;
+
+            Assert.Equal(1234.5m, parsing.TryParseCulturedOrInvariantValue("1.234,5", "System.Decimal", german));
+            Assert.Equal(1234.5m, parsing.TryParseCulturedOrInvariantValue("1,234.5", "System.Decimal", german));
+            Assert.Null(parsing.TryParseCulturedOrInvariantValue("(5)", "System.Decimal", german));
+        }
+
+        [Fact]
+        public void ANumberOutOfTheTypesRangeIsNotRead()
+        {
+            var parsing = CreateContainer().Resolve<IValueParsingService>();
+
+            Assert.Null(parsing.TryParseInvariantValue("3000000000", "System.Int32"));
+            Assert.Equal(3000000000L, parsing.TryParseInvariantValue("3000000000", "System.Int64"));
+            Assert.Equal(true, parsing.TryParseInvariantValue("TRUE", "System.Boolean"));
         }
     }
 }
