@@ -1,21 +1,12 @@
-using Common.Logging;
 using Data;
-using FixedFormatTables;
-using Prism.Events;
-using Prism.Logging;
 using Services;
-using Services.Application;
 using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
-using Services.Import;
 using Services.Contracts;
 using Services.Interfaces;
 using Services.ReportVariables;
-using Services.Serialization;
 using Unity;
-using Unity.Lifetime;
-using Validation;
 using Xunit;
 
 namespace GalveRia.Tests.Services
@@ -27,36 +18,11 @@ namespace GalveRia.Tests.Services
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
     /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
     /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; the value
-    /// parsing runs everywhere. Modules stop at their first WPF registration under Mono.
+    /// parsing runs everywhere.
     /// </summary>
     public class ServicesModuleTests
     {
-        private static IUnityContainer CreateContainer()
-        {
-            var container = new UnityContainer();
-            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
-            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<global::Common.IContext>(new WpfContext());
-            // Start-up registers no encryption key (see the part's report); an empty one reads no
-            // licence.
-            container.RegisterInstance(new EncryptionKey(string.Empty));
-
-            Initialize(new DataModule(container));
-            Initialize(new ServicesApplicationModule(container));
-            Initialize(new ImportModule(container));
-            Initialize(new SerializationModule(container));
-            Initialize(new ValidationModule(container));
-            Initialize(new FixedFormatTablesModule(container));
-            Initialize(new ServicesModule(container));
-            return container;
-        }
-
-        private static void Initialize(Prism.Modularity.IModule module)
-        {
-            var e = Record.Exception(() => module.Initialize());
-            Assert.True(e is null || e.ToString().Contains("Presentation"), e?.ToString());
-        }
+        private static IUnityContainer CreateContainer() => JoinedModules.CreateWithServices();
 
         [WindowsFact]
         public void AdaptorsAndLanguagesRegisteredAtStartUpAreReadBack()

@@ -1,13 +1,8 @@
-using System;
-using System.Threading.Tasks;
 using Common.Events;
-using Data;
-using Data.DocumentSegments;
 using Data.Events;
-using DocumentSegments.Contracts;
-using DocumentSegments.Contracts.CommandsAndQueries;
+using DocumentSegments;
 using Prism.Events;
-using Services.Contracts.CurrentDocument;
+using RefreshLinks;
 using Services.Presentation;
 using Services.Presentation.Contracts;
 using Services.Presentation.Contracts.Events;
@@ -17,51 +12,22 @@ using Xunit;
 namespace GalveRia.Tests.ServicesPresentation
 {
     /// <summary>
-    /// The presentation services as PresentationServicesModule registers them: the application
-    /// mode, and the editor state that follows the current document. (A document can't be
-    /// made under Mono: its author settings hold a WPF font; nor can a Telerik table.)
+    /// The presentation services as PresentationServicesModule registers them after the modules it
+    /// rests on: the application mode, and the editor state that follows the current document.
+    /// The editor mode handler takes ServicesModule's current document service, which reaches
+    /// MessageService (its members return WPF's MessageBoxResult), so that test runs on Windows
+    /// only. (A document can't be made under Mono: its author settings hold a WPF font.)
     /// </summary>
     public sealed class PresentationServicesModuleTests
     {
-        private readonly IUnityContainer _container = new UnityContainer();
-        private readonly CurrentDocumentService _currentDocument = new CurrentDocumentService();
-        private readonly SegmentHierarchy _segmentHierarchy = new SegmentHierarchy();
+        private readonly IUnityContainer _container = JoinedModules.CreateWithServices();
 
         public PresentationServicesModuleTests()
         {
-            // What the Bootstrapper, ServicesModule and DocumentSegmentsModule register; the last two
-            // don't build yet, so the current document and the segment hierarchy stand in here.
-            _container.RegisterInstance<IEventAggregator>(new EventAggregator());
-            _container.RegisterInstance<ICurrentDocumentService>(_currentDocument);
-            _container.RegisterInstance<IRaSegmentHierarchyService>(_segmentHierarchy);
-            _container.RegisterFactory<INewCurrentDocumentEditorService>(c => c.Resolve(
-                typeof(ICurrentDocumentService).Assembly.GetType("Services.CurrentDocument.NewCurrentDocumentEditorService", true)));
-
-            // The module's last step builds AnchorSelectionMonitor, whose anchor services take
-            // ServicesModule's editor service; that holds the DevExpress editor, a WPF control that
-            // can't load without PresentationFramework (Mono). Every registration comes before it.
-            var exception = Record.Exception(() => new PresentationServicesModule(_container).Initialize());
-            Assert.True(exception is null || exception.ToString().Contains("PresentationFramework") || exception.ToString().Contains("TypeLoadException"), exception?.ToString());
-        }
-
-        private sealed class CurrentDocumentService : ICurrentDocumentService
-        {
-            public IRatDocument CurrentDocument { get; set; }
-            public Guid CurrentHierarchyItemId { get; set; }
-            public bool IsDpmDocument { get; set; }
-            public Task SetActiveSegmentAsync(Guid segmentId) => Task.FromResult(0);
-        }
-
-        private sealed class SegmentHierarchy : IRaSegmentHierarchyService
-        {
-            public SegmentType Execute(GetSegmentTypeQuery query) => throw new NotSupportedException();
-            public bool Execute(IsSegmentContentAllowedToBeEditedInReportQuery query) => throw new NotSupportedException();
-            public void Execute(AddNewRootSegmentWithoutContentCommand command) => throw new NotSupportedException();
-            public void Execute(UpdateSegmentItemTimeStampCommand command) => throw new NotSupportedException();
-            public void Execute(SynchronizeDocumentSegmentsCommand command) => throw new NotSupportedException();
-            public void Execute(FillSegmentEmptyTimeStampsCommand command) => throw new NotSupportedException();
-            public string Execute(GetSegmentItemFullNameQuery query) => throw new NotSupportedException();
-            public int Execute(GetSegmentItemOrderQuery query) => throw new NotSupportedException();
+            JoinedModules.Initialize(new RefreshLinksModule(_container));
+            // The region manager serves only the module's views, which come after its services.
+            JoinedModules.Initialize(new DocumentSegmentsModule(_container, null));
+            JoinedModules.Initialize(new PresentationServicesModule(_container));
         }
 
         /// <summary>
@@ -87,7 +53,7 @@ namespace GalveRia.Tests.ServicesPresentation
             Assert.Equal(mode, _container.Resolve<IApplicationModeState>().ApplicationMode);
         }
 
-        [Fact]
+        [WindowsFact]
         public void With_no_document_every_page_layout_change_is_refused_and_the_layout_is_invalidated()
         {
             var state = _container.Resolve<IDocumentEditorState>();

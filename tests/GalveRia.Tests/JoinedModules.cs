@@ -1,0 +1,61 @@
+using Common.Events;
+using Common.Logging;
+using Data;
+using FixedFormatTables;
+using Prism.Events;
+using Prism.Logging;
+using Prism.Modularity;
+using Services;
+using Services.Application;
+using Services.Application.Contracts;
+using Services.Import;
+using Services.Serialization;
+using Unity;
+using Unity.Lifetime;
+using Validation;
+using Xunit;
+
+namespace GalveRia.Tests
+{
+    /// <summary>
+    /// The container as the Bootstrapper fills it: its own registrations, then the modules in the
+    /// catalog's dependency order. Under Mono a module stops at its first registration that needs
+    /// WPF (a view, a dialog trigger, the editor control, a class whose members name WPF types);
+    /// what it registered before stays.
+    /// </summary>
+    internal static class JoinedModules
+    {
+        public static IUnityContainer CreateContainer()
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
+            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<global::Common.IContext>(new WpfContext());
+            // Start-up registers no encryption key; an empty one reads no licence.
+            container.RegisterInstance(new EncryptionKey(string.Empty));
+            DomainEvents.Container = container;
+            return container;
+        }
+
+        /// <summary>ServicesModule and the modules it depends on.</summary>
+        public static IUnityContainer CreateWithServices()
+        {
+            var container = CreateContainer();
+            Initialize(new DataModule(container));
+            Initialize(new ServicesApplicationModule(container));
+            Initialize(new ImportModule(container));
+            Initialize(new SerializationModule(container));
+            Initialize(new ValidationModule(container));
+            Initialize(new FixedFormatTablesModule(container));
+            Initialize(new ServicesModule(container));
+            return container;
+        }
+
+        public static void Initialize(IModule module)
+        {
+            var exception = Record.Exception(() => module.Initialize());
+            Assert.True(exception is null || exception is System.TypeLoadException || exception.ToString().Contains("Presentation"), exception?.ToString());
+        }
+    }
+}
