@@ -1,19 +1,10 @@
 using System;
 using System.Linq;
 using DevExpress.XtraRichEdit.Model;
-using Common.Logging;
 using Data;
-using Prism.Events;
-using Prism.Logging;
-using Services;
-using Services.Application;
-using Services.Application.Contracts;
-using Services.Serialization;
 using Tagging;
 using Tagging.Contracts;
 using Unity;
-using Unity.Lifetime;
-using Validation;
 using Xunit;
 
 namespace GalveRia.Tests.Tagging
@@ -28,29 +19,9 @@ namespace GalveRia.Tests.Tagging
     {
         internal static IUnityContainer CreateContainer()
         {
-            var container = new UnityContainer();
-            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
-            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<global::Common.IContext>(new WpfContext());
-            container.RegisterInstance(new EncryptionKey(string.Empty));
-
-            new DataModule(container).Initialize();
-            // The modules before TaggingModule end with WPF parts (interaction dialogs and their
-            // triggers), which can't load without PresentationCore (Mono); every service before
-            // them is registered.
-            InitializeUpToWpf(new ServicesApplicationModule(container));
-            InitializeUpToWpf(new SerializationModule(container));
-            InitializeUpToWpf(new ValidationModule(container));
-            InitializeUpToWpf(new ServicesModule(container));
+            var container = JoinedModules.CreateWithServices();
             new TaggingModule(container).Initialize();
             return container;
-        }
-
-        private static void InitializeUpToWpf(Prism.Modularity.IModule module)
-        {
-            var exception = Record.Exception(module.Initialize);
-            Assert.True(exception is null || exception.ToString().Contains("Presentation") || exception.ToString().Contains("IInteractionDialogService"), exception?.ToString());
         }
 
         [Fact]
