@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using Data;
+using Data.Enums;
+using DocumentSegments;
+using RefreshLinks;
+using Tagging;
+using Unity;
+using Validation.Contracts.CustomValidation;
+using Validation.Contracts.ExpressionCalculator;
+using Xunit;
+
+namespace GalveRia.Tests.Validation
+{
+    /// <summary>
+    /// Authority rules, custom rules and the expression calculator as ValidationModule registers
+    /// them among the modules they rest on. Authority validators judge an IRatDocument and the DPM
+    /// rule explosion an ApplicationTaxonomy, neither of which Mono can build (a WPF font, WPF
+    /// colours); a custom rule and the expression data take the current document service, which
+    /// reaches MessageService (WPF's MessageBoxResult), so those run on Windows only.
+    /// </summary>
+    public class ValidationRulesTests
+    {
+        private static IUnityContainer CreateContainer()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new RefreshLinksModule(container));
+            JoinedModules.Initialize(new DocumentSegmentsModule(container, null));
+            JoinedModules.Initialize(new TaggingModule(container));
+            return container;
+        }
+
+        [Fact]
+        public void EveryFreeFormatAuthorityRuleHasACategoryAndAValidatorForItsCondition()
+        {
+            var container = CreateContainer();
+            var validatorFactory = (Delegate)container.Resolve(container.Registrations.Single(r =>
+                r.RegisteredType.IsGenericType && r.RegisteredType.GetGenericArguments()[0] == typeof(IAuthorityValidationRule)).RegisteredType);
+
+            var rules = container.Registrations
+                .Where(r => r.RegisteredType.Name == "IFreeFormatAuthorityValidationRule")
+                .Select(r => (IAuthorityValidationRule)container.Resolve(r.RegisteredType, r.Name))
+                .ToList();
+
+            Assert.Equal(6, rules.Count);
+            Assert.All(rules, rule => Assert.False(string.IsNullOrEmpty(rule.Category)));
+            Assert.All(rules, rule => Assert.NotNull(validatorFactory.DynamicInvoke(rule)));
+        }
+
+        [WindowsFact]
+        public void SuppressionRuleHoldsWhenEveryAnchorIsZero()
+        {
+            var rule = CreateContainer().Resolve<ICustomSuppressionRuleFactory>().CreateSuppressIfAllValuesAreZeroRule(new[] { "A1", "B2" });
+
+            Assert.Equal(CustomValidationRuleType.ContentSuppression, rule.Type);
+            Assert.Equal("IF(A1=0 And B2=0 ,true,false)", rule.InvariantExpression);
+            Assert.Equal(new[] { "A1", "B2" }, rule.AnchorIds);
+        }
+
+        [WindowsFact]
+        public void NamesInAnExpressionBecomeAnchorIdsLongestOneWordNameFirst()
+        {
+            var dataService = CreateContainer().Resolve<IExpressionDataService>();
+            var data = dataService.GetReportVariablesExpressionData();
+            data.AddValue("A1", "Rev", "1", DataType.Numeric);
+            data.AddValue("A2", "Revenue", "2", DataType.Numeric);
+            data.AddValue("A3", "Net Profit", "3", DataType.Numeric);
+            data.AddValue("A4", "Rev", "4", DataType.Numeric);
+
+            var withIds = dataService.ConvertToExpressionWithAnchorIds("Revenue - Rev + [Net Profit] + [Rev 1]", data);
+
+            Assert.Equal("A2 - A1 + A3 + A4", withIds);
+            Assert.Equal("[Revenue] - [Rev] + [Net Profit] + [Rev 1]", dataService.ConvertToExpressionWithAnchorNames(withIds, data));
+        }
+    }
+}
