@@ -1,4 +1,3 @@
-using Common.Events;
 using Common.Logging;
 using Data;
 using FixedFormatTables;
@@ -34,7 +33,6 @@ namespace GalveRia.Tests
             container.RegisterInstance<global::Common.IContext>(new WpfContext());
             // Start-up registers no encryption key; an empty one reads no licence.
             container.RegisterInstance(new EncryptionKey(string.Empty));
-            DomainEvents.Container = container;
             return container;
         }
 
