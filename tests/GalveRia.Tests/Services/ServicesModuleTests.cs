@@ -4,6 +4,7 @@ using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
 using Services.Contracts;
+using Services.Contracts.ReportVariables;
 using Services.Interfaces;
 using Services.ReportVariables;
 using Unity;
@@ -17,8 +18,8 @@ namespace GalveRia.Tests.Services
     /// languages that start-up registers and carries a value over into a manual data object, and
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
     /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
-    /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; the value
-    /// parsing runs everywhere.
+    /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; value
+    /// parsing and report variables run everywhere.
     /// </summary>
     public class ServicesModuleTests
     {
@@ -91,6 +92,31 @@ namespace GalveRia.Tests.Services
             Assert.Null(parsing.TryParseInvariantValue("3000000000", "System.Int32"));
             Assert.Equal(3000000000L, parsing.TryParseInvariantValue("3000000000", "System.Int64"));
             Assert.Equal(true, parsing.TryParseInvariantValue("TRUE", "System.Boolean"));
+        }
+        [Fact]
+        public void WithNoDocumentOnlyTheUserEnteredVariableIsOffered()
+        {
+            var reportVariables = CreateContainer().Resolve<IReportVariableService>();
+
+            reportVariables.LoadDocument(null);
+
+            Assert.Empty(reportVariables.GetReportVariables(includeCustomEntry: false));
+            Assert.Equal(ReportVariableType.UserEntered, Assert.Single(reportVariables.GetReportVariables(includeCustomEntry: true)).VariableType);
+        }
+
+        [Fact]
+        public void AUserEnteredVariableIsReadBackFromItsXmlAndADefaultOneIsTheDocumentsOwn()
+        {
+            var factory = CreateContainer().Resolve<IReportVariablesFactory>();
+            var reportName = new ReportVariable { VariableType = ReportVariableType.ReportName, Value = "Annual report" };
+            var userEntered = new ReportVariable { VariableType = ReportVariableType.UserEntered, DisplayName = "Auditor", Value = "A & B" };
+
+            var readBack = factory.FromXml(factory.ToXml(userEntered), new[] { reportName });
+
+            Assert.Equal(ReportVariableType.UserEntered, readBack.VariableType);
+            Assert.Equal("Auditor", readBack.DisplayName);
+            Assert.Equal("A & B", readBack.Value);
+            Assert.Same(reportName, factory.FromXml(factory.ToXml(new ReportVariable { VariableType = ReportVariableType.ReportName }), new[] { reportName }));
         }
     }
 }
