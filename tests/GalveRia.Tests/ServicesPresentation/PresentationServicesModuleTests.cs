@@ -1,5 +1,7 @@
+using System.Drawing.Printing;
 using Common.Events;
 using Data.Events;
+using DevExpress.XtraRichEdit;
 using DocumentSegments;
 using Prism.Events;
 using RefreshLinks;
@@ -13,7 +15,8 @@ namespace GalveRia.Tests.ServicesPresentation
 {
     /// <summary>
     /// The presentation services as PresentationServicesModule registers them after the modules it
-    /// rests on: the application mode, and the editor state that follows the current document.
+    /// rests on: the application mode, the page layout, and the editor state that follows the
+    /// current document.
     /// The editor mode handler takes ServicesModule's current document service, which reaches
     /// MessageService (its members return WPF's MessageBoxResult), so that test runs on Windows
     /// only. (A document can't be made under Mono: its author settings hold a WPF font.)
@@ -66,6 +69,20 @@ namespace GalveRia.Tests.ServicesPresentation
             Assert.False(state.PageLayoutControl.IsChangeAllowed);
             Assert.False(state.PageLayoutControl.IsSizeChangeAllowed);
             Assert.Equal(1, invalidated);
+        }
+        [Fact]
+        public void A_segments_content_gets_the_default_page_layout_in_every_section()
+        {
+            var content = new RichEditDocumentServer().Document;
+            var section = content.Sections[0];
+            section.Page.Landscape = true;
+            section.Margins.Left = 5f;
+
+            _container.Resolve<IDocumentPageLayoutService>().SetDefaultLayout(content);
+
+            Assert.False(section.Page.Landscape);
+            Assert.Equal(PaperKind.A4, section.Page.PaperKind);
+            Assert.Equal(new[] { 2.54f, 2.54f, 1.905f, 1.905f }, new[] { section.Margins.Top, section.Margins.Bottom, section.Margins.Left, section.Margins.Right });
         }
     }
 }
