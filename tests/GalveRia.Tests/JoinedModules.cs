@@ -1,9 +1,13 @@
+using System;
+using System.Runtime.CompilerServices;
 using Common.Logging;
 using Data;
+using DocumentSegments;
 using FixedFormatTables;
 using Prism.Events;
 using Prism.Logging;
 using Prism.Modularity;
+using Prism.Regions;
 using Services;
 using Services.Application;
 using Services.Application.Contracts;
@@ -50,10 +54,23 @@ namespace GalveRia.Tests
             return container;
         }
 
+        /// <summary>
+        /// DocumentSegmentsModule, whose region manager serves only its views, registered after its
+        /// services; Mono can't load the region manager (it fills WPF controls), so there it gets
+        /// none and stops at its views.
+        /// </summary>
+        public static void InitializeDocumentSegments(IUnityContainer container)
+        {
+            Initialize(new DocumentSegmentsModule(container, Type.GetType("Mono.Runtime") != null ? null : CreateRegionManager()));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static IRegionManager CreateRegionManager() => new RegionManager();
+
         public static void Initialize(IModule module)
         {
             var exception = Record.Exception(() => module.Initialize());
-            Assert.True(exception is null || exception is System.TypeLoadException || exception.ToString().Contains("Presentation"), exception?.ToString());
+            Assert.True(exception is null || exception is TypeLoadException || exception.ToString().Contains("Presentation"), exception?.ToString());
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Drawing.Printing;
 using Common.Events;
 using Data.Events;
 using DevExpress.XtraRichEdit;
-using DocumentSegments;
 using Prism.Events;
 using RefreshLinks;
 using Services.Presentation;
@@ -28,8 +27,7 @@ namespace GalveRia.Tests.ServicesPresentation
         public PresentationServicesModuleTests()
         {
             JoinedModules.Initialize(new RefreshLinksModule(_container));
-            // The region manager serves only the module's views, which come after its services.
-            JoinedModules.Initialize(new DocumentSegmentsModule(_container, null));
+            JoinedModules.InitializeDocumentSegments(_container);
             JoinedModules.Initialize(new PresentationServicesModule(_container));
         }
 

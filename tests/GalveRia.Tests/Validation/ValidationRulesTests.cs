@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Data;
 using Data.Enums;
-using DocumentSegments;
 using RefreshLinks;
 using Tagging;
 using Unity;
@@ -25,7 +24,7 @@ namespace GalveRia.Tests.Validation
         {
             var container = JoinedModules.CreateWithServices();
             JoinedModules.Initialize(new RefreshLinksModule(container));
-            JoinedModules.Initialize(new DocumentSegmentsModule(container, null));
+            JoinedModules.InitializeDocumentSegments(container);
             JoinedModules.Initialize(new TaggingModule(container));
             return container;
         }
