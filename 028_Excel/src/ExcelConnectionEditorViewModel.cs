@@ -175,7 +175,7 @@ namespace Excel
         {
             get
             {
-                return EnableSelection && !IsBusy && _documentEditorState.EditorMode == DocumentEditorMode.Manual;
+                return EnableSelection && !IsBusy && _documentEditorState.EditorMode == DocumentEditorMode.Editable;
             }
         }
 
@@ -681,7 +681,7 @@ namespace Excel
 
         private bool CanExecuteOpenWorkBookCommand(object parameter)
         {
-            return GridSelectedItem != null && GridSelectedItem.Status == DataAdaptorStatus.Valid && EnableSelection;
+            return GridSelectedItem != null && GridSelectedItem.Status == DataAdaptorStatus.Pass && EnableSelection;
         }
 
         private void ExecuteOpenWorkBookCommand(object parameter)
@@ -716,7 +716,7 @@ namespace Excel
 
         private bool CanExecuteDeleteCommand(object parameter)
         {
-            return GridSelectedItem != null && EnableSelection && _documentEditorState.EditorMode == DocumentEditorMode.Manual;
+            return GridSelectedItem != null && EnableSelection && _documentEditorState.EditorMode == DocumentEditorMode.Editable;
         }
 
         private void ExecuteDeleteCommand(object parameter)
@@ -777,7 +777,7 @@ namespace Excel
 
             // An existing file on a connection marked invalid means the password was wrong, so the
             // edit form opens with the password flagged.
-            if (File.Exists(WorkbookPathToEdit) && GridSelectedItem.Status == DataAdaptorStatus.Invalid)
+            if (File.Exists(WorkbookPathToEdit) && GridSelectedItem.Status == DataAdaptorStatus.Fail)
             {
                 _isEditPasswordValid = false;
             }
@@ -1162,12 +1162,12 @@ namespace Excel
             {
                 if (conn != null)
                 {
-                    conn.Status = DataAdaptorStatus.Invalid;
+                    conn.Status = DataAdaptorStatus.Fail;
                 }
             }
             else if(conn != null)
             {
-                conn.Status = DataAdaptorStatus.Valid;
+                conn.Status = DataAdaptorStatus.Pass;
             }
 
             Dispatcher.Invoke(() => { IsBusy = false; }, DispatcherPriority.Send);

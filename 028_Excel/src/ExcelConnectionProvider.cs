@@ -85,7 +85,7 @@ namespace Excel
                 MappingColumnHeaderPrefix = string.Empty,
                 EditorTypeName = typeof(ExcelConnectionEditorViewModel).AssemblyQualifiedName,
                 UserInterfaceDictionaryUri = "/GalveRia.Excel;component/ConnectionResources.xaml",
-                DisplayOrder = Data.Enums.ConnectionProviderOrder.Standard,
+                DisplayOrder = Data.Enums.ConnectionProviderOrder.Excel,
                 SupportedVersions = SupportedVersions,
                 AdaptorType = DATA_ADAPTOR_TYPE
             };

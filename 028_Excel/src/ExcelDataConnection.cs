@@ -185,14 +185,14 @@ namespace Excel
             {
                 return;
             }
-            _scopes.Add(new NamedRangeScope { Scope = ExcelHelper.ExcelScopeType.Workbook, Label = "Workbook" });
+            _scopes.Add(new NamedRangeScope { Scope = ExcelHelper.ExcelScopeType.WorkBook, Label = "Workbook" });
             if (SheetsInfo != null && SheetsInfo.Any())
             {
                 foreach (KeyValuePair<int, string> sheetInfo in SheetsInfo)
                 {
                     _scopes.Add(new NamedRangeScope
                     {
-                        Scope = ExcelHelper.ExcelScopeType.Worksheet,
+                        Scope = ExcelHelper.ExcelScopeType.Sheet,
                         Label = sheetInfo.Value
                     });
                 }
@@ -276,7 +276,7 @@ namespace Excel
             int count = 0;
             // Counts only when the connection is active; otherwise the result is 0 without
             // touching the dictionaries.
-            if (Status == DataAdaptorStatus.Active)
+            if (Status == DataAdaptorStatus.Pass)
             {
                 count = WorkbookScopedNamedRanges["Workbook"].Count + SheetScopedNamedRanges.Sum(nr => nr.Value.Count);
             }
@@ -314,7 +314,7 @@ namespace Excel
                 }
                 if (lastModifiedAt == null)
                 {
-                    Status = DataAdaptorStatus.Inactive;
+                    Status = DataAdaptorStatus.Fail;
                     ClearCachedWorkBook();
                 }
                 else
@@ -346,7 +346,7 @@ namespace Excel
                             workbookHasErrors = true;
                             ClearCachedWorkBook();
                         }
-                        Status = workbookHasErrors ? DataAdaptorStatus.Inactive : DataAdaptorStatus.Active;
+                        Status = workbookHasErrors ? DataAdaptorStatus.Fail : DataAdaptorStatus.Pass;
                     }
                 }
             }

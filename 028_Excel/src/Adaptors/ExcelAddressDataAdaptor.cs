@@ -107,7 +107,7 @@ namespace Excel.Adaptors
         /// <returns>The number of Tag Anchors processed</returns>
         protected override int ProcessItem(IRatDocument document, RefreshLinksStatusItem statusItem, ExcelDataConnection excelConnection, IGrouping<string, ITagAnchor> fileGroup, int itemCounter, int totalItems, List<IReportVariable> reportVariables, XlsFile openedFile, ConcurrentBag<RefreshLinksActionItem> returnValue, ConcurrentBag<MessageItem> messages, bool isLiniarProgressUpdate, int progressValueUpdateInterval, decimal connectionDivision)
         {
-            excelConnection.Status = DataAdaptorStatus.Active;
+            excelConnection.Status = DataAdaptorStatus.Pass;
             // Each item in the group adds an equal share of this connection's share of the
             // progress bar. For example, a share of 40 over 8 anchors gives 5 per item. A group
             // with no items would divide by zero and throw before the loop starts.
@@ -171,7 +171,7 @@ namespace Excel.Adaptors
                         if (genericDataObject != null)
                         {
                             item.Data.AdaptorLastReadValue = genericDataObject.Value;
-                            item.Data.AdaptorStatus = DataAdaptorStatus.Active;
+                            item.Data.AdaptorStatus = DataAdaptorStatus.Pass;
                             // A change is recorded only when the converted value differs from the
                             // stored value. The comparison is ordinal string equality, so a number
                             // written differently counts as a change.
@@ -179,7 +179,7 @@ namespace Excel.Adaptors
                             {
                                 returnValue.Add(new RefreshLinksActionItem()
                                 {
-                                    Action = RefreshLinksAction.ValueUpdated,
+                                    Action = RefreshLinksAction.UpdateValue,
                                     Anchor = item,
                                     ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(item, document),
                                     FullSegmentName = GetFullSegmentName(document.Id, item),
@@ -198,7 +198,7 @@ namespace Excel.Adaptors
                             // item as having errors. Processing then moves on to the next anchor
                             // in the group.
                             statusItem.ErrorsFound++;
-                            statusItem.Status = RefreshLinksStatus.ErrorsFound;
+                            statusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
                         }
 
                         //DPM Setting last read value to edgar xbrl value. 
@@ -211,7 +211,7 @@ namespace Excel.Adaptors
                     {
                         messages.Add(GetMessageItem(document, item, string.Format(Resources.ExcelAddressDataAdaptorSheetNotFoundMessage, sheetName, excelConnection.Name)));
                         statusItem.ErrorsFound++;
-                        statusItem.Status = RefreshLinksStatus.ErrorsFound;
+                        statusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
                     }
 
                     // Progress is updated after both successful and failed lookups, but not when
@@ -228,10 +228,10 @@ namespace Excel.Adaptors
 
                     messages.Add(GetMessageItem(document, item, message));
                     statusItem.ErrorsFound++;
-                    statusItem.Status = RefreshLinksStatus.ErrorsFound;
+                    statusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
                     // Only exceptions mark the anchor as InError. A missing sheet or a null value
                     // adds a message but leaves AdaptorStatus as it was.
-                    item.Data.AdaptorStatus = DataAdaptorStatus.InError;
+                    item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                     BaseDataAdaptor.Logger.ErrorFormat("Excel Address Data Adaptor - Refresh Links Values -Exception at AnchorID={0}, Type={1}", item.Id, item.Data.Type);
                     BaseDataAdaptor.Logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", ex, ex.Message, ex.StackTrace);
                 }
@@ -272,7 +272,7 @@ namespace Excel.Adaptors
         /// <returns>DataAdaptorInfo object details.</returns>
         public override DataAdaptorInfo GetInfo()
         {
-            return base.GetInfo(Properties.Resources.ExcelAddressDataAdaptorGetInfoDisplayLabel, "Excel - Cell Address", "/GalveRia.Excel;component/Address/AdaptorResources.xaml", "excelAddress:", DataAdaptorOrder.CellAddress);
+            return base.GetInfo(Properties.Resources.ExcelAddressDataAdaptorGetInfoDisplayLabel, "Excel - Cell Address", "/GalveRia.Excel;component/Address/AdaptorResources.xaml", "excelAddress:", DataAdaptorOrder.ExcelAddress);
         }
 
         /// <summary>

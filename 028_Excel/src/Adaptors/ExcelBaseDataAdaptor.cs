@@ -212,7 +212,7 @@ namespace Excel.Adaptors
             var xlsFilesAnchors = currentDocObjects.GroupBy(item => item.Data.Configuration["ConnectionId"]).ToList();
 
             //variables
-            var reportVariables = ReportVariableService.GetReportVariables().ToList();
+            var reportVariables = ReportVariableService.GetReportVariables(false).ToList();
 
             //Liniar Update Progress
             bool isLiniarProgressUpdate = totalItems >= 100;
@@ -258,12 +258,12 @@ namespace Excel.Adaptors
                     {
                         //don't fail
                         //file not found, mark all anchors as error
-                        connection.Status = DataAdaptorStatus.Failed;
+                        connection.Status = DataAdaptorStatus.Fail;
                         foreach (var tag in fileGroup)
                         {
                             // Assigns the same value twice. The effect is just a single set to
                             // Failed.
-                            tag.Data.AdaptorStatus = tag.Data.AdaptorStatus = DataAdaptorStatus.Failed;
+                            tag.Data.AdaptorStatus = tag.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         }
 
                         // The format string gets the workbook file name as {0} and the number of
@@ -274,7 +274,7 @@ namespace Excel.Adaptors
                         // One missing workbook sets the overall status to AllFailure, even if
                         // earlier groups succeeded. Later groups may change it again through
                         // ProcessItem.
-                        statusItem.Status = RefreshLinksStatus.AllFailure;
+                        statusItem.Status = RefreshLinksStatus.Failed;
 
                         //Update Percentage Complete progress
                         statusItem.PercentageComplete += isLiniarProgressUpdate ? fileGroup.Count() / progressValueUpdateInterval : fileGroup.Count() * progressValueUpdateInterval;
@@ -288,12 +288,12 @@ namespace Excel.Adaptors
                         // The connection id matched nothing, so each anchor is failed and gets its
                         // own message. This differs from the missing-file case, which adds a
                         // single message for the whole group.
-                        tag.Data.AdaptorStatus = DataAdaptorStatus.Failed;
+                        tag.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         messages.Add(GetMessageItem(document, tag, ExcelDataAdaptorConnectionNullMessage));
                     }
 
                     statusItem.ErrorsFound += fileGroup.Count();
-                    statusItem.Status = RefreshLinksStatus.AllFailure;
+                    statusItem.Status = RefreshLinksStatus.Failed;
 
                     //Update Percentage Complete progress
                     statusItem.PercentageComplete += isLiniarProgressUpdate ? fileGroup.Count() / progressValueUpdateInterval : fileGroup.Count() * progressValueUpdateInterval;
@@ -306,7 +306,7 @@ namespace Excel.Adaptors
             {
                 //complete flag
                 statusItem.PercentageComplete = 100;
-                statusItem.Status = RefreshLinksStatus.AllSuccess;
+                statusItem.Status = RefreshLinksStatus.Done;
             }
 
             //return the all done message
@@ -319,14 +319,14 @@ namespace Excel.Adaptors
 
                 // SomeFailure still produces the success message. Only the remaining statuses,
                 // such as AllFailure, give the message that includes the error count.
-                if (statusItem.Status == RefreshLinksStatus.AllSuccess || statusItem.Status == RefreshLinksStatus.SomeFailure)
+                if (statusItem.Status == RefreshLinksStatus.Done || statusItem.Status == RefreshLinksStatus.AbortedOrDoneSomeErrors)
                 {
                     //success message
                     messages.Add(new MessageItem()
                     {
-                        Category = MessageCategoryType.Adaptor,
+                        Category = MessageCategoryType.DataAdaptorRefreshSummary,
                         Date = DateTime.Now,
-                        Status = MessageItemStatusEnum.Ok,
+                        Status = MessageItemStatusEnum.Done,
                         Message = string.Format(ExcelDataAdaptorRefreshLinksValuesSuccessMessage, currentDocObjects.Count.ToString(ci.NumberFormat))
                     });
                 }
@@ -335,9 +335,9 @@ namespace Excel.Adaptors
                     //not success message
                     messages.Add(new MessageItem()
                     {
-                        Category = MessageCategoryType.Adaptor,
+                        Category = MessageCategoryType.DataAdaptorRefreshSummary,
                         Date = DateTime.Now,
-                        Status = MessageItemStatusEnum.None,
+                        Status = MessageItemStatusEnum.NotSet,
                         Message = string.Format(ExcelDataAdaptorRefreshLinksValuesNotSuccessMessage, currentDocObjects.Count.ToString(ci.NumberFormat), statusItem.ErrorsFound.ToString(ci.NumberFormat))
                     });
                 }
@@ -460,7 +460,7 @@ namespace Excel.Adaptors
             var dataType = ValidationService.GetTagDataType(fromDataObj.Type, taxonomyId);
             var valueTofetch = value;
 
-            if (dataType == DataType.Enumeration || dataType == DataType.Naming)
+            if (dataType == DataType.Enumeration || dataType == DataType.QName)
             {
                 //replace value with QName corresponding to label (used for DPM documents)
                 //no need to check for isDPMDocument here as GetQnameTechincalValueIfPresent
@@ -584,7 +584,7 @@ namespace Excel.Adaptors
 
             var anchorsToUpdate = new List<string>();
             var anchors = document.TagAnchors.GetAnchorsByAdaptorType(GetType().FullName);
-            var reportVariables = ReportVariableService.GetReportVariables().ToList();
+            var reportVariables = ReportVariableService.GetReportVariables(false).ToList();
 
             // Find all anchors of this type linked to variables
             foreach (var anchor in anchors)
@@ -630,7 +630,7 @@ namespace Excel.Adaptors
 
             var used = false;
             var anchors = document.TagAnchors.GetConfigurableAnchorsByAdaptorType(GetType().FullName);
-            var reportVariables = ReportVariableService.GetReportVariables().ToList();
+            var reportVariables = ReportVariableService.GetReportVariables(false).ToList();
 
             foreach (var anchor in anchors)
             {

@@ -134,7 +134,7 @@ namespace Excel.Adaptors
                                            ConcurrentBag<MessageItem> messages, bool isLiniarProgressUpdate, int progressValueUpdateInterval,
                                            decimal connectionDivision)
         {
-            excelConnection.Status = DataAdaptorStatus.Executed;
+            excelConnection.Status = DataAdaptorStatus.Pass;
 
             // Group anchors by sheet name
             var groupItems = fileGroup.GroupBy(fileItem =>
@@ -263,7 +263,7 @@ namespace Excel.Adaptors
                                 // Both single and set enumerations are handled as enumerations.
                                 // This choice also decides below whether the displayed values are
                                 // labels or formatted values.
-                                bool isEnumeration = (dpmPointDataType == DataType.EnumerationSet || dpmPointDataType == DataType.Enumeration);
+                                bool isEnumeration = (dpmPointDataType == DataType.QName || dpmPointDataType == DataType.Enumeration);
                                 
                                 // Check if this is regulatory and data tag element is enumeration type
                                 if (document.IsDPMDocument)
@@ -299,7 +299,7 @@ namespace Excel.Adaptors
                                     // even when nothing differs, so the anchor reflects the latest
                                     // read.
                                     item.Data.AdaptorLastReadValue = readValue.Value;
-                                    item.Data.AdaptorStatus = DataAdaptorStatus.Executed;
+                                    item.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
                                     // Compare Values and add actionItem if different
                                     // we need to be checking the DataTag Store data not the Document version
@@ -311,7 +311,7 @@ namespace Excel.Adaptors
                                         // types are formatted with the document's format culture.
                                         returnValue.Add(new RefreshLinksActionItem
                                         {
-                                            Action = RefreshLinksAction.RefreshFromSource,
+                                            Action = RefreshLinksAction.UpdateValue,
                                             Anchor = item,
                                             ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(item, document),
                                             FullSegmentName = GetFullSegmentName(document.Id, item),
@@ -334,7 +334,7 @@ namespace Excel.Adaptors
                                     var errorMessage = string.Format(Resources.ExcelLookupDataAdaptorValueNullMessage, excelConnection.Name);
                                     messages.Add(GetMessageItem(document, item, errorMessage));
                                     statusItem.ErrorsFound++;
-                                    statusItem.Status = RefreshLinksStatus.Fail;
+                                    statusItem.Status = RefreshLinksStatus.Failed;
                                 }
                             }
                             else
@@ -345,7 +345,7 @@ namespace Excel.Adaptors
                                 // A sheet that is missing from the workbook fails only this
                                 // anchor. Other anchors in the same group still run.
                                 statusItem.ErrorsFound++;
-                                statusItem.Status = RefreshLinksStatus.Fail;
+                                statusItem.Status = RefreshLinksStatus.Failed;
                             }
 
                             // Progress is rounded half away from zero. For example, 12.5 becomes
@@ -362,7 +362,7 @@ namespace Excel.Adaptors
                             // An unconfigured anchor forces progress to 100, the same as a
                             // group-level error.
                             statusItem.PercentageComplete = 100;
-                            statusItem.Status = RefreshLinksStatus.Fail;
+                            statusItem.Status = RefreshLinksStatus.Failed;
                         }
 
                         // Only a non-empty result overwrites the last read value. An empty or null
@@ -381,8 +381,8 @@ namespace Excel.Adaptors
                         // anchor alone. The loop then continues with the next anchor.
                         messages.Add(GetMessageItem(document, item, validationErrorMessage));
                         statusItem.ErrorsFound++;
-                        statusItem.Status = RefreshLinksStatus.Fail;
-                        item.Data.AdaptorStatus = DataAdaptorStatus.Error;
+                        statusItem.Status = RefreshLinksStatus.Failed;
+                        item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         Logger.ErrorFormat("Excel Lookup Data Adaptor - Refresh Links Values -Exception at AnchorID={0}, Type={1}", item.Id, item.Data.Type);
                         Logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", ex, ex.Message, ex.StackTrace);
                     }
@@ -430,7 +430,7 @@ namespace Excel.Adaptors
             // The "excelLookUp:" prefix ties taxonomy nodes to this adaptor. OpenSingleEdit and
             // GetDataTagRootNode rely on the same name.
             return GetInfo(Resources.ExcelLookupDaraAdaptorGetInfoDisplayLabel, "Excel - Lookup Table",
-                           "/GalveRia.Excel;component/Lookup/AdaptorResources.xaml", "excelLookUp:", DataAdaptorOrder.TertiaryValue);
+                           "/GalveRia.Excel;component/Lookup/AdaptorResources.xaml", "excelLookUp:", DataAdaptorOrder.ExcelLookup);
         }
 
         /// <summary>
@@ -593,13 +593,13 @@ namespace Excel.Adaptors
             }
 
             subItems.ToList()
-                    .ForEach(valueItem => { valueItem.Data.AdaptorStatus = DataAdaptorStatus.Error; });
+                    .ForEach(valueItem => { valueItem.Data.AdaptorStatus = DataAdaptorStatus.Fail; });
 
             // Every anchor in the group counts as one error, and the run is marked failed at 100
             // percent.
             statusItem.ErrorsFound += subItems.Length;
             statusItem.PercentageComplete = 100;
-            statusItem.Status = RefreshLinksStatus.Fail;
+            statusItem.Status = RefreshLinksStatus.Failed;
         }
 
         /// <summary>

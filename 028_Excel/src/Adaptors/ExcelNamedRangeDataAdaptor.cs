@@ -84,7 +84,7 @@ namespace Excel.Adaptors
         /// </summary>
         protected override int ProcessItem(IRatDocument document, RefreshLinksStatusItem statusItem, ExcelDataConnection excelConnection, IGrouping<string, ITagAnchor> connectionGroup, int itemCounter, int totalItems, List<IReportVariable> reportVariables, XlsFile openedFile, ConcurrentBag<RefreshLinksActionItem> returnValue, ConcurrentBag<MessageItem> messages, bool isLiniarProgressUpdate, int progressValueUpdateInterval, decimal connectionDivision)
         {
-            excelConnection.Status = DataAdaptorStatus.Success;
+            excelConnection.Status = DataAdaptorStatus.Pass;
 
             List<ITagAnchor> connectionGroupList = connectionGroup.ToList();
             int count = connectionGroupList.Count;
@@ -196,7 +196,7 @@ namespace Excel.Adaptors
                                 if (newValue != null)
                                 {
                                     anchor.Data.AdaptorLastReadValue = newValue.Value;
-                                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Success;
+                                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
                                     // A change item is produced only when the read value differs
                                     // from the current value. Equal values only update the status.
@@ -204,7 +204,7 @@ namespace Excel.Adaptors
                                     {
                                         returnValue.Add(new RefreshLinksActionItem
                                         {
-                                            Action = RefreshLinksAction.ChangeValue,
+                                            Action = RefreshLinksAction.UpdateValue,
                                             Anchor = anchor,
                                             ContainerName = _tagAnchorNamingService.GetTagAnchorShortName(anchor, document),
                                             FullSegmentName = GetFullSegmentName(document.Id, anchor),
@@ -277,7 +277,7 @@ namespace Excel.Adaptors
 
                     statusItem.RegisterError();
 
-                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Error;
+                    anchor.Data.AdaptorStatus = DataAdaptorStatus.Fail;
 
                     Logger.ErrorFormat("Excel NamedRange Data Adaptor - Refresh Links Values -Exception at AnchorID={0}, Type={1}", anchor.Id, anchor.Data.Type);
                     Logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", exception.ToString(), exception.Message, exception.StackTrace);
@@ -553,7 +553,7 @@ namespace Excel.Adaptors
                 reportVariable.DisplayName = "Manual";
                 reportVariable.Value = rangeName;
                 reportVariable.Icon = "pack://application:,,,/GalveRia.Professional;component/Images/Small/Prompt.png";
-                reportVariable.VariableType = ReportVariableType.Fixed;
+                reportVariable.VariableType = ReportVariableType.UserEntered;
                 // The range name is stored as a fixed "Prefix" variable. Because lookups
                 // concatenate Prefix and Name, Name can stay unset.
                 newDataObject.Configuration["Prefix"] = ReportVariablesFactory.ToXml(reportVariable);
@@ -564,7 +564,7 @@ namespace Excel.Adaptors
                         var dataType = ValidationService.GetTagDataType(newDataObject.Type);
                         string adaptorLastReadValue = DataService.GetFormatCultureBasedValue(string.Empty, newDataObject.Type, value);
                         // Outside DPM documents, an empty number is stored as "0".
-                        if (dataType == DataType.Number && string.IsNullOrEmpty(adaptorLastReadValue) && !document.IsDPMDocument)
+                        if (dataType == DataType.Numeric && string.IsNullOrEmpty(adaptorLastReadValue) && !document.IsDPMDocument)
                         {
                             adaptorLastReadValue = "0";
                         }

@@ -18,7 +18,7 @@ namespace Excel.Address
 		public override Style SelectStyle(object item, DependencyObject container)
 		{
 			var data = item as ExcelAddressMultiAdaptorRowViewModel;
-			if (data != null && data.Status == Common.Enums.DataAdaptorStatus.Invalid)
+			if (data != null && data.Status == Common.Enums.DataAdaptorStatus.Fail)
 			{
 				switch (this.Field)
 				{

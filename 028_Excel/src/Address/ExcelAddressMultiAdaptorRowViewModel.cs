@@ -133,7 +133,7 @@ namespace Excel.Address
 				{
 					// Status is written before the new configuration value is stored. Listeners to
 					// the status change therefore still see the old setting.
-					Status = DataAdaptorStatus.NeverExecuted;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 				DataObject.Configuration["ConnectionId"] = value;
@@ -183,7 +183,7 @@ namespace Excel.Address
 			{
 				if (DataObject.Configuration["SheetName"] != value)
 				{
-					Status = DataAdaptorStatus.NeverExecuted;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 				DataObject.Configuration["SheetName"] = value;
@@ -201,7 +201,7 @@ namespace Excel.Address
 			{
 				if (DataObject.Configuration["CellAddress"] != value)
 				{
-					Status = DataAdaptorStatus.NeverExecuted;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 				DataObject.Configuration["CellAddress"] = value;
@@ -251,7 +251,7 @@ namespace Excel.Address
 					// For DPM documents, meta item codes and values display the resolved
 					// enumeration text instead of the raw cell value. SourceValue uses the same
 					// rule.
-					if (_parent.Document.IsDPMDocument && (DataType == DataType.MetaItemCode || DataType == DataType.MetaItemValue))
+					if (_parent.Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName))
 					{
 						return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture,
 						   DataObject.Type, LastReadEnumValue);
@@ -259,7 +259,7 @@ namespace Excel.Address
 					return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture,
 						DataObject.Type, LastReadValue);
 				}
-				return _parent.Document.IsDPMDocument && (DataType == DataType.MetaItemCode || DataType == DataType.MetaItemValue) ? LastReadEnumValue : LastReadValue;
+				return _parent.Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName) ? LastReadEnumValue : LastReadValue;
 			}
 		}
 
@@ -267,7 +267,7 @@ namespace Excel.Address
 		{
 			get
 			{
-				if (_parent.Document.IsDPMDocument && (DataType == DataType.MetaItemCode || DataType == DataType.MetaItemValue))
+				if (_parent.Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName))
 				{
 
 					return _dataService.GetFormatCultureBasedValue(
@@ -288,7 +288,7 @@ namespace Excel.Address
 				{
 					return DataObject.AdaptorStatus;
 				}
-				return DataAdaptorStatus.NeverExecuted;
+				return DataAdaptorStatus.Unvalidated;
 			}
 			set
 			{
@@ -351,7 +351,7 @@ namespace Excel.Address
 			_dataService = _unityContainer.Resolve<IDataService>();
 
 			// Status of the binding 
-			Status = DataAdaptorStatus.NeverExecuted;
+			Status = DataAdaptorStatus.Unvalidated;
 		}
 		#endregion
 		#region Overrides

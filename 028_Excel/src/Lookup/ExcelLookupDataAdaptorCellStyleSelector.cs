@@ -24,7 +24,7 @@ namespace Excel.Lookup
             // Error styles apply only to rows whose status is Error. Each field is marked only
             // when every field it depends on is valid, so a single error is shown in the first
             // failing field rather than in every cell after it.
-            if (r != null && r.Status == DataAdaptorStatus.Error)
+            if (r != null && r.Status == DataAdaptorStatus.Fail)
             {
                 switch (Field)
                 {

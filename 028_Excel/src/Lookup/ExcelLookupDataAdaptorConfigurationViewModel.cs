@@ -1,6 +1,7 @@
 using Common;
 using Common.Collections;
 using Common.Enums;
+using Common.Extensions;
 using Common.Helpers;
 using Common.Properties;
 using Data;
@@ -157,7 +158,7 @@ namespace Excel.Lookup
 
             // For DPM documents with Boolean or Enum types the last read value keeps the enum
             // label; every other case keeps the raw fetched value.
-            if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enum))
+            if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enumeration))
                 DataObject.AdaptorLastReadValue = DataAdaptorFetchedEnumValue;
             else
                 DataObject.AdaptorLastReadValue = DataAdaptorFetchedValue;
@@ -201,7 +202,7 @@ namespace Excel.Lookup
         /// </summary>
         private IReportVariable ConvertToManualDataObject(IReportVariable reportVariable)
         {
-            if (reportVariable.VariableType == ReportVariableType.DataObject)
+            if (reportVariable.VariableType == ReportVariableType.DataAdaptorConfigValue)
             {
                 var variable = _reportVariablesFactory.CreateManualReportVariable();
                 variable.Value = reportVariable.Value;
@@ -560,10 +561,10 @@ namespace Excel.Lookup
 
                         // For non-DPM documents an empty cell for a Double data point is read as
                         // "0" instead of empty.
-                        if (!Document.IsDPMDocument && (DataType == DataType.Double) && string.IsNullOrEmpty(result))
+                        if (!Document.IsDPMDocument && (DataType == DataType.Numeric) && string.IsNullOrEmpty(result))
                             result = "0";
 
-                        if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enum))
+                        if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enumeration))
                         {
                             var enumMember = GetEnumMember(result);
                             // A matched enum member supplies both the display label and the stored
@@ -788,7 +789,7 @@ namespace Excel.Lookup
                             Value = workSheetName,
                             RootItemID = workSheetName,
                             Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png",
-                            VariableType = ReportVariableType.DataObject
+                            VariableType = ReportVariableType.DataAdaptorConfigValue
                         };
 
                         readInGroup.Children.Add(reportVariable);
@@ -810,7 +811,7 @@ namespace Excel.Lookup
             }
 
             var manualGroup =
-                Sheets.Where(rv => rv is ReportVariable && ((ReportVariable)rv).VariableType == ReportVariableType.Manual)
+                Sheets.Where(rv => rv is ReportVariable && ((ReportVariable)rv).VariableType == ReportVariableType.UserEntered)
                     .Select(rv => (ReportVariable)rv)
                     .Single();
             // With only one entry there is nothing to reorder.
@@ -855,7 +856,7 @@ namespace Excel.Lookup
                         Value = value.CellValue,
                         RootItemID = value.CellValue,
                         Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png",
-                        VariableType = ReportVariableType.DataObject
+                        VariableType = ReportVariableType.DataAdaptorConfigValue
                     };
                     readInGroup.Children.Add(reportVariable);
                 }
@@ -886,7 +887,7 @@ namespace Excel.Lookup
                 // value so its text is kept; an empty selection takes the first read-in cell
                 // instead.
                 if (!Equals(SelectedWorksheetName, _previousSelectedWorkSheet) &&
-                    SelectedRowLookUpText.VariableType == ReportVariableType.DataObject)
+                    SelectedRowLookUpText.VariableType == ReportVariableType.DataAdaptorConfigValue)
                 {
                     SelectedRowLookUpText = ConvertToManualDataObject(SelectedRowLookUpText);
                 }
@@ -899,7 +900,7 @@ namespace Excel.Lookup
             {
                 // When the column yields no cells, a read-in label becomes manual so it survives
                 // the empty list; SelectedRowLookUpText is dereferenced without a null check here.
-                if (SelectedRowLookUpText.VariableType != ReportVariableType.DataObject) return;
+                if (SelectedRowLookUpText.VariableType != ReportVariableType.DataAdaptorConfigValue) return;
 
                 var manualDataObject = ConvertToManualDataObject(SelectedRowLookUpText);
                 SelectedRowLookUpText = manualDataObject;
@@ -948,7 +949,7 @@ namespace Excel.Lookup
                         Value = value.CellValue,
                         RootItemID = value.CellValue,
                         Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png",
-                        VariableType = ReportVariableType.DataObject
+                        VariableType = ReportVariableType.DataAdaptorConfigValue
                     };
                     readInGroup.Children.Add(reportVariable);
                 }
@@ -973,7 +974,7 @@ namespace Excel.Lookup
                 if (Workbook != _previousWorkBook) return;
 
                 if (!Equals(SelectedWorksheetName, _previousSelectedWorkSheet) &&
-                    SelectedColumnLookUpText.VariableType == ReportVariableType.DataObject)
+                    SelectedColumnLookUpText.VariableType == ReportVariableType.DataAdaptorConfigValue)
                 {
                     SelectedColumnLookUpText = ConvertToManualDataObject(SelectedColumnLookUpText);
                 }
@@ -984,7 +985,7 @@ namespace Excel.Lookup
             }
             else
             {
-                if (SelectedColumnLookUpText.VariableType != ReportVariableType.DataObject) return;
+                if (SelectedColumnLookUpText.VariableType != ReportVariableType.DataAdaptorConfigValue) return;
 
                 var manualDataObject = ConvertToManualDataObject(SelectedColumnLookUpText);
                 SelectedColumnLookUpText = manualDataObject;
@@ -1008,7 +1009,7 @@ namespace Excel.Lookup
             var selectedReportVariable = selectedItem;
             items.Clear();
 
-            if (selectedReportVariable != null && selectedReportVariable.VariableType == ReportVariableType.Manual)
+            if (selectedReportVariable != null && selectedReportVariable.VariableType == ReportVariableType.UserEntered)
             {
                 items.Add(selectedReportVariable);
                 items.AddRange(_reportVariableService.GetReportVariablesHierarchy(false));
@@ -1032,7 +1033,7 @@ namespace Excel.Lookup
             }
             else
             {
-                var adaptedVal = ((DataType == DataType.Boolean || DataType == DataType.Enum)
+                var adaptedVal = ((DataType == DataType.Boolean || DataType == DataType.Enumeration)
                     ? DataAdaptorFetchedValue
                     : DataAdaptorFetchedValueFormatted);
 
@@ -1254,7 +1255,7 @@ namespace Excel.Lookup
                 // A connection without a workbook marks the adaptor not valid, so a value is
                 // fetched live below instead of showing the last read value.
                 if (Workbook == null)
-                    DataObject.AdaptorStatus = DataAdaptorStatus.NotValid;
+                    DataObject.AdaptorStatus = DataAdaptorStatus.Fail;
             }
             else
                 DataObjectState = State.New;
@@ -1266,11 +1267,11 @@ namespace Excel.Lookup
             // A not-valid adaptor is re-read from the sheet; otherwise the last read value is
             // shown, resolved through the enum members for DPM Boolean or Enum types and cleared
             // if it no longer matches.
-            if (DataObject.AdaptorStatus == DataAdaptorStatus.NotValid)
+            if (DataObject.AdaptorStatus == DataAdaptorStatus.Fail)
                 GetLookUpData();
             else
             {
-                if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enum))
+                if (Document.IsDPMDocument && (DataType == DataType.Boolean || DataType == DataType.Enumeration))
                 {
                     TaxonomyData.EnumMember enumMember = GetEnumMember(DataObject.AdaptorLastReadValue);
                     if (enumMember != null && enumMember.Label != null)

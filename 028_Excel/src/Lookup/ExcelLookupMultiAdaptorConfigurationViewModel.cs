@@ -158,7 +158,7 @@ namespace Excel.Lookup
                             // Only manual-entry values are searched; values bound to a report
                             // variable or read from a workbook are skipped, so they are never
                             // rewritten.
-                            if (item.SheetName.VariableType == ReportVariableType.ManualEntry)
+                            if (item.SheetName.VariableType == ReportVariableType.UserEntered)
                             {
                                 // The search text is escaped so characters such as "." or "("
                                 // match literally. Counting is per occurrence, so "ab" in "abab"
@@ -179,7 +179,7 @@ namespace Excel.Lookup
                         {
                             var item = cell as ExcelLookupMultiAdaptorRowViewModel;
 
-                            if (item.ColumnLookupText.VariableType == ReportVariableType.ManualEntry)
+                            if (item.ColumnLookupText.VariableType == ReportVariableType.UserEntered)
                             {
                                 int temp = System.Text.RegularExpressions.Regex.Matches(item.ColumnLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
 
@@ -197,7 +197,7 @@ namespace Excel.Lookup
                         {
                             var item = cell as ExcelLookupMultiAdaptorRowViewModel;
 
-                            if (item.RowLookupText.VariableType == ReportVariableType.ManualEntry)
+                            if (item.RowLookupText.VariableType == ReportVariableType.UserEntered)
                             {
                                 int temp = System.Text.RegularExpressions.Regex.Matches(item.RowLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
 
@@ -320,7 +320,7 @@ namespace Excel.Lookup
 
         public override GridViewExportSource ExportSource
         {
-            get { return GridViewExportSource.ExcelLookupDataAdaptorConfigurationView; }
+            get { return GridViewExportSource.ExcelLookup; }
         }
 
         public override void LoadRows(CancellationToken ct)
@@ -371,7 +371,7 @@ namespace Excel.Lookup
                     // Anchors without data are skipped, so they never get a row.
                     if (!anchorIdsInRows.Contains(anchor.Id) && anchor.Data != null)
                     {
-                        var dataType = DataType.Unknown;
+                        var dataType = DataType.NotSet;
                         string taxId = string.Empty;
                         string elementName = string.Empty;
                         if (Document.IsDPMDocument)
@@ -609,7 +609,7 @@ namespace Excel.Lookup
                 var readInGroup = new ReportVariableGroup("pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", Resources.ExcelLookupDataAdaptorConfigurationViewModelReadInValues);
                 workSheetNames.ForEach(name =>
                 {
-                    var newVariable = new Data.ReportVariable { DisplayName = name, Value = name, RootItemID = name, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName};
+                    var newVariable = new Data.ReportVariable { DisplayName = name, Value = name, RootItemID = name, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.DataAdaptorConfigValue};
                     readInGroup.Children.Add(newVariable);
                 });
                 // Any earlier read-in group is removed so repeated loads do not stack duplicate
@@ -702,7 +702,7 @@ namespace Excel.Lookup
                         pairItem.ToList().ForEach(val => val.NumericColumnLookUpTextValid = true);
                         pairItem.ToList().ForEach(val => val.LastReadValueValid = true);
                         pairItem.ToList().ForEach(val => val.ConnectionValid = rowConnectionValid);
-                        pairItem.ToList().ForEach(val => val.Status = DataAdaptorStatus.Unknown);
+                        pairItem.ToList().ForEach(val => val.Status = DataAdaptorStatus.Unvalidated);
 
                         //Get unique collection of rows in each sheet
                         var groupedItems = pairItem.ToList().GroupBy(fileItem => new
@@ -824,7 +824,7 @@ namespace Excel.Lookup
                                                 var fetchedValue = prov.GetLookupValue(openedFile, cachedListOfColumnCellInfo, cachedListOfRowCellInfo, subItem.Key.SheetName.Value, row.ColumnLookupText.Value, row.RowLookupText.Value);
                                                 var enumText = string.Empty;
                                                 var valueToStore = string.Empty;
-                                                if (row.DataType == DataType.Enumeration2Item || row.DataType == DataType.Enumeration)
+                                                if (row.DataType == DataType.Enumeration || row.DataType == DataType.Enumeration)
                                                 {
                                                     var valueMatched = EnumMember.Empty;
                                                     if (!string.IsNullOrEmpty(fetchedValue))
@@ -865,7 +865,7 @@ namespace Excel.Lookup
                                                 // culture before it is checked against the tag's
                                                 // type.
                                                 row.Status = ValidateAndGetDataAdaptorStatus(DataService.GetFormatCultureBasedValue(Document.FormatCulture, row.DataObject.Type, row.LastReadValue), row.DataObject.Type, row.Anchor);
-                                                row.LastReadValueValid = (row.Status == DataAdaptorStatus.Error) ? false : true;
+                                                row.LastReadValueValid = (row.Status == DataAdaptorStatus.Fail) ? false : true;
                                             }
                                             else
                                             {
@@ -873,7 +873,7 @@ namespace Excel.Lookup
                                                 {
                                                     row.SheetNameValid = false;
                                                 }
-                                                row.Status = DataAdaptorStatus.Error;
+                                                row.Status = DataAdaptorStatus.Fail;
                                             }
                                         });
                                     }
@@ -883,7 +883,7 @@ namespace Excel.Lookup
                                         {
                                             numberOfRowsValidated++;
                                             UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);
-                                            val.Status = DataAdaptorStatus.Error;
+                                            val.Status = DataAdaptorStatus.Fail;
                                         });
                                     }
                                 }
@@ -893,7 +893,7 @@ namespace Excel.Lookup
                                     {
                                         numberOfRowsValidated++;
                                         UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);
-                                        val.Status = DataAdaptorStatus.Error;
+                                        val.Status = DataAdaptorStatus.Fail;
                                     });
                                 }
                             }
@@ -903,7 +903,7 @@ namespace Excel.Lookup
                                  {
                                      numberOfRowsValidated++;
                                      UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);
-                                     val.Status = DataAdaptorStatus.Error;
+                                     val.Status = DataAdaptorStatus.Fail;
                                  });
                             }
                         }
@@ -914,7 +914,7 @@ namespace Excel.Lookup
                         {
                             numberOfRowsValidated++;
                             UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);
-                            val.Status = DataAdaptorStatus.Error;
+                            val.Status = DataAdaptorStatus.Fail;
                         });
                     }
                 }
@@ -925,7 +925,7 @@ namespace Excel.Lookup
                     {
                         numberOfRowsValidated++;
                         UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);
-                        val.Status = DataAdaptorStatus.Error;
+                        val.Status = DataAdaptorStatus.Fail;
                     });
                 }
             }
@@ -962,7 +962,7 @@ namespace Excel.Lookup
                 var newReadInValueGroup = new ReportVariableGroup("pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", Resources.ExcelLookupDataAdaptorConfigurationViewModelReadInValues);
                 cellInfo.ForEach(name =>
                 {
-                    var newVariable = new Data.ReportVariable { DisplayName = name.CellValue, Value = name.CellValue, RootItemID = name.CellValue, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.SpreadsheetRead_SheetName };
+                    var newVariable = new Data.ReportVariable { DisplayName = name.CellValue, Value = name.CellValue, RootItemID = name.CellValue, Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png", VariableType = ReportVariableType.DataAdaptorConfigValue };
                     newReadInValueGroup.Children.Add(newVariable);
                 });
                 returnValue.Insert(0, newReadInValueGroup);
@@ -973,7 +973,7 @@ namespace Excel.Lookup
         {
             // The status is Error unless the validation service accepts the value; an anchor
             // without tags is checked with empty element and taxonomy.
-            var status = DataAdaptorStatus.Error;
+            var status = DataAdaptorStatus.Fail;
             var tagId = anchor.Tags.FirstOrDefault();
             var elementName = string.Empty;
             var taxonomyId = string.Empty;
@@ -985,7 +985,7 @@ namespace Excel.Lookup
             }
             var result = _validationService.ValidateValue(Document.FormatCulture, lastReadValue, typeName, elementName, taxonomyId, Document.IsDPMDocument);
             if (result.IsValid)
-                status = DataAdaptorStatus.OK;
+                status = DataAdaptorStatus.Pass;
             return status;
         }
 

@@ -132,7 +132,7 @@ namespace Excel.Lookup
 			{
 				if (DataObject.Configuration["ConnectionId"] != value)
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -182,7 +182,7 @@ namespace Excel.Lookup
 				// configuration resets the status the next time the grid reads it.
 				if (_lastReadSheetName != DataObject.Configuration["SheetName"])
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_lastReadSheetName = DataObject.Configuration["SheetName"];
 				}
 				return CreateReportVariableBasedOnConfigurationPropertyValue("SheetName");
@@ -193,7 +193,7 @@ namespace Excel.Lookup
 				// that case.
 				if (CreateReportVariableBasedOnConfigurationPropertyValue("SheetName")?.Equals(value) == false)
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -233,7 +233,7 @@ namespace Excel.Lookup
 					{
 						// For percent and enumeration types, DPM documents show the separately
 						// read enum text rather than the raw cell value.
-						if (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration)
+						if (DataType == DataType.Numeric || DataType == DataType.Enumeration)
 						{
 							return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue));
 						}
@@ -241,7 +241,7 @@ namespace Excel.Lookup
 					return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadValue));
 				}
 				string val = string.Empty;
-				if (_parent.Document.IsDPMDocument && (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration))
+				if (_parent.Document.IsDPMDocument && (DataType == DataType.Numeric || DataType == DataType.Enumeration))
 				{
 					val = LastReadEnumValue;
 				}
@@ -268,7 +268,7 @@ namespace Excel.Lookup
 		{
 			get
 			{
-				if (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration)
+				if (DataType == DataType.Numeric || DataType == DataType.Enumeration)
 				{
 					return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue));
 				}
@@ -280,7 +280,7 @@ namespace Excel.Lookup
 
 		public DataAdaptorStatus Status
 		{
-			get { return DataObject != null ? DataObject.AdaptorStatus : DataAdaptorStatus.Unknown; }
+			get { return DataObject != null ? DataObject.AdaptorStatus : DataAdaptorStatus.Unvalidated; }
 			set
 			{
 				if (DataObject != null)
@@ -310,7 +310,7 @@ namespace Excel.Lookup
 			{
 				if (DataObject.Configuration["RowLookupColumn"] != value)
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -335,7 +335,7 @@ namespace Excel.Lookup
 			{
 				if (DataObject.Configuration["ColumnLookupRow"] != value.ToString())
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -350,7 +350,7 @@ namespace Excel.Lookup
 			{
 				if (_lastReadRowLookupText != DataObject.Configuration["RowLookupText"])
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_lastReadRowLookupText = DataObject.Configuration["RowLookupText"];
 				}
 				return CreateReportVariableBasedOnConfigurationPropertyValue("RowLookupText");
@@ -359,7 +359,7 @@ namespace Excel.Lookup
 			{
 				if (CreateReportVariableBasedOnConfigurationPropertyValue("RowLookupText")?.Equals(value) == false)
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -373,7 +373,7 @@ namespace Excel.Lookup
 			{
 				if (_lastReadColumnLookupText != DataObject.Configuration["ColumnLookupText"])
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_lastReadColumnLookupText = DataObject.Configuration["ColumnLookupText"];
 				}
 				return CreateReportVariableBasedOnConfigurationPropertyValue("ColumnLookupText");
@@ -382,7 +382,7 @@ namespace Excel.Lookup
 			{
 				if (CreateReportVariableBasedOnConfigurationPropertyValue("ColumnLookupText")?.Equals(value) == false)
 				{
-					Status = DataAdaptorStatus.Unknown;
+					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
 				}
 
@@ -482,7 +482,7 @@ namespace Excel.Lookup
 			_dataService = dataService;
 			_reportVariablesFactory = reportVariablesFactory;
 
-			Status = DataAdaptorStatus.Unknown;
+			Status = DataAdaptorStatus.Unvalidated;
 		}
 
 		protected override void OnPropertyChanged(PropertyChangedEventArgs e)

@@ -30,7 +30,7 @@ namespace Excel.NamedRange
             var row = item as ExcelNamedRangeMultiAdaptorRowViewModel;
             // Individual cells are only marked when the whole row reports NotValid; a row with
             // another status shows no error cells even if a per-field flag is false.
-            if (row != null && row.Status == DataAdaptorStatus.NotValid)
+            if (row != null && row.Status == DataAdaptorStatus.Fail)
             {
                 switch (this.Field)
                 {

@@ -1,6 +1,7 @@
 using Common;
 using Common.Collections;
 using Common.Enums;
+using Common.Extensions;
 using Common.Helpers;
 using Data;
 using DataType = Data.Enums.DataType;
@@ -150,7 +151,7 @@ namespace Excel.NamedRange
 
             // Workbook scope, or no scope, is saved as an empty string; a sheet scope is saved by
             // its label.
-            this.DataObject.Configuration["Scope"] = SelectedScope == null || SelectedScope.Scope == ExcelHelper.ExcelScopeType.Workbook ? string.Empty : SelectedScope.Label;
+            this.DataObject.Configuration["Scope"] = SelectedScope == null || SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook ? string.Empty : SelectedScope.Label;
             this.DataObject.Configuration["Name"] = _reportVariablesFactory.ToXml(SelectedRangeName);
             this.DataObject.Configuration["Prefix"] = _reportVariablesFactory.ToXml(SelectedRangeNamePrefix);
 
@@ -265,11 +266,11 @@ namespace Excel.NamedRange
                 }
 
                 if (this.Workbook == null)
-                    this.DataObject.AdaptorStatus = DataAdaptorStatus.OK;
+                    this.DataObject.AdaptorStatus = DataAdaptorStatus.Pass;
 
                 OnPropertyChanged("SelectedScope");
             }
-            if (this.DataObject.AdaptorStatus == DataAdaptorStatus.OK)
+            if (this.DataObject.AdaptorStatus == DataAdaptorStatus.Pass)
             {
                 GetNamedRangeData();
             }
@@ -310,7 +311,7 @@ namespace Excel.NamedRange
             // Workbook-name entries (CustomMatchRequest) are replaced by manual variables carrying
             // the same text. Both then count as free text rather than as entries tied to the
             // current workbook list.
-            if (reportVariable.VariableType == ReportVariableType.CustomMatchRequest)
+            if (reportVariable.VariableType == ReportVariableType.DataAdaptorConfigValue)
             {
                 IReportVariable manualObject = _reportVariablesFactory.CreateManualReportVariable();
                 manualObject.Value = reportVariable.Value;
@@ -385,7 +386,7 @@ namespace Excel.NamedRange
                     Value = defName.Name,
                     RootItemID = defName.Name,
                     Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png",
-                    VariableType = ReportVariableType.CustomMatchRequest
+                    VariableType = ReportVariableType.DataAdaptorConfigValue
                 };
 
                 group.Children.Add(value);
@@ -409,7 +410,7 @@ namespace Excel.NamedRange
                     string fetchedValue = range.Value;
 
                     // Outside DPM documents, an empty cell for a Double value is read as "0".
-                    if (!this.Document.IsDPMDocument && this.DataType == DataType.Double && string.IsNullOrEmpty(fetchedValue))
+                    if (!this.Document.IsDPMDocument && this.DataType == DataType.Numeric && string.IsNullOrEmpty(fetchedValue))
                         fetchedValue = "0";
 
                     if (this.Document.IsDPMDocument && (this.DataType == DataType.Enumeration || this.DataType == DataType.Boolean))
@@ -486,7 +487,7 @@ namespace Excel.NamedRange
 
             // A saved default-type variable is kept as the first entry, and the hierarchy is then
             // loaded with false instead of true.
-            if ((SelectedRangeName != null) && (SelectedRangeName.VariableType == ReportVariableType.Default))
+            if ((SelectedRangeName != null) && (SelectedRangeName.VariableType == ReportVariableType.UserEntered))
             {
                 RangeNames.AddRange(_rvService.GetReportVariablesHierarchy(false));
                 RangeNames.Insert(0, SelectedRangeName);
@@ -504,9 +505,9 @@ namespace Excel.NamedRange
             // First() throws if the hierarchy contains no top-level default ReportVariable, so at
             // least one such entry is required.
             if (SelectedRangeName == null)
-                SelectedRangeName = RangeNames.Where(item => item is ReportVariable && ((ReportVariable)item).VariableType == ReportVariableType.Default).ToList().First() as ReportVariable;
+                SelectedRangeName = RangeNames.Where(item => item is ReportVariable && ((ReportVariable)item).VariableType == ReportVariableType.UserEntered).ToList().First() as ReportVariable;
 
-            if ((SelectedRangeNamePrefix != null) && (SelectedRangeNamePrefix.VariableType == ReportVariableType.Default))
+            if ((SelectedRangeNamePrefix != null) && (SelectedRangeNamePrefix.VariableType == ReportVariableType.UserEntered))
             {
                 RangeNamePrefixes.AddRange(_rvService.GetReportVariablesHierarchy(false));
                 RangeNamePrefixes.Insert(0, SelectedRangeNamePrefix);
@@ -520,7 +521,7 @@ namespace Excel.NamedRange
                 RangeNamePrefixes.Insert(0, group);
 
             if (SelectedRangeNamePrefix == null)
-                SelectedRangeNamePrefix = RangeNamePrefixes.Where(item => item is ReportVariable && ((ReportVariable)item).VariableType == ReportVariableType.Default).ToList().First() as ReportVariable;
+                SelectedRangeNamePrefix = RangeNamePrefixes.Where(item => item is ReportVariable && ((ReportVariable)item).VariableType == ReportVariableType.UserEntered).ToList().First() as ReportVariable;
         }
 
         private void ValidateResult()

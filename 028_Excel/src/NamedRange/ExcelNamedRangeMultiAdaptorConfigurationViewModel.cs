@@ -96,7 +96,7 @@ namespace Excel.NamedRange
 
         public override GridViewExportSource ExportSource
         {
-            get { return GridViewExportSource.Excel; }
+            get { return GridViewExportSource.ExcelNamedRange; }
         }
 
         public ObservableCollection<ExcelNamedRangeMultiAdaptorRowViewModel> Rows
@@ -147,7 +147,7 @@ namespace Excel.NamedRange
                             ExcelNamedRangeMultiAdaptorRowViewModel selectedRow = selectedItem as ExcelNamedRangeMultiAdaptorRowViewModel;
                             // Only literal names are counted and replaced. Rows whose name comes
                             // from a report variable are left out, even when selected.
-                            if (selectedRow.RangeName.VariableType == ReportVariableType.Literal)
+                            if (selectedRow.RangeName.VariableType == ReportVariableType.UserEntered)
                             {
                                 // Matching ignores case because both sides are lowercased. For
                                 // example, "Rev" is found twice in "rev_REV".
@@ -169,7 +169,7 @@ namespace Excel.NamedRange
                         foreach (var selectedItem in Grid.SelectedItems)
                         {
                             ExcelNamedRangeMultiAdaptorRowViewModel selectedRow = selectedItem as ExcelNamedRangeMultiAdaptorRowViewModel;
-                            if (selectedRow.RangeNamePrefix.VariableType == ReportVariableType.Literal)
+                            if (selectedRow.RangeNamePrefix.VariableType == ReportVariableType.UserEntered)
                             {
                                 int numberOfValuesToReplace = Regex.Matches(selectedRow.RangeNamePrefix.Value.ToLower(), Regex.Escape(find.ToLower())).Count;
                                 if (numberOfValuesToReplace > 0)
@@ -347,7 +347,7 @@ namespace Excel.NamedRange
                     bool isNewAnchorFound = !allRowAnchorIds.Contains(anchor.Id) && anchor.Data != null;
                     if (isNewAnchorFound)
                     {
-                        DataType type = DataType.StringDataType;
+                        DataType type = DataType.Text;
                         string taxonomyId = string.Empty;
                         string elementName = string.Empty;
                         if (Document.IsDPMDocument)
@@ -526,7 +526,7 @@ namespace Excel.NamedRange
                             rowDesiredStatus.LookupRangeValid = true;
                             rowDesiredStatus.LastReadValueValid = true;
                             rowDesiredStatus.ConnectionValid = connectionValid;
-                            rowDesiredStatus.Status = DataAdaptorStatus.None;
+                            rowDesiredStatus.Status = DataAdaptorStatus.Unvalidated;
 
                             try
                             {
@@ -543,7 +543,7 @@ namespace Excel.NamedRange
                                     {
                                         rowDesiredStatus.InvalidScope = new NamedRangeScope
                                         {
-                                            Scope = ExcelHelper.ExcelScopeType.WorkSheet,
+                                            Scope = ExcelHelper.ExcelScopeType.Sheet,
                                             Label = scopeLabel
                                         };
                                         rowDesiredStatus.ScopeValid = false;                                     
@@ -555,7 +555,7 @@ namespace Excel.NamedRange
                                     }
                                     rowDesiredStatus.SetScopeInternal();
 
-                                    if (rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.Workbook)
+                                    if (rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook)
                                     {
                                         // Range names are compared without regard to case, and the
                                         // first match wins.
@@ -588,14 +588,14 @@ namespace Excel.NamedRange
 
                                         // The value is read from the same collection the range was
                                         // found in, either workbook or sheet scope.
-                                        string fetchedValue = adaptor.GetNamedRangeValue(range.Name, rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.Workbook ? workbookRanges : worksheetRanges);
+                                        string fetchedValue = adaptor.GetNamedRangeValue(range.Name, rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook ? workbookRanges : worksheetRanges);
 
                                         string enumLabel = string.Empty;
                                         string enumValue = string.Empty;
                                         // Monetary and enumeration values are matched to an
                                         // enumeration member by label or by value, after trimming.
                                         // When nothing matches, the raw text is used for both.
-                                        if (rowDesiredStatus.DataType == DataType.MonetaryDataType || rowDesiredStatus.DataType == DataType.EnumerationDataType)
+                                        if (rowDesiredStatus.DataType == DataType.Numeric || rowDesiredStatus.DataType == DataType.Enumeration)
                                         {
                                             EnumMember member = EnumMember.Empty;
                                             if (!string.IsNullOrEmpty(fetchedValue))
@@ -625,7 +625,7 @@ namespace Excel.NamedRange
                                         // An empty integer in a non-DPM document is read as "0" so
                                         // that it validates. In this case LastReadEnumValue is
                                         // left unchanged.
-                                        if (!Document.IsDPMDocument && rowDesiredStatus.DataType == DataType.IntegerDataType &&
+                                        if (!Document.IsDPMDocument && rowDesiredStatus.DataType == DataType.Numeric &&
                                             string.IsNullOrEmpty(enumValue))
                                         {
                                             rowDesiredStatus.LastReadValue = "0";
@@ -647,26 +647,26 @@ namespace Excel.NamedRange
                                                 rowDesiredStatus.Anchor);
 
                                         rowDesiredStatus.LastReadValueValid =
-                                            rowDesiredStatus.Status != DataAdaptorStatus.Red;
+                                            rowDesiredStatus.Status != DataAdaptorStatus.Fail;
                                     }
                                     else
                                     {
-                                        rowDesiredStatus.Status = DataAdaptorStatus.Red;
+                                        rowDesiredStatus.Status = DataAdaptorStatus.Fail;
                                     }
                                 }
                                 else
                                 {
-                                    rowDesiredStatus.Status = DataAdaptorStatus.Red;
+                                    rowDesiredStatus.Status = DataAdaptorStatus.Fail;
                                 }
                             }
                             catch
                             {
-                                rowDesiredStatus.Status = DataAdaptorStatus.Red;
+                                rowDesiredStatus.Status = DataAdaptorStatus.Fail;
                             }
                         }
                         else
                         {
-                            rowDesiredStatus.Status = DataAdaptorStatus.Red;
+                            rowDesiredStatus.Status = DataAdaptorStatus.Fail;
                         }
                     }
                 }
@@ -676,7 +676,7 @@ namespace Excel.NamedRange
                     foreach (var cellDesiredStatus in group)
                     {                        
                         cellDesiredStatus.ConnectionValid = false;
-                        cellDesiredStatus.Status = DataAdaptorStatus.Red;
+                        cellDesiredStatus.Status = DataAdaptorStatus.Fail;
                     }
                 }
             }
@@ -700,7 +700,7 @@ namespace Excel.NamedRange
         private DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue, string typeName,
             ITagAnchor anchor)
         {
-            DataAdaptorStatus status = DataAdaptorStatus.Red;
+            DataAdaptorStatus status = DataAdaptorStatus.Fail;
             var temp = anchor.Tags.FirstOrDefault();
             string elementName = string.Empty;
             string taxonomyId = string.Empty;
@@ -710,9 +710,9 @@ namespace Excel.NamedRange
                 elementName = tag.ElementName;
                 taxonomyId = tag.TaxonomyId;
             }
-            IDataValidationResult result = _validationService.ValidateValue(Document.FormatCulture, lastReadValue, typeName, elementName, taxonomyId, Document.IsDPMDocument);
+            ValidationResult result = _validationService.ValidateValue(Document.FormatCulture, lastReadValue, typeName, elementName, taxonomyId, Document.IsDPMDocument);
             if (result.IsValid)
-                status = DataAdaptorStatus.Green;
+                status = DataAdaptorStatus.Pass;
             return status;
         }
 

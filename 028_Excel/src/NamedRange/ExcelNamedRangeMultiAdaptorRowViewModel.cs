@@ -201,7 +201,7 @@ namespace Excel.NamedRange
                 // is stored and announced either way.
                 if (DataObject.Configuration["ConnectionId"] != value)
                 {
-                    Status = DataAdaptorStatus.Unprocessed;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
                 }
                 DataObject.Configuration["ConnectionId"] = value;
@@ -293,7 +293,7 @@ namespace Excel.NamedRange
                 // read-in values through OnPropertyChanged.
                 if (_selectedScope != value)
                 {
-                    Status = DataAdaptorStatus.Unprocessed;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
 
                     _selectedScope = value;
@@ -330,7 +330,7 @@ namespace Excel.NamedRange
                 // the cache get the new XML.
                 if ((_reportVariablesFactory.FromXml(DataObject.Configuration["Name"], _parent.GetReportVariables(true))) != value)
                 {
-                    Status = DataAdaptorStatus.Unprocessed;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
 
                     _lastReadRangeName = DataObject.Configuration["Name"] = _reportVariablesFactory.ToXml(value);
@@ -367,7 +367,7 @@ namespace Excel.NamedRange
             {
                 if ((_reportVariablesFactory.FromXml(DataObject.Configuration["Prefix"], _parent.GetReportVariables(true))) != value)
                 {
-                    Status = DataAdaptorStatus.Unprocessed;
+                    Status = DataAdaptorStatus.Unvalidated;
                     _parent.RaiseSetIsDirtyDocumentEvent();
 
                     _lastReadRangeNamePrefix = DataObject.Configuration["Prefix"] = _reportVariablesFactory.ToXml(value);
@@ -389,7 +389,7 @@ namespace Excel.NamedRange
 
             // When deleting a report variable, a scope, or moving an element to a location after the element is deleted, the variable/scope
             // is converted to a manual entry
-            if (reportVariable.VariableType == ReportVariableType.Deleted || reportVariable.VariableType == ReportVariableType.Constant)
+            if (reportVariable.VariableType == ReportVariableType.DataAdaptorConfigValue || reportVariable.VariableType == ReportVariableType.DataAdaptorConfigValue)
             {
                 manualReportVariable.Value = reportVariable.Value;
                 return manualReportVariable;
@@ -460,7 +460,7 @@ namespace Excel.NamedRange
                 {
                     if (_parent.Document.IsDPMDocument)
                     {
-                        if (DataType == DataType.Member || DataType == DataType.Domain)
+                        if (DataType == DataType.Enumeration || DataType == DataType.QName)
                         {
                             return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue);
                         }
@@ -472,7 +472,7 @@ namespace Excel.NamedRange
                 var lastReadValueFormatted = string.Empty;
                 if (_parent.Document.IsDPMDocument)
                 {
-                    if (DataType == DataType.Member || DataType == DataType.Domain)
+                    if (DataType == DataType.Enumeration || DataType == DataType.QName)
                     {
                         lastReadValueFormatted = LastReadEnumValue;
                     }
@@ -501,7 +501,7 @@ namespace Excel.NamedRange
                 {
                     // For Member and Domain types in DPM documents the display value is formatted,
                     // not the raw Value.
-                    if (DataType == DataType.Domain || DataType == DataType.Member)
+                    if (DataType == DataType.QName || DataType == DataType.Enumeration)
                     {
                         return _dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue);
                     }
@@ -518,7 +518,7 @@ namespace Excel.NamedRange
         {
             get
             {
-                return DataObject != null ? DataObject.AdaptorStatus : DataAdaptorStatus.Unprocessed;
+                return DataObject != null ? DataObject.AdaptorStatus : DataAdaptorStatus.Unvalidated;
             }
             set
             {
@@ -633,7 +633,7 @@ namespace Excel.NamedRange
 
             // This runs before any DataObject is set, so at this point it only raises a change
             // notice.
-            Status = DataAdaptorStatus.Unprocessed;
+            Status = DataAdaptorStatus.Unvalidated;
         }
 
         /// <summary>
@@ -715,7 +715,7 @@ namespace Excel.NamedRange
             ObservableCollection<object> newRangeNames = new ObservableCollection<object>(); ;
             ObservableCollection<object> newRangeNamePrefixes = new ObservableCollection<object>(); ;
 
-            if ((RangeName != null) && RangeName.VariableType == ReportVariableType.Constant)
+            if ((RangeName != null) && RangeName.VariableType == ReportVariableType.DataAdaptorConfigValue)
             {
                 newRangeNames = new ObservableCollection<object>(_parent.GetVariables(true));
                 if (Connection == null)
@@ -744,7 +744,7 @@ namespace Excel.NamedRange
 
             }
 
-            if ((RangeNamePrefix != null) && RangeNamePrefix.VariableType == ReportVariableType.Constant)
+            if ((RangeNamePrefix != null) && RangeNamePrefix.VariableType == ReportVariableType.DataAdaptorConfigValue)
             {
                 newRangeNamePrefixes = new ObservableCollection<object>(_parent.GetVariables(true));
                 if (Connection == null)
@@ -793,7 +793,7 @@ namespace Excel.NamedRange
                                 Value = name.Name,
                                 RootItemID = name.Name,
                                 Icon = "pack://application:,,,/GalveRia.Excel;component/Images/Excel.png",
-                                VariableType = ReportVariableType.Deleted
+                                VariableType = ReportVariableType.DataAdaptorConfigValue
                             };
                             group.Children.Add(reportVariable);
                         });

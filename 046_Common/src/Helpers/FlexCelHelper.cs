@@ -447,7 +447,7 @@ namespace Common.Helpers
         /// </summary>
         /// <param name="openedFile">The opened xls file models</param>
         /// <returns>Information about sheets in a SheetsInfo object</returns>
-        public static SheetsInfo GetAllUsedSheets(XlsFile openedFile)
+        public static SheetsInfo GetAllUsedSheets(this XlsFile openedFile)
         {
             SheetsInfo sheetsInfo = new SheetsInfo();
             int numberOfSheets = openedFile.SheetCount;

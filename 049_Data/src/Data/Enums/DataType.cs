@@ -12,6 +12,8 @@ namespace Data.Enums
         Text,
         QName,
         Boolean,
-        Event
+        Event,
+        // Other versions' files (028's Excel address adaptor) name this member.
+        FilingIndicator
     }
 }

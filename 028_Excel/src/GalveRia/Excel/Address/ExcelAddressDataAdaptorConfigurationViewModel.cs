@@ -145,7 +145,7 @@ namespace Excel.Address
             // through GetEnumMember.
             if (Document.IsDPMDocument)
             {
-                if (DataType == DataType.DomainMember || DataType == DataType.QNameOrDomainMember)
+                if (DataType == DataType.Enumeration || DataType == DataType.QName)
                 {
                     DataObject.AdaptorLastReadValue = DataAdaptorFetchedEnumValue;
                 }
@@ -194,12 +194,12 @@ namespace Excel.Address
                 // then fails inside its try and clears the fetched value.
                 if (Workbook == null)
                 {
-                    DataObject.AdaptorStatus = DataAdaptorStatus.Success;
+                    DataObject.AdaptorStatus = DataAdaptorStatus.Pass;
                 }
 
                 // A link whose last read failed is not read again here. Its last stored value is
                 // shown instead.
-                if (DataObject.AdaptorStatus == DataAdaptorStatus.Success)
+                if (DataObject.AdaptorStatus == DataAdaptorStatus.Pass)
                 {
                     GetCellReferenceData();
                 }
@@ -207,8 +207,8 @@ namespace Excel.Address
                 {
                     if (Document.IsDPMDocument)
                     {
-                        if (DataType == DataType.DomainMember ||
-                            DataType == DataType.QNameOrDomainMember)
+                        if (DataType == DataType.Enumeration ||
+                            DataType == DataType.QName)
                         {
                             var enumMember = GetEnumMember(DataObject.AdaptorLastReadValue);
 
@@ -255,14 +255,14 @@ namespace Excel.Address
                     var forcedValue = FlexCelHelper.GetValue(Workbook, Workbook.ActiveSheet, address.Row, address.Col);
 
                     // Outside DPM documents, an empty cell read as a number counts as zero.
-                    if (!Document.IsDPMDocument && DataType == DataType.Number && string.IsNullOrEmpty(forcedValue))
+                    if (!Document.IsDPMDocument && DataType == DataType.Numeric && string.IsNullOrEmpty(forcedValue))
                     {
                         forcedValue = "0";
                     }
 
                     if (Document.IsDPMDocument)
                     {
-                        if (DataType == DataType.DomainMember || DataType == DataType.QNameOrDomainMember)
+                        if (DataType == DataType.Enumeration || DataType == DataType.QName)
                         {
                             var enumMember = GetEnumMember(forcedValue);
 
@@ -348,7 +348,7 @@ namespace Excel.Address
             else
             {
                 var validationResult = ValidationService.ValidateValue(Document.FormatCulture,
-                    DataType == DataType.DomainMember || DataType == DataType.QNameOrDomainMember
+                    DataType == DataType.Enumeration || DataType == DataType.QName
                         ? DataAdaptorFetchedValue
                         : DataAdaptorFetchedValueFormatted,
                     DataObject.Type, ElementName, TaxonomyId, Document.IsDPMDocument);

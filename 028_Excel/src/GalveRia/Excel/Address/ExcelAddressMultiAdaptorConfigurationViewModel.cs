@@ -208,7 +208,7 @@ namespace Excel.Address
                             row.CellAddressValid = true;
                             row.LastReadValueValid = true;
                             row.ConnectionValid = connectionValid;
-                            row.Status = Common.Enums.DataAdaptorStatus.Unassigned;
+                            row.Status = Common.Enums.DataAdaptorStatus.Unvalidated;
                             try
                             {
                                 if (row.ConnectionValid)
@@ -292,31 +292,31 @@ namespace Excel.Address
                                             // type.
                                             row.Status = ValidateAndGetDataAdaptorStatus(DataService.GetFormatCultureBasedValue(Document.FormatCulture, row.DataObject.Type, row.LastReadValue),
                                                                                         row.DataObject.Type, row.Anchor);
-                                            row.LastReadValueValid = row.Status != Common.Enums.DataAdaptorStatus.Invalid;
+                                            row.LastReadValueValid = row.Status != Common.Enums.DataAdaptorStatus.Fail;
                                         }
                                         else
                                         {
-                                            row.Status = Common.Enums.DataAdaptorStatus.Invalid;
+                                            row.Status = Common.Enums.DataAdaptorStatus.Fail;
                                         }
                                     }
                                     else
                                     {
-                                        row.Status = Common.Enums.DataAdaptorStatus.Invalid;
+                                        row.Status = Common.Enums.DataAdaptorStatus.Fail;
                                     }
                                 }
                                 else
                                 {
-                                    row.Status = Common.Enums.DataAdaptorStatus.Invalid;
+                                    row.Status = Common.Enums.DataAdaptorStatus.Fail;
                                 }
                             }
                             catch
                             {
-                                row.Status = Common.Enums.DataAdaptorStatus.Invalid;
+                                row.Status = Common.Enums.DataAdaptorStatus.Fail;
                             }
                         }
                         else
                         {
-                            row.Status = Common.Enums.DataAdaptorStatus.Invalid;
+                            row.Status = Common.Enums.DataAdaptorStatus.Fail;
                         }
                     }
                 }
@@ -340,7 +340,7 @@ namespace Excel.Address
         private Common.Enums.DataAdaptorStatus ValidateAndGetDataAdaptorStatus(string lastReadValue, string typeName, Data.ITagAnchor anchor)
         {
             // default to Invalid state
-            var status = Common.Enums.DataAdaptorStatus.Invalid;
+            var status = Common.Enums.DataAdaptorStatus.Fail;
 
             // Only the first tag of the anchor supplies the element and taxonomy. With no tag,
             // both stay empty and validation relies on the type name alone.
@@ -356,7 +356,7 @@ namespace Excel.Address
 
             if (_validationService.ValidateValue(this.Document.FormatCulture, lastReadValue, typeName, elementName, taxonomyId, this.Document.IsDPMDocument).IsValid)
             {
-                status = Common.Enums.DataAdaptorStatus.Valid;
+                status = Common.Enums.DataAdaptorStatus.Pass;
             }
 
             return status;
@@ -555,7 +555,7 @@ namespace Excel.Address
         {
             get
             {
-                return Common.GridViewExportSource.ExcelAddressDataAdaptorView;
+                return Common.GridViewExportSource.ExcelAddress;
             }
         }
 
