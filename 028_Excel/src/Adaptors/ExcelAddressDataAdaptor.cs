@@ -229,7 +229,7 @@ namespace Excel.Adaptors
                     messages.Add(GetMessageItem(document, item, message));
                     statusItem.ErrorsFound++;
                     statusItem.Status = RefreshLinksStatus.AbortedOrDoneSomeErrors;
-                    // Only exceptions mark the anchor as InError. A missing sheet or a null value
+                    // Only exceptions mark the anchor as Fail. A missing sheet or a null value
                     // adds a message but leaves AdaptorStatus as it was.
                     item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                     BaseDataAdaptor.Logger.ErrorFormat("Excel Address Data Adaptor - Refresh Links Values -Exception at AnchorID={0}, Type={1}", item.Id, item.Data.Type);

@@ -262,7 +262,7 @@ namespace Excel.Adaptors
                         foreach (var tag in fileGroup)
                         {
                             // Assigns the same value twice. The effect is just a single set to
-                            // Failed.
+                            // Fail.
                             tag.Data.AdaptorStatus = tag.Data.AdaptorStatus = DataAdaptorStatus.Fail;
                         }
 
@@ -271,7 +271,7 @@ namespace Excel.Adaptors
                         messages.Add(GetMessageItem(document, string.Format(ExcelDataAdaptorFileNotFoundMessage, excelConnection.GetFileName(), fileGroup.Count())));
 
                         statusItem.ErrorsFound += fileGroup.Count();
-                        // One missing workbook sets the overall status to AllFailure, even if
+                        // One missing workbook sets the overall status to Failed, even if
                         // earlier groups succeeded. Later groups may change it again through
                         // ProcessItem.
                         statusItem.Status = RefreshLinksStatus.Failed;
@@ -317,8 +317,8 @@ namespace Excel.Adaptors
                 // throw.
                 var ci = new CultureInfo(document.FormatCulture);
 
-                // SomeFailure still produces the success message. Only the remaining statuses,
-                // such as AllFailure, give the message that includes the error count.
+                // AbortedOrDoneSomeErrors still produces the success message. Only the remaining statuses,
+                // such as Failed, give the message that includes the error count.
                 if (statusItem.Status == RefreshLinksStatus.Done || statusItem.Status == RefreshLinksStatus.AbortedOrDoneSomeErrors)
                 {
                     //success message

@@ -127,7 +127,7 @@ namespace Excel.Address
 			set
 			{
 				// A changed connection invalidates the last read, so the status goes back to
-				// NeverExecuted and the document is marked dirty. Setting the same value again
+				// Unvalidated and the document is marked dirty. Setting the same value again
 				// leaves both the status and the dirty flag untouched.
 				if (DataObject.Configuration["ConnectionId"] != value)
 				{

@@ -378,7 +378,7 @@ namespace Excel.Lookup
                         {
                             // For DPM documents the data type, element and taxonomy come from the
                             // anchor's first XBRL tag, and only when the anchor belongs to the
-                            // selected table; otherwise the type stays Unknown.
+                            // selected table; otherwise the type stays NotSet.
                             if (selectedDataCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null)
                             {
                                 var finduct = Document.XbrlTags.Find(anchor.Tags.First());

@@ -27,7 +27,7 @@ namespace Excel.Lookup
 	/// <summary>
 	/// One grid row binding a document data object to a workbook lookup. Its settings live as
 	/// strings in DataObject.Configuration, so every edit that changes a value marks the status
-	/// Unknown and the document dirty.
+	/// Unvalidated and the document dirty.
 	/// </summary>
 	public class ExcelLookupMultiAdaptorRowViewModel : ViewModel, IProcessableRow, ICanMultiEditProperty
 	{

@@ -308,7 +308,7 @@ namespace Excel.NamedRange
 
         private IReportVariable ConvertToManualDataObject(IReportVariable reportVariable)
         {
-            // Workbook-name entries (CustomMatchRequest) are replaced by manual variables carrying
+            // Workbook-name entries (DataAdaptorConfigValue) are replaced by manual variables carrying
             // the same text. Both then count as free text rather than as entries tied to the
             // current workbook list.
             if (reportVariable.VariableType == ReportVariableType.DataAdaptorConfigValue)

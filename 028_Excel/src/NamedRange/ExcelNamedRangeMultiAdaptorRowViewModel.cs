@@ -197,7 +197,7 @@ namespace Excel.NamedRange
             }
             set
             {
-                // Only a real change marks the row Unprocessed and the document dirty; the value
+                // Only a real change marks the row Unvalidated and the document dirty; the value
                 // is stored and announced either way.
                 if (DataObject.Configuration["ConnectionId"] != value)
                 {
@@ -326,7 +326,7 @@ namespace Excel.NamedRange
             set
             {
                 // The stored XML is parsed and compared with the new value. If they differ, the
-                // row is marked Unprocessed, the document dirty, and both the configuration and
+                // row is marked Unvalidated, the document dirty, and both the configuration and
                 // the cache get the new XML.
                 if ((_reportVariablesFactory.FromXml(DataObject.Configuration["Name"], _parent.GetReportVariables(true))) != value)
                 {
@@ -380,7 +380,7 @@ namespace Excel.NamedRange
         }
 
         /// <summary>
-        /// Deleted and constant variables are shown as the parent's manual entry carrying the same
+        /// Variables read from the workbook are shown as the parent's manual entry carrying the same
         /// value, so a name typed by hand or one whose source has gone still shows its text.
         /// </summary>
         private IReportVariable ConvertToManualReportVariable(IReportVariable reportVariable)
@@ -690,7 +690,7 @@ namespace Excel.NamedRange
         {
             // A stored scope that cannot be resolved, or is missing, falls back to the last entry
             // in Scopes, which is InvalidScope when one is set. The backing field is set directly
-            // so the row is not marked Unprocessed or the document dirty.
+            // so the row is not marked Unvalidated or the document dirty.
             var scope = NamedRangeScope.ConvertToScope(DataObject.Configuration.ContainsKey("Scope") ? DataObject.Configuration["Scope"] : string.Empty, Scopes);
             if (scope == null && Scopes.Count > 0)
             {

@@ -190,7 +190,7 @@ namespace Excel.Address
                 SelectedWorksheetName = DataObject.Configuration["SheetName"];
                 CellAddress = DataObject.Configuration["CellAddress"];
 
-                // If the base leaves no workbook, the status is forced to Success. The cell read
+                // If the base leaves no workbook, the status is forced to Pass. The cell read
                 // then fails inside its try and clears the fetched value.
                 if (Workbook == null)
                 {
