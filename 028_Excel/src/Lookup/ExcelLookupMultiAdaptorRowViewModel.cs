@@ -233,7 +233,7 @@ namespace Excel.Lookup
 					{
 						// For percent and enumeration types, DPM documents show the separately
 						// read enum text rather than the raw cell value.
-						if (DataType == DataType.Numeric || DataType == DataType.Enumeration)
+						if (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration)
 						{
 							return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadEnumValue));
 						}
@@ -241,7 +241,7 @@ namespace Excel.Lookup
 					return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, LastReadValue));
 				}
 				string val = string.Empty;
-				if (_parent.Document.IsDPMDocument && (DataType == DataType.Numeric || DataType == DataType.Enumeration))
+				if (_parent.Document.IsDPMDocument && (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration))
 				{
 					val = LastReadEnumValue;
 				}
@@ -268,7 +268,7 @@ namespace Excel.Lookup
 		{
 			get
 			{
-				if (DataType == DataType.Numeric || DataType == DataType.Enumeration)
+				if (DataType == DataType.AbsolutePercent || DataType == DataType.Enumeration)
 				{
 					return (_dataService.GetFormatCultureBasedValue(_parent.Document.FormatCulture, DataObject.Type, DataObject.FormattedDisplayValue));
 				}

@@ -13,7 +13,8 @@ namespace Data.Enums
         QName,
         Boolean,
         Event,
-        // Other versions' files (028's Excel address adaptor) name this member.
-        FilingIndicator
+        // Other versions' files (028's Excel adaptors) name these members.
+        FilingIndicator,
+        AbsolutePercent
     }
 }
