@@ -12,6 +12,9 @@ namespace Data.Enums
         Text,
         QName,
         Boolean,
-        Event
+        Event,
+        // Other versions' files (028's Excel adaptors) name these members.
+        FilingIndicator,
+        AbsolutePercent
     }
 }
