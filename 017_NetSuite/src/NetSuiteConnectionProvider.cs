@@ -221,7 +221,7 @@ namespace NetSuite
             UseMappings = true,
             MappingColumnHeaderPrefix = GetMappingPrefix(Version, DataAdaptorTypeMappingPrefix),
             EditorTypeName = typeof(NetSuiteConnectionEditorViewModel).AssemblyQualifiedName,
-            UserInterfaceDictionaryUri = "/GalveRia.NetSuite;component/ConnectionResources.xaml",
+            UserInterfaceDictionaryUri = "/GalveRia.Professional;component/017_NetSuite/src/ConnectionResources.xaml",
             DisplayOrder = ConnectionProviderOrder.NetSuite,
             AdaptorType = DataAdaptorType,
             SupportedVersions = SupportedVersions

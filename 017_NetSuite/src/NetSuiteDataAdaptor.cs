@@ -85,7 +85,7 @@ namespace NetSuite
             NetSuiteConnectionProvider.ConnectionType,
             NetSuiteConnectionProvider.ConnectionType,
             @"pack://application:,,,/GalveRia.NetSuite;component/Images/NetSuite.png",
-            "/GalveRia.NetSuite;component/AdaptorResources.xaml",
+            "/GalveRia.Professional;component/017_NetSuite/src/AdaptorResources.xaml",
             typeof(NetSuiteDataAdaptor).FullName,
             true,
             true,

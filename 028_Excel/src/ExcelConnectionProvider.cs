@@ -84,7 +84,7 @@ namespace Excel
                 UseMappings = false,
                 MappingColumnHeaderPrefix = string.Empty,
                 EditorTypeName = typeof(ExcelConnectionEditorViewModel).AssemblyQualifiedName,
-                UserInterfaceDictionaryUri = "/GalveRia.Excel;component/ConnectionResources.xaml",
+                UserInterfaceDictionaryUri = "/GalveRia.Professional;component/028_Excel/src/ConnectionResources.xaml",
                 DisplayOrder = Data.Enums.ConnectionProviderOrder.Excel,
                 SupportedVersions = SupportedVersions,
                 AdaptorType = DATA_ADAPTOR_TYPE

@@ -84,7 +84,7 @@ namespace OneStream
                 UseMappings = UsesMappings,
                 MappingColumnHeaderPrefix = GetMappingPrefix(Version, Resources.DataAdaptorDisplayName),
                 EditorTypeName = typeof(DataConnectionEditorViewModel).AssemblyQualifiedName,
-                UserInterfaceDictionaryUri = "/GalveRia.OneStream;component/ConnectionResources.xaml",
+                UserInterfaceDictionaryUri = "/GalveRia.Professional;component/030_OneStream/src/ConnectionResources.xaml",
                 DisplayOrder = ConnectionProviderOrder.OneStream,
                 SupportedVersions = SupportedVersions,
                 AdaptorType = DataAdaptorType

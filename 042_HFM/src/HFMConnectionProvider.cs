@@ -37,7 +37,7 @@ namespace HFM
         
         public override global::Data.ConnectionProviderInfo GetInfo()
         {
-            return GetInfo("/GalveRia.HFM;component/ConnectionResources.xaml", Version, SupportedVersions, typeof(HFMConnectionEditorViewModel));
+            return GetInfo("/GalveRia.Professional;component/042_HFM/src/ConnectionResources.xaml", Version, SupportedVersions, typeof(HFMConnectionEditorViewModel));
         }
 
         public override bool Equals(object obj)

@@ -41,7 +41,7 @@ namespace HFM
         public override Type ConnectionProviderType { get; } = typeof(HFMConnectionProvider);
 
         protected override string AdaptorPrefix { get; } = "hfm";
-        protected override string AdaptorResources { get; } = "/GalveRia.HFM;component/AdaptorResources.xaml";
+        protected override string AdaptorResources { get; } = "/GalveRia.Professional;component/042_HFM/src/AdaptorResources.xaml";
 
 
         private readonly Func<HFMMultiAdaptorConfigurationViewModel> _hfmMultiAdaptorConfigurationViewModelFactory;

@@ -81,7 +81,7 @@ namespace Sql
                 UseMappings = UsesMappings,
                 MappingColumnHeaderPrefix = GetMappingPrefix(Version, Resources.SqlDataAdaptorDisplayLabel),
                 EditorTypeName = typeof(SqlDataConnectionEditorViewModel).AssemblyQualifiedName,
-                UserInterfaceDictionaryUri = "/GalveRia.Sql;component/ConnectionResources.xaml",
+                UserInterfaceDictionaryUri = "/GalveRia.Professional;component/054_Sql/src/ConnectionResources.xaml",
                 DisplayOrder = ConnectionProviderOrder.Sql,
                 SupportedVersions = SupportedVersions,
                 AdaptorType = DataAdaptorType

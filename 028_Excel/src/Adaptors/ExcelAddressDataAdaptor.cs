@@ -272,7 +272,7 @@ namespace Excel.Adaptors
         /// <returns>DataAdaptorInfo object details.</returns>
         public override DataAdaptorInfo GetInfo()
         {
-            return base.GetInfo(Properties.Resources.ExcelAddressDataAdaptorGetInfoDisplayLabel, "Excel - Cell Address", "/GalveRia.Excel;component/Address/AdaptorResources.xaml", "excelAddress:", DataAdaptorOrder.ExcelAddress);
+            return base.GetInfo(Properties.Resources.ExcelAddressDataAdaptorGetInfoDisplayLabel, "Excel - Cell Address", "/GalveRia.Professional;component/028_Excel/src/Address/AdaptorResources.xaml", "excelAddress:", DataAdaptorOrder.ExcelAddress);
         }
 
         /// <summary>

@@ -430,7 +430,7 @@ namespace Excel.Adaptors
             // The "excelLookUp:" prefix ties taxonomy nodes to this adaptor. OpenSingleEdit and
             // GetDataTagRootNode rely on the same name.
             return GetInfo(Resources.ExcelLookupDaraAdaptorGetInfoDisplayLabel, "Excel - Lookup Table",
-                           "/GalveRia.Excel;component/Lookup/AdaptorResources.xaml", "excelLookUp:", DataAdaptorOrder.ExcelLookup);
+                           "/GalveRia.Professional;component/028_Excel/src/Lookup/AdaptorResources.xaml", "excelLookUp:", DataAdaptorOrder.ExcelLookup);
         }
 
         /// <summary>

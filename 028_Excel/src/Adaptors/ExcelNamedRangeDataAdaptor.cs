@@ -389,7 +389,7 @@ namespace Excel.Adaptors
 
         public override DataAdaptorInfo GetInfo()
         {
-            return GetInfo(Resources.ExcelNamedRangeDataAdaptorGetInfoDisplayLabel, "Excel - Named Range", "/GalveRia.Excel;component/NamedRange/AdaptorResources.xaml", "excelNamedRange:", DataAdaptorOrder.ExcelNamedRange);
+            return GetInfo(Resources.ExcelNamedRangeDataAdaptorGetInfoDisplayLabel, "Excel - Named Range", "/GalveRia.Professional;component/028_Excel/src/NamedRange/AdaptorResources.xaml", "excelNamedRange:", DataAdaptorOrder.ExcelNamedRange);
         }
 
         public override ISingleDataAdaptorConfigurationViewModel GetSingleConfigurationViewModel()

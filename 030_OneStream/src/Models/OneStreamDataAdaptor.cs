@@ -44,7 +44,7 @@ namespace OneStream.Models
             Properties.Resources.DataAdaptorDisplayName,
             OneStreamConnectionProvider.ConnectionType,
             "pack://application:,,,/GalveRia.OneStream;component/Images/OneStream16.png",
-            "/GalveRia.OneStream;component/AdaptorResources.xaml",
+            "/GalveRia.Professional;component/030_OneStream/src/AdaptorResources.xaml",
             typeof(OneStreamDataAdaptor).FullName,
             true,
             true,

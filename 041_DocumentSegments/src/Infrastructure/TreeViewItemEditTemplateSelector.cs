@@ -26,7 +26,7 @@ namespace DocumentSegments.Infrastructure
             {
                 Source =
                     new System.Uri(
-                        "pack://application:,,,/GalveRia.DocumentSegments;component/Resources/StylesAndTemplates.xaml")
+                        "pack://application:,,,/GalveRia.Professional;component/041_DocumentSegments/src/Resources/StylesAndTemplates.xaml")
             };
 
             // Order matters if a view model implements more than one interface: segment wins over

@@ -32,7 +32,7 @@ namespace DocumentSegments.Infrastructure
             {
                 Source =
                     new System.Uri(
-                        "pack://application:,,,/GalveRia.DocumentSegments;component/Resources/StylesAndTemplates.xaml")
+                        "pack://application:,,,/GalveRia.Professional;component/041_DocumentSegments/src/Resources/StylesAndTemplates.xaml")
             };
 
             // Returns null if the key is missing or is not a Style.

@@ -77,7 +77,7 @@ namespace Sql.Models
                 displayName: Properties.Resources.SqlDataAdaptorDisplayLabel,
                 adaptorName: SqlConnectionProvider.ConnectionType,
                 icon: "pack://application:,,,/GalveRia.Sql;component/Images/Sql16.png",
-                userInterfaceDictionaryUri: "/GalveRia.Sql;component/AdaptorResources.xaml",
+                userInterfaceDictionaryUri: "/GalveRia.Professional;component/054_Sql/src/AdaptorResources.xaml",
                 typeName: typeof(SqlDataAdaptor).FullName,
                 supportsMultiConfiguration: true,
                 supportsRefreshLinks: true,

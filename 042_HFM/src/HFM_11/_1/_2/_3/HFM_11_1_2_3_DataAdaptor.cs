@@ -101,7 +101,7 @@ namespace HFM.HFM_11._1._2._3
         /// <summary>
         /// Gets the adaptor resources.
         /// </summary>
-        protected override string AdaptorResources { get; } = "/GalveRia.HFM;component/AdaptorResources_11_1_2_3.xaml";
+        protected override string AdaptorResources { get; } = "/GalveRia.Professional;component/042_HFM/src/AdaptorResources_11_1_2_3.xaml";
 
         /// <summary>
         /// Get a single configuration view model

@@ -44,7 +44,7 @@ namespace HFM.HFM_11._1._2._3
 
       public override ConnectionProviderInfo GetInfo()
       {
-         return GetInfo("/GalveRia.HFM;component/ConnectionResources_11_1_2_3.xaml", Version, SupportedVersions, typeof(HFM_11_1_2_3_ConnectionEditorViewModel));
+         return GetInfo("/GalveRia.Professional;component/042_HFM/src/ConnectionResources_11_1_2_3.xaml", Version, SupportedVersions, typeof(HFM_11_1_2_3_ConnectionEditorViewModel));
       }
 
       /// <summary>
