@@ -105,6 +105,9 @@ namespace Bookmarks
             _container.RegisterType<ViewModels.Commands.IDeleteBookmarkCommand, ViewModels.Commands.DeleteBookmarkCommand>();
             _container.RegisterType<Contracts.IInsertNoteNumberCommand, ViewModels.Commands.InsertNoteNumberCommand>();
             _container.RegisterType<Contracts.IInsertHyperlinkCommand, ViewModels.Commands.InsertHyperlinkCommand>();
+            _container.RegisterType<Contracts.IInsertCrossReferenceCommand, Commands.InsertCrossReferenceCommand>();
+            _container.RegisterType<Contracts.IInsertSequenceCommand, Commands.InsertSequenceCommand>();
+            _container.RegisterType<Contracts.IShowManageBookmarksDialogCommand, Commands.ShowManageBookmarksDialogCommand>();
         }
 
         private void RegisterViews()
@@ -118,6 +121,30 @@ namespace Bookmarks
 
         private void RegisterInteractionDialogs()
         {
+            _interactionDialogService.Register(
+                "InsertCrossReference",
+                new InteractionRequest<Prism.Interactivity.InteractionRequest.Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentType = typeof(Views.InsertCrossReferenceDialogView),
+                    DialogWindowWidth = 420,
+                    SizeToContent = System.Windows.SizeToContent.Height,
+                    IsResizable = false,
+                    IsScrollViewerEnabled = false
+                });
+
+            _interactionDialogService.Register(
+                InteractionDialogNames.ManageBookmarks,
+                new InteractionRequest<Prism.Interactivity.InteractionRequest.Notification>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentType = typeof(Views.ManageBookmarksDialogView),
+                    DialogWindowWidth = 420,
+                    SizeToContent = System.Windows.SizeToContent.Height,
+                    IsResizable = false,
+                    IsScrollViewerEnabled = false
+                });
+
             // The key passed here is the string other code uses to raise this dialog; renaming it
             // silently breaks callers.
             _interactionDialogService.Register(

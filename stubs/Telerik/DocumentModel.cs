@@ -903,6 +903,9 @@ namespace Telerik.Windows.Documents.Model
 
     public class BookmarkRangeStart : AnnotationRangeStart, IBookmarkRangeMarker
     {
+        /// <summary>Names of hidden bookmarks start with it, as in Word.</summary>
+        public static readonly string HiddenPrefix = "_";
+
         public BookmarkRangeStart() { }
 
         public BookmarkRangeStart(string name)

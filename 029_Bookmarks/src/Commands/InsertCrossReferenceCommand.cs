@@ -14,6 +14,7 @@ using Prism.Interactivity.InteractionRequest;
 using Services.Application.Contracts;
 using Services.Contracts.CurrentDocument;
 using Services.Presentation.Contracts;
+using SuccincT.Options;
 
 namespace Bookmarks.Commands
 {
@@ -91,7 +92,7 @@ namespace Bookmarks.Commands
                     // The name may belong to a plain bookmark or to a note's annotation range; if
                     // neither is found in the document any more, nothing is inserted.
                     if (!document.ContentBookmarks.Contains(selectedBookmarkName)
-                        && !document.ContentBookmarks.Contains(selectedBookmarkName.ToAnnotationRangeName()))
+                        && !document.ContentBookmarks.Contains(NoteNameHelper.ToAnnotationRangeName(selectedBookmarkName)))
                     {
                         return;
                     }
@@ -100,7 +101,7 @@ namespace Bookmarks.Commands
                     // field shows its result rather than an empty code.
                     document.CurrentSegment.NewContent.BeginUpdate();
                     InsertReferenceField(selectedBookmarkName, selectedReferenceData);
-                    document.CurrentSegment.NewContent.UpdateAllFieldsInUiThread();
+                    document.CurrentSegment.NewContent.UpdateAllFieldsInUiThread(Option<bool>.None());
                     document.CurrentSegment.NewContent.EndUpdate();
                 });
         }

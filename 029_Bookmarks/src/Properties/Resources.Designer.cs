@@ -352,5 +352,68 @@ namespace Bookmarks.Properties {
                 return ResourceManager.GetString("ReferenceTypeLabelText", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Cross-reference.
+        /// </summary>
+        public static string InsertCrossReferenceDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertCrossReferenceDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Reference to Note.
+        /// </summary>
+        public static string InsertReferenceToNoteDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertReferenceToNoteDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a sequence id.
+        /// </summary>
+        public static string InsertSequenceDialogViewEnterSequenceIdErrorMessage {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewEnterSequenceIdErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a sequence id of at most {0} characters.
+        /// </summary>
+        public static string InsertSequenceDialogViewEnterSequenceIdOfValidLengthErrorMessage {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewEnterSequenceIdOfValidLengthErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Sequence.
+        /// </summary>
+        public static string InsertSequenceDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a bookmark name of at most {0} characters.
+        /// </summary>
+        public static string ManageBookmarksDialogViewEnterBookmarkNameOfValidLengthErrorMessage {
+            get {
+                return ResourceManager.GetString("ManageBookmarksDialogViewEnterBookmarkNameOfValidLengthErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manage Bookmarks.
+        /// </summary>
+        public static string ManageBookmarksDialogViewName {
+            get {
+                return ResourceManager.GetString("ManageBookmarksDialogViewName", resourceCulture);
+            }
+        }
     }
 }

@@ -143,9 +143,9 @@ internal sealed class ManageReferencesService : IManageReferencesService
             var insertRange = sd.InsertText(insertPosition, displayText);
             var hyperlink = sd.Hyperlinks.Create(insertRange);
             hyperlink.Target = targetFrame;
-            // Internal marks link to a bookmark through Anchor; any other type goes to
+            // A place in the document links to a bookmark through Anchor; any other type goes to
             // NavigateUri.
-            if (addressType == HyperlinkAddressType.InternalMark)
+            if (addressType == HyperlinkAddressType.PlaceInDocument)
             {
                 hyperlink.Anchor = address;
             }

@@ -57,7 +57,7 @@ namespace Bookmarks.ViewModels
             AddressType = insertHyperlinkDialogInteractionParams.AddressType;
             // A bookmark address that is not in the current segment is cleared so it fails
             // validation; other address types are kept as given.
-            Address = (AddressType == HyperlinkAddressType.Bookmark)
+            Address = (AddressType == HyperlinkAddressType.PlaceInDocument)
                 ? Bookmarks.Contains(insertHyperlinkDialogInteractionParams.Address)
                     ? insertHyperlinkDialogInteractionParams.Address
                     : string.Empty

@@ -20,20 +20,20 @@ namespace DocumentSegments.Helpers
     /// </summary>
     internal static class DragDropHelper
 	{
-		public static Option<TreeViewDragDropOptions> GetDragDropOptions(object dragData) =>
+		public static Option<TreeViewDragDropOptions> GetDragDropOptions(this object dragData) =>
 			DragDropPayloadManager.GetDataFromObject(dragData, TreeViewDragDropOptions.Key).TryCast<TreeViewDragDropOptions>();
 
-		public static Option<TaxonomyViewDragItem> GetTaxonomyViewDragItem(object dragData) =>
+		public static Option<TaxonomyViewDragItem> GetTaxonomyViewDragItem(this object dragData) =>
 			DragDropPayloadManager.GetDataFromObject(dragData, TaxonomyViewDragItem.Key).TryCast<TaxonomyViewDragItem>();
 
-		public static IRaSegmentItemViewModel GetDraggedItem(TreeViewDragDropOptions options)
+		public static IRaSegmentItemViewModel GetDraggedItem(this TreeViewDragDropOptions options)
         {
             var draggable = options.DragSourceItem as FrameworkElement;
             return draggable.DataContext as IRaSegmentItemViewModel
                 ?? throw new InvalidOperationException("Drag source must be IRaSegmentItemViewModel");
         }
 
-        public static Option<IRaSegmentHierarchyItemViewModel> GetDraggedItem(RoutedEventArgs dragEventArgs)
+        public static Option<IRaSegmentHierarchyItemViewModel> GetDraggedItem(this RoutedEventArgs dragEventArgs)
         {
             var origin = dragEventArgs.OriginalSource;
             var treeViewItem = GetTreeViewItem(origin);
@@ -41,7 +41,7 @@ namespace DocumentSegments.Helpers
             return treeViewItem.FastMap(tvi => tvi.DataContext as IRaSegmentHierarchyItemViewModel);
         }
 
-        public static IRaSegmentItemContainerViewModel GetDropTarget(TreeViewDragDropOptions options)
+        public static IRaSegmentItemContainerViewModel GetDropTarget(this TreeViewDragDropOptions options)
         {
             switch (options.DropPosition)
             {
@@ -62,7 +62,7 @@ namespace DocumentSegments.Helpers
             }
         }
 
-        public static int GetOrder(TreeViewDragDropOptions options)
+        public static int GetOrder(this TreeViewDragDropOptions options)
         {
             var origin = options.DropTargetItem.DataContext;
             var sibling = origin as IRaSegmentItemViewModel;
@@ -106,10 +106,10 @@ namespace DocumentSegments.Helpers
             return !options.DropAction.HasFlag(DropAction.Move | DropAction.Copy);
         }
 
-        public static bool ShouldDropAsideRoot(TreeViewDragDropOptions options) =>
+        public static bool ShouldDropAsideRoot(this TreeViewDragDropOptions options) =>
             IsDraggingNearRoot(options) || IsDraggingOnEmptySpace(options);
 
-        public static bool ShouldDropAsideRoot(RoutedEventArgs dragEventArgs)
+        public static bool ShouldDropAsideRoot(this RoutedEventArgs dragEventArgs)
         {
             var data = GetDraggedItem(dragEventArgs);
             // A drag event with no tree item under it is treated the same as one over the root.

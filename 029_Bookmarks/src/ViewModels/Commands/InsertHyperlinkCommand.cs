@@ -77,7 +77,7 @@ namespace Bookmarks.ViewModels.Commands
                     SelectedText = document.GetText(selection),
                     Address = isExternal ? enclosingHyperlink?.NavigateUri : enclosingHyperlink?.Anchor,
                     TargetFrame = enclosingHyperlink?.Target,
-                    AddressType = isExternal ? HyperlinkAddressType.External : HyperlinkAddressType.Bookmark
+                    AddressType = isExternal ? HyperlinkAddressType.WebPageOrDocument : HyperlinkAddressType.PlaceInDocument
                 }
             };
 
