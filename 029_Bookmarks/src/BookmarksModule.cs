@@ -134,6 +134,18 @@ namespace Bookmarks
                 });
 
             _interactionDialogService.Register(
+                "InsertSequence",
+                new InteractionRequest<Prism.Interactivity.InteractionRequest.Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentType = typeof(Views.InsertSequenceDialogView),
+                    DialogWindowWidth = 420,
+                    SizeToContent = System.Windows.SizeToContent.Height,
+                    IsResizable = false,
+                    IsScrollViewerEnabled = false
+                });
+
+            _interactionDialogService.Register(
                 InteractionDialogNames.ManageBookmarks,
                 new InteractionRequest<Prism.Interactivity.InteractionRequest.Notification>(),
                 new InteractionDialogAction

@@ -415,5 +415,50 @@ namespace Bookmarks.Properties {
                 return ResourceManager.GetString("ManageBookmarksDialogViewName", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Alphabetical.
+        /// </summary>
+        public static string AlphabeticalSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("AlphabeticalSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lower case.
+        /// </summary>
+        public static string LowerCaseCapitalizationTypeDescription {
+            get {
+                return ResourceManager.GetString("LowerCaseCapitalizationTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerical.
+        /// </summary>
+        public static string NumericalSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("NumericalSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Roman numeral.
+        /// </summary>
+        public static string RomanNumeralSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("RomanNumeralSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upper case.
+        /// </summary>
+        public static string UpperCaseCapitalizationTypeDescription {
+            get {
+                return ResourceManager.GetString("UpperCaseCapitalizationTypeDescription", resourceCulture);
+            }
+        }
     }
 }
