@@ -13,6 +13,7 @@ using Prism.Events;
 using Prism.Logging;
 using Services;
 using Services.Application;
+using SuccincT.Options;
 using Unity;
 using Xunit;
 
@@ -80,6 +81,25 @@ namespace GalveRia.Tests.DocumentSegments
             var segments = document.DocumentSegments.SegmentHierarchy.Root.Children.OrderBy(s => s.Order).ToList();
             Assert.Equal(new[] { first, second }, segments.Select(s => s.Id));
             Assert.Equal(SegmentType.Page, ((IRaSegment)segments[1]).SegmentType);
+        }
+
+        [Fact]
+        public void AWordImportAddsAnImportedSegmentAndAHiddenSectionAfterIt()
+        {
+            var container = StartModules();
+            var document = AddDocument(container);
+            var addSegment = Handler<ICommandHandler<AddNewRootSegmentWithoutContentCommand>>(container, "IAddNewRootSegmentWithoutContentCommandHandler");
+            var imported = Guid.NewGuid();
+            var hidden = Guid.NewGuid();
+
+            addSegment.Execute(new AddNewRootSegmentWithoutContentCommand(document.Id, imported, SegmentType.Page, false, false, true, Option<Guid>.Some(hidden)));
+
+            var segments = document.DocumentSegments.SegmentHierarchy.Root.Children.OrderBy(s => s.Order).Cast<IRaSegment>().ToList();
+            Assert.Equal(new[] { imported, hidden }, segments.Select(s => s.Id));
+            Assert.Equal(new[] { "Imported", "Hidden" }, segments.Select(s => s.Name));
+            Assert.False(segments[0].IsHidden);
+            Assert.True(segments[1].IsHidden);
+            Assert.Equal(SegmentType.Section, segments[1].SegmentType);
         }
     }
 }
