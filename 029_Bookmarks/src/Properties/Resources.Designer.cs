@@ -352,5 +352,113 @@ namespace Bookmarks.Properties {
                 return ResourceManager.GetString("ReferenceTypeLabelText", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Cross-reference.
+        /// </summary>
+        public static string InsertCrossReferenceDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertCrossReferenceDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Reference to Note.
+        /// </summary>
+        public static string InsertReferenceToNoteDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertReferenceToNoteDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a sequence id.
+        /// </summary>
+        public static string InsertSequenceDialogViewEnterSequenceIdErrorMessage {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewEnterSequenceIdErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a sequence id of at most {0} characters.
+        /// </summary>
+        public static string InsertSequenceDialogViewEnterSequenceIdOfValidLengthErrorMessage {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewEnterSequenceIdOfValidLengthErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Sequence.
+        /// </summary>
+        public static string InsertSequenceDialogViewName {
+            get {
+                return ResourceManager.GetString("InsertSequenceDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a bookmark name of at most {0} characters.
+        /// </summary>
+        public static string ManageBookmarksDialogViewEnterBookmarkNameOfValidLengthErrorMessage {
+            get {
+                return ResourceManager.GetString("ManageBookmarksDialogViewEnterBookmarkNameOfValidLengthErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manage Bookmarks.
+        /// </summary>
+        public static string ManageBookmarksDialogViewName {
+            get {
+                return ResourceManager.GetString("ManageBookmarksDialogViewName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Alphabetical.
+        /// </summary>
+        public static string AlphabeticalSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("AlphabeticalSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lower case.
+        /// </summary>
+        public static string LowerCaseCapitalizationTypeDescription {
+            get {
+                return ResourceManager.GetString("LowerCaseCapitalizationTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerical.
+        /// </summary>
+        public static string NumericalSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("NumericalSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Roman numeral.
+        /// </summary>
+        public static string RomanNumeralSequenceTypeDescription {
+            get {
+                return ResourceManager.GetString("RomanNumeralSequenceTypeDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upper case.
+        /// </summary>
+        public static string UpperCaseCapitalizationTypeDescription {
+            get {
+                return ResourceManager.GetString("UpperCaseCapitalizationTypeDescription", resourceCulture);
+            }
+        }
     }
 }
