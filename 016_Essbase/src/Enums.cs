@@ -43,6 +43,10 @@ namespace Essbase
             
             [Description("Connection was lost, please reestablish connection after pressing OK button (session terminated unexpectedly.)")]
             SessionTerminated = 1051021, // ADOMD error: 1051021
+
+            // Other versions' files use it (the cell reader retries without the member it names).
+            [Description("A formula of a member used in the query failed.")]
+            FormulaError,
         }
     }
 }

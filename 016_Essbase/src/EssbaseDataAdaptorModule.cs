@@ -42,9 +42,8 @@ namespace Essbase
             RegisterEssbaseDataConnectionFactory();
             RegisterMultiAdaptorConfigurationViewModelFactories();
 
-            // Multiple scope allows more than one Essbase adaptor instance, one for each
-            // configured connection.
-            RegisterDataAdaptor<EssbaseDataAdaptor>(DataAdaptorScope.Multiple);
+            // Offered in free and fixed format documents alike, as the other data adaptors are.
+            RegisterDataAdaptor<EssbaseDataAdaptor>(DataAdaptorScope.BothFormats);
 
             RegisterRemapper();
 
@@ -94,7 +93,7 @@ namespace Essbase
             Container
                 .RegisterInstance<Func<Essbase.Remapping.EssbaseRemappingParameters, Essbase.Remapping.IEssbaseRemapper>>(
                     parameters => Container.Resolve<Essbase.Remapping.IEssbaseRemapper>(
-                        new ParameterOverrides { { "remappingParameters", parameters } }));
+                        new ParameterOverrides { { "remappingParameters", parameters } }.OnType<Essbase.Remapping.EssbaseRemapper>()));
 
             // Each call resolves a new IEssbaseMappingConnector with the old and new connections,
             // the dimension migration info and the document taken from the parameters. The
@@ -110,7 +109,7 @@ namespace Essbase
                             {"newConnection", parameters.NewConnection},
                             {"dimensionMigrationInfo", parameters.DimensionMigrationInfo},
                             {"document", parameters.Document}
-                        }));
+                        }.OnType<Essbase.Remapping.EssbaseMappingConnector>()));
         }
 
         private void RegisterEssbaseDataConnectionFactory()
@@ -150,7 +149,7 @@ namespace Essbase
                                     { "conn", parameters.Connection },
                                     { "parent", parameters.Parent },
                                     { "showTable", parameters.ShowTable }
-                                })
+                                }.OnType<EssbaseMultiAdaptorTableViewModel>())
                         )
                     ));
         }

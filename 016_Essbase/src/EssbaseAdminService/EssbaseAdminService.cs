@@ -27,7 +27,7 @@ namespace Essbase.EssbaseAdminService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message startRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseAdminService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         startResponse start(startRequest request);
         
@@ -36,7 +36,7 @@ namespace Essbase.EssbaseAdminService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message stopRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseAdminService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         stopResponse stop(stopRequest request);
         
@@ -45,7 +45,7 @@ namespace Essbase.EssbaseAdminService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message pingRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseAdminService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [return: System.ServiceModel.MessageParameterAttribute(Name="return")]
         pingResponse ping(pingRequest request);
@@ -55,7 +55,7 @@ namespace Essbase.EssbaseAdminService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message performRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseAdminService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [return: System.ServiceModel.MessageParameterAttribute(Name="return")]
         performResponse perform(performRequest request);

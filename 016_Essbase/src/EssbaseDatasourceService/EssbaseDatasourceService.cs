@@ -134,7 +134,7 @@ namespace Essbase.EssbaseDatasourceService {
 
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message getRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -157,7 +157,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message listRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -180,7 +180,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message deleteRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -202,7 +202,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message renameRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -224,7 +224,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message createRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -247,7 +247,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message updateRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]
@@ -270,7 +270,7 @@ namespace Essbase.EssbaseDatasourceService {
         
         // CODEGEN: Generating message contract since the wrapper namespace (http://essbase.webservices.oracle) of message getTypesRequest does not match the default value (http://essbase.webservices.oracle)
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseDatasourceService.EssWSException), Action="", Name="EssWSException")]
+        [System.ServiceModel.FaultContractAttribute(typeof(Essbase.EssbaseQueryService.EssWSException), Action="", Name="EssWSException")]
 		[System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.dummyToGenerateTypes))]
 		[System.ServiceModel.ServiceKnownType(typeof(Essbase.EssbaseDatasourceService.getTypes))]

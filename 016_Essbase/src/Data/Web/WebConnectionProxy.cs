@@ -20,6 +20,7 @@ namespace Essbase.Data.Web
     using log4net;
     using Properties;
     using Uri = EssbaseAdminService.Uri;
+    using UriType = EssbaseDatasourceService.UriType;
     using EnsureThat;
 
     /// <summary>
