@@ -151,9 +151,9 @@ namespace GalveRia.AutoMapAdaptors
             {
                case AutoMapAxis.Rows:
                   // Throws if the cell has no code on the chosen axis.
-                  return cell.CellCodes.First(c => c.Axis == Data.Axis.Rows).Code;
+                  return cell.CellCodes.First(c => c.Axis == Data.Axis.Row).Code;
                case AutoMapAxis.Columns:
-                  return cell.CellCodes.First(c => c.Axis == Data.Axis.Columns).Code;
+                  return cell.CellCodes.First(c => c.Axis == Data.Axis.Column).Code;
                default:
                   throw new ArgumentOutOfRangeException(nameof(Axis), Axis, null);
             }

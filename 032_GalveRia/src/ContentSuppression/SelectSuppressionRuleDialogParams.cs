@@ -66,8 +66,8 @@ namespace GalveRia.ContentSuppression
         [NotNull]
         private static string GetSuppressionRuleModeTitlePart(SelectSuppressionRuleMode suppressionRuleMode)
         {
-            // Any mode other than SelectionMode is shown as Edit.
-            return suppressionRuleMode == SelectSuppressionRuleMode.SelectionMode 
+            // Any mode other than Add is shown as Edit.
+            return suppressionRuleMode == SelectSuppressionRuleMode.Add 
                 ? Properties.Resources.SelectSuppressionRuleViewModelAddMode 
                 : Properties.Resources.SelectSuppressionRuleViewModelEditMode;
         }

@@ -73,7 +73,7 @@ namespace GalveRia.ContentSuppression
             else
             {
                 SelectedRuleId = Option<Guid>.Some(SelectedRule.Id);
-                SuppressionConditionType = Common.Enums.SuppressionConditionType.RuleIsTrue;
+                SuppressionConditionType = Common.Enums.SuppressionConditionType.SeparateRule;
             }
 
             base.DoConfirm();
@@ -86,7 +86,7 @@ namespace GalveRia.ContentSuppression
         /// </summary>
         public void Initialize()
         {
-            Rules.AddRange(CreateSuppressIfAllValuesAreZeroRule().Concat(GetContentSuppressionRules()));
+            Rules.AddRange(CreateSuppressIfAllValuesAreZeroRule().Yield().Concat(GetContentSuppressionRules()));
 
             TrySetSelectedRule();
         }
@@ -106,11 +106,11 @@ namespace GalveRia.ContentSuppression
 
         private void TrySetSelectedRule()
         {
-            // For RuleIsTrue, a missing id selects the first entry; an id that matches no rule
+            // For SeparateRule, a missing id selects the first entry; an id that matches no rule
             // leaves nothing selected and Confirm disabled. Any other condition type needs the
             // zero entry, which First guarantees exists.
             SelectedRule = 
-                SuppressionConditionType == Common.Enums.SuppressionConditionType.RuleIsTrue
+                SuppressionConditionType == Common.Enums.SuppressionConditionType.SeparateRule
                     ? SelectedRuleId.MatchResult(ri => Rules.FirstOrDefault(r => r.Id == ri), Rules.FirstOrDefault())
                     : Rules.First(r => r.Name == Properties.Resources.SelectSuppressionRuleViewModelSuppressIfAllValuesAreZeroRule);
         }

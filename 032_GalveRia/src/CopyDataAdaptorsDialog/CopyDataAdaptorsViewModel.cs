@@ -11,6 +11,7 @@ using Data;
 using Data.Interfaces;
 using Services.Application.Contracts.MessageService;
 using Telerik.Windows.Controls;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 
 namespace GalveRia.CopyDataAdaptorsDialog
 {

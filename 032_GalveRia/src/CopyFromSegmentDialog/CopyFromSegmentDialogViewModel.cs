@@ -30,7 +30,7 @@ namespace GalveRia.CopyFromSegmentDialog
 
             var currentDocument = currentDocumentService.CurrentDocument;
 
-            var segments = currentDocument.GetAllSegments();
+            var segments = currentDocument.DocumentSegments.GetAllSegments();
             foreach (var segment in segments)
             {
                 var newContent = segment.NewContent;

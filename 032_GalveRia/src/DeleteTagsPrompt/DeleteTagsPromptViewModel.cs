@@ -13,13 +13,13 @@ namespace GalveRia.DeleteTagsPrompt
         {
             Ensure.That(deleteTagsPromptParams, nameof(deleteTagsPromptParams)).IsNotNull();
 
-            // Removing tags alone is offered only when there are tags and the target is not all
-            // selected items.
-            CanDeleteTags = deleteTagsPromptParams.TagCount > 0 && deleteTagsPromptParams.TagDeletionTarget != TagDeletionTarget.AllSelectedItems;
+            // Removing tags alone is offered only when there are tags and the target is not tags and
+            // data objects without alternative.
+            CanDeleteTags = deleteTagsPromptParams.TagCount > 0 && deleteTagsPromptParams.TagDeletionTarget != TagDeletionTarget.TagsAndDataObjectsWithoutAlternative;
             CanDeleteTagsAndDataObjects = deleteTagsPromptParams.DataObjectCount > 0;
 
-            // When tags alone cannot be removed, the target falls back to data objects only.
-            TagDeletionTarget = CanDeleteTags ? deleteTagsPromptParams.TagDeletionTarget : TagDeletionTarget.DataObjectsOnly;
+            // When tags alone cannot be removed, the target falls back to tags and data objects.
+            TagDeletionTarget = CanDeleteTags ? deleteTagsPromptParams.TagDeletionTarget : TagDeletionTarget.TagsAndDataObjects;
             DisplayPromptText = GetDisplayPromptText(deleteTagsPromptParams.DataObjectCount, deleteTagsPromptParams.TagCount);
         }
 

@@ -128,7 +128,7 @@ namespace GalveRia.ExportGridDialog
         {
             OnRequestClose(true);
             GridViewExportFormat exportFormat = EnumHelper.ToEnum<GridViewExportFormat>(parameter.ToString());
-            // The enum name is passed as the extension, so Xlsx gives "Xlsx", and its description
+            // The enum name is passed as the extension, so xlsx gives "xlsx", and its description
             // is passed for display.
             RaiseRadGridViewExportEvent(GetConvertedExportFormat(exportFormat), exportFormat.ToString(), EnumHelper.GetDescription(exportFormat));
         }
@@ -151,15 +151,15 @@ namespace GalveRia.ExportGridDialog
         {
             switch (exportFormat)
             {
-                case GridViewExportFormat.Csv:
+                case GridViewExportFormat.csv:
                     return Common.Enums.ExportFormat.Csv;
                 case GridViewExportFormat.Html:
                     return Common.Enums.ExportFormat.Html;
-                case GridViewExportFormat.Doc:
+                case GridViewExportFormat.doc:
                     return Common.Enums.ExportFormat.Doc;
                 case GridViewExportFormat.Xls:
                     return Common.Enums.ExportFormat.Xls;
-                case GridViewExportFormat.Xlsx:
+                case GridViewExportFormat.xlsx:
                     return Common.Enums.ExportFormat.Xlsx;
                 default:
                     // This single-string constructor treats the message as the parameter name.

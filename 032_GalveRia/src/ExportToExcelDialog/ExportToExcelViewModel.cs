@@ -6,6 +6,7 @@ using EnsureThat;
 using FluentValidation;
 using JetBrains.Annotations;
 using Kent.Boogaart.HelperTrinity.Extensions;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data;
 using Data.Interfaces;

@@ -9,6 +9,8 @@ namespace Common.Enums
         Csv,
         Xls,
         Pdf,
-        Xlsx
+        Xlsx,
+        // Other versions' files use it (032's ExportGridDialog).
+        Doc
     }
 }

@@ -22,6 +22,13 @@ namespace Data
         csv,
 
         [LocalizableDescription(nameof(Properties.Resources.GridViewFormatAdobePDFDocument), "(.pdf)")]
-        pdf
+        pdf,
+
+        // Other versions' files use Html and Xls (032's ExportGridDialog).
+        [LocalizableDescription(nameof(Properties.Resources.GridViewFormatHtml), "(.html)")]
+        Html,
+
+        [LocalizableDescription(nameof(Properties.Resources.GridViewFormatMicrosoftExcel), "(.xls)")]
+        Xls
     }
 }

@@ -69,6 +69,10 @@ namespace Data
         SectionDisabling,
 
         [LocalizableDescription("EnumsMessageCategoryTypeRollForward")]
-        RollForward
+        RollForward,
+
+        // Other versions' files use it (032's SqlVariableRowSourceResolver).
+        [LocalizableDescription("EnumsMessageCategoryTypeDataImport")]
+        DataImport
     }
 }

@@ -564,6 +564,15 @@ namespace Data.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Web Page.
+        /// </summary>
+        public static string GridViewFormatHtml {
+            get {
+                return ResourceManager.GetString("GridViewFormatHtml", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Excel Worksheet.
         /// </summary>
         public static string GridViewFormatMicrosoftExcel {
