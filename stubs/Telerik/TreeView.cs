@@ -39,7 +39,7 @@ namespace Telerik.Windows.Controls.TreeView
         public RadTreeViewItem DragSourceItem { get; set; }
         public DropAction DropAction { get; set; }
         public DropPosition DropPosition { get; set; }
-        public IEnumerable DraggedItems { get; set; }
+        public IEnumerable<object> DraggedItems { get; set; }
         public FrameworkElement DragVisual { get; set; }
 
         public void UpdateDragVisual()

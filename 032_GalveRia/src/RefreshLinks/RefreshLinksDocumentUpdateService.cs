@@ -82,7 +82,7 @@ namespace RefreshLinks
                 document.TaxonomyReferences.Clear();
             else
             {
-                var taxonomyMigrationCommand = new TaxonomyMigrationCommand(TaxonomyUpdateRequestType.UpdateInBackground,
+                var taxonomyMigrationCommand = new TaxonomyMigrationCommand(TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults,
                     templateTaxonomyId, template.AuthorSettings.DefaultJurisdiction,
                     template.AuthorSettings.DefaultAuthority, false);
 

@@ -109,7 +109,7 @@ namespace Services
         {
             switch (renderingInfo.HighlightingMode)
             {
-                case BookmarkHighlightingMode.Default:
+                case BookmarkHighlightingMode.PeriodAndTags:
                     return renderingInfo.IsTagged
                         ? PeriodAndTagsHighlightingSettings.TaggedDOHighlightingSettings
                         : PeriodAndTagsHighlightingSettings.UntaggedDOHighlightingSettings;

@@ -1,6 +1,7 @@
 using Data;
 using Common.ViewModelInfrastructure;
 using Kent.Boogaart.HelperTrinity;
+using Kent.Boogaart.HelperTrinity.Extensions;
 using Unity;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

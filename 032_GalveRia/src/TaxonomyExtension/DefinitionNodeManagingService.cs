@@ -8,6 +8,7 @@ using Services.Application.Contracts.MessageService;
 using System.Collections.Generic;
 using System.Linq;
 using Tagging.Contracts.TaxonomyExtension;
+using TaxonomyData.Extensions;
 
 namespace GalveRia.TaxonomyExtension
 {

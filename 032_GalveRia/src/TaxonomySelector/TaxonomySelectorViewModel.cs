@@ -105,7 +105,7 @@ namespace GalveRia.TaxonomySelector
 			// switched, not opened, even with no taxonomy references.
 			if (DoesDocumentContainTaxonomies())
 			{
-				// Selecting the one taxonomy already in the document confirms with None. Nothing
+				// Selecting the one taxonomy already in the document confirms with DoNothing. Nothing
 				// needs to change.
 				if (DoesDocumentContainSingleSelectedTaxonomy())
 				{
@@ -114,8 +114,8 @@ namespace GalveRia.TaxonomySelector
 				else if (DoesDocumentContainTags())
 				{
 					TaxonomyUpdateRequestType = GetTaxonomyUpdateRequestTypeBasedOnUserResponse();
-					// None here means the user declined. Returning keeps the dialog open, unlike
-					// None from the same-taxonomy case, which still confirms.
+					// DoNothing here means the user declined. Returning keeps the dialog open, unlike
+					// DoNothing from the same-taxonomy case, which still confirms.
 					if (TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.DoNothing)
 					{
 						return;
@@ -123,12 +123,12 @@ namespace GalveRia.TaxonomySelector
 				}
 				else if (!DoesDocumentContainTags())
 				{
-					TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.SwitchTaxonomyWithoutTags;
+					TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.MigrateWithoutDisplayingResults;
 				}
 			}
 			else
 			{
-				TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.OpenTaxonomy;
+				TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.Load;
 			}
 
 			base.DoConfirm();
@@ -172,7 +172,7 @@ namespace GalveRia.TaxonomySelector
 			if (!ShouldMigrateToTaxonomy())
 				return TaxonomyUpdateRequestType.DoNothing;
 			else
-				return TaxonomyUpdateRequestType.MigrateTagsToTaxonomy;
+				return TaxonomyUpdateRequestType.MigrateWithDisplayingResults;
 
 		}
 

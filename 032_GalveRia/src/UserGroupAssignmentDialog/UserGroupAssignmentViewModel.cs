@@ -160,7 +160,7 @@ namespace GalveRia.UserGroupAssignmentDialog
                 if (validUserOrUserGroup.UserOrGroupFoundInActiveDirectory)
                 {
                     //Valid user - Add it for future proccessing.
-                    this._userGroups.Add(new UserInfo((validUserOrUserGroup.IsAUser==true?Properties.Resources.UserGroupAssignmentViewModelUserText:Properties.Resources.UserGroupAssignmentViewModelUserGroupText), validUserOrUserGroup.SAMAccountName,validUserOrUserGroup.DisplayName, DataAdaptorStatus.DataSourceExists));
+                    this._userGroups.Add(new UserInfo((validUserOrUserGroup.IsAUser==true?Properties.Resources.UserGroupAssignmentViewModelUserText:Properties.Resources.UserGroupAssignmentViewModelUserGroupText), validUserOrUserGroup.SAMAccountName,validUserOrUserGroup.DisplayName, DataAdaptorStatus.Pass));
                     UserOrGroupName = string.Empty;//Clear the textbox.
                     OnPropertyChanged("UserGroups");
                 }
@@ -267,13 +267,13 @@ namespace GalveRia.UserGroupAssignmentDialog
                 _userGroupsCollection = new CollectionViewSource();
                 foreach (string name in userGroupsCollection)
                 {
-                    UserInfo userInfo = new UserInfo(string.Empty,name,string.Empty,DataAdaptorStatus.Unloaded);
+                    UserInfo userInfo = new UserInfo(string.Empty,name,string.Empty,DataAdaptorStatus.Unvalidated);
                     // One directory lookup per name, and the domain is read again on each
                     // iteration.
                     Data.UserInfo validUserOrUserGroup = this._enterpriseService.FindThisUserOrUserGroupInActiveDirectory(GetDomain(),name);
                     if (validUserOrUserGroup.UserOrGroupFoundInActiveDirectory)
                     {
-                        userInfo.Status = DataAdaptorStatus.DataSourceExists;
+                        userInfo.Status = DataAdaptorStatus.Pass;
                         userInfo.Type = validUserOrUserGroup.IsAUser == true ? Properties.Resources.UserGroupAssignmentViewModelUserText : Properties.Resources.UserGroupAssignmentViewModelUserGroupText;
                         userInfo.Name = validUserOrUserGroup.DisplayName;
                         userInfo.SamAccountName = validUserOrUserGroup.SAMAccountName;
@@ -281,7 +281,7 @@ namespace GalveRia.UserGroupAssignmentDialog
                     else
                     {
                         userInfo.Type = Properties.Resources.UserGroupAssignmentViewModelInvalidUserGroupType;
-                        userInfo.Status =  DataAdaptorStatus.DataSourceDoesntExists;
+                        userInfo.Status =  DataAdaptorStatus.Fail;
                     }                  
                     this._userGroups.Add(userInfo);
                 }            
@@ -327,7 +327,7 @@ namespace GalveRia.UserGroupAssignmentDialog
 
         /// <summary>
         /// Found entries show "account (display name)", missing ones show the account name plus a
-        /// not-found marker. An Unloaded status gives an empty label.
+        /// not-found marker. An Unvalidated status gives an empty label.
         /// </summary>
         public string DisplayLabel
         {
@@ -337,10 +337,10 @@ namespace GalveRia.UserGroupAssignmentDialog
                 string displayLabel = string.Empty;
                 switch (Status)
                 {
-                    case DataAdaptorStatus.DataSourceExists:
+                    case DataAdaptorStatus.Pass:
                         displayLabel = string.Format("{0} ({1})",this.SamAccountName,this.Name);
                         break;
-                    case DataAdaptorStatus.DataSourceDoesntExists:
+                    case DataAdaptorStatus.Fail:
                         displayLabel = string.Format("{0} {1}", this.SamAccountName, Properties.Resources.UserAssignmentViewModelUserNotFoundType);
                         break;
                     default:

@@ -38,7 +38,7 @@ namespace Common.Extensions {
         /// search text matches everything. Doubled separators produce empty terms, which always
         /// match.
         /// </summary>
-        public static bool DoesLabelContainSearchText(string searchText, string label)
+        public static bool DoesLabelContainSearchText(this string searchText, string label)
             => string.IsNullOrWhiteSpace(searchText) ||
                searchText.Split(new[] { ',', ' ' })
                    .All(label.ContainsOrdinalIgnoreCase);

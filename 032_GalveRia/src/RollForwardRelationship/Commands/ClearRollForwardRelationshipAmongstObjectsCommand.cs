@@ -99,7 +99,7 @@ namespace GalveRia.RollForwardRelationship.Commands
         /// Only the first tag of an anchor decides its taxonomy; an anchor with no tags passes a
         /// null taxonomy id to the type lookup.
         /// </summary>
-        private string TryGetTaxonomyId(ITagAnchor tagAnchor) => tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument.XbrlTags.Find(ti).TaxonomyId).OrValue(null);
+        private string TryGetTaxonomyId(ITagAnchor tagAnchor) => tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument.XbrlTags.Find(ti).TaxonomyId).OrValue((string)null);
 
         /// <summary>
         /// Enabled only when at least one selected numeric anchor already carries a roll-forward

@@ -36,7 +36,7 @@ namespace GalveRia.RollForwardRelationship.RollForwardRelationship
 
             // The "none" entry comes first, ahead of the service's nodes. Filtering always starts
             // from this full list.
-            _nonFilteredHierarchy = MoreEnumerable.Concat<RollForwardRelationshipHierarchyNode>(RollForwardRelationshipHierarchyNone.Instance, rollForwardRelationshipHierarchyService.Get(currentAnchor.Id))
+            _nonFilteredHierarchy = RollForwardRelationshipHierarchyNone.Instance.Yield<RollForwardRelationshipHierarchyNode>().Concat(rollForwardRelationshipHierarchyService.Get(currentAnchor.Id))
                 .ToReadOnly();
             Hierarchy = _nonFilteredHierarchy;
 

@@ -104,7 +104,7 @@ namespace GalveRia.RollForwardRelationship.Services
         /// </summary>
         private decimal GetTranslatedSourceValue(IGenericDataObject futureDataObject, ITagAnchor tagAnchor, string taxonomyId)
         {
-            var value = Convert.ToDecimal(_validationService.GetTranslatedValue(futureDataObject, taxonomyId, tagAnchor.Data.SourceScale, futureDataObject.ReverseValueSignage));
+            var value = Convert.ToDecimal(_validationService.GetTranslatedValue(futureDataObject, taxonomyId, tagAnchor.Data.SourceScale, futureDataObject.ReverseValueSignage, true, false));
 
             if (tagAnchor.Data.ReverseValueSignage != futureDataObject.ReverseValueSignage)
             {

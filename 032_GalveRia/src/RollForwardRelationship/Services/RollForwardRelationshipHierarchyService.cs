@@ -155,9 +155,9 @@ namespace GalveRia.RollForwardRelationship.Services
         {
             switch (segmentFolderType)
             {
-                case SegmentFolderType.Default:
+                case SegmentFolderType.Grouping:
                     return RollForwardRelationshipHierarchyFolderType.Grouping;
-                case SegmentFolderType.TagAnchor:
+                case SegmentFolderType.Variation:
                     return RollForwardRelationshipHierarchyFolderType.Variation;
                 default:
                     // Any new segment folder type must be mapped here, or building the tree
@@ -206,7 +206,7 @@ namespace GalveRia.RollForwardRelationship.Services
 
         private string TryGetTaxonomyId(ITagAnchor tagAnchor)
         {
-            return tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument.XbrlTags.Find(ti).TaxonomyId).OrValue(null);
+            return tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument.XbrlTags.Find(ti).TaxonomyId).OrValue((string)null);
         }
 
         private static RollForwardRelationshipHierarchyFolderType Convert(SegmentType segmentType)

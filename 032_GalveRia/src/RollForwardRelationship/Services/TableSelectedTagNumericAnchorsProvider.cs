@@ -104,6 +104,6 @@ namespace GalveRia.RollForwardRelationship.Services
         /// is no current document.
         /// </summary>
         private string TryGetTaxonomyId(ITagAnchor tagAnchor)
-            => tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument?.XbrlTags.Find(ti).TaxonomyId).OrValue(null);
+            => tagAnchor.Tags.TryFirst().FastMap(ti => _currentDocumentService.CurrentDocument?.XbrlTags.Find(ti).TaxonomyId).OrValue((string)null);
     }
 }

@@ -1,7 +1,6 @@
 using Common.Interaction;
 using Common.ViewModelInfrastructure;
 using FluentValidation;
-using MoreLinq;
 using Common.Helpers;
 using GalveRia.Interfaces;
 using Services.Contracts.CurrentDocument;

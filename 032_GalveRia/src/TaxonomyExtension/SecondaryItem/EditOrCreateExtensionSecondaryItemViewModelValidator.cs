@@ -1,5 +1,4 @@
 using FluentValidation;
-using MoreLinq;
 using Common.Helpers;
 using GalveRia.Properties;
 using System;

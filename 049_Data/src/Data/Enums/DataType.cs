@@ -14,6 +14,8 @@ namespace Data.Enums
         Boolean,
         Event,
         // Other versions' files (028's Excel address adaptor) name this member.
-        FilingIndicator
+        FilingIndicator,
+        // Other versions' files (032's legacy roll-forward resolver) name this member.
+        FixedFormat
     }
 }

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Common.Extensions;
 using Common.Interaction;
 using Data;
 using GalveRia.Interfaces;
@@ -148,12 +150,7 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
 
             _dimensions = parameters.Hypercube.Dimensions;
             _taxonomy = parameters.Taxonomy;
-            // Only DimensionNode axes are offered, sorted by display label, and axes already on
-            // the hypercube are removed, so an axis cannot be added twice to the same table.
-            UniqueAxes = new ObservableCollection<IDimensionNode>(_taxonomy.GetAllUniqueAxes()
-                    .Where(axis => axis is DimensionNode)
-                    .OrderBy(n => n.DisplayLabel)
-                    .Except(_dimensions));
+            UniqueAxes = new ObservableCollection<IDimensionNode>(GetAvailableAxes());
             // Each axis is expanded up front so its members show without the user opening every
             // node.
             foreach (var axis in UniqueAxes)
@@ -165,5 +162,28 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
             // leaving the dialog without a list to choose from.
             SelectedNode = UniqueAxes.First() as DefinitionNode;
         }
+
+        /// <summary>
+        /// Offers only the axes whose display label holds every term of the search text.
+        /// </summary>
+        private void OnSearchTextChanged()
+        {
+            // Before the dialog is initialised there are no axes to filter.
+            if (_taxonomy == null)
+            {
+                return;
+            }
+
+            UniqueAxes = new ObservableCollection<IDimensionNode>(GetAvailableAxes()
+                .Where(axis => SearchText.DoesLabelContainSearchText(axis.DisplayLabel)));
+        }
+
+        // Only DimensionNode axes are offered, sorted by display label, and axes already on
+        // the hypercube are removed, so an axis cannot be added twice to the same table.
+        private IEnumerable<IDimensionNode> GetAvailableAxes() =>
+            _taxonomy.GetAllUniqueAxes()
+                .Where(axis => axis is DimensionNode)
+                .OrderBy(n => n.DisplayLabel)
+                .Except(_dimensions);
     }
 }
