@@ -13,8 +13,9 @@ namespace Data.Enums
         QName,
         Boolean,
         Event,
-        // Other versions' files (028's Excel address adaptor) name this member.
+        // Other versions' files (028's Excel adaptors) name these members.
         FilingIndicator,
+        AbsolutePercent,
         // Other versions' files (032's legacy roll-forward resolver) name this member.
         FixedFormat
     }
