@@ -860,6 +860,9 @@ namespace Telerik.Windows.Controls
             if (index >= 0 && index < Items.Count) ScrollIntoView(Items[index]);
         }
 
+        /// <summary>Brings the row into view; the column plays no part, since the grid scrolls rows only.</summary>
+        public void ScrollIndexIntoView(int index, GridViewColumn column) => ScrollIndexIntoView(index);
+
         public void BringIndexIntoView(int index) => ScrollIndexIntoView(index);
 
         public void ExpandGroup(IGroup group) => _collapsedGroups.Remove(group);

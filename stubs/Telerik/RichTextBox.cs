@@ -444,11 +444,16 @@ namespace Telerik.Windows.Documents.RichTextBoxCommands
 
         public RadRichTextBox AssociatedRichTextBox { get; }
 
+        private EventHandler _canExecuteChanged;
+
         public event EventHandler CanExecuteChanged
         {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
+            add { CommandManager.RequerySuggested += value; _canExecuteChanged += value; }
+            remove { CommandManager.RequerySuggested -= value; _canExecuteChanged -= value; }
         }
+
+        /// <summary>Tells the command's users to ask CanExecute again.</summary>
+        protected virtual void OnCanExecuteChanged() => _canExecuteChanged?.Invoke(this, EventArgs.Empty);
 
         public bool CanExecute(object parameter) => CanExecuteOverride(parameter);
 

@@ -13,6 +13,7 @@ using Prism.Events;
 using GalveRia.Commands;
 using Common;
 using Common.Events;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using Data;
 using Data.Events;
@@ -22,6 +23,7 @@ using Services.Contracts.MessagePanel;
 using Services.Presentation.Contracts.Events;
 
 using Telerik.Windows.Controls;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 
 namespace GalveRia.MessagesPanel
 {

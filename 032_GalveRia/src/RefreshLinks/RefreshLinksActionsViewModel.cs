@@ -124,7 +124,7 @@ namespace RefreshLinks
 
         private void ExecuteExportCommand(object parameter)
         {
-            _showExportGridDialogCommand.Execute(GridViewExportSource.RefreshLinksActions);
+            _showExportGridDialogCommand.Execute(GridViewExportSource.RefreshLinks);
         }
 
         private void OnRequestClose()

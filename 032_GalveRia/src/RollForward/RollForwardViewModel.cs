@@ -110,7 +110,7 @@ namespace GalveRia.RollForward
                 // been rolled yet.
                 if (_messageService.ShowYesNoWarningQuestion(Properties.Resources.RollForwardWarningContinueQuestion, true) == MessageBoxResult.Yes)
                 {
-                    _avm.SetFocusCommand.Execute(Common.Enums.SetFocusTo.MessagesView);
+                    _avm.SetFocusCommand.Execute(Common.Enums.SetFocusTo.MessagesPane);
                     return;
                 }
             }
@@ -140,7 +140,7 @@ namespace GalveRia.RollForward
             // The warnings were kept and the user chose to go on, so focus moves to them after the
             // roll finishes.
             if (messageItems.IsNotEmpty())
-                _avm.SetFocusCommand.Execute(Common.Enums.SetFocusTo.MessagesView);
+                _avm.SetFocusCommand.Execute(Common.Enums.SetFocusTo.MessagesPane);
         }
 
         private DateTime GetStartDate()

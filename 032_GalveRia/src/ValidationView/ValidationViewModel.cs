@@ -389,7 +389,7 @@ namespace GalveRia.ValidationView
 
         private void ExecuteExportValidationResultsCommand(object parameter)
         {
-            _showExportGridDialogCommand.Execute(GridViewExportSource.ValidationResults);
+            _showExportGridDialogCommand.Execute(GridViewExportSource.Validation);
         }
 
         #endregion

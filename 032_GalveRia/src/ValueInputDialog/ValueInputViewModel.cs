@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using Common.Extensions;
 using Common.ViewModelInfrastructure;
 using EnsureThat;
 using Kent.Boogaart.HelperTrinity.Extensions;

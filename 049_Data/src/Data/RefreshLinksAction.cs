@@ -43,6 +43,8 @@ namespace Data
         ConnectionBroken,
 
         [LocalizableDescription("EnumsRefreshLinksActionUpdateVariableRowTemplate")]
-        UpdateVariableRowTemplate
+        UpdateVariableRowTemplate,
+        // Other versions' files (032's refresh links document update) name this member.
+        Import
     }
 }
