@@ -271,7 +271,7 @@ namespace GalveRia.TagsPaneView
         /// DataType.None marks it as not resolved yet. The cache is never cleared here, so a new
         /// data object keeps the type already resolved. With no data object the type is Text.
         /// </summary>
-        public DataType DataType => DataObject != null ? _dataType == DataType.None ? (_dataType = _parent.GetDataType(_dataObject)) : _dataType : DataType.Text;
+        public DataType DataType => DataObject != null ? _dataType == DataType.NotSet ? (_dataType = _parent.GetDataType(_dataObject)) : _dataType : DataType.Text;
 
         /// <summary>
         ///     The anchor's starting position

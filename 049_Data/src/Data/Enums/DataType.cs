@@ -16,7 +16,8 @@ namespace Data.Enums
         // Other versions' files (028's Excel adaptors) name these members.
         FilingIndicator,
         AbsolutePercent,
-        // Other versions' files (032's legacy roll-forward resolver) name this member.
-        FixedFormat
+        // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
+        FixedFormat,
+        MonetaryEnumeration
     }
 }
