@@ -1,20 +1,13 @@
-using Common.Logging;
 using Data;
-using FixedFormatTables;
-using Prism.Events;
-using Prism.Logging;
 using Services;
-using Services.Application;
 using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
-using Services.Import;
+using Services.Contracts;
+using Services.Contracts.ReportVariables;
 using Services.Interfaces;
 using Services.ReportVariables;
-using Services.Serialization;
 using Unity;
-using Unity.Lifetime;
-using Validation;
 using Xunit;
 
 namespace GalveRia.Tests.Services
@@ -24,32 +17,15 @@ namespace GalveRia.Tests.Services
     /// initialises, ServicesModule among them): the data service gives back the adaptors and
     /// languages that start-up registers and carries a value over into a manual data object, and
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
-    /// nothing.
+    /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
+    /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; value
+    /// parsing and report variables run everywhere.
     /// </summary>
     public class ServicesModuleTests
     {
-        private static IUnityContainer CreateContainer()
-        {
-            var container = new UnityContainer();
-            container.RegisterInstance<ILoggerFacade>(new Log4NetLogger());
-            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<global::Common.IContext>(new WpfContext());
-            // Start-up registers no encryption key (see the part's report); an empty one reads no
-            // licence.
-            container.RegisterInstance(new EncryptionKey(string.Empty));
+        private static IUnityContainer CreateContainer() => JoinedModules.CreateWithServices();
 
-            new DataModule(container).Initialize();
-            new ServicesApplicationModule(container).Initialize();
-            new ImportModule(container).Initialize();
-            new SerializationModule(container).Initialize();
-            new ValidationModule(container).Initialize();
-            new FixedFormatTablesModule(container).Initialize();
-            new ServicesModule(container).Initialize();
-            return container;
-        }
-
-        [Fact]
+        [WindowsFact]
         public void AdaptorsAndLanguagesRegisteredAtStartUpAreReadBack()
         {
             var container = CreateContainer();
@@ -68,7 +44,7 @@ namespace GalveRia.Tests.Services
             Assert.Equal(new[] { "en-GB", "de-DE" }, dataService.GetSupportedLanguages());
         }
 
-        [Fact]
+        [WindowsFact]
         public void ManualDataObjectTakesOverTheValueOfTheObjectItCopies()
         {
             var container = CreateContainer();
@@ -85,7 +61,7 @@ namespace GalveRia.Tests.Services
             Assert.Equal(manualAdaptorType, copy.AdaptorType);
         }
 
-        [Fact]
+        [WindowsFact]
         public void LicenceThatCannotBeReadLeavesTheProgramUnlicensed()
         {
             var licensingService = CreateContainer().Resolve<ILicensingService>();
@@ -96,6 +72,51 @@ namespace GalveRia.Tests.Services
             Assert.False(licensingService.CheckAccess(typeof(ManualDataAdaptor)));
             Assert.False(licensingService.CheckAccess(LicenseType.Evaluation));
             Assert.Null(licensingService.GetDisplayDetails());
+        }
+        [Fact]
+        public void CulturedReadingComesFirstAndInvariantTextIsReadWhenItFails()
+        {
+            var parsing = CreateContainer().Resolve<IValueParsingService>();
+            var german = new System.Globalization.CultureInfo("de-DE").NumberFormat;
+
+            Assert.Equal(1234.5m, parsing.TryParseCulturedOrInvariantValue("1.234,5", "System.Decimal", german));
+            Assert.Equal(1234.5m, parsing.TryParseCulturedOrInvariantValue("1,234.5", "System.Decimal", german));
+            Assert.Null(parsing.TryParseCulturedOrInvariantValue("(5)", "System.Decimal", german));
+        }
+
+        [Fact]
+        public void ANumberOutOfTheTypesRangeIsNotRead()
+        {
+            var parsing = CreateContainer().Resolve<IValueParsingService>();
+
+            Assert.Null(parsing.TryParseInvariantValue("3000000000", "System.Int32"));
+            Assert.Equal(3000000000L, parsing.TryParseInvariantValue("3000000000", "System.Int64"));
+            Assert.Equal(true, parsing.TryParseInvariantValue("TRUE", "System.Boolean"));
+        }
+        [Fact]
+        public void WithNoDocumentOnlyTheUserEnteredVariableIsOffered()
+        {
+            var reportVariables = CreateContainer().Resolve<IReportVariableService>();
+
+            reportVariables.LoadDocument(null);
+
+            Assert.Empty(reportVariables.GetReportVariables(includeCustomEntry: false));
+            Assert.Equal(ReportVariableType.UserEntered, Assert.Single(reportVariables.GetReportVariables(includeCustomEntry: true)).VariableType);
+        }
+
+        [Fact]
+        public void AUserEnteredVariableIsReadBackFromItsXmlAndADefaultOneIsTheDocumentsOwn()
+        {
+            var factory = CreateContainer().Resolve<IReportVariablesFactory>();
+            var reportName = new ReportVariable { VariableType = ReportVariableType.ReportName, Value = "Annual report" };
+            var userEntered = new ReportVariable { VariableType = ReportVariableType.UserEntered, DisplayName = "Auditor", Value = "A & B" };
+
+            var readBack = factory.FromXml(factory.ToXml(userEntered), new[] { reportName });
+
+            Assert.Equal(ReportVariableType.UserEntered, readBack.VariableType);
+            Assert.Equal("Auditor", readBack.DisplayName);
+            Assert.Equal("A & B", readBack.Value);
+            Assert.Same(reportName, factory.FromXml(factory.ToXml(new ReportVariable { VariableType = ReportVariableType.ReportName }), new[] { reportName }));
         }
     }
 }
