@@ -24,6 +24,14 @@ namespace TaxonomyData
         /// Its empty description is meant to show as blank text.
         /// </summary>
         [Description("")]
-        NotApplicable
+        NotApplicable,
+
+        // Other versions' files (032's other units dialog) name these members.
+        [Description("Unit")]
+        Unit,
+        [Description("Micro")]
+        Micro,
+        [Description("Pico")]
+        Pico
     }
 }

@@ -13,6 +13,8 @@ namespace TaxonomyData
         Currency,
         Pure,
         Shares,
-        Other
+        Other,
+        // Other versions' files (032's other units dialog) name this member.
+        Measures
     }
 }
