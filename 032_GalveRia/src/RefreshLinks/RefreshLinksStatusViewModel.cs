@@ -14,6 +14,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Common;
+using Common.Extensions;
 using Common.Helpers;
 using Common.Interfaces;
 using Common.Properties;
@@ -42,6 +43,8 @@ using RefreshLinks.Contracts.Infrastructure;
 using RefreshLinks.Contracts.Services;
 using RefreshLinks.Services;
 using Sql.Models;
+using Resources = GalveRia.Properties.Resources;
+using Settings = Common.Properties.Settings;
 
 namespace RefreshLinks
 {
@@ -1007,8 +1010,8 @@ namespace RefreshLinks
                 return currentTemplate;
             }
 
-            // The template is opened with the light data bundle for comparison only.
-            currentTemplate = _documentService.OpenExistingDocument(currentTemplatePath, Services.RatDocumentDataBundle.DocumentLight, false);
+            // The template is opened with the refresh links data bundle for comparison only.
+            currentTemplate = _documentService.OpenExistingDocument(currentTemplatePath, global::Services.RatDocumentDataBundle.RefreshLinksData, false);
             _currentTemplate = new WeakReference<IRatDocument>(currentTemplate);
             return currentTemplate;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 using Common;
 
@@ -69,6 +70,13 @@ namespace Data
         SectionDisabling,
 
         [LocalizableDescription("EnumsMessageCategoryTypeRollForward")]
-        RollForward
+        RollForward,
+
+        // Other versions' files (032's refresh links status) name these members.
+        [Description("Generation Error")]
+        GenerationError,
+
+        [Description("Export Status")]
+        ExportStatus
     }
 }

@@ -44,7 +44,10 @@ namespace Data
 
         [LocalizableDescription("EnumsRefreshLinksActionUpdateVariableRowTemplate")]
         UpdateVariableRowTemplate,
-        // Other versions' files (032's refresh links document update) name this member.
-        Import
+        // Other versions' files (032's refresh links document update and status) name these members.
+        Import,
+        OpenDocument,
+        TableImport,
+        GetDataAdaptorValues
     }
 }
