@@ -71,8 +71,15 @@ namespace Data
         [LocalizableDescription("EnumsMessageCategoryTypeRollForward")]
         RollForward,
 
-        // Other versions' files use it (032's SqlVariableRowSourceResolver).
+        // Other versions' files use these (032's SqlVariableRowSourceResolver and refresh links
+        // status).
         [LocalizableDescription("EnumsMessageCategoryTypeDataImport")]
-        DataImport
+        DataImport,
+
+        [LocalizableDescription("EnumsMessageCategoryTypeGenerationError")]
+        GenerationError,
+
+        [LocalizableDescription("EnumsMessageCategoryTypeExportStatus")]
+        ExportStatus
     }
 }
