@@ -103,7 +103,7 @@ namespace Essbase
                    UseMappings = true,
                    MappingColumnHeaderPrefix = GetMappingPrefix(Version, DATA_ADAPTOR_TYPE_MAPPING_PREFIX),
                    EditorTypeName = typeof (EssbaseConnectionEditorViewModel).AssemblyQualifiedName,
-                   UserInterfaceDictionaryUri = "/GalveRia.Essbase;component/ConnectionResources.xaml",
+                   UserInterfaceDictionaryUri = "/GalveRia.Professional;component/016_Essbase/src/ConnectionResources.xaml",
                    DisplayOrder = global::Data.Enums.ConnectionProviderOrder.Essbase,
                    SupportedVersions = SupportedVersions,
                    AdaptorType = DATA_ADAPTOR_TYPE

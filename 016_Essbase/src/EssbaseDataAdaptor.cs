@@ -239,7 +239,7 @@ namespace Essbase
             EssbaseConnectionProvider.ConnectionType,
             EssbaseConnectionProvider.ConnectionType,
             @"pack://application:,,,/GalveRia.Essbase;component/Images/Essbase16.png",
-            "/GalveRia.Essbase;component/AdaptorResources.xaml",
+            "/GalveRia.Professional;component/016_Essbase/src/AdaptorResources.xaml",
             typeof(EssbaseDataAdaptor).FullName,
             true,
             true,
