@@ -20,8 +20,8 @@ namespace GalveRia.Tests.Essbase
     /// </summary>
     public class EssbaseDataAdaptorModuleTests
     {
-        [Fact]
-        public void TheModuleRegistersWhatTheAdaptorAndItsConnectionsTake()
+        /// <summary>The container after EssbaseDataAdaptorModule's Initialize has run as far as Mono lets it.</summary>
+        internal static IUnityContainer CreateContainer()
         {
             var container = TaggingModuleTests.CreateContainer();
             new DataAdaptorsCommonModule(container).Initialize();
@@ -33,6 +33,14 @@ namespace GalveRia.Tests.Essbase
             var exception = Record.Exception(module.Initialize);
 
             Assert.True(exception is null || exception is TypeLoadException || exception.ToString().Contains("Presentation"), exception?.ToString());
+            return container;
+        }
+
+        [Fact]
+        public void TheModuleRegistersWhatTheAdaptorAndItsConnectionsTake()
+        {
+            var container = CreateContainer();
+
             Assert.True(container.IsRegistered<IEssbaseDataConnectionFactory>());
             Assert.True(container.IsRegistered<IEssbaseEndpointService>());
             Assert.True(container.IsRegistered<IEssbaseCellReader>());
