@@ -100,6 +100,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public DocumentRange InsertSingleLineText(DocumentPosition position, string text) => InsertText(position, text);
         public DocumentRange InsertHtmlText(DocumentPosition position, string htmlText) => InsertText(position, htmlText);
         public DocumentRange InsertRtfText(DocumentPosition position, string rtfText) => InsertText(position, rtfText);
+        public DocumentRange InsertRtfText(DocumentPosition position, string rtfText, InsertOptions insertOptions) => InsertText(position, rtfText);
         public DocumentRange AppendText(string text) => InsertText(CreatePosition(Buffer.Length), text);
 
         public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertText(position, GetTextOf(sourceRange));

@@ -560,6 +560,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         DocumentRange CreateRange(DocumentPosition start, DocumentPosition end);
         DocumentRange InsertText(DocumentPosition position, string text);
         DocumentRange InsertRtfText(DocumentPosition position, string rtfText);
+        DocumentRange InsertRtfText(DocumentPosition position, string rtfText, InsertOptions insertOptions);
         DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange);
         DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions);
         DocumentRange InsertDocumentContent(DocumentPosition position, string text, DocumentFormat format);

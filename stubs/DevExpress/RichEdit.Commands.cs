@@ -188,6 +188,8 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.None;
+
+        protected DevExpress.XtraRichEdit.Model.DocumentModel DocumentModel => Control?.DocumentModel;
     }
 
     public abstract class RichEditMenuItemSimpleCommand : RichEditCommand
@@ -542,6 +544,9 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.DragCopyContent;
+
+        /// <summary>Where the dragged content would drop; null while nothing is dragged.</summary>
+        public DevExpress.XtraRichEdit.Layout.DocumentModelPosition Position { get; set; }
     }
 
     public class DragCopyExternalContentCommand : RichEditMenuItemSimpleCommand
@@ -551,6 +556,9 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.DragCopyExternalContent;
+
+        /// <summary>Where the dragged content would drop; null while nothing is dragged.</summary>
+        public DevExpress.XtraRichEdit.Layout.DocumentModelPosition Position { get; set; }
     }
 
     public class DragMoveContentCommand : RichEditMenuItemSimpleCommand
@@ -560,6 +568,9 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.DragMoveContent;
+
+        /// <summary>Where the dragged content would drop; null while nothing is dragged.</summary>
+        public DevExpress.XtraRichEdit.Layout.DocumentModelPosition Position { get; set; }
     }
 
     public class EditHyperlinkCommand : RichEditMenuItemSimpleCommand
@@ -1100,6 +1111,8 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.Redo;
+
+        protected bool CanPerformHistoryOperation(DevExpress.XtraRichEdit.Model.DocumentHistory history) => history != null && history.CanRedo;
     }
 
     public class RejectAllChangesAndStopTracking : RichEditMenuItemSimpleCommand
@@ -1550,6 +1563,8 @@ namespace DevExpress.XtraRichEdit.Commands
         }
 
         public override RichEditCommandId Id => RichEditCommandId.Undo;
+
+        protected bool CanPerformHistoryOperation(DevExpress.XtraRichEdit.Model.DocumentHistory history) => history != null && history.CanUndo;
     }
 
     public class UpdateFieldCommand : RichEditMenuItemSimpleCommand

@@ -87,6 +87,11 @@ namespace DevExpress.XtraRichEdit.Model
 
         public bool Modified { get; set; }
 
+        /// <summary>The stand-in keeps no undo stack, so nothing can be undone or redone.</summary>
+        public bool CanUndo => false;
+
+        public bool CanRedo => false;
+
         public event EventHandler OperationCompleted;
     }
 

@@ -406,6 +406,8 @@ namespace Telerik.Windows.Documents.Model
 
         public Border(BorderStyle style) : this(1, style, Colors.Black) { }
 
+        public Border(BorderStyle style, Color color) : this(1, style, color) { }
+
         public Border(float thickness, BorderStyle style, Color color)
         {
             Thickness = thickness;

@@ -126,7 +126,15 @@ namespace Telerik.Windows.Documents.UI
         Footer,
         Comment,
         Note,
-        Normal
+        Normal,
+
+        // Named by 032's commands, which check the editor type against them.
+        TablesView,
+        EntityView,
+        TableEditor,
+        FooterEditor,
+        ActiveDocument,
+        Snapshot
     }
 
     public interface IDocumentEditorPresenter

@@ -98,7 +98,7 @@ namespace GalveRia.Commands
 			var omitFirstTwoCells = _taxonomyTaggingModeService.IsNoteColumnInCreationMode;
 			var borderLine = _currentDocumentService.CurrentDocument.TableSettings.LineColour;
 			var lineStyle = QuickTableLineStyle.Single;
-			var spaceFirstTwoCells = _currentDocumentService.CurrentDocument.TableSettings.LineSpan == QuickTableLineSpan.Numbers;
+			var spaceFirstTwoCells = _currentDocumentService.CurrentDocument.TableSettings.LineSpan == QuickTableLineSpan.NumericColumns;
 			var lineAbove = false;
 			var isBold = false;
 			var isItalics = false;
@@ -165,8 +165,8 @@ namespace GalveRia.Commands
 						case QuickTableLineStyle.Single:
 							bottomBorder = new Border(1, BorderStyle.Single, borderLine);
 							break;
-						case QuickTableLineStyle.Double:
-							// A Double line is drawn as a single border of width 2.
+						case QuickTableLineStyle.Thick:
+							// A thick line is drawn as a single border of width 2.
 							bottomBorder = new Border(2, BorderStyle.Single, borderLine);
 							break;
 					}

@@ -94,13 +94,13 @@ namespace GalveRia.Commands
             // Counted as spanning paragraphs when any selection starts outside a table cell.
             DoesSelectionSpanMultipleParagraphs = selections.Any(s => documentContent.Tables.GetTableCell(s.Start) == null);
 
-            // Keeps only anchor bookmarks whose tag's data type is Monetary; the result is read
-            // from the current sub-document.
+            // Keeps only anchor bookmarks whose tag's data type is numeric (this version's DataType
+            // has no Monetary); the result is read from the current sub-document.
             SelectedMonetaryDataObjects = documentContent.GetFromCurrentSubDocument(sd => selections.SelectMany(s => sd.Bookmarks.Get(s))
                                                                                             .Where(b => b.IsAnchorBookmark())
                                                                                             .Select(b => b.GetTagAnchorId())
-                                                                                            .Select(tagAnchorId => documentContent.FindTagAnchorTypeById(tagAnchorId))
-                                                                                            .Where(t => _validationService.GetTagDataType(t.Data.Type) == DataType.Monetary)
+                                                                                            .Select(tagAnchorId => CurrentDocumentService.CurrentDocument.TagAnchors.Find(tagAnchorId))
+                                                                                            .Where(t => _validationService.GetTagDataType(t.Data.Type) == DataType.Numeric)
                                                                                             .ToList());
         }
         

@@ -114,9 +114,9 @@ namespace GalveRia.Commands
 
         private IRatDocument OpenSourceDocument(string path)
         {
-            // The source is opened with the minimal data bundle, since only its table structure is
-            // read.
-            return _documentService.OpenExistingDocument(path, RatDocumentDataBundle.Minimal);
+            // The source is opened whole: this version has no bundle of just the table references and
+            // typed domain members that the migration reads.
+            return _documentService.OpenExistingDocument(path, RatDocumentDataBundle.WholeDocument);
         }
 
         private void TryMigrateTables(IRatDocument sourceDocument)

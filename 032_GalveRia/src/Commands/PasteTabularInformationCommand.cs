@@ -53,7 +53,7 @@ namespace GalveRia.Commands
             var selectionInDestinationDocument = destinationDocument.GetOrderedSelectionRanges().First().NormalizedStart;
             // The clipboard RTF is parsed into a separate document so its tables and cells can be
             // read before anything touches the edited document.
-            tempDocument.InsertRtfText(tempDocument.Range.Start, Clipboard.GetText(TextDataFormat.Rtf), InsertOptions.KeepSourceFormatting);
+            tempDocument.InsertRtfText(tempDocument.Range.Start, System.Windows.Clipboard.GetText(TextDataFormat.Rtf), InsertOptions.KeepSourceFormatting);
             // All changes happen inside one update block and one sub-document update, which are
             // closed in reverse order at the end.
             destinationDocument.BeginUpdate();
@@ -198,7 +198,7 @@ namespace GalveRia.Commands
         private bool CanPasteTabularInformation()
         {
             // Enabled only for RTF on the clipboard and a selection inside a single table.
-            return Clipboard.ContainsText(TextDataFormat.Rtf) && _currentDocumentEditorService.CurrentDocumentEditor.IsSelectionInsideSingleTable();
+            return System.Windows.Clipboard.ContainsText(TextDataFormat.Rtf) && _currentDocumentEditorService.CurrentDocumentEditor.IsSelectionInsideSingleTable();
         }
 
     }

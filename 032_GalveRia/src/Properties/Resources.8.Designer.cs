@@ -205,6 +205,24 @@ namespace GalveRia.Properties {
             }
         }
         
+        public static string PasteAsTableCommandUndoGroupDisplayText {
+            get {
+                return ResourceManager.GetString("PasteAsTableCommandUndoGroupDisplayText", resourceCulture);
+            }
+        }
+        
+        public static string PasteTextOnlyCommandUndoGroupDisplayText {
+            get {
+                return ResourceManager.GetString("PasteTextOnlyCommandUndoGroupDisplayText", resourceCulture);
+            }
+        }
+        
+        public static string PasteUnformattedTabularDataCommandUndoGroupDisplayText {
+            get {
+                return ResourceManager.GetString("PasteUnformattedTabularDataCommandUndoGroupDisplayText", resourceCulture);
+            }
+        }
+        
         public static string DeleteTableColumnsCommandUndoGroupDisplayText {
             get {
                 return ResourceManager.GetString("DeleteTableColumnsCommandUndoGroupDisplayText", resourceCulture);

@@ -51,7 +51,7 @@ namespace GalveRia.Commands.Clipboard
 
             // Everything inside this token, including the dialog's changes, is grouped into a
             // single undo step.
-            using (_undoRedoService.GetUndoRedoToken(Properties.Resources.PasteAsTableCommandUndoGroupDisplayText))
+            using (_undoRedoService.GetUndoRedoToken(GalveRia.Properties.Resources.PasteAsTableCommandUndoGroupDisplayText))
             {
                 var editorService = _currentDocumentEditorService.CurrentDocumentEditor;
 

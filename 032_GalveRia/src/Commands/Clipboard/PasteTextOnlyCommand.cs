@@ -41,7 +41,7 @@ namespace GalveRia.Commands.Clipboard
         private void DoPasteTextOnly()
         {
             _logger.Info("Paste text only.");
-            using (_undoRedoService.GetUndoRedoToken(Properties.Resources.PasteTextOnlyCommandUndoGroupDisplayText))
+            using (_undoRedoService.GetUndoRedoToken(GalveRia.Properties.Resources.PasteTextOnlyCommandUndoGroupDisplayText))
             {
                 // Text is inserted at the caret through the editor so it joins the undo group
                 // opened above.

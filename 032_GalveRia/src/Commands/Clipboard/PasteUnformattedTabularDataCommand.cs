@@ -49,7 +49,7 @@ namespace GalveRia.Commands.Clipboard
             // The original clipboard content is kept because each cell paste below overwrites the
             // clipboard; it is restored after the undo group closes.
             var clipboardDocumentFragment = ClipboardService.TryGetDocument();
-            using (_undoRedoService.GetUndoRedoToken(Properties.Resources.PasteUnformattedTabularDataCommandUndoGroupDisplayText))
+            using (_undoRedoService.GetUndoRedoToken(GalveRia.Properties.Resources.PasteUnformattedTabularDataCommandUndoGroupDisplayText))
             {
                 // Rows are added before the metadata is built, because the metadata zips target
                 // rows with clipboard rows and would otherwise stop short.

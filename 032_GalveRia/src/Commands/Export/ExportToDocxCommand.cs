@@ -33,7 +33,7 @@ namespace GalveRia.Commands.Export
             : base(logger, documentExportAssemblyService, messageService,
                 currentDocumentService, busyService,
                 documentNonXbrlExporterFactory, pathSelectionService, exportedFileNameProvider,
-                suggestedFileNameService, Properties.Resources.ExportToWordCommandGetPathToSaveFromSaveDialogFilter,
+                suggestedFileNameService, GalveRia.Properties.Resources.ExportToWordCommandGetPathToSaveFromSaveDialogFilter,
                 "docx")
         {
             Ensure.That(licensingService, "licensingService").IsNotNull();

@@ -85,7 +85,7 @@ namespace GalveRia.Commands.Export
             // lets them through without a taxonomy licence check.
             if (!base.CanExport() || _currentDocumentService.CurrentDocument.IsDPMDocument) return false;
 
-            var taxonomySelectorItems = _taxonomyLicensingService.InitializeLicensedTaxonomies(isInitiallySelected: false);
+            var taxonomySelectorItems = _taxonomyLicensingService.InitializeLicensedTaxonomies(false);
 
             // Export is offered only when at least one licensed taxonomy exists; a null result
             // counts as none.

@@ -129,7 +129,7 @@ namespace GalveRia.Commands.Export
 
             // The custom name is used both as the report file name and as customXbrlName; the
             // CIPC, entity and extension package names are deliberately null.
-            return new ExportSettings(customXbrlName, cipcReportFileName: null, entityName: null, extensionPackageFileName: null,
+            return new ExportSettings(customXbrlName, title: null, entityName: null, extensionPackageFileNameBase: null,
                                       customXbrlName: customXbrlName);
         }
 
@@ -148,7 +148,7 @@ namespace GalveRia.Commands.Export
             // DPM documents skip the licensed-taxonomy check altogether.
             if (_currentDocumentService.CurrentDocument.IsDPMDocument) return true;
 
-            var taxonomySelectorItems = _taxonomyLicensingService.InitializeLicensedTaxonomies(isInitiallySelected: false);
+            var taxonomySelectorItems = _taxonomyLicensingService.InitializeLicensedTaxonomies(false);
 
             return taxonomySelectorItems != null && taxonomySelectorItems.Children.Any();
         }

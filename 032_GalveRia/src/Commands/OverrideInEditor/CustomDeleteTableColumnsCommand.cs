@@ -50,12 +50,12 @@ namespace GalveRia.Commands.OverrideInEditor
 
 			// Listeners learn the edit type before the columns are removed, so they can record
 			// bookmark positions.
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteTableColumns));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteColumns));
 		}
 
 		protected override void NotifyEndCommandExecution(ICommandUIState state)
 		{
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteTableColumns));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteColumns));
             DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
 
             base.NotifyEndCommandExecution(state);

@@ -46,14 +46,14 @@ namespace GalveRia.Commands.OverrideInEditor
 			subDocument?.BeginUpdate();
 
 			// Raised after BeginUpdate, so listener bookmark work joins the same batch.
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteTableColumns));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteColumns));
 		}
 
 		protected override void NotifyEndCommandExecution(ICommandUIState state)
 		{
 			// The reposition completion is raised before tag synchronisation, so tags are checked
 			// against the moved bookmarks.
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteTableColumns));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteColumns));
 			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
 
 			base.NotifyEndCommandExecution(state);

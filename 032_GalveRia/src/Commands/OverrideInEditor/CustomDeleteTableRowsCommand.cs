@@ -47,14 +47,14 @@ namespace GalveRia.Commands.OverrideInEditor
 			// so listener changes are batched.
 			subDocument?.BeginUpdate();
 
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteTableRows));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteRows));
 		}
 
 		protected override void NotifyEndCommandExecution(ICommandUIState state)
 		{
 			// Reposition completion is raised first, then tag synchronisation, then the base end
 			// notification.
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteTableRows));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteRows));
 			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
 
 			base.NotifyEndCommandExecution(state);

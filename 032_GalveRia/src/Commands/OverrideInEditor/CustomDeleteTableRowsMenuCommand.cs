@@ -47,12 +47,12 @@ namespace GalveRia.Commands.OverrideInEditor
 
 			// Uses the same DeleteTableRows type as the non-menu command, so listeners treat both
 			// alike.
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteTableRows));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(EditTableCommandType.DeleteRows));
 		}
 
 		protected override void NotifyEndCommandExecution(ICommandUIState state)
 		{
-			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteTableRows));
+			DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(EditTableCommandType.DeleteRows));
 			DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
 
             base.NotifyEndCommandExecution(state);

@@ -392,7 +392,7 @@ namespace GalveRia.Commands.OverrideInEditor
             // column insert. NotifyEndCommandExecution closes the batch with the matching
             // EndUpdate, so the two hooks must stay paired.
             Control.Document.BeginUpdate();
-            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(Common.Enums.EditTableCommandType.InsertColumnToTheLeft));
+            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(Common.Enums.EditTableCommandType.InsertColumnToLeft));
         }
 
         protected override void NotifyEndCommandExecution(DevExpress.Utils.Commands.ICommandUIState state)
@@ -401,7 +401,7 @@ namespace GalveRia.Commands.OverrideInEditor
             // synchronization sees bookmarks already moved for the new column. It carries the same
             // EditTableCommandType as the executing event, and handlers may rely on the two
             // matching.
-            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(Common.Enums.EditTableCommandType.InsertColumnToTheLeft));
+            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(Common.Enums.EditTableCommandType.InsertColumnToLeft));
             DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
             base.NotifyEndCommandExecution(state);
             // EndUpdate runs last, after the base end hook, to close the BeginUpdate opened in
@@ -431,14 +431,14 @@ namespace GalveRia.Commands.OverrideInEditor
             // so handlers capture bookmark state before the column exists, and EndUpdate in the
             // end hook closes it.
             Control.Document.BeginUpdate();
-            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(Common.Enums.EditTableCommandType.InsertColumnToTheRight));
+            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutingEvent(Common.Enums.EditTableCommandType.InsertColumnToRight));
         }
 
         protected override void NotifyEndCommandExecution(DevExpress.Utils.Commands.ICommandUIState state)
         {
             // Reposition first, with the same command type as the executing event, then tag
             // synchronization.
-            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(Common.Enums.EditTableCommandType.InsertColumnToTheRight));
+            DomainEvents.Raise(new CommandThatRequiresBookmarkRepositionInTableExecutedEvent(Common.Enums.EditTableCommandType.InsertColumnToRight));
             DomainEvents.Raise(new CommandThatRequiresTagsSynchronizationExecutedEvent());
             base.NotifyEndCommandExecution(state);
             // Closes the batch opened at the start of the command. Every BeginUpdate here needs

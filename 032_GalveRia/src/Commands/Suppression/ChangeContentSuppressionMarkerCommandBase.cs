@@ -183,9 +183,9 @@ namespace GalveRia.Commands.Suppression
         {
             switch (contentSuppressionType)
             {
-                case Common.Enums.ContentSuppressionType.Row:
+                case Common.Enums.ContentSuppressionType.RowSuppression:
                     return GetRowFirstCells(doesCellSatisfyCheckOnSuppressionBookmarkPresence, cells);
-                case Common.Enums.ContentSuppressionType.Column:
+                case Common.Enums.ContentSuppressionType.ColumnSuppression:
                     return GetColumnFirstCells(doesCellSatisfyCheckOnSuppressionBookmarkPresence, table, cells);
                 default:
                     throw new ArgumentOutOfRangeException(
@@ -203,7 +203,7 @@ namespace GalveRia.Commands.Suppression
         {
             return cells.DistinctBy((c) => { return c.Row.Index; })
                 .Select((c) => { return c.Row.FirstCell; })
-                .Where((c) => { return doesCellSatisfyCheckOnSuppressionBookmarkPresence(c, Common.Enums.ContentSuppressionType.Row); });
+                .Where((c) => { return doesCellSatisfyCheckOnSuppressionBookmarkPresence(c, Common.Enums.ContentSuppressionType.RowSuppression); });
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace GalveRia.Commands.Suppression
         {
             return cells.DistinctBy((c) => { return c.GetColumnIndexInTable(); })
                 .Select((c) => { return GetColumnFirstCell(table, c.GetColumnIndexInTable()); })
-                .Where((c) => { return doesCellSatisfyCheckOnSuppressionBookmarkPresence(c, Common.Enums.ContentSuppressionType.Column); })
+                .Where((c) => { return doesCellSatisfyCheckOnSuppressionBookmarkPresence(c, Common.Enums.ContentSuppressionType.ColumnSuppression); })
                 .Distinct();
         }
 

@@ -75,7 +75,7 @@ namespace GalveRia.Commands.Suppression
             Common.Enums.ContentSuppressionType contentSuppressionType)
         {
             // Every value other than Row gets the column wording.
-            return contentSuppressionType == Common.Enums.ContentSuppressionType.Row ?
+            return contentSuppressionType == Common.Enums.ContentSuppressionType.RowSuppression ?
                 (Resources.DeleteContentSuppressionMarkerCommandRowConfirmationMessageTitle, Resources.DeleteContentSuppressionMarkerCommandRowConfirmationMessage) :
                 (Resources.DeleteContentSuppressionMarkerCommandColumnConfirmationMessageTitle, Resources.DeleteContentSuppressionMarkerCommandColumnConfirmationMessage);
         }

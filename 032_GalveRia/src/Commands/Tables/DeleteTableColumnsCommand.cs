@@ -17,7 +17,7 @@ namespace GalveRia.Commands.Tables
 	/// </summary>
 	internal sealed class DeleteTableColumnsCommand : DeleteTableVectorsCommandBase, IDeleteTableColumnsCommand
 	{
-		protected override string UndoGroupDisplayText { get; } = Properties.Resources.DeleteTableColumnsCommandUndoGroupDisplayText;
+		protected override string UndoGroupDisplayText { get; } = GalveRia.Properties.Resources.DeleteTableColumnsCommandUndoGroupDisplayText;
 
 		/// <summary>
 		/// This has to match the command name the document editor knows; the base class uses it.

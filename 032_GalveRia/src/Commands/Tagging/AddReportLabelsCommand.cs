@@ -59,24 +59,24 @@ namespace GalveRia.Commands.Tagging
 
             // Nothing is added unless the selection lies in the description column; otherwise an
             // error is shown.
-            if (!_automaticTableTaggingHelper.IsDescriptionColumnSelected())
+            if (!_automaticTableTaggingHelper.IsOnlyDescriptionColumnSelected())
             {
-                _messageService.ShowError(Properties.Resources.AutoTagPaneAddReportLabelErrorMessage);
+                _messageService.ShowError(GalveRia.Properties.Resources.AutoTagPaneAddReportLabelErrorMessage);
                 return;
             }
 
             int rowsAdded = document.GetFromCurrentSubDocument(AddRows);
             
             string resultsMessage = rowsAdded == 0
-                ? Properties.Resources.AutoTagPaneAddReportLabelNoUniqueLabelsFoundResultMessage
-                : string.Format(Properties.Resources.AutoTagPaneAddReportLabelRowsAddedResultMessage, rowsAdded);
+                ? GalveRia.Properties.Resources.AutoTagPaneAddReportLabelNoUniqueLabelsFoundResultMessage
+                : string.Format(GalveRia.Properties.Resources.AutoTagPaneAddReportLabelRowsAddedResultMessage, rowsAdded);
 
             _messageService.ShowInformation(resultsMessage);
         }
 
         private int AddRows(SubDocument document)
         {
-            var descriptionColumnSelectionRanges = _automaticTableTaggingHelper.GetDescriptionColumnSelectionRanges();
+            var descriptionColumnSelectionRanges = _automaticTableTaggingHelper.GetSelectionRanges();
 
             int rowsAdded = 0;
             foreach (DocumentRange selectionRange in descriptionColumnSelectionRanges)

@@ -142,7 +142,7 @@ namespace GalveRia.Commands.Tagging
             return document.GetText(document.CreateRange(start.ToInt(), end.ToInt() - start.ToInt()));
         }
 
-        private Option<TaxonomyNode> TryFindSingleTaxonomyNodeByLabel(ApplicationTaxonomy taxonomy, string possibleLabel)
+        public Option<TaxonomyNode> TryFindSingleTaxonomyNodeByLabel(ApplicationTaxonomy taxonomy, string possibleLabel)
         {
             if (taxonomy.IsTaxonomyExtensionSupported)
             {

@@ -31,5 +31,7 @@ namespace GalveRia.Commands.Tagging
         /// Replaces the whole selection with the row holding the range's start.
         /// </summary>
         void SelectTableRow(TaxonomyNode taxonomyNode, DocumentRange selectionRange);
+
+        SuccincT.Options.Option<TaxonomyNode> TryFindSingleTaxonomyNodeByLabel(ApplicationTaxonomy taxonomy, string possibleLabel);
     }
 }

@@ -70,7 +70,7 @@ namespace GalveRia.Commands.Tuple
 			// selection is rejected.
 			return _taxonomyViewModel.SelectedNode != null &&
 					parameterList.Any() &&
-					_taxonomyViewModel.SelectedNode.SubstitutionGroup == SubstitutionGroupType.TupleElement;
+					_taxonomyViewModel.SelectedNode.SubstitutionGroup == SubstitutionGroupType.Tuple;
 		}
 
 		public override void Execute(object parameter)
@@ -89,7 +89,7 @@ namespace GalveRia.Commands.Tuple
 
 			// A null or empty message means the tuple is valid; any other text is shown to the
 			// user as a warning and nothing is changed.
-			var returnMessage = _validationService.ValidateTuple(TupleValidationType.TupleValidationOnCreate, _taxonomyViewModel.SelectedNode, tupleList, _taxonomyViewModel.TaxonomyId.UniqueId);
+			var returnMessage = _validationService.ValidateTuple(TupleValidationType.Creation, _taxonomyViewModel.SelectedNode, tupleList, _taxonomyViewModel.TaxonomyId.UniqueId);
 			if (string.IsNullOrEmpty(returnMessage))
 			{
 				// The container id is a fresh GUID, and each grouped item points back to it

@@ -8,6 +8,12 @@ namespace Data.DocumentSegments
         Section,
         ContinuousSection,
         Page,
-        Paragraph
+        Paragraph,
+
+        // Types of other versions, which 032's editor commands compare against.
+        None,
+        Body,
+        General,
+        EditableTable
     }
 }

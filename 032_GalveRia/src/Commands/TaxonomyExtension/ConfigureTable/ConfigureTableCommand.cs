@@ -42,7 +42,7 @@ namespace GalveRia.Commands.TaxonomyExtension.ConfigureTable
             _interactionDialogService.GetInteractionRequest<InteractionRequest<Notification>>("ConfigureTableView")
                 .Raise(new NotificationWithParams
                 {                   
-                    Title = string.Format(Properties.Resources.ConfigureTableDialogTitle,
+                    Title = string.Format(GalveRia.Properties.Resources.ConfigureTableDialogTitle,
                         ((TaxonomyNodeBase) _currentlyTaggingStateService.SelectedSection).DisplayLabel),
                     Content = _configureTableViewModelFactory.Invoke(),
                     InteractionParams = new ConfigureTableInteractionParams(_taxonomyViewModel.CurrentTaxonomy)
