@@ -41,7 +41,7 @@ namespace GalveRia.Commands
 		{
 			get
 			{
-				return Properties.Resources.AutoGenerateValidationsCommandSelectionHasNoMonetaryDataObjectsMessage;
+				return GalveRia.Properties.Resources.AutoGenerateValidationsCommandSelectionHasNoMonetaryDataObjectsMessage;
 			}
 		}
 

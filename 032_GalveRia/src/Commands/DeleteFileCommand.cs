@@ -59,9 +59,9 @@ namespace GalveRia.Commands
             if (FileExists)
             {
                 var message = new StringBuilder();
-                message.AppendLine(string.Format(Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage1, draftEntity .Description));
+                message.AppendLine(string.Format(GalveRia.Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage1, draftEntity .Description));
                 message.AppendLine();
-                message.Append(Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage2);
+                message.Append(GalveRia.Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage2);
                 var MessageBoxResult = _messageService.ShowWarningQuestion(message.ToString(), false);
                 // Only an explicit OK deletes; any other answer leaves the file in place.
                 if (MessageBoxResult == MessageBoxResult.OK)
@@ -74,14 +74,14 @@ namespace GalveRia.Commands
                     catch (UnauthorizedAccessException ex)
                     {
                         _log.Error($"An exception during deleting template file '{path}' : {ex}");
-                        var UnAuthorisedExceptionMessage =  string.Format("GalveRia " + Properties.Resources.DeleteFileCommandUnauthorisedExceptionMessage, path);
+                        var UnAuthorisedExceptionMessage =  string.Format("GalveRia " + GalveRia.Properties.Resources.DeleteFileCommandUnauthorisedExceptionMessage, path);
                         _messageService.ShowError(UnAuthorisedExceptionMessage);
                     }
                 }
             }
             else
             {
-                var message = string.Format(Properties.Resources.DeleteFileCommandTemplateNotFound, draftEntity.Description);
+                var message = string.Format(GalveRia.Properties.Resources.DeleteFileCommandTemplateNotFound, draftEntity.Description);
                 _messageService.ShowInformation(message);
             }
 

@@ -127,7 +127,7 @@ namespace GalveRia.Commands
 				if (!isDuplicateRow)
 				{
 					_messageService.ShowInformation(
-						Properties.Resources.ExpandRowUsingCSTNoDataObjectsMessage);
+						GalveRia.Properties.Resources.ExpandRowUsingCSTNoDataObjectsMessage);
 					_applicationMenuViewModel.EndUILevelBusyIndicator();
 					_applicationMenuViewModel.IsExpandingRows = false;
 					return;
@@ -139,7 +139,7 @@ namespace GalveRia.Commands
 			base.Dispatcher.Invoke(new Action(() =>
 			{
 				_applicationMenuViewModel.StartUILevelBusyIndicator(
-					isDuplicateRow ? Properties.Resources.ExpandRowUsingCSTCommandDuplicatingRowsBusyMessage : Properties.Resources.ExpandRowUsingCSTCommandBusyMessage, 100);
+					isDuplicateRow ? GalveRia.Properties.Resources.ExpandRowUsingCSTCommandDuplicatingRowsBusyMessage : GalveRia.Properties.Resources.ExpandRowUsingCSTCommandBusyMessage, 100);
 			}), DispatcherPriority.Send);
 
 			// Get the tags belonging to the data objects.
@@ -240,8 +240,8 @@ namespace GalveRia.Commands
 				bool conformation = false;
 				if (!isDuplicateRow)
 				{
-					if (_messageService.ShowWarningQuestion(Properties.Resources.ExpandRowUsingCSTAreYouSureMessage,
-						Properties.Resources.ExpandRowUsingCSTCaption,
+					if (_messageService.ShowWarningQuestion(GalveRia.Properties.Resources.ExpandRowUsingCSTAreYouSureMessage,
+						GalveRia.Properties.Resources.ExpandRowUsingCSTCaption,
 						showCancel: false) == MessageBoxResult.OK)
 					{
 						conformation = true;
@@ -249,8 +249,8 @@ namespace GalveRia.Commands
 				}
 				else
 				{
-					if (_messageService.ShowWarningQuestion(String.Format(Properties.Resources.ExpandRowUsingCSTDuplicaterowsAreYouSureMessage, expandCount),
-						Properties.Resources.ExpandRowUsingCSTDuplicateRowsCaption,
+					if (_messageService.ShowWarningQuestion(String.Format(GalveRia.Properties.Resources.ExpandRowUsingCSTDuplicaterowsAreYouSureMessage, expandCount),
+						GalveRia.Properties.Resources.ExpandRowUsingCSTDuplicateRowsCaption,
 						showCancel: false) == MessageBoxResult.OK)
 					{
 						conformation = true;
@@ -597,7 +597,7 @@ namespace GalveRia.Commands
 			else
 			{
 				_messageService.ShowInformation(
-					Properties.Resources.ExpandRowUsingCSTCommandRowCannotBeexpandedMessage, Properties.Resources.ExpandRowUsingCSTCommandRowCannotBeExpandedCaption);
+					GalveRia.Properties.Resources.ExpandRowUsingCSTCommandRowCannotBeexpandedMessage, GalveRia.Properties.Resources.ExpandRowUsingCSTCommandRowCannotBeExpandedCaption);
 			}
 
 			// The busy state is always reset on the normal exit paths.

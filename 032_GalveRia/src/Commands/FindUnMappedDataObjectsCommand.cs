@@ -103,7 +103,7 @@ namespace GalveRia.Commands
 
             // The last argument is passed as 100. Its meaning is defined by
             // StartUILevelBusyIndicator.
-            this._avm.StartUILevelBusyIndicator(Properties.Resources.FindUnMappedDataObjectsCommandBusyMessage, 100);
+            this._avm.StartUILevelBusyIndicator(GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandBusyMessage, 100);
             Log.InfoFormat("Finding Unmapped Data Objects");
             this._avm.SetFocusCommand.Execute("MessagesPane");
 
@@ -143,7 +143,7 @@ namespace GalveRia.Commands
                             Date = DateTime.Now,
                             Address = manualItem.Position,
                             Table = tableId,
-                            Message = Properties.Resources.FindUnMappedDataObjectsCommandManualDataObjectsMessage
+                            Message = GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandManualDataObjectsMessage
                         });
                     }
                 }
@@ -168,7 +168,7 @@ namespace GalveRia.Commands
                         Status = MessageItemStatusEnum.AttentionRequired,
                         Category = MessageCategoryType.Document,
                         Date = DateTime.Now,
-                        Message = Properties.Resources.FindUnMappedDataObjectsCommandManualDataObjectsMessage
+                        Message = GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandManualDataObjectsMessage
                     });
                 }
 
@@ -190,7 +190,7 @@ namespace GalveRia.Commands
                     Status = MessageItemStatusEnum.Ok,
                     Category = MessageCategoryType.Document,
                     Date = DateTime.Now,
-                    Message = Properties.Resources.FindUnMappedDataObjectsCommandNoDataObjectsFoundMessage
+                    Message = GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandNoDataObjectsFoundMessage
                 }
             });
         }

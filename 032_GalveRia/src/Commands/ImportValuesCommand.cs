@@ -55,7 +55,7 @@ namespace GalveRia.Commands
             Log.Info("Import values.");
             _avm.SaveCursorPosition();
             _avm.SuspendEditorLayout();
-            _avm.StartUILevelBusyIndicator(Properties.Resources.ImportValuesCommandBusyMessage);
+            _avm.StartUILevelBusyIndicator(GalveRia.Properties.Resources.ImportValuesCommandBusyMessage);
 
             var updateManualTagsOnly = PromptUserForManualTagsSetting();
             if (updateManualTagsOnly != null)
@@ -92,17 +92,17 @@ namespace GalveRia.Commands
                     if (tagsToUpdate.Any())
                     {
                         _avm.UpdateInlineTags(tagsToUpdate);
-                        _messageService.ShowInformation(string.Format(Properties.Resources.ImportValuesCommandTagsUpdatedMessage, tagsToUpdate.Count), Properties.Resources.ImportValuesCommandImportValuesText);
+                        _messageService.ShowInformation(string.Format(GalveRia.Properties.Resources.ImportValuesCommandTagsUpdatedMessage, tagsToUpdate.Count), GalveRia.Properties.Resources.ImportValuesCommandImportValuesText);
                     }
                     else
                     {
-                        _messageService.ShowInformation(Properties.Resources.ImportValuesCommandNoTagsUpdatedMessage);
+                        _messageService.ShowInformation(GalveRia.Properties.Resources.ImportValuesCommandNoTagsUpdatedMessage);
                     }
                 }));
             }
             else
             {
-                _messageService.ShowError(Properties.Resources.ImportValuesCommandFileCannotBeOpennedMessage);
+                _messageService.ShowError(GalveRia.Properties.Resources.ImportValuesCommandFileCannotBeOpennedMessage);
             }
 
             // Always runs after either branch so the layout, busy indicator and cursor saved in

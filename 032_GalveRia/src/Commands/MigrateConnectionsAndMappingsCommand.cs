@@ -496,7 +496,7 @@ namespace GalveRia.Commands
          var message =
             $"{noOfMatchedTags.ToString("N0", CultureInfo.CurrentUICulture)} of {totalNoOfTags.ToString("N0", CultureInfo.CurrentUICulture)} data object(s) ({percentage.ToString("N0", CultureInfo.CurrentUICulture)}%) and " +
             $"{noOfConnections.ToString("N0", CultureInfo.CurrentUICulture)} associated connection(s) are eligible for migration.\n\nDo you want to proceed and replace the data adaptors for the matched data objects?";
-         return (_messageService.ShowQuestion(message, Properties.Resources.MigrateConnectionsAndMappingsCommandMessageBoxDialogCaption) == MessageBoxResult.Yes);
+         return (_messageService.ShowQuestion(message, GalveRia.Properties.Resources.MigrateConnectionsAndMappingsCommandMessageBoxDialogCaption) == MessageBoxResult.Yes);
       }
 
       /// <summary>

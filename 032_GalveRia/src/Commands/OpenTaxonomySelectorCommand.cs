@@ -100,7 +100,7 @@ namespace GalveRia.Commands
 			var parameters = new TaxonomySelectorDialogViewInteractionParams(GetTaxonomySelectorItems());
 			var confirmationWithParams = new ConfirmationWithParams()
 			{
-				Title = Properties.Resources.TaxonomySelectorDialogCaption,
+				Title = GalveRia.Properties.Resources.TaxonomySelectorDialogCaption,
 				Content = _taxonomySelectorViewModelFactory(),
 				InteractionParams = parameters
 			};
@@ -134,7 +134,7 @@ namespace GalveRia.Commands
 			}
 			catch (Exception ex)
 			{
-				_messageService.ShowError(Properties.Resources.OpenTaxonomySelectorCommandMigrateToSelectedTaxonomyErrorMessage);
+				_messageService.ShowError(GalveRia.Properties.Resources.OpenTaxonomySelectorCommandMigrateToSelectedTaxonomyErrorMessage);
 				_logger.Error($"An error occurred when migrating the document to the selected taxonomy: {ex}");
 			}
 		}

@@ -85,7 +85,7 @@ namespace GalveRia.Commands
             _logger.Info("Show 'RollForward Dialog");
             // A fresh view model comes from the factory each time, so no dialog state carries over
             // between runs.
-            _interactionDialogService.GetConfirmationInteractionRequest<RollForwardView, RollForwardViewModel>().Raise(ConfirmationEx.Create(Properties.Resources.RollForwardDialogCaption, _rollForwardViewModelFactory()));
+            _interactionDialogService.GetConfirmationInteractionRequest<RollForwardView, RollForwardViewModel>().Raise(ConfirmationEx.Create(GalveRia.Properties.Resources.RollForwardDialogCaption, _rollForwardViewModelFactory()));
         }
     }
 }

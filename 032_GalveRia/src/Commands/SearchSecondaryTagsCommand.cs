@@ -56,14 +56,14 @@ namespace GalveRia.Commands
             if (_tvm.SearchLinkedListSecondary.Count > 0)
             {
                 //search found matches in {0}
-                _tvm.SecondaryTagsHeaderText = string.Format(Properties.Resources.SearchCommandFoundPrimaryTags,
+                _tvm.SecondaryTagsHeaderText = string.Format(GalveRia.Properties.Resources.SearchCommandFoundPrimaryTags,
                                                           this._tvm.SearchFoundValueSecondary,
                                                           this._tvm.SearchLinkedListSecondary.Count);
             }
             else
             {
                 //search found no matches
-                _tvm.SecondaryTagsHeaderText = Properties.Resources.SearchCommandNotFoundPrimaryTags;
+                _tvm.SecondaryTagsHeaderText = GalveRia.Properties.Resources.SearchCommandNotFoundPrimaryTags;
             }
         }
 

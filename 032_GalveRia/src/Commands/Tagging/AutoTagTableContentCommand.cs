@@ -90,7 +90,7 @@ namespace GalveRia.Commands.Tagging
 						// Starts the progress message at 0 so it is visible before the first row
 						// is tagged.
 						busyStateToken.State.Message = string.Format(
-							Properties.Resources.AutoTagTableContentCommandBusyProgressMessage, 0);
+							GalveRia.Properties.Resources.AutoTagTableContentCommandBusyProgressMessage, 0);
 					}
 
 					var autoTagNodeContexts = _automaticTableTaggingHelper.GetAutoTagNodeContexts(
@@ -114,7 +114,7 @@ namespace GalveRia.Commands.Tagging
 						}
 						else
 						{
-							_messageService.ShowError(Properties.Resources.AutoTagTableContentUnableToFindUniqueTagsErrorMessage);
+							_messageService.ShowError(GalveRia.Properties.Resources.AutoTagTableContentUnableToFindUniqueTagsErrorMessage);
 						}
 					}
 				}
@@ -195,7 +195,7 @@ namespace GalveRia.Commands.Tagging
 						_automaticTableTaggingHelper.SelectTableRow(context, selectionRange);
 						await _tagSelectionCommand.ExecuteAsync(TaggingOperation.AutoTag);
 						busyStateToken.State.Message = string.Format(
-							Properties.Resources.AutoTagTableContentCommandBusyProgressMessage,
+							GalveRia.Properties.Resources.AutoTagTableContentCommandBusyProgressMessage,
 							(double)++processedSelectionRanges / allSelectionRanges.Count);
 					}
 				}

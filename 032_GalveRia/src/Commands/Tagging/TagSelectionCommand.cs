@@ -455,7 +455,7 @@ namespace GalveRia.Commands.Tagging
                         // not refreshed.
                         if (taggingState.UpdateValue != ShouldUpdateDataAdaptorValue)
                         {
-                            _messageService.ShowWarning(Properties.Resources.ConnectionInterruptedMessage);
+                            _messageService.ShowWarning(GalveRia.Properties.Resources.ConnectionInterruptedMessage);
                         }
                     }
                 }
@@ -869,7 +869,7 @@ namespace GalveRia.Commands.Tagging
             {
                 // The container's category decides the period first; then the period of the
                 // existing anchor; then the current reporting period.
-                return GetSelectedNodePeriod(data.Category == Properties.Resources.PeriodCategoryPreviousPeriod ? (int)PeriodCategoryType.PreviousPeriodMonetaryAmounts : (int)PeriodCategoryType.CurrentPeriodMonetaryAmounts);
+                return GetSelectedNodePeriod(data.Category == GalveRia.Properties.Resources.PeriodCategoryPreviousPeriod ? (int)PeriodCategoryType.PreviousPeriodMonetaryAmounts : (int)PeriodCategoryType.CurrentPeriodMonetaryAmounts);
             }
 
             if (tagAnchor != null)

@@ -55,7 +55,7 @@ namespace GalveRia.Commands.TaxonomyExtension.ConfigureTable
                 .Raise(
                     new ConfirmationWithParams
                     {
-                        Title = Properties.Resources.ConfigureTableAddAxisDialogTitle,
+                        Title = GalveRia.Properties.Resources.ConfigureTableAddAxisDialogTitle,
                         Content = _addAxisViewModelFactory.Invoke(),
                         InteractionParams = new AddAxisInteractionParams(taxonomy, hypercubeNode)
                     }, 
