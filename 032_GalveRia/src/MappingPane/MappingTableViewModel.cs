@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
+using Common.Extensions;
 using Common.Helpers;
 using Data;
 using Services.Contracts.CurrentDocument;

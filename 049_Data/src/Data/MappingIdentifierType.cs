@@ -16,6 +16,9 @@ namespace Data
         [LocalizableDescription("MappingIdentifierTypeUnitValue")]
         UnitValue,
         [LocalizableDescription("MappingIdentifierTypePeriodTime")]
-        PeriodTime
+        PeriodTime,
+        // Another version's member, which 032's mapping table and its image converter use.
+        [System.ComponentModel.Description("Column Headers")]
+        ColumnHeaders
     }
 }
