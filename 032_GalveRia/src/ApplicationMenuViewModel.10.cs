@@ -52,7 +52,7 @@ namespace GalveRia
                     // An anchor counts as covered when some selection starts before the bookmark's
                     // end and reaches at least that end. For a bookmark over 10..20, a selection
                     // 15..20 or 5..25 counts, but 12..18 does not because it stops before the end.
-                    if (document.Selections.Any(s => s.NormalizedStart < bookmark.Range.End && s.NormalizedEnd >= bookmark.Range.End))
+                    if (document.Selections.Any(s => s.Start < bookmark.Range.End && s.End >= bookmark.Range.End))
                     {
                         anchorIdsCoveringSelection.Add(bookmark.GetTagAnchorId());
                     }
@@ -552,7 +552,6 @@ namespace GalveRia
                 {
                     foreach (IXbrlTag t in CurrentDocument.XbrlTags.GetTagsByAnchorRef(anchorId))
                     {
-                        ((IXbrlFact)t).PeriodRef = periodId;
                         ((IXbrlFact)t).PeriodReference = period; // avoid a push off into infinity
                         CurrentDocument.XbrlTags.Update(t);
                     }

@@ -230,7 +230,7 @@ namespace GalveRia
                 case "IsInTagCreationMode":
                     if (CurrentDocument != null)
                     {
-                        CurrentDocument.TaggingMode = IsInTagCreationMode ? TaggingMode.Edit : TaggingMode.View;
+                        CurrentDocument.TaggingMode = IsInTagCreationMode ? TaggingMode.CreateContent : TaggingMode.TagExisting;
                     }
                     break;
                 case "CurrentDocument":
@@ -458,7 +458,7 @@ namespace GalveRia
         #region IHandles<SegmentCreatedAndAddedToHierarchyEvent> Members
         public void Handle(SegmentCreatedAndAddedToHierarchyEvent a)
         {
-            SetFocusCommand.Execute(SetFocusTo.Editor);
+            SetFocusCommand.Execute(SetFocusTo.Report);
         }
         #endregion IHandles<SegmentCreatedAndAddedToHierarchyEvent>
 

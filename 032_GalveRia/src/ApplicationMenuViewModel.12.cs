@@ -70,7 +70,7 @@ namespace GalveRia
         {
             if (CurrentDocument == null)
             {
-                return Data.Enums.DataType.None;
+                return Data.Enums.DataType.NotSet;
             }
 
             // A tag with data reports its own data type; without one, the type is derived from the
@@ -85,7 +85,7 @@ namespace GalveRia
                 return _validationService.GetTagDataType(ContextualSelectedTagDataObject.Type, ContextualSelectedTag?.TaxonomyId);
             }
 
-            return Data.Enums.DataType.None;
+            return Data.Enums.DataType.NotSet;
         }
 
         private void ReportRefreshLinksErrors(bool isApplyValueChangesSelected, bool areErrorsFound)
@@ -674,7 +674,7 @@ namespace GalveRia
             // Units are only offered when every selected tag is numeric. A single distinct type
             // and unit pair keeps that unit if it is allowed, or falls back to the first allowed
             // unit; First throws if none fit.
-            if (dataTypeAdaptorGroups.All(x => x.DataType != NumericTypeEnum.None))
+            if (dataTypeAdaptorGroups.All(x => x.DataType != NumericTypeEnum.NotSet))
             {
                 if (dataTypeAdaptorGroups.Count() == 1)
                 {

@@ -148,7 +148,7 @@ namespace GalveRia
 				{
 					// Mixed period types leave no valid type, unless a single contextual tag is
 					// selected, whose own period and type are then used.
-					_contextualSelectedTagValidPeriodType = PeriodType.None;
+					_contextualSelectedTagValidPeriodType = PeriodType.NotApplicable;
 
 					if (ContextualSelectedTag != null && ContextualSelectedTags.Count() == 1)
 					{
@@ -334,7 +334,7 @@ namespace GalveRia
 			{
 				// Units apply only to monetary tags; other data types in the selection are
 				// skipped.
-				if (tag.DataType == DataType.Monetary && !tag.UnitReference.Equals(_contextualSelectedTagUnit))
+				if (tag.DataType == DataType.Numeric && !tag.UnitReference.Equals(_contextualSelectedTagUnit))
 				{
 					CurrentDocument.IsDirty = true;
 					tag.UnitRef = _contextualSelectedTagUnit.Id;
@@ -442,7 +442,7 @@ namespace GalveRia
 				// A debit or credit balance is shown only when every selected tag is monetary and
 				// all come from one taxonomy; All is true for an empty selection, which then gives
 				// no balances and stays NotApplicable.
-				if (selectedTags.All(tag => tag.DataType == DataType.Monetary)) //we can't have a debit or credit(balance) flag if there are more then one fact in the selection, all need to have the same balance
+				if (selectedTags.All(tag => tag.DataType == DataType.Numeric)) //we can't have a debit or credit(balance) flag if there are more then one fact in the selection, all need to have the same balance
 				{
 					if (selectedTags.Select(tag => tag.TaxonomyId).Distinct().Count() == 1) //need to make sure that we do not have a mixture of monetary tags from different taxonomies [1124191] we cannot get the balance for tags if they belong to more than one taxonomy
 					{
@@ -591,7 +591,7 @@ namespace GalveRia
 			_availableTemplates.Add(new
 				NewDocumentWizardParameter(string.Empty, Properties.Resources.ApplicationMenuViewModelBeginLoadTemplatesBlankDocument,
 					"/GalveRia.Professional;component/Images/Backstage Images/Document2.png",
-					NewDocumentWizardDocumentType.FreeFormatDocument,
+					NewDocumentWizardDocumentType.Blank,
 					true
 				)
 			);
@@ -632,7 +632,7 @@ namespace GalveRia
 						var param =
 							new NewDocumentWizardParameter(defaultFolder, Path.GetFileNameWithoutExtension(filePath),
 								"/GalveRia.Professional;component/Images/Backstage Images/templateicon.png",
-								NewDocumentWizardDocumentType.FromTemplate,
+								NewDocumentWizardDocumentType.Template,
 								true
 								);
 						_availableTemplates.Add(param);
@@ -778,7 +778,7 @@ namespace GalveRia
 		{
 			switch (e.PropertyName)
 			{
-				case nameof(IDocument.IsDirty):
+				case nameof(IRatDocument.IsDirty):
 					OnPropertyChanged(nameof(WindowTitle));
 					break;
 				// The hypercube refresh is queued on the dispatcher rather than run inside the
@@ -825,7 +825,7 @@ namespace GalveRia
 
 		private void AddNewSegmentContentSelectionHandler()
 		{
-			IRaSegmentContent currentSegmentContent = _currentDocumentService.CurrentDocument.CurrentSegment.Content;
+			RadDocument currentSegmentContent = _currentDocumentService.CurrentDocument.CurrentSegment.Content;
 
 			WeakEventManager<DocumentSelection, EventArgs>.AddHandler(currentSegmentContent.Selection,
 					SelectionChangedEventName, Selection_SelectionChanged);

@@ -62,7 +62,7 @@ namespace GalveRia
 
             editor?.ScrollToVerticalOffset(0);
 
-            ActiveDocumentEditorType = DocumentEditorType.FlowDocumentEditor;
+            ActiveDocumentEditorType = DocumentEditorType.Main;
 
             editor?.Document?.CaretPosition.MoveToFirstPositionInDocument();
         }

@@ -39,7 +39,6 @@ namespace GalveRia
 	using DataAdaptors.Common.Contracts;
 	using Calculations.Contracts;
 	using FixedFormatTables.Contracts;
-	using PeriodCategory = GalveRia.PeriodCategory;
 	using DocumentSegments.Contracts.Events;
 	using ExplorerPanel;
 	using Services.Presentation.Contracts.Events;

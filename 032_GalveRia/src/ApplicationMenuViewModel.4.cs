@@ -189,7 +189,7 @@ namespace GalveRia
             get
             {
                 // Currencies are the monetary units that are not ratios.
-                return ApplicationUnits.Where(u => u.Numerator.Type == MeasureType.Monetary && u.IsDivide == false).ToObservableCollection();
+                return ApplicationUnits.Where(u => u.Numerator.Type == MeasureType.Currency && u.IsDivide == false).ToObservableCollection();
             }
         }
 
@@ -433,7 +433,7 @@ namespace GalveRia
 
                 // With no valid period type there are no choices. Otherwise the periods are sorted
                 // by category and then by role, giving the pickers a stable order.
-                if (_contextualSelectedTagValidPeriodType != PeriodType.None)
+                if (_contextualSelectedTagValidPeriodType != PeriodType.NotApplicable)
                 {
                     periods =
                         new ObservableCollection<XbrlPeriod>(Periods.Where(period => period.Type == _contextualSelectedTagValidPeriodType).ToList()

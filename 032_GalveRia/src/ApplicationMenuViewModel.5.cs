@@ -244,7 +244,7 @@ namespace GalveRia
                 // case reports None.
                 if (CurrentDocument == null || !CurrentDocument.IsDPMDocument || ContextualSelectedTagAnchor == null)
                 {
-                    return NumericTypeEnum.None;
+                    return NumericTypeEnum.NotSet;
                 }
 
                 // Only the first tag on the anchor decides the numeric type; an anchor with no
@@ -270,7 +270,7 @@ namespace GalveRia
                 }
 
                 var dataType = GetContextualSelectedDataObjectDataType();
-                return dataType == DataType.Text || dataType == DataType.Double;
+                return dataType == DataType.Text || dataType == DataType.Numeric;
             }
         }
 
@@ -280,7 +280,7 @@ namespace GalveRia
         public CaseType ContextualSelectedTagDataObjectCaseType
         {
             // Reads as None when no data object is selected.
-            get => ContextualSelectedTagDataObject?.CaseType ?? Data.Enums.CaseType.None;
+            get => ContextualSelectedTagDataObject?.CaseType ?? Data.Enums.CaseType.DoNotChange;
 
             set
             {

@@ -207,7 +207,7 @@ namespace GalveRia
         {
             var tag = ContextualSelectedTag.ElementName;
             Logger.InfoFormat("Find tag in taxonomy : {0}", tag);
-            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyViewer));
+            DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.TaxonomyPrimaryTagsViewer));
             // The element name is wrapped in double quotes, which makes the taxonomy search an
             // exact phrase match.
             _taxonomyViewModel.SearchText = $"\"{tag}\"";

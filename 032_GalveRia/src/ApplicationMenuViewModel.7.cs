@@ -103,7 +103,7 @@ namespace GalveRia
 		private void DoShowAutoTagPane(object a)
 		{
 			ShouldHideAutoTagPane = false;
-			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.BackToAutoTaggingPanel));
+			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.AutoTag));
 		}
 
 		private void DoAddReportLabelsCommand(object a)
@@ -119,7 +119,7 @@ namespace GalveRia
 
 		/// <summary>
 		/// Calculations run only when a document is open and the caller passes
-		/// overrideDisabledState. Otherwise the defaults give an overall status of Passed.
+		/// overrideDisabledState. Otherwise the defaults give an overall status of Calculated.
 		/// </summary>
 		public CalculationAdaptorStatus UpdateCalculations(bool overrideDisabledState = false)
 		{
@@ -130,11 +130,11 @@ namespace GalveRia
 			{
 				CalculationDataAdaptor calculationDataAdaptor = (CalculationDataAdaptor)_dataService.GetAdaptor(typeof(CalculationDataAdaptor).FullName);
 				IDictionary<string, CalculationAdaptorStatus> calculationAdaptorStatusList = calculationDataAdaptor.UpdateCalculationsForDocument(CurrentDocument);
-				anyAnchorsPassed = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.Passed);
-				anyAnchorsWithFormulaError = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.IncorrectlyConfigruedFormulaAnchor);
-				anyAnchorsWithValueError = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.SpecifiedValueNotFound);
+				anyAnchorsPassed = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.Calculated);
+				anyAnchorsWithFormulaError = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.InvalidRule);
+				anyAnchorsWithValueError = calculationAdaptorStatusList.Any((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.CalculationNotSuccessful);
 				// Only anchors that passed have their inline tags and visual styles updated.
-				List<string> checkedAnchors = calculationAdaptorStatusList.Where((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.Passed).Select((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Key).ToList();
+				List<string> checkedAnchors = calculationAdaptorStatusList.Where((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Value == CalculationAdaptorStatus.Calculated).Select((KeyValuePair<string, CalculationAdaptorStatus> calc) => calc.Key).ToList();
 				UpdateInlineTagsInternal(checkedAnchors, false, true);
 				RefreshTagVisualStylesInternal(checkedAnchors);
 				RaiseAnchorCollectionChanged();
@@ -143,7 +143,7 @@ namespace GalveRia
 		}
 
 		/// <summary>
-		/// Checks in priority order: Passed if any anchor passed, then a formula error, then a
+		/// Checks in priority order: Calculated if any anchor passed, then a formula error, then a
 		/// missing value. Only one of these is returned, and Undefined if none apply.
 		/// </summary>
 		private CalculationAdaptorStatus GetCalculationsOverAllStatus(bool anyAnchorsPassed, bool anyAnchorsWithFormulaError, bool anyAnchorsWithValueError)
@@ -152,18 +152,18 @@ namespace GalveRia
 			bool resultStatusDefined = false;
 			if (anyAnchorsPassed)
 			{
-				resultStatus = CalculationAdaptorStatus.Passed;
+				resultStatus = CalculationAdaptorStatus.Calculated;
 				resultStatusDefined = true;
 			}
 			else if (anyAnchorsWithFormulaError)
 			{
 				if (resultStatusDefined)
 				{
-					resultStatus |= CalculationAdaptorStatus.IncorrectlyConfigruedFormulaAnchor;
+					resultStatus |= CalculationAdaptorStatus.InvalidRule;
 				}
 				else
 				{
-					resultStatus = CalculationAdaptorStatus.IncorrectlyConfigruedFormulaAnchor;
+					resultStatus = CalculationAdaptorStatus.InvalidRule;
 					resultStatusDefined = true;
 				}
 			}
@@ -171,11 +171,11 @@ namespace GalveRia
 			{
 				if (resultStatusDefined)
 				{
-					resultStatus |= CalculationAdaptorStatus.SpecifiedValueNotFound;
+					resultStatus |= CalculationAdaptorStatus.CalculationNotSuccessful;
 				}
 				else
 				{
-					resultStatus = CalculationAdaptorStatus.SpecifiedValueNotFound;
+					resultStatus = CalculationAdaptorStatus.CalculationNotSuccessful;
 					resultStatusDefined = true;
 				}
 			}
@@ -258,9 +258,9 @@ namespace GalveRia
 			}
 			if (sharedLocationMatch.Success)
 			{
-				return RecentDocumentsLocationType.Shared;
+				return RecentDocumentsLocationType.Network;
 			}
-			return RecentDocumentsLocationType.Undefined;
+			return RecentDocumentsLocationType.NotSet;
 		}
 
 		internal void Initialise()
@@ -322,7 +322,7 @@ namespace GalveRia
 		{
 			_dataTagsPaneHidden = !_licenseService.CheckAccess(Data.LicenseType.Full);
 			OnPropertyChanged("DataTagsPaneHidden");
-			SetFocusCommand.Execute(SetFocusTo.AutoTagPane);
+			SetFocusCommand.Execute(SetFocusTo.AutoTag);
 		}
 
 		public void ForceHeaderEditorUpdate()
@@ -351,7 +351,7 @@ namespace GalveRia
 			}
 			return (from b in CurrentDocument.CurrentSegment.NewContent.Bookmarks.Where((Bookmark b) => b.IsAnchorBookmark())
 				where b.GetTagAnchorId() == tagAnchorId
-				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(Data.LicenseType.Full)).MatchResult(false);
+				select b).TryFirst((Bookmark b) => CurrentDocument.CurrentSegment.NewContent.Bookmarks.Get(b.Range).Count == 1 && _licenseService.CheckAccess(Data.LicenseType.Full)).MatchResult(_ => true, false);
 		}
 
 		public void ProcessAnchorSettingsChanges(RefreshLinksAutoBreakLinkOption option, IEnumerable<ITagAnchor> anchors)

@@ -239,7 +239,7 @@ namespace GalveRia
 					{
 						CurrentDocument.CurrentSegment.Content?.EndUpdate();
 						Logger.DebugFormat("XXXXXXResumeEditorLayout() : Current Document Not Null.");
-						this.CurrentDocument.EnsureValidDataModel(silent: false);
+						this.CurrentDocument.EnsureValidDataModel(isDelete: false);
 					}
 
 					Editor?.ResumeUpdateLayout(waitRunningAsyncOperations: true);
@@ -344,10 +344,10 @@ namespace GalveRia
 									switch (tag.DataType)
 									{
 										case DataType.Date:
-										case DataType.DateTime:
+										case DataType.Date:
 											displayValue = _validationService.GetFormattedValue(anchor.Data, tapTaxonomy, false, tag.ElementName, document.IsDPMDocument);
 											break;
-										case DataType.String:
+										case DataType.Text:
 											// A percent item shown at hundredths scale keeps its
 											// scaling here. Every other string is formatted at
 											// absolute scale.
@@ -419,10 +419,10 @@ namespace GalveRia
 		{
 			// Calculations run over every anchor in each table that holds an updated anchor,
 			// because a changed cell can alter totals anywhere in that table. Only anchors whose
-			// status is Changed are returned.
+			// status is Calculated are returned.
 			var anchorIdsOfAffectedTables = GetAllAnchorIdsFromTablesContainingUpdatableAnchors(document, updatableAnchorIds);
 			return GetCalculationDataAdaptor().UpdateCalculations(document, anchorIdsOfAffectedTables)
-				.Where(c => c.Value == CalculationAdaptorStatus.Changed)
+				.Where(c => c.Value == CalculationAdaptorStatus.Calculated)
 				.Select(c => c.Key);
 		}
 
@@ -436,7 +436,7 @@ namespace GalveRia
 			// The HashSet removes duplicate table ids, so a table with several updated cells has
 			// its anchors gathered only once.
 			HashSet<string> GetTableIds(IRatDocument a, IReadOnlyCollection<string> b) => 
-				a.TableCells.GetCellsByAnchorRefs(b).Select(c => c.TableReferenceId).ToHashSet();
+				new HashSet<string>(a.TableCells.GetCellsByAnchorRefs(b).Select(c => c.TableReferenceId));
 		}
 
 		private static IReadOnlyCollection<string> GetTableAnchorIds(IRatDocument document, string tableId) => 

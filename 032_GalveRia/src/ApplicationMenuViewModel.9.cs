@@ -190,7 +190,7 @@ namespace GalveRia
 
                 // Tag creation mode is never on in Client mode, and otherwise only for documents
                 // in the default tagging mode.
-                IsInTagCreationMode = _applicationModeState.ApplicationMode != ApplicationMode.Client && CurrentDocument.TaggingMode == Data.TaggingMode.Default;
+                IsInTagCreationMode = _applicationModeState.ApplicationMode != ApplicationMode.Client && CurrentDocument.TaggingMode == Data.TaggingMode.CreateContent;
 
                 // Setup the default template folder
                 CurrentDocument.AuthorSettings.DefaultTemplateFolder = Settings.Default.DefaultTemplateFolder;
@@ -221,7 +221,7 @@ namespace GalveRia
                 perfToken = PerformanceHelper.Start("ApplicationMenuViewModel.OnCurrentDocumentChanged() - Enable/disable comments");
                 PerformanceHelper.Stop(perfToken, "");
 
-                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Editor));
+                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Report));
 
                 perfToken = PerformanceHelper.Start("ApplicationMenuViewModel.OnCurrentDocumentChanged() - Set track changes button state");
                 IsCheckedTrackChangesButton = CurrentDocument.IsTrackChangesOn;
@@ -246,7 +246,7 @@ namespace GalveRia
                 ReportPaneHidden = false;
 
                 perfToken = PerformanceHelper.Start("ApplicationMenuViewModel.OnCurrentDocumentChanged() - Clear settings for NULL document");
-                UpdateAllNodesUsageIndicator(TaxonomyData.Enums.TagUsageIndicator.None);
+                UpdateAllNodesUsageIndicator(TaxonomyData.Enums.TagUsageIndicator.NotSet);
                 PeriodCategories.Clear();
                 CurrentEntity = null;
                 CurrentPeriod = null;

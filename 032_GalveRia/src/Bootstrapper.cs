@@ -204,11 +204,13 @@ namespace GalveRia
 			var reportVariableAdaptor = Container.Resolve<ReportVariableDataAdaptor>();
 			var calculationAdaptor = Container.Resolve<CalculationDataAdaptor>();
 
+			// Another version's scopes (PreEndDoc, RefreshableOutsideEnDoc) stand as BothFormats: this
+			// version's scopes name document formats, and these three serve both.
 			(IDataAdaptor Adaptor, DataAdaptorScope Scope)[] dataAdaptors =
 			{
-				(manualAdaptor, DataAdaptorScope.PreEndDoc),
-				(reportVariableAdaptor, DataAdaptorScope.RefreshableOutsideEnDoc),
-				(calculationAdaptor, DataAdaptorScope.PreEndDoc)
+				(manualAdaptor, DataAdaptorScope.BothFormats),
+				(reportVariableAdaptor, DataAdaptorScope.BothFormats),
+				(calculationAdaptor, DataAdaptorScope.BothFormats)
 			};
 
 			foreach (var it in dataAdaptors)

@@ -109,7 +109,7 @@ namespace GalveRia
             group.Add(new RadMenuItem { IsSeparator = true });
 
             //do not allow these menu items to show in source views
-            if (_documentEditorTypeService.EditorType == DocumentEditorType.Rich)
+            if (_documentEditorTypeService.EditorType == DocumentEditorType.Main)
             {
                 // get up our taggingSubMenu - this is where we add the menu items to the main action items
                 group.Add(GetTagsMenuStructure());
@@ -180,7 +180,7 @@ namespace GalveRia
                                               Header = Properties.Resources.CustomContextMenuBuilderSuppressRow,
                                               Icon = ImageRelativePath + "Suppress Row.png",
                                               Command = _insertSuppressionMarkerCommand,
-                                              CommandParameter = ContentSuppressionType.Row
+                                              CommandParameter = ContentSuppressionType.RowSuppression
                                           };
 
             var editRowSuppressionMenuItem = new RadMenuItem
@@ -188,7 +188,7 @@ namespace GalveRia
                                                      Header = Properties.Resources.CustomContextMenuBuilderEditRowSuppression,
                                                      Icon = ImageRelativePath + "Suppress Row Edit.png",
                                                      Command = _editSuppressionMarkerCommand,
-                                                     CommandParameter = ContentSuppressionType.Row
+                                                     CommandParameter = ContentSuppressionType.RowSuppression
                                                  };
 
             var removeRowSuppressionMenuItem = new RadMenuItem
@@ -196,7 +196,7 @@ namespace GalveRia
                                                        Header = Properties.Resources.CustomContextMenuBuilderRemoveRowSuppression,
                                                        Icon = ImageRelativePath + "Suppress Row Remove.png",
                                                        Command = _deleteSuppressionMarkerCommand,
-                                                       CommandParameter = ContentSuppressionType.Row
+                                                       CommandParameter = ContentSuppressionType.RowSuppression
                                                    };
             // Row and column items share the same three commands and differ only by the
             // ContentSuppressionType parameter, so each command must branch on that value.
@@ -210,7 +210,7 @@ namespace GalveRia
                                                   Header = Properties.Resources.CustomContextMenuBuilderSuppressColumn,
                                                   Icon = ImageRelativePath + "Suppress Column.png",
                                                   Command = _insertSuppressionMarkerCommand,
-                                                  CommandParameter = ContentSuppressionType.Column
+                                                  CommandParameter = ContentSuppressionType.ColumnSuppression
                                               };
 
             var editColumnSuppressionMenuItem = new RadMenuItem
@@ -218,7 +218,7 @@ namespace GalveRia
                                                         Header = Properties.Resources.CustomContextMenuBuilderEditColumnSuppression,
                                                         Icon = ImageRelativePath + "Suppress Column Edit.png",
                                                         Command = _editSuppressionMarkerCommand,
-                                                        CommandParameter = ContentSuppressionType.Column
+                                                        CommandParameter = ContentSuppressionType.ColumnSuppression
                                                     };
 
             var removeColumnSuppressionMenuItem = new RadMenuItem
@@ -226,7 +226,7 @@ namespace GalveRia
                                                           Header = Properties.Resources.CustomContextMenuBuilderRemoveColumnSuppression,
                                                           Icon = ImageRelativePath + "Suppress Column Remove.png",
                                                           Command = _deleteSuppressionMarkerCommand,
-                                                          CommandParameter = ContentSuppressionType.Column
+                                                          CommandParameter = ContentSuppressionType.ColumnSuppression
                                                       };
             suppressContentMenuItem.AddRange(suppressColumnMenuItem, editColumnSuppressionMenuItem,
                                              removeColumnSuppressionMenuItem);

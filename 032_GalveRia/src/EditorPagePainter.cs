@@ -260,13 +260,13 @@ namespace GalveRia
                 ContentSuppressionType suppressionMarkerKindResult;
                 if (rangeForHighlight.ContentSuppressionType.Match(out suppressionMarkerKindResult))
                 {
-                    var suppressionMarkerImage = suppressionMarkerKindResult == ContentSuppressionType.Row
+                    var suppressionMarkerImage = suppressionMarkerKindResult == ContentSuppressionType.RowSuppression
                         ? SuppressColumnImage
                         : SuppressRowImage;
                     // Image sizes are in pixels and cell bounds are in twips. For example, a 16 px
                     // image at 96 dpi converts to 240 twips. A Row marker is centered above the
                     // cell, and any other marker is centered vertically to the left of the cell.
-                    var suppressionMarkerLocation = suppressionMarkerKindResult == ContentSuppressionType.Row
+                    var suppressionMarkerLocation = suppressionMarkerKindResult == ContentSuppressionType.RowSuppression
                         ? new Point(tableCell.Bounds.Left + tableCell.Bounds.Width / 2 - Units.PixelsToTwips(suppressionMarkerImage.Width / 2, _editor.DpiX),
                                 tableCell.Bounds.Top - Units.PixelsToTwips(suppressionMarkerImage.Height, _editor.DpiY))
                         : new Point(tableCell.Bounds.Left - Units.PixelsToTwips(suppressionMarkerImage.Width, _editor.DpiX),
@@ -434,7 +434,7 @@ namespace GalveRia
 
         private void DrawLeftMarker(Rectangle rect, DocumentLayoutUnit unit, BookmarkRenderingInfo renderingInfo)
         {
-            if (GetBookmarkMarkerType(renderingInfo) == BookmarkMarkerType.NoMarker)
+            if (GetBookmarkMarkerType(renderingInfo) == BookmarkMarkerType.None)
             {
                 return;
             }
@@ -447,7 +447,7 @@ namespace GalveRia
 
         private void DrawRightMarker(Rectangle rect, DocumentLayoutUnit unit, BookmarkRenderingInfo renderingInfo)
         {
-            if (GetBookmarkMarkerType(renderingInfo) == BookmarkMarkerType.NoMarker)
+            if (GetBookmarkMarkerType(renderingInfo) == BookmarkMarkerType.None)
             {
                 return;
             }
@@ -483,13 +483,13 @@ namespace GalveRia
             // For an opening line, the bracket gets short serifs 4 units long that point inward. A
             // left marker (-1) gives the points (x+4, top), (x, top), (x, bottom), (x+4, bottom).
             // A right marker points toward x-4.
-            if (markerType == BookmarkMarkerType.OpeningLine)
+            if (markerType == BookmarkMarkerType.Brace)
             {
                 points.Add(new Point(x - markerLeftOrRightLocation * 4, rect.Top));
             }
             points.Add(new Point(x, rect.Top));
             points.Add(new Point(x, rect.Bottom));
-            if (markerType == BookmarkMarkerType.OpeningLine)
+            if (markerType == BookmarkMarkerType.Brace)
             {
                 points.Add(new Point(x - markerLeftOrRightLocation * 4, rect.Bottom));
             }

@@ -588,21 +588,21 @@ namespace GalveRia
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderSuppressRow,
                             Command = this._applicationMenuViewModel.InsertSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Row,
+                            CommandParameter = ContentSuppressionType.RowSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Row.png", UriKind.Relative))
                         },
                         new BarButtonItem
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderEditRowSuppression,
                             Command = this._applicationMenuViewModel.EditSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Row,
+                            CommandParameter = ContentSuppressionType.RowSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Row Edit.png", UriKind.Relative))
                         },
                         new BarButtonItem
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderRemoveRowSuppression,
                             Command = this._applicationMenuViewModel.DeleteContentSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Row,
+                            CommandParameter = ContentSuppressionType.RowSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Row Remove.png", UriKind.Relative))
                         },
                         new BarItemSeparator(),
@@ -610,21 +610,21 @@ namespace GalveRia
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderSuppressColumn,
                             Command = this._applicationMenuViewModel.InsertSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Column,
+                            CommandParameter = ContentSuppressionType.ColumnSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Column.png", UriKind.Relative))
                         },
                         new BarButtonItem
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderEditColumnSuppression,
                             Command = this._applicationMenuViewModel.EditSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Column,
+                            CommandParameter = ContentSuppressionType.ColumnSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Column Edit.png", UriKind.Relative))
                         },
                         new BarButtonItem
                         {
                             Content = Properties.Resources.CustomContextMenuBuilderRemoveColumnSuppression,
                             Command = this._applicationMenuViewModel.DeleteContentSuppressionMarkerCommand,
-                            CommandParameter = ContentSuppressionType.Column,
+                            CommandParameter = ContentSuppressionType.ColumnSuppression,
                             Glyph = new BitmapImage(new Uri("/Images/Small/Suppress Column Remove.png", UriKind.Relative))
                         },
                         new BarItemSeparator(),
@@ -645,7 +645,7 @@ namespace GalveRia
                 Content = Properties.Resources.CustomContextMenuContentBuilderSuggestTagsText + " (Ctrl+Shift+S)",
                 Command = new DelegateCommand(_ =>
                 {
-                    this._applicationMenuViewModel.SetFocusCommand.Execute(SetFocusTo.TagsHierarchy);
+                    this._applicationMenuViewModel.SetFocusCommand.Execute(SetFocusTo.TaxonomyPrimaryTagsViewer);
                 }, _ =>
                 {
                     if (this._currentDocumentService.CurrentDocument == null ||

@@ -274,7 +274,7 @@ namespace GalveRia
             var dataType = GetDataType(null, payload);
 
             var dragCueTooltipText = String.Empty;
-            var dragCueAction = TaxonomyViewDragCueAction.Insert;
+            var dragCueAction = TaxonomyViewDragCueAction.NotSet;
 
             if (isPositionInsideTable)
             {
@@ -299,7 +299,7 @@ namespace GalveRia
             var dataType = GetDataType(null, payload);
 
             var dragCueTooltipText = String.Empty;
-            TaxonomyViewDragCueAction dragCueAction = TaxonomyViewDragCueAction.Insert;
+            TaxonomyViewDragCueAction dragCueAction = TaxonomyViewDragCueAction.NotSet;
 
             if (documentPosition.IsPositionInsideTable)
             {
@@ -318,6 +318,75 @@ namespace GalveRia
                 };
 
             return result;
+        }
+
+        /// <summary>
+        /// In a table cell a figure or date takes the cell, Ctrl and Alt placing it to the right
+        /// in the active or the alternating tagging period; text takes its paragraph when the tag
+        /// is named, else the word.
+        /// </summary>
+        private static void ProcessForInsideTheTable(Data.Enums.DataType dataType, bool isNamedTag, bool isCtrlPressed, bool isAltPressed,
+            ref string dragCueTooltipText, ref TaxonomyViewDragCueAction dragCueAction)
+        {
+            switch (dataType)
+            {
+                case Data.Enums.DataType.Numeric:
+                    dragCueAction = TaxonomyViewDragCueAction.TagTableCell;
+                    dragCueTooltipText = isCtrlPressed ? Properties.Resources.EditorViewModelNumericTagCellPlusRightToTheActiveTaggingPeriodDragToolTip
+                        : isAltPressed ? Properties.Resources.EditorViewModelNumericTagCellPlusRightToTheAlternatingTaggingPeriodDragToolTip
+                        : Properties.Resources.EditorViewModelNumericTagCellDragToolTip;
+                    break;
+                case Data.Enums.DataType.Date:
+                    dragCueAction = TaxonomyViewDragCueAction.TagTableCell;
+                    dragCueTooltipText = isCtrlPressed ? Properties.Resources.EditorViewModelDateTagCellPlusRightToTheActiveTaggingPeriodDragToolTip
+                        : isAltPressed ? Properties.Resources.EditorViewModelDateTagCellPlusRightToTheAlternatingTaggingPeriodDragToolTip
+                        : Properties.Resources.EditorViewModelDateTagCellDragToolTip;
+                    break;
+                case Data.Enums.DataType.Enumeration:
+                    dragCueAction = TaxonomyViewDragCueAction.TagTableCell;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelEnumerationTagCellDragToolTip;
+                    break;
+                case Data.Enums.DataType.Event:
+                    dragCueAction = TaxonomyViewDragCueAction.TagSegmentItem;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelTagSegmentItemDragToolTip;
+                    break;
+                default:
+                    dragCueAction = isNamedTag ? TaxonomyViewDragCueAction.TagParagraph : TaxonomyViewDragCueAction.TagWord;
+                    dragCueTooltipText = isNamedTag ? Properties.Resources.EditorViewModelTextTagParagraphDragToolTip : Properties.Resources.EditorViewModelTextTagWordDragToolTip;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Outside a table a figure, date or list value takes the word; text takes its paragraph,
+        /// or the word with Ctrl; Alt on an event tag asks for the segment.
+        /// </summary>
+        private static void ProcessForOutsideTheTable(Data.Enums.DataType dataType, bool isCtrlPressed, bool isAltPressed,
+            ref string dragCueTooltipText, ref TaxonomyViewDragCueAction dragCueAction)
+        {
+            switch (dataType)
+            {
+                case Data.Enums.DataType.Numeric:
+                    dragCueAction = TaxonomyViewDragCueAction.TagWord;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelNumericTagWordNonTableDragToolTip;
+                    break;
+                case Data.Enums.DataType.Date:
+                    dragCueAction = TaxonomyViewDragCueAction.TagWord;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelDateTagWordNonTableDragToolTip;
+                    break;
+                case Data.Enums.DataType.Enumeration:
+                    dragCueAction = TaxonomyViewDragCueAction.TagWord;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelEnumerationTagWordDragToolTip;
+                    break;
+                case Data.Enums.DataType.Event when isAltPressed && !isCtrlPressed:
+                    dragCueAction = TaxonomyViewDragCueAction.TagSegmentItem;
+                    dragCueTooltipText = Properties.Resources.EditorViewModelTagSegmentItemDragToolTip;
+                    break;
+                default:
+                    dragCueAction = isCtrlPressed ? TaxonomyViewDragCueAction.TagWord : TaxonomyViewDragCueAction.TagParagraph;
+                    dragCueTooltipText = isCtrlPressed ? Properties.Resources.EditorViewModelTextTagWordDragToolTip : Properties.Resources.EditorViewModelTextTagParagraphNonTableDragToolTip;
+                    break;
+            }
         }
 
         internal async Task PerformDropTagAsync(DevExpress.XtraRichEdit.API.Native.Document document, DevExpress.XtraRichEdit.API.Native.DocumentPosition documentPosition,

@@ -211,17 +211,17 @@ namespace GalveRia
             // The extension tag and secondary item commands are registered as plain transient
             // types first. The factories further down create the same interfaces from an
             // ITaxonomyViewModel argument.
-            _container.RegisterType<Commands.TaxonomyExtension.Tag.IAddExtensionTagCommand, Commands.TaxonomyExtension.Tag.AddExtensionTagCommand>();
-            _container.RegisterType<Commands.TaxonomyExtension.Tag.IEditExtensionTagCommand, Commands.TaxonomyExtension.Tag.EditExtensionTagCommand>();
-            _container.RegisterType<Commands.TaxonomyExtension.Tag.IDeleteExtensionTagCommand, Commands.TaxonomyExtension.Tag.DeleteExtensionTagCommand>();
+            _container.RegisterType<Commands.Contracts.IAddExtensionTagCommand, Commands.TaxonomyExtension.Tag.AddExtensionTagCommand>();
+            _container.RegisterType<Commands.Contracts.IEditExtensionTagCommand, Commands.TaxonomyExtension.Tag.EditExtensionTagCommand>();
+            _container.RegisterType<Commands.Contracts.IDeleteExtensionTagCommand, Commands.TaxonomyExtension.Tag.DeleteExtensionTagCommand>();
             _container.RegisterType<
-                Commands.TaxonomyExtension.SecondaryItem.IAddExtensionSecondaryItemCommand,
+                Commands.Contracts.IAddExtensionSecondaryItemCommand,
                 Commands.TaxonomyExtension.SecondaryItem.AddExtensionSecondaryItemCommand>();
             _container.RegisterType<
-                Commands.TaxonomyExtension.SecondaryItem.IEditExtensionSecondaryItemCommand,
+                Commands.Contracts.IEditExtensionSecondaryItemCommand,
                 Commands.TaxonomyExtension.SecondaryItem.EditExtensionSecondaryItemCommand>();
             _container.RegisterType<
-                Commands.TaxonomyExtension.SecondaryItem.IDeleteExtensionSecondaryItemCommand,
+                Commands.Contracts.IDeleteExtensionSecondaryItemCommand,
                 Commands.TaxonomyExtension.SecondaryItem.DeleteExtensionSecondaryItemCommand>();
 
             // Each factory passes an ITaxonomyViewModel as the constructor argument named
@@ -229,23 +229,23 @@ namespace GalveRia
             // factories to bind.
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel,
-                Commands.TaxonomyExtension.Tag.IAddExtensionTagCommand>("taxonomyViewModel");
+                Commands.Contracts.IAddExtensionTagCommand>("taxonomyViewModel");
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel,
-                Commands.TaxonomyExtension.Tag.IEditExtensionTagCommand>("taxonomyViewModel");
+                Commands.Contracts.IEditExtensionTagCommand>("taxonomyViewModel");
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel, 
-                Commands.TaxonomyExtension.Tag.IDeleteExtensionTagCommand>("taxonomyViewModel");
+                Commands.Contracts.IDeleteExtensionTagCommand>("taxonomyViewModel");
 
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel,
-                Commands.TaxonomyExtension.SecondaryItem.IAddExtensionSecondaryItemCommand>("taxonomyViewModel");
+                Commands.Contracts.IAddExtensionSecondaryItemCommand>("taxonomyViewModel");
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel,
-                Commands.TaxonomyExtension.SecondaryItem.IEditExtensionSecondaryItemCommand>("taxonomyViewModel");
+                Commands.Contracts.IEditExtensionSecondaryItemCommand>("taxonomyViewModel");
             _container.RegisterTypeFactory<
                 ITaxonomyViewModel,
-                Commands.TaxonomyExtension.SecondaryItem.IDeleteExtensionSecondaryItemCommand>("taxonomyViewModel");
+                Commands.Contracts.IDeleteExtensionSecondaryItemCommand>("taxonomyViewModel");
         }
 
         /// <summary>
@@ -1362,7 +1362,7 @@ namespace GalveRia
         /// </summary>
         private void RegisterAutoGenerateCustomSuppressionRuleDialog()
         {
-            _container.RegisterType<Commands.IAutoGenerateCustomSuppressionRuleCommand, Commands.AutoGenerateCustomSuppressionRuleCommand>();
+            _container.RegisterType<Commands.Contracts.IAutoGenerateCustomSuppressionRuleCommand, Commands.AutoGenerateCustomSuppressionRuleCommand>();
 
             _interactionDialogService.Register(
                 "AutoGenerateSuppressionRuleDialog",

@@ -838,6 +838,8 @@ namespace Telerik.Windows.Controls
             if (_layoutSuspended > 0) _layoutSuspended--;
         }
 
+        public void ResumeUpdateLayout(bool waitRunningAsyncOperations) => ResumeUpdateLayout();
+
         public void ScrollToVerticalOffset(double offset) => VerticalOffset = offset;
 
         public void ScrollToHorizontalOffset(double offset) => HorizontalOffset = offset;

@@ -105,7 +105,7 @@ namespace GalveRia.TaggingInfrastructure
         /// </summary>
         /// <param name="observableCollection">The observable collection.</param>
         /// <returns></returns>
-        internal static HypercubeNode ValidateMinimumOneCompleteHypercube(IEnumerable<HypercubeNode> observableCollection)
+        internal static HypercubeNode ValidateMinimumOneCompleteHypercube(this IEnumerable<HypercubeNode> observableCollection)
         {
             return ValidateMinimumOneCompleteHypercube(observableCollection, false);
         }

@@ -51,6 +51,10 @@ namespace Common.Enums
         OpenValueEditor,
         NewComment,
         ShowAllFieldCodes,
-        ShowHyperlinkDialog
+        ShowHyperlinkDialog,
+        // Other versions' members, which 032's shell names.
+        DocumentErrorsFooter,
+        ButtonSave,
+        SuggestedTagsPane
     }
 }

@@ -18,6 +18,9 @@ namespace Data
         Mapping = 10,
         MessagesPane = 11,
         DocumentSegmentsOutline = 12,
-        AutoTag = 13
+        AutoTag = 13,
+        // Other versions' panes, which 032's application menu view model names.
+        DataViewPane = 14,
+        TaxonomyDetails = 15
     }
 }

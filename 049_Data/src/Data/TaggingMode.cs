@@ -12,6 +12,9 @@ namespace Data
         /// </summary>
         CreateContent,
 
-        TagExisting
+        TagExisting,
+
+        // Another version's member, which 032's editor view model names.
+        Fixed
     }
 }
