@@ -755,12 +755,12 @@ namespace GalveRia
             {
                 if (!this.DocumentEditorState.IsCurrentSegmentEditable)
                 {
-                    payloadData.DragCueAction = TaxonomyViewDragCueAction.NoAction;
+                    payloadData.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                     payloadData.DragCueText = "Segment content is read-only";
                 }
                 else if (this._documentEditorTypeService.EditorType != Telerik.Windows.Documents.UI.DocumentEditorType.Normal || this.ShiftModifier)
                 {
-                    payloadData.DragCueAction = TaxonomyViewDragCueAction.NoAction;
+                    payloadData.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                     payloadData.DragCueText = string.Empty;
                 }
                 else
@@ -818,7 +818,7 @@ namespace GalveRia
         {
             if(DragDropPayloadManager.GetDataFromObject(args.Data, TaxonomyViewDragItem.Key) is TaxonomyViewDragItem payloadData &&
                 !this.ShiftModifier &&
-                payloadData.DragCueAction != TaxonomyViewDragCueAction.NoAction)
+                payloadData.DragCueAction != TaxonomyViewDragCueAction.NotSet)
             {
                 var editor = ((EditorView)sender).NewEditor;
                 Point point = args.GetPosition(editor);

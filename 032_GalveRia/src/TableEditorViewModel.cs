@@ -692,7 +692,7 @@ namespace GalveRia
                 case TableControlModifierKeys.None:
                     anchorIds.Add(anchorId);
                     break;
-                case TableControlModifierKeys.Ctrl:
+                case TableControlModifierKeys.Append:
                     anchorIds.AddRange(SelectedCells);
                     // Ctrl toggles the clicked cell: it is added when absent and removed when
                     // already selected.
@@ -701,7 +701,7 @@ namespace GalveRia
                     else
                         anchorIds.Remove(anchorId);
                     break;
-                case TableControlModifierKeys.Shift:
+                case TableControlModifierKeys.SelectBlock:
                     // Shift with an empty selection behaves like a plain click.
                     if (SelectedCells.Any())
                     {

@@ -56,8 +56,8 @@ namespace GalveRia
             var unity = ServiceLocator.Current.GetInstance<IUnityContainer>();
             _draggedPrimaryTagFactory = unity.Resolve<IDraggedPrimaryTagFactory>();
 
-            TreeViewPanel.SetVirtualizationMode(TaxonomyView_CoreTaxonomyTree, VirtualizationMode.Standard);
-            TreeViewPanel.SetVirtualizationMode(TaxonomyView_ExtensionTaxonomyTree, VirtualizationMode.Standard);
+            TreeViewPanel.SetVirtualizationMode(TaxonomyView_CoreTaxonomyTree, Telerik.Windows.Controls.TreeView.VirtualizationMode.Standard);
+            TreeViewPanel.SetVirtualizationMode(TaxonomyView_ExtensionTaxonomyTree, Telerik.Windows.Controls.TreeView.VirtualizationMode.Standard);
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace GalveRia
             if (DragDropPayloadManager.GetDataFromObject(e.Data, TaxonomyViewDragItem.Key) is TaxonomyViewDragItem item)
             {
                 item.DragCueText = string.Empty;
-                item.DragCueAction = TaxonomyViewDragCueAction.NoDrop;
+                item.DragCueAction = TaxonomyViewDragCueAction.NotSet;
             }
 
             e.Effects = DragDropEffects.Copy;
@@ -374,13 +374,13 @@ namespace GalveRia
             // if the selected node itself is DeepestUsed.
             if (tree.SelectedContainer.ParentItem.Item == null)
             {
-                if (_tvm.SelectedNode == null || _tvm.SelectedNode.TagState != TagUsageIndicator.DeepestUsed)
+                if (_tvm.SelectedNode == null || _tvm.SelectedNode.TagState != TagUsageIndicator.Used)
                 {
                     return;
                 }
             }
 
-            GetAndSetTheParentIndicator(tree.SelectedContainer.ParentItem, TagUsageIndicator.ParentOfUsed);
+            GetAndSetTheParentIndicator(tree.SelectedContainer.ParentItem, TagUsageIndicator.ChildNodeUsed);
         }
 
         private void GetAndSetTheParentIndicator(RadTreeViewItem parent, TagUsageIndicator val)

@@ -40,6 +40,7 @@ using GalveRia.TagsPaneView;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Data;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 
 namespace GalveRia
 {
@@ -1093,7 +1094,7 @@ namespace GalveRia
             {
                 hcNode.Dimensions.ToList().ForEach(dimNode =>
                 {
-                    if (dimNode.State == DimensionState.Explicit)
+                    if (dimNode.State == DimensionState.ExplicitComplete)
                     {
                         var dimNodeDomiansCollection = GetSelectedDomainMember(dimNode.Domains.ToList());
                         if (dimNodeDomiansCollection != null && dimNodeDomiansCollection.Count > 0)
@@ -1811,7 +1812,7 @@ namespace GalveRia
         public void UpdateNodesUsageIndicator(IEnumerable<string> elementNamesToUpdate,
             NotifyCollectionChangedAction actionType)
         {
-            var usageIndicatorAction = TaxonomyViewUsageIndicatorAction.NoAction;
+            var usageIndicatorAction = TaxonomyViewUsageIndicatorAction.NotSet;
             switch (actionType)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -1822,7 +1823,7 @@ namespace GalveRia
                     break;
             }
 
-            if (usageIndicatorAction != TaxonomyViewUsageIndicatorAction.NoAction)
+            if (usageIndicatorAction != TaxonomyViewUsageIndicatorAction.NotSet)
             {
                 UpdateNodesUsageIndicator(elementNamesToUpdate, usageIndicatorAction);
             }
@@ -1860,7 +1861,7 @@ namespace GalveRia
                     switch (actionType)
                     {
                         case TaxonomyViewUsageIndicatorAction.Add:
-                            taxonomyNode.TagState = TagUsageIndicator.TagUsed;
+                            taxonomyNode.TagState = TagUsageIndicator.Used;
                             break;
                         case TaxonomyViewUsageIndicatorAction.Remove:
                             // A core node turns unused only when no fact for its element remains.
@@ -1876,7 +1877,7 @@ namespace GalveRia
                                 var isDescendantInUse = taxonomyNode.Children.Any(c => c.TagState.IsTagOrChildNodeUsed());
 
                                 taxonomyNode.TagState = isDescendantInUse ?
-                                    TagUsageIndicator.ChildTag :
+                                    TagUsageIndicator.ChildNodeUsed :
                                     TagUsageIndicator.NotUsed;
                             }
 

@@ -223,6 +223,10 @@ namespace DevExpress.Xpf.Ribbon
     public class RibbonControl : Control
     {
         public string SelectedPageName { get; set; }
+
+        public event System.EventHandler<RibbonPopupMenuShowingEventArgs> RibbonPopupMenuShowing;
+
+        public event RibbonPropertyChangedEventHandler SelectedPageChanged;
     }
 
     public class RibbonPage : FrameworkContentElement

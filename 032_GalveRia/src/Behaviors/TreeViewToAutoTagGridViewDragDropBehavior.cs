@@ -191,7 +191,7 @@ namespace GalveRia.Behaviors
 
          // OnDragOver sets DragCueAction to None for rejected tags, and this check turns those
          // drops into no-ops.
-         if (dragItem == null || dragItem.DragCueAction == TaxonomyViewDragCueAction.None || e.Effects == DragDropEffects.None)
+         if (dragItem == null || dragItem.DragCueAction == TaxonomyViewDragCueAction.NotSet || e.Effects == DragDropEffects.None)
          {
             return;
          }
@@ -253,7 +253,7 @@ namespace GalveRia.Behaviors
          {
             if (dragItem.PrimaryTag is TaxonomyNode node && (node.IsAbstract || (_validationService.GetTagDataType(node.Type, _taxonomyViewModel.CurrentTaxonomy) != DataType.Number)))
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                return;
             }
          }
@@ -275,7 +275,7 @@ namespace GalveRia.Behaviors
          }
          else
          {
-            dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+            dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
             dragItem.DragCueText = Resources.AutoTagPaneLabelExistDragCueText;
          }
       }

@@ -671,13 +671,13 @@ namespace Controls
             // If both Shift and Ctrl are held, Ctrl wins because it is checked last.
             if (Keyboard.IsKeyDown(Key.LeftShift) | Keyboard.IsKeyDown(Key.RightShift))
             {
-                keyset = TableControlModifierKeys.Shift;
+                keyset = TableControlModifierKeys.SelectBlock;
             }
 
 
             if (Keyboard.IsKeyDown(Key.LeftCtrl) | Keyboard.IsKeyDown(Key.RightCtrl))
             {
-                keyset = TableControlModifierKeys.Ctrl;
+                keyset = TableControlModifierKeys.Append;
             }
             return keyset;
         }
@@ -728,18 +728,18 @@ namespace Controls
                     if (GetCellListFromTagValue(tag).Count == 1)
                     {
                         payload.DragCueText = GalveRia.Properties.Resources.TableEditorControlNumericTagCellDragToolTip;
-                        payload.DragCueAction = TaxonomyViewDragCueAction.Allow;
+                        payload.DragCueAction = TaxonomyViewDragCueAction.TagTableCell;
                     }
                     else
                     {
                         payload.DragCueText = GalveRia.Properties.Resources.TableEditorControlNumericTagMultipleCellDragToolTip;
-                        payload.DragCueAction = TaxonomyViewDragCueAction.WarningMultipleCells;
+                        payload.DragCueAction = TaxonomyViewDragCueAction.TagMultipleTableCells;
                     }
                 }
                 else
                 {
                     payload.DragCueText = string.Empty; //setting this back to empty
-                    payload.DragCueAction =  TaxonomyViewDragCueAction.NoDrop;
+                    payload.DragCueAction =  TaxonomyViewDragCueAction.NotSet;
                 }
             }
 
@@ -757,7 +757,7 @@ namespace Controls
                 var payload = DragDropPayloadManager.GetDataFromObject(args.Data, TaxonomyViewDragItem.Key) as TaxonomyViewDragItem;
                 // Drops the drag-over step marked as NoDrop are ignored. A header with no
                 // contained cells shows the no-drop message instead.
-                if ((payload != null) && (payload.DragCueAction!= TaxonomyViewDragCueAction.NoDrop))
+                if ((payload != null) && (payload.DragCueAction!= TaxonomyViewDragCueAction.NotSet))
                 {
                     var tag = textBlock.Tag as string;
                     if (!String.IsNullOrEmpty(tag))

@@ -35,11 +35,11 @@ namespace GalveRia.Converters
             {
                 switch (indicator.Value)
                 {
-                    case TagUsageIndicator.Yes:
+                    case TagUsageIndicator.Used:
                         return Uri + "TagUsedInDocument.png";
-                    case TagUsageIndicator.No:
+                    case TagUsageIndicator.NotUsed:
                         return Uri + "TagNotUsedInDocument.png";
-                    case TagUsageIndicator.ChildIsUsed:
+                    case TagUsageIndicator.ChildNodeUsed:
                         return Uri + "TagChildUsedInDocument.png";
                 }
             }
