@@ -1051,7 +1051,12 @@ namespace Telerik.Windows.Controls.GridView
         public bool IsInEditMode { get; set; }
         public bool IsSelected { get; set; }
         public bool IsCurrent { get; set; }
-        public bool HasValidationErrors => Validation.GetHasError(this);
+        private bool _hasValidationErrors;
+        public bool HasValidationErrors
+        {
+            get => _hasValidationErrors || Validation.GetHasError(this);
+            set => _hasValidationErrors = value;
+        }
 
         public FrameworkElement GetEditingElement() => IsInEditMode ? Content as FrameworkElement : null;
 
