@@ -149,8 +149,8 @@ namespace GalveRia
 
                 if (canSetNull && _selectedTableViewItem != value && value != null)
                 {
-                    if (value.TableTreeItemType == TablesTreeViewItemType.Main || value.TableTreeItemType == TablesTreeViewItemType.Table ||
-                        value.TableTreeItemType == TablesTreeViewItemType.MultiDimTable)
+                    if (value.TableTreeItemType == TablesTreeViewItemType.EntryNode || value.TableTreeItemType == TablesTreeViewItemType.IsTableItem ||
+                        value.TableTreeItemType == TablesTreeViewItemType.IsMultiDimensional)
                     {
                         // The previously selected tree item is unhighlighted before the new one is
                         // stored.

@@ -23,7 +23,7 @@ namespace GalveRia.Converters
                     imagePath = "/GalveRia.Professional;component/Images/Small/Symbol Error.png";
                     break;
 
-                case MessageItemStatusEnum.Success:
+                case MessageItemStatusEnum.Done:
                     imagePath = "/GalveRia.Professional;component/Images/Small/Symbol Check.png";
                     break;
 

@@ -18,11 +18,11 @@ namespace GalveRia.Converters
 			{
 				case RefreshLinksStatus.InProgress:
 					return "pack://application:,,,/GalveRia.Professional;component/Images/Small/Symbol Refresh.png";
-				case RefreshLinksStatus.Success:
+				case RefreshLinksStatus.Done:
 					return "pack://application:,,,/GalveRia.Professional;component/Images/Small/Symbol Check.png";
-				case RefreshLinksStatus.Failure:
+				case RefreshLinksStatus.Failed:
 					return "pack://application:,,,/GalveRia.Professional;component/Images/Small/Symbol Error.png";
-				case RefreshLinksStatus.Warning:
+				case RefreshLinksStatus.AbortedOrDoneSomeErrors:
 					return "pack://application:,,,/GalveRia.Professional;component/Images/Small/Symbol Warning 2.png";
 				case RefreshLinksStatus.None:
 				default:

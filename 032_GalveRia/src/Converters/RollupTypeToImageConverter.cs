@@ -17,9 +17,9 @@ namespace GalveRia.Converters
             // values show no image.
             RollupType? rollupType = value?.ToString().ToEnum<RollupType>();
             return rollupType == null ? null :
-                rollupType == RollupType.ExcludeChildren ? ImageFolderUri + "../Stop.png" :
-                rollupType == RollupType.RollupChildren ? ImageFolderUri + "Add.png" :
-                rollupType == RollupType.FlipChildrenSign ? ImageFolderUri + "Subtract.png" : (string) null;
+                rollupType == RollupType.NotApplicable ? ImageFolderUri + "../Stop.png" :
+                rollupType == RollupType.Add ? ImageFolderUri + "Add.png" :
+                rollupType == RollupType.Subtract ? ImageFolderUri + "Subtract.png" : (string) null;
         }
 
         #endregion

@@ -56,7 +56,7 @@ namespace GalveRia.Converters
 
                     builder.Append("/GalveRia.Professional;component/Images/Small/");
 
-                    var tableTypeToAppend = TablesTreeViewItemType.Table;
+                    var tableTypeToAppend = TablesTreeViewItemType.IsTableItem;
 
                     // The branch order matters: the sheet cases are tested before the broader
                     // multidimensional case. A multidimensional, non-sheet table with variable
@@ -74,30 +74,30 @@ namespace GalveRia.Converters
                 
                         if (isDimensionalDefinition && belongsToMultiDimensionalDefinition && !containsOnlySheetDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.MultiDimensionalAndRowVariable;
+                            tableTypeToAppend = TablesTreeViewItemType.MultiDimensionalAndVariableRow;
                         }
                         else if (isDimensionalDefinition && belongsToMultiDimensionalDefinition && containsOnlySheetDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.VariableDimensionalAndRowVariable;
+                            tableTypeToAppend = TablesTreeViewItemType.MultiDimensionalVariableRowAndTypedSheet;
                         }
                         else if ((!isDimensionalDefinition) && belongsToMultiDimensionalDefinition && containsOnlySheetDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.VariableDimensional;
+                            tableTypeToAppend = TablesTreeViewItemType.MultiDimensionalAndTypedSheet;
                         }
                         else if ((!isDimensionalDefinition) && belongsToMultiDimensionalDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.MultiDimensional;
+                            tableTypeToAppend = TablesTreeViewItemType.IsMultiDimensional;
                         }
                         else if (isDimensionalDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.RowVariable;
+                            tableTypeToAppend = TablesTreeViewItemType.VariableRow;
                         }
                     }
                     else
                     {
                         if (isDimensionalDefinition)
                         {
-                            tableTypeToAppend = TablesTreeViewItemType.RowVariable;
+                            tableTypeToAppend = TablesTreeViewItemType.VariableRow;
                         }
                     }
 
@@ -112,25 +112,25 @@ namespace GalveRia.Converters
                     // a case leaves only the folder path in the result.
                     switch (tableTypeToAppend)
                     {
-                        case TablesTreeViewItemType.Group:
+                        case TablesTreeViewItemType.IsGroup:
                             builder.Append("TableGroup.png");
                             break;
-                        case TablesTreeViewItemType.MultiDimensional:
+                        case TablesTreeViewItemType.IsMultiDimensional:
                             builder.Append("MultiDimensionalTable.png");
                             break;
-                        case TablesTreeViewItemType.Table:
+                        case TablesTreeViewItemType.IsTableItem:
                             builder.Append("Spread Sheet Blue.png");
                             break;
-                        case TablesTreeViewItemType.RowVariable:
+                        case TablesTreeViewItemType.VariableRow:
                             builder.Append("Variable Row Table.png");
                             break;
-                        case TablesTreeViewItemType.MultiDimensionalAndRowVariable:
+                        case TablesTreeViewItemType.MultiDimensionalAndVariableRow:
                             builder.Append("MultiDim And Variable Row Table.png");
                             break;
-                        case TablesTreeViewItemType.VariableDimensionalAndRowVariable:
+                        case TablesTreeViewItemType.MultiDimensionalVariableRowAndTypedSheet:
                             builder.Append("VariableDimensionalVariableRow.png");
                             break;
-                        case TablesTreeViewItemType.VariableDimensional:
+                        case TablesTreeViewItemType.MultiDimensionalAndTypedSheet:
                             builder.Append("VariableDimensionalTable.png");
                             break;
                     }

@@ -19,11 +19,11 @@ namespace GalveRia.Converters
             {
                 switch (resultType)
                 {
-                    case ValidationResultType.ValidMessage:
+                    case ValidationResultType.Pass:
                         return BasePath + "Symbol Check.png";
-                    case ValidationResultType.ErrorMessage:
+                    case ValidationResultType.FailBlocking:
                         return BasePath + "Symbol Error.png";
-                    case ValidationResultType.WarningMessage:
+                    case ValidationResultType.FailNonBlocking:
                         return BasePath + "Symbol Warning 2.png";
                 }
             }

@@ -1,4 +1,6 @@
+using System.Linq;
 using Common;
+using Common.CustomConfiguration;
 using Xunit;
 
 namespace GalveRia.Tests.GalveRia
@@ -17,6 +19,17 @@ namespace GalveRia.Tests.GalveRia
             Assert.Equal(20, settings.TagSelectionLimit);
             Assert.Equal(100, settings.MaxNumberOfGridRowsToLoad);
             Assert.True(settings.ShowAllResultsWhenValidatingEntireReport);
+        }
+
+        /// <summary>
+        /// The start registers each configured language with the data service, in this order.
+        /// </summary>
+        [Fact]
+        public void The_start_reads_the_shipped_languages_in_order()
+        {
+            var languages = CustomApplicationSettings.SupportedLanguages.Cast<LanguageElement>().Select(l => l.Name);
+
+            Assert.Equal(new[] { "en", "da", "de", "es", "fr", "it", "nl", "sv" }, languages);
         }
     }
 }
