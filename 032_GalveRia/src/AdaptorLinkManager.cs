@@ -49,7 +49,7 @@ namespace GalveRia
             // its current data.
             foreach (var anchor in this.FilterCalculations(table.Cells))
             {
-                var newData = this._taxonomyService.GetDataTagDataObject(node.Type, anchor.Anchor.Data.Value, NumericTypeEnum.NonNumeric
+                var newData = this._taxonomyService.GetDataTagDataObject(node.Type, anchor.Anchor.Data.Value, NumericTypeEnum.NotSet
                         , this.CurrentDocumentService.CurrentDocument, anchor.Anchor.Data.TaggingContext, anchor.Anchor, false);
                 // When no data object comes back for the node type, the anchor keeps its old data,
                 // but both updates below still run.

@@ -53,11 +53,11 @@ namespace GalveRia
             // falling back to NotSet.
             switch (GetDataType(item))
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     return DateTemplate;
                 case DataType.Numeric:
                     return NumericTemplate;
-                case DataType.Enum:
+                case DataType.Enumeration:
                     return EnumTemplate;
                 case DataType.Text:
                     return TextTemplate;

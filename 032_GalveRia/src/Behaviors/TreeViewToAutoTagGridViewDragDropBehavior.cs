@@ -251,7 +251,7 @@ namespace GalveRia.Behaviors
          // data type is not Number.
          if (!(dragItem.PrimaryTag is TaxonomyNodeSlim))
          {
-            if (dragItem.PrimaryTag is TaxonomyNode node && (node.IsAbstract || (_validationService.GetTagDataType(node.Type, _taxonomyViewModel.CurrentTaxonomy) != DataType.Number)))
+            if (dragItem.PrimaryTag is TaxonomyNode node && (node.IsAbstract || (_validationService.GetTagDataType(node.Type, _taxonomyViewModel.CurrentTaxonomy) != DataType.Numeric)))
             {
                dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                return;
@@ -264,12 +264,12 @@ namespace GalveRia.Behaviors
          {
             if (_dropItemIndex >= 0)
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.Drop;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.TagTableRow;
                dragItem.DragCueText = Resources.AutoTagPaneApplyTagToRowDragCueText;
             }
             else
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.Drop;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.TagTableRow;
                dragItem.DragCueText = Resources.AutoTagPaneAddTagAsNewRowDragCueText;
             }
          }

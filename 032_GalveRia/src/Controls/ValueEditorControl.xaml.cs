@@ -137,7 +137,7 @@ namespace Controls
         {
             switch (DataType)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     var datePicker = TryGetControl<RadDatePicker>("_dateValue");
                     datePicker?.Focus();
                     break;
@@ -152,7 +152,7 @@ namespace Controls
                     }
 
                     break;
-                case DataType.Enum:
+                case DataType.Enumeration:
                     var comboBoxEditor = TryGetControl<RadComboBox>("_enumValue");
                     comboBoxEditor?.Focus();
                     break;

@@ -31,11 +31,11 @@ namespace Controls
 
             switch (editor.DataType)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     return DateTimeTemplate;
                 case DataType.Numeric:
                     return NumericTemplate;
-                case DataType.Enum:
+                case DataType.Enumeration:
                     return EnumTemplate;
                 case DataType.Text:
                     return TextTemplate;
