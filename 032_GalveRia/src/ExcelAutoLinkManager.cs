@@ -102,7 +102,7 @@ namespace GalveRia
                 var currentSelectedTableCells = _tdevm.SelectedTable.Cells.Select(cell => cell.TagIdRef).ToList();
                 await Task.Run(() =>
                 {
-                    _avm.UpdateInlineTagsInternal(currentSelectedTableCells, refreshAnchors: false, pushChangesToTaggingRepository: true);
+                    _avm.UpdateInlineTagsInternal(currentSelectedTableCells, false, true);
                 });
 
                 if (_tdevm.SourceConnectionsEnabled)

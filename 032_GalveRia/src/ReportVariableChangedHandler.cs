@@ -55,7 +55,7 @@ namespace GalveRia
             // Every available adaptor's anchor-based collections are refreshed, not only those
             // that produced tags.
             foreach (var dataAdaptor in dataAdaptors)
-                _avm.RaiseRefreshAnchorBasedCollections( dataAdaptor.GetInfo().TypeName );
+                _avm.RaiseRefreshAnchorBasedCollections( dataAdaptor.GetInfo().TypeName, null );
 
             // Inline tags are updated before the editor refresh so the refresh shows the new tag
             // values.

@@ -763,7 +763,7 @@ namespace GalveRia
             var progress = new SampledProgress<ProgressReportData>(progressReport =>
             {
                 _avm.UpdateBusyIndicator(progressReport.Message);
-            }, sampleTimeMilliseconds: 500);
+            }, millisecondsDelay: 500);
 
             var importVariableRowTemplateService = _importVariableRowTemplateServiceFactory();
 
@@ -863,7 +863,7 @@ namespace GalveRia
 
         private string GetPathToOpenFromOpenDialog()
         {
-            return _pathSelectionService.TryGetOpenPath(PathFilter.XlsAndXlsxExcelTables);
+            return _pathSelectionService.TryGetOpenPath(PathFilter.ExcelAll);
         }
 
         private bool CanExecuteClearTableCommand(object parameter)
@@ -1096,7 +1096,7 @@ namespace GalveRia
                 ((ITablesContainer)_avm.CurrentDocument).TableCells.SaveChanges();
                 _avm.ResumeBulkChangeEvents();
 
-                _avm.UpdateInlineTagsInternal(anchorIds, removeMissing: false, bulkChange: true);
+                _avm.UpdateInlineTagsInternal(anchorIds, false, true);
                 _avm.RefreshTagVisualStylesInternal(anchorIds);
                 _avm.RaiseAnchorCollectionChanged();
 
@@ -1598,7 +1598,7 @@ namespace GalveRia
 
             if (_taxonomyService.IsDataTagType(_avm.CurrentDocument, type))
             {
-                var contextValue = numericType != NumericTypeEnum.Text ? GetConvertedValue(text) : text;
+                var contextValue = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
 
                 dataObject = _taxonomyService.GetDataTagDataObject(type, contextValue, numericType, _avm.CurrentDocument, taggingContext, tagAnchor, updateValue);
             }
@@ -1606,7 +1606,7 @@ namespace GalveRia
             {
                 var manualDataAdaptorInfo = _dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
 
-                manualDataAdaptorInfo.Value = numericType != NumericTypeEnum.Text ? GetConvertedValue(text) : text;
+                manualDataAdaptorInfo.Value = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
                 manualDataAdaptorInfo.Type = type;
                 dataObject = manualDataAdaptorInfo;
             }
@@ -1826,7 +1826,7 @@ namespace GalveRia
             var header = PerformanceHelper.Start("UpdateTableTags() - called.");
 
             var anchorIds = anchors.Select(a => a.Id).ToList();
-            _avm.UpdateInlineTagsInternal(anchorIds, removeMissing: false, bulkChange: true);
+            _avm.UpdateInlineTagsInternal(anchorIds, false, true);
             _avm.RefreshTagVisualStylesInternal(anchorIds);
             PerformanceHelper.Stop(header, "");
         }       

@@ -319,7 +319,7 @@ namespace Common
             }
         }
 
-        public static IEnumerable<T> GetSelectedElements<T>(RadDocument document) where T : Inline
+        public static IEnumerable<T> GetSelectedElements<T>(this RadDocument document) where T : Inline
         {
             return GetSelectedElements<T>(document, document?.Selection);
         }
