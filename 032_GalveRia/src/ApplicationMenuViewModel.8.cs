@@ -160,7 +160,7 @@ namespace GalveRia
 					}
 					else
 					{
-						var tagsId = CurrentDocument.CurrentSegment.Content.GetSelectedAnnotationPairs().Select(item => item.TagIdRef).ToList();
+						var tagsId = CurrentDocument.CurrentSegment.Content.GetSelectedAnnotationPairs<DataTagAnnotationRangeStart>().Select(item => item.TagIdRef).ToList();
 						UpdateInlineTagsInternal(tagsId, false, true);                       // refresh the inline text values
 					}
 				}

@@ -8,6 +8,7 @@ using Common.Helpers;
 using Common.Properties;
 using Common.ViewModelInfrastructure;
 using Data.Events;
+using GalveRia.CustomFindAndReplaceDialog;
 using GalveRia.DataTagsPanel;
 using FixedFormatTables.Contracts;
 using Services;

@@ -959,6 +959,14 @@ namespace GalveRia
         }
 
         /// <summary>
+        /// The anchors a drop tags: those whose data is not read by the calculation adaptor.
+        /// </summary>
+        private List<string> FilterCalculationsFromAnchorIds(IReadOnlyList<string> anchorIds)
+        {
+            return anchorIds.Where(id => _avm.CurrentDocument.TagAnchors.TryFind(id)?.Data?.AdaptorType != typeof(Services.CalculationAdaptor.CalculationDataAdaptor).FullName).ToList();
+        }
+
+        /// <summary>
         /// Tags the dropped taxonomy node onto every anchor, apart from anchors with calculation
         /// adaptors. Tagging happens only when the node is usable. Bulk change events are suspended
         /// for the whole loop and resumed before the inline tags are refreshed. The returned

@@ -341,7 +341,7 @@ namespace Common
             return Enumerable.Empty<T>();
         }
 
-        public static IEnumerable<T> GetSelectedAnnotationPairs<T>(RadDocument document) where T : AnnotationRangeStart
+        public static IEnumerable<T> GetSelectedAnnotationPairs<T>(this RadDocument document) where T : AnnotationRangeStart
         {
             // document.Selection is not null-checked here, unlike the overload above.
             if (document == null || document.Selection.IsEmpty)
