@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 using Common;
 
@@ -73,6 +74,13 @@ namespace Data
 
         // Other versions' files use it (032's SqlVariableRowSourceResolver).
         [LocalizableDescription("EnumsMessageCategoryTypeDataImport")]
-        DataImport
+        DataImport,
+
+        // Other versions' files (032's refresh links status) name these members.
+        [Description("Generation Error")]
+        GenerationError,
+
+        [Description("Export Status")]
+        ExportStatus
     }
 }

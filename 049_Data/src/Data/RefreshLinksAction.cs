@@ -43,6 +43,11 @@ namespace Data
         ConnectionBroken,
 
         [LocalizableDescription("EnumsRefreshLinksActionUpdateVariableRowTemplate")]
-        UpdateVariableRowTemplate
+        UpdateVariableRowTemplate,
+        // Other versions' files (032's refresh links document update and status) name these members.
+        Import,
+        OpenDocument,
+        TableImport,
+        GetDataAdaptorValues
     }
 }

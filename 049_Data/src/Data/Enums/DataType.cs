@@ -15,6 +15,9 @@ namespace Data.Enums
         Event,
         // Other versions' files (028's Excel adaptors) name these members.
         FilingIndicator,
-        AbsolutePercent
+        AbsolutePercent,
+        // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
+        FixedFormat,
+        MonetaryEnumeration
     }
 }
