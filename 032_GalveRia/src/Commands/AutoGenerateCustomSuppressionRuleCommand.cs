@@ -155,7 +155,7 @@ namespace GalveRia.Commands
                     expressionDataBag);
             customValidationRuleViewModel.InvariantExpression = invariantExpression;
 
-            customValidationRuleViewModel.Type = CustomValidationRuleType.CustomSuppression;
+            customValidationRuleViewModel.Type = CustomValidationRuleType.ContentSuppression;
 
             // The rule is added to the document before change tracking starts, so the initial
             // values set above are not recorded as user edits.

@@ -184,10 +184,10 @@ namespace GalveRia.Commands
                 if (anchor == null)
                     continue;
 
-                // Only tags whose data type resolves to RaNumeric take part. Other tags in the
+                // Only tags whose data type resolves to Numeric take part. Other tags in the
                 // same cell are ignored.
                 var dataType = _validationService.GetTagDataType(anchor.Data.Type, string.Empty);
-                if (dataType != DataType.RaNumeric)
+                if (dataType != DataType.Numeric)
                     continue;
 
                 // The first numeric id found in a cell creates that cell's entry. Later ids for
@@ -374,11 +374,11 @@ namespace GalveRia.Commands
 
             if (DoesAnchorFormCircularReference(subtotalAnchor, customValidationRuleViewModel))
             {
-                ShowAddSubtotalMessage(Resources.CreateSubtotalCircularReferenceMessage, MessageItemStatusEnum.ERROR, subtotalAnchor);
+                ShowAddSubtotalMessage(Resources.CreateSubtotalCircularReferenceMessage, MessageItemStatusEnum.Error, subtotalAnchor);
                 return CreateCalculationResult.CircularReferenceFound;
             }
 
-            ShowAddSubtotalMessage(Resources.CreateSubtotalSuccessfulMessage, MessageItemStatusEnum.SUCCESS, subtotalAnchor);
+            ShowAddSubtotalMessage(Resources.CreateSubtotalSuccessfulMessage, MessageItemStatusEnum.Done, subtotalAnchor);
             // The anchor update and the saves run only after the cycle check has passed.
             _avm.CurrentDocument.TagAnchors.Update(subtotalAnchor); _avm.CurrentDocument.TagAnchors.SaveChanges();
             _avm.CurrentDocument.TableCells.SaveChanges();
@@ -402,7 +402,7 @@ namespace GalveRia.Commands
             _messagesPanel.AddMessage(new MessageItem
             {
                 AnchorID = anchor.Id,
-                Category = MessageCategoryType.CreateSubtoal,
+                Category = MessageCategoryType.AddSubtotals,
                 Status = status,
                 Message = message,
                 Date = DateTime.Now,

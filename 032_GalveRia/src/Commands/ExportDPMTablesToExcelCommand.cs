@@ -377,7 +377,7 @@ namespace GalveRia.Commands
 		{
 			return this._pathSelectionService.TryGetSavePath(
 				this.GetFileName(connectionName),
-				PathFilter.Excel);
+				PathFilter.ExcelOpenXml);
 		}
 
 		private string GetFileName(string connectionName)

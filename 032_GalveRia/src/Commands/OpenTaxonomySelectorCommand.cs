@@ -79,7 +79,7 @@ namespace GalveRia.Commands
 				var viewModel = (TaxonomySelectorViewModel)confirmation.Content;
 				// Confirming without choosing a different kind of update does nothing, so the
 				// document stays as it is.
-				if (viewModel.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.None)
+				if (viewModel.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.DoNothing)
 				{
 					return;
 				}

@@ -171,7 +171,7 @@ namespace GalveRia.Commands.Tagging
       private void DoDeleteSelectedTags(IEnumerable<IXbrlDisplayItem> tagDisplayItems)
       {
          // Commands bound from the UI always start the prompt at OnlyTags.
-         Execute(tagDisplayItems?.ToReadOnly(), TagDeletionTarget.OnlyTags);
+         Execute(tagDisplayItems?.ToReadOnly(), TagDeletionTarget.Tags);
       }
 
       private bool CanDeleteSelectedTags(IEnumerable<IXbrlDisplayItem> tagDisplayItems)
@@ -271,7 +271,7 @@ namespace GalveRia.Commands.Tagging
       {
          // Anchors are processed one by one on the calling thread. Only taxonomy cleanup and undo
          // clearing run on a worker.
-         _logger.Info(tagDeletionTarget == TagDeletionTarget.OnlyTags ? "Delete tags" : "Delete tags and data objects");
+         _logger.Info(tagDeletionTarget == TagDeletionTarget.Tags ? "Delete tags" : "Delete tags and data objects");
          foreach (var tagAnchorRelatedData in container)
          {
             RemoveTagAnchorRelatedData(document, tagAnchorRelatedData, tagDeletionTarget);

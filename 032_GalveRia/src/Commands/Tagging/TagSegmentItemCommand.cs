@@ -183,7 +183,7 @@ namespace GalveRia.Commands.Tagging
 
         private bool IsTextTaxonomyNodeWithoutRestrictions(string taxonomyNodeType)
         {
-            return _validationService.GetTagDataType(taxonomyNodeType, _taxonomyViewModel.CurrentTaxonomy) == DataType.String
+            return _validationService.GetTagDataType(taxonomyNodeType, _taxonomyViewModel.CurrentTaxonomy) == DataType.Text
                    && !_validationService.DoesTagTypeHaveRestrictions(taxonomyNodeType, _taxonomyViewModel.CurrentTaxonomy.UniqueId);
         }
 

@@ -272,7 +272,7 @@ namespace GalveRia.Commands.Tagging
             var document = _currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
             var bookmark = operation == TaggingOperation.AutoTag ? TryGetBookmarkForAutoTagCommand(document) : document.Bookmarks.Get(document.Selection).FirstOrDefault(b => b.IsAnchorBookmark());
             var anchorData = bookmark != null ? _currentDocumentService.CurrentDocument.TagAnchors.Find(bookmark.GetTagAnchorId()).Data : null;
-            var dataType = anchorData != null ? _validationService.GetTagDataType(anchorData.Type, _taxonomyViewModel.CurrentTaxonomy) : DataType.DoesNotMatter;
+            var dataType = anchorData != null ? _validationService.GetTagDataType(anchorData.Type, _taxonomyViewModel.CurrentTaxonomy) : DataType.NotSet;
 
             // A node selected in the data tags panel overrides the taxonomy node for manual
             // operations.
@@ -306,7 +306,7 @@ namespace GalveRia.Commands.Tagging
             }
 
             // A numeric node can only go onto an existing anchor whose data is already numeric.
-            return _validationService.GetTagDataType(_selectedNodeType, _taxonomyViewModel.CurrentTaxonomy) != DataType.NumericType || bookmark == null || dataType == DataType.NumericType;
+            return _validationService.GetTagDataType(_selectedNodeType, _taxonomyViewModel.CurrentTaxonomy) != DataType.Numeric || bookmark == null || dataType == DataType.Numeric;
         }
 
         private Bookmark TryGetBookmarkForAutoTagCommand(Document document)
@@ -358,7 +358,7 @@ namespace GalveRia.Commands.Tagging
                         ? _busyService.GetBusyStateToken("MainBusyState", GalveRia.Properties.Resources.TablesDocumentEditorViewModelConfiguringDataAdaptorsMessage)
                         : listToTag.Count > 1 ? _busyService.GetBusyStateToken("MainBusyState", Services.Application.Contracts.BusyState.UsePreviousMessage) : null)
                     {
-                        if (dataType != DataType.NumericType && dataType != DataType.DateType)
+                        if (dataType != DataType.Numeric && dataType != DataType.Date)
                         {
                             for (var i = 0; i < listToTag.Count; i++)
                             {
@@ -682,7 +682,7 @@ namespace GalveRia.Commands.Tagging
             var result = new ValidationResult(true);
             if (anchorBookmark == null)
             {
-                var scaleForTag = anchorNumericType != NumericTypeEnum.Unknown ? _dataObjectScaleService.GetScaleByValueType(_currentDocumentService.CurrentDocument, anchorNumericType, _selectedNodeType) : null;
+                var scaleForTag = anchorNumericType != NumericTypeEnum.NotSet ? _dataObjectScaleService.GetScaleByValueType(_currentDocumentService.CurrentDocument, anchorNumericType, _selectedNodeType) : null;
                 var anchorData = await Task.Run(() =>
                 {
                     // The data object is built on a worker thread so the UI stays responsive while
@@ -1044,7 +1044,7 @@ namespace GalveRia.Commands.Tagging
                 return;
             }
 
-            if (data.TagDataType == DataType.DateType || data.TagDataType == DataType.NumericType)
+            if (data.TagDataType == DataType.Date || data.TagDataType == DataType.Numeric)
             {
                 var taxonomyId = _taxonomyViewModel.TaxonomyId != null ? _taxonomyViewModel.TaxonomyId.UniqueId : string.Empty;
                 var transformRules = XbrlTransformationRule.GetXbrlTransformationRules(GetCurrentDocumentFormatCultureInfo(), _currentDocumentService.CurrentDocument.AuthorSettings.DateCustomFormat.OrValue(string.Empty));
@@ -1061,7 +1061,7 @@ namespace GalveRia.Commands.Tagging
 
             if (data.RequiresInsertion)
             {
-                data.Text = data.TagDataType == DataType.DateType || data.TagDataType == DataType.NumericType ? anchorData.FormattedDisplayValue : anchorData.Value;
+                data.Text = data.TagDataType == DataType.Date || data.TagDataType == DataType.Numeric ? anchorData.FormattedDisplayValue : anchorData.Value;
             }
         }
 
@@ -1141,13 +1141,13 @@ namespace GalveRia.Commands.Tagging
         {
             // Type and scale are only adjusted for the first numeric tag on an anchor; later tags
             // keep the existing setting.
-            if (tagAnchor.Tags.Any() || tag.DataType != DataType.NumericType)
+            if (tagAnchor.Tags.Any() || tag.DataType != DataType.Numeric)
             {
                 return;
             }
 
             var anchorNumericType = GetNumericType(tagAnchor.Data.Type);
-            if (anchorNumericType == NumericTypeEnum.Unknown || anchorNumericType == tagNumericType)
+            if (anchorNumericType == NumericTypeEnum.NotSet || anchorNumericType == tagNumericType)
             {
                 return;
             }
@@ -1251,7 +1251,7 @@ namespace GalveRia.Commands.Tagging
                 xbrlTag.AnchorRef = tagAnchor.Id;
                 // A second numeric tag on the same anchor is hidden, so only the first numeric tag
                 // stays visible.
-                xbrlTag.IsHidden = xbrlTag.DataType == DataType.NumericType && tagAnchor.Tags.Any();
+                xbrlTag.IsHidden = xbrlTag.DataType == DataType.Numeric && tagAnchor.Tags.Any();
 
                 tagAnchor.PerformTrackedAction(ta => ta.Tags.Add(xbrlTag.Id));
                 if (_taxonomyViewModel.IsTaxonomyExtensionSupported)
@@ -1428,13 +1428,13 @@ namespace GalveRia.Commands.Tagging
             {
                 // For data tag types, the numeric text is converted using the XBRL type resolved
                 // from the anchor data when there is one.
-                var data = numericType != NumericTypeEnum.Unknown ? ConvertNumericValue(text, _taxonomyService.TryGetXbrlType(_currentDocumentService.CurrentDocument, tagAnchor?.Data, type)) : text;
+                var data = numericType != NumericTypeEnum.NotSet ? ConvertNumericValue(text, _taxonomyService.TryGetXbrlType(_currentDocumentService.CurrentDocument, tagAnchor?.Data, type)) : text;
                 anchorData = _taxonomyService.GetDataTagDataObject(type, data, numericType, _currentDocumentService.CurrentDocument, taggingContext, tagAnchor, updateValue);
             }
             else
             {
                 anchorData = _dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
-                anchorData.Value = numericType != NumericTypeEnum.Unknown
+                anchorData.Value = numericType != NumericTypeEnum.NotSet
                     ? ConvertNumericValue(text, type)
                     : text;
 
@@ -1498,7 +1498,7 @@ namespace GalveRia.Commands.Tagging
 
         private void SetAnchorUpperCaseTypeIfNeeded(IGenericDataObject dataObject, SplitTagData splitTagData)
         {
-            if (splitTagData.IsUpperCaseText && (splitTagData.TagDataType == DataType.EnumerationType || splitTagData.TagDataType == DataType.DateType))
+            if (splitTagData.IsUpperCaseText && (splitTagData.TagDataType == DataType.Enumeration || splitTagData.TagDataType == DataType.Date))
             {
                 dataObject.CaseType = CaseType.UpperCase;
             }
