@@ -15,6 +15,8 @@ namespace Data.Enums
         Event,
         // Other versions' files (028's Excel adaptors) name these members.
         FilingIndicator,
-        AbsolutePercent
+        AbsolutePercent,
+        // Other versions' files (032's legacy roll-forward resolver) name this member.
+        FixedFormat
     }
 }
