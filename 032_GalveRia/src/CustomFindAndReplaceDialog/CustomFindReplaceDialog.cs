@@ -1,4 +1,3 @@
-using GalveRia.Properties;
 using Telerik.Windows.Controls.RichTextBoxUI.Dialogs;
 
 namespace GalveRia.CustomFindAndReplaceDialog
@@ -11,7 +10,7 @@ namespace GalveRia.CustomFindAndReplaceDialog
     {
         public CustomFindReplaceDialog()
         {
-            Header = Resources.CustomFindAndReplaceDialogHeader;
+            Header = GalveRia.Properties.Resources.CustomFindAndReplaceDialogHeader;
         }
 
         public void ResetFindDialog()
