@@ -56,9 +56,8 @@ namespace GalveRia.Handlers
                 return;
             }
 
-            var selectedCells = _currentDocumentEditorService.CurrentDocumentEditor.Document.Selections
-                .SelectMany(s => table.Rows.SelectMany(r => r.Cells).Where(c => s.Contains(c.Range.Start)))
-                .ToHashSet();
+            var selectedCells = new HashSet<TableCell>(_currentDocumentEditorService.CurrentDocumentEditor.Document.Selections
+                .SelectMany(s => table.Rows.SelectMany(r => r.Cells).Where(c => s.Contains(c.Range.Start))));
             // Bookmarks starting exactly at the table start are matched explicitly, alongside
             // those whose start lies inside the table range.
             var tableBookmarks = subDocument.Bookmarks
@@ -77,7 +76,7 @@ namespace GalveRia.Handlers
 
             switch (@event.EditTableCommandType)
             {
-                case EditTableCommandType.DeleteCell:
+                case EditTableCommandType.DeleteCells:
                     table.ForEachCell((cell, rowIndex, cellIndex) =>
                     {
                         if (cell.Index != tableCell.Index || cell.Index + cell.ColumnSpan - 1 != tableCell.Index + tableCell.ColumnSpan)
@@ -86,7 +85,7 @@ namespace GalveRia.Handlers
                     });
                     break;
 
-                case EditTableCommandType.DeleteRow:
+                case EditTableCommandType.DeleteRows:
                     table.ForEachRow((row, rowIndex) =>
                     {
                         if (rowIndex != tableCell.Row.Index)
@@ -105,7 +104,7 @@ namespace GalveRia.Handlers
                     _bookmarkNamesToDelete.AddRange(tableBookmarks.Select(b => b.Name));
                     break;
 
-                case EditTableCommandType.DeleteColumn:
+                case EditTableCommandType.DeleteColumns:
                     // The executed handler removes whichever of these names still exist after the
                     // command.
                     _bookmarkNamesToDelete.AddRange(selectedCells.SelectMany(c => subDocument.Bookmarks.Get(c.ContentRange)).Select(b => b.Name));
@@ -162,9 +161,9 @@ namespace GalveRia.Handlers
                 switch (@event.EditTableCommandType)
                 {
                     // Remove surviving bookmarks that belonged to the deleted part of the table
-                    case EditTableCommandType.DeleteRow:
-                    case EditTableCommandType.DeleteColumn:
-                    case EditTableCommandType.DeleteCell:
+                    case EditTableCommandType.DeleteRows:
+                    case EditTableCommandType.DeleteColumns:
+                    case EditTableCommandType.DeleteCells:
                     case EditTableCommandType.DeleteTable:
                         foreach (var bookmark in bookmarksToRecreate)
                             subDocument.Bookmarks.Remove(bookmark);

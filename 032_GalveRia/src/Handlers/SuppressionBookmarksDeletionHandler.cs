@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MoreLinq;
 using Common.DevExpressExtensions;
 using Common.Events;
 using Common.Extensions;
@@ -49,7 +48,7 @@ namespace GalveRia.Handlers
                                                   // lies in one of its cells. Cells outside tables
                                                   // give null and are filtered out.
                                                   var tables =
-                                                      document.Selections.Select(sr => sr.End.ToInt().TryGetTableCell(sd)?.Table)
+                                                      document.Selections.Select(sr => sd.TryGetTableCell(sr.End.ToInt())?.Table)
                                                               .Where(t => t != null)
                                                               .ToHashSet();
 

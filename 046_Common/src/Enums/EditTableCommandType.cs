@@ -14,6 +14,11 @@ namespace Common.Enums
         InsertColumnToLeft,
         InsertColumnToRight,
         InsertCellsShiftVertically,
-        InsertCellsShiftHorizontally
+        InsertCellsShiftHorizontally,
+        // Other versions' members, which 032's bookmark repositioning handler names.
+        InsertRowBelow,
+        InsertRowBelowCopyFormat,
+        InsertRowBelowInPlace,
+        InsertColumn
     }
 }
