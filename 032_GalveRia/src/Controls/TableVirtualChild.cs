@@ -85,8 +85,8 @@ namespace Controls
         private int GetXValue(TableVirtualChildType type)
         {
             var x = 0;
-            var skipCells = (type == TableVirtualChildType.ColumnHeaderCell || type == TableVirtualChildType.DataTableCell ||
-                             type == TableVirtualChildType.GridBackground)
+            var skipCells = (type == TableVirtualChildType.ColumnHeader || type == TableVirtualChildType.Datapoint ||
+                             type == TableVirtualChildType.Placeholder)
                 ? _vm.Definition.ColumnOffset
                 : 0;
 
@@ -100,7 +100,7 @@ namespace Controls
             // The filler in the last column is pushed past that column's right edge plus one
             // scroll bar width, so it sits beyond the data and keeps the canvas wide enough to
             // scroll the last column fully into view.
-            if (_visualData.X == _vm.Definition.Columns - 1 && type == TableVirtualChildType.GridBackground)
+            if (_visualData.X == _vm.Definition.Columns - 1 && type == TableVirtualChildType.Placeholder)
             {
                 x += Convert.ToInt32(_vm.ColumnWidths[_visualData.X]) +
                      Convert.ToInt32(SystemParameters.VerticalScrollBarWidth);
@@ -114,7 +114,7 @@ namespace Controls
             var y = 0;
             // Column headers count rows from 0 because they sit above the data. Every other type
             // skips the header rows given by RowOffset, so y is relative to the data area.
-            var skipCells = (type == TableVirtualChildType.ColumnHeaderCell) ? 0 : _vm.Definition.RowOffset;
+            var skipCells = (type == TableVirtualChildType.ColumnHeader) ? 0 : _vm.Definition.RowOffset;
 
             for (var i = skipCells; i < _visualData.Y; i++)
             {
@@ -123,7 +123,7 @@ namespace Controls
 
             // The filler in the last row is pushed down by one scroll bar height. Unlike the
             // column case, the last row's own height is not added here.
-            if (_visualData.Y == _vm.Definition.Rows - 1 && type == TableVirtualChildType.GridBackground)
+            if (_visualData.Y == _vm.Definition.Rows - 1 && type == TableVirtualChildType.Placeholder)
             {
                 y += Convert.ToInt32(SystemParameters.HorizontalScrollBarHeight);
             }
@@ -165,16 +165,16 @@ namespace Controls
         {
             switch (_type)
             {
-                case TableVirtualChildType.RowHeaderCell:
+                case TableVirtualChildType.RowHeader:
                     Visual = GetRowHeaderContent(parent);
                     break;
-                case TableVirtualChildType.ColumnHeaderCell:
+                case TableVirtualChildType.ColumnHeader:
                     Visual = GetColumnHeaderContent(parent);
                     break;
-                case TableVirtualChildType.DataTableCell:
+                case TableVirtualChildType.Datapoint:
                     Visual = GetDatapointContent(parent);
                     break;
-                case TableVirtualChildType.GridBackground:
+                case TableVirtualChildType.Placeholder:
                     Visual = GetPlaceholderContent();
                     break;
             }
@@ -238,8 +238,8 @@ namespace Controls
                 var textBlockBinding = new Binding("Value") { Source = dataCell, Mode = BindingMode.OneWay };
                 textBlock.SetBinding(TextBlock.TextProperty, textBlockBinding);
                 // This replaces the alignment chosen from the layout type with the item's own
-                // type, and Currency is right-aligned as well.
-                textBlock.TextAlignment = ((dataCell.DataType == DataType.Numeric) || (dataCell.DataType == DataType.Currency)) ? TextAlignment.Right : TextAlignment.Left;
+                // type; numeric values (this version's type for currency too) are right-aligned.
+                textBlock.TextAlignment = dataCell.DataType == DataType.Numeric ? TextAlignment.Right : TextAlignment.Left;
                 // The item is recorded so DisposeVisual can detach this handler. Without that, the
                 // item would keep this child alive.
                 dataCell.PropertyChanged += OnCellPropertyChanged;

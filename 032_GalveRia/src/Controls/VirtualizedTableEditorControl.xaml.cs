@@ -220,7 +220,7 @@ namespace Controls
 															 cellData,
 															 MaxColumnWidth,
 															 Mincolumnwidth,
-															 cell.IsDataPoint ? TableVirtualChildType.Cells : TableVirtualChildType.RowHeader, // Handle Typed Case where potentially the leftwidth cell is required.
+															 cell.IsDataPoint ? TableVirtualChildType.Datapoint : TableVirtualChildType.RowHeader, // Handle Typed Case where potentially the leftwidth cell is required.
 															 _vm,
 															 _currentDocumentService,
 															 _cellToolTipProvider);
@@ -242,7 +242,7 @@ namespace Controls
 				                                          	}, null,
 				                                          MaxColumnWidth,
 				                                          Mincolumnwidth,
-				                                          TableVirtualChildType.Corner,
+				                                          TableVirtualChildType.Placeholder,
 				                                          _vm,
 				                                          _currentDocumentService,
 				                                          _cellToolTipProvider);
@@ -262,7 +262,7 @@ namespace Controls
 				null,
 				MaxColumnWidth,
 				Mincolumnwidth, 
-				TableVirtualChildType.Corner, 
+				TableVirtualChildType.Placeholder, 
 				_vm,
 				_currentDocumentService,
 				_cellToolTipProvider);
@@ -279,7 +279,7 @@ namespace Controls
                 null,
                 MaxColumnWidth,
                 Mincolumnwidth,
-                TableVirtualChildType.Corner,
+                TableVirtualChildType.Placeholder,
                 _vm,
                 _currentDocumentService,
                 _cellToolTipProvider);
@@ -296,7 +296,7 @@ namespace Controls
 				null,
 				MaxColumnWidth,
 				Mincolumnwidth,
-				TableVirtualChildType.Corner,
+				TableVirtualChildType.Placeholder,
 				_vm,
 				_currentDocumentService,
 				_cellToolTipProvider);
