@@ -749,7 +749,7 @@ namespace GalveRia
 
         private void OnDragOver(object sender, DragEventArgs e)
         {
-            DomainEvents.Raise(new ChangeExtendedTaxonomyHierarchyDragVisualContentRequestedEvent(e.Data, visualDoesNotChange: true));
+            DomainEvents.Raise(new ChangeExtendedTaxonomyHierarchyDragVisualContentRequestedEvent(e.Data, isEditor: true));
             var payloadData = DragDropPayloadManager.GetDataFromObject(e.Data, TaxonomyViewDragItem.Key) as TaxonomyViewDragItem;
             if (payloadData != null)
             {

@@ -155,7 +155,7 @@ namespace DevExpress.Xpf.RichEdit.Menu
     }
 }
 
-namespace DevExpress.Xpf.RichEdit.UI
+namespace DevExpress.Xpf.RichEdit
 {
     /// <summary>The editor's built-in UI commands; each is a routed command the control answers.</summary>
     public static class RichEditUICommand
