@@ -114,10 +114,10 @@ namespace DevExpress.Xpf.RichEdit
     /// <summary>The editor's UI commands by name; each does nothing here.</summary>
     public class RichEditUICommandProvider
     {
-        public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.ToggleShowWhitespace;
+        public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.ToggleShowWhitespace;
 
         public ICommand Cut { get; } = ApplicationCommands.Cut;
-        public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.InsertTable;
+        public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.InsertTable;
         public ICommand Undo { get; } = ApplicationCommands.Undo;
         public ICommand Redo { get; } = ApplicationCommands.Redo;
     }
