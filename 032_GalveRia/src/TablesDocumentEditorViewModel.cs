@@ -149,8 +149,8 @@ namespace GalveRia
 
                 if (canSetNull && _selectedTableViewItem != value && value != null)
                 {
-                    if (value.TableTreeItemType == TablesTreeViewItemType.Main || value.TableTreeItemType == TablesTreeViewItemType.Table ||
-                        value.TableTreeItemType == TablesTreeViewItemType.MultiDimTable)
+                    if (value.TableTreeItemType == TablesTreeViewItemType.EntryNode || value.TableTreeItemType == TablesTreeViewItemType.IsTableItem ||
+                        value.TableTreeItemType == TablesTreeViewItemType.IsMultiDimensional)
                     {
                         // The previously selected tree item is unhighlighted before the new one is
                         // stored.
@@ -763,7 +763,7 @@ namespace GalveRia
             var progress = new SampledProgress<ProgressReportData>(progressReport =>
             {
                 _avm.UpdateBusyIndicator(progressReport.Message);
-            }, sampleTimeMilliseconds: 500);
+            }, millisecondsDelay: 500);
 
             var importVariableRowTemplateService = _importVariableRowTemplateServiceFactory();
 
@@ -863,7 +863,7 @@ namespace GalveRia
 
         private string GetPathToOpenFromOpenDialog()
         {
-            return _pathSelectionService.TryGetOpenPath(PathFilter.XlsAndXlsxExcelTables);
+            return _pathSelectionService.TryGetOpenPath(PathFilter.ExcelAll);
         }
 
         private bool CanExecuteClearTableCommand(object parameter)
@@ -956,6 +956,14 @@ namespace GalveRia
             // EndPerformDropTag is its completion callback. The busy indicator started above is
             // ended only inside that callback.
             tagger.BeginInvoke(taxonomyNode, anchorIds, updateValue, EndPerformDropTag, null);
+        }
+
+        /// <summary>
+        /// The anchors a drop tags: those whose data is not read by the calculation adaptor.
+        /// </summary>
+        private List<string> FilterCalculationsFromAnchorIds(IReadOnlyList<string> anchorIds)
+        {
+            return anchorIds.Where(id => _avm.CurrentDocument.TagAnchors.TryFind(id)?.Data?.AdaptorType != typeof(Services.CalculationAdaptor.CalculationDataAdaptor).FullName).ToList();
         }
 
         /// <summary>
@@ -1096,7 +1104,7 @@ namespace GalveRia
                 ((ITablesContainer)_avm.CurrentDocument).TableCells.SaveChanges();
                 _avm.ResumeBulkChangeEvents();
 
-                _avm.UpdateInlineTagsInternal(anchorIds, removeMissing: false, bulkChange: true);
+                _avm.UpdateInlineTagsInternal(anchorIds, false, true);
                 _avm.RefreshTagVisualStylesInternal(anchorIds);
                 _avm.RaiseAnchorCollectionChanged();
 
@@ -1598,7 +1606,7 @@ namespace GalveRia
 
             if (_taxonomyService.IsDataTagType(_avm.CurrentDocument, type))
             {
-                var contextValue = numericType != NumericTypeEnum.Text ? GetConvertedValue(text) : text;
+                var contextValue = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
 
                 dataObject = _taxonomyService.GetDataTagDataObject(type, contextValue, numericType, _avm.CurrentDocument, taggingContext, tagAnchor, updateValue);
             }
@@ -1606,7 +1614,7 @@ namespace GalveRia
             {
                 var manualDataAdaptorInfo = _dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
 
-                manualDataAdaptorInfo.Value = numericType != NumericTypeEnum.Text ? GetConvertedValue(text) : text;
+                manualDataAdaptorInfo.Value = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
                 manualDataAdaptorInfo.Type = type;
                 dataObject = manualDataAdaptorInfo;
             }
@@ -1826,7 +1834,7 @@ namespace GalveRia
             var header = PerformanceHelper.Start("UpdateTableTags() - called.");
 
             var anchorIds = anchors.Select(a => a.Id).ToList();
-            _avm.UpdateInlineTagsInternal(anchorIds, removeMissing: false, bulkChange: true);
+            _avm.UpdateInlineTagsInternal(anchorIds, false, true);
             _avm.RefreshTagVisualStylesInternal(anchorIds);
             PerformanceHelper.Stop(header, "");
         }       

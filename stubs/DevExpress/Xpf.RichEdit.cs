@@ -114,10 +114,10 @@ namespace DevExpress.Xpf.RichEdit
     /// <summary>The editor's UI commands by name; each does nothing here.</summary>
     public class RichEditUICommandProvider
     {
-        public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.ToggleShowWhitespace;
+        public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.ToggleShowWhitespace;
 
         public ICommand Cut { get; } = ApplicationCommands.Cut;
-        public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.UI.RichEditUICommand.InsertTable;
+        public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.InsertTable;
         public ICommand Undo { get; } = ApplicationCommands.Undo;
         public ICommand Redo { get; } = ApplicationCommands.Redo;
     }
@@ -155,7 +155,7 @@ namespace DevExpress.Xpf.RichEdit.Menu
     }
 }
 
-namespace DevExpress.Xpf.RichEdit.UI
+namespace DevExpress.Xpf.RichEdit
 {
     /// <summary>The editor's built-in UI commands; each is a routed command the control answers.</summary>
     public static class RichEditUICommand
@@ -223,6 +223,10 @@ namespace DevExpress.Xpf.Ribbon
     public class RibbonControl : Control
     {
         public string SelectedPageName { get; set; }
+
+        public event System.EventHandler<RibbonPopupMenuShowingEventArgs> RibbonPopupMenuShowing;
+
+        public event RibbonPropertyChangedEventHandler SelectedPageChanged;
     }
 
     public class RibbonPage : FrameworkContentElement

@@ -191,7 +191,7 @@ namespace GalveRia.Behaviors
 
          // OnDragOver sets DragCueAction to None for rejected tags, and this check turns those
          // drops into no-ops.
-         if (dragItem == null || dragItem.DragCueAction == TaxonomyViewDragCueAction.None || e.Effects == DragDropEffects.None)
+         if (dragItem == null || dragItem.DragCueAction == TaxonomyViewDragCueAction.NotSet || e.Effects == DragDropEffects.None)
          {
             return;
          }
@@ -251,9 +251,9 @@ namespace GalveRia.Behaviors
          // data type is not Number.
          if (!(dragItem.PrimaryTag is TaxonomyNodeSlim))
          {
-            if (dragItem.PrimaryTag is TaxonomyNode node && (node.IsAbstract || (_validationService.GetTagDataType(node.Type, _taxonomyViewModel.CurrentTaxonomy) != DataType.Number)))
+            if (dragItem.PrimaryTag is TaxonomyNode node && (node.IsAbstract || (_validationService.GetTagDataType(node.Type, _taxonomyViewModel.CurrentTaxonomy) != DataType.Numeric)))
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                return;
             }
          }
@@ -264,18 +264,18 @@ namespace GalveRia.Behaviors
          {
             if (_dropItemIndex >= 0)
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.Drop;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.TagTableRow;
                dragItem.DragCueText = Resources.AutoTagPaneApplyTagToRowDragCueText;
             }
             else
             {
-               dragItem.DragCueAction = TaxonomyViewDragCueAction.Drop;
+               dragItem.DragCueAction = TaxonomyViewDragCueAction.TagTableRow;
                dragItem.DragCueText = Resources.AutoTagPaneAddTagAsNewRowDragCueText;
             }
          }
          else
          {
-            dragItem.DragCueAction = TaxonomyViewDragCueAction.None;
+            dragItem.DragCueAction = TaxonomyViewDragCueAction.NotSet;
             dragItem.DragCueText = Resources.AutoTagPaneLabelExistDragCueText;
          }
       }

@@ -79,7 +79,7 @@ namespace GalveRia.Commands
 				var viewModel = (TaxonomySelectorViewModel)confirmation.Content;
 				// Confirming without choosing a different kind of update does nothing, so the
 				// document stays as it is.
-				if (viewModel.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.None)
+				if (viewModel.TaxonomyUpdateRequestType == TaxonomyUpdateRequestType.DoNothing)
 				{
 					return;
 				}
@@ -100,7 +100,7 @@ namespace GalveRia.Commands
 			var parameters = new TaxonomySelectorDialogViewInteractionParams(GetTaxonomySelectorItems());
 			var confirmationWithParams = new ConfirmationWithParams()
 			{
-				Title = Properties.Resources.TaxonomySelectorDialogCaption,
+				Title = GalveRia.Properties.Resources.TaxonomySelectorDialogCaption,
 				Content = _taxonomySelectorViewModelFactory(),
 				InteractionParams = parameters
 			};
@@ -134,7 +134,7 @@ namespace GalveRia.Commands
 			}
 			catch (Exception ex)
 			{
-				_messageService.ShowError(Properties.Resources.OpenTaxonomySelectorCommandMigrateToSelectedTaxonomyErrorMessage);
+				_messageService.ShowError(GalveRia.Properties.Resources.OpenTaxonomySelectorCommandMigrateToSelectedTaxonomyErrorMessage);
 				_logger.Error($"An error occurred when migrating the document to the selected taxonomy: {ex}");
 			}
 		}
