@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using Common.Logging;
 using Data;
 using DocumentSegments;
@@ -66,6 +69,27 @@ namespace GalveRia.Tests
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static IRegionManager CreateRegionManager() => new RegionManager();
+
+        /// <summary>Resolves a service registered under an internal interface, named by its full name.</summary>
+        public static object ResolveInternal(IUnityContainer container, string interfaceName) =>
+            container.Resolve(typeof(DataModule).Assembly.GetType(interfaceName, true), null);
+
+        /// <summary>Calls the method of an internal interface that takes these arguments.</summary>
+        public static object Call(object service, string interfaceName, string method, params object[] args)
+        {
+            var found = typeof(DataModule).Assembly.GetType(interfaceName, true).GetMethods().Single(m => m.Name == method
+                && m.GetParameters().Length == args.Length
+                && m.GetParameters().Select((p, i) => args[i] is null || p.ParameterType.IsInstanceOfType(args[i])).All(fits => fits));
+            try
+            {
+                return found.Invoke(service, args);
+            }
+            catch (TargetInvocationException exception)
+            {
+                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+                throw;
+            }
+        }
 
         public static void Initialize(IModule module)
         {

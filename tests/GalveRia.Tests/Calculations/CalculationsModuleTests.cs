@@ -1,10 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Calculations;
 using Calculations.Contracts;
 using Calculations.Contracts.Models;
+using Calculations.Models;
 using Common.Events;
+using Data;
 using Data.Events;
+using SuccincT.Options;
 using Unity;
+using Validation.Contracts;
 using Xunit;
 
 namespace GalveRia.Tests.Calculations
@@ -13,11 +21,55 @@ namespace GalveRia.Tests.Calculations
     /// The calculation hierarchy repositories as CalculationsModule registers them. A hierarchy,
     /// its sections and nodes are view models (their base reads Application.Current), and the
     /// module itself stops at its repositories under Mono (they start from CalculationHierarchy's
-    /// static Empty), so this runs on Windows only; rules from hierarchies and the search engines
-    /// take a document or taxonomy nodes, which Mono can't build either.
+    /// static Empty), so that test runs on Windows only. The table calculations repository and
+    /// the cell search engine are registered before that; their interfaces are internal, so they
+    /// are resolved and called by name. Rules from hierarchies and the node search engine take
+    /// hierarchies or taxonomy nodes, which Mono can't build.
     /// </summary>
     public class CalculationsModuleTests
     {
+        private static Variable At(string table, string sheet, string row, string column) =>
+            new Variable("v" + row + column, new CellAddress(table, sheet, row, 0, column, 0), null);
+
+        [Fact]
+        public void ACalculationIsFoundByEachOfItsIdsAndTablesAndLeftOutWhenItsRuleIsExcluded()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new CalculationsModule(container));
+            const string name = "Calculations.Repositories.ICalculationsRepository";
+            var repository = JoinedModules.ResolveInternal(container, name);
+            var acrossTables = new Calculation("v1, v2", "$a = $b", At("T1", "", "010", "010"), new[] { At("T2", "", "020", "010") });
+            var inOneTable = new Calculation("v3", "$a = $b + $c", At("T1", "", "030", "010"), new[] { At("T1", "", "040", "010"), At("T1", "", "050", "010") });
+            JoinedModules.Call(repository, name, "Initialize", new List<Calculation> { acrossTables, inOneTable });
+
+            Assert.Equal(new[] { "v1", "v2", "v3" }, (IEnumerable<string>)JoinedModules.Call(repository, name, "get_CalculationIds"));
+            Assert.Equal(new[] { acrossTables }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T2"));
+            Assert.Equal(new[] { acrossTables }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", new List<string> { "v2", "v1" }));
+            Assert.Empty((IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T3"));
+            var excluded = container.Resolve<Func<string, IExcludedRuleResolver>>()("V3");
+            Assert.Equal(new[] { acrossTables }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T1", excluded));
+        }
+
+        [Fact]
+        public void ATableCellIsFoundInTheDocumentsCellReferencesByItsRowAndColumnCodesWhateverItsSheet()
+        {
+            var container = JoinedModules.CreateContainer();
+            JoinedModules.Initialize(new CalculationsModule(container));
+            const string name = "Calculations.SearchEngines.ICellSearchEngine";
+            var engine = JoinedModules.ResolveInternal(container, name);
+            var anchor = (ITagAnchor)FormatterServices.GetUninitializedObject(typeof(InlineTagAnchor));
+            var document = (RatDocument)FormatterServices.GetUninitializedObject(typeof(RatDocument));
+            var cache = new Dictionary<string, IDictionary<string, ITagAnchor>> { ["T1"] = new Dictionary<string, ITagAnchor> { ["010 020"] = anchor } };
+            typeof(RatDocument).GetField("<TableCellReferenceCache>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(document, cache);
+
+            Option<ITagAnchor> Find(Variable variable) => (Option<ITagAnchor>)JoinedModules.Call(engine, name, "TryGetTagAnchorByRcCode", document, variable);
+
+            Assert.Same(anchor, Find(At("T1", "EUR", "010", "020")).Value);
+            Assert.False(Find(At("T1", "", "020", "010")).HasValue);
+            Assert.False(Find(At("T2", "", "010", "020")).HasValue);
+            Assert.Equal("EUR 010 020", JoinedModules.Call(engine, name, "GetCellCode", "EUR", "010", "020"));
+        }
+
         [WindowsFact]
         public void ClosingTheDocumentEmptiesTheCalculationHierarchy()
         {
