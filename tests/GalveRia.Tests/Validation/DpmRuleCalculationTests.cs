@@ -1,0 +1,36 @@
+using System.Xml.Linq;
+using Unity;
+using Validation;
+using Xunit;
+using IDpmValidationRuleFactory = Validation.Contracts.DpmValidation.IDpmValidationRuleFactory;
+
+namespace GalveRia.Tests.Validation
+{
+    /// <summary>
+    /// A DPM rule read from its XML is worked out by the formula calculation service that
+    /// ValidationModule registers (internal, so resolved by its interface's type name). Rules whose
+    /// cells take values from a document can't be followed under Mono (no RatDocument there).
+    /// </summary>
+    public class DpmRuleCalculationTests
+    {
+        private static string Calculate(IUnityContainer container, string formula)
+        {
+            var rule = container.Resolve<IDpmValidationRuleFactory>().FromXml(XElement.Parse(
+                $"<DpmValidationRule><ValidationId>v0010_m</ValidationId><Scope>T1</Scope><Formula>{formula}</Formula></DpmValidationRule>"));
+            var expression = rule.GetType().GetProperty("Expression").GetValue(rule);
+            var serviceType = typeof(ValidationModule).Assembly.GetType("Validation.Taxonomy.IFormulaExpressionCalculationService", true);
+            var service = container.Resolve(serviceType);
+            return serviceType.GetMethod("CalculateExpressionResult").Invoke(service, new[] { expression })?.ToString();
+        }
+
+        [Fact]
+        public void A_rule_formula_is_worked_out_with_its_functions_and_a_malformed_one_gives_an_error()
+        {
+            var container = JoinedModules.CreateWithServices();
+
+            Assert.Equal("True", Calculate(container, "(sum(1,2,3) == max(2,6)) and (10 - 4 - 3 = 3)"));
+            Assert.Equal("False", Calculate(container, "1 + 1 = 3"));
+            Assert.Equal("Validation.Taxonomy.FormulaParser.ErrorValue", Calculate(container, "1 1 = 2"));
+        }
+    }
+}
