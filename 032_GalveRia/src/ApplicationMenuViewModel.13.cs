@@ -16,6 +16,7 @@ using Prism.Regions;
 
 using Common;
 using Common.Helpers;
+using Common.Extensions;
 using Common.Logging;
 using Common.Properties;
 using GalveRia.Commands;

@@ -344,7 +344,6 @@ namespace GalveRia
 									switch (tag.DataType)
 									{
 										case DataType.Date:
-										case DataType.Date:
 											displayValue = _validationService.GetFormattedValue(anchor.Data, tapTaxonomy, false, tag.ElementName, document.IsDPMDocument);
 											break;
 										case DataType.Text:

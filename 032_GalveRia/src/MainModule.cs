@@ -47,11 +47,13 @@ using GalveRia.RollForward;
 using GalveRia.RollForwardRelationship.Commands;
 using GalveRia.RollForwardRelationship.RollForwardRelationship;
 using GalveRia.RollForwardRelationship.Services;
+using GalveRia.SecondaryTagging;
 using GalveRia.Tables;
 using GalveRia.TagFootnote.Commands;
 using GalveRia.TaxonomyExtension;
 using GalveRia.TaxonomyExtension.ChangeTagProperties;
 using GalveRia.TaxonomyExtension.ConfigureTable;
+using GalveRia.TaxonomyExtension.ConfigureTable.Axes;
 using GalveRia.TaxonomyExtension.CreateTag;
 using GalveRia.TaxonomyExtension.EditTag;
 using GalveRia.TaxonomyExtension.SecondaryItem;
@@ -294,7 +296,7 @@ namespace GalveRia
 
             _container.RegisterType<ITypedDimensionNameService, TypedDimensionNameService>(new ContainerControlledLifetimeManager());
 
-            _container.RegisterType<IBookmarkHighlightingResolutionService, BookmarkHighlightingResolutionService>();
+            _container.RegisterType<IBookmarkHighlightingResolutionService, global::Services.BookmarkHighlightingResolutionService>();
 
             _container.RegisterType<IPreviewReviewReportGenerationService, PreviewReviewReportGenerationService>();
             _container.RegisterType<IRefreshLinksDocumentUpdateService, RefreshLinksDocumentUpdateService>();

@@ -372,7 +372,7 @@ namespace GalveRia
 
         private void OnFocusChangeRequested(FocusChangeRequestedEvent @event)
         {
-            if (@event.FocusTarget != SetFocusTo.ValueEditorControl)
+            if (@event.FocusTarget != SetFocusTo.ValueEditor)
             {
                 return;
             }
@@ -496,7 +496,7 @@ namespace GalveRia
                     return;
                 }
 
-                Common.Events.DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.ValueEditorControl));
+                Common.Events.DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.ValueEditor));
 
             }, DispatcherPriority.Send);
         }
@@ -725,7 +725,7 @@ namespace GalveRia
 		   }
 		   else if (e.NewPane == MainWindow_MessagesPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.Messages;
+                ApplicationMenuViewModel.ActivePane = PaneType.MessagesPane;
             }
             else if (e.NewPane == MainWindow_TagsPane)
             {
@@ -733,7 +733,7 @@ namespace GalveRia
             }
             else if (e.NewPane == MainWindow_ReportPane || e.NewPane == MainWindow_TableEditorPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.Editor;
+                ApplicationMenuViewModel.ActivePane = PaneType.Report;
             }
             else if (e.NewPane == MainWindow_ValidationPane)
             {
@@ -745,7 +745,7 @@ namespace GalveRia
             }
             else if (e.NewPane == MainWindow_TaxonomyViewPrimaryTagsPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.TaxonomyPrimary;
+                ApplicationMenuViewModel.ActivePane = PaneType.PrimaryTagsTaxonomy;
                 // Selecting the primary tags pane clears the data tag selection, and selecting the
                 // data tags pane clears the taxonomy selection, so only one of the two stays
                 // selected.
@@ -753,7 +753,7 @@ namespace GalveRia
             }
             else if (e.NewPane == MainWindow_TaxonomyViewSecondaryTagsPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.TaxonomySecondary;
+                ApplicationMenuViewModel.ActivePane = PaneType.SecondaryTagsTaxonomy;
             }
             else if (e.NewPane == MainWindow_CustomSecondaryTagsPane)
             {
@@ -766,15 +766,15 @@ namespace GalveRia
             }
             else if (e.NewPane == MainWindow_MappingPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.MappingConfiguration;
+                ApplicationMenuViewModel.ActivePane = PaneType.Mapping;
             }
             else if (e.NewPane == MainWindow_DocumentSegmentsOutlinePanel)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.DocumentSegmentsOutlinePanel;
+                ApplicationMenuViewModel.ActivePane = PaneType.DocumentSegmentsOutline;
             }
             else if (e.NewPane == MainWindow_AutoTagPane)
             {
-                ApplicationMenuViewModel.ActivePane = PaneType.AutoTagPane;
+                ApplicationMenuViewModel.ActivePane = PaneType.AutoTag;
             }
 
             // Panes not matched above leave ActivePane unchanged.

@@ -1050,7 +1050,7 @@ namespace GalveRia
 
                     tempDataObject.Value = dataObjectValue;
 
-                    var validationResult = _validationService.ValidateTag(string.Empty, Taxonomy.Types, tempDataObject, tempDataObject.Type, tag.ElementName, tag.TaxonomyId, validateAsPositive: true);
+                    var validationResult = _validationService.ValidateTag(string.Empty, Taxonomy.Types, tempDataObject, tempDataObject.Type, tag.ElementName, tag.TaxonomyId, isDpmMode: true);
 
                     if (validationResult.IsValid)
                     {
@@ -1138,7 +1138,7 @@ namespace GalveRia
             {
                 Message = message,
                 Date = DateTime.Now,
-                Category = MessageCategoryType.IncorrectExcelConnectionOnDrop,
+                Category = MessageCategoryType.Connection,
                 Status = MessageItemStatusEnum.Error
             };
         }

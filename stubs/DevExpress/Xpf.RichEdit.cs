@@ -117,6 +117,7 @@ namespace DevExpress.Xpf.RichEdit
         public ICommand ShowWhitespace { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.ToggleShowWhitespace;
 
         public ICommand Cut { get; } = ApplicationCommands.Cut;
+        public ICommand Copy { get; } = ApplicationCommands.Copy;
         public ICommand InsertTable { get; } = DevExpress.Xpf.RichEdit.RichEditUICommand.InsertTable;
         public ICommand Undo { get; } = ApplicationCommands.Undo;
         public ICommand Redo { get; } = ApplicationCommands.Redo;

@@ -124,7 +124,7 @@ namespace GalveRia.Handlers
                     if (@event.EditTableCommandType != EditTableCommandType.InsertRowBelowInPlace)
                         break;
 
-                    var selectedColumnIndices = selectedCells.Select(c => c.Index).ToHashSet();
+                    var selectedColumnIndices = new HashSet<int>(selectedCells.Select(c => c.Index));
                     table.ForEachCell((cell, rowIndex, cellIndex) =>
                     {
                         if (!selectedColumnIndices.Contains(cell.Index)) return;

@@ -6,6 +6,8 @@ namespace Data
     public enum ExportToExcelType : byte
     {
         Report = 0,
-        CreateImportTemplate
+        CreateImportTemplate,
+        // Other versions' files (032's tables document editor) name this member.
+        VariableRowTable
     }
 }

@@ -11,6 +11,8 @@ namespace Data
         TagTableCell,
         TagTableRow,
         TagMultipleTableCells,
-        TagSegmentItem
+        TagSegmentItem,
+        // Other versions' files (032's secondary tags view) name this member.
+        Add
     }
 }

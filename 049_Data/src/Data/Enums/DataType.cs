@@ -18,6 +18,8 @@ namespace Data.Enums
         AbsolutePercent,
         // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
         FixedFormat,
-        MonetaryEnumeration
+        MonetaryEnumeration,
+        // Other versions' files (032's tables document editor) name this member.
+        Custom
     }
 }
