@@ -7,6 +7,8 @@ namespace Services.Presentation.Contracts
     {
         PeriodAndTags,
         AccountingBalance,
-        AdaptorType
+        AdaptorType,
+        // Another version's member, which 032's GenerateReviewReportCommand names.
+        DisplayOnly
     }
 }

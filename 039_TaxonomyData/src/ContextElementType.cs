@@ -8,6 +8,8 @@ namespace TaxonomyData
         NotSet,
 
         Segment,
-        Scenario
+        Scenario,
+        // Another version's member, which 032's TagSelectionCommand names.
+        Default
     }
 }

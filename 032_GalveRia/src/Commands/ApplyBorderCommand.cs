@@ -282,7 +282,7 @@ namespace GalveRia.Commands
 		{
 			Settings = new QuickTableSettings(_avm.CurrentDocument.TableSettings);
 			NeighbourCellInfoCollection = new ObservableCollection<TableCellNeighbourInfo>();
-			if (style != TableBorderStyle.MoreBorders)
+			if (style != TableBorderStyle.ShowBordersAndShadingDialog)
 			{
 				List<TableCell> selectedtable = _tableSelectionService.GetSelectedTableCells(base.AssociatedRichTextBox.ActiveDocumentEditor.Document.Selection).ToList<TableCell>();
 				// The table is taken from the caret's cell box, so the caret must sit in the same
@@ -334,7 +334,7 @@ namespace GalveRia.Commands
 			//Apply styles
 			switch (styleToApply)
 			{
-				// Outside uses a width-1 bottom line, while OutsideBorder uses width 2. The top
+				// Outside uses a width-1 bottom line, while TopAndThickBottom uses width 2. The top
 				// line in both cases comes from ProcessTop.
 				case TableBorderStyle.Outside:
 					rowIndex = lstrowIndexes.First();
@@ -345,14 +345,14 @@ namespace GalveRia.Commands
 
 					break;
 
-				case TableBorderStyle.BottomBorder:
+				case TableBorderStyle.ThickBottom:
 					rowIndex = lstrowIndexes.Last();
 					border = new Border(2, Telerik.Windows.Documents.Model.BorderStyle.Thick, Settings.LineColour);
 					ProcessBottom(selectedtable, rowIndex, border); //Last Row
 
 					break;
 
-				case TableBorderStyle.OutsideBorder:
+				case TableBorderStyle.TopAndThickBottom:
 					rowIndex = lstrowIndexes.First();
 					ProcessTop(selectedtable, rowIndex, Telerik.Windows.Documents.Model.BorderStyle.Thick);  //First Row
 					rowIndex = lstrowIndexes.Last();
@@ -438,7 +438,7 @@ namespace GalveRia.Commands
 
 				// Sets the right edge of each selected cell that has another selected cell further
 				// right in its row.
-				case TableBorderStyle.vbInsideVertical:
+				case TableBorderStyle.InsideVertical:
 					foreach (TableCell cell in selectedtable)
 					{
 						if (cell.GridColumnIndex != lstColumnIndexes.Last())

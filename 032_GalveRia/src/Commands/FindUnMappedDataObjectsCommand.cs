@@ -138,8 +138,8 @@ namespace GalveRia.Commands
                         messages.Add(new MessageItem
                         {
                             AnchorID = manualItem.Anchor.Id,
-                            Status = MessageItemStatusEnum.AttentionRequired,
-                            Category = MessageCategoryType.Document,
+                            Status = MessageItemStatusEnum.Warning,
+                            Category = MessageCategoryType.DataObjectMappingCheck,
                             Date = DateTime.Now,
                             Address = manualItem.Position,
                             Table = tableId,
@@ -165,8 +165,8 @@ namespace GalveRia.Commands
                     {
                         AnchorID = manualItem.Id,
                         Position = this._anchorPositionService.GetAnchorPositionDisplayString(this._avm.CurrentDocument, manualItem),
-                        Status = MessageItemStatusEnum.AttentionRequired,
-                        Category = MessageCategoryType.Document,
+                        Status = MessageItemStatusEnum.Warning,
+                        Category = MessageCategoryType.DataObjectMappingCheck,
                         Date = DateTime.Now,
                         Message = GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandManualDataObjectsMessage
                     });
@@ -187,8 +187,8 @@ namespace GalveRia.Commands
             {
                 new MessageItem
                 {
-                    Status = MessageItemStatusEnum.Ok,
-                    Category = MessageCategoryType.Document,
+                    Status = MessageItemStatusEnum.Information,
+                    Category = MessageCategoryType.DataObjectMappingCheck,
                     Date = DateTime.Now,
                     Message = GalveRia.Properties.Resources.FindUnMappedDataObjectsCommandNoDataObjectsFoundMessage
                 }

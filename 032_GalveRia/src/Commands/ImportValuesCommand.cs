@@ -129,7 +129,7 @@ namespace GalveRia.Commands
                     bool updateValue;
                     switch (dataType)
                     {
-                        case Data.Enums.DataType.Number:
+                        case Data.Enums.DataType.Numeric:
                             updateValue = CanUpdateAnchor(sourceTagAnchor.Data.AdaptorType, updateManualTagsOnly);
                             break;
                         // Scaled values are copied only when both source and destination scales
@@ -198,7 +198,7 @@ namespace GalveRia.Commands
             var targetFileLocation = _pathSelectionService.TryGetOpenPath();
             if (!string.IsNullOrEmpty(targetFileLocation))
             {
-                document = _documentService.OpenExistingDocument(targetFileLocation, RatDocumentDataBundle.Baseline, false);
+                document = _documentService.OpenExistingDocument(targetFileLocation, RatDocumentDataBundle.ImportValuesData, false);
                 // The file is accepted if its template reference or its own template id equals the
                 // current document's template reference, so a document and the template it was
                 // built from both match.

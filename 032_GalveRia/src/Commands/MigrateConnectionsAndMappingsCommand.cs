@@ -129,7 +129,7 @@ namespace GalveRia.Commands
          }
 
          _avm.StartUILevelBusyIndicator("Opening source file to migrate data adaptors...", 100);
-         var sourceFile = _documentService.OpenExistingDocument(path, RatDocumentDataBundle.Mappings);
+         var sourceFile = _documentService.OpenExistingDocument(path, RatDocumentDataBundle.MigrateDataAdaptorsData);
 
          var dataAdaptorMigrationData = new List<DataAdaptorMigrationData>();
          var sourceFileConnectionIds = new List<string>();

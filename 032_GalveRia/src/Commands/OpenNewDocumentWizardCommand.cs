@@ -192,13 +192,13 @@ namespace GalveRia.Commands
 
             // Word and template reports depend on an object chosen in the wizard; a missing one is
             // reported and yields null instead of a crash later.
-            if (documentInformation.ReportType == ReportType.FreeFormatFromWord && documentInformation.Document == null)
+            if (documentInformation.ReportType == ReportType.FromDocument && documentInformation.Document == null)
             {
                 _messageService.ShowError(Resources.NewDocumentWizardViewModelWordDocumentDoesnotExistMessage);
                 return null;
             }
 
-            if (documentInformation.ReportType == ReportType.FreeFormatFromTemplate && documentInformation.Template == null)
+            if (documentInformation.ReportType == ReportType.FromTemplate && documentInformation.Template == null)
             {
                 _messageService.ShowError(Resources.NewDocumentWizardViewModelTemplateDoesnotExistMessage);
                 return null;
@@ -208,11 +208,11 @@ namespace GalveRia.Commands
             {
                 case ReportType.FreeFormatBlank:
                     return GetFreeFormatBlankReportNewDocument(documentInformation);
-                case ReportType.FreeFormatFromWord:
+                case ReportType.FromDocument:
                     return GetFreeFormatFromWordDocumentReportNewDocument(documentInformation);
-                case ReportType.FreeFormatFromTemplate:
+                case ReportType.FromTemplate:
                     return _documentCreationService.GetNewDocumentFromTemplate(documentInformation.Template.FilePath, documentInformation.DestinationScale, documentInformation.SourceScale);
-                case ReportType.FixedFormatBlank:
+                case ReportType.FixedFormat:
                     return GetFixedFormatReportNewDocument(documentInformation);
                 default:
                     throw new ArgumentOutOfRangeException($"Unknown '{documentInformation.ReportType}' report type");
@@ -228,7 +228,7 @@ namespace GalveRia.Commands
             _documentCreationService.FillDocumentMainProperties(documentInformation, newDocument);
             _documentCreationService.FillDocumentAuthorSettings(documentInformation, newDocument);
 
-            if (documentInformation.ReportType == ReportType.FreeFormatFromTemplate)
+            if (documentInformation.ReportType == ReportType.FromTemplate)
             {
                 _documentCreationService.FillDocumentFromTemplate(documentInformation, newDocument);
             }
@@ -268,13 +268,13 @@ namespace GalveRia.Commands
                 case ReportType.FreeFormatBlank:
                     _logger.Info("Create new blank report");
                     break;
-                case ReportType.FreeFormatFromWord:
+                case ReportType.FromDocument:
                     _logger.Info("Create new report from Word");
                     break;
-                case ReportType.FreeFormatFromTemplate:
+                case ReportType.FromTemplate:
                     _logger.Info(string.Concat("Create new report from template (", documentInformation.SelectedTemplateName, ")"));
                     break;
-                case ReportType.FixedFormatBlank:
+                case ReportType.FixedFormat:
                     _logger.Info("Create new blank DPM");
                     break;
                 default:
@@ -285,7 +285,7 @@ namespace GalveRia.Commands
         private IRatDocument GetFixedFormatReportNewDocument(DocumentInformation documentInformation)
         {
             var reportNewDocument = _documentService.CreateNewDocument(
-                new NewDocumentSettings(DocumentType.Enterprise, _documentCreationService.GetAuthorSettings(documentInformation),
+                new NewDocumentSettings(DocumentType.Report, _documentCreationService.GetAuthorSettings(documentInformation),
                                         _avm.ApplicationUnits.ToList()));
             reportNewDocument.FormatCulture = Settings.Default.DefaultApplicationFormatCulture;
             reportNewDocument.IsTrackChangesOn = false;
@@ -299,7 +299,7 @@ namespace GalveRia.Commands
         private IRatDocument GetFreeFormatBlankReportNewDocument(DocumentInformation documentInformation)
         {
             var reportNewDocument = _documentService.CreateNewDocument(
-                new NewDocumentSettings(DocumentType.Enterprise, _documentCreationService.GetAuthorSettings(documentInformation), _avm.ApplicationUnits.ToList()));
+                new NewDocumentSettings(DocumentType.Report, _documentCreationService.GetAuthorSettings(documentInformation), _avm.ApplicationUnits.ToList()));
             reportNewDocument.FormatCulture = Settings.Default.DefaultApplicationFormatCulture;
             reportNewDocument.AuthorSettings.DateCustomFormat = Settings.Default.DefaultApplicationCustomLongFormat.AsStringOption();
             reportNewDocument.IsTrackChangesOn = false;
@@ -364,21 +364,21 @@ namespace GalveRia.Commands
 
             if (_currentDocumentService.CurrentDocument != null)
             {
-                if (documentInformation.ReportType == ReportType.FreeFormatFromWord)
+                if (documentInformation.ReportType == ReportType.FromDocument)
                 {
                     // Word imports first get focus on data tagging, then the main document, in
                     // that order.
                     DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.DataTagging));
                 }
 
-                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.MainDocument));
+                DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.Report));
                 _evm.ForceCursorToReportRaiseEvent();
                 _documentStylesService.UpdateIndentation(global::Common.Properties.Settings.Default.Indentation, newDocument);
             }
 
             _messagePanel.AddMessage(new MessageItem
                                      {
-                                         Status = MessageItemStatusEnum.Completed,
+                                         Status = MessageItemStatusEnum.Done,
                                          Category = MessageCategoryType.Operations,
                                          Message = Resources.NewDocumentWizardViewModelNewDocumentCreatedMessage,
                                          Date = DateTime.Now
@@ -387,7 +387,7 @@ namespace GalveRia.Commands
 
         private void RaiseAddTablesRequestedIfNeeded(NewDocumentWizardParameter parameter)
         {
-            if (parameter.DocumentType != NewDocumentWizardDocumentType.FixedFormatBlank)
+            if (parameter.DocumentType != NewDocumentWizardDocumentType.BlankDPM)
             {
                 return;
             }

@@ -138,7 +138,7 @@ namespace GalveRia.Commands
                 // group.
                 if (tn.IsAbstract)
                     slnk = new SearchLinkedListType(path, true);
-                else if (tn.SubstitutionGroup != SubstitutionGroupType.item)
+                else if (tn.SubstitutionGroup != SubstitutionGroupType.Item)
                     slnk = new SearchLinkedListType(path, false);
                 else
                     slnk = new SearchLinkedListType(path, true);

@@ -38,7 +38,7 @@ namespace GalveRia.Commands
                 case "FocusSearchBox":
                     // The taxonomy pane is activated before the event is raised, so the focus
                     // request lands in a visible pane.
-                    _avm.ActivePane = PaneType.Taxonomy;
+                    _avm.ActivePane = PaneType.PrimaryTagsTaxonomy;
                     _tvm.RaiseSearchFunctionEvent();
                     break;
                 case "SearchDown":

@@ -60,7 +60,7 @@ namespace GalveRia.Commands
 
             switch (setFocusToEnum)
             {
-                case SetFocusTo.ReportTab:
+                case SetFocusTo.Report:
                     _avm.IsBackstageOpen = false;
 
                     //ReportTab set focus to RichTextBox.
@@ -71,10 +71,10 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.ValidationsTab:
+                case SetFocusTo.Validation:
                 case SetFocusTo.HypercubesTab:
                 case SetFocusTo.TagsTab:
-                case SetFocusTo.Tags:
+                case SetFocusTo.Tag:
                 case SetFocusTo.HypercubesSearchTerm:
                 case SetFocusTo.ValidationsSearchTerm:
                 case SetFocusTo.HypercubesSearch:
@@ -111,20 +111,20 @@ namespace GalveRia.Commands
                         DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(setFocusToEnum));
                     }
                     break;              
-                case SetFocusTo.Help:
+                case SetFocusTo.HelpBackstage:
                     _avm.ShowNewBackstage = false;
                     _avm.ShowRecentBackstage = false;
                     _avm.ShowHelpBackstage = true;
                     _avm.IsBackstageOpen = true;
                     break;
 
-                case SetFocusTo.New:
+                case SetFocusTo.NewBackstage:
                     _avm.ShowHelpBackstage = false;
                     _avm.ShowNewBackstage = true;
                     _avm.IsBackstageOpen = true;
                     break;                
 
-                case SetFocusTo.InsertBulletList:
+                case SetFocusTo.ApplyBullet:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -133,7 +133,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.DocumentFont:
+                case SetFocusTo.FontSize:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -142,7 +142,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.IncreaseIndent:
+                case SetFocusTo.Indent:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -151,7 +151,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.DecreaseIndent:
+                case SetFocusTo.UnIndent:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -159,7 +159,7 @@ namespace GalveRia.Commands
                         _avm.Editor.Commands.DecrementParagraphLeftIndentCommand.Execute(null);
                     }
                     break;
-                case SetFocusTo.TaggingReverseSignageConvention:
+                case SetFocusTo.ToggleReverseSignage:
                     _avm.IsBackstageOpen = false;
 
                     // Runs at Send priority so the toggle happens at once on the dispatcher,
@@ -191,7 +191,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.SelectCell:
+                case SetFocusTo.SelectTableCell:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -200,7 +200,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.SelectColumn:
+                case SetFocusTo.SelectTableColumn:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -209,7 +209,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.SelectRow:
+                case SetFocusTo.SelectTableRow:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -218,7 +218,7 @@ namespace GalveRia.Commands
                     }
                     break;
 
-                case SetFocusTo.InsertRow:
+                case SetFocusTo.InsertRowAbove:
                     _avm.IsBackstageOpen = false;
 
                     if (_avm.CurrentDocument != null)
@@ -234,7 +234,7 @@ namespace GalveRia.Commands
                     break;
 
                 // Resets the search and collapses the taxonomy view.
-                case SetFocusTo.ReloadTaxonomyWhenSelected:
+                case SetFocusTo.ReloadTaxonomy:
                     ReloadTaxonomy();
                     break;
 
@@ -242,7 +242,7 @@ namespace GalveRia.Commands
                     _avm.IsBackstageOpen = false;
 
                     // The validations tab is focused before the refresh command runs.
-                    DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.ValidationsTab));
+                    DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.Validation));
                     _vvm.RefreshValidationsExternalCommand.Execute(null);
                     break;
 
@@ -260,7 +260,7 @@ namespace GalveRia.Commands
                     break;
                 // Clears any search text; with no search text to clear, it reloads the taxonomy
                 // view instead.
-                case SetFocusTo.HypercubeSearchClear:
+                case SetFocusTo.ClearSearch:
                     if (!string.IsNullOrEmpty(_tvm.SearchText))
                     {
                         _tvm.SearchText = String.Empty;
@@ -275,16 +275,16 @@ namespace GalveRia.Commands
                     ReloadTaxonomy();
                     break;
 
-                case SetFocusTo.EditTag:
+                case SetFocusTo.OpenValueEditor:
                     // Enters shortcut edit mode only when the current segment has some text
                     // selected.
                     if (_avm.CurrentDocument != null && _avm.CurrentDocument.CurrentSegment.NewContent.Selection.Length != 0)
                     {
                         _avm.IsValueEditorControlInShortcutEditMode = true;
-                        DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.EditTagValue));
+                        DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.ValueEditor));
                     }
                     break;
-                case SetFocusTo.InsertPageNumber:
+                case SetFocusTo.TogglePeriodCategories:
                     // Finds the selected period category and moves the selection to the next one,
                     // going back to the first after the last. With 3 categories and index 2
                     // selected, index 0 becomes selected. With none selected, index is -1 and
@@ -316,7 +316,7 @@ namespace GalveRia.Commands
 
                     DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(setFocusToEnum));
                     break;
-                case SetFocusTo.Adapters:
+                case SetFocusTo.TestDataAdaptors:
                     {
                         if (!_licenseService.CheckAccessAndNotifyOnFailure(LicenseType.Full))
                         {
@@ -326,7 +326,7 @@ namespace GalveRia.Commands
 
                         // Mapping licence required. The validations tab gets focus before the
                         // adapters are tested.
-                        DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.ValidationsTab));
+                        DomainEvents.Raise<FocusChangeRequestedEvent>(new FocusChangeRequestedEvent(SetFocusTo.Validation));
 
                         var dataAdaptorViewModel = _container.Resolve<DataAdaptorViewModel>();
 
@@ -336,7 +336,7 @@ namespace GalveRia.Commands
                         }
                         break;
                     }
-                case SetFocusTo.ReportColumns:
+                case SetFocusTo.NewComment:
                     {
                         if (_avm.CurrentDocument == null) { return; }
 
@@ -354,7 +354,7 @@ namespace GalveRia.Commands
                     }
 
                     break;
-                case SetFocusTo.FieldCodes:
+                case SetFocusTo.ShowAllFieldCodes:
                     {
                         if (_avm.CurrentDocument == null) { return; }
 
@@ -368,7 +368,7 @@ namespace GalveRia.Commands
                         }
                     }
                     break;
-                case SetFocusTo.InsertHyperlink:
+                case SetFocusTo.ShowHyperlinkDialog:
                     if (_avm.CurrentDocument != null)
                     {
                         _avm.Editor.Commands.ShowInsertHyperlinkDialogCommand.Execute(null);

@@ -55,6 +55,23 @@ namespace Common.Enums
         // Other versions' members, which 032's shell names.
         DocumentErrorsFooter,
         ButtonSave,
-        SuggestedTagsPane
+        SuggestedTagsPane,
+        // Other versions' members, which 032's commands name.
+        HypercubesTab,
+        TagsTab,
+        HypercubesSearchTerm,
+        ValidationsSearchTerm,
+        HypercubesSearch,
+        HypercubesMapping,
+        ReportsDataAdvance,
+        ReportsDataRevert,
+        ReloadTaxonomyWhenNotSelected,
+        SpellCheck,
+        Preview,
+        DataTagging,
+        AuthoringTree,
+        ConceptsPaneSearchBox,
+        XbrlFacts,
+        TagSelection
     }
 }

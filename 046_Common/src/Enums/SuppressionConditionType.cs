@@ -8,6 +8,9 @@ namespace Common.Enums
     public enum SuppressionConditionType
     {
         SeparateRule,
-        AllValuesAreZero
+        AllValuesAreZero,
+        // Other versions' members, which 032's suppression marker commands name.
+        None,
+        Or
     }
 }

@@ -80,6 +80,10 @@ namespace Data
         GenerationError,
 
         [LocalizableDescription("EnumsMessageCategoryTypeExportStatus")]
-        ExportStatus
+        ExportStatus,
+
+        // Another version's member, which 032's OpenNewDocumentWizardCommand names.
+        [LocalizableDescription("EnumsMessageCategoryTypeOperations")]
+        Operations
     }
 }

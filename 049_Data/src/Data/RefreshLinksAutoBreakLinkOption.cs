@@ -9,6 +9,9 @@ namespace Data
 
         UpdateTagsAddOrRemove,
 
-        UpdateConnectionSettings
+        UpdateConnectionSettings,
+
+        // Another version's member, which 032's DeleteSelectedTagsCommand names.
+        BreakLinksAutomatically
     }
 }

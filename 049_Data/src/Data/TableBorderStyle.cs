@@ -41,6 +41,11 @@ namespace Data
         /// 4097 equals TopAndThickBottom (4096) plus Bottom (1), so a test with HasFlag(Bottom) is
         /// also true for this value.
         /// </summary>
-        ShowBordersAndShadingDialog = 4097
+        ShowBordersAndShadingDialog = 4097,
+
+        // Other versions' members, which 032's ApplyBorderCommand names.
+        vbOutsideVertical = 8192,
+        vbOutsideHorizontal = 16384,
+        AllBorder = 32768
     }
 }

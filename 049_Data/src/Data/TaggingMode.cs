@@ -15,6 +15,8 @@ namespace Data
         TagExisting,
 
         // Another version's member, which 032's editor view model names.
-        Fixed
+        Fixed,
+        // Another version's member, which 032's OpenNewDocumentWizardCommand names.
+        Free
     }
 }

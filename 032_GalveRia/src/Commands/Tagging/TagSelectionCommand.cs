@@ -493,7 +493,7 @@ namespace GalveRia.Commands.Tagging
         private List<SplitTagData> GetSplitTagDataContainers(TaggingOperation operation, DataType dataType)
         {
             var containersToTag = new List<SplitTagData>();
-            var isCurrentPeriod = _reportingSettingsService.CurrentPeriodCategoryId == (int)PeriodCategoryType.CurrentPeriodMonetaryAmounts;
+            var isCurrentPeriod = _reportingSettingsService.CurrentPeriodCategoryId == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod;
             var document = _currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
             var context = new TaggingPreparationContext
             {
@@ -869,7 +869,7 @@ namespace GalveRia.Commands.Tagging
             {
                 // The container's category decides the period first; then the period of the
                 // existing anchor; then the current reporting period.
-                return GetSelectedNodePeriod(data.Category == GalveRia.Properties.Resources.PeriodCategoryPreviousPeriod ? (int)PeriodCategoryType.PreviousPeriodMonetaryAmounts : (int)PeriodCategoryType.CurrentPeriodMonetaryAmounts);
+                return GetSelectedNodePeriod(data.Category == GalveRia.Properties.Resources.PeriodCategoryPreviousPeriod ? (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod : (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod);
             }
 
             if (tagAnchor != null)

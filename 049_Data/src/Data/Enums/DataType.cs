@@ -18,6 +18,8 @@ namespace Data.Enums
         AbsolutePercent,
         // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
         FixedFormat,
-        MonetaryEnumeration
+        MonetaryEnumeration,
+        // Another version's member, which 032's ImportValuesCommand names.
+        Scaled
     }
 }
