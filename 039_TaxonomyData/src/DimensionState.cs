@@ -8,6 +8,10 @@ namespace TaxonomyData
         NotSet,
         Incomplete,
         DefaultComplete,
-        ExplicitComplete
+        ExplicitComplete,
+        // Other versions' members, which 032's DimensionStateToImageConverter names.
+        NotValidated,
+        Validating,
+        OK
     }
 }

@@ -32,6 +32,15 @@ namespace TaxonomyData
         [Description("Micro")]
         Micro,
         [Description("Pico")]
-        Pico
+        Pico,
+        // Other versions' members, which 032's IntegerExponentToDescriptionConverter names.
+        [Description("Ones")]
+        Ones,
+        [Description("Thousands")]
+        Thousands,
+        [Description("Millions")]
+        Millions,
+        [Description("Billions")]
+        Billions
     }
 }

@@ -10,6 +10,8 @@ namespace TaxonomyData
         Jurisdiction,
         SubmittingAuthority,
         TaxonomyGroup,
-        TaxonomyItem
+        TaxonomyItem,
+        // Another version's member, which 032's TaxonomySelectorItemTypeToImageConverter names.
+        Section
     }
 }

@@ -36,7 +36,7 @@ namespace GalveRia.Converters
 		{
 			var param = value as NewDocumentWizardParameter;
 
-			if (param != null && param.DocumentType == NewDocumentWizardDocumentType.CustomTemplate)
+			if (param != null && param.DocumentType == NewDocumentWizardDocumentType.Template)
 			{
 				// A new menu is built on every conversion, so items are never shared between rows.
 				ContextMenu contextMenu = new ContextMenu();

@@ -22,19 +22,19 @@ namespace GalveRia.Converters
 		{
 			switch (treeItemType)
 			{
-				case TablesTreeViewItemType.DocumentTreeViewItem:
+				case TablesTreeViewItemType.IsGroup:
 					return "TableGroup.png";
-				case TablesTreeViewItemType.MultiDimensionalTableGroup:
+				case TablesTreeViewItemType.IsMultiDimensional:
 					return "MultiDimensionalTable.png";
 				case TablesTreeViewItemType.VariableDimensionalTableGroup:
 					return "Spread Sheet Blue.png";
-				case TablesTreeViewItemType.VariableRowTableGroup:
+				case TablesTreeViewItemType.VariableRow:
 					return "Variable Row Table.png";
-				case TablesTreeViewItemType.MultiDimensionalAndVariableTableGroup:
+				case TablesTreeViewItemType.MultiDimensionalAndVariableRow:
 					return "MultiDim And Variable Row Table.png";
 				case TablesTreeViewItemType.FixedFormatSourceFileTable:
 					return "General Ledger.png";
-				case TablesTreeViewItemType.TabularTable:
+				case TablesTreeViewItemType.IsTableItem:
 					return "Spread Sheet Blue.png";
 				case TablesTreeViewItemType.VariableDimensionalTable:
 					return "VariableDimensionalTable.png";

@@ -36,7 +36,7 @@ namespace GalveRia.Converters {
                 
                 // Item types without a case return only the folder path.
                 switch (tsi.ItemType) {
-                    case TaxonomySelectorItemType.Global:
+                    case TaxonomySelectorItemType.Jurisdiction:
                         switch (tsi.Code) {
                             case "Global":
                                 builder.Append("Globe.png");
@@ -56,10 +56,10 @@ namespace GalveRia.Converters {
                                 break;
                         }
                         break;
-                    case TaxonomySelectorItemType.IndustryGroup:
+                    case TaxonomySelectorItemType.TaxonomyGroup:
                         builder.Append("Portfolio.png");
                         break;
-                    case TaxonomySelectorItemType.Taxonomy:
+                    case TaxonomySelectorItemType.TaxonomyItem:
                         builder.Append("General Ledger.png");
                         break;
                     case TaxonomySelectorItemType.Section:

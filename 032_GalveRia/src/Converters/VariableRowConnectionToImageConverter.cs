@@ -39,9 +39,7 @@ namespace GalveRia.Converters
                     icon = SqlIconPath;
                     break;
                 default:
-                    // Anything other than an Excel or SQL connection is left to the base
-                    // converter.
-                    icon = base.Convert(value, targetType, parameter, culture);
+                    // Anything other than an Excel or SQL connection shows no image.
                     break;
             }
 

@@ -19,6 +19,17 @@ namespace Data
         PeriodTime,
         // Another version's member, which 032's mapping table and its image converter use.
         [System.ComponentModel.Description("Column Headers")]
-        ColumnHeaders
+        ColumnHeaders,
+        // Other versions' members, which 032's MappingEnumToImageConverter names.
+        [System.ComponentModel.Description("Constant")]
+        Constant,
+        [System.ComponentModel.Description("Calculation")]
+        Calculation,
+        [System.ComponentModel.Description("Tag")]
+        Tag,
+        [System.ComponentModel.Description("Period")]
+        Period,
+        [System.ComponentModel.Description("Ratio")]
+        Ratio
     }
 }

@@ -25,5 +25,10 @@ namespace Data
         VariableSheet,
 
         MultiDimensionalVariableRowAndTypedSheet,
+        // Other versions' members, which 032's TablesTreeItemTypeToImageConverter names.
+        VariableDimensionalTableGroup,
+        FixedFormatSourceFileTable,
+        VariableDimensionalTable,
+        VariableRowTable,
     }
 }

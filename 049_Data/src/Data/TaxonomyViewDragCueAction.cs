@@ -11,6 +11,13 @@ namespace Data
         TagTableCell,
         TagTableRow,
         TagMultipleTableCells,
-        TagSegmentItem
+        TagSegmentItem,
+        // Other versions' members, which 032's DragCueActionToImageConverter names.
+        ReplaceText,
+        Split,
+        TableInsertColumnAfter,
+        TableInsertRowBefore,
+        TableInsertRowAfter,
+        Tagging
     }
 }
