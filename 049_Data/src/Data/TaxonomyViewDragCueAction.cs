@@ -12,6 +12,13 @@ namespace Data
         TagTableRow,
         TagMultipleTableCells,
         TagSegmentItem,
+        // Other versions' members, which 032's DragCueActionToImageConverter names.
+        ReplaceText,
+        Split,
+        TableInsertColumnAfter,
+        TableInsertRowBefore,
+        TableInsertRowAfter,
+        Tagging,
         // Other versions' files (032's secondary tags view) name this member.
         Add
     }

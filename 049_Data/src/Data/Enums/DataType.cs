@@ -19,6 +19,8 @@ namespace Data.Enums
         // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
         FixedFormat,
         MonetaryEnumeration,
+        // Another version's member, which 032's ImportValuesCommand names.
+        Scaled,
         // Other versions' files (032's tables document editor) name this member.
         Custom
     }
