@@ -18,6 +18,8 @@ namespace Data
         TableInsertColumnAfter,
         TableInsertRowBefore,
         TableInsertRowAfter,
-        Tagging
+        Tagging,
+        // Other versions' files (032's secondary tags view) name this member.
+        Add
     }
 }

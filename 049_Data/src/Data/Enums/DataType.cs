@@ -20,6 +20,8 @@ namespace Data.Enums
         FixedFormat,
         MonetaryEnumeration,
         // Another version's member, which 032's ImportValuesCommand names.
-        Scaled
+        Scaled,
+        // Other versions' files (032's tables document editor) name this member.
+        Custom
     }
 }
