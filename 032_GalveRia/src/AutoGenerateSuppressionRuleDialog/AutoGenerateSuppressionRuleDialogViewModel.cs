@@ -21,8 +21,7 @@ internal sealed class AutoGenerateSuppressionRuleDialogViewModel : ConfirmationD
 
     public AutoGenerateSuppressionRuleDialogViewModel(CustomValidationViewModel customValidationViewModel)
     {
-        _existingRuleNames = customValidationViewModel.CustomValidationRows.Select(r => r.RuleData.Name)
-            .ToHashSet();
+        _existingRuleNames = Enumerable.ToHashSet(customValidationViewModel.CustomValidationRows.Select(r => r.RuleData.Name));
     }
 
     public string Name

@@ -88,7 +88,7 @@ namespace GalveRia.CurrencyUnits
         {
             get
             {
-                return _avm.CurrentDocument.Units.Where(u => u.Numerator.Type == MeasureType.iso4217 && !u.IsDivide).OrderBy(u=>!u.Numerator.InActiveList).ThenBy(u=>u.Numerator.Value).ToObservableCollection();
+                return _avm.CurrentDocument.Units.Where(u => u.Numerator.Type == MeasureType.Currency && !u.IsDivide).OrderBy(u=>!u.Numerator.InActiveList).ThenBy(u=>u.Numerator.Value).ToObservableCollection();
             }
         }
 
@@ -208,7 +208,7 @@ namespace GalveRia.CurrencyUnits
         {
             SaveCancelEnabled = false;
             _rows.Clear();
-            foreach (var u in _avm.CurrentDocument.Units.Where(u => u.Numerator.Type == MeasureType.iso4217 && !u.IsDivide))
+            foreach (var u in _avm.CurrentDocument.Units.Where(u => u.Numerator.Type == MeasureType.Currency && !u.IsDivide))
             {
                 var cvm = new CurrencyCheckViewModel(this) { Unit = (XbrlUnit)u.Clone()};
 
@@ -239,7 +239,7 @@ namespace GalveRia.CurrencyUnits
         /// </summary>
         private static void ReplaceUpdatedCurrencies(IList<XbrlUnit> units, IReadOnlyDictionary<string, XbrlUnit> updatedCurrenciesById)
         {
-            var currencyUnitsToCheck = units.Where(u => u.Numerator.Type == MeasureType.iso4217 && !u.IsDivide).ToList();
+            var currencyUnitsToCheck = units.Where(u => u.Numerator.Type == MeasureType.Currency && !u.IsDivide).ToList();
 
             foreach (var currencyUnit in currencyUnitsToCheck)
             {

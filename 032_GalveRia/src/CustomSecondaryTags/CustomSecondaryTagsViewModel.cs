@@ -951,7 +951,7 @@ namespace GalveRia.CustomSecondaryTags
                         {"typedDomainItem", _typedDomainItemFactory.Clone(typedDomainItemViewModel.TypedDomainItem)}
                     };
 
-                var newViewModel = _container.Resolve<TypedDomainItemViewModel>(overrides);
+                var newViewModel = _container.Resolve<TypedDomainItemViewModel>(overrides.OnType<TypedDomainItemViewModel>());
 
                 PropertiesViewItems.Add(newViewModel);
                 newViewModel.StartChangeTracking();
@@ -990,7 +990,7 @@ namespace GalveRia.CustomSecondaryTags
                     foreach (ApplicationTaxonomy taxonomy in allTaxonomies)
                     {
                         var overrides = new ParameterOverrides { { "taxonomy", taxonomy } };
-                        TypedTaxonomyViewModel typedTaxonomyViewModel = _container.Resolve<TypedTaxonomyViewModel>(overrides);
+                        TypedTaxonomyViewModel typedTaxonomyViewModel = _container.Resolve<TypedTaxonomyViewModel>(overrides.OnType<TypedTaxonomyViewModel>());
 
                         // Taxonomies holds one entry per group name, while AllTaxonomies also
                         // keeps each taxonomy in a group that has a different UniqueId;

@@ -239,7 +239,7 @@ namespace GalveRia.CustomSecondaryTags
 
         private ValidationResult ValidateValue(string value)
         {
-            return _validationService.ValidateValue(_currentDocumentService.CurrentDocument != null ? _currentDocumentService.CurrentDocument.FormatCulture : string.Empty, value, TypedDomainItem.TypeDefinition, ignoreRequiredCheck: false);
+            return _validationService.ValidateValue(_currentDocumentService.CurrentDocument != null ? _currentDocumentService.CurrentDocument.FormatCulture : string.Empty, value, TypedDomainItem.TypeDefinition, isDpmMode: _currentDocumentService.CurrentDocument?.IsDPMDocument == true);
         }
 
         private bool ValidateStructure()

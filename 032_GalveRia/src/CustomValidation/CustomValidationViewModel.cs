@@ -294,7 +294,7 @@ namespace GalveRia.CustomValidation
 
         private void ExecuteExportCommand(object parameter)
         {
-            _showExportGridDialogCommand.Execute(GridViewExportSource.CustomValidationRules);
+            _showExportGridDialogCommand.Execute(GridViewExportSource.CustomValidation);
         }
 
         /// <summary>

@@ -625,7 +625,7 @@ namespace GalveRia.DpmServices
                     cellBorders = cellBorders | CellBorders.Bottom;
                 }
 
-                ApplyStyle(file, rowIndex, colIndex, rowIndex, colIndex, CellTypeEnum.GreyCell, cellBorders, DataType.None, TVFlxAlignment.top, THFlxAlignment.center, options);
+                ApplyStyle(file, rowIndex, colIndex, rowIndex, colIndex, CellTypeEnum.GreyCell, cellBorders, DataType.NotSet, TVFlxAlignment.top, THFlxAlignment.center, options);
 
                 if (!columnIndexWidthProcessed.Contains(colIndex))
                 {
@@ -1074,7 +1074,7 @@ namespace GalveRia.DpmServices
                         border = border | CellBorders.Bottom;
                     }
 
-                    ApplyStyle(file, rowIndex, columnIndex, rowIndex, columnIndex, CellTypeEnum.GreyCell, border, DataType.None, TVFlxAlignment.top, THFlxAlignment.left, options);
+                    ApplyStyle(file, rowIndex, columnIndex, rowIndex, columnIndex, CellTypeEnum.GreyCell, border, DataType.NotSet, TVFlxAlignment.top, THFlxAlignment.left, options);
                 }
             }
 
@@ -1102,7 +1102,7 @@ namespace GalveRia.DpmServices
             // Only a type restricted to the base64 binary item type adds its name, without prefix,
             // to the data type label.
             var xBRLType = taxonomy.GetTypesByName(headerCell.TypeName).TryFirst(tbn => tbn.Restrictions.Any(r => r.Value == "xbrli:base64BinaryItemType")).FastMap(t => t.TypeName);
-            if (headerCell.DataType != DataType.None) // first check for match in data type
+            if (headerCell.DataType != DataType.NotSet) // first check for match in data type
             {
                 // Takes the type name after the namespace prefix, so a prefixed name yields its
                 // local part.
@@ -1115,7 +1115,7 @@ namespace GalveRia.DpmServices
                 return taxonomyNode.OverriddenTypeDefinition.BaseType;
             }
 
-            return DataType.None.ToString();
+            return DataType.NotSet.ToString();
         }
 
         private void InsertQNameListForContentCells(XlsFile file, int activeSheetCounter, Dictionary<int, List<string>> qnamesInfo, ITableEditor table, ref int qNameIndex, int lastColumnHeaderRowIndex, DpmTablesToExcelExportOptions options)

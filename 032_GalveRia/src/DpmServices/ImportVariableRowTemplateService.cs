@@ -254,7 +254,7 @@ namespace GalveRia.DpmServices
 			{
 				messageItems.Add(new MessageItem
 				{
-					Category = MessageCategoryType.Tables,
+					Category = MessageCategoryType.ImportVariableRowTemplate,
 					Date = DateTime.Now,
 					Status = MessageItemStatusEnum.Error,
 					Table = targetTable.Reference.GetTableName(),
@@ -267,7 +267,7 @@ namespace GalveRia.DpmServices
 		{
 			messageItems.Add(new MessageItem
 			{
-				Category = MessageCategoryType.Tables,
+				Category = MessageCategoryType.ImportVariableRowTemplate,
 				Date = DateTime.Now,
 				Status = MessageItemStatusEnum.Warning,
 				Table = targetTable.Reference.GetTableName(),
@@ -277,7 +277,7 @@ namespace GalveRia.DpmServices
 
 		private TableLayoutDefinition CloneTableDefinition(ITableEditor targetTable)
 		{
-			return GetTaxonomy().TableDefinitions.FirstOrDefault(tableDef => tableDef.DefinitionId == targetTable.Definition.DefinitionId)?.Clone();
+			return GetTaxonomy().TableDefinitions.FirstOrDefault(tableDef => tableDef.DefinitionId == targetTable.Definition.DefinitionId)?.Clone() as TableLayoutDefinition;
 		}
 
 		private int ProcessDimensions(IVariableRowSource source, ITableEditor targetTable, IProgress<ProgressReportData> progress, bool showErrors, CellPosition startCellInfo, ITableEditor table, bool shouldUseDimensionNames, int headerCount, Dictionary<string, List<Tuple<string, Guid>>> rowToTypedDomainItems, List<TablesImportRowValidationData> validationData, IReadOnlyList<TableExplicitDimensionInfo> explicitDimensions, ICollection<MessageItem> messageItems, IDictionary<string, List<string>> rowToDataObjectValues, out InMemoryTypedDomainItemsRepository newTypedDomainItems, ref bool abortImport, ref int processedItemsCounter)
@@ -350,7 +350,7 @@ namespace GalveRia.DpmServices
 					{
 						messageItems.Add(new MessageItem
 						{
-							Category = MessageCategoryType.Tables,
+							Category = MessageCategoryType.ImportVariableRowTemplate,
 							Date = DateTime.Now,
 							Status = MessageItemStatusEnum.Error,
 							Table = targetTable.Reference.GetTableName(),
@@ -650,7 +650,7 @@ namespace GalveRia.DpmServices
 			// Blocked indices are relative to the data area. Adding ColumnOffset turns them into
 			// absolute X positions. Cells in those columns stay in the table but are not data
 			// points.
-			var blockedColumnIndeices = GetBlockedColumnIndices(tableEditor).ToHashSet();
+			var blockedColumnIndeices = Enumerable.ToHashSet(GetBlockedColumnIndices(tableEditor));
 
 			foreach (var cellData in tableEditor.Definition.CellData)
 			{
@@ -756,7 +756,7 @@ namespace GalveRia.DpmServices
 
 		private static bool IsEnumDataType(DataType dataType)
 		{
-			return dataType == DataType.EnumItem || dataType == DataType.EnumSetItem;
+			return dataType == DataType.Enumeration || dataType == DataType.EnumSetItem;
 		}
 
 		private string ResolveEnumValue(string valueToValidate, string elementName, ITableEditor targetTable, ITagAnchor targetAnchor)
@@ -796,7 +796,7 @@ namespace GalveRia.DpmServices
 
 		private bool IsMonetaryTag(IXbrlTag tag)
 		{
-			return tag.DataType == DataType.Monetary &&
+			return tag.DataType == DataType.Numeric &&
 				   _validationService.GetNumericType(tag.XbrlTypeName, tag.TaxonomyId) == NumericTypeEnum.Monetary;
 		}
 
@@ -816,7 +816,7 @@ namespace GalveRia.DpmServices
 
 				if (xbrlDisplayItem != null)
 				{
-					if (Constants.XbrliItemTypeNames.IsPercentBased(xbrlDisplayItem.XbrlTypeName))
+					if (Common.Constants.XbrliItemTypeNames.IsPercentBased(xbrlDisplayItem.XbrlTypeName))
 					{
 						//set the scale to absolute as validation converts the value to a correct absolute value but the scale remains percent
 						tagAnchor.Data.SourceScale = Scale.Absolute;
@@ -824,8 +824,8 @@ namespace GalveRia.DpmServices
 
 					// Formats are computed after the scale change above, because they read
 					// tagAnchor.Data.
-					tagAnchor.Data.FormattedXbrlValue = _validationService.GetFormattedValue(tagAnchor.Data, taxonomy, true, xbrlDisplayItem.ElementName);
-					tagAnchor.Data.FormattedDisplayValue = _validationService.GetFormattedValue(tagAnchor.Data, taxonomy, false, xbrlDisplayItem.ElementName);
+					tagAnchor.Data.FormattedXbrlValue = _validationService.GetFormattedValue(tagAnchor.Data, taxonomy.UniqueId, true, xbrlDisplayItem.ElementName, _currentDocumentService.CurrentDocument.IsDPMDocument);
+					tagAnchor.Data.FormattedDisplayValue = _validationService.GetFormattedValue(tagAnchor.Data, taxonomy.UniqueId, false, xbrlDisplayItem.ElementName, _currentDocumentService.CurrentDocument.IsDPMDocument);
 					_monetaryDataObjectScalesUpdater.UpdateScalesForTagAnchor(tagAnchor, xbrlDisplayItem.XbrlTypeName, taxonomy);
 				}
 
@@ -839,7 +839,7 @@ namespace GalveRia.DpmServices
 			{
 				return data.Select(x => new MessageItem
 				{
-					Category = MessageCategoryType.Tables,
+					Category = MessageCategoryType.ImportVariableRowTemplate,
 					Date = DateTime.Now,
 					Status = MessageItemStatusEnum.Error,
 					Table = table.Reference.GetTableName(),
@@ -872,7 +872,7 @@ namespace GalveRia.DpmServices
 			_context.Invoke(() =>
 			{
 				ReportProgress(progress, Properties.Resources.TablesDocumentEditorViewModelImportFromTemplateRollbackChangesMessage);
-				var window = _container.Resolve<TablesImportDialog.TablesImportDialog>();
+				var window = _container.Resolve<GalveRia.TablesImportDialog.TablesImportDialog>();
 				window.TablesImportViewModel.Data = validationData;
 				window.TablesImportViewModel.LoadRows();
 				window.Owner = Application.Current.MainWindow;
@@ -899,7 +899,7 @@ namespace GalveRia.DpmServices
 			{
 				return new MessageItem
 				{
-					Category = MessageCategoryType.Tables,
+					Category = MessageCategoryType.ImportVariableRowTemplate,
 					Date = DateTime.Now,
 					Status = MessageItemStatusEnum.Information,
 					Table = table.Reference.GetTableName(),

@@ -2,6 +2,7 @@ namespace GalveRia.EntityContext
 {
     using Common;
     using Common.Events;
+    using Common.Extensions;
     using Common.Helpers;
     using Common.Interfaces;
     using Common.ViewModelInfrastructure;

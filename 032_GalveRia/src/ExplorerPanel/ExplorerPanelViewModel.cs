@@ -551,7 +551,7 @@ namespace GalveRia.ExplorerPanel
     {
       // The hierarchy is loaded here only outside the enterprise edition; otherwise a refresh
       // leaves the tree unchanged.
-      if (_avm.IsEnterpriseEdition == false)
+      if (_avm.IsEnterpriseEdition != Visibility.Visible)
       {
         this.IsLoadingExplorerPanel = true;
         // This runs on a thread-pool thread through BeginInvoke, so any property changes and

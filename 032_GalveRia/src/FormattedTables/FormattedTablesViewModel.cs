@@ -10,6 +10,7 @@ namespace GalveRia.FormattedTables
     using Common;
     using Common.Enums;
     using Common.Events;
+    using Common.DevExpressExtensions;
     using Common.Extensions;
     using Common.ViewModelInfrastructure;
     using DevExpress.Office;

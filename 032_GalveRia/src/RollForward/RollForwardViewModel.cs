@@ -127,7 +127,7 @@ namespace GalveRia.RollForward
             _rvService.LoadDocument(_currentDocumentService.CurrentDocument);
             await Task.Run(() => _numericAnchorRollForwardService.RollForward(tagAnchors));
             _rvService.ShouldSuppressReportVariableChangedEvent = false;
-            _avm.UpdateInlineTags(ignoreDataTags: false);
+            _avm.UpdateInlineTags(selectedAnchorOnly: false);
             _avm.ForceUpdateDataTags();
             // Undo history is cleared because the earlier steps refer to the pre-roll document and
             // cannot be replayed against it.

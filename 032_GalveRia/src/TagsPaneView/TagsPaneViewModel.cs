@@ -49,7 +49,9 @@ using Common.Collections;
 using Common.Events;
 using Common.Extensions;
 using Common.Helpers;
+using Common.Enums;
 using Common.ViewModelInfrastructure;
+using DelegateCommand = Common.ViewModelInfrastructure.DelegateCommand;
 using TaxonomyData.Enums;
 using DataAdaptors.Common.Contracts;
 
@@ -69,10 +71,10 @@ namespace GalveRia.TagsPaneView
         private static readonly IEnumerable<string> ContaintersPropertiesRequiresRebind =
             new HashSet<string>
             {
-                nameof(SelectedEntity), nameof(SelectedPeriod), nameof(SelectedUnit), nameof(AdaptorInfo), nameof(Value),
-                nameof(SourceScale), nameof(DestinationScale), nameof(SignificantDecimals),
-                nameof(RoundingAdjustment), nameof(ReverseValueSignage), nameof(TransformationRule),
-                nameof(TagAnchor), nameof(CaseType)
+                nameof(TagsPaneContainerRowViewModel.SelectedEntity), nameof(TagsPaneContainerRowViewModel.SelectedPeriod), nameof(TagsPaneContainerRowViewModel.SelectedUnit), nameof(TagsPaneContainerRowViewModel.AdaptorInfo), nameof(TagsPaneContainerRowViewModel.Value),
+                nameof(TagsPaneContainerRowViewModel.SourceScale), nameof(TagsPaneContainerRowViewModel.DestinationScale), nameof(TagsPaneContainerRowViewModel.SignificantDecimals),
+                nameof(TagsPaneContainerRowViewModel.RoundingAdjustment), nameof(TagsPaneContainerRowViewModel.ReverseValueSignage), nameof(TagsPaneContainerRowViewModel.TransformationRule),
+                nameof(TagsPaneContainerRowViewModel.TagAnchor), nameof(TagsPaneContainerRowViewModel.CaseType)
             };
         /// <summary>
         /// Only a change of DisplayItem on a tag row schedules a tags-grid rebind.
@@ -542,12 +544,12 @@ namespace GalveRia.TagsPaneView
         
         public bool IsDocumentATemplate()
         {
-            return _currentDocumentService.CurrentDocument != null && _currentDocumentService.CurrentDocument.Type == DocumentType.RatxTemplate;
+            return _currentDocumentService.CurrentDocument != null && _currentDocumentService.CurrentDocument.Type == DocumentType.Template;
         }
         
         internal IComparable GetUpdatedNumericValue(IGenericDataObject dataObj, string taxonomyId, bool useReversedSignage)
         {
-            var value = _validationService.GetXbrlActualValue(dataObj, taxonomyId, useReversedSignage, useScaleAndRounding: true);
+            var value = _validationService.GetXbrlActualValue(dataObj, taxonomyId, useReversedSignage, useRoundingAdjustment: true, useDestinationScale: true);
             
             return value;
         }
@@ -716,7 +718,7 @@ namespace GalveRia.TagsPaneView
 
         public void ExecuteDeleteContainersCommand(object parameter)
         {
-            _deleteSelectedTagsCommand.Execute(SelectedContainersXbrlDisplayItems.ToList(), TagDeletionTarget.Containers);
+            _deleteSelectedTagsCommand.Execute(SelectedContainersXbrlDisplayItems.ToList(), TagDeletionTarget.TagsAndDataObjectsWithoutAlternative);
             // The grid selection is cleared after deleting, so the removed containers are not left
             // selected.
             ContainerGridView.UnselectAll();
@@ -748,8 +750,8 @@ namespace GalveRia.TagsPaneView
         private void ExecuteExportCommand(object parameter)
         {
             _showExportGridDialogCommand.Execute(SelectedMode == TagsPaneViewMode.Tags
-                ? GridViewExportSource.TagsPane
-                : GridViewExportSource.TagsPaneDataObjects);
+                ? GridViewExportSource.Tags
+                : GridViewExportSource.Containers);
         }
 
 
@@ -1019,20 +1021,20 @@ namespace GalveRia.TagsPaneView
             {
                 // A table change clears both lists, detaching them, before reloading. That way the
                 // new table's rows are built unbound and attach when their loads finish.
-                case nameof(DomainEventTypeNames.SelectedTableChanged):
+                case "SelectedTableChanged":
                     Clear();
                     LoadTagRows();
                     LoadContainerRows();
                     break;
                 // Unknown refresh types are ignored.
-                case nameof(RefreshAnchorBasedCollectionType.All):
+                case "All":
                     LoadTagRows();
                     LoadContainerRows();
                     break;
-                case nameof(RefreshAnchorBasedCollectionType.Tags):
+                case "Tags":
                     LoadTagRows();
                     break;
-                case nameof(RefreshAnchorBasedCollectionType.DataObjects):
+                case "DataObjects":
                     LoadContainerRows();
                     break;
             }
@@ -1948,7 +1950,7 @@ namespace GalveRia.TagsPaneView
 
         internal NumericTypeEnum GetNumericDataType(IGenericDataObject _dataObject)
         {
-            return _validationService.GetNumericType(_dataObject.Type, null);
+            return _validationService.GetNumericType(_dataObject.Type, (ApplicationTaxonomy)null);
         }
 
         internal void UpdateTagsPeriod(string anchorId, string periodId)

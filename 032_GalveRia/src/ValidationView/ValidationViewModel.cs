@@ -678,7 +678,7 @@ namespace GalveRia.ValidationView
                 string currentTaxonomyUniqueId = _avm.CurrentDocument.TaxonomyReferences.GetAllTaxonomies().First().UniqueId;
                 string defaultAuthorityId = _avm.CurrentDocument.AuthorSettings.DefaultAuthority.Value;
                 // Populate dimension metadata in the background.
-                _ = _taxonomyService.GetTaxonomy(currentTaxonomyUniqueId, defaultAuthorityId, populateDimensionMetadata: true, createConstraintSetInstancesForTaxonomyForAllModels: false);
+                _ = _taxonomyService.GetTaxonomy(currentTaxonomyUniqueId, defaultAuthorityId, raiseEventOnLoad: true, clearDPMCache: false);
             }
 
             if (IsDocumentSuccessfullyValidated && _avm.ActivePane != PaneType.Report)
@@ -701,8 +701,8 @@ namespace GalveRia.ValidationView
                 SelectedAuthority,
                 CreateProgress(busyState),
                 selectedTable,
-                runOnlyNonDpmRules: !isExternalCall && document.IsDPMDocument && !selectedTable.HasValue,
-                showPassResults: selectedTable.HasValue
+                shouldValidateForInconsistentDuplicateFactsFirst: false,
+                shouldShowAllValidationResults: selectedTable.HasValue
                     ? MainAppSettings.Current.ShowPassResultsWhenSingleTableIsValidated
                     : MainAppSettings.Current.ShowAllResultsWhenValidatingEntireReport);
         }

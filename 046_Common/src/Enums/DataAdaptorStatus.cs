@@ -7,6 +7,8 @@ namespace Common.Enums
     {
         Unvalidated,
         Pass,
-        Fail
+        Fail,
+        // Other versions' files (032's formatted tables dialog) name this member.
+        Complete
     }
 }

@@ -13,6 +13,9 @@ namespace Data
 
         Scale,
 
-        CurrencyAndScale
+        CurrencyAndScale,
+
+        // Other versions' files (032's formatted tables dialog) name this member.
+        PeriodStartDate
     }
 }

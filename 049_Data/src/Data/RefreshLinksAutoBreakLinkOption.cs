@@ -9,6 +9,9 @@ namespace Data
 
         UpdateTagsAddOrRemove,
 
-        UpdateConnectionSettings
+        UpdateConnectionSettings,
+
+        // Other versions' files (032's data connection manager) name this member.
+        BreakLinksAndRecreateAnchors
     }
 }

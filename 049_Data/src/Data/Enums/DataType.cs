@@ -18,6 +18,13 @@ namespace Data.Enums
         AbsolutePercent,
         // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
         FixedFormat,
-        MonetaryEnumeration
+        MonetaryEnumeration,
+        // Other versions' files (032's DPM tables exporter, variable row import and tags pane) name these members.
+        Metric,
+        MultipleChoice,
+        SingleChoiceDimensions,
+        EnumSetItem,
+        List,
+        Value
     }
 }

@@ -16,7 +16,12 @@ namespace Data
             [LocalizableDescription("TypeDataObjectEnumNumber")]
             Number,
             [LocalizableDescription("TypeDataObjectEnumOther")]
-            Other
+            Other,
+            // Other versions' files (032's formatted tables dialog) name these members.
+            [LocalizableDescription("TypeDataObjectEnumManualEntry")]
+            ManualEntry,
+            [LocalizableDescription("TypeDataObjectEnumSampledData")]
+            SampledData
         }
 
         public ObservableCollection<TypeOfColumn> Type { get; set; }
