@@ -3,9 +3,9 @@ using System.Windows.Controls;
 namespace GalveRia.AutoMapAdaptors
 {
     /// <summary>
-    /// Written plain: the view came without its XAML; the behaviour is in AutoMapAdaptorsViewModel.
+    /// Written plain: the view came without its XAML; it shows its view model's properties.
     /// </summary>
-    public sealed partial class AutoMapAdaptorsView : UserControl
+    public partial class AutoMapAdaptorsView : UserControl
     {
         public AutoMapAdaptorsView()
         {

@@ -11,6 +11,15 @@ namespace Data
         TagTableCell,
         TagTableRow,
         TagMultipleTableCells,
-        TagSegmentItem
+        TagSegmentItem,
+        // Other versions' members, which 032's DragCueActionToImageConverter names.
+        ReplaceText,
+        Split,
+        TableInsertColumnAfter,
+        TableInsertRowBefore,
+        TableInsertRowAfter,
+        Tagging,
+        // Other versions' files (032's secondary tags view) name this member.
+        Add
     }
 }

@@ -19,6 +19,10 @@ namespace Data.Enums
         // Other versions' files (032's legacy roll-forward resolver and tags pane) name these members.
         FixedFormat,
         MonetaryEnumeration,
+        // Another version's member, which 032's ImportValuesCommand names.
+        Scaled,
+        // Other versions' files (032's tables document editor) name this member.
+        Custom,
         // Other versions' files (032's DPM tables exporter, variable row import and tags pane) name these members.
         Metric,
         MultipleChoice,
