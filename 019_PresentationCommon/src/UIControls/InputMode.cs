@@ -10,6 +10,8 @@ namespace GalveRia.UIControls
         Prompt,
         Alpha,
         String,
-        Search
+        Search,
+        // Other versions' files (032's data tags panel) name this member.
+        Numeric
     }
 }

@@ -45,7 +45,7 @@ namespace GalveRia.AutoTagPane
             var cellResult = new GridViewCellValidationResult
             {
                 PropertyName = nameof(AutoTagRowViewModel.ReportLabel),
-                ErrorMessage = Resources.AutoTagPaneReportLabelColumnEmptyLabelErrorMessage
+                ErrorMessage = Properties.Resources.AutoTagPaneReportLabelColumnEmptyLabelErrorMessage
             };
 
             e.ValidationResults.Add(cellResult);
@@ -94,8 +94,8 @@ namespace GalveRia.AutoTagPane
                 {
                     e.IsValid = false;
                     e.ErrorMessage = string.IsNullOrWhiteSpace(content)
-                        ? Resources.AutoTagPaneReportLabelColumnEmptyLabelErrorMessage
-                        : Resources.AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage;
+                        ? Properties.Resources.AutoTagPaneReportLabelColumnEmptyLabelErrorMessage
+                        : Properties.Resources.AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage;
                 }
 
                 return;
@@ -109,7 +109,7 @@ namespace GalveRia.AutoTagPane
             }
 
             e.IsValid = false;
-            e.ErrorMessage = Resources.AutoTagPaneTagIdColumnValidationErrorMessage;
+            e.ErrorMessage = Properties.Resources.AutoTagPaneTagIdColumnValidationErrorMessage;
         }
 
         private void OnReportLabelColumnContextMenuOpening(object sender, ContextMenuEventArgs e)
@@ -128,7 +128,7 @@ namespace GalveRia.AutoTagPane
             textBox.ContextMenu.Items.Add(
                 new MenuItem
                 {
-                    Header = Resources.CustomContextMenuContentBuilderSuggestTagsText,
+                    Header = Properties.Resources.CustomContextMenuContentBuilderSuggestTagsText,
                     Command = viewModel.SuggestTagsCommand,
                     CommandParameter = textBox.SelectedText
                 });

@@ -171,7 +171,7 @@ namespace GalveRia.DataConnectionManager
         {
            
             // Every saved connection rebuilds anchors with links broken, whatever e.Value is.
-            this._applicationMenuViewModel.ProcessAnchorSettingsChanges(RefreshLinksAutoBreakLinkOption.BreakLinksAndRecreateAnchors);
+            this._applicationMenuViewModel.ProcessAnchorSettingsChanges(RefreshLinksAutoBreakLinkOption.BreakLinksAndRecreateAnchors, null);
             
             // Shows the mapping panel again only on a successful save while it is hidden.
             if (e.Value == true && this._applicationMenuViewModel.MappingPanelHidden)

@@ -1351,5 +1351,131 @@ namespace GalveRia.Properties {
                 return ResourceManager.GetString("ApplicationMenuViewHomeRightBorder", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Available tables.
+        /// </summary>
+        public static string ExportToExcelViewAvailableTablesGroupBoxHeader {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewAvailableTablesGroupBoxHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatically connect and link tables.
+        /// </summary>
+        public static string ExportToExcelViewConnectGroupBoxAutoConnectAndLinkTablesCheckbox {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewConnectGroupBoxAutoConnectAndLinkTablesCheckbox", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Connection.
+        /// </summary>
+        public static string ExportToExcelViewConnectGroupBoxHeader {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewConnectGroupBoxHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        public static string ExportToExcelViewConnectGroupBoxNameLabel {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewConnectGroupBoxNameLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Linked workbook.
+        /// </summary>
+        public static string ExportToExcelViewOptionsGroupBoxLinkedWorkbookRadioButton {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewOptionsGroupBoxLinkedWorkbookRadioButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report.
+        /// </summary>
+        public static string ExportToExcelViewOptionsGroupBoxReportRadioButton {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewOptionsGroupBoxReportRadioButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter password.
+        /// </summary>
+        public static string ExportToExcelViewPasswordEncryptionGroupBoxEnterPasswordLabel {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewPasswordEncryptionGroupBoxEnterPasswordLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Password encryption.
+        /// </summary>
+        public static string ExportToExcelViewPasswordEncryptionGroupBoxHeader {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewPasswordEncryptionGroupBoxHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Password protect.
+        /// </summary>
+        public static string ExportToExcelViewPasswordEncryptionGroupBoxPasswordProtectCheckbox {
+            get {
+                return ResourceManager.GetString("ExportToExcelViewPasswordEncryptionGroupBoxPasswordProtectCheckbox", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The report label must not be empty..
+        /// </summary>
+        public static string AutoTagPaneReportLabelColumnEmptyLabelErrorMessage {
+            get {
+                return ResourceManager.GetString("AutoTagPaneReportLabelColumnEmptyLabelErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The report label must be unique..
+        /// </summary>
+        public static string AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage {
+            get {
+                return ResourceManager.GetString("AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tag id is not valid..
+        /// </summary>
+        public static string AutoTagPaneTagIdColumnValidationErrorMessage {
+            get {
+                return ResourceManager.GetString("AutoTagPaneTagIdColumnValidationErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Suggest tags.
+        /// </summary>
+        public static string CustomContextMenuContentBuilderSuggestTagsText {
+            get {
+                return ResourceManager.GetString("CustomContextMenuContentBuilderSuggestTagsText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        public static string ButtonOK {
+            get {
+                return ResourceManager.GetString("ButtonOK", resourceCulture);
+            }
+        }
     }
 }
