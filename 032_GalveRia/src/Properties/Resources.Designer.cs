@@ -1371,15 +1371,6 @@ namespace GalveRia.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Connection.
-        /// </summary>
-        public static string ExportToExcelViewConnectGroupBoxHeader {
-            get {
-                return ResourceManager.GetString("ExportToExcelViewConnectGroupBoxHeader", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Name.
         /// </summary>
         public static string ExportToExcelViewConnectGroupBoxNameLabel {
@@ -1430,42 +1421,6 @@ namespace GalveRia.Properties {
         public static string ExportToExcelViewPasswordEncryptionGroupBoxPasswordProtectCheckbox {
             get {
                 return ResourceManager.GetString("ExportToExcelViewPasswordEncryptionGroupBoxPasswordProtectCheckbox", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The report label must not be empty..
-        /// </summary>
-        public static string AutoTagPaneReportLabelColumnEmptyLabelErrorMessage {
-            get {
-                return ResourceManager.GetString("AutoTagPaneReportLabelColumnEmptyLabelErrorMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The report label must be unique..
-        /// </summary>
-        public static string AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage {
-            get {
-                return ResourceManager.GetString("AutoTagPaneReportLabelColumnNotUniqueLabelErrorMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The tag id is not valid..
-        /// </summary>
-        public static string AutoTagPaneTagIdColumnValidationErrorMessage {
-            get {
-                return ResourceManager.GetString("AutoTagPaneTagIdColumnValidationErrorMessage", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Suggest tags.
-        /// </summary>
-        public static string CustomContextMenuContentBuilderSuggestTagsText {
-            get {
-                return ResourceManager.GetString("CustomContextMenuContentBuilderSuggestTagsText", resourceCulture);
             }
         }
         
