@@ -11,6 +11,9 @@ namespace Data
 
         UpdateConnectionSettings,
 
+        // Other versions' files (032's data connection manager) name this member.
+        BreakLinksAndRecreateAnchors,
+
         // Another version's member, which 032's DeleteSelectedTagsCommand names.
         BreakLinksAutomatically
     }
