@@ -22,6 +22,13 @@ namespace Data.Enums
         // Another version's member, which 032's ImportValuesCommand names.
         Scaled,
         // Other versions' files (032's tables document editor) name this member.
-        Custom
+        Custom,
+        // Other versions' files (032's DPM tables exporter, variable row import and tags pane) name these members.
+        Metric,
+        MultipleChoice,
+        SingleChoiceDimensions,
+        EnumSetItem,
+        List,
+        Value
     }
 }
