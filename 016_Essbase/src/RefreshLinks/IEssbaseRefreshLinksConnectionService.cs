@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using System.Linq;
-using Data;
-using DataAdaptors.Common.Contracts;
-using DataAdaptors.Common.GenericDataConnection;
 using DataAdaptors.Common.RefreshLinksService;
-using Essbase.Properties;
 using Essbase.RefreshLinks.Models;
 
 namespace Essbase.RefreshLinks

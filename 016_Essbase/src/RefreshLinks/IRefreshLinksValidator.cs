@@ -1,12 +1,5 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using Common.Extensions;
-using Data;
 using DataAdaptors.Common.RefreshLinksService;
 using Essbase.RefreshLinks.Models;
-using Essbase.Services;
-using Prism.Logging;
 
 namespace Essbase.RefreshLinks
 {
