@@ -298,31 +298,26 @@ namespace Validation
 
 
          // The document fills both the "tablesContainer" and the "document" constructor
-         // parameters, so one call hands the same object to both. These override names must match
-         // the constructor parameter names of InnerExplosiveRulesInitializer, or Unity tries to
-         // resolve those parameters itself.
+         // parameters, so one call hands the same object to both. The overrides name no target type,
+         // so they reach the classes the initializer is built from (the exploders, the cell codes
+         // cache, the explosion tables detector); their names must match those constructors'
+         // parameter names, or Unity tries to resolve those parameters itself.
          _container.RegisterInstance((Func<IRatDocument, ITableCellCodesCache, IInnerExplosiveRulesInitializer>)
             ((document, cellCodesCache) =>
             _container.Resolve<IInnerExplosiveRulesInitializer>(
-               new ParameterOverrides
-               {
-                  {"cellCodesCache", cellCodesCache},
-                  {"tablesContainer", document},
-                  {nameof(document), document},
-               }.OnType<InnerExplosiveRulesInitializer>())));
+               new ParameterOverride("cellCodesCache", cellCodesCache),
+               new ParameterOverride("tablesContainer", document),
+               new ParameterOverride(nameof(document), document))));
 
          // Same override scheme as the inner initializer: the document serves as both
          // "tablesContainer" and "document", and the names must match
-         // OuterExplosiveRulesInitializer's constructor parameters.
+         // the constructor parameters of the classes OuterExplosiveRulesInitializer is built from.
          _container.RegisterInstance((Func<IRatDocument, ITableCellCodesCache, IOuterExplosiveRulesInitializer>)
             ((document, cellCodesCache) =>
             _container.Resolve<IOuterExplosiveRulesInitializer>(
-               new ParameterOverrides
-               {
-                  {"cellCodesCache", cellCodesCache},
-                  {"tablesContainer", document},
-                  {nameof(document), document },
-               }.OnType<OuterExplosiveRulesInitializer>())));
+               new ParameterOverride("cellCodesCache", cellCodesCache),
+               new ParameterOverride("tablesContainer", document),
+               new ParameterOverride(nameof(document), document))));
       }
 
       private void RegisterCustomXPathFunctionFactory()

@@ -20,7 +20,7 @@ namespace GalveRia.Tests.Validation
     /// </summary>
     public class ValidationRulesTests
     {
-        private static IUnityContainer CreateContainer()
+        internal static IUnityContainer CreateContainer()
         {
             var container = JoinedModules.CreateWithServices();
             JoinedModules.Initialize(new RefreshLinksModule(container));
