@@ -31,14 +31,17 @@ namespace GalveRia.Tests.Validation
             return ((Delegate)container.Resolve(typeof(Func<,,>).MakeGenericType(typeof(IRatDocument), CacheType, initializerType))).DynamicInvoke(document, cache);
         }
 
-        private static Array Rules(IUnityContainer container, params (string scope, string formula)[] rules)
+        private static Array Rules(IUnityContainer container, params (string scope, string formula)[] rules) =>
+            Rules(container, rules.Select(r => (r.scope, r.formula, string.Empty)).ToArray());
+
+        private static Array Rules(IUnityContainer container, params (string scope, string formula, string more)[] rules)
         {
             var factory = container.Resolve<IDpmValidationRuleFactory>();
             var array = Array.CreateInstance(RuleType, rules.Length);
             for (var i = 0; i < rules.Length; i++)
             {
                 array.SetValue(factory.FromXml(XElement.Parse(
-                    $"<DpmValidationRule><ValidationId>v{i}</ValidationId><Scope>{rules[i].scope}</Scope><Formula>{rules[i].formula}</Formula></DpmValidationRule>")), i);
+                    $"<DpmValidationRule><ValidationId>v{i}</ValidationId><Scope>{rules[i].scope}</Scope><Formula>{rules[i].formula}</Formula>{rules[i].more}</DpmValidationRule>")), i);
             }
 
             return array;
@@ -67,6 +70,27 @@ namespace GalveRia.Tests.Validation
             var rules = Rules(container, ("T1", "{T1, r999, c010} = 0"), ("T1", "{T1, r010, c010} = 0"));
 
             Assert.Equal(new[] { "\"T1 \",\"T1 C010All Rows = 0\"" }, Formulas(JoinedModules.Call(inner, Initialization + "IInnerExplosiveRulesInitializer", "GetExplodedRules", rules)));
+        }
+
+        [Fact]
+        public void ARuleIsValidatedWhenItsTablesAreInTheDocumentAndNoneItExcludesOrWhenItsPreconditionHolds()
+        {
+            var container = JoinedModules.CreateWithServices();
+            const string name = Initialization + "IRuleScopeVerificator";
+            var verificator = JoinedModules.ResolveInternal(container, name);
+            var rules = Rules(container,
+                ("C 01.00", "1 = 1", "<Tables><TableEntry>C 01</TableEntry><TableEntry>!C 02</TableEntry></Tables>"),
+                ("C 01.00", "1 = 1", "<Precondition>IsFiled('C 03')</Precondition><Tables><TableEntry>C 01</TableEntry></Tables>"),
+                ("All Tables", "1 = 1", "<Tables><TableEntry>C 09</TableEntry></Tables>"));
+            bool IsValid(int rule, string[] tables, params string[] nonEmptyTables) =>
+                (bool)JoinedModules.Call(verificator, name, "IsRuleValidForTables", rules.GetValue(rule), tables, nonEmptyTables, null);
+
+            Assert.True(IsValid(0, new[] { "C 01.00", "C 03.00" }));
+            Assert.False(IsValid(0, new[] { "C 01.00", "C 02.00" }));
+            Assert.False(IsValid(0, new[] { "C 03.00" }));
+            Assert.True(IsValid(1, new[] { "C 01.00", "C 03.00" }, "C 03.00"));
+            Assert.False(IsValid(1, new[] { "C 01.00", "C 03.00" }, "C 01.00"));
+            Assert.True(IsValid(2, new string[0]));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace GalveRia.Tests.Validation
     /// <summary>
     /// Authority rules, custom rules and the expression calculator as ValidationModule registers
     /// them among the modules they rest on. Authority validators judge an IRatDocument and the DPM
-    /// rule explosion an ApplicationTaxonomy, neither of which Mono can build (a WPF font, WPF
+    /// rules come from an ApplicationTaxonomy, neither of which Mono can build (a WPF font, WPF
     /// colours); a custom rule and the expression data take the current document service, which
     /// reaches MessageService (WPF's MessageBoxResult), so those run on Windows only.
     /// </summary>
