@@ -40,8 +40,8 @@ namespace GalveRia.Tests.GalveRia
             if (second != null) file.SetCellValue(3, 2, second);
             var context = new ExcelVariableRowContext(file, 3, false);
 
-            var processor = (IVariableRowExplicitDimensionProcessor)new UnityContainer().Resolve(
-                typeof(IVariableRowExplicitDimensionProcessor).Assembly.GetType("GalveRia.DpmServices.VariableRowExplicitDimensionProcessor", true), null);
+            var processor = (IVariableRowExplicitDimensionProcessor)JoinedModules.ResolveInternal(new UnityContainer(),
+                "GalveRia.DpmServices.VariableRowExplicitDimensionProcessor");
 
             var columnIndex = 1;
             var messages = new List<TablesImportRowValidationData>();

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using Unity;
-using Validation;
 using Xunit;
 using IDpmValidationRuleFactory = Validation.Contracts.DpmValidation.IDpmValidationRuleFactory;
 
@@ -18,9 +17,8 @@ namespace GalveRia.Tests.Validation
             var rule = container.Resolve<IDpmValidationRuleFactory>().FromXml(XElement.Parse(
                 $"<DpmValidationRule><ValidationId>v0010_m</ValidationId><Scope>T1</Scope><Formula>{formula}</Formula></DpmValidationRule>"));
             var expression = rule.GetType().GetProperty("Expression").GetValue(rule);
-            var serviceType = typeof(ValidationModule).Assembly.GetType("Validation.Taxonomy.IFormulaExpressionCalculationService", true);
-            var service = container.Resolve(serviceType);
-            return serviceType.GetMethod("CalculateExpressionResult").Invoke(service, new[] { expression })?.ToString();
+            const string name = "Validation.Taxonomy.IFormulaExpressionCalculationService";
+            return JoinedModules.Call(JoinedModules.ResolveInternal(container, name), name, "CalculateExpressionResult", expression)?.ToString();
         }
 
         [Fact]

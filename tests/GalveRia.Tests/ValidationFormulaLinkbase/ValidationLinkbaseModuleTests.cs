@@ -29,8 +29,7 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
     /// </summary>
     public class ValidationLinkbaseModuleTests
     {
-        private static readonly Type RepositoryType = typeof(ValidationLinkbaseModule).Assembly
-            .GetType("Validation.FormulaLinkbase.Repositories.IValidationRulesRepository", true);
+        private const string Repository = "Validation.FormulaLinkbase.Repositories.IValidationRulesRepository";
 
         private static IUnityContainer CreateContainer()
         {
@@ -76,15 +75,15 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
             container.Resolve<IHandles<FormulaLinkbaseValidationsLoadedEvent>>("UpdateRepositoryOnValidationSourceLoadedMonitor")
                 .Handle(new FormulaLinkbaseValidationsLoadedEvent(sourceXml, "full", "en"));
 
-            var repository = container.Resolve(RepositoryType);
+            var repository = JoinedModules.ResolveInternal(container, Repository);
             IEnumerable<object> GetRules(string id) =>
-                (IEnumerable<object>) RepositoryType.GetMethod("GetRules").Invoke(repository, new object[] { new[] { id } });
+                (IEnumerable<object>) JoinedModules.Call(repository, Repository, "GetRules", (object)new[] { id });
 
             var rule = Assert.Single(GetRules("v0010_m"));
             Assert.Throws<KeyNotFoundException>(() => GetRules("v0020_m").ToList());
             Assert.Equal("v0010_m", rule.GetType().GetProperty("Id").GetValue(rule));
             Assert.Equal("Assets are not negative", rule.GetType().GetMethod("TryGetDescription").Invoke(rule, new object[] { "en" }));
-            Assert.Equal("v0030_m", ((Option<string>) RepositoryType.GetProperty("DisabledRuleListString").GetValue(repository)).Value);
+            Assert.Equal("v0030_m", ((Option<string>) JoinedModules.Call(repository, Repository, "get_DisabledRuleListString")).Value);
         }
 
         [Fact]
@@ -96,12 +95,12 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
                 new[] { new EntryPoint("full", new[] { new Precondition("true", "v0010_m") }) }, new Parameter[0],
                 new[] { CreateRule("v0010_m") })), "full", "en"));
 
-            var repository = container.Resolve(RepositoryType);
-            Assert.False((bool) RepositoryType.GetProperty("IsEmpty").GetValue(repository));
+            var repository = JoinedModules.ResolveInternal(container, Repository);
+            Assert.False((bool) JoinedModules.Call(repository, Repository, "get_IsEmpty"));
 
             monitor.Handle(new FormulaLinkbaseValidationsLoadedEvent(" ", "full", "en"));
 
-            Assert.True((bool) RepositoryType.GetProperty("IsEmpty").GetValue(repository));
+            Assert.True((bool) JoinedModules.Call(repository, Repository, "get_IsEmpty"));
         }
     }
 }
