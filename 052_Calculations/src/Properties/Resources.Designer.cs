@@ -50,7 +50,7 @@ namespace Calculations.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to CIP_({tableCode}).
+        ///   Looks up a localized string similar to CIP_({0})_{1}.
         /// </summary>
         internal static string CalculationIdPattern {
             get {
