@@ -10,6 +10,7 @@ using Calculations.Models;
 using Common.Events;
 using Data;
 using Data.Events;
+using GalveRia.Tests.DocumentSegments;
 using SuccincT.Options;
 using Unity;
 using Validation.Contracts;
@@ -24,7 +25,9 @@ namespace GalveRia.Tests.Calculations
     /// static Empty), so that test runs on Windows only. The table calculations repository and
     /// the cell search engine are registered before that; their interfaces are internal, so they
     /// are resolved and called by name. Rules from hierarchies and the node search engine take
-    /// hierarchies or taxonomy nodes, which Mono can't build.
+    /// hierarchies or taxonomy nodes, which Mono can't build: there the rule's id and terms are
+    /// followed through the resource and the internal expression variable the converter builds
+    /// them from.
     /// </summary>
     public class CalculationsModuleTests
     {
@@ -68,6 +71,41 @@ namespace GalveRia.Tests.Calculations
             Assert.False(Find(At("T1", "", "020", "010")).HasValue);
             Assert.False(Find(At("T2", "", "010", "020")).HasValue);
             Assert.Equal("EUR 010 020", JoinedModules.Call(engine, name, "GetCellCode", "EUR", "010", "020"));
+        }
+
+        [WindowsFact]
+        public void EachTotalWithWeightedPartsBecomesAFormulaRuleNamedBySectionAndTotal()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new CalculationsModule(container));
+            CalculationNode Node(decimal weight, string label, params CalculationNode[] children) =>
+                new CalculationNode("role/c_01.00", weight, "ifrs:" + label, label, label, children);
+            var total = Node(1, "Assets", Node(1, "Current"), Node(-1, "Impairment"), Node(0, "Memo"));
+            container.Resolve<ICoreCalculationsHierarchyRepository>().Initialize(new CalculationHierarchy("ERROR", new[] { new CalculationSection("role/c_01.00", "C 01.00", new[] { total }) }));
+            var document = (RatDocument)FormatterServices.GetUninitializedObject(typeof(RatDocument));
+            DocumentSegmentsModuleTests.SetBackingField(document, nameof(RatDocument.TaxonomyReferences), container.Resolve<ITaxonomyReferencesRepository>());
+
+            var rule = container.Resolve<ICalculationHierarchyToRulesConverter>().GetFormulaLinkbaseValidationRules(document, "en").Single();
+
+            Assert.Equal("CIP_(C 01.00)_Assets", rule.Id);
+            Assert.Equal("A = B - C", rule.DisplayExpression);
+            Assert.Equal("[Assets] = [Current] - [Impairment]", rule.Labels.Single().Value);
+        }
+
+        [Fact]
+        public void ARulesIdNamesItsSectionAndTotalAndItsTermsCarryTheirWeights()
+        {
+            var assembly = typeof(CalculationsModule).Assembly;
+            var pattern = (string)assembly.GetType("Calculations.Properties.Resources", true).GetProperty("CalculationIdPattern", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal("CIP_(C 01.00)_Assets", string.Format(pattern, "C 01.00", "Assets"));
+
+            var variable = assembly.GetType("Calculations.Models.ExpressionVariable", true);
+            string Term(decimal weight, string form) =>
+                (string)variable.GetMethod(form, Type.EmptyTypes).Invoke(Activator.CreateInstance(variable, 1, weight, "ifrs:Impairment", "Impairment"), null);
+            Assert.Equal("- 2.5M * B", Term(-2.5m, "ToExpression"));
+            Assert.Equal("- 2.5 * B", Term(-2.5m, "ToDisplayExpression"));
+            Assert.Equal("+ [Impairment]", Term(1, "ToLabel"));
+            Assert.Equal("- B", Term(-1, "ToExpression"));
         }
 
         [WindowsFact]
