@@ -595,7 +595,8 @@ namespace Telerik.Windows.Controls
 
     /// <summary>A grid of items shown row by row through a WPF DataGrid built from its columns: it
     /// holds its columns, selection and sort, group and filter descriptors, and writes its rows out
-    /// as CSV, HTML or text.</summary>
+    /// as CSV, HTML or text. Its Items are Telerik's collection, so XAML content goes to its columns.</summary>
+    [System.Windows.Markup.ContentProperty("Columns")]
     public class RadGridView : ItemsControl
     {
         public static readonly DependencyProperty SelectedItemProperty =
@@ -769,6 +770,11 @@ namespace Telerik.Windows.Controls
 
         public GridViewRow RowInEditMode { get; private set; }
 
+        private DataItemCollection _dataItems;
+
+        /// <summary>The items the grid shows, as Telerik's collection over the WPF one.</summary>
+        public new DataItemCollection Items => _dataItems ??= new DataItemCollection(base.Items);
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -836,7 +842,7 @@ namespace Telerik.Windows.Controls
 
         public GridViewCellInfo CurrentCellInfo { get; set; }
 
-        public int GroupCount => Items.Groups?.Count ?? 0;
+        public int GroupCount => base.Items.Groups?.Count ?? 0;
 
         /// <summary>The column's distinct values over the items (over those passing the filters when filtered), at most maximumCount.</summary>
         public IEnumerable<object> GetDistinctValues(GridViewColumn column, bool filter, int? maximumCount)
@@ -857,7 +863,7 @@ namespace Telerik.Windows.Controls
 
         public void ScrollIndexIntoView(int index)
         {
-            if (index >= 0 && index < Items.Count) ScrollIntoView(Items[index]);
+            if (index >= 0 && index < base.Items.Count) ScrollIntoView(base.Items[index]);
         }
 
         /// <summary>Brings the row into view; the column plays no part, since the grid scrolls rows only.</summary>
@@ -876,7 +882,7 @@ namespace Telerik.Windows.Controls
         /// <summary>Shows only the items that pass every filter descriptor.</summary>
         internal void ApplyFilters()
         {
-            Items.Filter = FilterDescriptors.Count == 0 ? null : (Predicate<object>)(item => FilterDescriptors.All(d => d.SatisfiesFilter(item)));
+            base.Items.Filter = FilterDescriptors.Count == 0 ? null : (Predicate<object>)(item => FilterDescriptors.All(d => d.SatisfiesFilter(item)));
         }
 
         /// <summary>Writes the rows as a spreadsheet that Excel opens (SpreadsheetML).</summary>
@@ -901,9 +907,9 @@ namespace Telerik.Windows.Controls
             return true;
         }
 
-        public void Rebind() => Items.Refresh();
+        public void Rebind() => base.Items.Refresh();
 
-        public IDisposable DeferRefresh() => Items.DeferRefresh();
+        public IDisposable DeferRefresh() => base.Items.DeferRefresh();
 
         public void ScrollIntoView(object item)
         {

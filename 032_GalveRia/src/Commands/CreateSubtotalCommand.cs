@@ -212,7 +212,7 @@ namespace GalveRia.Commands
         private void ShowDialog()
         {
             Log.Info("Show 'Create Subtotals' Dialog");
-            var createSubtotalsdialog = _container.Resolve<CreateSubtotalsDialog>();
+            var createSubtotalsdialog = _container.Resolve<CreateSubtotalsDialog.CreateSubtotalsDialog>();
             createSubtotalsdialog.Owner = Application.Current.MainWindow;
             // The dialog can offer only the rows and columns that passed the two-value check.
             createSubtotalsdialog.CreateSubtotalsViewModel.Initialise(_processableRowIndices, _processableColumnIndices);

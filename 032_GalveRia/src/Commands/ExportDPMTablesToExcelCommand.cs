@@ -26,7 +26,7 @@ namespace GalveRia.Commands
 	using Unity;
 	using MoreLinq;
 	using Prism.Logging;
-	using Properties;
+	using GalveRia.Properties;
 	using Services.Application.Contracts;
 	using Services.Application.Contracts.MessageService;
 	using Services.Contracts.CurrentDocument;
@@ -385,7 +385,7 @@ namespace GalveRia.Commands
 			// Takes the default instant end-period. If there is none, periodDate is null and the
 			// name part stays empty.
 			string periodDate = this._avm.Periods
-				.FirstOrDefault(p => p.CategoryId == (int)PeriodCategory.Instant && p.Role == PeriodRole.EndPeriod && p.IsDefault)
+				.FirstOrDefault(p => p.CategoryId == (int)TaxonomyData.Enums.PeriodCategory.Instant && p.Role == PeriodRole.EndPeriod && p.IsDefault)
 				?.StartDate
 				.ToString("yyyy-MM-dd");
 

@@ -1,3 +1,4 @@
+extern alias OpenXml;
 using System.Text;
 using Common.Extensions;
 using Data.Interfaces;
@@ -9,11 +10,10 @@ namespace GalveRia.DpmServices
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
-    using DocumentFormat.OpenXml;
-    using DocumentFormat.OpenXml.Packaging;
-    using DocumentFormat.OpenXml.Spreadsheet;
+    using OpenXml::DocumentFormat.OpenXml;
+    using OpenXml::DocumentFormat.OpenXml.Packaging;
+    using OpenXml::DocumentFormat.OpenXml.Spreadsheet;
     using Common.Helpers;
-    using Contracts;
     using Data;
     using FlexCel.Core;
     using FlexCel.XlsAdapter;

@@ -719,6 +719,26 @@ namespace GalveRia.FormattedTables
                         GetPeriod(typeDataObject, TaxonomyData.PeriodRole.IsPeriodLast)));
         }
 
+        /// <summary>
+        /// Manual entry columns hold monetary values (their header takes the report currency) and
+        /// sampled data columns decimal ones; other columns get no data object.
+        /// </summary>
+        private Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>> GetNumericManualDataObjectFactory(
+            TypeDataObject.TypeOfColumn columnType)
+        {
+            switch (columnType)
+            {
+                case TypeDataObject.TypeOfColumn.ManualEntry:
+                    return Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>>.Some(
+                        _manualDataObjectFactory.GetDataObjectHavingDefaultMonetaryValue);
+                case TypeDataObject.TypeOfColumn.SampledData:
+                    return Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>>.Some(
+                        _manualDataObjectFactory.GetDataObjectHavingDefaultDecimalValue);
+                default:
+                    return Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>>.None();
+            }
+        }
+
         private ITagAnchor CreateThenAddTagAnchor(Document document, TableCell cell, IGenericDataObject dataObject)
         {
             ITagAnchor tagAnchor = CreateThenAddTagAnchorToDocument(dataObject);

@@ -84,6 +84,10 @@ namespace Data
 
         // Another version's member, which 032's OpenNewDocumentWizardCommand names.
         [LocalizableDescription("EnumsMessageCategoryTypeOperations")]
-        Operations
+        Operations,
+
+        // Another version's member, which 032's UpdateImportTemplateService names.
+        [LocalizableDescription("EnumsMessageCategoryTypeEditor")]
+        Editor
     }
 }

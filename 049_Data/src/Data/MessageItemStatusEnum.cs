@@ -16,6 +16,13 @@ namespace Data
 
         Information,
 
-        Warning
+        Warning,
+
+        // Other versions' files use these (032's UpdateImportTemplateService).
+        GoodConfiguring,
+
+        ChangedConfiguring,
+
+        ToAdd
     }
 }
