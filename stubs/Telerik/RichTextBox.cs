@@ -28,6 +28,7 @@ namespace Telerik.Windows.Documents.Model
         void InsertFragment(DocumentFragment fragment);
         void InsertField(Field field);
         void InsertField(Field field, FieldDisplayMode displayMode);
+        void ChangeAllFieldsDisplayMode(FieldDisplayMode displayMode);
         void InsertBookmark(string bookmarkName);
         void DeleteBookmark(string bookmarkName);
         void DeleteBookmark(BookmarkRangeStart bookmark);
@@ -135,6 +136,15 @@ namespace Telerik.Windows.Documents.Model
             start.PairWithEnd(end);
             InsertInline(start);
             InsertInline(end);
+        }
+
+        public void ChangeAllFieldsDisplayMode(FieldDisplayMode displayMode)
+        {
+            foreach (var start in Document.EnumerateChildrenOfType<FieldRangeStart>())
+            {
+                if (start.Field != null) start.Field.DisplayMode = displayMode;
+            }
+            Document.OnDocumentContentChanged();
         }
 
         public void InsertBookmark(string bookmarkName)
@@ -771,6 +781,7 @@ namespace Telerik.Windows.Controls
         public void InsertFragment(DocumentFragment fragment) => _activeEditor.InsertFragment(fragment);
         public void InsertField(Field field) => _activeEditor.InsertField(field);
         public void InsertField(Field field, FieldDisplayMode displayMode) => _activeEditor.InsertField(field, displayMode);
+        public void ChangeAllFieldsDisplayMode(FieldDisplayMode displayMode) => _activeEditor.ChangeAllFieldsDisplayMode(displayMode);
         public void InsertBookmark(string bookmarkName) => _activeEditor.InsertBookmark(bookmarkName);
         public void DeleteBookmark(string bookmarkName) => _activeEditor.DeleteBookmark(bookmarkName);
         public void DeleteBookmark(BookmarkRangeStart bookmark) => _activeEditor.DeleteBookmark(bookmark);

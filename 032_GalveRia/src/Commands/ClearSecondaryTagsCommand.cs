@@ -103,7 +103,7 @@ namespace GalveRia.Commands
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
 			foreach (var tn1 in tn.Domains)
 			{
-				ClearOpacity(tn1);
+				ClearOpacity((DomainMemberNode)tn1);
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace GalveRia.Commands
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
 			foreach (var tn1 in tn.Children)
 			{
-				ClearOpacity(tn1);
+				ClearOpacity((DomainMemberNode)tn1);
 			}
 		}
 

@@ -241,8 +241,7 @@ namespace GalveRia.Commands
 				if (!isDuplicateRow)
 				{
 					if (_messageService.ShowWarningQuestion(GalveRia.Properties.Resources.ExpandRowUsingCSTAreYouSureMessage,
-						GalveRia.Properties.Resources.ExpandRowUsingCSTCaption,
-						showCancel: false) == MessageBoxResult.OK)
+						GalveRia.Properties.Resources.ExpandRowUsingCSTCaption) == MessageBoxResult.OK)
 					{
 						conformation = true;
 					}
@@ -250,8 +249,7 @@ namespace GalveRia.Commands
 				else
 				{
 					if (_messageService.ShowWarningQuestion(String.Format(GalveRia.Properties.Resources.ExpandRowUsingCSTDuplicaterowsAreYouSureMessage, expandCount),
-						GalveRia.Properties.Resources.ExpandRowUsingCSTDuplicateRowsCaption,
-						showCancel: false) == MessageBoxResult.OK)
+						GalveRia.Properties.Resources.ExpandRowUsingCSTDuplicateRowsCaption) == MessageBoxResult.OK)
 					{
 						conformation = true;
 					}

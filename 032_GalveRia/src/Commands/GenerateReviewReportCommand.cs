@@ -126,7 +126,7 @@ namespace GalveRia.Commands
         private async Task<IRatDocument> TryGetAssembledDocument(IRatDocument document)
         {
             var result = await _documentExportAssemblyService
-                .TryAssembleDocumentToExportAsync(document, isForReviewReport: true);
+                .TryAssembleDocumentToExportAsync(document, shouldShowHiddenSectionContent: true);
             return result;
         }
 

@@ -370,7 +370,7 @@ namespace GalveRia.Commands
                   _avm.MappingPanelHidden = false;
                }
 
-               _container.Resolve<MappingPaneViewModel>().LoadDocumentData(true);
+               _container.Resolve<MappingPaneViewModel>().LoadTables();
             });
          }
       }

@@ -1,5 +1,6 @@
 using log4net;
 using Unity;
+using Data;
 using GalveRia.DataTagsPanel;
 using GalveRia.Properties;
 using System;

@@ -70,7 +70,7 @@ namespace GalveRia.MappingPane
             }
         }
 
-        private void LoadTables()
+        public void LoadTables()
         {
             CancelGridViewEdit?.Invoke(this, EventArgs.Empty);
             Tables.Clear();
