@@ -855,6 +855,12 @@ namespace Telerik.Windows.Controls
 
         public void UnselectAll() => _selectedItems.Clear();
 
+        /// <summary>Adds the items to the selection.</summary>
+        public void Select(IEnumerable<object> items)
+        {
+            foreach (var item in items) if (!_selectedItems.Contains(item)) _selectedItems.Add(item);
+        }
+
         public void ScrollIndexIntoView(int index)
         {
             if (index >= 0 && index < Items.Count) ScrollIntoView(Items[index]);

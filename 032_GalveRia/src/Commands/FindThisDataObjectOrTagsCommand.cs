@@ -50,13 +50,13 @@ namespace GalveRia.Commands
             {
                 // The caret may sit just after the end of an annotation, so a miss at the caret is
                 // retried one position back before the command is disabled.
-                IAnnotation containingAnnotation = ratDocument.CurrentSegment.Content.GetContainingAnnotation(selectPositions: false, caretPosition: ratDocument.CurrentSegment.Content.CaretPosition);
+                var containingAnnotation = TaggingHelper.GetContainingAnnotation(ratDocument.CurrentSegment.Content, false, ratDocument.CurrentSegment.Content.CaretPosition);
                 canExecute = containingAnnotation != null;
                 if (!canExecute)
                 {
                     DocumentPosition docPos = new DocumentPosition(ratDocument.CurrentSegment.Content.CaretPosition);
                     docPos.MoveToPrevious();
-                    canExecute = ratDocument.CurrentSegment.Content.GetContainingAnnotation(selectPositions: false, caretPosition: docPos) != null;
+                    canExecute = TaggingHelper.GetContainingAnnotation(ratDocument.CurrentSegment.Content, false, docPos) != null;
                 }
             }
 
@@ -79,7 +79,7 @@ namespace GalveRia.Commands
             var ratDocument = this._avm.CurrentDocument as IRatDocument;
             // Unlike CanExecute, this does not retry one position back, so a caret just past an
             // annotation can yield no annotations and select nothing.
-            var annotations = ratDocument.CurrentSegment.Content.GetContainingAnnotations(ratDocument.CurrentSegment.Content.CaretPosition);
+            var annotations = TaggingHelper.GetContainingAnnotations(ratDocument.CurrentSegment.Content, ratDocument.CurrentSegment.Content.CaretPosition);
             if (this._tvm.TagsViewEnabled)
             {
                 // Existing selection is cleared first, so only rows for the current annotations

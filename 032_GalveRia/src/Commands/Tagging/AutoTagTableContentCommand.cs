@@ -78,7 +78,7 @@ namespace GalveRia.Commands.Tagging
 			var document = _currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
 			try
 			{
-				using (var busyStateToken = _busyService.GetBusyStateToken())
+				using (var busyStateToken = _busyService.GetBusyStateToken("MainBusyState"))
 				{
 					// Batches every edit into one update; the finally block always ends it, even
 					// when tagging throws.

@@ -5,6 +5,7 @@ namespace GalveRia.Commands.Tagging
    using System.Linq;
    using System.Threading.Tasks;
 
+   using Common;
    using Common.Commands;
    using Common.DevExpressExtensions;
    using Common.Extensions;
@@ -24,7 +25,7 @@ namespace GalveRia.Commands.Tagging
    using Prism.Interactivity.InteractionRequest;
    using Prism.Logging;
 
-   using Properties;
+   using GalveRia.Properties;
 
    using Services.Application.Contracts;
    using Services.Application.Contracts.MessageService;

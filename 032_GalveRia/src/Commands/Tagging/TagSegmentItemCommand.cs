@@ -34,6 +34,7 @@ using SuccincT;
 using SuccincT.Options;
 
 using System;
+using System.Linq;
 
 using static GalveRia.TaggingInfrastructure.TaggingHelper;
 
@@ -120,7 +121,7 @@ namespace GalveRia.Commands.Tagging
         {
             // A null result means no selected hypercube is complete; focus moves to the facts view
             // so the user can finish the dimensions.
-            if (ValidateMinimumOneCompleteHypercube(_taxonomyViewModel.SelectedTagsHypercubes) == null)
+            if (ValidateMinimumOneCompleteHypercube(_taxonomyViewModel.SelectedTagsHypercubes, false) == null)
             {
                 _messageService.ShowWarning(ResourcesText.InsertTagCommandExecuteSelectionAfterTaggingHandlingMessage1 + Environment.NewLine
                                           + ResourcesText.InsertTagCommandExecuteSelectionAfterTaggingHandlingMessage2,
@@ -230,6 +231,23 @@ namespace GalveRia.Commands.Tagging
             AddTagAnchorToSegmentItemForChangeTracking(tagAnchor);
             tagAnchor.Tags.Add(tag.Id);
             return tag;
+        }
+
+        /// <summary>
+        /// Adds a tag of the selected concept to the segment's existing anchor, in the anchor's own
+        /// period; yields no tag when the anchor already holds one of that concept.
+        /// </summary>
+        private Option<IXbrlTag> AddTagToExistingTagAnchor(IRatDocument document, ITagAnchor tagAnchor, Guid segmentItemId)
+        {
+            if (document.XbrlTags.GetTags(tagAnchor.Tags).Any(IsTagOfSelectedNode))
+            {
+                return Option<IXbrlTag>.None();
+            }
+
+            var tag = CreateTag(segmentItemId, document.Periods.Single(p => p.Id == tagAnchor.Data.TaggingContext.PeriodId));
+            tag.AnchorRef = tagAnchor.Id;
+            tagAnchor.PerformTrackedAction(ta => ta.Tags.Add(tag.Id));
+            return tag.Some();
         }
 
         private XbrlPeriod GetXbrlPeriod(int currentPeriodCategoryId)

@@ -43,6 +43,7 @@ namespace GalveRia.Commands.Tagging
     using global::Tagging.Contracts.Units;
     using SuccincT.Options;
     using System.Windows;
+    using static FormatProviders.Xbrl.Export.InlineXbrl.Extensions.DataTypeExtensions;
 
     internal sealed class TagSelectionCommand : AsyncRelayCommand<TaggingOperation>, ITagSelectionCommand
     {
@@ -61,7 +62,7 @@ namespace GalveRia.Commands.Tagging
         private readonly Services.Presentation.Contracts.IDocumentEditorState _documentEditorState;
         private readonly ITagAnchorFactory _tagAnchorFactory;
         private readonly ITagUnitService _tagUnitService;
-        private readonly IAutomaticTableTaggingHelper _automaticTableTaggingHelper;
+        private readonly global::Tagging.Contracts.IAutomaticTableTaggingHelper _automaticTableTaggingHelper;
         private readonly IDataObjectScalesService _dataObjectScaleService;
         private readonly Func<ManualDataAdaptor> _manualDataAdaptorFactory;
         private readonly IGenericDataObjectFactory _genericDataObjectFactory;
@@ -143,7 +144,7 @@ namespace GalveRia.Commands.Tagging
             IEventAggregator eventAggregator,
             ITagAnchorFactory tagAnchorFactory,
             ITagUnitService tagUnitService,
-            IAutomaticTableTaggingHelper automaticTableTaggingHelper,
+            global::Tagging.Contracts.IAutomaticTableTaggingHelper automaticTableTaggingHelper,
             Func<ManualDataAdaptor> manualDataAdaptorFactory,
             IGenericDataObjectFactory genericDataObjectFactory,
             ICurrentDocumentService currentDocumentService,
@@ -420,7 +421,7 @@ namespace GalveRia.Commands.Tagging
                             if (_licenseService.CheckAccess(LicenseType.Full))
                             {
                                 _logger.Info("Tag insertion failed : " + GalveRia.Properties.Resources.InsertTagCommandTagExistingModeMessage1);
-                                _messageService.ShowError(Properties.Settings.Default.IsReportAutomation
+                                _messageService.ShowError(GalveRia.Properties.Settings.Default.IsReportAutomation
                                     ? GalveRia.Properties.Resources.InsertTagCommandTagExistingModeMessage1 + "\r\n\r\n" +
                                       GalveRia.Properties.Resources.InsertTagCommandTagExistingModeMessage2
                                     : GalveRia.Properties.Resources.InsertTagCommandTagExistingModeMessage1);
@@ -1158,7 +1159,7 @@ namespace GalveRia.Commands.Tagging
                 // A monetary anchor changed to a percent type gets scale Hundredths; any other new
                 // type gets Absolute.
                 tagAnchor.Data.DestinationScale = tagAnchor.Data.SourceScale =
-                    tag.XbrlType.IsPercentBased() ? Scale.Hundredths : Scale.Absolute;
+                    XbrliItemTypeNames.IsPercentBased(tag.XbrlType) ? Scale.Hundredths : Scale.Absolute;
                 return;
             }
 

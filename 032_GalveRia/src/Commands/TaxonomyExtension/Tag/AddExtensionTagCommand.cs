@@ -18,6 +18,7 @@ using TaxonomyData;
 using TaxonomyData.Enums;
 using static Common.Constants.XbrliItemTypeNames;
 using static GalveRia.Properties.Resources;
+using static GalveRia.InteractionDialogNames;
 using Confirmation = Prism.Interactivity.InteractionRequest.Confirmation;
 
 namespace GalveRia.Commands.TaxonomyExtension.Tag
