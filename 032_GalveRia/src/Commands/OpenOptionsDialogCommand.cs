@@ -158,7 +158,7 @@ namespace GalveRia.Commands
             {
                 await Task.Run(() =>
                 {
-                    _applicationMenuViewModel.UpdateInlineTags();
+                    _applicationMenuViewModel.UpdateInlineTags(false);
                 });
             }
 
