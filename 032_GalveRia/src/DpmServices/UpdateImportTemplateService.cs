@@ -326,7 +326,7 @@ namespace GalveRia.DpmServices
 
             for (var i = 0; i < table.TypedDimensionHeaderIds.Count; i++)
             {
-                file.DeleteColumn(2 + (i * 2));
+                FlexCelHelper.DeleteColumn(file, 2 + (i * 2));
             }
         }
 
@@ -340,7 +340,8 @@ namespace GalveRia.DpmServices
             var namedRange = file.GetNamedRange("_ImportRangeStart", file.ActiveSheet);
             if (namedRange == null) return;
 
-            (var value, int xfIndex) = file.ReadCellValueWithFormat(
+            (var value, int xfIndex) = FlexCelHelper.ReadCellValueWithFormat(
+                file,
                 file.ActiveSheet,
                 namedRangePosition.Row,
                 namedRangePosition.Column + 1);
@@ -372,7 +373,8 @@ namespace GalveRia.DpmServices
             XlsFile file,
             int rowIndex)
         {
-            (var value, int xfIndex) =  file.ReadCellValueWithFormat(
+            (var value, int xfIndex) =  FlexCelHelper.ReadCellValueWithFormat(
+                file,
                 file.ActiveSheet, 
                 rowIndex,
                 2);

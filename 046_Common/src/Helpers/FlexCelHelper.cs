@@ -246,7 +246,7 @@ namespace Common.Helpers
             }
         }
 
-        public static (object, int) ReadCellValueWithFormat(this ExcelFile excelFile, int sheetIndex, int rowIndex, int columnIndex)
+        public static (object, int) ReadCellValueWithFormat(ExcelFile excelFile, int sheetIndex, int rowIndex, int columnIndex)
         {
             var cellFormat = -1;
             var cellValue = excelFile.GetCellValue(sheetIndex, rowIndex, columnIndex, ref cellFormat);
@@ -520,7 +520,7 @@ namespace Common.Helpers
         /// </summary>
         /// <param name="xlsFile">The FlexCel data and data manager</param>
         /// <param name="columnIndex">The column index</param>
-        public static void DeleteColumn(this XlsFile xlsFile, int columnIndex)
+        public static void DeleteColumn(XlsFile xlsFile, int columnIndex)
         {
             // Only row 1 is given, but NoneRight shifts the later columns left to fill the gap.
             var cellRange = new TXlsCellRange(1, columnIndex, 1, columnIndex);
