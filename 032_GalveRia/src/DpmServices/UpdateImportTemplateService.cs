@@ -1,3 +1,4 @@
+extern alias OpenXml;
 using System.Text;
 using Common.Extensions;
 using Data.Interfaces;
@@ -9,11 +10,10 @@ namespace GalveRia.DpmServices
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
-    using DocumentFormat.OpenXml;
-    using DocumentFormat.OpenXml.Packaging;
-    using DocumentFormat.OpenXml.Spreadsheet;
+    using OpenXml::DocumentFormat.OpenXml;
+    using OpenXml::DocumentFormat.OpenXml.Packaging;
+    using OpenXml::DocumentFormat.OpenXml.Spreadsheet;
     using Common.Helpers;
-    using Contracts;
     using Data;
     using FlexCel.Core;
     using FlexCel.XlsAdapter;
@@ -326,7 +326,7 @@ namespace GalveRia.DpmServices
 
             for (var i = 0; i < table.TypedDimensionHeaderIds.Count; i++)
             {
-                file.DeleteColumn(2 + (i * 2));
+                FlexCelHelper.DeleteColumn(file, 2 + (i * 2));
             }
         }
 
@@ -340,7 +340,8 @@ namespace GalveRia.DpmServices
             var namedRange = file.GetNamedRange("_ImportRangeStart", file.ActiveSheet);
             if (namedRange == null) return;
 
-            (var value, int xfIndex) = file.ReadCellValueWithFormat(
+            (var value, int xfIndex) = FlexCelHelper.ReadCellValueWithFormat(
+                file,
                 file.ActiveSheet,
                 namedRangePosition.Row,
                 namedRangePosition.Column + 1);
@@ -372,7 +373,8 @@ namespace GalveRia.DpmServices
             XlsFile file,
             int rowIndex)
         {
-            (var value, int xfIndex) =  file.ReadCellValueWithFormat(
+            (var value, int xfIndex) =  FlexCelHelper.ReadCellValueWithFormat(
+                file,
                 file.ActiveSheet, 
                 rowIndex,
                 2);
