@@ -29,13 +29,13 @@ namespace GalveRia.Tests.Bookmarks
 
         private static string SuggestNoteName(IUnityContainer container, string paragraphText)
         {
-            var serviceType = typeof(BookmarksModule).Assembly.GetType("Bookmarks.Services.InsertNoteNumber.ISuggestedNoteNameService", true);
+            const string service = "Bookmarks.Services.InsertNoteNumber.ISuggestedNoteNameService";
             var document = new RichEditDocumentServer().Document;
             document.InsertText(document.CreatePosition(0), paragraphText);
             // The stand-in's document keeps one paragraph and no paragraph ranges: it spans the text.
             ((NativeParagraph)document.Paragraphs[0]).Range = document.CreateRange(0, paragraphText.Length);
             document.CaretPosition = document.CreatePosition(0);
-            return (string)serviceType.GetMethod("GetSuggestedNoteNameFromDocumentSelection").Invoke(container.Resolve(serviceType), new object[] { document });
+            return (string)JoinedModules.Call(JoinedModules.ResolveInternal(container, service), service, "GetSuggestedNoteNameFromDocumentSelection", document);
         }
 
         [Fact]

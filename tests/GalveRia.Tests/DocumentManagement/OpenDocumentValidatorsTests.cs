@@ -1,7 +1,6 @@
 using System;
 using Data;
 using Data.DocumentSegments;
-using DocumentSegments;
 using GalveRia.Tests.DocumentSegments;
 using Unity;
 using Xunit;
@@ -29,8 +28,7 @@ namespace GalveRia.Tests.DocumentManagement
         {
             var container = DocumentSegmentsModuleTests.StartModules();
             var document = DocumentSegmentsModuleTests.AddDocument(container);
-            var validator = container.Resolve(typeof(DocumentSegmentsModule).Assembly.GetType(
-                "DocumentManagement.OpenFile.Services.Validation.FreeFormatSegmentsExistenceValidator", true));
+            var validator = JoinedModules.ResolveInternal(container, "DocumentManagement.OpenFile.Services.Validation.FreeFormatSegmentsExistenceValidator");
 
             var empty = Validate(validator, document);
             document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), new DevExpress.XtraRichEdit.RichEditDocumentServer().Document));

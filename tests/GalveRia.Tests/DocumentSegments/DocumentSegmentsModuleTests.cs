@@ -61,7 +61,7 @@ namespace GalveRia.Tests.DocumentSegments
             typeof(RatDocument).GetField($"<{property}>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(document, value);
 
         internal static T Handler<T>(IUnityContainer container, string name) =>
-            (T)container.Resolve(typeof(DocumentSegmentsModule).Assembly.GetType("DocumentSegments.Services.Hierarchy.Handlers." + name, true));
+            (T)JoinedModules.ResolveInternal(container, "DocumentSegments.Services.Hierarchy.Handlers." + name);
 
         [Fact]
         public void RootSegmentsAddedWithoutContentTakeTheFirstFreeDefaultNameInOrder()

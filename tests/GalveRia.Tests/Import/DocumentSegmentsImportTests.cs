@@ -5,6 +5,7 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using GalveRia.Tests.DocumentSegments;
 using Services.Import.Contracts;
+using Services.Import.DocumentSegments;
 using Services.Presentation;
 using Services.Presentation.Contracts;
 using SuccincT.Options;
@@ -15,9 +16,12 @@ namespace GalveRia.Tests.Import
 {
     /// <summary>
     /// Importing a Word document into a report as ImportModule registers it, among the modules it
-    /// rests on (the document is the program's RatDocument with only its segments set, as Mono
+    /// rests on (the document is the program's RatDocument with only its repositories set, as Mono
     /// can't construct one). The segment hierarchy service it adds segments through reaches
-    /// MessageService (WPF's MessageBoxResult), so under Mono the test is reported skipped.
+    /// MessageService (WPF's MessageBoxResult), so under Mono that test is reported skipped; the
+    /// pass a legacy import ends with, which moves content to its segments and refreshes the
+    /// taxonomy references, runs under Mono (with no segments, as Telerik's document model names
+    /// WPF types, and no taxonomy in use, as loading one reaches TaxonomyNode's WPF colour).
     /// </summary>
     public class DocumentSegmentsImportTests
     {
@@ -41,6 +45,24 @@ namespace GalveRia.Tests.Import
             var content = document.DocumentSegments.GetAllSegments().Single();
             Assert.Equal(segment.Id, content.SegmentId);
             Assert.Same(source, content.NewContent);
+        }
+
+        [Fact]
+        public void After_a_legacy_import_a_taxonomy_that_nothing_in_the_report_refers_to_is_no_longer_referenced()
+        {
+            var container = JoinedModules.CreateWithServices();
+            var document = DocumentSegmentsModuleTests.AddDocument(container);
+            foreach (var repository in new[] { nameof(RatDocument.TaxonomyReferences), nameof(RatDocument.TypedDomainItems), nameof(RatDocument.XbrlTags),
+                nameof(RatDocument.XbrlTuples), nameof(RatDocument.XbrlFootnotes), nameof(RatDocument.TagAnchors) })
+            {
+                DocumentSegmentsModuleTests.SetBackingField(document, repository, container.Resolve(typeof(RatDocument).GetProperty(repository).PropertyType));
+            }
+
+            document.TaxonomyReferences.Add(new TaxonomyIdentifier("unused", "en"));
+
+            container.Resolve<ISegmentContentSynchronizationService>().MoveContentToSegments(document);
+
+            Assert.Empty(document.TaxonomyReferences.GetAllTaxonomies());
         }
     }
 }

@@ -91,8 +91,8 @@ namespace GalveRia.Tests.Serialization
         /// </summary>
         private object InvokeRegistered(string service, string method, params object[] arguments)
         {
-            var instance = _container.Resolve(typeof(SerializationModule).Assembly.GetType("Services.Serialization.TaxonomyLoading." + service, true));
-            return instance.GetType().GetMethod(method, arguments.Select(a => a.GetType()).ToArray()).Invoke(instance, arguments);
+            var name = "Services.Serialization.TaxonomyLoading." + service;
+            return JoinedModules.Call(JoinedModules.ResolveInternal(_container, name), name, method, arguments);
         }
 
         [Fact]
