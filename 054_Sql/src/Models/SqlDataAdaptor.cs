@@ -79,7 +79,7 @@ namespace Sql.Models
                 icon: "pack://application:,,,/GalveRia.Sql;component/Images/Sql16.png",
                 userInterfaceDictionaryUri: "/GalveRia.Professional;component/054_Sql/src/AdaptorResources.xaml",
                 typeName: typeof(SqlDataAdaptor).FullName,
-                supportsMultiConfiguration: true,
+                supportsMultiConfiguration: false,
                 supportsRefreshLinks: true,
                 supportsIndividualConfiguration: true,
                 connectionProviderType: typeof(SqlConnectionProvider).AssemblyQualifiedName,
