@@ -65,6 +65,12 @@ namespace Services.Application.Settings
                 return;
             }
 
+            // With no company folder yet (a first start) there is no earlier version to copy.
+            if (!authoritySoftwareFolder.Parent.Exists)
+            {
+                return;
+            }
+
             var previousVersionsFolder = GetPreviousVersionsFolders(authoritySoftwareFolder.Parent)
                 .OrderByDescending(x => x.Version)
                 .Select(x=>x.Directory)

@@ -1,0 +1,142 @@
+using System;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Serialization;
+using Common.CustomConfiguration;
+using Data;
+using DocumentSegments;
+using Prism.Modularity;
+using RefreshLinks;
+using Services;
+using Services.Application;
+using Services.Contracts.Data;
+using Services.Interfaces;
+using Services.Presentation;
+using Unity;
+using Xunit;
+
+namespace GalveRia.Tests.GalveRia
+{
+    /// <summary>
+    /// The start's own steps, each called on the Bootstrapper as its InitializeModules calls them,
+    /// over a container the catalog's modules filled: the module catalog, the settings upgrade,
+    /// the default template folder, the custom configuration (adaptors, languages, author
+    /// settings) and the licence. The Bootstrapper is taken without its constructor, which would
+    /// configure log4net for the test run. The licence and the custom configuration reach
+    /// MessageService and WPF fonts, so they run on Windows only.
+    /// </summary>
+    public sealed class BootstrapperTests
+    {
+        private static Bootstrapper CreateBootstrapper(IUnityContainer container)
+        {
+            var bootstrapper = (Bootstrapper)FormatterServices.GetUninitializedObject(typeof(Bootstrapper));
+            typeof(Bootstrapper).GetProperty("Container").SetValue(bootstrapper, container);
+            return bootstrapper;
+        }
+
+        private static object Call(Bootstrapper bootstrapper, string step)
+        {
+            try
+            {
+                return typeof(Bootstrapper).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(bootstrapper, null);
+            }
+            catch (TargetInvocationException exception)
+            {
+                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+                throw;
+            }
+        }
+
+        [Fact]
+        public void TheCatalogOrdersEveryModuleAfterThoseItDependsOn()
+        {
+            var catalog = (IModuleCatalog)Call(CreateBootstrapper(null), "CreateModuleCatalog");
+
+            var ordered = catalog.InDependencyOrder().ToList();
+
+            Assert.Equal(catalog.Modules.Count(), ordered.Count);
+            Assert.All(ordered, module => Assert.True(typeof(IModule).IsAssignableFrom(Type.GetType(module.ModuleType, true)), module.ModuleName));
+            Assert.All(ordered, module => Assert.All(module.DependsOn, dependency => Assert.True(ordered.FindIndex(m => m.ModuleName == dependency) < ordered.IndexOf(module))));
+        }
+
+        [Fact]
+        public void TheSettingsUpgradeRunsOnceAndClearsItsFlag()
+        {
+            var settings = (ApplicationSettingsBase)typeof(ServicesApplicationModule).Assembly
+                .GetType("Services.Application.Properties.Settings", true).GetProperty("Default").GetValue(null);
+            settings["CallUpgrade"] = true;
+
+            Call(CreateBootstrapper(JoinedModules.CreateWithServices()), "UpgradeSettingsIfNeeded");
+
+            Assert.False((bool)settings["CallUpgrade"]);
+        }
+
+        [Fact]
+        public void ABlankTemplateFolderBecomesTheDocumentsFolderAndAChosenOneStays()
+        {
+            var settings = global::Common.Properties.Settings.Default;
+            var kept = settings.DefaultTemplateFolder;
+            try
+            {
+                settings.DefaultTemplateFolder = " ";
+                Call(null, "SetupDefaultFolders");
+                Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.Personal), settings.DefaultTemplateFolder);
+
+                settings.DefaultTemplateFolder = "templates";
+                Call(null, "SetupDefaultFolders");
+                Assert.Equal("templates", settings.DefaultTemplateFolder);
+            }
+            finally
+            {
+                settings.DefaultTemplateFolder = kept;
+                settings.Save();
+            }
+        }
+
+        [WindowsFact]
+        public void TheStartRegistersItsAdaptorsAndTheConfiguredLanguagesInOrder()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new RefreshLinksModule(container));
+            JoinedModules.InitializeDocumentSegments(container);
+            JoinedModules.Initialize(new PresentationServicesModule(container));
+
+            Call(CreateBootstrapper(container), "LoadCustomConfiguration");
+
+            var dataService = container.Resolve<IDataService>();
+            Assert.NotNull(dataService.GetAdaptorDetails(typeof(ManualDataAdaptor).FullName));
+            Assert.NotNull(dataService.GetAdaptorDetails(typeof(global::Services.CalculationAdaptor.CalculationDataAdaptor).FullName));
+            Assert.Equal(CustomApplicationSettings.SupportedLanguages.Cast<LanguageElement>().Select(l => l.Name), dataService.GetSupportedLanguages());
+            Assert.Equal(global::Common.Properties.Settings.Default.DefaultTemplateFolder, container.Resolve<IAuthorSettings>().DefaultTemplateFolder);
+        }
+
+        /// <summary>
+        /// No licence key ships: licence data in the user's settings reads as no licence, and
+        /// nothing is granted.
+        /// </summary>
+        [WindowsFact]
+        public void WithNoLicenceKeyShippedTheStartLeavesTheProgramUnlicensed()
+        {
+            var container = JoinedModules.CreateWithServices();
+            var settings = global::Common.Properties.Settings.Default;
+            var (data, code) = (settings.LicenseData, settings.LicenseCode);
+            try
+            {
+                settings.LicenseData = Convert.ToBase64String(new byte[48]);
+                settings.LicenseCode = "ABCD-EFGH";
+
+                Call(CreateBootstrapper(container), "LoadLicense");
+
+                var licensing = container.Resolve<ILicensingService>();
+                Assert.Equal(LicenseValidationResult.NotLicensed, licensing.ValidateLicense());
+                Assert.False(licensing.CheckAccess(LicenseType.Full));
+            }
+            finally
+            {
+                (settings.LicenseData, settings.LicenseCode) = (data, code);
+            }
+        }
+    }
+}
