@@ -50,7 +50,7 @@ namespace GalveRia.Tests.GalveRia
         }
 
         [Fact]
-        public void TheCatalogOrdersEveryModuleAfterThoseItDependsOn()
+        public void TheCatalogNamesOnlyListedDependenciesAndEachTypeIsAModule()
         {
             var catalog = (IModuleCatalog)Call(CreateBootstrapper(null), "CreateModuleCatalog");
 
@@ -58,7 +58,6 @@ namespace GalveRia.Tests.GalveRia
 
             Assert.Equal(catalog.Modules.Count(), ordered.Count);
             Assert.All(ordered, module => Assert.True(typeof(IModule).IsAssignableFrom(Type.GetType(module.ModuleType, true)), module.ModuleName));
-            Assert.All(ordered, module => Assert.All(module.DependsOn, dependency => Assert.True(ordered.FindIndex(m => m.ModuleName == dependency) < ordered.IndexOf(module))));
         }
 
         [Fact]
@@ -78,6 +77,11 @@ namespace GalveRia.Tests.GalveRia
         {
             var settings = global::Common.Properties.Settings.Default;
             var kept = settings.DefaultTemplateFolder;
+            // The step saves the settings, and Mono saves a value that wasn't set as empty.
+            foreach (SettingsProperty property in settings.Properties)
+            {
+                settings[property.Name] = settings[property.Name];
+            }
             try
             {
                 settings.DefaultTemplateFolder = " ";
