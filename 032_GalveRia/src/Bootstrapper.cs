@@ -99,7 +99,7 @@ namespace GalveRia
 				new ModuleInfo("TableEditorModule", typeof(TableEditorModule).AssemblyQualifiedName),
 				new ModuleInfo("DocumentCreationInfrastructureModule", typeof(DocumentCreationInfrastructureModule).AssemblyQualifiedName),
 				new ModuleInfo("NewDocumentWizardModule", typeof(NewDocumentWizardModule).AssemblyQualifiedName, "DocumentCreationInfrastructureModule"),
-				new ModuleInfo("DocumentSegmentsModule", typeof(DocumentSegmentsModule).AssemblyQualifiedName, "ServicesApplicationModule", "ServicesModule", "RefreshLinksModule"),
+				new ModuleInfo("DocumentSegmentsModule", typeof(DocumentSegmentsModule).AssemblyQualifiedName, "ServicesApplicationModule", "ServicesModule", "RefreshLinksModule", "ValidationModule"),
 				new ModuleInfo("ImportModule", typeof(ImportModule).AssemblyQualifiedName),
 				new ModuleInfo("SerializationModule", typeof(SerializationModule).AssemblyQualifiedName, "ImportModule", "ServicesApplicationModule"),
 				new ModuleInfo("ExportModule", typeof(ExportModule).AssemblyQualifiedName),

@@ -183,6 +183,7 @@ namespace GalveRia
             _container.RegisterType<ITagSelectionCommand, TagSelectionCommand>();
 
             _container.RegisterType<IAddReportLabelsCommand, AddReportLabelsCommand>();
+            _container.RegisterType<IAutomaticTableTaggingHelper, AutomaticTableTaggingHelper>();
 
             _container.RegisterType<ICreateSubtotalCommand, CreateSubtotalCommand>();
 

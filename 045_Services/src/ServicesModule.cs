@@ -127,6 +127,8 @@ namespace Services
             // through any consumer is seen by all the others.
             _container.RegisterInstance<TableLayoutProcessor.ITableLayoutProcessorSettings>(new TableLayoutProcessor.TableLayoutProcessorSettings());
             _container.RegisterType<ILicensingService, LicensingService.LicenseService>(new ContainerControlledLifetimeManager());
+            // No licence key ships with the program: the empty key reads no licence, so the check reports NotLicensed.
+            _container.RegisterInstance(new EncryptionKey(string.Empty));
             _container.RegisterType<IAnchorEnumerationService, AnchorEnumerationService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IAnchorPositionService, AnchorPositionService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IAnchorDuplicator, AnchorDuplicator>();

@@ -146,9 +146,11 @@ namespace Services.Presentation
          _container
             .RegisterType<Common.Events.IHandlesOnUIContext<SegmentImportedEvent>>(
                nameof(DocumentStylesSynchronizationService), documentStylesSynchronizationServiceFact);
-         // Segment changing is handled through IHandles, while the segment events above use
-         // IHandlesOnUIContext.
+         // Segment changing and document closing are handled through IHandles, while the segment
+         // events above use IHandlesOnUIContext.
          _container.RegisterType<Common.Events.IHandles<Data.Events.CurrentDocumentSegmentChangingEvent>>(
+            nameof(DocumentStylesSynchronizationService), documentStylesSynchronizationServiceFact);
+         _container.RegisterType<Common.Events.IHandles<Data.Events.DocumentClosingEvent>>(
             nameof(DocumentStylesSynchronizationService), documentStylesSynchronizationServiceFact);
          _container.RegisterType<IDocumentStylesSynchronizationService>(documentStylesSynchronizationServiceFact);
 
