@@ -38,8 +38,6 @@ namespace GalveRia.Tests
             container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
             container.RegisterType<IBusyService, BusyService>(new ContainerControlledLifetimeManager());
             container.RegisterInstance<global::Common.IContext>(new WpfContext());
-            // Start-up registers no encryption key; an empty one reads no licence.
-            container.RegisterInstance(new EncryptionKey(string.Empty));
             return container;
         }
 
