@@ -7,8 +7,6 @@ namespace Services.Presentation.Contracts
     {
         PeriodAndTags,
         AccountingBalance,
-        AdaptorType,
-        // Another version's member, which 032's GenerateReviewReportCommand names.
-        DisplayOnly
+        AdaptorType
     }
 }

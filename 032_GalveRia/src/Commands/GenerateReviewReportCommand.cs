@@ -145,7 +145,7 @@ namespace GalveRia.Commands
                 _logger.Info("Show 'Review Report' Dialog");
 
                 _previewReviewReportGenerationService
-                    .GeneratePreviewReviewReport(assembledDocument, BookmarkHighlightingMode.DisplayOnly, isXbrlElementNamesSelected);
+                    .GeneratePreviewReviewReport(assembledDocument, _avm.BookmarkHighlightingMode, isXbrlElementNamesSelected);
 
                 var title = GetDialogTitle(assembledDocument);
                 assembledDocument.CurrentSegment.NewContent
