@@ -126,9 +126,6 @@ namespace Services
             // RegisterInstance hands out this one settings object to every consumer. A change made
             // through any consumer is seen by all the others.
             _container.RegisterInstance<TableLayoutProcessor.ITableLayoutProcessorSettings>(new TableLayoutProcessor.TableLayoutProcessorSettings());
-            // The licence data's key didn't come and none is made: with an empty key no licence
-            // decrypts, so the licensing service (its EncryptionReader) resolves and stays unlicensed.
-            _container.RegisterInstance(new EncryptionKey(string.Empty));
             _container.RegisterType<ILicensingService, LicensingService.LicenseService>(new ContainerControlledLifetimeManager());
             // No licence key ships with the program: the empty key reads no licence, so the check reports NotLicensed.
             _container.RegisterInstance(new EncryptionKey(string.Empty));
