@@ -10,7 +10,6 @@ using DocumentSegments;
 using Prism.Modularity;
 using RefreshLinks;
 using Services;
-using Services.Application;
 using Services.Contracts.Data;
 using Services.Interfaces;
 using Services.Presentation;
@@ -21,11 +20,11 @@ namespace GalveRia.Tests.GalveRia
 {
     /// <summary>
     /// The start's own steps, each called on the Bootstrapper as its InitializeModules calls them,
-    /// over a container the catalog's modules filled: the module catalog, the settings upgrade,
-    /// the default template folder, the custom configuration (adaptors, languages, author
-    /// settings) and the licence. The Bootstrapper is taken without its constructor, which would
-    /// configure log4net for the test run. The licence and the custom configuration reach
-    /// MessageService and WPF fonts, so they run on Windows only.
+    /// over a container the catalog's modules filled: the module catalog, the default template
+    /// folder, the custom configuration (adaptors, languages, author settings) and the licence.
+    /// The settings upgrade is ServicesApplicationModuleTests' job. The Bootstrapper is taken
+    /// without its constructor, which would configure log4net for the test run. The licence and
+    /// the custom configuration reach MessageService and WPF fonts, so they run on Windows only.
     /// </summary>
     public sealed class BootstrapperTests
     {
@@ -58,18 +57,6 @@ namespace GalveRia.Tests.GalveRia
 
             Assert.Equal(catalog.Modules.Count(), ordered.Count);
             Assert.All(ordered, module => Assert.True(typeof(IModule).IsAssignableFrom(Type.GetType(module.ModuleType, true)), module.ModuleName));
-        }
-
-        [Fact]
-        public void TheSettingsUpgradeRunsOnceAndClearsItsFlag()
-        {
-            var settings = (ApplicationSettingsBase)typeof(ServicesApplicationModule).Assembly
-                .GetType("Services.Application.Properties.Settings", true).GetProperty("Default").GetValue(null);
-            settings["CallUpgrade"] = true;
-
-            Call(CreateBootstrapper(JoinedModules.CreateWithServices()), "UpgradeSettingsIfNeeded");
-
-            Assert.False((bool)settings["CallUpgrade"]);
         }
 
         [Fact]
