@@ -1,19 +1,55 @@
+using System;
+using System.IO;
+using System.Windows.Threading;
+using Tagging;
+using Calculations;
 using Data;
+using DocumentManagement;
+using DocumentManagement.Contracts;
+using GalveRia;
 using GalveRia.Tests.DocumentSegments;
+using Prism.Regions;
+using RecentDocuments;
+using Services;
+using Services.Application;
+using Services.Application.Contracts;
+using Services.Interfaces;
+using Services.Presentation;
 using Unity;
+using Unity.Lifetime;
 using Xunit;
+using CurrentDocument = GalveRia.Tests.GalveRia.CurrentDocument;
 
 namespace GalveRia.Tests.DocumentManagement
 {
     /// <summary>
     /// Saving a document. The save service can't be built under Mono (it takes the message service,
     /// whose members name WPF types), and anywhere it waits for MainModule: its message-panel step
-    /// takes IMessagePanel, which only MainModule registers. Save As reads the saved document's type
-    /// from the path the user picks, through the module's type detector, built here by type name in
-    /// the other modules' container.
+    /// takes IMessagePanel, which only MainModule registers. Under Mono, Save As reads the saved
+    /// document's type from the path the user picks, and the save steps handle the file locks,
+    /// each built by type name in the other modules' container.
     /// </summary>
     public class SaveFileTests
     {
+        /// <summary>
+        /// The modules the save and close services take their collaborators from, in the catalog's
+        /// dependency order, MainModule last; the region manager is the one the bootstrapper
+        /// registers.
+        /// </summary>
+        internal static IUnityContainer StartModules()
+        {
+            var container = JoinedModules.CreateWithServices();
+            container.RegisterType<IRegionManager, RegionManager>(new ContainerControlledLifetimeManager());
+            JoinedModules.Initialize(new TaggingModule(container));
+            JoinedModules.Initialize(new CalculationsModule(container));
+            JoinedModules.Initialize(new PresentationServicesModule(container));
+            JoinedModules.InitializeDocumentSegments(container);
+            JoinedModules.Initialize(container.Resolve<RecentDocumentsModule>());
+            JoinedModules.Initialize(new DocumentManagementModule(container));
+            JoinedModules.Initialize(container.Resolve<MainModule>());
+            return container;
+        }
+
         [Fact]
         public void Save_as_takes_the_type_from_the_chosen_files_extension_and_none_from_another_file()
         {
@@ -24,6 +60,57 @@ namespace GalveRia.Tests.DocumentManagement
             Assert.Equal(DocumentType.Report, TypeOf(@"C:\Reports\Annual.RAPD"));
             Assert.Equal(DocumentType.Template, TypeOf(@"C:\Reports\Annual.rapt"));
             Assert.Equal(DocumentType.NotSet, TypeOf(@"C:\Reports\Annual.rapd.docx"));
+        }
+
+        [Fact]
+        public void Saving_to_another_file_releases_the_documents_own_file_before_its_path_changes_and_locks_the_new_one()
+        {
+            var container = JoinedModules.CreateContainer();
+            JoinedModules.Initialize(new ServicesApplicationModule(container));
+            var fileLocks = container.Resolve<IFileLockService>();
+            var oldPath = Path.GetTempFileName();
+            var newPath = Path.GetTempFileName();
+            fileLocks.TryLockFile(oldPath);
+            var document = CurrentDocument.Document((nameof(RatDocument.FilePath), oldPath), (nameof(RatDocument.Type), DocumentType.Report));
+            var @params = Activator.CreateInstance(typeof(DataModule).Assembly.GetType("DocumentManagement.SaveFile.Services.SaveFileProcessorParams", true), document, DocumentType.Report, newPath);
+
+            foreach (var step in new[] { "UnlockDocumentFilePathProcessor", "SetDocumentFilePathProcessor", "LockFileProcessor" })
+            {
+                var processor = JoinedModules.ResolveInternal(container, "DocumentManagement.SaveFile.Services.SaveFileProcessors." + step);
+                JoinedModules.Call(processor, "DocumentManagement.SaveFile.Services.SaveFileProcessors.ISaveFileProcessor", "Process", @params);
+            }
+
+            Assert.Equal(newPath, document.FilePath);
+            Assert.False(fileLocks.IsFileLocked(oldPath));
+            Assert.True(fileLocks.IsFileLocked(newPath));
+            fileLocks.TryUnlockFile(newPath);
+        }
+
+        [WindowsFact]
+        public void A_report_saved_to_its_own_file_is_written_and_no_longer_dirty()
+        {
+            var container = StartModules();
+            var document = container.Resolve<IRatDocumentService>().CreateNewDocument(new NewDocumentSettings(
+                DocumentType.Report,
+                new AuthorSettings { DefaultFontSize = 10, DefaultCurrencyUnit = "EUR", DefaultFormatCulture = "en-GB" },
+                new XbrlUnit[0]));
+            document.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rapd");
+            File.WriteAllBytes(document.FilePath, new byte[0]);
+            document.IsDirty = true;
+
+            // The message panel and the text-tag step hand their work to this thread's dispatcher,
+            // as the program hands it to the UI thread: it runs until the save ends.
+            var dispatcher = Dispatcher.CurrentDispatcher;
+            var saveFileService = container.Resolve<ISaveFileService>();
+            var save = System.Threading.Tasks.Task.Run(() => saveFileService.SaveAsync(document));
+            var frame = new DispatcherFrame();
+            save.ContinueWith(_ => dispatcher.BeginInvoke(new Action(() => frame.Continue = false)));
+            Dispatcher.PushFrame(frame);
+
+            Assert.Equal(SaveFileResult.Success, save.Result);
+            Assert.True(new FileInfo(document.FilePath).Length > 0);
+            Assert.False(document.IsDirty);
+            container.Resolve<IFileLockService>().TryUnlockFile(document.FilePath);
         }
     }
 }
