@@ -13,6 +13,7 @@ using RecentDocuments;
 using Services;
 using Services.Application;
 using Services.Application.Contracts;
+using Services.Helpers;
 using Services.Interfaces;
 using Services.Presentation;
 using Unity;
@@ -26,8 +27,9 @@ namespace GalveRia.Tests.DocumentManagement
     /// Saving a document. The save service can't be built under Mono (it takes the message service,
     /// whose members name WPF types), and anywhere it waits for MainModule: its message-panel step
     /// takes IMessagePanel, which only MainModule registers. Under Mono, Save As reads the saved
-    /// document's type from the path the user picks, and the save steps handle the file locks,
-    /// each built by type name in the other modules' container.
+    /// document's type from the path the user picks, and the save steps move the file lock and
+    /// start the archive the document is written into, each built by type name in the other
+    /// modules' container.
     /// </summary>
     public class SaveFileTests
     {
@@ -63,7 +65,7 @@ namespace GalveRia.Tests.DocumentManagement
         }
 
         [Fact]
-        public void Saving_to_another_file_releases_the_documents_own_file_before_its_path_changes_and_locks_the_new_one()
+        public void Saving_to_another_file_releases_the_documents_own_file_before_its_path_changes_locks_the_new_one_and_builds_a_fresh_archive()
         {
             var container = JoinedModules.CreateContainer();
             JoinedModules.Initialize(new ServicesApplicationModule(container));
@@ -80,10 +82,19 @@ namespace GalveRia.Tests.DocumentManagement
                 JoinedModules.Call(processor, "DocumentManagement.SaveFile.Services.SaveFileProcessors.ISaveFileProcessor", "Process", @params);
             }
 
+            // The document's entry goes into the save's temporary archive, as the document step writes it.
+            var archive = (string)@params.GetType().GetProperty("TempArchiveFilePath").GetValue(@params);
+            ZipPasswordFileHelper.SaveEntryToZip(archive, "rapdfile", xmlWriter => xmlWriter.WriteElementString("document", string.Empty));
+
             Assert.Equal(newPath, document.FilePath);
             Assert.False(fileLocks.IsFileLocked(oldPath));
             Assert.True(fileLocks.IsFileLocked(newPath));
+            using (var zip = ZipPasswordFileHelper.GetOrCreateZip(archive))
+            {
+                Assert.True(ZipPasswordFileHelper.DoesZipContainEntry(zip, "rapdfile"));
+            }
             fileLocks.TryUnlockFile(newPath);
+            File.Delete(archive);
         }
 
         [WindowsFact]

@@ -29,9 +29,9 @@ namespace DocumentManagement.SaveFile.Services
             // The save counts as Save As when the target type differs from the document's current
             // type. A new path with the same type does not count.
             IsSaveAs = document.Type != documentType;
-            // Path.GetTempFileName creates an empty, uniquely named file on disk every time this
-            // constructor runs.
-            TempArchiveFilePath = System.IO.Path.GetTempFileName();
+            // A unique temp path with no file on it yet: the save steps open a file already there
+            // as a zip archive, and an empty file is none.
+            TempArchiveFilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
         }
 
         /// <summary>
