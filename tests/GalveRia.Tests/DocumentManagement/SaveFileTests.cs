@@ -4,6 +4,8 @@ using System.Windows.Threading;
 using Tagging;
 using Calculations;
 using Data;
+using Data.DocumentSegments;
+using Data.Interfaces;
 using DocumentManagement;
 using DocumentManagement.Contracts;
 using GalveRia;
@@ -14,7 +16,6 @@ using Services;
 using Services.Application;
 using Services.Application.Contracts;
 using Services.Helpers;
-using Services.Interfaces;
 using Services.Presentation;
 using Unity;
 using Unity.Lifetime;
@@ -101,10 +102,10 @@ namespace GalveRia.Tests.DocumentManagement
         public void A_report_saved_to_its_own_file_is_written_and_no_longer_dirty()
         {
             var container = StartModules();
-            var document = container.Resolve<IRatDocumentService>().CreateNewDocument(new NewDocumentSettings(
-                DocumentType.Report,
-                new AuthorSettings { DefaultFontSize = 10, DefaultCurrencyUnit = "EUR", DefaultFormatCulture = "en-GB" },
-                new XbrlUnit[0]));
+            // A new report of one empty segment, as the data module's factory makes it.
+            var document = container.Resolve<IRatDocumentFactory>().CreateDocument();
+            document.Type = DocumentType.Report;
+            document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), new DevExpress.XtraRichEdit.RichEditDocumentServer().Document));
             document.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rapd");
             File.WriteAllBytes(document.FilePath, new byte[0]);
             document.IsDirty = true;
