@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Threading;
-using Tagging;
 using Calculations;
 using Data;
 using Data.DocumentSegments;
@@ -16,7 +15,9 @@ using Services;
 using Services.Application;
 using Services.Application.Contracts;
 using Services.Helpers;
+using Services.Interfaces;
 using Services.Presentation;
+using Tagging;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
@@ -96,6 +97,25 @@ namespace GalveRia.Tests.DocumentManagement
             }
             fileLocks.TryUnlockFile(newPath);
             File.Delete(archive);
+        }
+
+        [WindowsFact]
+        public void A_document_opened_from_its_own_file_takes_that_file_as_its_path_so_it_is_saved_back_there()
+        {
+            var container = StartModules();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rapd");
+            ZipPasswordFileHelper.SaveEntryToZip(path, "rapdfile", xmlWriter =>
+            {
+                xmlWriter.WriteStartElement("RatDocument");
+                xmlWriter.WriteAttributeString("Version", "V1");
+                xmlWriter.WriteEndElement();
+            });
+
+            var opened = container.Resolve<IRatDocumentService>().OpenExistingDocument(path);
+
+            Assert.Equal(path, opened.FilePath);
+            Assert.True(opened.IsSaved);
+            File.Delete(path);
         }
 
         [WindowsFact]

@@ -38,6 +38,17 @@ namespace Services.Serialization.DocumentOpening
 
         protected override string DocumentEntryName => "rapdfile";
 
+        /// <summary>
+        /// The opened file is the document's own: saving writes back to it, and the file is locked
+        /// and listed as recent under it. A legacy file gets no path, so it is saved anew.
+        /// </summary>
+        public override IRatDocument Open(OpenFileSettings openFileSettings)
+        {
+            var document = base.Open(openFileSettings);
+            document.FilePath = openFileSettings.FilePathToOpen;
+            return document;
+        }
+
         protected override void LoadDocumentSegmentsFromSeparateFiles(IRatDocument document, ZipFile zip, OpenFileSettings openFileSettings)
         {
             foreach (ZipEntry entry in zip.Entries.Where(e => string.Equals(Path.GetExtension(e.FileName), SegmentEntryExtension, StringComparison.OrdinalIgnoreCase)))
