@@ -758,7 +758,7 @@ namespace GalveRia
                     payloadData.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                     payloadData.DragCueText = "Segment content is read-only";
                 }
-                else if (this._documentEditorTypeService.EditorType != Telerik.Windows.Documents.UI.DocumentEditorType.Normal || this.ShiftModifier)
+                else if (this._documentEditorTypeService.EditorType != Telerik.Windows.Documents.UI.DocumentEditorType.Main || this.ShiftModifier)
                 {
                     payloadData.DragCueAction = TaxonomyViewDragCueAction.NotSet;
                     payloadData.DragCueText = string.Empty;
@@ -987,7 +987,7 @@ namespace GalveRia
         private System.Windows.DragDropEffects GetDragOverEffects()
         {
             if (!this.DocumentEditorState.IsCurrentSegmentEditable ||
-                this._documentEditorTypeService.EditorType != Telerik.Windows.Documents.UI.DocumentEditorType.Normal)
+                this._documentEditorTypeService.EditorType != Telerik.Windows.Documents.UI.DocumentEditorType.Main)
             {
                 return DragDropEffects.None;
             }

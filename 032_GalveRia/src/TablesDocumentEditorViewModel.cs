@@ -717,7 +717,7 @@ namespace GalveRia
 
         private void ExecuteCreateImportTemplateCommand(object parameter)
         {
-            _avm.ExportDPMTablesToExcelCommand.Execute(ExportToExcelType.VariableRowTable);
+            _avm.ExportDPMTablesToExcelCommand.Execute(ExportToExcelType.CreateImportTemplate);
         }
 
         private bool CanExecuteImportFromTemplateCommand(object parameter)

@@ -8,8 +8,6 @@ namespace TaxonomyData
         NotSet,
 
         Segment,
-        Scenario,
-        // Another version's member, which 032's TagSelectionCommand names.
-        Default
+        Scenario
     }
 }

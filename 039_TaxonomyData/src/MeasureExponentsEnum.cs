@@ -24,23 +24,6 @@ namespace TaxonomyData
         /// Its empty description is meant to show as blank text.
         /// </summary>
         [Description("")]
-        NotApplicable,
-
-        // Other versions' files (032's other units dialog) name these members.
-        [Description("Unit")]
-        Unit,
-        [Description("Micro")]
-        Micro,
-        [Description("Pico")]
-        Pico,
-        // Other versions' members, which 032's IntegerExponentToDescriptionConverter names.
-        [Description("Ones")]
-        Ones,
-        [Description("Thousands")]
-        Thousands,
-        [Description("Millions")]
-        Millions,
-        [Description("Billions")]
-        Billions
+        NotApplicable
     }
 }

@@ -52,12 +52,6 @@ namespace TaxonomyData
         ReportingDate,
 
         [Description("End Period")]
-        EndPeriod,
-
-        [Description("Is Period Last")]
-        IsPeriodLast,
-
-        [Description("Is Period Last Inventory Period")]
-        IsPeriodLastInventoryPeriod
+        EndPeriod
     }
 }

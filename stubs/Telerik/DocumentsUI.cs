@@ -126,7 +126,6 @@ namespace Telerik.Windows.Documents.UI
         Footer,
         Comment,
         Note,
-        Normal,
 
         // Named by 032's commands, which check the editor type against them.
         TablesView,

@@ -18,23 +18,23 @@ namespace GalveRia.Converters
 
             var returnExponent = (int)value;
 
-            // 1 gives ones, 2 thousands, 3 millions; every other number, including 0 and
-            // negatives, falls through to billions.
+            // 1 gives none (no exponent), 2 squared, 3 cubed; every other number, including 0
+            // and negatives, falls through to not applicable (blank).
             if (returnExponent == 1)
             {
-                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Ones);
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.None);
             }
             else if (returnExponent == 2)
             {
-                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Thousands);
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Squared);
             }
             else if (returnExponent == 3)
             {
-                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Millions);
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Cubed);
             }
             else
             {
-                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.Billions);
+                returnString = EnumHelper.GetDescription(MeasureExponentsEnum.NotApplicable);
             }
 
             return returnString;

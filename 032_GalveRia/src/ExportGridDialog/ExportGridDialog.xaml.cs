@@ -144,8 +144,9 @@ namespace GalveRia.ExportGridDialog
         }
 
         /// <summary>
-        /// Maps one-to-one by name. A GridViewExportFormat value not listed here throws, so a new
-        /// format needs a case here.
+        /// Maps one-to-one by name, but for doc: the grid is written as HTML under the .doc
+        /// extension, which Word opens. A GridViewExportFormat value not listed here throws, so a
+        /// new format needs a case here.
         /// </summary>
         private static ExportFormat GetConvertedExportFormat(GridViewExportFormat exportFormat)
         {
@@ -156,7 +157,7 @@ namespace GalveRia.ExportGridDialog
                 case GridViewExportFormat.Html:
                     return Common.Enums.ExportFormat.Html;
                 case GridViewExportFormat.doc:
-                    return Common.Enums.ExportFormat.Doc;
+                    return Common.Enums.ExportFormat.Html;
                 case GridViewExportFormat.Xls:
                     return Common.Enums.ExportFormat.Xls;
                 case GridViewExportFormat.xlsx:

@@ -486,7 +486,7 @@ namespace GalveRia.FormattedTables
                     // runs from 0 to Count-1 within each row.
                     var typeDataObject = DataObjectColumns[currentObjectIndex++];
 
-                    var period = GetPeriod(typeDataObject, TaxonomyData.PeriodRole.IsPeriodLastInventoryPeriod);
+                    var period = GetPeriod(typeDataObject, TaxonomyData.PeriodRole.EndDate);
 
                     var taggingContext = new TaggingContext(period, _tableSettings.Entity.Id);
 
@@ -494,10 +494,10 @@ namespace GalveRia.FormattedTables
                     {
                         case QuickTableHeaderRowType.PeriodStartDate:
                         {
-                            // Columns other than manual entry or sampled data get an empty date
+                            // Columns other than monetary or number ones get an empty date
                             // cell with left alignment.
-                            if (typeDataObject.ColumnType != TypeDataObject.TypeOfColumn.ManualEntry
-                                && typeDataObject.ColumnType != TypeDataObject.TypeOfColumn.SampledData)
+                            if (typeDataObject.ColumnType != TypeDataObject.TypeOfColumn.Monetary
+                                && typeDataObject.ColumnType != TypeDataObject.TypeOfColumn.Number)
                             {
                                 continue;
                             }
@@ -519,12 +519,12 @@ namespace GalveRia.FormattedTables
                         case QuickTableHeaderRowType.Scale:
                         case QuickTableHeaderRowType.CurrencyAndScale:
                         {
-                            // The CurrencyAndScale row passes both checks, so a manual entry cell
+                            // The CurrencyAndScale row passes both checks, so a monetary cell
                             // gets a currency anchor followed by a scale anchor, appended in the
                             // same cell.
                             if (headerRowType != QuickTableHeaderRowType.Scale)
                             {
-                                if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.ManualEntry)
+                                if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Monetary)
                                 {
                                     // First throws if the report variables hold no BaseCurrency
                                     // variable. The same applies to CurrencyScale below and to
@@ -532,7 +532,7 @@ namespace GalveRia.FormattedTables
                                     var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportCurrency);
                                     AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
                                 }
-                                else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.SampledData)
+                                else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Number)
                                 {
                                     paragraph.Alignment = ParagraphAlignment.Right;
                                 }
@@ -540,14 +540,14 @@ namespace GalveRia.FormattedTables
 
                             if (headerRowType != QuickTableHeaderRowType.Currency)
                             {
-                                if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.ManualEntry)
+                                if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Monetary)
                                 {
                                     var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportScale);
                                     AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
                                 }
-                                else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.SampledData)
+                                else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Number)
                                 {
-                                    // Scale text for sampled data is written only when this is the
+                                    // Scale text for number columns is written only when this is the
                                     // last header row. With no currency/scale options there is
                                     // only the period row, so this branch never runs.
                                     if (headerRowIndex == headerRowsTypes.Count - 1)
@@ -704,7 +704,7 @@ namespace GalveRia.FormattedTables
 
         private static ParagraphAlignment GetTextAlignment(TypeDataObject.TypeOfColumn columnType)
         {
-            return columnType == TypeDataObject.TypeOfColumn.ManualEntry || columnType == TypeDataObject.TypeOfColumn.SampledData
+            return columnType == TypeDataObject.TypeOfColumn.Monetary || columnType == TypeDataObject.TypeOfColumn.Number
                 ? ParagraphAlignment.Right
                 : ParagraphAlignment.Left;
         }
@@ -716,22 +716,22 @@ namespace GalveRia.FormattedTables
                     factory.Invoke(
                         _currentDocumentService.CurrentDocument,
                         _tableSettings.Entity,
-                        GetPeriod(typeDataObject, TaxonomyData.PeriodRole.IsPeriodLast)));
+                        GetPeriod(typeDataObject, TaxonomyData.PeriodRole.EndDate)));
         }
 
         /// <summary>
-        /// Manual entry columns hold monetary values (their header takes the report currency) and
-        /// sampled data columns decimal ones; other columns get no data object.
+        /// Monetary columns hold monetary values (their header takes the report currency) and
+        /// number columns decimal ones; other columns get no data object.
         /// </summary>
         private Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>> GetNumericManualDataObjectFactory(
             TypeDataObject.TypeOfColumn columnType)
         {
             switch (columnType)
             {
-                case TypeDataObject.TypeOfColumn.ManualEntry:
+                case TypeDataObject.TypeOfColumn.Monetary:
                     return Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>>.Some(
                         _manualDataObjectFactory.GetDataObjectHavingDefaultMonetaryValue);
-                case TypeDataObject.TypeOfColumn.SampledData:
+                case TypeDataObject.TypeOfColumn.Number:
                     return Option<Func<IRatDocument, XbrlEntity, XbrlPeriod, IGenericDataObject>>.Some(
                         _manualDataObjectFactory.GetDataObjectHavingDefaultDecimalValue);
                 default:

@@ -46,10 +46,10 @@ namespace GalveRia.OtherUnits
 
 
             NumeratorDescriptions = new ObservableCollection<string>();
-            // The add form starts at the Unit scale, so the exponent pickers never open empty.
-            NumeratorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
+            // The add form starts with no exponent, so the exponent pickers never open empty.
+            NumeratorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
             DenominatorDescriptions = new ObservableCollection<string>();
-            DenominatorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
+            DenominatorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
 
             UnitToAdd = new XbrlUnit();
             // This must run after both description collections exist, because it clears and
@@ -413,11 +413,11 @@ namespace GalveRia.OtherUnits
             NumeratorExponentToEdit = EnumHelper.GetDescription(enumValue);
 
 
-            // A unit without a denominator is shown as the "none" entry at the Unit scale.
+            // A unit without a denominator is shown as the "none" entry with no exponent.
             if (Units[0].Denominator == null)
             {
                 DenominatorDescriptionToEdit = Resources.OtherUnitsViewModelDenominatorDescriptionNone;
-                DenominatorExponentToEdit = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
+                DenominatorExponentToEdit = EnumHelper.GetDescription(MeasureExponentsEnum.None);
             }
             else
             {
@@ -432,45 +432,45 @@ namespace GalveRia.OtherUnits
            
         }
         /// <summary>
-        /// Maps a stored exponent code to the scale enum: 1 gives Unit, 2 gives Micro, 3 gives
-        /// Pico. Any other value, including 0, shows as Unit.
+        /// Maps a stored exponent to the enum: 1 gives None (no exponent), 2 gives Squared, 3
+        /// gives Cubed. Any other value, including 0, shows as None.
         /// </summary>
         public MeasureExponentsEnum Converter(int val)
         {
             if (val == 1)
             {
-                return MeasureExponentsEnum.Unit;
+                return MeasureExponentsEnum.None;
             }
             else if (val == 2)
             {
-                return MeasureExponentsEnum.Micro;
+                return MeasureExponentsEnum.Squared;
             }
 
             else if (val == 3)
             {
-                return MeasureExponentsEnum.Pico;
+                return MeasureExponentsEnum.Cubed;
             }
 
-            return MeasureExponentsEnum.Unit;
+            return MeasureExponentsEnum.None;
 
         }
 
         /// <summary>
         /// The inverse of Converter, matched on the enum description text. An unmatched string
-        /// gives 0, which Converter reads back as Unit.
+        /// gives 0, which Converter reads back as None.
         /// </summary>
         public int ConvertBack (string str)
         {
-            if (str == EnumHelper.GetDescription(MeasureExponentsEnum.Unit))
+            if (str == EnumHelper.GetDescription(MeasureExponentsEnum.None))
             {
                 return 1;
             }
-            else if (str == EnumHelper.GetDescription(MeasureExponentsEnum.Micro))
+            else if (str == EnumHelper.GetDescription(MeasureExponentsEnum.Squared))
             {
                 return 2;
             }
 
-            else if (str == EnumHelper.GetDescription(MeasureExponentsEnum.Pico))
+            else if (str == EnumHelper.GetDescription(MeasureExponentsEnum.Cubed))
             {
                 return 3;
             }
@@ -534,7 +534,7 @@ namespace GalveRia.OtherUnits
                             if (GridSelectedItem.Denominator == null)
                             {
                                 DenominatorDescriptionToEdit = Resources.OtherUnitsViewModelDenominatorDescriptionNone;
-                                DenominatorExponentToEdit = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
+                                DenominatorExponentToEdit = EnumHelper.GetDescription(MeasureExponentsEnum.None);
                             }
                             else
                             {
@@ -601,9 +601,9 @@ namespace GalveRia.OtherUnits
                 NumeratorDescriptionToAdd = xx.Name;
             }
            
-            DenominatorDescriptionToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
-            NumeratorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
-            DenominatorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.Unit);
+            DenominatorDescriptionToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
+            NumeratorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
+            DenominatorExponentToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
         }
 
 

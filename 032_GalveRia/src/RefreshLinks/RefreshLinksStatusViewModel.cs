@@ -514,7 +514,7 @@ namespace RefreshLinks
 
                     switch (actionItem.Action)
                     {
-                        case RefreshLinksAction.GetDataAdaptorValues:
+                        case RefreshLinksAction.UpdateValue:
                             actionItem.Anchor.Data.Value = actionItem.ToDataObj.Value;
                             actionItem.Anchor.Data.FormattedDisplayValue = actionItem.ToDataObj.FormattedDisplayValue;
                             actionItem.Anchor.Data.FormattedXbrlValue = actionItem.ToDataObj.FormattedXbrlValue;

@@ -9,8 +9,6 @@ namespace Common.Enums
         Csv,
         Xls,
         Pdf,
-        Xlsx,
-        // Other versions' files use it (032's ExportGridDialog).
-        Doc
+        Xlsx
     }
 }

@@ -6,8 +6,6 @@ namespace Data
     public enum ExportToExcelType : byte
     {
         Report = 0,
-        CreateImportTemplate,
-        // Other versions' files (032's tables document editor) name this member.
-        VariableRowTable
+        CreateImportTemplate
     }
 }

@@ -47,7 +47,6 @@ namespace Data
         // Other versions' files (032's refresh links document update and status) name these members.
         Import,
         OpenDocument,
-        TableImport,
-        GetDataAdaptorValues
+        TableImport
     }
 }

@@ -888,7 +888,7 @@ namespace GalveRia.Commands.Tagging
                 .SetDocumentSegment(_currentDocumentService.CurrentDocument.CurrentSegment.SegmentId)
                 .SetTaxonomyNode(_taxonomyViewModel.CurrentTaxonomy, _selectedNode)
                 .SetSegmentAndScenarioContent(
-                    ContextElementType.Default,
+                    ContextElementType.NotSet,
                     _taxonomyViewModel.SelectedTagsHypercubes,
                     _taxonomyViewModel.SelectedDimensionReferences)
                 .SetEntity(_applicationMenuViewModel.CurrentEntity)

@@ -16,12 +16,7 @@ namespace Data
             [LocalizableDescription("TypeDataObjectEnumNumber")]
             Number,
             [LocalizableDescription("TypeDataObjectEnumOther")]
-            Other,
-            // Other versions' files (032's formatted tables dialog) name these members.
-            [LocalizableDescription("TypeDataObjectEnumManualEntry")]
-            ManualEntry,
-            [LocalizableDescription("TypeDataObjectEnumSampledData")]
-            SampledData
+            Other
         }
 
         public ObservableCollection<TypeOfColumn> Type { get; set; }
