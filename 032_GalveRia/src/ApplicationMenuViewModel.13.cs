@@ -651,9 +651,9 @@ namespace GalveRia
 		/// <remarks>Private setter of <see cref="ContextualSelectedTagDataObjectInvariantCultureValue"/> also handles tag storage!</remarks>
 		private void UpdateContextualSelectedTagDataObjectValue(string value, string culture)
 		{
-			// Values are edited only while the taxonomy details pane is active and a data object
-			// is selected; otherwise the call does nothing.
-			if (ContextualSelectedTagDataObject == null || ActivePane != PaneType.TaxonomyDetails)
+			// Values are edited only while the value editor pane is active and a data object is
+			// selected; otherwise the call does nothing.
+			if (ContextualSelectedTagDataObject == null || ActivePane != PaneType.ValueEditor)
 			{
 				return;
 			}

@@ -19,8 +19,7 @@ namespace Data
         MessagesPane = 11,
         DocumentSegmentsOutline = 12,
         AutoTag = 13,
-        // Other versions' panes, which 032's application menu view model names.
-        DataViewPane = 14,
-        TaxonomyDetails = 15
+        // Another version's pane, which 032's application menu view model names.
+        DataViewPane = 14
     }
 }
