@@ -139,7 +139,8 @@ namespace GalveRia.Handlers
 
                 case EditTableCommandType.InsertRowBelow:
                 case EditTableCommandType.InsertRowBelowCopyFormat:
-                case EditTableCommandType.InsertColumn:
+                case EditTableCommandType.InsertColumnToLeft:
+                case EditTableCommandType.InsertColumnToRight:
                     // These commands need only the lengths recorded above.
                     break;
 
@@ -171,7 +172,8 @@ namespace GalveRia.Handlers
 
                     // Reset length for bookmarks that have been incorrectly enlarged
                     case EditTableCommandType.InsertRowBelow:
-                    case EditTableCommandType.InsertColumn:
+                    case EditTableCommandType.InsertColumnToLeft:
+                    case EditTableCommandType.InsertColumnToRight:
                         foreach (var bookmark in subDocument.Bookmarks.ToList())
                             if (_bookmarkLengthsByName.TryGetValue(bookmark.Name, out var length) && bookmark.Range.Length != length)
                             {

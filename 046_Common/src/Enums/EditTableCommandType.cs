@@ -18,7 +18,6 @@ namespace Common.Enums
         // Other versions' members, which 032's bookmark repositioning handler names.
         InsertRowBelow,
         InsertRowBelowCopyFormat,
-        InsertRowBelowInPlace,
-        InsertColumn
+        InsertRowBelowInPlace
     }
 }
