@@ -162,6 +162,8 @@ namespace GalveRia.ExportGridDialog
                     return Common.Enums.ExportFormat.Xls;
                 case GridViewExportFormat.xlsx:
                     return Common.Enums.ExportFormat.Xlsx;
+                case GridViewExportFormat.pdf:
+                    return Common.Enums.ExportFormat.Pdf;
                 default:
                     // This single-string constructor treats the message as the parameter name.
                     throw new ArgumentOutOfRangeException(string.Format("Export format {0} is not supported", exportFormat));
