@@ -44,6 +44,12 @@ namespace GalveRia
 			// Cancelling suppresses the ribbon's own right-click menu everywhere on this ribbon.
 			e.Cancel = true;
 		}
+		private void DataAdaptorMenuItem_OnClick(object sender, RoutedEventArgs e)
+		{
+			// The command opens the dialog only for a ShowDataAdaptorDialogParameter: the selected tag's adaptor type.
+			var vm = (ApplicationMenuViewModel)DataContext;
+			vm.ShowDataAdaptorDialogCommand.Execute(new Data.ShowDataAdaptorDialogParameter { NewAdaptorType = vm.ContextualSelectedTagDataObjectAdaptorType });
+		}
 		private void SecondaryTagsSplitButton_OnLoaded(object sender, RoutedEventArgs e)
 		{
 			_secondaryTagsSplitButton = (RadRibbonSplitButton)sender;

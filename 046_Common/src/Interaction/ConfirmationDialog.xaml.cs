@@ -1,4 +1,5 @@
 using System.Windows;
+using Prism.Interactivity.InteractionRequest;
 
 namespace Common.Interaction
 {
@@ -11,6 +12,27 @@ namespace Common.Interaction
         public ConfirmationDialog()
         {
             InitializeComponent();
+            DataContextChanged += OnDataContextChanged;
+        }
+
+        // The view shows the notification's Content (its view model); the view model's requests confirm or cancel.
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!(DataContext is IConfirmation confirmation) || confirmation.Content == null)
+            {
+                return;
+            }
+
+            if (Content is FrameworkElement view)
+            {
+                view.DataContext = confirmation.Content;
+            }
+
+            if (confirmation.Content is ConfirmationDialogViewModelBase viewModel)
+            {
+                viewModel.ConfirmationRequest.Raised += (o, a) => { confirmation.Confirmed = true; Close(); };
+                viewModel.CancellationRequest.Raised += (o, a) => Close();
+            }
         }
     }
 }
