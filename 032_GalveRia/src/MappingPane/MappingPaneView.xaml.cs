@@ -124,6 +124,22 @@ namespace GalveRia.MappingPane
             }
         }
 
+        /// <summary>
+        /// The grid shows the columns its table view model builds.
+        /// </summary>
+        private void MappingGrid_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var radGrid = (RadGridView)sender;
+            radGrid.Columns.Clear();
+            if (radGrid.DataContext is IMappingTableViewModel table)
+            {
+                foreach (var column in table.Columns)
+                {
+                    radGrid.Columns.Add(column);
+                }
+            }
+        }
+
         private void vm_CancelGridViewEdit(object sender, System.EventArgs e)
         {
             // Cancels the edit on the first RadGridView found under this control.
