@@ -15,20 +15,20 @@ namespace Common.Interaction
             DataContextChanged += OnDataContextChanged;
         }
 
-        // The view shows the notification's Content (its view model); the view model's requests confirm or cancel.
+        // A view without its own view model shows the notification's Content; the view model's requests confirm or cancel.
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (!(DataContext is IConfirmation confirmation) || confirmation.Content == null)
+            if (!(DataContext is IConfirmation confirmation) || !(Content is FrameworkElement view))
             {
                 return;
             }
 
-            if (Content is FrameworkElement view)
+            if (confirmation.Content != null && view.ReadLocalValue(DataContextProperty) == DependencyProperty.UnsetValue)
             {
                 view.DataContext = confirmation.Content;
             }
 
-            if (confirmation.Content is ConfirmationDialogViewModelBase viewModel)
+            if (view.DataContext is ConfirmationDialogViewModelBase viewModel)
             {
                 viewModel.ConfirmationRequest.Raised += (o, a) => { confirmation.Confirmed = true; Close(); };
                 viewModel.CancellationRequest.Raised += (o, a) => Close();
