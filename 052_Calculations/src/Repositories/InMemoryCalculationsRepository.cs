@@ -63,7 +63,7 @@ namespace Calculations.Repositories
             FindCalculations(string tableCode, IExcludedRuleResolver excludedRuleResolver)
         {
             return FindCalculations(tableCode)
-                .Where(c => !excludedRuleResolver.IsExcludedRule(c.Id));
+                .Where(c => !ValueListHelper.Split(c.Id).Any(excludedRuleResolver.IsExcludedRule));
         }
 
         public IEnumerable<Calculation> FindCalculations(IEnumerable<string> calculationIds)

@@ -27,7 +27,9 @@ namespace GalveRia.Tests.Calculations
     /// are resolved and called by name. Rules from hierarchies and the node search engine take
     /// hierarchies or taxonomy nodes, which Mono can't build: there the rule's id and terms are
     /// followed through the resource and the internal expression variable the converter builds
-    /// them from.
+    /// them from. Table calculations added and removed read the document's author settings and
+    /// parse their rules into view models: Mono follows the rule adding builds and the calculations
+    /// a newly excluded rule removes.
     /// </summary>
     public class CalculationsModuleTests
     {
@@ -51,6 +53,53 @@ namespace GalveRia.Tests.Calculations
             Assert.Empty((IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T3"));
             var excluded = container.Resolve<Func<string, IExcludedRuleResolver>>()("V3");
             Assert.Equal(new[] { acrossTables }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T1", excluded));
+            Assert.Empty((IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T2", container.Resolve<Func<string, IExcludedRuleResolver>>()("V2")));
+        }
+
+        /// <summary>
+        /// The rule that adding puts on a result cell: the expression with each operand's whole
+        /// name turned into the placeholder of its place, which the anchor ids then fill.
+        /// </summary>
+        [Fact]
+        public void AnAddedCalculationsRuleReadsEachOperandByItsAnchorIdInTheVariablesOrder()
+        {
+            Variable Named(string variable, string row) => new Variable(variable, new CellAddress("T1", "", row, 0, "010", 0), null);
+            var calculation = new Calculation("v3", "sum(b) - b_1 + b", Named("a", "030"), new[] { Named("b", "040"), Named("b_1", "050") });
+
+            var pattern = (string)typeof(CalculationsModule).Assembly.GetType("Calculations.Extensions.CalculationExtensions", true)
+                .GetMethod("CreatePatternFromExpression").Invoke(null, new object[] { calculation });
+
+            Assert.Equal("sum(id40) - id50 + id40", string.Format(pattern, "id40", "id50"));
+        }
+
+        /// <summary>
+        /// Rules newly excluded from a document's tables are turned into the calculations to remove
+        /// from them. Mono stops CalculationsModule before its services and can't build a document
+        /// (its author settings carry a WPF font), so the update service is made with the module's
+        /// repository and the exclusion resolver ValidationModule registers, and its other services
+        /// uncalled.
+        /// </summary>
+        [Fact]
+        public void ANewlyExcludedRulePatternPicksEachCalculationOneOfWhoseIdsItMatches()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new CalculationsModule(container));
+            const string name = "Calculations.Repositories.ICalculationsRepository";
+            var repository = JoinedModules.ResolveInternal(container, name);
+            var twoIds = new Calculation("w1, v2", "b", At("T1", "", "010", "010"), new[] { At("T1", "", "020", "010") });
+            var matched = new Calculation("v3", "b", At("T1", "", "030", "010"), new[] { At("T1", "", "040", "010") });
+            var other = new Calculation("w4", "b", At("T1", "", "050", "010"), new[] { At("T1", "", "060", "010") });
+            JoinedModules.Call(repository, name, "Initialize", new List<Calculation> { twoIds, matched, other });
+            var assembly = typeof(CalculationsModule).Assembly;
+            object Uncalled(string type) => FormatterServices.GetUninitializedObject(assembly.GetType(type, true));
+            var type = assembly.GetType("Calculations.Services.DocumentTablesCalculationUpdateService", true);
+            var service = Activator.CreateInstance(type, repository, container.Resolve<Func<IEnumerable<string>, IExcludedRuleResolver>>(),
+                Uncalled("Calculations.Services.TableCalculationAddingService"), Uncalled("Services.CalculationAdaptor.TableDataAdaptorResolutionService"),
+                Uncalled("Calculations.Services.TableCalculationRemovalService"), Uncalled("Services.CalculationAdaptor.CircularReferenceResolutionService"));
+
+            var ruleIds = type.GetMethod("ToRuleIds", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new[] { "V*" } });
+
+            Assert.Equal(new[] { twoIds, matched }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", ruleIds));
         }
 
         [Fact]
