@@ -20,7 +20,7 @@ namespace GalveRia.Tests.GalveRia
 {
     /// <summary>
     /// The start's own steps, each called on the Bootstrapper as its InitializeModules calls them,
-    /// over a container the catalog's modules filled: the module catalog, the default template
+    /// over a container the catalog's modules filled: the module catalog (its order too), the default template
     /// folder, the custom configuration (adaptors, languages, author settings) and the licence.
     /// The settings upgrade is ServicesApplicationModuleTests' job. The Bootstrapper is taken
     /// without its constructor, which would configure log4net for the test run. The licence and
@@ -57,6 +57,10 @@ namespace GalveRia.Tests.GalveRia
 
             Assert.Equal(catalog.Modules.Count(), ordered.Count);
             Assert.All(ordered, module => Assert.True(typeof(IModule).IsAssignableFrom(Type.GetType(module.ModuleType, true)), module.ModuleName));
+            // DocumentSegmentsModule builds TaxonomyService while it initialises, which takes
+            // ValidationModule's DPM rule filter and rule factory.
+            var names = ordered.Select(m => m.ModuleName).ToList();
+            Assert.True(names.IndexOf("ValidationModule") < names.IndexOf("DocumentSegmentsModule"));
         }
 
         [Fact]
