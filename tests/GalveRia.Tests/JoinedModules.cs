@@ -78,9 +78,15 @@ namespace GalveRia.Tests
             var found = typeof(DataModule).Assembly.GetType(interfaceName, true).GetMethods().Single(m => m.Name == method
                 && m.GetParameters().Length == args.Length
                 && m.GetParameters().Select((p, i) => args[i] is null || p.ParameterType.IsInstanceOfType(args[i])).All(fits => fits));
+            return Invoke(found, service, args);
+        }
+
+        /// <summary>Invokes the method, throwing what it threw rather than reflection's wrapper.</summary>
+        public static object Invoke(MethodInfo method, object target, object[] args)
+        {
             try
             {
-                return found.Invoke(service, args);
+                return method.Invoke(target, args);
             }
             catch (TargetInvocationException exception)
             {

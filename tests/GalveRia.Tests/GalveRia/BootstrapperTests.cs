@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using Common.CustomConfiguration;
 using Data;
@@ -35,18 +34,8 @@ namespace GalveRia.Tests.GalveRia
             return bootstrapper;
         }
 
-        private static object Call(Bootstrapper bootstrapper, string step)
-        {
-            try
-            {
-                return typeof(Bootstrapper).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).Invoke(bootstrapper, null);
-            }
-            catch (TargetInvocationException exception)
-            {
-                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
-                throw;
-            }
-        }
+        private static object Call(Bootstrapper bootstrapper, string step) =>
+            JoinedModules.Invoke(typeof(Bootstrapper).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static), bootstrapper, null);
 
         [Fact]
         public void TheCatalogNamesOnlyListedDependenciesAndEachTypeIsAModule()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using Common.ViewModelInfrastructure;
 using Data;
@@ -51,15 +50,7 @@ namespace GalveRia.Tests.GalveRia
         {
             var found = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                 .First(m => m.Name == method && m.GetParameters().Length == args.Length);
-            try
-            {
-                return found.Invoke(target, args);
-            }
-            catch (TargetInvocationException exception)
-            {
-                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
-                throw;
-            }
+            return JoinedModules.Invoke(found, target, args);
         }
     }
 }
