@@ -1,4 +1,6 @@
 using Calculations.Contracts;
+using Calculations.Extensions;
+using Calculations.Models;
 using Calculations.Repositories;
 using Calculations.Models.Hierarchy;
 using Calculations.Services;
@@ -7,6 +9,9 @@ using Common.Helpers;
 using Prism.Logging;
 using SuccincT.Options;
 using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
 using EnsureThat;
 using static EnsureThat.Ensure;
 
@@ -14,24 +19,28 @@ namespace Calculations
 {
     internal sealed class CalculationsLoader : ICalculationsLoader
     {
+        private readonly ICalculationsRepository _calculationsRepository;
         private readonly ICalculationHierarchyParser _calculationHierarchyParser;
         private readonly ICoreCalculationsHierarchyRepository _coreCalculationsHierarchyRepository;
         private readonly ICalculationEntryPointsRepository _calculationEntryPointsRepository;
         private readonly Repositories.IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
         private readonly ILoggerFacade _logger;
 
-        public CalculationsLoader(ICalculationHierarchyParser calculationHierarchyParser,
+        public CalculationsLoader(ICalculationsRepository calculationsRepository,
+                                  ICalculationHierarchyParser calculationHierarchyParser,
                                   ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
                                   ICalculationEntryPointsRepository calculationEntryPointsRepository,
                                   Repositories.IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository,
                                   ILoggerFacade logger)
         {
+            That(calculationsRepository, nameof(calculationsRepository)).IsNotNull();
             That(calculationHierarchyParser, nameof(calculationHierarchyParser)).IsNotNull();
             That(coreCalculationsHierarchyRepository, nameof(coreCalculationsHierarchyRepository)).IsNotNull();
             That(calculationEntryPointsRepository, nameof(calculationEntryPointsRepository)).IsNotNull();
             That(extensionCalculationHierarchyRepository, nameof(extensionCalculationHierarchyRepository)).IsNotNull();
             That(logger, nameof(logger)).IsNotNull();
 
+            _calculationsRepository = calculationsRepository;
             _calculationHierarchyParser = calculationHierarchyParser;
             _coreCalculationsHierarchyRepository = coreCalculationsHierarchyRepository;
             _calculationEntryPointsRepository = calculationEntryPointsRepository;
@@ -41,13 +50,39 @@ namespace Calculations
 
         public void LoadCalculations(string sourceXml, string entryPointId)
         {
-            // All three repositories are cleared before parsing. This means a blank source or a
+            // All four repositories are cleared before parsing. This means a blank source or a
             // failed deserialization leaves them empty rather than holding a previous load's data.
+            _calculationsRepository.Clear();
             _coreCalculationsHierarchyRepository.Clear();
             _calculationEntryPointsRepository.Clear();
             _extensionCalculationHierarchyRepository.Clear();
 
+            if (IsCalculationContainer(sourceXml))
+            {
+                // A calculation set grouped by entry point fills the table calculations with
+                // those of the loaded entry point only.
+                TryDeserializeCalculations<CalculationContainer>(sourceXml)
+                    .MatchExec(cc => _calculationsRepository.Initialize(cc.GetCalculations(entryPointId)));
+                return;
+            }
+
             LoadFreeFormatCalculationHierarchy(sourceXml);
+        }
+
+        /// <summary>
+        /// A blank or malformed source is no container; the hierarchy load then handles it.
+        /// </summary>
+        private static bool IsCalculationContainer(string sourceXml)
+        {
+            try
+            {
+                using (var reader = XmlReader.Create(new StringReader(sourceXml ?? string.Empty)))
+                    return new XmlSerializer(typeof(CalculationContainer)).CanDeserialize(reader);
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
         }
 
         private void LoadFreeFormatCalculationHierarchy(string sourceXml)

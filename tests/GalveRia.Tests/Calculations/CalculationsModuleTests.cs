@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
 using Calculations;
 using Calculations.Contracts;
@@ -11,6 +13,8 @@ using Common.Events;
 using Data;
 using Data.Events;
 using GalveRia.Tests.DocumentSegments;
+using Prism.Logging;
+using Services.Contracts.Events;
 using SuccincT.Options;
 using Unity;
 using Validation.Contracts;
@@ -100,6 +104,48 @@ namespace GalveRia.Tests.Calculations
             var ruleIds = type.GetMethod("ToRuleIds", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new[] { "V*" } });
 
             Assert.Equal(new[] { twoIds, matched }, (IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", ruleIds));
+        }
+
+        /// <summary>Takes the calls to an interface and does nothing.</summary>
+        private sealed class TakesCalls : RealProxy
+        {
+            public TakesCalls(Type type) : base(type) { }
+
+            public override IMessage Invoke(IMessage message) => new ReturnMessage(null, null, 0, null, (IMethodCallMessage)message);
+        }
+
+        /// <summary>
+        /// A taxonomy's calculation set, grouped by entry point, reaches the table calculations
+        /// through the module's monitor and loader. The hierarchy repositories the loader also
+        /// clears hold view models Mono can't build, so they and the unused parser take the calls.
+        /// </summary>
+        [Fact]
+        public void ALoadedCalculationSetFillsTheTableCalculationsWithItsEntryPointsAndABlankSourceEmptiesThem()
+        {
+            var container = JoinedModules.CreateWithServices();
+            JoinedModules.Initialize(new CalculationsModule(container));
+            const string name = "Calculations.Repositories.ICalculationsRepository";
+            var repository = JoinedModules.ResolveInternal(container, name);
+            var assembly = typeof(CalculationsModule).Assembly;
+            object Taking(string type) => new TakesCalls(assembly.GetType(type, true)).GetTransparentProxy();
+            var loader = Activator.CreateInstance(assembly.GetType("Calculations.CalculationsLoader", true), repository,
+                Taking("Calculations.Services.ICalculationHierarchyParser"), Taking(typeof(ICoreCalculationsHierarchyRepository).FullName),
+                Activator.CreateInstance(assembly.GetType("Calculations.Repositories.InMemoryCalculationEntryPointsRepository", true)),
+                Taking("Calculations.Repositories.IExtensionCalculationHierarchyRepository"), container.Resolve<ILoggerFacade>());
+            var monitor = (IHandles<CalculationsLoadedEvent>)Activator.CreateInstance(
+                assembly.GetType("Calculations.Monitors.UpdateRepositoryOnCalculationSourceLoadedMonitor", true), loader);
+            string Entry(string entryPoint, string id) => $@"<EntryPoint Id=""{entryPoint}""><Calculations><Calculation Id=""{id}"" Expression=""$a = $b"">
+                <ResultVariable Name=""a""><CellAddress TableCode=""T1"" RowCode=""010"" ColumnCode=""010"" /></ResultVariable>
+                <Variables><Variable Name=""b""><CellAddress TableCode=""T2"" RowCode=""020"" ColumnCode=""010"" /></Variable></Variables>
+                </Calculation></Calculations></EntryPoint>";
+            var source = $@"<?xml version=""1.0"" encoding=""utf-8""?><CalculationContainer><EntryPoints>{Entry("ep1", "v1")}{Entry("ep2", "v2")}</EntryPoints></CalculationContainer>";
+
+            monitor.Handle(new CalculationsLoadedEvent(source, "ep2"));
+            Assert.Equal(new[] { "v2" }, (IEnumerable<string>)JoinedModules.Call(repository, name, "get_CalculationIds"));
+            Assert.Equal("020", ((IEnumerable<Calculation>)JoinedModules.Call(repository, name, "FindCalculations", "T2")).Single().Variables.Single().CellAddress.RowCode);
+
+            monitor.Handle(new CalculationsLoadedEvent("", "ep1"));
+            Assert.Empty((IEnumerable<string>)JoinedModules.Call(repository, name, "get_CalculationIds"));
         }
 
         [Fact]
