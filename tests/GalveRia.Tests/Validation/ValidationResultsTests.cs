@@ -66,7 +66,7 @@ namespace GalveRia.Tests.Validation
             Assert.Equal("1,200.50 = 0.00*", result.ExpressionWithValues);
             Assert.Equal("1,200.50", result.EvaluationResult);
             Assert.Equal(new[] { "f1" }, result.AnchorIds);
-            Assert.Equal(Resources.TaxonomyLabelMessage + "label: Assets" + Environment.NewLine + Environment.NewLine + Resources.TaxonomyErrorMessage + "ERROR: mismatch",
+            Assert.Equal("Label: Assets" + Environment.NewLine + Environment.NewLine + "Error: mismatch",
                 result.EnrichedTaxonomyMessages);
         }
 
