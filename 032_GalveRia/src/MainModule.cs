@@ -924,15 +924,17 @@ namespace GalveRia
         }
 
         /// <summary>
-        /// The message panel is a singleton. The notification handler resolves it through
-        /// IMessagePanel, so messages reach the same instance the UI shows.
+        /// The message panel view model itself is the singleton; IMessagePanel and the notification
+        /// handler resolve that one instance, so messages reach the view model the pane shows.
         /// </summary>
         private void RegisterMessagePanel()
         {
-            _container.RegisterType<IMessagePanel, MessagePanelViewModel>(new ContainerControlledLifetimeManager());
+            var injectionFactory = new InjectionFactory(x => x.Resolve<MessagePanelViewModel>());
+            _container.RegisterType<MessagePanelViewModel>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IMessagePanel>(injectionFactory);
             _container
                 .RegisterType<IHandles<Data.Events.SendUserNotificationMessagesEvent>>(nameof(IMessagePanel),
-                    new InjectionFactory(x => x.Resolve<IMessagePanel>()));
+                    injectionFactory);
         }
 
         /// <summary>

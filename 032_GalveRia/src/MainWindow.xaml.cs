@@ -296,6 +296,9 @@ namespace GalveRia
             // editor that was resolved above.
             ApplicationMenuViewModel.RefreshEditorBinding();
 
+            // Splitting a segment brings the outline panel forward under this name.
+            Container.Resolve<Common.Navigation.IPanelManager>().RegisterPanel(MainWindow_DocumentSegmentsOutlinePanel, "OutlinePanel");
+
             ApplicationMenuViewModel.ContextualSelectedTagDataObjectChanged += ApplicationMenuViewModel_ContextualSelectedTagDataObjectChanged;
             ApplicationMenuViewModel.PropertyChanged += ApplicationMenuViewModel_PropertyChanged;
             DataTagsPanelViewModel.DataTagsIsPinnedChanged += DataTagsPanelViewModel_DataTagsIsPinnedChanged;
@@ -530,6 +533,9 @@ namespace GalveRia
                         TaxonomyViewModel.InitialiseCommands();
                         EditorViewModel.Initialise();
 
+                        // The data adaptor pane shows the singleton that Initialise resolved.
+                        MainWindow_DataAdaptorView.DataContext = Container.Resolve<GalveRia.DataAdaptorConfiguration.DataAdaptorViewModel>();
+
                         OpenFileParameter();
                     }
 
@@ -663,18 +669,18 @@ namespace GalveRia
                 EditorViewModel.View.Editor.FindReplaceDialog.Close();
             }
 
-            // With no current document, result stays false and the application goes straight on to
+            // With no current document, result stays true and the application goes straight on to
             // shut down.
-            bool result = false;
+            bool result = true;
             if (ApplicationMenuViewModel.CurrentDocument != null)
             {
                 ICloseFileService closeFileService = ServiceLocator.Current.GetInstance<ICloseFileService>();
                 result = await closeFileService.CloseFileAsync() == CloseFileResult.Success;
             }
 
-            // A Success result from CloseFileAsync clears both closing flags and returns, so the
-            // window stays open because Cancel is still true.
-            if (result) 
+            // When the user cancels the close prompt, both closing flags are cleared and the
+            // handler returns, so the window and its document stay open because Cancel is still true.
+            if (!result) 
             {
                 ApplicationMenuViewModel.IsWindowClosing = false;
                 ApplicationMenuViewModel.IsInWindowClosingProcess = false;

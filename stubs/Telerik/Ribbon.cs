@@ -3,6 +3,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Telerik.Windows.Controls
@@ -44,10 +47,37 @@ namespace Telerik.Windows.Controls
             get { return (bool)GetValue(IsBackstageOpenProperty); }
             set { SetValue(IsBackstageOpenProperty, value); }
         }
+
+        // Shown plainly above the ribbon's own items: the application button, which opens and
+        // closes the backstage, the quick access tool bar beside it, and the backstage while open.
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            var strip = new StackPanel { Orientation = Orientation.Horizontal };
+            var applicationButton = new ToggleButton { Content = ApplicationButtonContent };
+            applicationButton.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(IsBackstageOpen)) { Source = this, Mode = BindingMode.TwoWay });
+            strip.Children.Add(applicationButton);
+            if (QuickAccessToolBar != null)
+            {
+                strip.Children.Add(QuickAccessToolBar);
+            }
+            Items.Insert(0, strip);
+            if (Backstage != null)
+            {
+                Backstage.SetBinding(VisibilityProperty, new Binding(nameof(IsBackstageOpen)) { Source = this, Converter = new BooleanToVisibilityConverter() });
+                Items.Insert(1, Backstage);
+            }
+        }
     }
 
     public class QuickAccessToolBar : ItemsControl
     {
+        public QuickAccessToolBar()
+        {
+            var panel = new FrameworkElementFactory(typeof(StackPanel));
+            panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            ItemsPanel = new ItemsPanelTemplate(panel);
+        }
     }
 
     public class RadRibbonBackstage : RadTabControl
@@ -62,10 +92,44 @@ namespace Telerik.Windows.Controls
         public static readonly DependencyProperty IsSelectableProperty =
             DependencyProperty.Register("IsSelectable", typeof(bool), typeof(RadRibbonBackstageItem), new PropertyMetadata(true));
 
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(RadRibbonBackstageItem));
+
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(RadRibbonBackstageItem));
+
         public bool IsSelectable
         {
             get { return (bool)GetValue(IsSelectableProperty); }
             set { SetValue(IsSelectableProperty, value); }
+        }
+
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
+        // An item that can't be selected is a button: a click runs its command and the tab stays as it was.
+        protected override void OnMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (IsSelectable)
+            {
+                base.OnMouseLeftButtonDown(e);
+                return;
+            }
+
+            e.Handled = true;
+            if (Command?.CanExecute(CommandParameter) == true)
+            {
+                Command.Execute(CommandParameter);
+            }
         }
     }
 

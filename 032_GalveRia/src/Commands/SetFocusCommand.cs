@@ -72,6 +72,12 @@ namespace GalveRia.Commands
                     break;
 
                 case SetFocusTo.Validation:
+                case SetFocusTo.AutoTag:
+                case SetFocusTo.CustomSecondaryTags:
+                case SetFocusTo.DataAdaptors:
+                case SetFocusTo.CustomValidations:
+                case SetFocusTo.MessagesPane:
+                case SetFocusTo.TaxonomyPrimaryTagsViewer:
                 case SetFocusTo.HypercubesTab:
                 case SetFocusTo.TagsTab:
                 case SetFocusTo.Tag:

@@ -8,7 +8,7 @@ namespace GalveRia.DashboardPanel
     {
         public DashboardPanelView()
         {
-            // Loads the empty grid defined in the XAML.
+            // Loads the grid that shows the selected object.
             this.InitializeComponent();
         }
     }
