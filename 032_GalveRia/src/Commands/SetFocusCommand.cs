@@ -73,8 +73,6 @@ namespace GalveRia.Commands
 
                 case SetFocusTo.Validation:
                 case SetFocusTo.AutoTag:
-                case SetFocusTo.CustomSecondaryTags:
-                case SetFocusTo.DataAdaptors:
                 case SetFocusTo.CustomValidations:
                 case SetFocusTo.MessagesPane:
                 case SetFocusTo.TaxonomyPrimaryTagsViewer:
