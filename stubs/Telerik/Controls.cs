@@ -109,7 +109,12 @@ namespace Telerik.Windows.Controls
             }
             if (open)
             {
-                button._popup.Child = new ContentPresenter { Content = button.DropDownContent };
+                // One presenter for the button's life: the content keeps its single visual parent when opened again.
+                if (!(button._popup.Child is ContentPresenter presenter))
+                {
+                    button._popup.Child = presenter = new ContentPresenter();
+                }
+                presenter.Content = button.DropDownContent;
             }
             button._popup.IsOpen = open;
             button.RaiseEvent(new RoutedEventArgs(open ? DropDownOpenedEvent : DropDownClosedEvent, button));
