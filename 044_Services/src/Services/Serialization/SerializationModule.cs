@@ -101,6 +101,7 @@ namespace Services.Serialization
             _container.RegisterType<IRatDocumentReader, InlineTagAnchorsReaderBase>("InlineTagAnchorsReaderBase");
             _container.RegisterType<IRatDocumentReader, InlineTagAnchorsReader>("InlineTagAnchorsReader");
             _container.RegisterType<IRatDocumentReader, IsDpmDocumentReader>("IsDpmDocumentReader");
+            _container.RegisterType<IRatDocumentReader, IsDpmDocumentFlagReader>("IsDpmDocumentFlagReader");
             _container.RegisterType<IRatDocumentReader, IsLockedReader>("IsLockedReader");
             _container.RegisterType<IRatDocumentReader, IsRefreshLinksSuccessfulReader>("IsRefreshLinksSuccessfulReader");
             _container.RegisterType<IRatDocumentReader, IsTrackChangesOnReader>("IsTrackChangesOnReader");

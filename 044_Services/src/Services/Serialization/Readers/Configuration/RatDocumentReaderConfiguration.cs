@@ -66,7 +66,8 @@ namespace Services.Serialization.Readers.Configuration
       ForElement("IsDPMDocument")
           .RegisterReader(
               "IsDpmDocumentReader",
-              new RatDocumentVersionRange(RatDocumentVersion.LegacyRa, RatDocumentVersion.Ra));
+              new RatDocumentVersionRange(RatDocumentVersion.LegacyRa, RatDocumentVersion.Ra))
+          .RegisterReader("IsDpmDocumentFlagReader", RatDocumentVersion.V1);
 
       ForElement("IsRefreshLinksSuccessful")
           .RegisterReader("IsRefreshLinksSuccessfulReader", RatDocumentVersionRange.AllVersions);
