@@ -154,7 +154,8 @@ namespace GalveRia
 
 		void InitializeRequests()
 		{
-			CreateNewDocumentRequest = new InteractionRequest<Confirmation>();
+			// MainModule registers the wizard's dialog under this key; its trigger shows the wizard.
+			CreateNewDocumentRequest = _container.Resolve<IInteractionDialogService>().GetInteractionRequest<InteractionRequest<Confirmation>>("NewDocumentWizardDialog");
 			ShowManageFilingIndicatorsDialogRequest = new InteractionRequest<Confirmation>();
 		}
 

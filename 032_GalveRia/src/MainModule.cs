@@ -391,6 +391,26 @@ namespace GalveRia
             RegisterCopyFromSegmentDialog();
 
             RegisterAutoGenerateCustomSuppressionRuleDialog();
+
+            RegisterNewDocumentWizardDialog();
+        }
+
+        /// <summary>
+        /// The wizard ApplicationMenuViewModel's CreateNewDocumentRequest raises: the request is the
+        /// one registered here under "NewDocumentWizardDialog"; the view shows the pages of the
+        /// wizard view model the request carries.
+        /// </summary>
+        private void RegisterNewDocumentWizardDialog()
+        {
+            _interactionDialogService.Register(
+                "NewDocumentWizardDialog",
+                new InteractionRequest<Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentType = typeof(Dialogs.NewDocumentWizard.Views.NewDocumentWizardView),
+                    DialogWindowWidth = 700,
+                    DialogWindowHeight = 640
+                });
         }
 
         /// <summary>
