@@ -578,6 +578,7 @@ namespace GalveRia
 			}
 
 			AddFreeFormatTemplateIfAvailable();
+			AddFixedFormatTemplateIfAvailable();
 			AddFromTemplateFreeFormatTemplatesIfAvailable();
 		}
 
@@ -593,6 +594,26 @@ namespace GalveRia
 				NewDocumentWizardParameter(string.Empty, Properties.Resources.ApplicationMenuViewModelBeginLoadTemplatesBlankDocument,
 					"/GalveRia.Professional;component/Images/Backstage Images/Document2.png",
 					NewDocumentWizardDocumentType.Blank,
+					true
+				)
+			);
+		}
+
+		/// <summary>
+		/// The blank fixed-format (DPM) report, which the wizard builds on a licensed DPM taxonomy:
+		/// offered only while one is licensed.
+		/// </summary>
+		private void AddFixedFormatTemplateIfAvailable()
+		{
+			if (TaxonomyLicensing.InitializeLicensedTaxonomies(true)?.Children.Count > 0 != true)
+			{
+				return;
+			}
+
+			_availableTemplates.Add(new
+				NewDocumentWizardParameter(string.Empty, Properties.Resources.ApplicationMenuViewModelBeginLoadTemplatesBlankFixedFormatDocument,
+					"/GalveRia.Professional;component/Images/Backstage Images/Document2.png",
+					NewDocumentWizardDocumentType.BlankDPM,
 					true
 				)
 			);

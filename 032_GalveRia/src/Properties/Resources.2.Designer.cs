@@ -667,6 +667,12 @@ namespace GalveRia.Properties {
             }
         }
 
+        public static string ApplicationMenuViewModelBeginLoadTemplatesBlankFixedFormatDocument {
+            get {
+                return ResourceManager.GetString("ApplicationMenuViewModelBeginLoadTemplatesBlankFixedFormatDocument", resourceCulture);
+            }
+        }
+
         public static string ApplicationMenuViewModelCannotChangeAdaptorTooltip {
             get {
                 return ResourceManager.GetString("ApplicationMenuViewModelCannotChangeAdaptorTooltip", resourceCulture);
