@@ -1,6 +1,6 @@
 // Stands in for Prism 6's Prism.Events.EventBase (not served by any registry here): keeps an
-// event's subscriptions, drops those whose subscriber is gone, and calls the rest on the thread
-// each asked for.
+// event's subscriptions, drops those whose subscriber is gone, and calls the rest, the last
+// subscribed first, on the thread each asked for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,10 @@ namespace Prism.Events
             var strategies = new List<Action<object>>();
             lock (_subscriptions)
             {
-                foreach (var subscription in _subscriptions.ToList())
+                // The last subscriber is called first, as Prism calls them: the new document
+                // wizard's parts rely on it (its default authority part subscribes after the parts
+                // it holds, and NewDocumentWizardService fills their answers in that order).
+                foreach (var subscription in Enumerable.Reverse(_subscriptions.ToList()))
                 {
                     var strategy = subscription.GetExecutionStrategy();
                     if (strategy == null)
