@@ -539,7 +539,7 @@ namespace GalveRia.OtherUnits
                             else
                             {
                                 DenominatorDescriptionToEdit = GridSelectedItem.Denominator.Description;
-                               
+                                DenominatorExponentToEdit = EnumHelper.GetDescription(Converter(GridSelectedItem.DenominatorExponent));
                             }
                         }
 
@@ -579,6 +579,7 @@ namespace GalveRia.OtherUnits
 
         private void ResetAddForm()
         {
+            UnitToAdd = new XbrlUnit();
             NameToAdd = string.Empty;
             NumeratorDescriptions.Clear();
             DenominatorDescriptions.Clear();
@@ -611,8 +612,8 @@ namespace GalveRia.OtherUnits
         public bool CanExecuteSaveAdd(object param)
         {
 
-                // Saving depends only on the name check.
-                return FormIsValid;
+                // Saving needs the name check and a numerator unit to take the measure from.
+                return FormIsValid && !string.IsNullOrEmpty(NumeratorDescriptionToAdd);
 
                 
         }
@@ -621,13 +622,20 @@ namespace GalveRia.OtherUnits
         {
 
            UnitToAdd.Name = NameToAdd;
+            // The pickers list unit names: the new unit takes the measures of the units chosen.
+            UnitToAdd.Numerator = MeasureOfUnit(NumeratorDescriptionToAdd);
             UnitToAdd.Numerator.Description = NumeratorDescriptionToAdd;
             UnitToAdd.NumeratorExponent = ConvertBack(NumeratorExponentToAdd);
-            UnitToAdd.Denominator.Description = DenominatorDescriptionToAdd;
+            UnitToAdd.Denominator = MeasureOfUnit(DenominatorDescriptionToAdd);
+            if (UnitToAdd.Denominator != null)
+            {
+                UnitToAdd.Denominator.Description = DenominatorDescriptionToAdd;
+            }
             UnitToAdd.DenominatorExponent = ConvertBack(DenominatorExponentToAdd);
 
-            Units.Add(UnitToAdd);
+            _avm.CurrentDocument.Units.Add(UnitToAdd);
              OnPropertyChanged("Units");
+            GridSelectedItem = UnitToAdd;
 
             InAddMode = false;
             InEditMode = false;
@@ -668,8 +676,9 @@ namespace GalveRia.OtherUnits
 
         public void ExecuteDelete(object param)
         {
-            Units.Remove(GridSelectedItem);
+            _avm.CurrentDocument.Units.Remove(GridSelectedItem);
          OnPropertyChanged("Units");
+            _avm.CurrentDocument.IsDirty = true;
 
         // After removal, the selection falls back to the first unit. When no units remain, the
         // selection is cleared and the edit panel is hidden.
@@ -699,19 +708,36 @@ namespace GalveRia.OtherUnits
 
         public void ExecuteEdit(object param)
         {
+            AddVisibilityy = Visibility.Collapsed;
+            EditVisibilityy = Visibility.Visible;
+            InEditMode = true;
+            // Selection is locked while the unit is edited, as it is while one is added.
+            EnableSelection = false;
         }
 
         //Save edit command
 
         public bool CanExecuteSaveEdit(object param)
         {
-            return FormIsValid;
+            return FormIsValid && GridSelectedItem != null;
                 
               
         }
 
         public void ExecuteSaveEdit(object param)
         {
+            GridSelectedItem.Name = NameToEdit;
+            // A picked unit gives its measure; the unit's own measure, which no unit may be named
+            // after, stays.
+            GridSelectedItem.Numerator = MeasureOfUnit(NumeratorDescriptionToEdit) ?? GridSelectedItem.Numerator;
+            GridSelectedItem.NumeratorExponent = ConvertBack(NumeratorExponentToEdit);
+            GridSelectedItem.Denominator = MeasureOfUnit(DenominatorDescriptionToEdit) ??
+                                           (DenominatorDescriptionToEdit == Resources.OtherUnitsViewModelDenominatorDescriptionNone ? null : GridSelectedItem.Denominator);
+            GridSelectedItem.DenominatorExponent = ConvertBack(DenominatorExponentToEdit);
+            OnPropertyChanged("Units");
+            InEditMode = false;
+            EnableSelection = true;
+
             _avm.CurrentDocument.IsDirty = true;
         }
 
@@ -726,6 +752,19 @@ namespace GalveRia.OtherUnits
 
         public void ExecuteCancelEdit(object param)
         {
+            InEditMode = false;
+            EnableSelection = true;
+            // The edit fields go back to the selected unit's values.
+            OnPropertyChanged("GridSelectedItem");
+        }
+
+        /// <summary>
+        /// A copy of the numerator measure of the unit with this name; null when no unit has it
+        /// (the "none" denominator).
+        /// </summary>
+        private XbrlMeasure MeasureOfUnit(string unitName)
+        {
+            return (XbrlMeasure)Units.FirstOrDefault(unit => unit.Name == unitName)?.Numerator.Clone();
         }
 
 
