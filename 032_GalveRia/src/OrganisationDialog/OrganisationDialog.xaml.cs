@@ -55,11 +55,10 @@ OrganisationViewModel_RequestClose);
         {
             if (e.Key == Key.Escape)
             {
-                var window = this.DataContext as Window;
                 // Escape closes the window only when no add or edit is open.
                 if (!OrganisationViewModel.InEditMode && !OrganisationViewModel.InAddMode)
                 {
-                    window.Close();
+                    Close();
                 }
 
             }

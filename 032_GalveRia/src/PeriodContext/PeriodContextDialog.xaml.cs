@@ -62,9 +62,6 @@ namespace GalveRia.PeriodContext
         {
             if (e.Key == Key.Escape)
             {
-                // The window here comes from DataContext, not this. If DataContext is not a
-                // Window, window is null and the Close call below throws.
-                var window = this.DataContext as Window;
                 if (this.PeriodContextViewModel.InEditMode)
                 {
                     this.PeriodContextViewModel.CancelEditCommand.Execute(null);
@@ -75,7 +72,7 @@ namespace GalveRia.PeriodContext
                     this.PeriodContextViewModel.CancelAddCommand.Execute(null);
                     return;
                 }                
-                window.Close();
+                Close();
             }
         }
 
