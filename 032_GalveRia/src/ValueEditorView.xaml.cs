@@ -62,6 +62,15 @@ namespace GalveRia
         }
 
         /// <summary>
+        /// The adaptor button opens the adaptor dialog for the selected tag's adaptor type: the
+        /// command acts only on a ShowDataAdaptorDialogParameter.
+        /// </summary>
+        private void ValueEditorView_Source_Adaptor_Button_Click(object sender, RoutedEventArgs e)
+        {
+            _avm.ShowDataAdaptorDialogCommand.Execute(new ShowDataAdaptorDialogParameter { NewAdaptorType = _avm.ContextualSelectedTagDataObjectAdaptorType });
+        }
+
+        /// <summary>
         /// Registers for closing the data adaptors dropdown list when a current document is loaded.
         /// </summary>
         /// <param name="sender">The object firing the event.</param>
