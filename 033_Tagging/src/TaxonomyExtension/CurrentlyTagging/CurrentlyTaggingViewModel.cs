@@ -108,6 +108,7 @@ namespace Tagging.TaxonomyExtension.CurrentlyTagging
             var taxonomy = activeTaxonomyChangedEvent.Taxonomy;
             // A null taxonomy clears the list and turns support off.
             IsTaxonomyExtensionSupported = taxonomy?.IsTaxonomyExtensionSupported ?? false;
+            OnPropertyChanged(nameof(IsVisible));
             ExtensionSections = taxonomy?.ExtensionSectionNodes.ToReadOnly() ?? CollectionEx.Empty<TaxonomyNode>();
 
             // When there are no sections, the previous SelectedSection is kept and no event is
