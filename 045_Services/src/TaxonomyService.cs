@@ -687,11 +687,13 @@ namespace Services
 
         /// <summary>
         /// Forces a reload of the taxonomy configuration by re-reading the TaxonomySelectorItems.xml file.
-        /// This will ensure any selectors added, removed or modified will be picked up.
+        /// This will ensure any selectors added, removed or modified will be picked up: the nodes
+        /// are linked to their parents and the DPM and non-DPM views rebuilt, as the start's load does.
         /// </summary>
         public void ReloadTaxonomyConfiguration()
         {
-            _taxonomyConfiguration = _xmlService.LoadTaxonomyConfiguration(_configurationFolderLocator.TaxonomiesFolderPath);
+            _taxonomyConfiguration = BeginLoadTaxonomyConfiguration();
+            LoadCountryCodesForTaxonomyConfiguration();
         }
 
         public (string schemaName, string label) GetTaxonomyNameWithEntryPoint(ITaxonomyIdentifier taxonomyIdentifier)

@@ -5,6 +5,7 @@ using Common.ViewModelInfrastructure;
 using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;
+using Services.Contracts.Taxonomy;
 using Services.Serialization.Properties;
 using Prism.Logging;
 
@@ -17,6 +18,7 @@ namespace Services.Serialization.TaxonomyLoading
         private readonly IMessageService _messageService;
         private readonly IInteractionDialogService _interactionDialogService;
         private readonly ICurrentDocumentService _currentDocumentService;
+        private readonly ITaxonomyService _taxonomyService;
         private readonly ILoggerFacade _logger;
 
         public LoadTaxonomyPackageCommand(
@@ -25,6 +27,7 @@ namespace Services.Serialization.TaxonomyLoading
             IMessageService messageService,
             IInteractionDialogService interactionDialogService,
             ICurrentDocumentService currentDocumentService,
+            ITaxonomyService taxonomyService,
             ILoggerFacade logger)
         {
             _pathSelectionService = pathSelectionService;
@@ -32,6 +35,7 @@ namespace Services.Serialization.TaxonomyLoading
             _messageService = messageService;
             _interactionDialogService = interactionDialogService;
             _currentDocumentService = currentDocumentService;
+            _taxonomyService = taxonomyService;
             _logger = logger;
 
             this.Command = new DelegateCommand(Execute);
@@ -60,10 +64,18 @@ namespace Services.Serialization.TaxonomyLoading
             // only a generic invalid-package message.
             try
             {
+                var resultViewModel = new LoadTaxonomyPackageResultViewModel(_taxonomyPackageService.Load(path));
                 _interactionDialogService.RaiseNotification(
                     typeof(LoadTaxonomyPackageResultView).FullName, 
-                    new LoadTaxonomyPackageResultViewModel(_taxonomyPackageService.Load(path)), 
+                    resultViewModel, 
                     Resources.LoadTaxonomyPackageResultTitle);
+
+                // The dialog is modal: once it closes, added or updated taxonomies are read into
+                // the configuration the taxonomy selector lists.
+                if (resultViewModel.HasChanges)
+                {
+                    _taxonomyService.ReloadTaxonomyConfiguration();
+                }
             }
             catch (Exception e)
             {
