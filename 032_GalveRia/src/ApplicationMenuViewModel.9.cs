@@ -431,6 +431,8 @@ namespace GalveRia
         internal void UpdateAvailableAdaptors()
         {
             AvailableAdaptors = new ObservableCollection<Data.DataAdaptorInfo>(_dataService.GetAvailableAdaptors(CurrentDocument));
+            // The value editor's adaptor list is bound to the property, not to the first collection.
+            OnPropertyChanged(nameof(AvailableAdaptors));
         }
 
         public void UpdateAllNodesUsageIndicator(TaxonomyData.Enums.TagUsageIndicator tagUsageIndicator)

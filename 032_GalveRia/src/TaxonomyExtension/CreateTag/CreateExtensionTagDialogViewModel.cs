@@ -183,6 +183,9 @@ namespace GalveRia.TaxonomyExtension.CreateTag
             TaxonomyNodeForSettingProperties = GetTaxonomyNodeForSettingProperties(taxonomyNode);
             ShouldShowInstantPeriodTaxonomyNodes = TaxonomyNodeForSettingProperties.PeriodType == PeriodType.Instant;
             InitializeTaxonomyNodesCollection(taxonomy);
+            // The view read the list before the parameters came; the period filter may not have
+            // changed, so the filled list is announced here.
+            OnPropertyChanged(nameof(MonetaryTaxonomyNodesBySearchText));
             ChangeTagPropertiesViewModel = _changeTagPropertiesViewModelFactory.Invoke(TaxonomyNodeForSettingProperties, DisplayMode.Add);
 
             ValidateAllAsync();
@@ -195,7 +198,9 @@ namespace GalveRia.TaxonomyExtension.CreateTag
 
         protected override bool CanConfirm()
         {
-            return !ChangeTagPropertiesViewModel.HasErrors &&
+            // The view's OK button asks before OnInteractionRequested has created the properties.
+            return ChangeTagPropertiesViewModel != null &&
+                   !ChangeTagPropertiesViewModel.HasErrors &&
                    !ChangeTagPropertiesViewModel.LabelInEnglishControlViewModel.HasErrors &&
                    !HasErrors;
         }
