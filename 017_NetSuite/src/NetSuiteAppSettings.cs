@@ -12,5 +12,11 @@ namespace NetSuite
         public string WebServiceUrl { get; set; }
         public string ConsumerKey { get; set; }
         public string ConsumerSecret { get; set; }
+
+        /// <summary>
+        /// The address of a REST call: its path (the Resources' ...URL texts) under WebServiceUrl,
+        /// the service address the deployment sets.
+        /// </summary>
+        public string GetRestServiceUrl(string path) => WebServiceUrl?.TrimEnd('/') + path;
     }
 }

@@ -39,6 +39,14 @@ namespace EssbaseServer
 
         private IEnumerable<string[]> Records(string kind) => _lines.Where(l => l[0] == kind);
 
+        /// <summary>Serves the data file on http://localhost:port/ until disposed.</summary>
+        public static IDisposable Start(int port, string dataFile)
+        {
+            var listener = new Listener(port, new EssbaseServer(dataFile).Answer);
+            listener.Start();
+            return listener;
+        }
+
         public static void Main(string[] args)
         {
             var port = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 9000;
@@ -49,7 +57,7 @@ namespace EssbaseServer
             }
         }
 
-        public StandInAnswer Answer(HttpListenerRequest request, string body)
+        private StandInAnswer Answer(HttpListenerRequest request, string body)
         {
             var envelope = XDocument.Parse(body).Root;
             var header = envelope.Element(XName.Get("Header", Envelope))?.Element(Context + "Parameters");

@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace ServerStandIns
 {
-    public sealed class StandInAnswer
+    internal sealed class StandInAnswer
     {
         public StandInAnswer(int status, string contentType, string body)
         {
@@ -23,7 +23,7 @@ namespace ServerStandIns
         public string Body { get; }
     }
 
-    public sealed class Listener : IDisposable
+    internal sealed class Listener : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly Func<HttpListenerRequest, string, StandInAnswer> _answer;

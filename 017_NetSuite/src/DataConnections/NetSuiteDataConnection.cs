@@ -330,7 +330,7 @@ namespace NetSuite.DataConnections
                 // The first request uses the user name and password to fetch the account and role
                 // pairs into Logins. A non-success status is turned into an
                 // AuthenticationException carrying the service's error code and message.
-                var response = await new HttpClient() { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue(Resources.NetSuiteRestServiceNLHeaderScheme, string.Format(Resources.NetSuiteRolesRestServiceHeader, LoginInfo.UserName, LoginInfo.Password)) } }.GetAsync(Resources.NetSuiteRolesRestServiceURL);
+                var response = await new HttpClient() { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue(Resources.NetSuiteRestServiceNLHeaderScheme, string.Format(Resources.NetSuiteRolesRestServiceHeader, LoginInfo.UserName, LoginInfo.Password)) } }.GetAsync(NetSuiteAppSettings.Current.GetRestServiceUrl(Resources.NetSuiteRolesRestServiceURL));
                 var responseString = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
                 {
@@ -404,11 +404,11 @@ namespace NetSuite.DataConnections
                     roleId,
                     NetSuiteAppSettings.Current.ApplicationId));
 
-            var url =
+            var url = NetSuiteAppSettings.Current.GetRestServiceUrl(
                 string.Format(
                     Resources.NetSuiteRestTokenURL,
                     accountId.ToLower(),
-                    NetSuiteAppSettings.Current.ConsumerKey);
+                    NetSuiteAppSettings.Current.ConsumerKey));
 
             var response = client.GetAsync(url).Result;
 

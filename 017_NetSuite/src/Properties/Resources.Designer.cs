@@ -1936,7 +1936,7 @@ namespace NetSuite.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Authorization.
+        ///   Looks up a localized string similar to nlauth_account={0}, nlauth_email={1}, nlauth_signature={2}, nlauth_role={3}, nlauth_application_id={4}.
         /// </summary>
         public static string NetSuiteMetadataRestServiceHeader {
             get {
@@ -2190,7 +2190,7 @@ namespace NetSuite.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Authorization.
+        ///   Looks up a localized string similar to nlauth_email={0}, nlauth_signature={1}.
         /// </summary>
         public static string NetSuiteRolesRestServiceHeader {
             get {

@@ -88,7 +88,7 @@ namespace NetSuite.WebServiceAdaptor
                 }), Encoding.UTF8, "application/json");
                 HttpClient httpClient = new HttpClient();
 
-                string url = string.Format(Resources.NetSuiteGetBalanceRESTServiceURL, this.AccountId.ToLower());
+                string url = NetSuiteAppSettings.Current.GetRestServiceUrl(string.Format(Resources.NetSuiteGetBalanceRESTServiceURL, this.AccountId.ToLower()));
                 string oAuthHeaderString = this.GetTBAHeaderString("POST", url);
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Resources.NetSuiteRestServiceHeaderScheme, oAuthHeaderString);
 
@@ -223,7 +223,7 @@ namespace NetSuite.WebServiceAdaptor
             }), Encoding.UTF8, "application/json");
             HttpClient httpClient = new HttpClient();
 
-            string url = string.Format(Resources.NetSuiteGetBalanceRESTServiceURL, this.AccountId.ToLower());
+            string url = NetSuiteAppSettings.Current.GetRestServiceUrl(string.Format(Resources.NetSuiteGetBalanceRESTServiceURL, this.AccountId.ToLower()));
             string oAuthHeaderString = this.GetTBAHeaderString("POST", url);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Resources.NetSuiteRestServiceHeaderScheme, oAuthHeaderString);
 
@@ -272,7 +272,7 @@ namespace NetSuite.WebServiceAdaptor
         {
             try
             {
-                string url = string.Format(Resources.NetSuiteMetadataRestServiceURL, AccountId.ToLower());
+                string url = NetSuiteAppSettings.Current.GetRestServiceUrl(string.Format(Resources.NetSuiteMetadataRestServiceURL, AccountId.ToLower()));
                 HttpClient httpClient = new HttpClient();
                 string oAuthHeaderString = this.GetTBAHeaderString("GET", url);
 
@@ -304,7 +304,7 @@ namespace NetSuite.WebServiceAdaptor
             List<NetSuiteMetadataCacheItem> accounts = new List<NetSuiteMetadataCacheItem>();
             try
             {
-                string url = string.Format(Resources.NetSuiteAccountsRestServiceURL, this.AccountId.ToLower());
+                string url = NetSuiteAppSettings.Current.GetRestServiceUrl(string.Format(Resources.NetSuiteAccountsRestServiceURL, this.AccountId.ToLower()));
                 HttpClient httpClient = new HttpClient();
                 string oAuthHeaderString = this.GetTBAHeaderString("GET", url);
 
@@ -487,7 +487,7 @@ namespace NetSuite.WebServiceAdaptor
             try
             {
                 // The token being revoked is also used to sign this request.
-                string revokeTokenURL = string.Format(Resources.NetSuiteRevokeTokenURL, this.AccountId.ToLower(), NetSuiteAppSettings.Current.ConsumerKey, this.Token);
+                string revokeTokenURL = NetSuiteAppSettings.Current.GetRestServiceUrl(string.Format(Resources.NetSuiteRevokeTokenURL, this.AccountId.ToLower(), NetSuiteAppSettings.Current.ConsumerKey, this.Token));
                 HttpClient httpClient = new HttpClient();
                 string oAuthHeaderString = this.GetTBAHeaderString("GET", revokeTokenURL);
 

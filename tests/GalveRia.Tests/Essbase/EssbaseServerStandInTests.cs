@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using Essbase.ConnectionFactories;
-using ServerStandIns;
 using Xunit;
 
 namespace GalveRia.Tests.Essbase
@@ -30,9 +29,8 @@ namespace GalveRia.Tests.Essbase
         {
             var port = FreePort();
             var dataFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "essbase-data.txt");
-            using (var server = new Listener(port, new EssbaseServer.EssbaseServer(dataFile).Answer))
+            using (EssbaseServer.EssbaseServer.Start(port, dataFile))
             {
-                server.Start();
                 // The factory EssbaseDataAdaptorModule registers as IWebConnectionFactory, which
                 // its Initialize doesn't reach under Mono.
                 var factory = (IWebConnectionFactory)JoinedModules.ResolveInternal(EssbaseDataAdaptorModuleTests.CreateContainer(),
