@@ -28,7 +28,7 @@ namespace GalveRia.Tests.OneStream
             }
         }
 
-        private static IUnityContainer StartModule()
+        internal static IUnityContainer StartModule()
         {
             var container = new UnityContainer();
             container.RegisterInstance<ILoggerFacade>(new Logger());
