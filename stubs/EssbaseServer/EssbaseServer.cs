@@ -29,10 +29,7 @@ namespace EssbaseServer
         /// <summary>Reads the data file: one record a line, fields separated by '|', '#' starts a comment.</summary>
         public EssbaseServer(string dataFile)
         {
-            _lines = File.ReadAllLines(dataFile)
-                .Where(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#"))
-                .Select(l => l.Split('|').Select(f => f.Trim()).ToArray())
-                .ToList();
+            _lines = Listener.ReadRecords(dataFile);
         }
 
         private string ServerName => Records("server").Select(r => r[1]).FirstOrDefault() ?? "localhost";
@@ -40,22 +37,10 @@ namespace EssbaseServer
         private IEnumerable<string[]> Records(string kind) => _lines.Where(l => l[0] == kind);
 
         /// <summary>Serves the data file on http://localhost:port/ until disposed.</summary>
-        public static IDisposable Start(int port, string dataFile)
-        {
-            var listener = new Listener(port, new EssbaseServer(dataFile).Answer);
-            listener.Start();
-            return listener;
-        }
+        public static IDisposable Start(int port, string dataFile) => Listener.Start(port, new EssbaseServer(dataFile).Answer);
 
-        public static void Main(string[] args)
-        {
-            var port = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 9000;
-            var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "essbase-data.txt");
-            using (var listener = new Listener(port, new EssbaseServer(dataFile).Answer))
-            {
-                listener.RunUntilEnter("Essbase", port);
-            }
-        }
+        /// <summary>Arguments: the port (default 9000) and the data file (default essbase-data.txt beside the exe).</summary>
+        public static void Main(string[] args) => Listener.Run("Essbase", args, 9000, "essbase-data.txt", Start);
 
         private StandInAnswer Answer(HttpListenerRequest request, string body)
         {
@@ -252,9 +237,6 @@ namespace EssbaseServer
                 + content.Replace("<return>", "<return xmlns=\"\">").Replace("<return xmlns:xsi", "<return xmlns=\"\" xmlns:xsi")
                 + $"</{operation}Response></s:Body></s:Envelope>");
 
-        private static StandInAnswer Fault(string message) =>
-            new StandInAnswer(500, "text/xml; charset=utf-8",
-                $"<s:Envelope xmlns:s=\"{Envelope}\"><s:Body><s:Fault><faultcode>s:Server</faultcode>"
-                + $"<faultstring>{SecurityElement.Escape(message)}</faultstring></s:Fault></s:Body></s:Envelope>");
+        private static StandInAnswer Fault(string message) => Listener.SoapFault(message);
     }
 }

@@ -2,7 +2,9 @@
 // OneStreamServer): an HttpListener on a loopback port that hands each request to the stand-in
 // and writes back its status, content type and body.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -41,13 +43,40 @@ namespace ServerStandIns
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        /// <summary>Starts the listener and serves until Enter is pressed.</summary>
-        public void RunUntilEnter(string name, int port)
+        /// <summary>A data file of records: one a line, fields separated by '|', '#' starts a comment.</summary>
+        public static List<string[]> ReadRecords(string dataFile) =>
+            File.ReadAllLines(dataFile)
+                .Where(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#"))
+                .Select(l => l.Split('|').Select(f => f.Trim()).ToArray())
+                .ToList();
+
+        /// <summary>A SOAP 1.1 fault carrying the message, as the SOAP stand-ins answer a failed call.</summary>
+        public static StandInAnswer SoapFault(string message) =>
+            new StandInAnswer(500, "text/xml; charset=utf-8",
+                "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><s:Fault><faultcode>s:Server</faultcode>"
+                + $"<faultstring>{System.Security.SecurityElement.Escape(message)}</faultstring></s:Fault></s:Body></s:Envelope>");
+
+        /// <summary>A listener on the port, started, answering through answer(request, body).</summary>
+        public static IDisposable Start(int port, Func<HttpListenerRequest, string, StandInAnswer> answer)
         {
-            Start();
-            Console.WriteLine($"{name} stand-in listening on http://localhost:{port}/ (Enter stops it)");
-            Console.ReadLine();
-            Dispose();
+            var listener = new Listener(port, answer);
+            listener.Start();
+            return listener;
+        }
+
+        /// <summary>
+        /// A stand-in's Main: starts it on the port (first argument, else defaultPort) with the data
+        /// file (second argument, else defaultDataFile beside the exe) and serves until Enter.
+        /// </summary>
+        public static void Run(string name, string[] args, int defaultPort, string defaultDataFile, Func<int, string, IDisposable> start)
+        {
+            var port = args.Length > 0 ? int.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : defaultPort;
+            var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, defaultDataFile);
+            using (start(port, dataFile))
+            {
+                Console.WriteLine($"{name} stand-in listening on http://localhost:{port}/ (Enter stops it)");
+                Console.ReadLine();
+            }
         }
 
         private void Serve()

@@ -28,22 +28,10 @@ namespace NetSuiteServer
         }
 
         /// <summary>Serves the data file on http://localhost:port/ until disposed.</summary>
-        public static IDisposable Start(int port, string dataFile)
-        {
-            var listener = new Listener(port, new NetSuiteServer(dataFile).Answer);
-            listener.Start();
-            return listener;
-        }
+        public static IDisposable Start(int port, string dataFile) => Listener.Start(port, new NetSuiteServer(dataFile).Answer);
 
-        public static void Main(string[] args)
-        {
-            var port = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 9002;
-            var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "netsuite-data.json");
-            using (var listener = new Listener(port, new NetSuiteServer(dataFile).Answer))
-            {
-                listener.RunUntilEnter("NetSuite", port);
-            }
-        }
+        /// <summary>Arguments: the port (default 9002) and the data file (default netsuite-data.json beside the exe).</summary>
+        public static void Main(string[] args) => Listener.Run("NetSuite", args, 9002, "netsuite-data.json", Start);
 
         private StandInAnswer Answer(HttpListenerRequest request, string body)
         {

@@ -27,23 +27,10 @@ namespace OneStreamServer
         }
 
         /// <summary>Serves the data file on http://localhost:port/ until disposed.</summary>
-        public static IDisposable Start(int port, string dataFile)
-        {
-            var listener = new Listener(port, new OneStreamServer(dataFile).Answer);
-            listener.Start();
-            return listener;
-        }
+        public static IDisposable Start(int port, string dataFile) => Listener.Start(port, new OneStreamServer(dataFile).Answer);
 
-        public static void Main(string[] args)
-        {
-            var port = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 9003;
-            var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "onestream-data.json");
-            using (Start(port, dataFile))
-            {
-                Console.WriteLine($"OneStream stand-in listening on http://localhost:{port}/ (Enter stops it)");
-                Console.ReadLine();
-            }
-        }
+        /// <summary>Arguments: the port (default 9003) and the data file (default onestream-data.json beside the exe).</summary>
+        public static void Main(string[] args) => Listener.Run("OneStream", args, 9003, "onestream-data.json", Start);
 
         private StandInAnswer Answer(HttpListenerRequest request, string body)
         {
