@@ -55,7 +55,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public bool? Hidden { get; set; }
         public LangInfo? Language { get; set; }
         public bool? NoProof { get; set; }
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
+        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => new TabInfoCollection();
         public void EndUpdateTabs(TabInfoCollection tabs)
         {
         }
@@ -209,7 +209,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public int ListIndex { get; set; }
         public Color BackColor { get; set; } = Color.Empty;
         public ParagraphStyle Style { get; set; }
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
+        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => new TabInfoCollection();
         public void EndUpdateTabs(TabInfoCollection tabs)
         {
         }

@@ -69,7 +69,8 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         {
             PieceTable = pieceTable;
             _mainDocument = mainDocument;
-            ((NativeParagraphCollection)Paragraphs).Items.Add(new NativeParagraph(this, null));
+            // Its one paragraph starts empty, at the start.
+            ((NativeParagraphCollection)Paragraphs).Items.Add(new NativeParagraph(this, null) { Range = new NativeDocumentRange(this, 0, 0) });
         }
 
         public PieceTable PieceTable { get; }
@@ -165,6 +166,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         {
             DocumentServer = documentServer;
             ((NativeSectionCollection)Sections).Items.Add(new NativeSection(this, null));
+            // A new document starts with its default formatting and paragraph style, as the engine's
+            // documents do.
+            DefaultCharacterProperties = new NativeDefaultCharacterProperties();
+            DefaultParagraphProperties = new NativeDefaultParagraphProperties();
+            DefaultTableProperties = new NativeFormattingProperties();
+            ParagraphStyles.Add(new NativeParagraphStyle { Name = "Normal" });
         }
 
         internal InnerRichEditDocumentServer DocumentServer { get; }
