@@ -104,11 +104,27 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public DocumentRange InsertRtfText(DocumentPosition position, string rtfText, InsertOptions insertOptions) => InsertText(position, rtfText);
         public DocumentRange AppendText(string text) => InsertText(CreatePosition(Buffer.Length), text);
 
-        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertText(position, GetTextOf(sourceRange));
-        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions) => InsertText(position, GetTextOf(sourceRange));
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertContent(position, sourceRange);
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions) => InsertContent(position, sourceRange);
         public DocumentRange InsertDocumentContent(DocumentPosition position, string text, DocumentFormat format) => InsertText(position, text);
-        public DocumentRange AppendDocumentContent(DocumentRange sourceRange) => AppendText(GetTextOf(sourceRange));
-        public DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions) => AppendText(GetTextOf(sourceRange));
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange) => InsertContent(CreatePosition(Buffer.Length), sourceRange);
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions) => InsertContent(CreatePosition(Buffer.Length), sourceRange);
+
+        /// <summary>Copies a range's text and the bookmarks inside it, moved to where the copy lands.</summary>
+        private DocumentRange InsertContent(DocumentPosition position, DocumentRange sourceRange)
+        {
+            var inserted = InsertText(position, GetTextOf(sourceRange));
+            if (sourceRange?.Start.BeginUpdateDocument() is NativeSubDocument source)
+            {
+                var offset = inserted.Start.ToInt() - sourceRange.Start.ToInt();
+                foreach (var bookmark in ((NativeBookmarkCollection)source.Bookmarks).Items.Where(b => NativeHelpers.IsInside(b, sourceRange)).ToList())
+                {
+                    ((NativeBookmarkCollection)Bookmarks).Create(CreateRange(bookmark.Range.Start.ToInt() + offset, bookmark.Range.End.ToInt() - bookmark.Range.Start.ToInt()), bookmark.Name);
+                }
+            }
+
+            return inserted;
+        }
         public DocumentRange AppendDocumentContent(string fileName, DocumentFormat format) => AppendText(File.Exists(fileName) ? File.ReadAllText(fileName) : string.Empty);
 
         public Paragraph InsertParagraph(DocumentPosition position)

@@ -93,6 +93,9 @@ namespace DevExpress.XtraRichEdit.Model
         public bool CanRedo => false;
 
         public event EventHandler OperationCompleted;
+
+        /// <summary>The control completes an operation for each edit typed into it.</summary>
+        internal void RaiseOperationCompleted() => OperationCompleted?.Invoke(this, EventArgs.Empty);
     }
 
     public struct SectionIndex

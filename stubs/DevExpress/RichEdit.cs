@@ -209,7 +209,11 @@ namespace DevExpress.XtraRichEdit.Internal
         public float DpiY => dpiY;
         public bool ReadOnly { get; set; }
 
-        public virtual void CreateNewDocument() => Document.Text = string.Empty;
+        public virtual void CreateNewDocument()
+        {
+            Document.Text = string.Empty;
+            ((NativeBookmarkCollection)Document.Bookmarks).Items.Clear();
+        }
 
         public virtual bool LoadDocument(string fileName)
         {

@@ -1,9 +1,13 @@
 // Stands in for DevExpress's WPF rich edit control and its menus (DevExpress.Xpf.RichEdit, .Menu, .UI,
 // DevExpress.Xpf.Bars, DevExpress.Xpf.Ribbon). The control holds a document server, its options and
-// services; its events are raised only when code raises them. Nothing is drawn or laid out.
+// services. It shows its document's text in a plain text box: typing edits the document and completes
+// a history operation, a selection sets the document's selection and raises SelectionChanged, and a
+// right click raises PopupMenuShowing and shows the menu the handlers leave as a WPF context menu.
+// Nothing is formatted or laid out.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -13,14 +17,43 @@ using DevExpress.XtraRichEdit.API.Layout;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Internal;
 using DevExpress.XtraRichEdit.Model;
+using IBarItem = DevExpress.Xpf.Bars.IBarItem;
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace DevExpress.Xpf.RichEdit
 {
     /// <summary>The editor control: a WPF control over a document server.</summary>
     public class RichEditControl : Control, IRichEditControl, IRichEditDocumentServer, IInnerRichEditControlOwner, DevExpress.XtraPrinting.IBasePrintable
     {
+        public static readonly DependencyProperty HorizontalRulerVisibilityProperty =
+            DependencyProperty.Register(nameof(HorizontalRulerVisibility), typeof(RichEditRulerVisibility), typeof(RichEditControl));
+
+        public static readonly DependencyProperty VerticalRulerVisibilityProperty =
+            DependencyProperty.Register(nameof(VerticalRulerVisibility), typeof(RichEditRulerVisibility), typeof(RichEditControl));
+
         private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
         private InnerRichEditControl _innerControl;
+        private TextBox _text;
+        private bool _isShowingDocument;
+
+        public RichEditControl()
+        {
+            AllowDrop = true;
+            Template = new ControlTemplate(typeof(RichEditControl)) { VisualTree = new FrameworkElementFactory(typeof(DocumentTextBox), "PART_Text") };
+        }
+
+        /// <summary>There are no rulers here; the values are kept.</summary>
+        public RichEditRulerVisibility HorizontalRulerVisibility
+        {
+            get => (RichEditRulerVisibility)GetValue(HorizontalRulerVisibilityProperty);
+            set => SetValue(HorizontalRulerVisibilityProperty, value);
+        }
+
+        public RichEditRulerVisibility VerticalRulerVisibility
+        {
+            get => (RichEditRulerVisibility)GetValue(VerticalRulerVisibilityProperty);
+            set => SetValue(VerticalRulerVisibilityProperty, value);
+        }
 
         public InnerRichEditControl InnerControl => _innerControl ?? (_innerControl = CreateInnerControl());
 
@@ -49,7 +82,12 @@ namespace DevExpress.Xpf.RichEdit
 
         public void RemoveService<T>() where T : class => _services.Remove(typeof(T));
 
-        public void CreateNewDocument() => InnerControl.CreateNewDocument();
+        public void CreateNewDocument()
+        {
+            InnerControl.CreateNewDocument();
+            ShowDocument();
+        }
+
         public bool LoadDocument(string fileName) => InnerControl.LoadDocument(fileName);
         public bool LoadDocument(string fileName, DocumentFormat documentFormat) => InnerControl.LoadDocument(fileName, documentFormat);
         public bool LoadDocument(System.IO.Stream stream, DocumentFormat documentFormat) => InnerControl.LoadDocument(stream, documentFormat);
@@ -61,7 +99,7 @@ namespace DevExpress.Xpf.RichEdit
         }
         public bool CreateNewDocument(bool raiseDocumentClosing)
         {
-            InnerControl.CreateNewDocument();
+            CreateNewDocument();
             return true;
         }
 
@@ -84,11 +122,20 @@ namespace DevExpress.Xpf.RichEdit
 
         public bool IsSelectionInTable() => false;
         public void BeginUpdate() => InnerControl.BeginUpdate();
-        public void EndUpdate() => InnerControl.EndUpdate();
+
+        public void EndUpdate()
+        {
+            InnerControl.EndUpdate();
+            if (InnerControl.Document.UpdateLevel == 0)
+            {
+                ShowDocument();
+            }
+        }
+
         public void ClearUndo() => DocumentModel.History.Clear();
         public void DeselectAll() { }
         public void ScrollToCaret() { }
-        public void Refresh() { }
+        public void Refresh() => ShowDocument();
         public void UpdateCommandUI() { }
         public void RemoveShortcutKey(System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifier) { }
 
@@ -97,6 +144,139 @@ namespace DevExpress.Xpf.RichEdit
 
         /// <summary>There is no layout here, so a position has no bounds.</summary>
         public System.Drawing.Rectangle GetLayoutPhysicalBoundsFromPosition(DocumentPosition pos) => System.Drawing.Rectangle.Empty;
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _text = (TextBox)GetTemplateChild("PART_Text");
+            _text.ContextMenu = new ContextMenu();
+            _text.TextChanged += OnTextChanged;
+            _text.SelectionChanged += OnTextSelectionChanged;
+            _text.ContextMenuOpening += OnTextContextMenuOpening;
+            _text.GotKeyboardFocus += (s, e) => ShowDocument();
+            ShowDocument();
+        }
+
+        /// <summary>Puts the document's text in the text box, unless it is there already.</summary>
+        private void ShowDocument()
+        {
+            if (_text == null || _text.Text == InnerControl.Document.Text)
+            {
+                return;
+            }
+
+            _isShowingDocument = true;
+            _text.Text = InnerControl.Document.Text;
+            _isShowingDocument = false;
+        }
+
+        /// <summary>A change typed in the text box is made in the document, as one history operation.</summary>
+        private void OnTextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (_isShowingDocument)
+            {
+                return;
+            }
+
+            foreach (var change in e.Changes)
+            {
+                InnerControl.Document.Delete(InnerControl.Document.CreateRange(change.Offset, change.RemovedLength));
+                InnerControl.Document.InsertText(InnerControl.Document.CreatePosition(change.Offset), _text.Text.Substring(change.Offset, change.AddedLength));
+            }
+
+            Modified = true;
+            DocumentModel.History.RaiseOperationCompleted();
+        }
+
+        private void OnTextSelectionChanged(object sender, RoutedEventArgs e)
+        {
+            var selection = InnerControl.Document.CreateRange(_text.SelectionStart, _text.SelectionLength);
+            InnerControl.Document.Selection = selection;
+            InnerControl.Document.CaretPosition = InnerControl.Document.CreatePosition(_text.CaretIndex);
+            var selections = (DevExpress.XtraRichEdit.API.Native.Implementation.NativeSelectionCollection)InnerControl.Document.Selections;
+            selections.Clear();
+            selections.Add(selection);
+            SelectionChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The menu starts with the editor's own clipboard items; PopupMenuShowing's handlers change
+        /// them and add their customizations, which follow them.
+        /// </summary>
+        private void OnTextContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            var menu = new DevExpress.Xpf.RichEdit.Menu.RichEditPopupMenu();
+            menu.Items.Add(new DevExpress.Xpf.RichEdit.Menu.RichEditMenuItem { Content = "Cut", Command = ApplicationCommands.Cut });
+            menu.Items.Add(new DevExpress.Xpf.RichEdit.Menu.RichEditMenuItem { Content = "Copy", Command = ApplicationCommands.Copy });
+            menu.Items.Add(new DevExpress.Xpf.RichEdit.Menu.RichEditMenuItem { Content = "Paste", Command = ApplicationCommands.Paste });
+            var args = new PopupMenuShowingEventArgs(menu)
+            {
+                MenuType = _text.SelectionLength > 0 ? RichEditMenuType.TextSelection : RichEditMenuType.Text
+            };
+            PopupMenuShowing?.Invoke(this, args);
+
+            _text.ContextMenu.Items.Clear();
+            foreach (var item in menu.Items.Concat(args.Customizations.OfType<IBarItem>()))
+            {
+                AddMenuItem(_text.ContextMenu.Items, item);
+            }
+        }
+
+        private static void AddMenuItem(ItemCollection items, IBarItem item)
+        {
+            if (item is DevExpress.Xpf.Bars.BarItemSeparator)
+            {
+                items.Add(new Separator());
+                return;
+            }
+
+            var barItem = (DevExpress.Xpf.Bars.BarItem)item;
+            if (!barItem.IsVisible)
+            {
+                return;
+            }
+
+            var menuItem = new MenuItem
+            {
+                Header = barItem.Content,
+                Command = barItem.Command,
+                CommandParameter = barItem.CommandParameter,
+                IsEnabled = barItem.IsEnabled,
+                Icon = barItem.Glyph == null ? null : new Image { Source = barItem.Glyph, Width = 16, Height = 16 }
+            };
+            foreach (var child in (barItem as DevExpress.Xpf.Bars.BarSubItem)?.Items ?? Enumerable.Empty<IBarItem>())
+            {
+                AddMenuItem(menuItem.Items, child);
+            }
+
+            items.Add(menuItem);
+        }
+
+        /// <summary>The text box the control shows its document in; drags and drops go on to the editor's handlers.</summary>
+        private sealed class DocumentTextBox : TextBox
+        {
+            public DocumentTextBox()
+            {
+                AcceptsReturn = true;
+                AcceptsTab = true;
+                TextWrapping = TextWrapping.Wrap;
+                VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+                // The editor's border shows the segment's background through it.
+                Background = Brushes.Transparent;
+            }
+
+            protected override void OnDragEnter(DragEventArgs e)
+            {
+            }
+
+            protected override void OnDragOver(DragEventArgs e)
+            {
+            }
+
+            protected override void OnDrop(DragEventArgs e)
+            {
+            }
+        }
     }
 
     public enum ConflictNameAction { Skip, Rename, Keep }

@@ -113,6 +113,16 @@ namespace DevExpress.Xpf.SpellChecker
     /// <summary>The spell checker behavior of a rich edit control; it holds the dictionaries added to it.</summary>
     public class RichEditSpellChecker : DevExpress.Mvvm.UI.Interactivity.Behavior
     {
+        public static readonly DependencyProperty CheckAsYouTypeProperty =
+            DependencyProperty.Register(nameof(CheckAsYouType), typeof(bool), typeof(RichEditSpellChecker));
+
+        /// <summary>Nothing is spell-checked here; the setting is kept.</summary>
+        public bool CheckAsYouType
+        {
+            get => (bool)GetValue(CheckAsYouTypeProperty);
+            set => SetValue(CheckAsYouTypeProperty, value);
+        }
+
         public List<DevExpress.XtraSpellChecker.ISpellCheckerDictionary> Dictionaries { get; } = new List<DevExpress.XtraSpellChecker.ISpellCheckerDictionary>();
         public System.Globalization.CultureInfo Culture { get; set; }
     }

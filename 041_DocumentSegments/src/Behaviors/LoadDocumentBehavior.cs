@@ -61,7 +61,15 @@ namespace DocumentSegments.Behaviors
 
         private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((LoadDocumentBehavior) d).AttachHandlers((IRatDocument)e.OldValue);
+            var behavior = (LoadDocumentBehavior) d;
+            behavior.AttachHandlers((IRatDocument)e.OldValue);
+
+            // The document's current segment shows as soon as the document is bound (or the
+            // editor empties when it is closed); the handler follows later segment changes.
+            if (behavior.AssociatedObject != null)
+            {
+                behavior.UpdateDocument();
+            }
         }
 
         private void AttachHandlers(IRatDocument oldDocument)

@@ -20,11 +20,13 @@ namespace GalveRia.Tests.Editor
             var factory = container.Resolve<IDocumentFactory>();
             var segmentContent = factory.CreateDocument();
             segmentContent.InsertText(segmentContent.Range.Start, "Balance sheet\rAssets");
+            segmentContent.Bookmarks.Create(segmentContent.CreateRange(14, 6), "anchor");
             var editorDocument = factory.CreateDocumentServer().Document;
 
             factory.CloneDocument(segmentContent, editorDocument);
 
             Assert.Equal("Balance sheet\rAssets", editorDocument.GetText(editorDocument.Range));
+            Assert.Equal("Assets", editorDocument.GetText(editorDocument.Bookmarks["anchor"].Range));
         }
     }
 }
