@@ -128,7 +128,8 @@ namespace DevExpress.XtraRichEdit
 
         public PageLayoutPosition GetDocumentLayoutPosition(Point physicalPoint) => null;
 
-        public IList<PageLayoutInfo> GetVisiblePageLayoutInfos() => new List<PageLayoutInfo>();
+        /// <summary>The document shows as one page, with no layout on it.</summary>
+        public IList<PageLayoutInfo> GetVisiblePageLayoutInfos() => new List<PageLayoutInfo> { new PageLayoutInfo(0, Rectangle.Empty) };
     }
 
     public class PageLayoutInfo

@@ -38,6 +38,9 @@ namespace DevExpress.Xpf.RichEdit
 
         public RichEditControl()
         {
+            // The editor's selection is in the document's body, the one part the text box shows.
+            DocumentModel.Selection = new Selection(DocumentModel.MainPieceTable);
+            AddService<DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService>(new CommandFactoryService());
             AllowDrop = true;
             Template = new ControlTemplate(typeof(RichEditControl)) { VisualTree = new FrameworkElementFactory(typeof(DocumentTextBox), "PART_Text") };
         }
@@ -62,8 +65,9 @@ namespace DevExpress.Xpf.RichEdit
         public Document Document => InnerControl.Document;
         public DocumentModel DocumentModel => InnerControl.DocumentModel;
         public DevExpress.XtraRichEdit.API.Layout.DocumentLayout DocumentLayout { get; } = new DevExpress.XtraRichEdit.API.Layout.DocumentLayout();
-        public float DpiX => InnerControl.DpiX;
-        public float DpiY => InnerControl.DpiY;
+        /// <summary>The screen's resolution, which the inner control takes from its owner.</summary>
+        public float DpiX { get; } = 96f;
+        public float DpiY { get; } = 96f;
         public bool ReadOnly { get; set; }
         public bool Modified { get; set; }
         public CommentOptions CommentOptions { get; } = new CommentOptions();
@@ -250,6 +254,12 @@ namespace DevExpress.Xpf.RichEdit
             }
 
             items.Add(menuItem);
+        }
+
+        /// <summary>The control's own command factory: the stand-in has no built-in editor commands, so it makes none.</summary>
+        private sealed class CommandFactoryService : DevExpress.XtraRichEdit.Services.IRichEditCommandFactoryService
+        {
+            public DevExpress.XtraRichEdit.Commands.RichEditCommand CreateCommand(DevExpress.XtraRichEdit.Commands.RichEditCommandId id) => null;
         }
 
         /// <summary>The text box the control shows its document in; drags and drops go on to the editor's handlers.</summary>
