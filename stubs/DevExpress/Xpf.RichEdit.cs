@@ -156,7 +156,8 @@ namespace DevExpress.Xpf.RichEdit
             _text.ContextMenu = new ContextMenu();
             _text.TextChanged += OnTextChanged;
             _text.SelectionChanged += OnTextSelectionChanged;
-            _text.ContextMenuOpening += OnTextContextMenuOpening;
+            // The text box opens its menu itself, marking the event handled.
+            _text.AddHandler(ContextMenuOpeningEvent, new ContextMenuEventHandler(OnTextContextMenuOpening), true);
             _text.GotKeyboardFocus += (s, e) => ShowDocument();
             ShowDocument();
         }
