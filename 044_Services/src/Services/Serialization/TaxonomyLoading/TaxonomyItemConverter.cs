@@ -28,6 +28,8 @@ namespace Services.Serialization.TaxonomyLoading
             taxonomyItemNode.Parent = parentItem;
             // An item without its own schema reference inherits the group's.
             taxonomyItemNode.SchemaReference = taxonomyItem.SchemaRef ?? parentItem.SchemaReference;
+            // The item's files are read from the package its group came from.
+            taxonomyItemNode.AssemblyRef = parentItem.AssemblyRef;
             taxonomyItemNode.IsDataPointModel = parentItem.IsDataPointModel;
             taxonomyItemNode.IsDefaultEntryPoint = taxonomyItem.IsDefault;
             
