@@ -55,7 +55,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public bool? Hidden { get; set; }
         public LangInfo? Language { get; set; }
         public bool? NoProof { get; set; }
-        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => default(TabInfoCollection);
+        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs) => new TabInfoCollection();
         public void EndUpdateTabs(TabInfoCollection tabs)
         {
         }
@@ -815,7 +815,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public int Count => Items.Count;
         public CharacterStyle this[int index] => Items[index];
         public CharacterStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
-        public CharacterStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeCharacterStyle());
+        public CharacterStyle CreateNew() => new NativeCharacterStyle();
         public void Add(CharacterStyle style) => Items.Add(style);
         public void Delete(CharacterStyle style) => Items.Remove(style);
     }
@@ -828,7 +828,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public int Count => Items.Count;
         public ParagraphStyle this[int index] => Items[index];
         public ParagraphStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
-        public ParagraphStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeParagraphStyle());
+        public ParagraphStyle CreateNew() => new NativeParagraphStyle();
         public void Add(ParagraphStyle style) => Items.Add(style);
         public void Delete(ParagraphStyle style) => Items.Remove(style);
     }
@@ -841,7 +841,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public int Count => Items.Count;
         public TableStyle this[int index] => Items[index];
         public TableStyle this[string name] => Items.FirstOrDefault(i => NativeHelpers.NameOf(i) == name);
-        public TableStyle CreateNew() => NativeHelpers.AddNew(Items, new NativeTableStyle());
+        public TableStyle CreateNew() => new NativeTableStyle();
         public void Add(TableStyle style) => Items.Add(style);
         public void Delete(TableStyle style) => Items.Remove(style);
     }

@@ -2,11 +2,14 @@
 // (DevExpress.XtraRichEdit.API.Native.Implementation): the document, its sub-documents, ranges and
 // positions, each tied to the model object it stands for. A sub-document holds its text in its piece
 // table's buffer; inserting and deleting text edit that buffer and nothing else (no runs, no layout).
+// An OpenXml file loads its styles alone.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Xml.Linq;
 using DevExpress.Utils;
 using DevExpress.XtraRichEdit.Internal;
 using DevExpress.XtraRichEdit.Model;
@@ -219,11 +222,47 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
                 LoadDocument(stream, format);
         }
 
-        /// <summary>Reads the stream as the document's text; there is no importer here.</summary>
+        /// <summary>
+        /// Reads the stream as the document's text; there is no importer here. An OpenXml package
+        /// gives its styles (name, kind and the style each is based on) and no text.
+        /// </summary>
         public void LoadDocument(Stream stream, DocumentFormat format)
         {
             Buffer.Clear();
-            Buffer.Append(new StreamReader(stream).ReadToEnd());
+            if (format == DocumentFormat.OpenXml)
+                LoadStyles(stream);
+            else
+                Buffer.Append(new StreamReader(stream).ReadToEnd());
+        }
+
+        private void LoadStyles(Stream stream)
+        {
+            XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+            using (var package = new ZipArchive(stream, ZipArchiveMode.Read, true))
+            using (var part = package.GetEntry("word/styles.xml").Open())
+            {
+                var styles = XDocument.Load(part).Root.Elements(w + "style").ToList();
+                string Value(XElement style, string name) => (string)style.Element(w + name)?.Attribute(w + "val");
+                var names = styles.ToDictionary(s => (string)s.Attribute(w + "styleId"), s => Value(s, "name"));
+                foreach (var style in styles)
+                {
+                    var name = Value(style, "name");
+                    var basedOn = Value(style, "basedOn");
+                    var parent = basedOn != null && names.TryGetValue(basedOn, out var parentName) ? parentName : null;
+                    switch ((string)style.Attribute(w + "type"))
+                    {
+                        case "paragraph":
+                            ParagraphStyles.Add(new NativeParagraphStyle { Name = name, Parent = parent == null ? null : ParagraphStyles[parent] });
+                            break;
+                        case "character":
+                            CharacterStyles.Add(new NativeCharacterStyle { Name = name, Parent = parent == null ? null : CharacterStyles[parent] });
+                            break;
+                        case "table":
+                            TableStyles.Add(new NativeTableStyle { Name = name, Parent = parent == null ? null : TableStyles[parent] });
+                            break;
+                    }
+                }
+            }
         }
 
         public void SaveDocument(string fileName, DocumentFormat format) => File.WriteAllText(fileName, Buffer.ToString());

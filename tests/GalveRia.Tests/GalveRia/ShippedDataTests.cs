@@ -67,6 +67,26 @@ namespace GalveRia.Tests.GalveRia
         }
 
         /// <summary>
+        /// A new document takes the styles of the shipped stylesheet, read as StylesheetLoadService
+        /// reads it (its path is written with a Windows separator): the default paragraph style
+        /// the stylesheet needs and the styles the program's callers name.
+        /// </summary>
+        [Fact]
+        public void ANewDocumentTakesTheShippedStyles()
+        {
+            var factory = _container.Resolve<IDocumentFactory>();
+            var stylesheet = factory.CreateDocument();
+            stylesheet.LoadDocument(Shipped("Styles.docx"), DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
+            var document = factory.CreateDocument();
+
+            new StyleSheet(stylesheet).Apply(document);
+
+            Assert.All(new[] { StyleNames.DefaultParagraph, StyleNames.NormalIndented, StyleNames.Heading1Indented, StyleNames.NoteHeading, StyleNames.PageFooter },
+                name => Assert.NotNull(document.ParagraphStyles[name]));
+            Assert.NotNull(document.TableStyles[StyleNames.DefaultTableIndented].Parent);
+        }
+
+        /// <summary>
         /// The Inline XBRL export's registry service loads the four registries when it is built
         /// (a missing one ends the program); an authority without its own map takes the rules of
         /// the first registry that the default map names.
