@@ -216,21 +216,62 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void LoadDocument(string fileName, DocumentFormat format)
         {
             using (var stream = File.OpenRead(fileName))
-                LoadDocument(stream, format);
+                LoadDocument(stream, format == DocumentFormat.Undefined && Path.GetExtension(fileName).Equals(".docx", StringComparison.OrdinalIgnoreCase) ? DocumentFormat.OpenXml : format);
         }
 
-        /// <summary>Reads the stream as the document's text; there is no importer here.</summary>
+        /// <summary>Reads a .docx's paragraphs and bookmarks (OpenXml); any other format is read as the document's text.</summary>
         public void LoadDocument(Stream stream, DocumentFormat format)
         {
             Buffer.Clear();
-            Buffer.Append(new StreamReader(stream).ReadToEnd());
+            if (format != DocumentFormat.OpenXml)
+            {
+                Buffer.Append(new StreamReader(stream).ReadToEnd());
+                return;
+            }
+
+            var bookmarks = (NativeBookmarkCollection)Bookmarks;
+            bookmarks.Items.Clear();
+            ((NativeParagraphStyleCollection)ParagraphStyles).Items.Clear();
+            ((NativeCharacterStyleCollection)CharacterStyles).Items.Clear();
+            ((NativeTableStyleCollection)TableStyles).Items.Clear();
+            var loaded = new List<(string Name, int Start, int End)>();
+            Buffer.Append(OpenXmlFormat.Read(stream, (name, start, end) => loaded.Add((name, start, end)), AddStyle));
+            foreach (var bookmark in loaded)
+                bookmarks.Create(CreateRange(bookmark.Start, bookmark.End - bookmark.Start), bookmark.Name);
         }
 
-        public void SaveDocument(string fileName, DocumentFormat format) => File.WriteAllText(fileName, Buffer.ToString());
+        /// <summary>Adds a loaded style by kind, under its parent when that one is loaded already (Word writes parents first).</summary>
+        private void AddStyle(string kind, string name, string parent)
+        {
+            switch (kind)
+            {
+                case "paragraph":
+                    ((NativeParagraphStyleCollection)ParagraphStyles).Items.Add(new NativeParagraphStyle { Name = name, Parent = ParagraphStyles[parent] });
+                    break;
+                case "character":
+                    ((NativeCharacterStyleCollection)CharacterStyles).Items.Add(new NativeCharacterStyle { Name = name, Parent = CharacterStyles[parent] });
+                    break;
+                case "table":
+                    ((NativeTableStyleCollection)TableStyles).Items.Add(new NativeTableStyle { Name = name, Parent = TableStyles[parent] });
+                    break;
+            }
+        }
 
-        /// <summary>Writes the document's text to the stream; there is no exporter here.</summary>
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            using (var stream = File.Create(fileName))
+                SaveDocument(stream, format);
+        }
+
+        /// <summary>Writes a .docx of the paragraphs and bookmarks (OpenXml); any other format gets the document's text.</summary>
         public void SaveDocument(Stream stream, DocumentFormat format)
         {
+            if (format == DocumentFormat.OpenXml)
+            {
+                OpenXmlFormat.Write(stream, Buffer.ToString(), ((NativeBookmarkCollection)Bookmarks).Items.Select(b => (b.Name, b.Range.Start.ToInt(), b.Range.End.ToInt())).ToList());
+                return;
+            }
+
             var writer = new StreamWriter(stream);
             writer.Write(Buffer.ToString());
             writer.Flush();
