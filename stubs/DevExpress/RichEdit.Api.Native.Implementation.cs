@@ -2,14 +2,12 @@
 // (DevExpress.XtraRichEdit.API.Native.Implementation): the document, its sub-documents, ranges and
 // positions, each tied to the model object it stands for. A sub-document holds its text in its piece
 // table's buffer; inserting and deleting text edit that buffer and nothing else (no runs, no layout).
-// An OpenXml file loads its styles alone.
+// An OpenXml (.docx) file is read and written through OpenXmlFormat.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Xml.Linq;
 using DevExpress.Utils;
 using DevExpress.XtraRichEdit.Internal;
 using DevExpress.XtraRichEdit.Model;
@@ -242,57 +240,62 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void LoadDocument(string fileName, DocumentFormat format)
         {
             using (var stream = File.OpenRead(fileName))
-                LoadDocument(stream, format);
+                LoadDocument(stream, format == DocumentFormat.Undefined && Path.GetExtension(fileName).Equals(".docx", StringComparison.OrdinalIgnoreCase) ? DocumentFormat.OpenXml : format);
         }
 
-        /// <summary>
-        /// Reads the stream as the document's text; there is no importer here. An OpenXml package
-        /// gives its styles (name, kind and the style each is based on) and no text.
-        /// </summary>
+        /// <summary>Reads a .docx's paragraphs and bookmarks (OpenXml); any other format is read as the document's text.</summary>
         public void LoadDocument(Stream stream, DocumentFormat format)
         {
             Buffer.Clear();
-            if (format == DocumentFormat.OpenXml)
-                LoadStyles(stream);
-            else
+            if (format != DocumentFormat.OpenXml)
+            {
                 Buffer.Append(new StreamReader(stream).ReadToEnd());
+                return;
+            }
+
+            var bookmarks = (NativeBookmarkCollection)Bookmarks;
+            bookmarks.Items.Clear();
+            ((NativeParagraphStyleCollection)ParagraphStyles).Items.Clear();
+            ((NativeCharacterStyleCollection)CharacterStyles).Items.Clear();
+            ((NativeTableStyleCollection)TableStyles).Items.Clear();
+            var loaded = new List<(string Name, int Start, int End)>();
+            Buffer.Append(OpenXmlFormat.Read(stream, (name, start, end) => loaded.Add((name, start, end)), AddStyle));
+            foreach (var bookmark in loaded)
+                bookmarks.Create(CreateRange(bookmark.Start, bookmark.End - bookmark.Start), bookmark.Name);
         }
 
-        private void LoadStyles(Stream stream)
+        /// <summary>Adds a loaded style by kind, under its parent when that one is loaded already (Word writes parents first).</summary>
+        private void AddStyle(string kind, string name, string parent)
         {
-            XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-            using (var package = new ZipArchive(stream, ZipArchiveMode.Read, true))
-            using (var part = package.GetEntry("word/styles.xml").Open())
+            switch (kind)
             {
-                var styles = XDocument.Load(part).Root.Elements(w + "style").ToList();
-                string Value(XElement style, string name) => (string)style.Element(w + name)?.Attribute(w + "val");
-                var names = styles.ToDictionary(s => (string)s.Attribute(w + "styleId"), s => Value(s, "name"));
-                foreach (var style in styles)
-                {
-                    var name = Value(style, "name");
-                    var basedOn = Value(style, "basedOn");
-                    var parent = basedOn != null && names.TryGetValue(basedOn, out var parentName) ? parentName : null;
-                    switch ((string)style.Attribute(w + "type"))
-                    {
-                        case "paragraph":
-                            ParagraphStyles.Add(new NativeParagraphStyle { Name = name, Parent = parent == null ? null : ParagraphStyles[parent] });
-                            break;
-                        case "character":
-                            CharacterStyles.Add(new NativeCharacterStyle { Name = name, Parent = parent == null ? null : CharacterStyles[parent] });
-                            break;
-                        case "table":
-                            TableStyles.Add(new NativeTableStyle { Name = name, Parent = parent == null ? null : TableStyles[parent] });
-                            break;
-                    }
-                }
+                case "paragraph":
+                    ((NativeParagraphStyleCollection)ParagraphStyles).Items.Add(new NativeParagraphStyle { Name = name, Parent = ParagraphStyles[parent] });
+                    break;
+                case "character":
+                    ((NativeCharacterStyleCollection)CharacterStyles).Items.Add(new NativeCharacterStyle { Name = name, Parent = CharacterStyles[parent] });
+                    break;
+                case "table":
+                    ((NativeTableStyleCollection)TableStyles).Items.Add(new NativeTableStyle { Name = name, Parent = TableStyles[parent] });
+                    break;
             }
         }
 
-        public void SaveDocument(string fileName, DocumentFormat format) => File.WriteAllText(fileName, Buffer.ToString());
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            using (var stream = File.Create(fileName))
+                SaveDocument(stream, format);
+        }
 
-        /// <summary>Writes the document's text to the stream; there is no exporter here.</summary>
+        /// <summary>Writes a .docx of the paragraphs and bookmarks (OpenXml); any other format gets the document's text.</summary>
         public void SaveDocument(Stream stream, DocumentFormat format)
         {
+            if (format == DocumentFormat.OpenXml)
+            {
+                OpenXmlFormat.Write(stream, Buffer.ToString(), ((NativeBookmarkCollection)Bookmarks).Items.Select(b => (b.Name, b.Range.Start.ToInt(), b.Range.End.ToInt())).ToList());
+                return;
+            }
+
             var writer = new StreamWriter(stream);
             writer.Write(Buffer.ToString());
             writer.Flush();
