@@ -120,10 +120,56 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    /// <summary>A combo box whose drop-down holds its items in a grid inside the border
+    /// PART_ResizeBorder, which derived controls add their own rows to.</summary>
     public class RadComboBox : ComboBox
     {
         public static readonly DependencyProperty EmptyTextProperty =
             DependencyProperty.Register("EmptyText", typeof(string), typeof(RadComboBox));
+
+        static RadComboBox()
+        {
+            var selection = new FrameworkElementFactory(typeof(ContentPresenter));
+            selection.SetBinding(ContentPresenter.ContentProperty, TemplateBinding(SelectionBoxItemProperty));
+            selection.SetBinding(ContentPresenter.ContentTemplateProperty, TemplateBinding(SelectionBoxItemTemplateProperty));
+            var toggle = new FrameworkElementFactory(typeof(ToggleButton));
+            toggle.SetBinding(ToggleButton.IsCheckedProperty, TemplateBinding(IsDropDownOpenProperty, System.Windows.Data.BindingMode.TwoWay));
+            toggle.SetValue(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Left);
+            toggle.AppendChild(selection);
+            var text = new FrameworkElementFactory(typeof(TextBox), "PART_EditableTextBox");
+            text.SetBinding(UIElement.VisibilityProperty, TemplateBinding(IsEditableProperty, converter: new BooleanToVisibilityConverter()));
+            var items = new FrameworkElementFactory(typeof(ScrollViewer));
+            items.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+            var grid = new FrameworkElementFactory(typeof(Grid));
+            grid.AppendChild(items);
+            var border = new FrameworkElementFactory(typeof(Border), "PART_ResizeBorder");
+            border.SetValue(Border.BackgroundProperty, SystemColors.WindowBrush);
+            border.SetValue(Border.BorderBrushProperty, SystemColors.ActiveBorderBrush);
+            border.SetValue(Border.BorderThicknessProperty, new Thickness(1));
+            border.SetValue(FrameworkElement.MaxHeightProperty, 300.0);
+            border.AppendChild(grid);
+            var popup = new FrameworkElementFactory(typeof(Popup), "PART_Popup");
+            popup.SetBinding(Popup.IsOpenProperty, TemplateBinding(IsDropDownOpenProperty));
+            popup.SetBinding(FrameworkElement.MinWidthProperty, TemplateBinding(ActualWidthProperty));
+            popup.SetValue(Popup.StaysOpenProperty, false);
+            popup.AppendChild(border);
+            var root = new FrameworkElementFactory(typeof(Grid));
+            root.AppendChild(toggle);
+            root.AppendChild(text);
+            root.AppendChild(popup);
+            TemplateProperty.OverrideMetadata(typeof(RadComboBox), new FrameworkPropertyMetadata(new ControlTemplate(typeof(RadComboBox)) { VisualTree = root }));
+            // Its own style key, so that ComboBox's theme style doesn't replace this template.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RadComboBox), new FrameworkPropertyMetadata(typeof(RadComboBox)));
+        }
+
+        private static System.Windows.Data.Binding TemplateBinding(DependencyProperty property,
+            System.Windows.Data.BindingMode mode = System.Windows.Data.BindingMode.OneWay, System.Windows.Data.IValueConverter converter = null)
+        {
+            return new System.Windows.Data.Binding(property.Name)
+            {
+                RelativeSource = System.Windows.Data.RelativeSource.TemplatedParent, Mode = mode, Converter = converter
+            };
+        }
 
         public string EmptyText
         {

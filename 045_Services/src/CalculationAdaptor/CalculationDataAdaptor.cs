@@ -79,7 +79,7 @@ namespace Services.CalculationAdaptor
              displayName: Properties.Resources.CalculationAdaptorDisplayName,
              adaptorName: "Calculation",
              icon: "/GalveRia.Professional;component/Images/Small/Calculator Accounting.png",
-             userInterfaceDictionaryUri: null,
+             userInterfaceDictionaryUri: "/GalveRia.Professional;component/045_Services/src/AdaptorResources.xaml",
              typeName: typeof(CalculationDataAdaptor).FullName,
              supportsIndividualConfiguration: true,
              supportsMultiConfiguration: true,

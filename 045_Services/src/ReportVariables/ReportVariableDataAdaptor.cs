@@ -48,7 +48,7 @@ namespace Services.ReportVariables
 
             // The "rv:" prefix given here matches the three characters stripped by Substring(3) in
             // GetTypeIcon, GetActualTypeName and GetDataTagDataObject.
-            Info = new DataAdaptorInfo(displayName, type, icon, string.Empty, id, true, true, false, null, "rv:", DataAdaptorOrder.ReportVariable, false);
+            Info = new DataAdaptorInfo(displayName, type, icon, "/GalveRia.Professional;component/045_Services/src/AdaptorResources.xaml", id, true, true, false, null, "rv:", DataAdaptorOrder.ReportVariable, false);
         }
 
         public ReportVariableDataAdaptor(IGenericDataObjectFactory genericDataObjectFactory,
