@@ -363,7 +363,7 @@ namespace GalveRia
 				return;
 			}
 			SuspendBulkChangeEvents();
-			RaiseAnchorCollectionChanged();
+			ResumeBulkChangeEvents();
 		}
 
 		/// <summary>
