@@ -322,8 +322,13 @@ namespace GalveRia.DataAdaptorConfiguration
 
         #endregion Events
 
-        private static void RefreshRows()
+        /// <summary>
+        /// Marks the rows as out of date; they load on the next RunDelayedRefreshRows (adaptor
+        /// choice, Load Rows, or a change of the active pane).
+        /// </summary>
+        private void RefreshRows()
         {
+            _isRefreshDelayed = true;
         }
 
         private void RunDelayedRefreshRows()
