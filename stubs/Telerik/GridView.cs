@@ -803,6 +803,9 @@ namespace Telerik.Windows.Controls
 
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
+            // A source changed off the UI thread (the Excel connection editor saves on a worker)
+            // reaches the grid through WPF's collection synchronisation instead of throwing.
+            if (newValue is INotifyCollectionChanged) BindingOperations.EnableCollectionSynchronization(newValue, newValue);
             base.OnItemsSourceChanged(oldValue, newValue);
             if (_dataGrid != null) _dataGrid.ItemsSource = newValue;
         }
