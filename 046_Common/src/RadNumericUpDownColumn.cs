@@ -33,7 +33,7 @@ namespace Common
         /// </summary>
         public static readonly DependencyProperty ValuePropertyy =
             DependencyProperty.Register("Value", typeof(double), typeof(RadNumericUpDown),
-            new PropertyMetadata(null));
+            new PropertyMetadata(0d));
 
         public double NumericUpDownValue
         {

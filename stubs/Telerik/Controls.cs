@@ -121,7 +121,8 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>A combo box whose drop-down holds its items in a grid inside the border
-    /// PART_ResizeBorder, which derived controls add their own rows to.</summary>
+    /// PART_ResizeBorder, which derived controls add their own rows to: the items sit in its
+    /// second row, so an element added to the first row shows above them.</summary>
     public class RadComboBox : ComboBox
     {
         public static readonly DependencyProperty EmptyTextProperty =
@@ -132,6 +133,8 @@ namespace Telerik.Windows.Controls
             var selection = new FrameworkElementFactory(typeof(ContentPresenter));
             selection.SetBinding(ContentPresenter.ContentProperty, TemplateBinding(SelectionBoxItemProperty));
             selection.SetBinding(ContentPresenter.ContentTemplateProperty, TemplateBinding(SelectionBoxItemTemplateProperty));
+            // DisplayMemberPath reaches the selection box through ItemTemplateSelector.
+            selection.SetBinding(ContentPresenter.ContentTemplateSelectorProperty, TemplateBinding(ItemTemplateSelectorProperty));
             var toggle = new FrameworkElementFactory(typeof(ToggleButton));
             toggle.SetBinding(ToggleButton.IsCheckedProperty, TemplateBinding(IsDropDownOpenProperty, System.Windows.Data.BindingMode.TwoWay));
             toggle.SetValue(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Left);
@@ -139,8 +142,9 @@ namespace Telerik.Windows.Controls
             var text = new FrameworkElementFactory(typeof(TextBox), "PART_EditableTextBox");
             text.SetBinding(UIElement.VisibilityProperty, TemplateBinding(IsEditableProperty, converter: new BooleanToVisibilityConverter()));
             var items = new FrameworkElementFactory(typeof(ScrollViewer));
+            items.SetValue(Grid.RowProperty, 1);
             items.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
-            var grid = new FrameworkElementFactory(typeof(Grid));
+            var grid = new FrameworkElementFactory(typeof(DropDownGrid));
             grid.AppendChild(items);
             var border = new FrameworkElementFactory(typeof(Border), "PART_ResizeBorder");
             border.SetValue(Border.BackgroundProperty, SystemColors.WindowBrush);
@@ -149,9 +153,10 @@ namespace Telerik.Windows.Controls
             border.SetValue(FrameworkElement.MaxHeightProperty, 300.0);
             border.AppendChild(grid);
             var popup = new FrameworkElementFactory(typeof(Popup), "PART_Popup");
-            popup.SetBinding(Popup.IsOpenProperty, TemplateBinding(IsDropDownOpenProperty));
+            // The combo box closes its drop-down itself on a click outside; a popup that closed
+            // itself would leave IsDropDownOpen set.
+            popup.SetBinding(Popup.IsOpenProperty, TemplateBinding(IsDropDownOpenProperty, System.Windows.Data.BindingMode.TwoWay));
             popup.SetBinding(FrameworkElement.MinWidthProperty, TemplateBinding(ActualWidthProperty));
-            popup.SetValue(Popup.StaysOpenProperty, false);
             popup.AppendChild(border);
             var root = new FrameworkElementFactory(typeof(Grid));
             root.AppendChild(toggle);
@@ -175,6 +180,16 @@ namespace Telerik.Windows.Controls
         {
             get { return (string)GetValue(EmptyTextProperty); }
             set { SetValue(EmptyTextProperty, value); }
+        }
+
+        /// <summary>The drop-down's grid: a free first row, and the items in the second.</summary>
+        internal sealed class DropDownGrid : Grid
+        {
+            public DropDownGrid()
+            {
+                RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                RowDefinitions.Add(new RowDefinition());
+            }
         }
     }
 

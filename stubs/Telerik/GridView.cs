@@ -798,6 +798,18 @@ namespace Telerik.Windows.Controls
                 _syncingSelection = false;
                 SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(e.RemovedItems.Cast<object>().ToList(), e.AddedItems.Cast<object>().ToList()));
             };
+            // CellEditEnding comes before the edit reaches the item; CellEditEnded is raised after.
+            _dataGrid.CellEditEnding += (s, e) =>
+            {
+                _columnShownBy.TryGetValue(e.Column, out var column);
+                var ended = new GridViewCellEditEndedEventArgs
+                {
+                    Cell = new GridViewCell { Column = column, DataContext = e.Row.Item },
+                    EditAction = e.EditAction == DataGridEditAction.Commit ? GridViewEditAction.Commit : GridViewEditAction.Cancel,
+                    EditingElement = e.EditingElement
+                };
+                Dispatcher.BeginInvoke(new Action(() => CellEditEnded?.Invoke(this, ended)));
+            };
             BuildGridColumns();
         }
 
@@ -810,19 +822,35 @@ namespace Telerik.Windows.Controls
             if (_dataGrid != null) _dataGrid.ItemsSource = newValue;
         }
 
-        // The DataGrid shows a column for each visible column: its binding, or its cell template.
+        private readonly Dictionary<DataGridColumn, GridViewColumn> _columnShownBy = new Dictionary<DataGridColumn, GridViewColumn>();
+
+        // The DataGrid shows a column for each visible column: its binding, or its cell templates
+        // (a bound column with only an edit template shows its binding's text); a combo box column
+        // edits through a combo box of the row's or the column's items.
         private void BuildGridColumns()
         {
             if (_dataGrid == null) return;
             _dataGrid.Columns.Clear();
+            _columnShownBy.Clear();
             _dataGrid.AutoGenerateColumns = AutoGenerateColumns && Columns.Count == 0;
             foreach (var column in Columns.Where(c => c.IsVisible))
             {
                 var binding = (column as GridViewBoundColumnBase)?.DataMemberBinding;
                 DataGridColumn shown;
-                if (column.CellTemplate != null || binding == null)
+                if (column is GridViewComboBoxColumn combo && binding != null)
                 {
-                    shown = new DataGridTemplateColumn { CellTemplate = column.CellTemplate, CellEditingTemplate = column.CellEditTemplate };
+                    var choice = new FrameworkElementFactory(typeof(ComboBox));
+                    if (combo.ItemsSourceBinding != null) choice.SetBinding(ItemsControl.ItemsSourceProperty, combo.ItemsSourceBinding);
+                    else choice.SetValue(ItemsControl.ItemsSourceProperty, combo.ItemsSource);
+                    choice.SetValue(ItemsControl.DisplayMemberPathProperty, combo.DisplayMemberPath);
+                    choice.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, binding);
+                    var text = string.IsNullOrEmpty(combo.DisplayMemberPath) ? binding
+                        : new Binding(string.IsNullOrEmpty(binding.Path?.Path) ? combo.DisplayMemberPath : binding.Path.Path + "." + combo.DisplayMemberPath);
+                    shown = new DataGridTemplateColumn { CellTemplate = TextTemplate(text), CellEditingTemplate = new DataTemplate { VisualTree = choice } };
+                }
+                else if (column.CellTemplate != null || column.CellEditTemplate != null || binding == null)
+                {
+                    shown = new DataGridTemplateColumn { CellTemplate = column.CellTemplate ?? (binding != null ? TextTemplate(binding) : null), CellEditingTemplate = column.CellEditTemplate };
                 }
                 else if (column is GridViewCheckBoxColumn)
                 {
@@ -838,7 +866,15 @@ namespace Telerik.Windows.Controls
                 if (column.Width.UnitType == GridViewLengthUnitType.Pixel) shown.Width = column.Width.Value;
                 else if (column.Width.UnitType == GridViewLengthUnitType.Star) shown.Width = new DataGridLength(column.Width.Value, DataGridLengthUnitType.Star);
                 _dataGrid.Columns.Add(shown);
+                _columnShownBy[shown] = column;
             }
+        }
+
+        private static DataTemplate TextTemplate(BindingBase binding)
+        {
+            var text = new FrameworkElementFactory(typeof(TextBlock));
+            text.SetBinding(TextBlock.TextProperty, binding);
+            return new DataTemplate { VisualTree = text };
         }
 
         public GridViewCell CurrentCell { get; set; }

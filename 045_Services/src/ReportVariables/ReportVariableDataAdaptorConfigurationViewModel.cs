@@ -66,6 +66,8 @@ namespace Services.ReportVariables
 			_reportVariablesFactory = reportVariablesFactory;
 			DocumentEditorState = documentEditorState;
 			SaveCommand = new DelegateCommand(ExecuteSaveCommand);
+			// Cancel (and the dialog's Close) closes without saving.
+			CancelCommand = new DelegateCommand(_ => RequestClose?.Invoke(this, new RequestCloseEventArgs { Value = false }));
 		}
 
 		public string AnchorName
