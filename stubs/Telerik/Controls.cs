@@ -183,7 +183,7 @@ namespace Telerik.Windows.Controls
         }
 
         /// <summary>The drop-down's grid: a free first row, and the items in the second.</summary>
-        internal sealed class DropDownGrid : Grid
+        public sealed class DropDownGrid : Grid
         {
             public DropDownGrid()
             {

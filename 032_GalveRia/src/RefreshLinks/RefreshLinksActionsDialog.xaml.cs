@@ -30,7 +30,7 @@ namespace RefreshLinks
             AttachHandlers();
         }
 
-        internal RefreshLinksActionsViewModel RefreshLinksActionsViewModel
+        public RefreshLinksActionsViewModel RefreshLinksActionsViewModel
         {
             get { return (RefreshLinksActionsViewModel)GetValue(RefreshLinksActionsViewModelProperty); }
             set { SetValue(RefreshLinksActionsViewModelProperty, value); }

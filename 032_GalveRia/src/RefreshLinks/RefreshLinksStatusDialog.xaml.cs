@@ -37,7 +37,7 @@ namespace RefreshLinks
             AttachHandlers();
         }
 
-        internal RefreshLinksStatusViewModel RefreshLinksStatusViewModel
+        public RefreshLinksStatusViewModel RefreshLinksStatusViewModel
         {
             get { return (RefreshLinksStatusViewModel)GetValue(RefreshLinksStatusViewModelProperty); }
             set { SetValue(RefreshLinksStatusViewModelProperty, value); }
