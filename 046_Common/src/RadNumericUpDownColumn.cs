@@ -28,11 +28,11 @@ namespace Common
         #region ValueProperty
         
         /// <summary>
-        /// Registered under the name "Value" with RadNumericUpDown as owner, so it shares that name
-        /// space with the control's own properties.
+        /// The column's own "Value": registered on the column, so that a RadNumericUpDown's Value
+        /// in XAML still finds the control's property (a null default for a double threw).
         /// </summary>
         public static readonly DependencyProperty ValuePropertyy =
-            DependencyProperty.Register("Value", typeof(double), typeof(RadNumericUpDown),
+            DependencyProperty.Register("Value", typeof(double), typeof(RadNumericUpDownColumn),
             new PropertyMetadata(0d));
 
         public double NumericUpDownValue
