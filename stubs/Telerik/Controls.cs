@@ -554,9 +554,16 @@ namespace Telerik.Windows.Controls
 
     public delegate void RadSelectionChangedEventHandler(object sender, RadSelectionChangedEventArgs e);
 
-    /// <summary>A tab control that asks PreviewSelectionChanged first; a handler that sets Handled keeps the old tab.</summary>
+    /// <summary>A tab control that asks PreviewSelectionChanged first; a handler that sets Handled keeps the old tab.
+    /// Its SelectionChanged tells of its own tabs only: a selection inside a tab's content stops at it.</summary>
     public class RadTabControl : TabControl
     {
+        static RadTabControl()
+        {
+            EventManager.RegisterClassHandler(typeof(RadTabControl), SelectionChangedEvent,
+                new SelectionChangedEventHandler((s, e) => e.Handled |= e.OriginalSource != s));
+        }
+
         public static readonly RoutedEvent PreviewSelectionChangedEvent =
             EventManager.RegisterRoutedEvent("PreviewSelectionChanged", RoutingStrategy.Tunnel, typeof(RadSelectionChangedEventHandler), typeof(RadTabControl));
 
