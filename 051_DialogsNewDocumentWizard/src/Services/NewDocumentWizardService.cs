@@ -8,11 +8,13 @@ namespace Dialogs.NewDocumentWizard.Services
     using Data.Enums;
     using DocumentCreationInfrastructure.Contracts.Models;
     using EnsureThat;
+    using Events;
     using Interfaces;
     using Unity;
     using Unity.Lifetime;
     using Unity.Resolution;
     using Omu.ValueInjecter;
+    using Prism.Events;
     using Prism.Interactivity.InteractionRequest;
     using global::Services.Presentation.Contracts;
     using SuccincT.Options;
@@ -82,7 +84,15 @@ namespace Dialogs.NewDocumentWizard.Services
 
                 // A cancelled dialog returns null, and any values the pages already filled in are
                 // thrown away.
-                return RaiseRequest(wizardViewModel, request) ? _documentInformation : null;
+                if (RaiseRequest(wizardViewModel, request))
+                {
+                    return _documentInformation;
+                }
+
+                // A wizard closed by its window's button was never cancelled: its parts are told
+                // now, so none stays subscribed and fills in a later wizard's answers.
+                _unityContainer.Resolve<IEventAggregator>().GetEvent<IsWizardConfirmedEvent>().Publish(false);
+                return null;
             }
         }
 
