@@ -102,7 +102,7 @@ namespace GalveRia.ValidationView
             "Inconsistent Duplicate Facts",
             CustomValidation
         };
-        private readonly object _lock = new object();
+        private readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
 
         private Option<ValidationConfigurationDisplayItem> _selectedAuthority = Option<ValidationConfigurationDisplayItem>.None();
         private ValidationResult _selectedResult;
@@ -529,29 +529,30 @@ namespace GalveRia.ValidationView
         public async Task RefreshValidationsAsync(bool isExternalCall = true)
         {
             // Non-blocking guard: a refresh that arrives while another is running is dropped
-            // rather than queued. Monitor is thread-affine, so the Exit below must run on the
-            // thread that entered; after the await this holds only when the continuation resumes
-            // on the same UI thread.
-            if (!Monitor.TryEnter(_lock))
+            // rather than queued. The semaphore is released on whatever thread the await resumes
+            // on, and in finally, so a failed validation does not block every later refresh.
+            if (!_lock.Wait(0))
                 return;
 
-            _logger.Info("Validations run for '" + GetSelectedAuthorityName() + 
-                         "' authority");
-
-            // Temporarily updating the grid view to serve the needed "Validate" functionality
-            _eventAggregator.GetEvent<RadGridViewRefreshValidationsEvent>().Publish();
-
-            using (BusyStateToken token = _busyService.GetBusyStateToken("MainBusyState", Resources.ValidationViewModelBeginValidateDocumentBusyMessage))
+            try
             {
-                ClearOldValidationResults();
-                var validationResults = await ValidateDocumentAsync(token.State, isExternalCall);
-                LoadNewValidationResults(validationResults);
-            }
+                _logger.Info("Validations run for '" + GetSelectedAuthorityName() + 
+                             "' authority");
 
-            // Reached only when validation completes without throwing; an exception from
-            // ValidateDocumentAsync leaves the lock held and every later refresh returns early at
-            // TryEnter.
-            Monitor.Exit(_lock);
+                // Temporarily updating the grid view to serve the needed "Validate" functionality
+                _eventAggregator.GetEvent<RadGridViewRefreshValidationsEvent>().Publish();
+
+                using (BusyStateToken token = _busyService.GetBusyStateToken("MainBusyState", Resources.ValidationViewModelBeginValidateDocumentBusyMessage))
+                {
+                    ClearOldValidationResults();
+                    var validationResults = await ValidateDocumentAsync(token.State, isExternalCall);
+                    LoadNewValidationResults(validationResults);
+                }
+            }
+            finally
+            {
+                _lock.Release();
+            }
         }
 
         public string GetSelectedAuthorityName()
