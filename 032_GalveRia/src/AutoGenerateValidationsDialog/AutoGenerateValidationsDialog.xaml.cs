@@ -14,7 +14,7 @@ namespace GalveRia.AutoGenerateValidationsDialog
       /// </summary>
       public static readonly DependencyProperty AutoGenerateValidationsDialogProperty = DependencyProperty.Register("AutoGenerateValidationsViewModel", typeof(AutoGenerateValidationsViewModel), typeof(AutoGenerateValidationsDialog));
 
-      internal AutoGenerateValidationsViewModel AutoGenerateValidationsViewModel
+      public AutoGenerateValidationsViewModel AutoGenerateValidationsViewModel
       {
          get { return (AutoGenerateValidationsViewModel)GetValue(AutoGenerateValidationsDialogProperty); }
          set { SetValue(AutoGenerateValidationsDialogProperty, value); }

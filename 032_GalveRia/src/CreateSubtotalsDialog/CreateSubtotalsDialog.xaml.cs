@@ -23,9 +23,9 @@ namespace GalveRia.CreateSubtotalsDialog
         #region Public Class Members
 
         /// <summary>
-        /// Internal, yet the window binds to it through the registered dependency property name.
+        /// Public, as the window's content binds to it by name.
         /// </summary>
-        internal CreateSubtotalsViewModel CreateSubtotalsViewModel
+        public CreateSubtotalsViewModel CreateSubtotalsViewModel
         {
             get
             {
