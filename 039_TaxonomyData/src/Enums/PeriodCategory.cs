@@ -8,9 +8,6 @@ namespace TaxonomyData.Enums
     {
         NotSet = 0,
         PreviousPeriod = 1,
-        CurrentPeriod = 2,
-
-        // Another version's member, which 032's ExportDPMTablesToExcelCommand names.
-        Instant = 3
+        CurrentPeriod = 2
     }
 }
