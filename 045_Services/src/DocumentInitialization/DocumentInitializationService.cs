@@ -62,6 +62,10 @@ namespace Services.DocumentInitialization
                 // default authority id.
                 SetDefaultJurisdictionAndAuthority(currentDocument);
                 LoadReferencedTaxonomies(currentDocument, allReferencedTaxonomies);
+
+                // With the taxonomies' calculations loaded, the tables' calculations follow the
+                // document's setting (a DPM document only).
+                _documentTablesCalculationUpdateServiceFactory().ProcessTables(currentDocument);
             }
 
             // The first referenced identifier is taken as the document's application taxonomy. An
