@@ -128,7 +128,8 @@ namespace DevExpress.XtraRichEdit
 
         public PageLayoutPosition GetDocumentLayoutPosition(Point physicalPoint) => null;
 
-        public IList<PageLayoutInfo> GetVisiblePageLayoutInfos() => new List<PageLayoutInfo>();
+        /// <summary>The document shows as one page, with no layout on it.</summary>
+        public IList<PageLayoutInfo> GetVisiblePageLayoutInfos() => new List<PageLayoutInfo> { new PageLayoutInfo(0, Rectangle.Empty) };
     }
 
     public class PageLayoutInfo
@@ -209,7 +210,11 @@ namespace DevExpress.XtraRichEdit.Internal
         public float DpiY => dpiY;
         public bool ReadOnly { get; set; }
 
-        public virtual void CreateNewDocument() => Document.Text = string.Empty;
+        public virtual void CreateNewDocument()
+        {
+            Document.Text = string.Empty;
+            ((NativeBookmarkCollection)Document.Bookmarks).Items.Clear();
+        }
 
         public virtual bool LoadDocument(string fileName)
         {
