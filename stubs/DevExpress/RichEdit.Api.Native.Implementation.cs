@@ -96,7 +96,21 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         {
             var at = Clamp(position.ToInt());
             Buffer.Insert(at, text ?? string.Empty);
-            return new NativeDocumentRange(this, at, at + (text?.Length ?? 0));
+            var length = text?.Length ?? 0;
+            // A bookmark at or after the insertion moves with its text; one the insertion lands
+            // inside grows.
+            MoveBookmarks(start => start >= at ? start + length : start, end => end > at ? end + length : end);
+            return new NativeDocumentRange(this, at, at + length);
+        }
+
+        private void MoveBookmarks(Func<int, int> moveStart, Func<int, int> moveEnd)
+        {
+            foreach (var bookmark in ((NativeBookmarkCollection)Bookmarks).Items.OfType<NativeBookmark>())
+            {
+                var start = bookmark.Range.Start.ToInt();
+                var end = bookmark.Range.End.ToInt();
+                bookmark.Range = new NativeDocumentRange(this, moveStart(start), Math.Max(moveStart(start), moveEnd(end)));
+            }
         }
 
         public DocumentRange InsertSingleLineText(DocumentPosition position, string text) => InsertText(position, text);
@@ -137,7 +151,11 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void Delete(DocumentRange range)
         {
             var start = Clamp(range.Start.ToInt());
-            Buffer.Remove(start, Clamp(range.End.ToInt()) - start);
+            var end = Clamp(range.End.ToInt());
+            Buffer.Remove(start, end - start);
+            // Bookmarks after the deleted text move back; what they marked inside it is gone.
+            Func<int, int> move = position => position <= start ? position : Math.Max(start, position - (end - start));
+            MoveBookmarks(move, move);
         }
 
         public void Replace(DocumentRange range, string text)
