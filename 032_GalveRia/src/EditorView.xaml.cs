@@ -888,7 +888,7 @@ namespace GalveRia
             {
                 Content = Properties.Resources.ApplicationMenuViewHomePasteSpecial,
                 IsEnabled = this._documentEditorState.IsCurrentSegmentEditable,
-                Glyph = new BitmapImage(new Uri("pack://application:,,,/DevExpress.Images.v22.1;component/Images/RichEdit/pastespecial_16x16.png", UriKind.RelativeOrAbsolute)),
+                Glyph = new BitmapImage(new Uri("pack://application:,,,/GalveRia.Professional;component/Images/RichEdit/pastespecial_16x16.png", UriKind.RelativeOrAbsolute)),
                 Items =
                 {
                     new BarButtonItem
@@ -896,7 +896,7 @@ namespace GalveRia
                         Content = Properties.Resources.ApplicationMenuViewHomePasteSpecial,
                         Command = RichEditUICommand.EditPasteSpecial,
                         CommandParameter = NewEditor,
-                        Glyph = new BitmapImage(new Uri("pack://application:,,,/DevExpress.Images.v22.1;component/Images/RichEdit/pastespecial_16x16.png", UriKind.RelativeOrAbsolute))
+                        Glyph = new BitmapImage(new Uri("pack://application:,,,/GalveRia.Professional;component/Images/RichEdit/pastespecial_16x16.png", UriKind.RelativeOrAbsolute))
                     },
                     new BarButtonItem
                     {
