@@ -155,7 +155,8 @@ namespace GalveRia
 		void InitializeRequests()
 		{
 			CreateNewDocumentRequest = new InteractionRequest<Confirmation>();
-			ShowManageFilingIndicatorsDialogRequest = new InteractionRequest<Confirmation>();
+			ShowManageFilingIndicatorsDialogRequest = _container.Resolve<IInteractionDialogService>()
+				.GetInteractionRequest<InteractionRequest<Confirmation>>(FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName);
 		}
 
 		#endregion Constructor

@@ -391,6 +391,8 @@ namespace GalveRia
             RegisterCopyFromSegmentDialog();
 
             RegisterAutoGenerateCustomSuppressionRuleDialog();
+
+            RegisterManageFilingIndicatorsDialog();
         }
 
         /// <summary>
@@ -1376,6 +1378,24 @@ namespace GalveRia
                     DialogWindowWidth = 400,
                     SizeToContent = System.Windows.SizeToContent.Height,
                     IsResizable = false,
+                    IsScrollViewerEnabled = false
+                });
+        }
+
+        /// <summary>
+        /// The filing indicators dialog that ApplicationMenuViewModel's request opens, keyed and
+        /// filled by the view's name (FixedFormatTablesModule registers the view under it).
+        /// </summary>
+        private void RegisterManageFilingIndicatorsDialog()
+        {
+            _interactionDialogService.Register(
+                FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName,
+                new InteractionRequest<Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentName = FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName,
+                    DialogWindowWidth = 500,
+                    DialogWindowHeight = 400,
                     IsScrollViewerEnabled = false
                 });
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Prism.Interactivity.InteractionRequest;
 
@@ -12,23 +13,16 @@ namespace Common.Interaction
         public ConfirmationDialog()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
         }
 
-        // A view without its own view model shows the notification's Content; the view model's requests confirm or cancel.
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        // The view gets the notification's Content as the window opens (see NotificationDialog);
+        // the view model's requests confirm or cancel.
+        protected override void OnSourceInitialized(EventArgs e)
         {
-            if (!(DataContext is IConfirmation confirmation) || !(Content is FrameworkElement view))
-            {
-                return;
-            }
+            base.OnSourceInitialized(e);
 
-            if (confirmation.Content != null && view.ReadLocalValue(DataContextProperty) == DependencyProperty.UnsetValue)
-            {
-                view.DataContext = confirmation.Content;
-            }
-
-            if (view.DataContext is ConfirmationDialogViewModelBase viewModel)
+            if (DataContext is IConfirmation confirmation &&
+                NotificationDialog.ShowContent(this, confirmation) is ConfirmationDialogViewModelBase viewModel)
             {
                 viewModel.ConfirmationRequest.Raised += (o, a) => { confirmation.Confirmed = true; Close(); };
                 viewModel.CancellationRequest.Raised += (o, a) => Close();
