@@ -50,7 +50,7 @@ namespace Common.Interaction
             DependencyProperty.Register(nameof(SizeToContent),
                                         typeof(SizeToContent),
                                         typeof(InteractionDialogAction),
-                                        new PropertyMetadata(null));
+                                        new PropertyMetadata(SizeToContent.Manual));
 
         public static readonly DependencyProperty IsResizableProperty =
             DependencyProperty.Register(nameof(IsResizable),
