@@ -1395,8 +1395,7 @@ namespace GalveRia
                 {
                     DialogWindowContentName = FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName,
                     DialogWindowWidth = 500,
-                    DialogWindowHeight = 400,
-                    IsScrollViewerEnabled = false
+                    DialogWindowHeight = 400
                 });
         }
     }
