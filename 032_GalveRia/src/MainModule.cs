@@ -393,6 +393,26 @@ namespace GalveRia
             RegisterAutoGenerateCustomSuppressionRuleDialog();
 
             RegisterManageFilingIndicatorsDialog();
+
+            RegisterNewDocumentWizardDialog();
+        }
+
+        /// <summary>
+        /// The wizard ApplicationMenuViewModel's CreateNewDocumentRequest raises: the request is the
+        /// one registered here under "NewDocumentWizardDialog"; the view shows the pages of the
+        /// wizard view model the request carries.
+        /// </summary>
+        private void RegisterNewDocumentWizardDialog()
+        {
+            _interactionDialogService.Register(
+                "NewDocumentWizardDialog",
+                new InteractionRequest<Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentType = typeof(Dialogs.NewDocumentWizard.Views.NewDocumentWizardView),
+                    DialogWindowWidth = 700,
+                    DialogWindowHeight = 640
+                });
         }
 
         /// <summary>
@@ -926,15 +946,17 @@ namespace GalveRia
         }
 
         /// <summary>
-        /// The message panel is a singleton. The notification handler resolves it through
-        /// IMessagePanel, so messages reach the same instance the UI shows.
+        /// The message panel view model itself is the singleton; IMessagePanel and the notification
+        /// handler resolve that one instance, so messages reach the view model the pane shows.
         /// </summary>
         private void RegisterMessagePanel()
         {
-            _container.RegisterType<IMessagePanel, MessagePanelViewModel>(new ContainerControlledLifetimeManager());
+            var injectionFactory = new InjectionFactory(x => x.Resolve<MessagePanelViewModel>());
+            _container.RegisterType<MessagePanelViewModel>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IMessagePanel>(injectionFactory);
             _container
                 .RegisterType<IHandles<Data.Events.SendUserNotificationMessagesEvent>>(nameof(IMessagePanel),
-                    new InjectionFactory(x => x.Resolve<IMessagePanel>()));
+                    injectionFactory);
         }
 
         /// <summary>

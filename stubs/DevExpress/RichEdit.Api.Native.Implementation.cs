@@ -2,6 +2,7 @@
 // (DevExpress.XtraRichEdit.API.Native.Implementation): the document, its sub-documents, ranges and
 // positions, each tied to the model object it stands for. A sub-document holds its text in its piece
 // table's buffer; inserting and deleting text edit that buffer and nothing else (no runs, no layout).
+// An OpenXml (.docx) file is read and written through OpenXmlFormat.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -69,7 +70,8 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         {
             PieceTable = pieceTable;
             _mainDocument = mainDocument;
-            ((NativeParagraphCollection)Paragraphs).Items.Add(new NativeParagraph(this, null));
+            // Its one paragraph starts empty, at the start.
+            ((NativeParagraphCollection)Paragraphs).Items.Add(new NativeParagraph(this, null) { Range = new NativeDocumentRange(this, 0, 0) });
         }
 
         public PieceTable PieceTable { get; }
@@ -103,11 +105,27 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public DocumentRange InsertRtfText(DocumentPosition position, string rtfText, InsertOptions insertOptions) => InsertText(position, rtfText);
         public DocumentRange AppendText(string text) => InsertText(CreatePosition(Buffer.Length), text);
 
-        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertText(position, GetTextOf(sourceRange));
-        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions) => InsertText(position, GetTextOf(sourceRange));
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange) => InsertContent(position, sourceRange);
+        public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange sourceRange, InsertOptions insertOptions) => InsertContent(position, sourceRange);
         public DocumentRange InsertDocumentContent(DocumentPosition position, string text, DocumentFormat format) => InsertText(position, text);
-        public DocumentRange AppendDocumentContent(DocumentRange sourceRange) => AppendText(GetTextOf(sourceRange));
-        public DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions) => AppendText(GetTextOf(sourceRange));
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange) => InsertContent(CreatePosition(Buffer.Length), sourceRange);
+        public DocumentRange AppendDocumentContent(DocumentRange sourceRange, InsertOptions insertOptions) => InsertContent(CreatePosition(Buffer.Length), sourceRange);
+
+        /// <summary>Copies a range's text and the bookmarks inside it, moved to where the copy lands.</summary>
+        private DocumentRange InsertContent(DocumentPosition position, DocumentRange sourceRange)
+        {
+            var inserted = InsertText(position, GetTextOf(sourceRange));
+            if (sourceRange?.Start.BeginUpdateDocument() is NativeSubDocument source)
+            {
+                var offset = inserted.Start.ToInt() - sourceRange.Start.ToInt();
+                foreach (var bookmark in ((NativeBookmarkCollection)source.Bookmarks).Items.Where(b => NativeHelpers.IsInside(b, sourceRange)).ToList())
+                {
+                    ((NativeBookmarkCollection)Bookmarks).Create(CreateRange(bookmark.Range.Start.ToInt() + offset, bookmark.Range.End.ToInt() - bookmark.Range.Start.ToInt()), bookmark.Name);
+                }
+            }
+
+            return inserted;
+        }
         public DocumentRange AppendDocumentContent(string fileName, DocumentFormat format) => AppendText(File.Exists(fileName) ? File.ReadAllText(fileName) : string.Empty);
 
         public Paragraph InsertParagraph(DocumentPosition position)
@@ -165,6 +183,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         {
             DocumentServer = documentServer;
             ((NativeSectionCollection)Sections).Items.Add(new NativeSection(this, null));
+            // A new document starts with its default formatting and paragraph style, as the engine's
+            // documents do.
+            DefaultCharacterProperties = new NativeDefaultCharacterProperties();
+            DefaultParagraphProperties = new NativeDefaultParagraphProperties();
+            DefaultTableProperties = new NativeFormattingProperties();
+            ParagraphStyles.Add(new NativeParagraphStyle { Name = "Normal" });
         }
 
         internal InnerRichEditDocumentServer DocumentServer { get; }
@@ -216,21 +240,62 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         public void LoadDocument(string fileName, DocumentFormat format)
         {
             using (var stream = File.OpenRead(fileName))
-                LoadDocument(stream, format);
+                LoadDocument(stream, format == DocumentFormat.Undefined && Path.GetExtension(fileName).Equals(".docx", StringComparison.OrdinalIgnoreCase) ? DocumentFormat.OpenXml : format);
         }
 
-        /// <summary>Reads the stream as the document's text; there is no importer here.</summary>
+        /// <summary>Reads a .docx's paragraphs and bookmarks (OpenXml); any other format is read as the document's text.</summary>
         public void LoadDocument(Stream stream, DocumentFormat format)
         {
             Buffer.Clear();
-            Buffer.Append(new StreamReader(stream).ReadToEnd());
+            if (format != DocumentFormat.OpenXml)
+            {
+                Buffer.Append(new StreamReader(stream).ReadToEnd());
+                return;
+            }
+
+            var bookmarks = (NativeBookmarkCollection)Bookmarks;
+            bookmarks.Items.Clear();
+            ((NativeParagraphStyleCollection)ParagraphStyles).Items.Clear();
+            ((NativeCharacterStyleCollection)CharacterStyles).Items.Clear();
+            ((NativeTableStyleCollection)TableStyles).Items.Clear();
+            var loaded = new List<(string Name, int Start, int End)>();
+            Buffer.Append(OpenXmlFormat.Read(stream, (name, start, end) => loaded.Add((name, start, end)), AddStyle));
+            foreach (var bookmark in loaded)
+                bookmarks.Create(CreateRange(bookmark.Start, bookmark.End - bookmark.Start), bookmark.Name);
         }
 
-        public void SaveDocument(string fileName, DocumentFormat format) => File.WriteAllText(fileName, Buffer.ToString());
+        /// <summary>Adds a loaded style by kind, under its parent when that one is loaded already (Word writes parents first).</summary>
+        private void AddStyle(string kind, string name, string parent)
+        {
+            switch (kind)
+            {
+                case "paragraph":
+                    ((NativeParagraphStyleCollection)ParagraphStyles).Items.Add(new NativeParagraphStyle { Name = name, Parent = ParagraphStyles[parent] });
+                    break;
+                case "character":
+                    ((NativeCharacterStyleCollection)CharacterStyles).Items.Add(new NativeCharacterStyle { Name = name, Parent = CharacterStyles[parent] });
+                    break;
+                case "table":
+                    ((NativeTableStyleCollection)TableStyles).Items.Add(new NativeTableStyle { Name = name, Parent = TableStyles[parent] });
+                    break;
+            }
+        }
 
-        /// <summary>Writes the document's text to the stream; there is no exporter here.</summary>
+        public void SaveDocument(string fileName, DocumentFormat format)
+        {
+            using (var stream = File.Create(fileName))
+                SaveDocument(stream, format);
+        }
+
+        /// <summary>Writes a .docx of the paragraphs and bookmarks (OpenXml); any other format gets the document's text.</summary>
         public void SaveDocument(Stream stream, DocumentFormat format)
         {
+            if (format == DocumentFormat.OpenXml)
+            {
+                OpenXmlFormat.Write(stream, Buffer.ToString(), ((NativeBookmarkCollection)Bookmarks).Items.Select(b => (b.Name, b.Range.Start.ToInt(), b.Range.End.ToInt())).ToList());
+                return;
+            }
+
             var writer = new StreamWriter(stream);
             writer.Write(Buffer.ToString());
             writer.Flush();

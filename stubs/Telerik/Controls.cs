@@ -109,7 +109,12 @@ namespace Telerik.Windows.Controls
             }
             if (open)
             {
-                button._popup.Child = new ContentPresenter { Content = button.DropDownContent };
+                // One presenter for the button's life: the content keeps its single visual parent when opened again.
+                if (!(button._popup.Child is ContentPresenter presenter))
+                {
+                    button._popup.Child = presenter = new ContentPresenter();
+                }
+                presenter.Content = button.DropDownContent;
             }
             button._popup.IsOpen = open;
             button.RaiseEvent(new RoutedEventArgs(open ? DropDownOpenedEvent : DropDownClosedEvent, button));
@@ -120,15 +125,76 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    /// <summary>A combo box whose drop-down holds its items in a grid inside the border
+    /// PART_ResizeBorder, which derived controls add their own rows to: the items sit in its
+    /// second row, so an element added to the first row shows above them.</summary>
     public class RadComboBox : ComboBox
     {
         public static readonly DependencyProperty EmptyTextProperty =
             DependencyProperty.Register("EmptyText", typeof(string), typeof(RadComboBox));
 
+        static RadComboBox()
+        {
+            var selection = new FrameworkElementFactory(typeof(ContentPresenter));
+            selection.SetBinding(ContentPresenter.ContentProperty, TemplateBinding(SelectionBoxItemProperty));
+            selection.SetBinding(ContentPresenter.ContentTemplateProperty, TemplateBinding(SelectionBoxItemTemplateProperty));
+            // DisplayMemberPath reaches the selection box through ItemTemplateSelector.
+            selection.SetBinding(ContentPresenter.ContentTemplateSelectorProperty, TemplateBinding(ItemTemplateSelectorProperty));
+            var toggle = new FrameworkElementFactory(typeof(ToggleButton));
+            toggle.SetBinding(ToggleButton.IsCheckedProperty, TemplateBinding(IsDropDownOpenProperty, System.Windows.Data.BindingMode.TwoWay));
+            toggle.SetValue(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Left);
+            toggle.AppendChild(selection);
+            var text = new FrameworkElementFactory(typeof(TextBox), "PART_EditableTextBox");
+            text.SetBinding(UIElement.VisibilityProperty, TemplateBinding(IsEditableProperty, converter: new BooleanToVisibilityConverter()));
+            var items = new FrameworkElementFactory(typeof(ScrollViewer));
+            items.SetValue(Grid.RowProperty, 1);
+            items.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+            var grid = new FrameworkElementFactory(typeof(DropDownGrid));
+            grid.AppendChild(items);
+            var border = new FrameworkElementFactory(typeof(Border), "PART_ResizeBorder");
+            border.SetValue(Border.BackgroundProperty, SystemColors.WindowBrush);
+            border.SetValue(Border.BorderBrushProperty, SystemColors.ActiveBorderBrush);
+            border.SetValue(Border.BorderThicknessProperty, new Thickness(1));
+            border.SetValue(FrameworkElement.MaxHeightProperty, 300.0);
+            border.AppendChild(grid);
+            var popup = new FrameworkElementFactory(typeof(Popup), "PART_Popup");
+            // The combo box closes its drop-down itself on a click outside; a popup that closed
+            // itself would leave IsDropDownOpen set.
+            popup.SetBinding(Popup.IsOpenProperty, TemplateBinding(IsDropDownOpenProperty, System.Windows.Data.BindingMode.TwoWay));
+            popup.SetBinding(FrameworkElement.MinWidthProperty, TemplateBinding(ActualWidthProperty));
+            popup.AppendChild(border);
+            var root = new FrameworkElementFactory(typeof(Grid));
+            root.AppendChild(toggle);
+            root.AppendChild(text);
+            root.AppendChild(popup);
+            TemplateProperty.OverrideMetadata(typeof(RadComboBox), new FrameworkPropertyMetadata(new ControlTemplate(typeof(RadComboBox)) { VisualTree = root }));
+            // Its own style key, so that ComboBox's theme style doesn't replace this template.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RadComboBox), new FrameworkPropertyMetadata(typeof(RadComboBox)));
+        }
+
+        private static System.Windows.Data.Binding TemplateBinding(DependencyProperty property,
+            System.Windows.Data.BindingMode mode = System.Windows.Data.BindingMode.OneWay, System.Windows.Data.IValueConverter converter = null)
+        {
+            return new System.Windows.Data.Binding(property.Name)
+            {
+                RelativeSource = System.Windows.Data.RelativeSource.TemplatedParent, Mode = mode, Converter = converter
+            };
+        }
+
         public string EmptyText
         {
             get { return (string)GetValue(EmptyTextProperty); }
             set { SetValue(EmptyTextProperty, value); }
+        }
+
+        /// <summary>The drop-down's grid: a free first row, and the items in the second.</summary>
+        public sealed class DropDownGrid : Grid
+        {
+            public DropDownGrid()
+            {
+                RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                RowDefinitions.Add(new RowDefinition());
+            }
         }
     }
 
