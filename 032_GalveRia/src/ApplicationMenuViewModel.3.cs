@@ -156,7 +156,8 @@ namespace GalveRia
 		{
 			// MainModule registers the wizard's dialog under this key; its trigger shows the wizard.
 			CreateNewDocumentRequest = _container.Resolve<IInteractionDialogService>().GetInteractionRequest<InteractionRequest<Confirmation>>("NewDocumentWizardDialog");
-			ShowManageFilingIndicatorsDialogRequest = new InteractionRequest<Confirmation>();
+			ShowManageFilingIndicatorsDialogRequest = _container.Resolve<IInteractionDialogService>()
+				.GetInteractionRequest<InteractionRequest<Confirmation>>(FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName);
 		}
 
 		#endregion Constructor

@@ -392,6 +392,8 @@ namespace GalveRia
 
             RegisterAutoGenerateCustomSuppressionRuleDialog();
 
+            RegisterManageFilingIndicatorsDialog();
+
             RegisterNewDocumentWizardDialog();
         }
 
@@ -1399,6 +1401,23 @@ namespace GalveRia
                     SizeToContent = System.Windows.SizeToContent.Height,
                     IsResizable = false,
                     IsScrollViewerEnabled = false
+                });
+        }
+
+        /// <summary>
+        /// The filing indicators dialog that ApplicationMenuViewModel's request opens, keyed and
+        /// filled by the view's name (FixedFormatTablesModule registers the view under it).
+        /// </summary>
+        private void RegisterManageFilingIndicatorsDialog()
+        {
+            _interactionDialogService.Register(
+                FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName,
+                new InteractionRequest<Confirmation>(),
+                new InteractionDialogAction
+                {
+                    DialogWindowContentName = FixedFormatTables.Contracts.ViewNames.ManageFilingIndicatorsDialogViewName,
+                    DialogWindowWidth = 500,
+                    DialogWindowHeight = 400
                 });
         }
     }
