@@ -129,6 +129,9 @@ namespace Telerik.Windows.Controls
         public static readonly DependencyProperty IsEditableProperty =
             DependencyProperty.Register("IsEditable", typeof(bool), typeof(RadTreeView));
 
+        public static readonly DependencyProperty ItemEditTemplateSelectorProperty =
+            DependencyProperty.Register("ItemEditTemplateSelector", typeof(DataTemplateSelector), typeof(RadTreeView));
+
         public static readonly DependencyProperty IsDragDropEnabledProperty =
             DependencyProperty.Register("IsDragDropEnabled", typeof(bool), typeof(RadTreeView));
 
@@ -227,6 +230,14 @@ namespace Telerik.Windows.Controls
         {
             get { return (bool)GetValue(IsEditableProperty); }
             set { SetValue(IsEditableProperty, value); }
+        }
+
+        /// <summary>Picks the template an item shows while it is edited (F2 starts, Enter or leaving
+        /// the item commits, Esc cancels).</summary>
+        public DataTemplateSelector ItemEditTemplateSelector
+        {
+            get { return (DataTemplateSelector)GetValue(ItemEditTemplateSelectorProperty); }
+            set { SetValue(ItemEditTemplateSelectorProperty, value); }
         }
 
         public bool IsDragDropEnabled
@@ -378,13 +389,15 @@ namespace Telerik.Windows.Controls
     public class RadTreeViewItem : TreeViewItem
     {
         public static readonly DependencyProperty IsInEditModeProperty =
-            DependencyProperty.Register("IsInEditMode", typeof(bool), typeof(RadTreeViewItem));
+            DependencyProperty.Register("IsInEditMode", typeof(bool), typeof(RadTreeViewItem), new PropertyMetadata(false, OnIsInEditModeChanged));
 
         public static readonly DependencyProperty IsDropAllowedProperty =
             DependencyProperty.Register("IsDropAllowed", typeof(bool), typeof(RadTreeViewItem), new PropertyMetadata(true));
 
         public static readonly DependencyProperty IsLoadOnDemandEnabledProperty =
             DependencyProperty.Register("IsLoadOnDemandEnabled", typeof(bool), typeof(RadTreeViewItem));
+
+        private DataTemplate _headerTemplate;
 
         public bool IsInEditMode
         {
@@ -434,13 +447,17 @@ namespace Telerik.Windows.Controls
         public bool BeginEdit()
         {
             if (ParentTreeView?.IsEditable != true) return false;
+            // The item is in edit mode when EditStarted is raised, so a handler can cancel it.
+            IsInEditMode = true;
             var args = new RadTreeViewItemEditedEventArgs(Header, Header, RadTreeView.EditStartedEvent, this);
             RaiseEvent(args);
-            return IsInEditMode = !args.Handled;
+            if (args.Handled) IsInEditMode = false;
+            return IsInEditMode;
         }
 
         public bool CommitEdit()
         {
+            if (!IsInEditMode) return false;
             IsInEditMode = false;
             RaiseEvent(new RadTreeViewItemEditedEventArgs(Header, Header, RadTreeView.EditedEvent, this));
             return true;
@@ -460,6 +477,49 @@ namespace Telerik.Windows.Controls
         {
             base.PrepareContainerForItemOverride(element, item);
             ParentTreeView?.RaiseItemPrepared((RadTreeViewItem)element);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.Key == Key.F2 && !IsInEditMode && IsSelected)
+            {
+                e.Handled = BeginEdit();
+            }
+            else if (e.Key == Key.Enter && IsInEditMode)
+            {
+                e.Handled = CommitEdit();
+            }
+            else if (e.Key == Key.Escape && IsInEditMode)
+            {
+                e.Handled = CancelEdit();
+            }
+            if (!e.Handled) base.OnKeyDown(e);
+        }
+
+        protected override void OnIsKeyboardFocusWithinChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnIsKeyboardFocusWithinChanged(e);
+            if (!(bool)e.NewValue && IsInEditMode) CommitEdit();
+        }
+
+        // While edited the header shows the tree's edit template for the item, and its own again after.
+        private static void OnIsInEditModeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var item = (RadTreeViewItem)d;
+            if ((bool)e.NewValue)
+            {
+                var template = item.ParentTreeView?.ItemEditTemplateSelector?.SelectTemplate(item.Item, item);
+                if (template == null) return;
+                item._headerTemplate = item.HeaderTemplate;
+                item.HeaderTemplate = template;
+                item.Dispatcher.BeginInvoke(new Action(() => item.MoveFocus(new TraversalRequest(FocusNavigationDirection.First))), System.Windows.Threading.DispatcherPriority.Input);
+            }
+            else if (item._headerTemplate != null)
+            {
+                item.HeaderTemplate = item._headerTemplate;
+                item._headerTemplate = null;
+                item.Focus();
+            }
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
