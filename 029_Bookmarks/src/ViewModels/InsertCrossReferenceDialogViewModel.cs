@@ -89,16 +89,8 @@ namespace Bookmarks.ViewModels
             }
         }
 
-        /// <summary>
-        /// SelectedBookmark is not null here because CanConfirm blocks confirmation without a
-        /// selection.
-        /// </summary>
-        protected override void DoConfirm()
-        {
-            ((ICommand)_insertReferenceCommand).Execute(new InsertReferenceCommandPayload(
-                _currentDocumentService.CurrentDocument.Id, SelectedBookmark.Name, SelectedReferenceData));
-            base.DoConfirm();
-        }
+        // Confirming only closes the dialog: InsertCrossReferenceCommand's callback inserts the
+        // reference from SelectedBookmark, as the other insert dialogs' callbacks do.
 
         protected override bool CanConfirm() => SelectedBookmark != null;
 
