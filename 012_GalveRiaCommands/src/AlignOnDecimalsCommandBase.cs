@@ -88,7 +88,11 @@ namespace GalveRia.Commands
         {
             IRaSegmentContent currentSegment = GetCurrentSegment();
 
-            return _tableSelectionService.GetSelectedTableCells(currentSegment.Content.Selection);
+            // Only a segment held as the former editor's document has a Content; the editor's own
+            // documents (NewContent) offer no table cells to these services, so nothing is selected.
+            return currentSegment?.Content == null
+                ? Enumerable.Empty<TableCell>()
+                : _tableSelectionService.GetSelectedTableCells(currentSegment.Content.Selection);
         }
 
         private IRaSegmentContent GetCurrentSegment()
