@@ -24,9 +24,9 @@ namespace Controls.TableEditor.Behaviors
                                         typeof(DataGridSelectedCellsSynchronizationBehavior),
                                         new PropertyMetadata(default(HeaderCollectionViewModel)));
         public static readonly DependencyProperty TypedDimensionHeaderCollectionProperty =
-            DependencyProperty.Register(nameof(TypedDimensionHeaderCollection), typeof(HeaderCollectionViewModel),
+            DependencyProperty.Register(nameof(TypedDimensionHeaderCollection), typeof(TypedDimensionHeaderCollectionViewModel),
                                         typeof(DataGridSelectedCellsSynchronizationBehavior),
-                                        new PropertyMetadata(default(HeaderCollectionViewModel)));
+                                        new PropertyMetadata(default(TypedDimensionHeaderCollectionViewModel)));
 
         /// <summary>
         /// The two flags break the feedback loop: each side's change would otherwise raise the
