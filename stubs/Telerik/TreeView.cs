@@ -512,13 +512,17 @@ namespace Telerik.Windows.Controls
                 if (template == null) return;
                 item._headerTemplate = item.HeaderTemplate;
                 item.HeaderTemplate = template;
-                item.Dispatcher.BeginInvoke(new Action(() => item.MoveFocus(new TraversalRequest(FocusNavigationDirection.First))), System.Windows.Threading.DispatcherPriority.Input);
+                item.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (item.IsInEditMode) item.MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
+                }), System.Windows.Threading.DispatcherPriority.Input);
             }
             else if (item._headerTemplate != null)
             {
                 item.HeaderTemplate = item._headerTemplate;
                 item._headerTemplate = null;
-                item.Focus();
+                // Enter or Esc leave the focus on the item; a click elsewhere keeps it where it went.
+                if (item.IsKeyboardFocusWithin) item.Focus();
             }
         }
 
