@@ -49,9 +49,6 @@ namespace TaxonomyData
         Amortization,
 
         [Description("Reporting Date")]
-        ReportingDate,
-
-        [Description("End Period")]
-        EndPeriod
+        ReportingDate
     }
 }

@@ -382,10 +382,10 @@ namespace GalveRia.Commands
 
 		private string GetFileName(string connectionName)
 		{
-			// Takes the current period's default end-period. If there is none, periodDate is null and the
+			// Takes the current period's default closing instant (its end date). If there is none, periodDate is null and the
 			// name part stays empty.
 			string periodDate = this._avm.Periods
-				.FirstOrDefault(p => p.CategoryId == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod && p.Role == PeriodRole.EndPeriod && p.IsDefault)
+				.FirstOrDefault(p => p.CategoryId == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod && p.Role == PeriodRole.EndDate && p.IsDefault)
 				?.StartDate
 				.ToString("yyyy-MM-dd");
 
