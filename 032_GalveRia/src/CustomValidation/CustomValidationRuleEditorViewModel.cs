@@ -210,6 +210,9 @@ namespace GalveRia.CustomValidation
                     {
                         Data = _expressionDataService.GetExpressionData(Rule.AnchorIds, _currentDocumentService.CurrentDocument);
                         Rule.RuleExpression = _expressionDataService.ConvertToExpressionWithAnchorNames(Rule.InvariantExpression, Data);
+                        // The dialog's bindings first read the name before any rule was set, so
+                        // the rule's name is raised for them (an edited rule showed no name).
+                        OnPropertyChanged(nameof(ExpressionName));
                         SelectedRuleType = Rule.Type;
                     }
                     break;
