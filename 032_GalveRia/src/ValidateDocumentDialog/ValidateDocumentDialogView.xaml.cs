@@ -5,7 +5,7 @@ namespace GalveRia.ValidateDocumentDialog
     internal sealed partial class ValidateDocumentDialogView : UserControl
     {
         /// <summary>
-        /// Holds only the reporting date picker; its data context is the dialog's view model.
+        /// The authority, envelope, reporting date and export options; its data context is the dialog's view model.
         /// </summary>
         public ValidateDocumentDialogView()
         {

@@ -39,6 +39,8 @@ namespace GalveRia.ValidateDocumentDialog
         private bool _shouldCompressToZip = true;
         private bool _isXbrlTagLabelsSelected = true;
         private bool _isXbrlExportDefaultForm = true;
+        private DateTime? _reportingPeriod;
+        private EnterExportedFileNameParamsViewModel _enterExportedFileNameParamsViewModel;
 
         public ValidateDocumentDialogViewModel(
             ITaxonomyLicensingService taxonomyLicensingService,
@@ -74,11 +76,22 @@ namespace GalveRia.ValidateDocumentDialog
                 ? Resources.ValidateDocumentDialogValidateGroupboxHeader
                 : Resources.ValidateDocumentDialogForSubmissionToGroupBoxHeader;
 
-        public DateTime? ReportingPeriod { get; private set; }
+        /// <summary>
+        /// Set when the dialog is already shown (OnInteractionRequested), so it announces its change.
+        /// </summary>
+        public DateTime? ReportingPeriod
+        {
+            get => _reportingPeriod;
+            private set => SetValue(ref _reportingPeriod, value);
+        }
 
         public IEnvelopedAuthoritySelectionViewModel AuthoritySelection { get; }
 
-        public EnterExportedFileNameParamsViewModel EnterExportedFileNameParamsViewModel { get; private set; }
+        public EnterExportedFileNameParamsViewModel EnterExportedFileNameParamsViewModel
+        {
+            get => _enterExportedFileNameParamsViewModel;
+            private set => SetValue(ref _enterExportedFileNameParamsViewModel, value);
+        }
 
         public bool IsValidationRequired
         {
