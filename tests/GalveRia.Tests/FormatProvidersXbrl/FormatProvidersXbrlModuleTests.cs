@@ -42,19 +42,21 @@ namespace GalveRia.Tests.FormatProvidersXbrl
         }
 
         [Fact]
-        public void FactWritersAreChosenForDatesNumbersAndTextOnly()
+        public void EnumerationQNameAndUntypedFactsAreWrittenAsText()
         {
             var exporterType = Program.GetType("FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters.ITagAnchorExporter", throwOnError: true);
             var contextType = Program.GetType("FormatProviders.Xbrl.Export.InlineXbrl.IInlineXbrlExportingContext", throwOnError: true);
             var factory = (Delegate)CreateContainer().Resolve(typeof(Func<,,>).MakeGenericType(typeof(DataType), contextType, exporterType), null);
 
-            Exception Invoke(DataType dataType) =>
-                Record.Exception(() => factory.DynamicInvoke(dataType, null)).InnerException;
+            // Each writer is built and fails only for want of an exporting context, which names
+            // the writer that was chosen.
+            string WriterFor(DataType dataType) =>
+                Assert.IsType<ResolutionFailedException>(Record.Exception(() => factory.DynamicInvoke(dataType, null)).InnerException).TypeRequested;
 
-            // An enumeration fact has no writer; a numeric one has, and fails only for want of an
-            // exporting context.
-            Assert.IsType<ArgumentOutOfRangeException>(Invoke(DataType.Enumeration));
-            Assert.IsNotType<ArgumentOutOfRangeException>(Invoke(DataType.Numeric));
+            Assert.Equal("TextTagAnchorExporter", WriterFor(DataType.Enumeration));
+            Assert.Equal("TextTagAnchorExporter", WriterFor(DataType.QName));
+            Assert.Equal("TextTagAnchorExporter", WriterFor(DataType.NotSet));
+            Assert.Equal("NumericTagAnchorExporter", WriterFor(DataType.Numeric));
         }
     }
 }

@@ -164,7 +164,9 @@ namespace FormatProviders.Xbrl
 
                         // Only the DataType values listed here are handled. Any other value,
                         // including an integer cast to DataType that has no named member, falls
-                        // through to the exception below.
+                        // through to the exception below. Enumerations (booleans among them, as
+                        // the validation service types them), QNames and untyped facts are
+                        // written as ix:nonNumeric, like text.
                         switch (dataType)
                         {
                             case DataType.Date:
@@ -182,6 +184,9 @@ namespace FormatProviders.Xbrl
                             }
 
                             case DataType.Text:
+                            case DataType.Enumeration:
+                            case DataType.QName:
+                            case DataType.NotSet:
                             {
                                 return _container.Resolve<TextTagAnchorExporter>(parameterOverride);
                             }
