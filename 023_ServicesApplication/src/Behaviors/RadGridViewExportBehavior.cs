@@ -159,6 +159,9 @@ namespace Services.Application.Behaviors
                 case ExportFormat.Csv:
                     Export(output, CreateExportOptions(TelerikExportFormat.Csv), busyStateToken);
                     break;
+                case ExportFormat.ExcelML:
+                    Export(output, CreateExportOptions(TelerikExportFormat.ExcelML), busyStateToken);
+                    break;
                 case ExportFormat.Xls:
                     // Xls is written as Telerik text output, not as a binary workbook.
                     Export(output, CreateExportOptions(TelerikExportFormat.Text), busyStateToken);

@@ -164,6 +164,8 @@ namespace GalveRia.ExportGridDialog
                     return Common.Enums.ExportFormat.Xlsx;
                 case GridViewExportFormat.pdf:
                     return Common.Enums.ExportFormat.Pdf;
+                case GridViewExportFormat.xml:
+                    return Common.Enums.ExportFormat.ExcelML;
                 default:
                     // This single-string constructor treats the message as the parameter name.
                     throw new ArgumentOutOfRangeException(string.Format("Export format {0} is not supported", exportFormat));

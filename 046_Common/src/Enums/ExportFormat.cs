@@ -9,6 +9,8 @@ namespace Common.Enums
         Csv,
         Xls,
         Pdf,
-        Xlsx
+        Xlsx,
+        // Telerik's ExcelML (.xml), which the grid export dialog lists.
+        ExcelML
     }
 }

@@ -12,7 +12,7 @@ namespace GalveRia.Tests.GalveRia
 {
     /// <summary>
     /// The grid export dialog hands the chosen format to the grid's export behaviour through
-    /// RadGridViewExportEvent; the behaviour writes Html, Csv, Xls, Xlsx and Pdf only.
+    /// RadGridViewExportEvent; the behaviour writes Html, Csv, Xls, Xlsx, Pdf and ExcelML.
     /// </summary>
     public class ExportGridDialogTests
     {
