@@ -184,8 +184,12 @@ namespace GalveRia.CustomColorsDialog {
       this.ColorPicker.AutomaticColor = this.CurrentColor;
       this.ColorPicker.SelectedColor = this.SelectedColor;
 
-      var imageConverter = new System.Windows.Media.ImageSourceConverter();
-      this.ColorPicker.Image = (System.Windows.Media.ImageSource)imageConverter.ConvertFromInvariantString(this.Image);
+      // An unset Image (the options view sets none) leaves the picker without one: the converter
+      // refuses null.
+      if (this.Image != null) {
+        var imageConverter = new System.Windows.Media.ImageSourceConverter();
+        this.ColorPicker.Image = (System.Windows.Media.ImageSource)imageConverter.ConvertFromInvariantString(this.Image);
+      }
 
     
       this.ColorPicker.SetValue(RadRichTextBoxRibbonUI.RichTextCommandProperty, this.Command);
