@@ -74,7 +74,7 @@ namespace GalveRia.GetSelectedValueFromAListDialog
             get { return _selectedValue; }
             // Stored without validation; any object is accepted, including one that is not in
             // ListOfValues.
-            set { _selectedValue = value; }
+            set { SetValue(ref _selectedValue, value); }
         }
 
         public ICommand OkCommand { get; private set; }
@@ -125,6 +125,10 @@ namespace GalveRia.GetSelectedValueFromAListDialog
                 // list [A, B] with valueToSelect C selects A.
                 _selectedValue = list.Count > 0 ? list.First() : null;
             }
+
+            // The dialog is already showing this view model when it is initialised.
+            OnPropertyChanged(nameof(ListOfValues));
+            OnPropertyChanged(nameof(SelectedValue));
         }
         #endregion
     }
