@@ -590,6 +590,11 @@ namespace GalveRia
             _regionManager.RegisterViewWithRegion(
                 "CalculationHierarchyPanelRegion",
                 typeof(CalculationHierarchyPane.CalculationHierarchyView));
+
+            // The options view's stylesheet load and export.
+            _regionManager.RegisterViewWithRegion(
+                "ManageStylesheetRegion",
+                typeof(Options.ManageStylesheetView));
         }
 
         /// <summary>

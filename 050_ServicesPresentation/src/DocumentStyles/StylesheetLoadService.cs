@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using EnsureThat;
@@ -6,6 +7,7 @@ using Data.DocumentSegments;
 using Data.Interfaces;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
+using Services.Presentation.Contracts.Exceptions;
 
 namespace Services.Presentation.DocumentStyles
 {
@@ -54,14 +56,39 @@ namespace Services.Presentation.DocumentStyles
             return new StyleSheet(document);
 		}
 
+        /// <summary>
+        /// Writes the document's styles (its first segment's, as a template's are read) into an
+        /// empty document saved as OpenXml, the form the default styles file is read in.
+        /// </summary>
         public void ExportStylesheet(IRatDocument document, string exportPath)
         {
-
+            Ensure.That(document, "document").IsNotNull();
+            Document stylesDocument = _documentFactory.CreateDocument();
+            ExtractStylesheet(document).Apply(stylesDocument);
+            stylesDocument.SaveDocument(exportPath, DocumentFormat.OpenXml);
         }
 
+        /// <summary>
+        /// Reads an exported stylesheet and overwrites the current segment's matching styles with
+        /// its own (adding those it lacks). A file that isn't a stylesheet (unreadable, or with no
+        /// Normal style) is a StylesheetLoadException; IO failures pass on as they are.
+        /// </summary>
 	    public void LoadStylesheet(string stylesheetPath, IRatDocument document)
 	    {
+            Ensure.That(document, "document").IsNotNull();
+            Document stylesDocument = _documentFactory.CreateDocument();
+            StyleSheet styleSheet;
+            try
+            {
+                stylesDocument.LoadDocument(stylesheetPath, DocumentFormat.OpenXml);
+                styleSheet = new StyleSheet(stylesDocument);
+            }
+            catch (Exception e) when (!(e is IOException))
+            {
+                throw new StylesheetLoadException(e);
+            }
 
+            styleSheet.Synchronize(document.CurrentSegment.NewContent);
 	    }
 
         public void LoadNewStylesheet(IRatDocument template, IRatDocument document)
