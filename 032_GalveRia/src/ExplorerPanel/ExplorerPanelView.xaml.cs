@@ -67,8 +67,12 @@ namespace GalveRia.ExplorerPanel
             }
         }
 
+        /// <summary>
+        /// A newly loaded hierarchy shows open, down to its reports.
+        /// </summary>
         private void ExpandExplorerTree()
         {
+            ExplorerPanelView_TaxonomyTree.ExpandAll();
         }
 
         
