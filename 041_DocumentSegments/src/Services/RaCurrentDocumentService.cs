@@ -96,6 +96,9 @@ namespace DocumentSegments.Services
             // Must be read before CurrentSegment is replaced, or the old id would be the new one.
             var oldSegmentId = GetOldSegmentId();
 
+            // While the segment being left is still current, its styles go to the other segments
+            // (DocumentStylesSynchronizationService).
+            DomainEvents.Raise(new CurrentDocumentSegmentChangingEvent(segmentId, oldSegmentId: oldSegmentId));
             currentDocument.CurrentSegment = segment;
 
             // The segment-changed event goes out before the tag synchronization request, so

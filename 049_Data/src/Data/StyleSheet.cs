@@ -25,6 +25,8 @@ namespace Data
 
         private readonly IDictionary<string, TableStyle> _tableStylesByName;
 
+        private bool _keepsTargetColors;
+
         public StyleSheet(Document document)
         {
             _defaultCharacterProperties = document.DefaultCharacterProperties;
@@ -68,10 +70,12 @@ namespace Data
 
         /// <summary>
         /// Unlike Apply, this also overwrites the defaults and the properties of styles that
-        /// already exist in the target.
+        /// already exist in the target. With color false, the target's existing styles keep their
+        /// own colours.
         /// </summary>
-        public void Synchronize(Document document, bool shouldRemoveStylesNotPresentInStylesheet = false)
+        public void Synchronize(Document document, bool shouldRemoveStylesNotPresentInStylesheet = false, bool color = true)
         {
+            _keepsTargetColors = !color;
             document.ChangeStylesInEfficientWay(d =>
             {
                 SynchronizeDefaultCharacterProperties(d);
@@ -251,7 +255,7 @@ namespace Data
                 }
                 else
                 {
-                    documentCharacterStyle.CopyProperties(characterStyle);
+                    KeepingTargetColors(documentCharacterStyle, () => documentCharacterStyle.CopyProperties(characterStyle));
                 }
             }
         }
@@ -260,7 +264,8 @@ namespace Data
         {
             // "Normal" is overwritten before the rest, whether or not the removal flag is set; the
             // target must already have a "Normal" style.
-            document.ParagraphStyles["Normal"].CopyProperties(_defaultParagraphStyle);
+            var normalStyle = document.ParagraphStyles["Normal"];
+            KeepingTargetColors(normalStyle, () => normalStyle.CopyProperties(_defaultParagraphStyle));
 
             if (shouldRemoveStylesNotPresentInStylesheet)
             {
@@ -284,7 +289,7 @@ namespace Data
                 }
                 else
                 {
-                    documentParagraphStyle.CopyProperties(paragraphStyle);
+                    KeepingTargetColors(documentParagraphStyle, () => documentParagraphStyle.CopyProperties(paragraphStyle));
                 }
             }
         }
@@ -318,8 +323,36 @@ namespace Data
                 }
                 else
                 {
-                    documentTableStyle.CopyProperties(tableStyle);
+                    KeepingTargetColors(documentTableStyle, () => documentTableStyle.CopyProperties(tableStyle));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Copies a style's properties and, when the target keeps its colours, puts its text
+        /// colours (and a paragraph style's shading) back afterwards.
+        /// </summary>
+        private void KeepingTargetColors(CharacterPropertiesBase target, System.Action copy)
+        {
+            if (!_keepsTargetColors)
+            {
+                copy();
+                return;
+            }
+
+            var foreColor = target.ForeColor;
+            var backColor = target.BackColor;
+            var highlightColor = target.HighlightColor;
+            var underlineColor = target.UnderlineColor;
+            var paragraphBackColor = (target as ParagraphPropertiesBase)?.BackColor;
+            copy();
+            target.ForeColor = foreColor;
+            target.BackColor = backColor;
+            target.HighlightColor = highlightColor;
+            target.UnderlineColor = underlineColor;
+            if (target is ParagraphPropertiesBase paragraphProperties)
+            {
+                paragraphProperties.BackColor = paragraphBackColor;
             }
         }
     }

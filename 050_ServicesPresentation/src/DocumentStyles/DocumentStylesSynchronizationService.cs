@@ -90,7 +90,9 @@ namespace Services.Presentation.DocumentStyles
 
 			foreach (IRaSegmentContent segment in GetAllSegments().Except(new[] { oldSegment }))
 			{
-                styleSheet.Synchronize(segment.NewContent);
+                // Colors are left out of the synchronization, so each segment keeps its own style
+                // colors.
+                styleSheet.Synchronize(segment.NewContent, color: false);
 			}
 		}
 
@@ -570,7 +572,7 @@ namespace Services.Presentation.DocumentStyles
 
 		private static void CopyStyles(Document sourceDocument, Document destDocument)
 		{
-            new StyleSheet(sourceDocument).Synchronize(destDocument);
+            new StyleSheet(sourceDocument).Synchronize(destDocument, color: false);
 		}
 
 		private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
