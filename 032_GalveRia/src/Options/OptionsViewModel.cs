@@ -28,6 +28,7 @@ namespace GalveRia.Options
         private bool _displayNegativeNumericItems;
         private bool _displayZeroValueNumericItems;
         private string _displayZeroValueNumericItemsOutsideTablesAs;
+        private string _defaultTemplateFolder;
 
         public event EventHandler<RequestCloseEventArgs> RequestClose;
 
@@ -80,6 +81,15 @@ namespace GalveRia.Options
             set { SetValue(ref _displayZeroValueNumericItemsOutsideTablesAs, value); }
         }
 
+        /// <summary>
+        /// The folder the New list's templates are read from (the program's setting).
+        /// </summary>
+        public string DefaultTemplateFolder
+        {
+            get { return _defaultTemplateFolder; }
+            set { SetValue(ref _defaultTemplateFolder, value); }
+        }
+
         public bool WasSourceScaleChanged { get; private set; }
 
         public bool WasDataObjectValueDisplayChanged { get; private set; }
@@ -101,6 +111,7 @@ namespace GalveRia.Options
             DisplayNegativeNumericItems = _nonPositiveValuesDisplayingSettings.DisplayNegativeNumericItems;
             DisplayZeroValueNumericItems = _nonPositiveValuesDisplayingSettings.DisplayZeroValueNumericItems;
             DisplayZeroValueNumericItemsOutsideTablesAs = _nonPositiveValuesDisplayingSettings.DisplayZeroValueNumericItemsOutsideTablesAs;
+            DefaultTemplateFolder = AppSettings.Default.DefaultTemplateFolder;
             WasSourceScaleChanged = false;
             WasDataObjectValueDisplayChanged = false;
         }
@@ -119,6 +130,7 @@ namespace GalveRia.Options
             settings.DisplayNegativeNumericItems = DisplayNegativeNumericItems;
             settings.DisplayZeroValueNumericItems = DisplayZeroValueNumericItems;
             settings.DisplayZeroValueNumericItemsOutsideTablesAs = DisplayZeroValueNumericItemsOutsideTablesAs;
+            AppSettings.Default.DefaultTemplateFolder = DefaultTemplateFolder;
             AppSettings.Default.Save();
 
             var authorSettings = _currentDocumentService.CurrentDocument?.AuthorSettings;
