@@ -1,5 +1,6 @@
 // Stands in for Telerik UI for WPF (not served by any registry here): RadTreeView on top of the
-// WPF TreeView, with a settable SelectedItem, the events the parts handle, and path lookup.
+// WPF TreeView, with a settable SelectedItem, the events the parts handle, path lookup, and, when
+// IsDragDropEnabled, the drag of its own items through the DragDropManager stand-in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,7 +134,7 @@ namespace Telerik.Windows.Controls
             DependencyProperty.Register("ItemEditTemplateSelector", typeof(DataTemplateSelector), typeof(RadTreeView));
 
         public static readonly DependencyProperty IsDragDropEnabledProperty =
-            DependencyProperty.Register("IsDragDropEnabled", typeof(bool), typeof(RadTreeView));
+            DependencyProperty.Register("IsDragDropEnabled", typeof(bool), typeof(RadTreeView), new PropertyMetadata(false, OnIsDragDropEnabledChanged));
 
         public static readonly DependencyProperty IsLineEnabledProperty =
             DependencyProperty.Register("IsLineEnabled", typeof(bool), typeof(RadTreeView));
@@ -379,6 +380,60 @@ namespace Telerik.Windows.Controls
                 selected.IsSelected = false;
             }
         }
+
+        private static void OnIsDragDropEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var tree = (RadTreeView)d;
+            if ((bool)e.NewValue) Telerik.Windows.DragDrop.DragDropManager.AddDragInitializeHandler(tree, tree.OnDragInitialize);
+            else Telerik.Windows.DragDrop.DragDropManager.RemoveDragInitializeHandler(tree, tree.OnDragInitialize);
+        }
+
+        // An item dragged (not while renamed) carries the options the tree's drag and drop
+        // behaviours read under TreeViewDragDropOptions.Key.
+        private void OnDragInitialize(object sender, Telerik.Windows.DragDrop.DragInitializeEventArgs e)
+        {
+            var item = ItemOf(e.OriginalSource);
+            if (!IsDragDropEnabled || item == null || item.IsInEditMode) return;
+            var options = new TreeViewDragDropOptions
+            {
+                DragSourceItem = item,
+                DraggedItems = new[] { item.Item },
+                DropAction = DropAction.Move
+            };
+            Telerik.Windows.DragDrop.DragDropPayloadManager.SetData(e.Data, TreeViewDragDropOptions.Key, options);
+            e.AllowedEffects = DragDropEffects.Move;
+        }
+
+        // Before the items' drag-over handlers run, the options tell where a drop would land: the
+        // item under the pointer, and before, inside (only an item that holds items) or after it
+        // by where the pointer is over its header. An item can't go into itself or below itself.
+        protected override void OnPreviewDragOver(System.Windows.DragEventArgs e)
+        {
+            base.OnPreviewDragOver(e);
+            if (!IsDragDropEnabled ||
+                !(Telerik.Windows.DragDrop.DragDropPayloadManager.GetDataFromObject(e.Data, TreeViewDragDropOptions.Key) is TreeViewDragDropOptions options)) return;
+            var item = ItemOf(e.OriginalSource);
+            options.DropTargetTree = this;
+            options.DropTargetItem = item;
+            options.DropPosition = item == null ? DropPosition.Inside : DropPositionOver(item, e);
+            options.DropAction = DropAction.Move;
+            for (var target = item; target != null; target = target.ParentItem)
+            {
+                if (target == options.DragSourceItem) options.DropAction = DropAction.None;
+            }
+        }
+
+        private static DropPosition DropPositionOver(RadTreeViewItem item, System.Windows.DragEventArgs e)
+        {
+            var header = item.Template?.FindName("PART_Header", item) as FrameworkElement ?? item;
+            var y = e.GetPosition(header).Y;
+            if (!item.HasItems) return y < header.ActualHeight / 2 ? DropPosition.Before : DropPosition.After;
+            if (y < header.ActualHeight / 4) return DropPosition.Before;
+            return y > header.ActualHeight * 3 / 4 ? DropPosition.After : DropPosition.Inside;
+        }
+
+        private static RadTreeViewItem ItemOf(object source) =>
+            source as RadTreeViewItem ?? (source as DependencyObject)?.ParentOfType<RadTreeViewItem>();
 
         private static void OnIsVirtualizingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
