@@ -56,8 +56,7 @@ namespace GalveRia.GetSelectedValueFromAListDialog
     }
 
     /// <summary>
-    /// Neither ListOfValues nor SelectedValue raises change notification, so Initialise must run
-    /// before the view binds to them.
+    /// The list and the selection, set by Initialise, announce their change to the view.
     /// </summary>
     public class GetSelectedValueFromAListViewModel : ViewModel
     {
