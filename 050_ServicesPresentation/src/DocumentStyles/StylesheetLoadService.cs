@@ -58,13 +58,14 @@ namespace Services.Presentation.DocumentStyles
 
         /// <summary>
         /// Writes the document's styles (its first segment's, as a template's are read) into an
-        /// empty document saved as OpenXml, the form the default styles file is read in.
+        /// empty document saved as OpenXml, the form the default styles file is read in; its
+        /// defaults and built-in styles (Normal among them) take the document's, as a load reads them.
         /// </summary>
         public void ExportStylesheet(IRatDocument document, string exportPath)
         {
             Ensure.That(document, "document").IsNotNull();
             Document stylesDocument = _documentFactory.CreateDocument();
-            ExtractStylesheet(document).Apply(stylesDocument);
+            ExtractStylesheet(document).Synchronize(stylesDocument);
             stylesDocument.SaveDocument(exportPath, DocumentFormat.OpenXml);
         }
 
