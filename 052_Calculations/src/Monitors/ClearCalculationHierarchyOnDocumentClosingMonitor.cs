@@ -5,29 +5,25 @@ namespace Calculations.Monitors {
     using EnsureThat;
 
     /// <summary>
-    /// Handles document closing by emptying both the core and the extension calculation
-    /// hierarchies, so no rules from the closed document remain for the next one.
+    /// Handles document closing by emptying the extension calculation hierarchy, so no rules from
+    /// the closed document remain for the next one. The core hierarchy belongs to the taxonomy,
+    /// which stays cached and is not loaded again when a document on it opens, so it is kept.
     /// </summary>
     internal sealed class ClearCalculationHierarchyOnDocumentClosingMonitor : IHandles<DocumentClosingEvent> {
-        private readonly ICoreCalculationsHierarchyRepository _coreCalculationsHierarchyRepository;
         private readonly IExtensionCalculationHierarchyRepository _extensionCalculationHierarchyRepository;
 
         public ClearCalculationHierarchyOnDocumentClosingMonitor(
-            ICoreCalculationsHierarchyRepository coreCalculationsHierarchyRepository,
             IExtensionCalculationHierarchyRepository extensionCalculationHierarchyRepository) {
-            Ensure.That(coreCalculationsHierarchyRepository, nameof(coreCalculationsHierarchyRepository)).IsNotNull();
             Ensure.That(extensionCalculationHierarchyRepository, nameof(extensionCalculationHierarchyRepository)).IsNotNull();
 
-            _coreCalculationsHierarchyRepository = coreCalculationsHierarchyRepository;
             _extensionCalculationHierarchyRepository = extensionCalculationHierarchyRepository;
         }
 
         /// <summary>
-        /// Both repositories are cleared on every close, whatever they hold. The event argument is
-        /// not read.
+        /// The extension repository is cleared on every close, whatever it holds. The event
+        /// argument is not read.
         /// </summary>
         public void Handle(DocumentClosingEvent c) {
-            _coreCalculationsHierarchyRepository.Clear();
             _extensionCalculationHierarchyRepository.Clear();
         }
     }

@@ -204,21 +204,22 @@ namespace GalveRia.Tests.Calculations
         }
 
         [WindowsFact]
-        public void ClosingTheDocumentEmptiesTheCalculationHierarchy()
+        public void ClosingTheDocumentEmptiesItsExtensionHierarchyAndKeepsTheTaxonomysCoreHierarchy()
         {
             var container = JoinedModules.CreateContainer();
             JoinedModules.Initialize(new CalculationsModule(container));
             var repository = container.Resolve<ICoreCalculationsHierarchyRepository>();
             repository.Initialize(new CalculationHierarchy("ERROR", new[] { new CalculationSection("role/c_01.00", "C 01.00", new CalculationNode[0]) }));
-            Assert.True(repository.TryFindCalculationSection("role/c_01.00").HasValue);
+            var extension = container.Resolve<IExtensionCalculationHierarchyRepository>();
+            extension.Initialize(new CalculationHierarchy("ERROR", new[] { new CalculationSection("role/x_01", "X 01", new CalculationNode[0]) }));
 
             foreach (var handler in container.ResolveAll<IHandles<DocumentClosingEvent>>())
             {
                 handler.Handle(new DocumentClosingEvent(Guid.NewGuid(), Guid.NewGuid()));
             }
 
-            Assert.False(repository.TryFindCalculationSection("role/c_01.00").HasValue);
-            Assert.Same(CalculationHierarchy.Empty, repository.CalculationHierarchy);
+            Assert.True(repository.TryFindCalculationSection("role/c_01.00").HasValue);
+            Assert.Same(CalculationHierarchy.Empty, extension.CalculationHierarchy);
         }
     }
 }
