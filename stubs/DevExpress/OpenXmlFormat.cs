@@ -2,7 +2,8 @@
 // a text buffer (paragraphs end in '\r') with bookmarks over it, so a .docx is read as the text of
 // its paragraphs, tables' cells included, in document order, its bookmarks and its styles' names and
 // parents; and written as one
-// Word paragraph a buffer paragraph, with the bookmarks. DocumentFormat.OpenXml does the file work.
+// Word paragraph a buffer paragraph, with the bookmarks and the styles' names and parents.
+// DocumentFormat.OpenXml does the file work.
 extern alias OpenXml;
 
 using System;
@@ -69,8 +70,12 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
             }
         }
 
-        /// <summary>Writes the text as a .docx, one paragraph a '\r'-ended line, with the bookmarks at their places.</summary>
-        public static void Write(Stream stream, string text, IReadOnlyList<(string Name, int Start, int End)> bookmarks)
+        /// <summary>
+        /// Writes the text as a .docx, one paragraph a '\r'-ended line, with the bookmarks at their places
+        /// and the styles (kind, name, parent's name), each after its parent as the reader takes them.
+        /// </summary>
+        public static void Write(Stream stream, string text, IReadOnlyList<(string Name, int Start, int End)> bookmarks,
+            IReadOnlyList<(string Kind, string Name, string Parent)> styles)
         {
             var edges = bookmarks
                 .SelectMany((b, id) => new[] { (Position: b.Start, IsEnd: false, Id: id, b.Name), (Position: b.End, IsEnd: true, Id: id, b.Name) })
@@ -101,11 +106,37 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
             {
                 using (var word = Packaging.WordprocessingDocument.Create(copy, OpenXml::DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                 {
-                    word.AddMainDocumentPart().Document = new W.Document(body);
+                    var main = word.AddMainDocumentPart();
+                    main.Document = new W.Document(body);
+                    main.AddNewPart<Packaging.StyleDefinitionsPart>().Styles = WriteStyles(styles);
                 }
 
                 copy.WriteTo(stream);
             }
+        }
+
+        private static W.Styles WriteStyles(IReadOnlyList<(string Kind, string Name, string Parent)> styles)
+        {
+            var kinds = new Dictionary<string, W.StyleValues> { ["paragraph"] = W.StyleValues.Paragraph, ["character"] = W.StyleValues.Character, ["table"] = W.StyleValues.Table };
+            var written = new W.Styles();
+            var ids = new Dictionary<(string Kind, string Name), string>();
+            void Add((string Kind, string Name, string Parent) style)
+            {
+                if (ids.ContainsKey((style.Kind, style.Name)))
+                    return;
+                var parent = styles.FirstOrDefault(s => s.Kind == style.Kind && s.Name == style.Parent);
+                if (parent.Name != null)
+                    Add(parent);
+                var id = ids[(style.Kind, style.Name)] = "S" + ids.Count;
+                var element = new W.Style(new W.StyleName { Val = style.Name }) { Type = kinds[style.Kind], StyleId = id };
+                if (parent.Name != null)
+                    element.AppendChild(new W.BasedOn { Val = ids[(parent.Kind, parent.Name)] });
+                written.AppendChild(element);
+            }
+
+            foreach (var style in styles)
+                Add(style);
+            return written;
         }
 
         private static void AppendRun(W.Paragraph paragraph, string text, int from, int to)

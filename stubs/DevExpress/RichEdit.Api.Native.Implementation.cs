@@ -305,12 +305,15 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
                 SaveDocument(stream, format);
         }
 
-        /// <summary>Writes a .docx of the paragraphs and bookmarks (OpenXml); any other format gets the document's text.</summary>
+        /// <summary>Writes a .docx of the paragraphs, bookmarks and styles (OpenXml); any other format gets the document's text.</summary>
         public void SaveDocument(Stream stream, DocumentFormat format)
         {
             if (format == DocumentFormat.OpenXml)
             {
-                OpenXmlFormat.Write(stream, Buffer.ToString(), ((NativeBookmarkCollection)Bookmarks).Items.Select(b => (b.Name, b.Range.Start.ToInt(), b.Range.End.ToInt())).ToList());
+                var styles = ParagraphStyles.Select(s => ("paragraph", s.Name, s.Parent?.Name))
+                    .Concat(CharacterStyles.Select(s => ("character", s.Name, s.Parent?.Name)))
+                    .Concat(TableStyles.Select(s => ("table", s.Name, s.Parent?.Name))).ToList();
+                OpenXmlFormat.Write(stream, Buffer.ToString(), ((NativeBookmarkCollection)Bookmarks).Items.Select(b => (b.Name, b.Range.Start.ToInt(), b.Range.End.ToInt())).ToList(), styles);
                 return;
             }
 

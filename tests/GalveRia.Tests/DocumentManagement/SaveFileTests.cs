@@ -119,13 +119,15 @@ namespace GalveRia.Tests.DocumentManagement
         }
 
         [WindowsFact]
-        public void A_report_saved_to_its_own_file_is_written_and_no_longer_dirty()
+        public void A_report_saved_to_its_own_file_is_written_no_longer_dirty_and_reopens_with_its_text()
         {
             var container = StartModules();
-            // A new report of one empty segment, as the data module's factory makes it.
+            // A new report of one segment, as the data module's factory makes it.
             var document = container.Resolve<IRatDocumentFactory>().CreateDocument();
             document.Type = DocumentType.Report;
-            document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), new DevExpress.XtraRichEdit.RichEditDocumentServer().Document));
+            var content = new DevExpress.XtraRichEdit.RichEditDocumentServer().Document;
+            content.Text = "Revenue";
+            document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), content));
             document.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rapd");
             File.WriteAllBytes(document.FilePath, new byte[0]);
             document.IsDirty = true;
@@ -142,6 +144,9 @@ namespace GalveRia.Tests.DocumentManagement
             Assert.Equal(SaveFileResult.Success, save.Result);
             Assert.True(new FileInfo(document.FilePath).Length > 0);
             Assert.False(document.IsDirty);
+            container.Resolve<IFileLockService>().TryUnlockFile(document.FilePath);
+            var reopened = container.Resolve<IRatDocumentService>().OpenExistingDocument(document.FilePath);
+            Assert.Equal("Revenue", System.Linq.Enumerable.Single(reopened.DocumentSegments.GetAllSegments()).NewContent.Text);
             container.Resolve<IFileLockService>().TryUnlockFile(document.FilePath);
         }
     }

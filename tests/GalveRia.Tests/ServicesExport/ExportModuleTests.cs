@@ -1,8 +1,17 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
+using Data;
+using Data.DocumentSegments;
+using Data.Interfaces;
+using DevExpress.XtraRichEdit;
+using GalveRia.Tests.DocumentSegments;
 using Services.Export;
 using Services.Export.Contracts;
+using Services.Export.Contracts.Models;
 using Services.Export.Encoding;
 using Unity;
 using Xunit;
@@ -12,7 +21,7 @@ namespace GalveRia.Tests.ServicesExport
     /// <summary>
     /// Export as ExportModule registers it: the custom XBRL file name that authorities with custom
     /// naming ask for, the exporter factory's answer to a format nothing exports, and the encoding
-    /// the XBRL instance is written with.
+    /// the XBRL instance is written with, and Export DOCX's Word file.
     /// </summary>
     public class ExportModuleTests
     {
@@ -57,6 +66,38 @@ namespace GalveRia.Tests.ServicesExport
             var text = new StreamReader(new MemoryStream(output.ToArray())).ReadToEnd();
             Assert.StartsWith("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", text);
             Assert.Equal((byte)'<', output.ToArray()[0]);
+        }
+
+        /// <summary>
+        /// Export DOCX as its exporter writes a one-segment report (the document is the program's
+        /// RatDocument with only its repositories set, as Mono can't construct one): a Word file
+        /// with a paragraph for each of the report's and a bookmark over its text.
+        /// </summary>
+        [Fact]
+        public void DocxExportWritesTheReportsParagraphsAsAWordFile()
+        {
+            var container = JoinedModules.CreateWithServices();
+            new ExportModule(container).Initialize();
+            var document = DocumentSegmentsModuleTests.AddDocument(container);
+            DocumentSegmentsModuleTests.SetBackingField(document, nameof(RatDocument.TagAnchors), container.Resolve<ITagAnchorsRepository>());
+            var content = new RichEditDocumentServer().Document;
+            var revenue = content.InsertText(content.Range.Start, "Revenue");
+            content.InsertText(content.Range.End, "\rProfit for the year");
+            content.Bookmarks.Create(revenue, "Revenue");
+            document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), content));
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+
+            container.Resolve<Func<string, IDocumentExporter>>()("docx").Export(document, new ExportSettings(path));
+
+            XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+            using (var zip = new ZipArchive(File.OpenRead(path)))
+            {
+                var body = XDocument.Load(zip.GetEntry("word/document.xml").Open());
+                Assert.Equal(new[] { "Revenue", "Profit for the year" },
+                    body.Descendants(w + "p").Select(p => string.Concat(p.Descendants(w + "t").Select(t => t.Value))));
+                Assert.Equal("Revenue", body.Descendants(w + "bookmarkStart").Single().Attribute(w + "name").Value);
+            }
+            File.Delete(path);
         }
     }
 }
