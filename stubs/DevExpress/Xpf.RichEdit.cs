@@ -287,6 +287,20 @@ namespace DevExpress.Xpf.RichEdit
             protected override void OnDrop(DragEventArgs e)
             {
             }
+
+            /// <summary>Enter ends a paragraph with '\r', as the document's paragraphs end; the box's own would type "\r\n".</summary>
+            protected override void OnPreviewKeyDown(KeyEventArgs e)
+            {
+                if (e.Key == Key.Enter && Keyboard.Modifiers == ModifierKeys.None)
+                {
+                    SelectedText = "\r";
+                    Select(SelectionStart + 1, 0);
+                    e.Handled = true;
+                    return;
+                }
+
+                base.OnPreviewKeyDown(e);
+            }
         }
     }
 
