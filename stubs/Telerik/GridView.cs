@@ -439,8 +439,10 @@ namespace Telerik.Windows.Controls
 
     public class GridViewCellValidatingEventArgs : CancelRoutedEventArgs
     {
+        private GridViewRowItem _row;
+
         public GridViewCell Cell { get; set; }
-        public GridViewRowItem Row => Cell?.ParentRow;
+        public GridViewRowItem Row { get => _row ?? Cell?.ParentRow; set => _row = value; }
         public object NewValue { get; set; }
         public object OldValue { get; set; }
         public bool IsValid { get; set; } = true;
@@ -798,10 +800,32 @@ namespace Telerik.Windows.Controls
                 _syncingSelection = false;
                 SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(e.RemovedItems.Cast<object>().ToList(), e.AddedItems.Cast<object>().ToList()));
             };
-            // CellEditEnding comes before the edit reaches the item; CellEditEnded is raised after.
+            // CellEditEnding comes before the edit reaches the item: a committed value is validated
+            // there (an invalid one keeps the cell editing, its message as the editor's tip);
+            // CellEditEnded is raised after.
             _dataGrid.CellEditEnding += (s, e) =>
             {
                 _columnShownBy.TryGetValue(e.Column, out var column);
+                if (e.EditAction == DataGridEditAction.Commit && column != null)
+                {
+                    var editor = e.EditingElement as Control ?? e.EditingElement.ChildrenOfType<Control>().FirstOrDefault(c => c is TextBox || c is ComboBox || c is CheckBox);
+                    var validating = new GridViewCellValidatingEventArgs
+                    {
+                        Cell = new GridViewCell { Column = column, DataContext = e.Row.Item },
+                        Row = new GridViewRow { DataContext = e.Row.Item, Item = e.Row.Item },
+                        OldValue = column.GetValueForItem(e.Row.Item),
+                        NewValue = editor is TextBox box ? box.Text : editor is ComboBox choice ? choice.SelectedItem : (editor as CheckBox)?.IsChecked,
+                        EditingElement = e.EditingElement
+                    };
+                    CellValidating?.Invoke(this, validating);
+                    e.EditingElement.ToolTip = validating.IsValid ? null : validating.ErrorMessage;
+                    if (validating.Cancel || !validating.IsValid)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+                }
+
                 var ended = new GridViewCellEditEndedEventArgs
                 {
                     Cell = new GridViewCell { Column = column, DataContext = e.Row.Item },
@@ -809,6 +833,15 @@ namespace Telerik.Windows.Controls
                     EditingElement = e.EditingElement
                 };
                 Dispatcher.BeginInvoke(new Action(() => CellEditEnded?.Invoke(this, ended)));
+            };
+            // A committed row is validated before it ends; an invalid one stays editing, its messages as the row's tip.
+            _dataGrid.RowEditEnding += (s, e) =>
+            {
+                if (e.EditAction != DataGridEditAction.Commit) return;
+                var validating = new GridViewRowValidatingEventArgs { Row = new GridViewRow { DataContext = e.Row.Item, Item = e.Row.Item } };
+                RowValidating?.Invoke(this, validating);
+                e.Row.ToolTip = validating.IsValid ? null : string.Join(Environment.NewLine, validating.ValidationResults.Select(r => r.ErrorMessage));
+                e.Cancel = !validating.IsValid || validating.Cancel;
             };
             BuildGridColumns();
         }
