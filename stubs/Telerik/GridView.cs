@@ -806,12 +806,13 @@ namespace Telerik.Windows.Controls
             _dataGrid.CellEditEnding += (s, e) =>
             {
                 _columnShownBy.TryGetValue(e.Column, out var column);
+                var cell = new GridViewCell { Column = column, DataContext = e.Row.Item };
                 if (e.EditAction == DataGridEditAction.Commit && column != null)
                 {
                     var editor = e.EditingElement as Control ?? e.EditingElement.ChildrenOfType<Control>().FirstOrDefault(c => c is TextBox || c is ComboBox || c is CheckBox);
                     var validating = new GridViewCellValidatingEventArgs
                     {
-                        Cell = new GridViewCell { Column = column, DataContext = e.Row.Item },
+                        Cell = cell,
                         Row = new GridViewRow { DataContext = e.Row.Item, Item = e.Row.Item },
                         OldValue = column.GetValueForItem(e.Row.Item),
                         NewValue = editor is TextBox box ? box.Text : editor is ComboBox choice ? choice.SelectedItem : (editor as CheckBox)?.IsChecked,
@@ -828,7 +829,7 @@ namespace Telerik.Windows.Controls
 
                 var ended = new GridViewCellEditEndedEventArgs
                 {
-                    Cell = new GridViewCell { Column = column, DataContext = e.Row.Item },
+                    Cell = cell,
                     EditAction = e.EditAction == DataGridEditAction.Commit ? GridViewEditAction.Commit : GridViewEditAction.Cancel,
                     EditingElement = e.EditingElement
                 };
