@@ -1,8 +1,8 @@
 // Stands in for DevExpress RichEdit's Word (.docx) importer and exporter: the stand-in's document is
-// a text buffer (paragraphs end in '\r') with bookmarks over it, so a .docx is read as the text of
-// its paragraphs, tables' cells included, in document order, its bookmarks and its styles' names and
-// parents; and written as one
-// Word paragraph a buffer paragraph, with the bookmarks and the styles' names and parents.
+// a text buffer (paragraphs end in '\r', a line break inside one is '\v') with bookmarks over it, so a
+// .docx is read as the text of its paragraphs, tables' cells included, in document order, line breaks
+// (w:br, w:cr) as '\v', its bookmarks and its styles' names and parents; and written as one Word
+// paragraph a buffer paragraph, '\v' as w:br, with the bookmarks and the styles' names and parents.
 // DocumentFormat.OpenXml does the file work.
 extern alias OpenXml;
 
@@ -56,6 +56,10 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
                             case W.TabChar _:
                                 text.Append('\t');
                                 break;
+                            case W.Break _:
+                            case W.CarriageReturn _:
+                                text.Append('\v');
+                                break;
                             case W.BookmarkStart start:
                                 starts[start.Id] = (start.Name, text.Length);
                                 break;
@@ -71,8 +75,9 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         }
 
         /// <summary>
-        /// Writes the text as a .docx, one paragraph a '\r'-ended line, with the bookmarks at their places
-        /// and the styles (kind, name, parent's name), each after its parent as the reader takes them.
+        /// Writes the text as a .docx, one paragraph a '\r'-ended line, each '\v' in it a w:br, with the
+        /// bookmarks at their places and the styles (kind, name, parent's name), each after its parent as
+        /// the reader takes them.
         /// </summary>
         public static void Write(Stream stream, string text, IReadOnlyList<(string Name, int Start, int End)> bookmarks,
             IReadOnlyList<(string Kind, string Name, string Parent)> styles)
@@ -142,7 +147,8 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
         private static void AppendRun(W.Paragraph paragraph, string text, int from, int to)
         {
             if (to > from)
-                paragraph.AppendChild(new W.Run(new W.Text(text.Substring(from, to - from)) { Space = OpenXml::DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve }));
+                paragraph.AppendChild(new W.Run(text.Substring(from, to - from).Split('\v').SelectMany((line, i) => new OpenXml::DocumentFormat.OpenXml.OpenXmlElement[]
+                    { new W.Break(), new W.Text(line) { Space = OpenXml::DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve } }.Skip(i == 0 ? 1 : 0))));
         }
     }
 }

@@ -126,7 +126,7 @@ namespace GalveRia.Tests.DocumentManagement
             var document = container.Resolve<IRatDocumentFactory>().CreateDocument();
             document.Type = DocumentType.Report;
             var content = new DevExpress.XtraRichEdit.RichEditDocumentServer().Document;
-            content.Text = "Revenue";
+            content.Text = "Revenue\vfor the year";
             document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), content));
             document.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rapd");
             File.WriteAllBytes(document.FilePath, new byte[0]);
@@ -146,7 +146,7 @@ namespace GalveRia.Tests.DocumentManagement
             Assert.False(document.IsDirty);
             container.Resolve<IFileLockService>().TryUnlockFile(document.FilePath);
             var reopened = container.Resolve<IRatDocumentService>().OpenExistingDocument(document.FilePath);
-            Assert.Equal("Revenue", System.Linq.Enumerable.Single(reopened.DocumentSegments.GetAllSegments()).NewContent.Text);
+            Assert.Equal("Revenue\vfor the year", System.Linq.Enumerable.Single(reopened.DocumentSegments.GetAllSegments()).NewContent.Text);
             container.Resolve<IFileLockService>().TryUnlockFile(document.FilePath);
         }
     }

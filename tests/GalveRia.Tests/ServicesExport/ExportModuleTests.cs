@@ -71,7 +71,8 @@ namespace GalveRia.Tests.ServicesExport
         /// <summary>
         /// Export DOCX as its exporter writes a one-segment report (the document is the program's
         /// RatDocument with only its repositories set, as Mono can't construct one): a Word file
-        /// with a paragraph for each of the report's and a bookmark over its text.
+        /// with a paragraph for each of the report's, its line break a w:br, and a bookmark over its
+        /// text.
         /// </summary>
         [Fact]
         public void DocxExportWritesTheReportsParagraphsAsAWordFile()
@@ -82,7 +83,7 @@ namespace GalveRia.Tests.ServicesExport
             DocumentSegmentsModuleTests.SetBackingField(document, nameof(RatDocument.TagAnchors), container.Resolve<ITagAnchorsRepository>());
             var content = new RichEditDocumentServer().Document;
             var revenue = content.InsertText(content.Range.Start, "Revenue");
-            content.InsertText(content.Range.End, "\rProfit for the year");
+            content.InsertText(content.Range.End, "\rProfit for\vthe year");
             content.Bookmarks.Create(revenue, "Revenue");
             document.DocumentSegments.Add(new RaSegmentContent(Guid.NewGuid(), content));
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
@@ -93,8 +94,8 @@ namespace GalveRia.Tests.ServicesExport
             using (var zip = new ZipArchive(File.OpenRead(path)))
             {
                 var body = XDocument.Load(zip.GetEntry("word/document.xml").Open());
-                Assert.Equal(new[] { "Revenue", "Profit for the year" },
-                    body.Descendants(w + "p").Select(p => string.Concat(p.Descendants(w + "t").Select(t => t.Value))));
+                Assert.Equal(new[] { "Revenue", "Profit for\vthe year" },
+                    body.Descendants(w + "p").Select(p => string.Concat(p.Descendants().Select(e => e.Name == w + "br" ? "\v" : e.Name == w + "t" ? e.Value : null))));
                 Assert.Equal("Revenue", body.Descendants(w + "bookmarkStart").Single().Attribute(w + "name").Value);
             }
             File.Delete(path);
