@@ -675,11 +675,13 @@ namespace GalveRia
             if (ApplicationMenuViewModel.CurrentDocument != null)
             {
                 ICloseFileService closeFileService = ServiceLocator.Current.GetInstance<ICloseFileService>();
-                result = await closeFileService.CloseFileAsync() == CloseFileResult.Success;
+                result = await closeFileService.CloseFileAsync() == CloseFileResult.Success
+                    && ApplicationMenuViewModel.CurrentDocument == null;
             }
 
-            // When the user cancels the close prompt, both closing flags are cleared and the
-            // handler returns, so the window and its document stay open because Cancel is still true.
+            // When the report stays open (the close prompt was cancelled, or its Save abandoned),
+            // both closing flags are cleared and the handler returns, so the window and its
+            // document stay open because Cancel is still true.
             if (!result) 
             {
                 ApplicationMenuViewModel.IsWindowClosing = false;

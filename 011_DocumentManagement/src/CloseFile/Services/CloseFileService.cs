@@ -79,7 +79,8 @@ namespace DocumentManagement.CloseFile.Services
                 case CloseFilePromptResult.Save:
                     await SaveDocumentAsync();
                     // If saving left changes unsaved, for example because the save was abandoned,
-                    // the report stays open. The result is still Closed.
+                    // the report stays open. The result is still Success, so callers that must know
+                    // whether it closed check the current document.
                     if (DocumentHasUnsavedChanges())
                         break;
                     await CloseDocumentAsync();
