@@ -127,13 +127,13 @@ namespace GalveRia.Commands
 
         public async Task DoOpenNewDocumentWizard(NewDocumentWizardParameter newDocParam)
         {
-            // The open report must be closed first; if the user cancels that close, no wizard is
-            // shown and the current report stays.
+            // The open report must be closed first; if the user cancels that close, or abandons
+            // its Save, no wizard is shown and the current report stays.
             if (_currentDocumentService.CurrentDocument != null)
             {
                 var result = await _closeFileService.CloseFileAsync();
 
-                if (result == CloseFileResult.Cancelled)
+                if (result == CloseFileResult.Cancelled || _currentDocumentService.CurrentDocument != null)
                 {
                     return;
                 }

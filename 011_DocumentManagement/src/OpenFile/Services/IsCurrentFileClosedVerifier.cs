@@ -38,8 +38,10 @@ namespace DocumentManagement.OpenFile.Services
 
         private async Task<bool> TryCloseCurrentFileAsync()
         {
+            // A Save chosen in the close prompt and then abandoned returns Success with the
+            // document still open.
             return await _closeFileService.CloseFileAsync() ==
-                CloseFileResult.Success;
+                CloseFileResult.Success && !IsCurrentFileOpen();
         }
     }
 }
