@@ -6,7 +6,7 @@ namespace Services.Serialization.TaxonomyLoading
     {
         public LoadTaxonomyPackageResultView()
         {
-            // The view is empty; the dialog gets its content from the view model.
+            // The grid lists the Results of the view model that the dialog host hands the view.
             InitializeComponent();
         }
     }
