@@ -146,9 +146,18 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
 
         private static void AppendRun(W.Paragraph paragraph, string text, int from, int to)
         {
-            if (to > from)
-                paragraph.AppendChild(new W.Run(text.Substring(from, to - from).Split('\v').SelectMany((line, i) => new OpenXml::DocumentFormat.OpenXml.OpenXmlElement[]
-                    { new W.Break(), new W.Text(line) { Space = OpenXml::DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve } }.Skip(i == 0 ? 1 : 0))));
+            if (to <= from)
+                return;
+
+            // A line break ('\v') inside the run is a w:br between its texts.
+            var run = paragraph.AppendChild(new W.Run());
+            string[] lines = text.Substring(from, to - from).Split('\v');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (i > 0)
+                    run.AppendChild(new W.Break());
+                run.AppendChild(new W.Text(lines[i]) { Space = OpenXml::DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve });
+            }
         }
     }
 }
