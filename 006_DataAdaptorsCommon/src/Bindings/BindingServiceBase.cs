@@ -46,8 +46,8 @@ namespace DataAdaptors.Common.Bindings
         {
             try
             {
-                // The binding is added to the cache directly, so the cache must already be loaded:
-                // with a null cache this throws, and the exception is only logged.
+                // The binding is added to the cache directly, so the cache is loaded first.
+                GetUserBindings();
                 _userBindingCache.Add(binding);
 
                 // Only user bindings are written; application bindings are never saved.
@@ -69,7 +69,9 @@ namespace DataAdaptors.Common.Bindings
         {
             try
             {
-                // Removes every binding with that name, not just the first.
+                // Removes every binding with that name, not just the first; the cache is loaded
+                // first.
+                GetUserBindings();
                 _userBindingCache.RemoveAll(b => b.Name == name);
 
                 List<T> bindings = GetUserBindings().ToList();
