@@ -9,9 +9,9 @@ namespace DataAdaptors.Common.Bindings
     {
         public static T Load<T>(string path)
         {
-            // The root element name is the bare type name with no namespace, so files written by
-            // Save for the same type read back without namespace mismatches.
-            var serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(typeof(T).Name) { Namespace = string.Empty });
+            // The serializer is built the same way as in Save, so files written by
+            // Save for the same type read back with a matching root element.
+            var serializer = new XmlSerializer(typeof(T));
 
             using (FileStream stream = File.OpenRead(path))
             {
