@@ -153,8 +153,8 @@ namespace DataAdaptors.Common.GenericDataConnection
         {
             var rootElement = new XElement("GenericDataConnection");
             rootElement.Add(
-                new XAttribute("name", Name),
-                new XAttribute("connectionType", ConnectionType),
+                new XAttribute("name", Name ?? string.Empty),
+                new XAttribute("connectionType", ConnectionType ?? string.Empty),
                 new XAttribute("uniqueId", UniqueId));
 
             if (TimeStamp.HasValue)
