@@ -85,8 +85,13 @@ namespace FixedFormatTables.Services
 
 			var result = new TableZDimension
 			{
-				Name = header.Label, TaxonomyId = taxonomy.UniqueId, TechnicalName = taxonomyDimension.Name, IsTypedDimension = true
+				Name = header.Label, TaxonomyId = taxonomy.UniqueId, TechnicalName = taxonomyDimension?.Name, IsTypedDimension = true
 			};
+
+			if (taxonomyDimension == null)
+			{
+				return result;
+			}
 
 			var members = GetTypedDimensionMembers(taxonomy.UniqueId, taxonomyDimension, typedDomainItemsRepository);
 			
@@ -117,7 +122,7 @@ namespace FixedFormatTables.Services
 		private static TypedDimensionNode GetHeaderDimensionFromTaxonomy(TableHeaderDefinition header, ApplicationTaxonomy taxonomy)
 		{
 			// The constraint's value holds the typed dimension's name. When no taxonomy dimension
-			// matches, null is returned and callers dereference it.
+			// matches, null is returned and callers build a dimension without members.
 			var dimensionMemberId = header.HeaderCells[0].Constraints[0].Value;
 
 			return taxonomy.TypedDimensions.FirstOrDefault(dim => dim.Name == dimensionMemberId);
