@@ -28,6 +28,7 @@ namespace RecentDocuments.ViewModels
             // Store order is kept for first occurrences.
             var recentPlaces = _recentDocumentsStore.Items
                 .Select(rd => rd.Location)
+                .Where(p => !string.IsNullOrEmpty(p))
                 .Distinct()
                 .Select(p => new RecentPlaceViewModel(GetFolderName(p), p));
 
@@ -42,7 +43,8 @@ namespace RecentDocuments.ViewModels
         private static string GetFolderName(string recentPlace)
         {
             var dirs = Regex.Split(recentPlace, @"\\", RegexOptions.IgnorePatternWhitespace);
-            return string.IsNullOrEmpty(dirs.Last()) ? dirs.First() : dirs.Last();
+            var name = string.IsNullOrEmpty(dirs.Last()) ? dirs.First() : dirs.Last();
+            return string.IsNullOrEmpty(name) ? dirs.LastOrDefault(d => d.Length > 0) ?? recentPlace : name;
         }
     }
 }
