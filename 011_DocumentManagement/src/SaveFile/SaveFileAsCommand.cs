@@ -7,7 +7,6 @@ using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;
 using Services.Contracts.CurrentDocument;
 using System;
-using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using Common.Events;
@@ -32,10 +31,11 @@ namespace DocumentManagement.SaveFile
         private readonly ILoggerFacade _logger;
 
         /// <summary>
-        /// Guards against overlapping save-as runs; held from entry until the save finishes or
-        /// fails.
+        /// Guards against overlapping save-as runs; protects the running flag below.
         /// </summary>
         private readonly object _lock = new object();
+
+        private bool _saving;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SaveFileAsCommand"/> class.
@@ -81,9 +81,14 @@ namespace DocumentManagement.SaveFile
         {
             // A second invocation while a save is running returns at once instead of waiting or
             // starting another save.
-            if (!System.Threading.Monitor.TryEnter(_lock))
+            lock (_lock)
             {
-                return;
+                if (_saving)
+                {
+                    return;
+                }
+
+                _saving = true;
             }
 
             // The backstage view is asked to close before the busy state is raised and the save
@@ -110,9 +115,12 @@ namespace DocumentManagement.SaveFile
                 }
                 finally
                 {
-                    // Releases the lock on both success and failure; the lock is taken before the
-                    // await, so the finally releases it.
-                    Monitor.Exit(_lock);
+                    // Clears the running flag on both success and failure; the flag is set before
+                    // the await, so the finally clears it.
+                    lock (_lock)
+                    {
+                        _saving = false;
+                    }
                 }
             }
 

@@ -8,7 +8,6 @@ using Services.Application.Contracts.MessageService;
 using Services.Application.Events;
 using Services.Contracts.CurrentDocument;
 using System;
-using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using EnsureThat;
@@ -28,9 +27,11 @@ namespace DocumentManagement.SaveFile
         private readonly ISaveFileService _saveFileService;
         private readonly ILoggerFacade _logger;
         /// <summary>
-        /// Prevents overlapping saves; entered without waiting and released in the finally block.
+        /// Prevents overlapping saves; protects the running flag below.
         /// </summary>
         private readonly object _lock = new object();
+
+        private bool _saving;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SaveFileCommand"/> class.
@@ -74,9 +75,14 @@ namespace DocumentManagement.SaveFile
         private async void DoSaveFile()
         {
             // A re-entrant call while a save is in progress is silently dropped.
-            if (!System.Threading.Monitor.TryEnter(_lock))
+            lock (_lock)
             {
-                return;
+                if (_saving)
+                {
+                    return;
+                }
+
+                _saving = true;
             }
 
             // The backstage view is closed before the busy state starts, ahead of the save.
@@ -102,9 +108,12 @@ namespace DocumentManagement.SaveFile
                 }
                 finally
                 {
-                    // Always releases the lock taken before the await, whether the save succeeded
-                    // or threw.
-                    Monitor.Exit(_lock);
+                    // Always clears the running flag set before the await, whether the save
+                    // succeeded or threw.
+                    lock (_lock)
+                    {
+                        _saving = false;
+                    }
                 }
             }
 
