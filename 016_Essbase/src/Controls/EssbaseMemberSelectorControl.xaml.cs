@@ -221,9 +221,8 @@ namespace Essbase.Controls
             _linkedListNode = null;
             _searchFoundValue = 0;
             string[] texts = SplitText(this.EssbaseMemberSelectorControlSearchTextBox.Text);
-            // Items must be non-null here; unlike ExecuteClearCommand, this method has no null
-            // check.
-            foreach (CustomMemberItem item in this.Items)
+            // Items may not be bound yet; a null collection is searched as an empty one.
+            foreach (CustomMemberItem item in this.Items ?? Enumerable.Empty<CustomMemberItem>())
             {
                 this.FindMatches(texts, item, string.Empty);
             }
