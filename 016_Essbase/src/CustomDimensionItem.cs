@@ -59,10 +59,10 @@ namespace Essbase
         }
 
         /// <summary>
-        /// Reads Dimension.Name in every branch, so on a blank item this throws unless guarded by
-        /// the caller.
+        /// Reads Dimension.Name in every branch; a blank item shows the resource text for no
+        /// dimension instead.
         /// </summary>
-        public string DisplayText => this.DimensionType switch
+        public string DisplayText => this.IsBlank ? this.Name : this.DimensionType switch
         {
             global::Data.MappingIdentifierType.EntityIdentifier => string.Format(Resources.CustomDimensionEntityText, this.Dimension.Name),
             global::Data.MappingIdentifierType.PeriodYear => string.Format(Resources.CustomDimensionPeriodYearText, this.Dimension.Name),
