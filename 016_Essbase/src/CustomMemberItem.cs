@@ -212,10 +212,11 @@ namespace Essbase
                 GlowSize = this.GlowSize,
                 MemberInfo = (EssbaseMemberInfo)this.MemberInfo?.Clone(),
                 Icon = this.Icon,
-                Parent = (CustomMemberItem)this.Parent?.Clone(),
+                Parent = this.Parent,
                 Path = this.Path,
                 SearchOpacity = this.SearchOpacity,
-                MappedValue = this.MappedValue
+                MappedValue = this.MappedValue,
+                _mappedValue = this._mappedValue
             };
         }
     }
