@@ -48,8 +48,11 @@ namespace Essbase.Data.Adomd
             }
 
             // Removes the code plus one character on each side, e.g. "x (1054) y" with code 1054
-            // becomes "x  y"; a code at index 0 makes index - 1 negative and Remove throws.
-            return message.Remove(index - 1, code.Length + 2);
+            // becomes "x  y"; at either end of the message only the neighbouring character that
+            // exists is removed.
+            int start = Math.Max(0, index - 1);
+            int end = Math.Min(message.Length, index + code.Length + 1);
+            return message.Remove(start, end - start);
         }
     }
 }
