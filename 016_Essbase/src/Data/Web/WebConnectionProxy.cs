@@ -137,12 +137,12 @@ namespace Essbase.Data.Web
 
         public IReadOnlyCollection<string> GetDatabaseNames(string server, string application)
         {
-            return MetadataCache.GetCubeNames(server, application);
+            return MetadataCache?.GetCubeNames(server, application) ?? CollectionEx.Empty<string>();
         }
 
         public IEssbaseCube TryGetCube(string server, string fullCubeName)
         {
-            return MetadataCache.TryGetCube(server, fullCubeName);
+            return MetadataCache?.TryGetCube(server, fullCubeName);
         }
 
         public IEssbaseConnection Clone()
