@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Essbase.ConnectionFactories;
@@ -44,6 +45,36 @@ namespace GalveRia.Tests.Essbase
                 {
                     Assert.Equal(7048d, command.ReadValue());
                 }
+            }
+        }
+
+        [Fact]
+        public void ADimensionWithAnAliasListsItsMembersLevelByLevel()
+        {
+            var port = FreePort();
+            var dataFile = Path.GetTempFileName();
+            File.WriteAllLines(dataFile, new[]
+            {
+                "user|admin|password", "server|localhost", "cube|Sample|Basic",
+                "member|Sample|Basic|Year||Year|Time", "member|Sample|Basic|Year|Year|Qtr1|Quarter 1", "member|Sample|Basic|Year|Year|Qtr2|Quarter 2",
+            });
+            try
+            {
+                using (EssbaseServer.EssbaseServer.Start(port, dataFile))
+                {
+                    var factory = (IWebConnectionFactory)JoinedModules.ResolveInternal(EssbaseDataAdaptorModuleTests.CreateContainer(),
+                        "Essbase.ConnectionFactories.WebConnectionFactory");
+
+                    var year = Assert.Single(factory.Create($"http://localhost:{port}/essbase", "admin", "password").TryGetCube("localhost", "Sample.Basic").Dimensions);
+
+                    Assert.Equal("Time", year.Name);
+                    var levels = Assert.Single(year.Hierarchies).Levels;
+                    Assert.Equal(new[] { "Quarter 1", "Quarter 2" }, levels[1].GetMembers(0, 10).Select(m => m.Caption));
+                }
+            }
+            finally
+            {
+                File.Delete(dataFile);
             }
         }
     }

@@ -65,11 +65,11 @@ namespace Essbase.Data.Web
 
         private IEnumerable<IEnumerable<EssbaseMember>> GetGenerations()
         {
-            // Members are grouped by generation and ordered by its key, which is a string, so the
-            // order is by text: "10" sorts before "2".
+            // Members are grouped by generation and ordered by its key, which is a string parsed
+            // as a number, so "2" sorts before "10".
             return GetDescendants()
                 .GroupBy(r => r.generation)
-                .OrderBy(g => g.Key);
+                .OrderBy(g => int.Parse(g.Key));
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace Essbase.Data.Web
                 // Clamps the last page so the request never asks for more than MemberCount
                 // members.
                 int to = System.Math.Min(index + pageSize, (int) MemberCount);
-                var page = _connection.Query(_cubeUri, GetQueryDescendantsOptions(Name, index, to - index));
+                var page = _connection.Query(_cubeUri, GetQueryDescendantsOptions(_instance.dimensionName, index, to - index));
                 // A null page is skipped, so the result can hold fewer than MemberCount members.
                 if (page != null)
                     all.AddRange(page);
