@@ -336,6 +336,7 @@ namespace Essbase
             // Closes the live session before dropping metadata and cached credentials. The state
             // returns to closed so the next open goes through login again.
             _connection?.Close(true);
+            _lastSessionKey = null;
 
             DimensionMappings.Clear();
             DimensionsCache = EssbaseDimensionCache.Empty;
@@ -618,6 +619,7 @@ namespace Essbase
             try
             {
                 // The previous _connection is replaced here without being closed.
+                _lastSessionKey = null;
                 _connection = _essbaseEndpointService.CreateConnection(url, this.LoginInfo.UserName, password);
 
                 try
