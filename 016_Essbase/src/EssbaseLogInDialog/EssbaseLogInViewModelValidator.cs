@@ -17,7 +17,7 @@ namespace Essbase.EssbaseLogInDialog
 
             RuleFor(vm => vm.Password)
                 .NotEmpty().WithMessage(Properties.Resources.EssbaseLogInPasswordNotEmpty)
-                .Must(p => p.Length <= PasswordLengthLimit).WithMessage(Properties.Resources.EssbaselogInPasswordTooLong);
+                .Must(p => p == null || p.Length <= PasswordLengthLimit).WithMessage(Properties.Resources.EssbaselogInPasswordTooLong);
         }
     }
 }
