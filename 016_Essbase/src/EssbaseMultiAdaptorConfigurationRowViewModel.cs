@@ -466,12 +466,13 @@ namespace Essbase
                             var dt = (EssbaseMemberSelectorControlDisplayItemsTypeEnum)this[binder.Name];
                             var propName = binder.Name.Substring(0, binder.Name.Length - 15);
                             var cmi = (CustomMemberItem)this[propName];
-                            cmi.CustomDisplayItemsType = dt;
+                            if (cmi != null)
+                                cmi.CustomDisplayItemsType = dt;
                             foreach (var item in (IReadOnlyCollection<CustomMemberItem>)this[propName + "Collection"])
                             {
                                 item.CustomDisplayItemsType = dt;
                             }
-                            this[propName + "DisplayText"] = cmi.DisplayText;
+                            this[propName + "DisplayText"] = cmi == null ? string.Empty : cmi.DisplayText;
                         }
                     }
                     else
@@ -770,9 +771,12 @@ namespace Essbase
                             if (dimension.DimensionType != null)
                             {
                                 var mappedItem = GetMappedItem(dimension.DimensionType.Value);
-                                this[key] = mappedItem;
-                                memberItem.MemberInfo.DisplayLabel = mappedItem.MemberInfo.DisplayLabel;
-                                path = mappedItem.MappedValue == null ? string.Empty : mappedItem.MappedValue.ToLower();
+                                if (mappedItem != null)
+                                {
+                                    this[key] = mappedItem;
+                                    memberItem.MemberInfo.DisplayLabel = mappedItem.MemberInfo.DisplayLabel;
+                                    path = mappedItem.MappedValue == null ? string.Empty : mappedItem.MappedValue.ToLower();
+                                }
                             }
                             this[key + "DisplayText"] = memberItem.DisplayText;
                         }
