@@ -224,8 +224,8 @@ namespace Essbase
         }
 
         /// <summary>
-        /// Being async void, an exception thrown by ValidateRows is not returned to the command and
-        /// IsBusy is not reset on that path.
+        /// Being async void, an exception thrown by ValidateRows is not returned to the command; it
+        /// is logged and IsBusy is reset.
         /// </summary>
         internal async void DoTestAdaptorsAsync(object parameter)
         {
@@ -234,8 +234,18 @@ namespace Essbase
             // The rows are validated on a thread-pool thread so the UI stays responsive; progress
             // text comes through UpdateBusyMessage while IsBusy keeps the busy indicator up until
             // validation returns.
-            await Task.Run(() => SelectedTable.ValidateRows());
-            IsBusy = false;
+            try
+            {
+                await Task.Run(() => SelectedTable.ValidateRows());
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing adaptors failed.", ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
         
         private void RestoreSelectedConnection()
