@@ -118,8 +118,8 @@ namespace Essbase.Services
 			)
 		{
 			return dataObjects
-				.Where(d => areAlreadyValidated || _dataObjectValidator.GetValidationResult(d, connection).IsValid)
 				.Select(IndexedItem.Create)
+				.Where(d => areAlreadyValidated || _dataObjectValidator.GetValidationResult(d.Item, connection).IsValid)
 				.ToList();
 		}
 
