@@ -44,7 +44,7 @@ namespace Essbase.Services
 				// ceil(12/5) = 3 parts.
 				var uniformAxisMemberCount = hypercube.UniformAxes.Last().MemberCount;
 				var uniformCellCount = cellCount / uniformAxisMemberCount;
-				_axisMembersPerPart = resultLimit / uniformCellCount;
+				_axisMembersPerPart = Math.Max(1, resultLimit / uniformCellCount);
 				PartCount = DivideWithCeiling(uniformAxisMemberCount, _axisMembersPerPart);
 			}
 			else
