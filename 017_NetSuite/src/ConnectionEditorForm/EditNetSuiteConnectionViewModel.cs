@@ -123,6 +123,7 @@ namespace NetSuite.ConnectionEditorForm
 			// differs from the one the original logged in with.
 			if (_oldConnection.LoginAccount.InternalId != SelectedAccount.InternalId)
 			{
+				await UpdateConnectionViaDeepCopyAsync();
 				using (GetBusyStateToken(Resources.NetSuiteDownloadingMetadataBusyMessage))
 				{
 					await Task.Run(() => _newConnection.SetWebServiceAdaptorCredentials());
@@ -227,7 +228,7 @@ namespace NetSuite.ConnectionEditorForm
 			}
 
 			Accounts.AddRange(GetAccounts(connection));
-			SelectedAccount = Accounts.FirstOrDefault();
+			SelectedAccount = Accounts.FirstOrDefault(a => a.InternalId == connection.LoginAccount?.InternalId) ?? Accounts.FirstOrDefault();
 		}
 	}
 }
