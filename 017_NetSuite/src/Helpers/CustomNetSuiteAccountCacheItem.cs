@@ -180,11 +180,11 @@ namespace NetSuite.Helpers
         }
 
         /// <summary>
-        /// Only Entity counts as mapped.
+        /// Any mapping dimension type counts as mapped.
         /// </summary>
         public bool IsMappedMemberItem()
         {
-            return NetSuiteMappedItemType == NetSuiteMappingDimensionType.Entity;
+            return NetSuiteMappedItemType != null;
         }
 
         public bool Equals(CustomNetSuiteAccountCacheItem other)

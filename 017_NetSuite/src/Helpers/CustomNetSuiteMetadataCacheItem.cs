@@ -272,7 +272,7 @@ namespace NetSuite.Helpers
 
         public bool IsMappedMemberItem()
         {
-            return NetSuiteMappedItemType == NetSuiteMappingDimensionType.Entity;
+            return NetSuiteMappedItemType != null;
         }
 
         public TaxonomyNodeSlim ToTaxonomyNodeSlim(KeyValuePair<string, string> prefixInfo, string extraInfo = null)
