@@ -673,7 +673,7 @@ namespace NetSuite
                         if (item.CustomDisplayItemsType != currentDisplayItem)
                         {
                             string collectionKey = pathKey + "Collection";
-                            (this[collectionKey] as ObservableCollection<INetSuiteCacheItem>).ToList().ForEach(item1 => item1.CustomDisplayItemsType = item.CustomDisplayItemsType);
+                            ((IEnumerable)this[collectionKey]).Cast<INetSuiteCacheItem>().ToList().ForEach(item1 => item1.CustomDisplayItemsType = item.CustomDisplayItemsType);
                             this[displayItemPropertyName] = item.CustomDisplayItemsType;
                         }
                         // Mapped members are stored as empty path and label, so they resolve from
