@@ -115,7 +115,8 @@ namespace NetSuite
                 // Clearing the stored connection default marks the classification as chosen in the
                 // dialog. Once the field is null, SaveConnectionPovToDataObject writes the
                 // selected path instead of an empty one.
-                _connectionDefaultClassificationItem = null;
+                if (!_isInitializing)
+                    _connectionDefaultClassificationItem = null;
                 SetAndValidateValue(ref _selectedClassificationItem, value, GetNetSuiteCellDataAsync);
             }
         }
@@ -127,7 +128,8 @@ namespace NetSuite
             {
                 // Same rule as for classification: a null default means the selected department
                 // path is saved.
-                _connectionDefaultDepartmentItem = null;
+                if (!_isInitializing)
+                    _connectionDefaultDepartmentItem = null;
                 SetAndValidateValue(ref _selectedDepartmentItem, value, GetNetSuiteCellDataAsync);
             }
         }
@@ -145,7 +147,8 @@ namespace NetSuite
             {
                 // Same rule as for classification: a null default means the selected location path
                 // is saved.
-                _connectionDefaultLocationItem = null;
+                if (!_isInitializing)
+                    _connectionDefaultLocationItem = null;
                 SetAndValidateValue(ref _selectedLocationItem, value, GetNetSuiteCellDataAsync);
             }
         }
@@ -671,6 +674,7 @@ namespace NetSuite
                 return;
             }
             _isInitializing = true;
+            _connectionDefaultClassificationItem = _connectionDefaultDepartmentItem = _connectionDefaultLocationItem = null;
             LoadAccountFromDataObject();
             SetupCustomDimensionsPOVFromSavedValues();
             // The right-hand side runs before the setter, so the fallback getter (mapped or
@@ -880,7 +884,8 @@ namespace NetSuite
                     .WithMessage(Resources.NetSuiteDataAdaptorConfigurationViewModelMemberNoLongerExistMessage);
                 RuleFor(vm => vm.SelectedCellTextItem)
                     .NotNull().WithMessage(Resources.CellTextItemNotSelectedError)
-                    .Must(BeValidText).WithMessage(Resources.SelectedCellTextItemNoLongerExistError);
+                    .Must(BeValidText).WithMessage(Resources.SelectedCellTextItemNoLongerExistError)
+                    .When(vm => vm.UsesCellText);
             }
 
             private static bool HaveValidConnection(NetSuiteDataAdaptorConfigurationViewModel vm, object a)
