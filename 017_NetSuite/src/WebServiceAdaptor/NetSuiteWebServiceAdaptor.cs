@@ -231,16 +231,17 @@ namespace NetSuite.WebServiceAdaptor
             response.EnsureSuccessStatusCode();
             string responseBody = response.Content.ReadAsStringAsync().Result;
             var accountValues = JsonConvert.DeserializeObject<List<AccountValue>>(responseBody);
+            var taken = new bool[accountValues.Count];
 
             for (int i = 0; i < searchRequests.Count; i++)
             {
                 string selectedAccount = searchRequests[i].Account[0];
-                // First throws when the response has no entry for an account. Unlike GetCellData,
+                // The lookup throws when the response has no unused entry for an account. Unlike GetCellData,
                 // this method does not catch that, so one missing entry fails every cell.
-                var selectedAccountValue = accountValues.First(acct => acct.Id == selectedAccount).Balance;
+                var selectedAccountValue = accountValues[TakeIndex(accountValues, taken, selectedAccount)].Balance;
                 for (int j = 1; j < searchRequests[i].Account.Count; j++)
                 {
-                    selectedAccountValue += accountValues.First(acct => acct.Id == searchRequests[i].Account[j]).Balance;
+                    selectedAccountValue += accountValues[TakeIndex(accountValues, taken, searchRequests[i].Account[j])].Balance;
                 }
                 valueItems.Add(new global::Data.ValueItem
                 {
@@ -435,6 +436,21 @@ namespace NetSuite.WebServiceAdaptor
         {
             // "04/29/2016";
             return dateTime.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo);
+        }
+
+        // takes the first result for the account that no earlier cell has used, keeping response order
+        private static int TakeIndex(List<AccountValue> accountValues, bool[] taken, string accountId)
+        {
+            for (int k = 0; k < accountValues.Count; k++)
+            {
+                if (!taken[k] && accountValues[k].Id == accountId)
+                {
+                    taken[k] = true;
+                    return k;
+                }
+            }
+
+            throw new InvalidOperationException("Sequence contains no matching element");
         }
 
 
