@@ -49,9 +49,14 @@ namespace Services.Serialization.Contracts.TaxonomyLoading.Tax
 
         public override int GetHashCode()
         {
-            // Hashing the text means 1.0 and 1 hash differently although CompareTo treats them as
-            // equal.
-            return ToString().GetHashCode();
+            // Trailing zero parts are skipped so that 1.0 and 1 hash alike, matching CompareTo.
+            int last = Subversions.Count - 1;
+            while (last >= 0 && Subversions[last] == 0)
+                --last;
+            int hash = 17;
+            for (int i = 0; i <= last; ++i)
+                hash = unchecked(hash * 31 + Subversions[i]);
+            return hash;
         }
 
         public int CompareTo(Version other)
