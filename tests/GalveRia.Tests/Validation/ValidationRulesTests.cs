@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Data;
 using Data.Enums;
 using RefreshLinks;
 using Tagging;
 using Unity;
+using Validation;
 using Validation.Contracts.CustomValidation;
 using Validation.Contracts.ExpressionCalculator;
 using Xunit;
@@ -44,6 +46,16 @@ namespace GalveRia.Tests.Validation
             Assert.Equal(6, rules.Count);
             Assert.All(rules, rule => Assert.False(string.IsNullOrEmpty(rule.Category)));
             Assert.All(rules, rule => Assert.NotNull(validatorFactory.DynamicInvoke(rule)));
+        }
+
+        [Fact]
+        public void WholeNumberFactsComparedInHundredsDifferUnlessTheyRoundToTheSameHundred()
+        {
+            var round = typeof(ValidationModule).Assembly.GetType("Validation.Authority.Validators.DistinctFactValuesDetector", true)
+                .GetMethod("GetRoundedValue", BindingFlags.NonPublic | BindingFlags.Static);
+
+            Assert.NotEqual(round.Invoke(null, new object[] { 1200, -2 }), round.Invoke(null, new object[] { 3400, -2 }));
+            Assert.Equal(round.Invoke(null, new object[] { 1249, -2 }), round.Invoke(null, new object[] { 1201, -2 }));
         }
 
         [WindowsFact]

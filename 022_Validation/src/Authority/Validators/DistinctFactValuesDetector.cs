@@ -149,10 +149,9 @@ namespace Validation.Authority.Validators
 
 		/// <summary>
 		/// Scales the number by 10^decimals so that values rounded to the same precision compare
-		/// equal as keys. A negative decimals coarsens the comparison. Integer types are multiplied
-		/// without rounding, and Convert.ToInt64 of a fractional power gives 0, so with negative
-		/// decimals every integer maps to 0. Unlisted types return null, which puts them all in one
-		/// group.
+		/// equal as keys. A negative decimals coarsens the comparison. Integer types are scaled and
+		/// rounded as decimals, so a negative decimals coarsens them too. Unlisted types return
+		/// null, which puts them all in one group.
 		/// </summary>
 		private static IComparable GetRoundedValue(IComparable number, int decimals)
 		{
@@ -168,28 +167,28 @@ namespace Validation.Authority.Validators
 					return Math.Round(numDouble * Math.Pow(10, decimals), MidpointRounding.AwayFromZero);
 
 				case sbyte numSbyte:
-					return numSbyte * Convert.ToInt64(Math.Pow(10, decimals));
+					return Math.Round(numSbyte * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case short numShortOrInt16:
-					return numShortOrInt16 * Convert.ToInt64(Math.Pow(10, decimals));
+					return Math.Round(numShortOrInt16 * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case int numIntOrInt32:
-					return numIntOrInt32 * Convert.ToInt64(Math.Pow(10, decimals));
+					return Math.Round(numIntOrInt32 * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case long numLong:
-					return numLong * Convert.ToInt64(Math.Pow(10, decimals));
+					return Math.Round(numLong * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case byte numByte:
-					return numByte * Convert.ToUInt64(Math.Pow(10, decimals));
+					return Math.Round(numByte * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case ushort numUshortOrUint16:
-					return numUshortOrUint16 * Convert.ToUInt64(Math.Pow(10, decimals));
+					return Math.Round(numUshortOrUint16 * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case uint numUint:
-					return numUint * Convert.ToUInt64(Math.Pow(10, decimals));
+					return Math.Round(numUint * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				case ulong numUlong:
-					return numUlong * Convert.ToUInt64(Math.Pow(10, decimals));
+					return Math.Round(numUlong * Convert.ToDecimal(Math.Pow(10, decimals)), MidpointRounding.AwayFromZero);
 
 				default:
 					return null;
