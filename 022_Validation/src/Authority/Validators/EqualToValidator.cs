@@ -80,7 +80,7 @@ namespace Validation.Authority.Validators
 						switch (Rule.XbrlFieldDataType)
 						{
 							case "System.Date":
-								pass = DateTime.Parse(data.FormattedXbrlValue) == DateTime.Parse(Rule.XbrlFieldValue);
+								pass = data != null && DateTime.Parse(data.FormattedXbrlValue) == DateTime.Parse(Rule.XbrlFieldValue);
 								break;
 							case "System.Decimal":
 								// A numeric value that cannot be read never matches.
@@ -91,7 +91,7 @@ namespace Validation.Authority.Validators
 								// condition leaves the item failing.
 								if (Rule.ConditionType == ValidationConditionType.Contains)
 								{
-									pass = data.FormattedXbrlValue.Contains(Rule.XbrlFieldValue);
+									pass = data != null && data.FormattedXbrlValue.Contains(Rule.XbrlFieldValue);
 								}
 								break;
 							case "System.Boolean":
@@ -169,7 +169,7 @@ namespace Validation.Authority.Validators
 					switch (tag.DataType)
 					{
 						case DataType.Boolean:
-							return data.FormattedXbrlValue;
+							return data?.FormattedXbrlValue;
 						case DataType.Numeric:
 							// Invariant culture keeps the strings from the two child rules
 							// comparable; an unreadable value becomes "0".
@@ -177,7 +177,7 @@ namespace Validation.Authority.Validators
 						case DataType.Date:
 							return tag.Data.Value;
 						case DataType.Text:
-							return GetAnchorDataString(tag, document);
+							return data == null ? null : GetAnchorDataString(tag, document);
 						default:
 							return string.Empty;
 					}
