@@ -413,6 +413,7 @@ namespace Validation.ExpressionCalculator
             if (_data.ContainsKey(columnIndexName))
             {
                 _data.Remove(columnIndexName);
+                _props.RemoveAll(p => p.Name == columnIndexName);
             }
         }
 
