@@ -139,7 +139,7 @@ namespace Validation.Taxonomy.DpmRuleExplosion
 
                     // The sheet code goes into the table code because row and column codes can
                     // depend on the sheet.
-                    var tableCode = new TableCode(cellReferenceToExplode.TableAlias, cellReferenceToExplode.Sheet.Code);
+                    var tableCode = new TableCode(cellReferenceToExplode.TableAlias, explodedCellReference.Sheet.Code);
                     var cellCode = TableCellReferenceCode.Create(code.XorYCode.GetCellCode(tableCode));
 
                     explodedCellReference.SetCellCode(cellCode, axis);
