@@ -94,6 +94,7 @@ namespace Validation.Taxonomy
                 var booleanResult = result as FormulaParser.BooleanValue;
                 if (booleanResult == null)
                 {
+                    _result.IsBlocking = isBlocking;
                     return CreateError();
                 }
 

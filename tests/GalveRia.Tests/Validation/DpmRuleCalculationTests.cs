@@ -1,5 +1,7 @@
+using System;
 using System.Xml.Linq;
 using Unity;
+using Validation;
 using Xunit;
 using IDpmValidationRuleFactory = Validation.Contracts.DpmValidation.IDpmValidationRuleFactory;
 
@@ -12,13 +14,27 @@ namespace GalveRia.Tests.Validation
     /// </summary>
     public class DpmRuleCalculationTests
     {
-        private static string Calculate(IUnityContainer container, string formula)
+        private static string Calculate(IUnityContainer container, string formula) => Evaluate(container, formula)?.ToString();
+
+        private static object Evaluate(IUnityContainer container, string formula)
         {
             var rule = container.Resolve<IDpmValidationRuleFactory>().FromXml(XElement.Parse(
                 $"<DpmValidationRule><ValidationId>v0010_m</ValidationId><Scope>T1</Scope><Formula>{formula}</Formula></DpmValidationRule>"));
             var expression = rule.GetType().GetProperty("Expression").GetValue(rule);
             const string name = "Validation.Taxonomy.IFormulaExpressionCalculationService";
-            return JoinedModules.Call(JoinedModules.ResolveInternal(container, name), name, "CalculateExpressionResult", expression)?.ToString();
+            return JoinedModules.Call(JoinedModules.ResolveInternal(container, name), name, "CalculateExpressionResult", expression);
+        }
+
+        [Fact]
+        public void A_blocking_rule_whose_formula_gives_no_true_or_false_is_a_blocking_error()
+        {
+            const string name = "Validation.Taxonomy.IDpmValidationResultBuilder";
+            var builder = Activator.CreateInstance(typeof(ValidationModule).Assembly.GetType("Validation.Taxonomy.DpmValidationResult+DpmValidationResultBuilder", true), true);
+
+            var result = JoinedModules.Call(builder, name, "Create", Evaluate(JoinedModules.CreateWithServices(), "1 1 = 2"), "en-US", "Totals differ", true);
+
+            Assert.Equal("Error", result.GetType().GetProperty("Result").GetValue(result).ToString());
+            Assert.True((bool)result.GetType().GetProperty("IsBlocking").GetValue(result));
         }
 
         [Fact]
