@@ -131,9 +131,8 @@ namespace Validation.Taxonomy.DpmValidationRule
                 // string, which throws.
                 if (content[startPos] == '{' && content[startPos + 1] == '{')
                 {
-                    // Only the first two pieces split on ':' are used. A colon inside the sub
-                    // formula would cut it short.
-                    var subParts = content.Substring(startPos + 1, endPosition - startPos - 1).Split(':');
+                    // Split on the first ':' only, so a colon inside the sub formula is kept.
+                    var subParts = content.Substring(startPos + 1, endPosition - startPos - 1).Split(new[] { ':' }, 2);
 
                     var scope = CreateTableCellReference(subParts[0]);
                     var subFormula = GetFormulaParts(subParts[1]);
