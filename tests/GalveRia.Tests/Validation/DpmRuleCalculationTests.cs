@@ -46,5 +46,14 @@ namespace GalveRia.Tests.Validation
             Assert.Equal("False", Calculate(container, "1 + 1 = 3"));
             Assert.Equal("Validation.Taxonomy.FormulaParser.ErrorValue", Calculate(container, "1 1 = 2"));
         }
+
+        [Fact]
+        public void Comparisons_inside_a_function_and_an_abs_inside_another_function_are_worked_out()
+        {
+            var container = JoinedModules.CreateWithServices();
+
+            Assert.Equal("True", Calculate(container, "any(1 = 2, 1 = 1)"));
+            Assert.Equal("True", Calculate(container, "max(abs(-2), 1) = 2"));
+        }
     }
 }

@@ -133,8 +133,7 @@ namespace Validation.Taxonomy.FormulaParser
 
         /// <summary>
         /// Higher binds tighter: * and / at 1000, + and - at 100, comparisons at 10, and/or at 9.
-        /// Open functions get 11, so comparisons and and/or never pop past them, while arithmetic
-        /// still can.
+        /// Open functions get 1, like an open bracket, so no operator pops past them.
         /// </summary>
         private int GetPrecedence(string op)
         {
@@ -146,9 +145,9 @@ namespace Validation.Taxonomy.FormulaParser
                 case AnyOperatorLowerCase:
                 case AnyPresentOperatorLowerCase:
                 case SumOperatorLowerCase:
-                    // Open functions are popped here only when a comparison, and or or follows
-                    // them with nothing between.
-                    return 11;
+                    // Open functions are never popped here; only their closing bracket reduces
+                    // them.
+                    return 1;
                 case "if(":
                     return 8;
                 case "or":
@@ -382,6 +381,7 @@ namespace Validation.Taxonomy.FormulaParser
                     var element = _operandStack.Pop();
                     var unaryOperation = new UnaryExpressionOperation(operatorName, element);
                     _operandStack.Push(unaryOperation);
+                    _operatorOperandStack.Pop();
                 }
 
                 if (conditionalOps.Contains(operatorName))
