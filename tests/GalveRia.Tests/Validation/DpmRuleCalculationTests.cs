@@ -55,5 +55,14 @@ namespace GalveRia.Tests.Validation
             Assert.Equal("True", Calculate(container, "any(1 = 2, 1 = 1)"));
             Assert.Equal("True", Calculate(container, "max(abs(-2), 1) = 2"));
         }
+
+        [Fact]
+        public void A_negative_amount_within_a_tolerance_keeps_its_whole_tolerance_when_multiplied_or_divided()
+        {
+            var container = JoinedModules.CreateWithServices();
+
+            Assert.Equal("True", Calculate(container, "-10:1 * 5:1 = -66"));
+            Assert.Equal("True", Calculate(container, "10:1 / -5:1 = -2.75"));
+        }
     }
 }

@@ -251,11 +251,15 @@ namespace Validation.Taxonomy.FormulaParser
             switch (_operator)
             {
                 case "or":
+                case "||":
+                case "|":
                     // Both sides were already evaluated, so there is no short-circuit; non-boolean
                     // operands become the error value.
                     result = GetBoolResult(_leftValue) || GetBoolResult(_rightValue);
                     break;
                 case "and":
+                case "&&":
+                case "&":
                     result = GetBoolResult(_leftValue) && GetBoolResult(_rightValue);
                     break;
                 default:
@@ -291,10 +295,11 @@ namespace Validation.Taxonomy.FormulaParser
 
             var result = value1 / value2;
 
-            // The largest value divided by the smallest and the reverse give the bounds, and the
+            // The smallest and largest of the four end-point quotients give the bounds, and the
             // wider side becomes the tolerance: 10 within 1 over 5 within 1 gives 2 within 0.75.
-            var leftBound = (value1 - delta1) / (value2 + delta2);
-            var rightBound = (value1 + delta1) / (value2 - delta2);
+            var quotients = new[] { (value1 - delta1) / (value2 + delta2), (value1 - delta1) / (value2 - delta2), (value1 + delta1) / (value2 + delta2), (value1 + delta1) / (value2 - delta2) };
+            var leftBound = quotients.Min();
+            var rightBound = quotients.Max();
 
             var delta = Math.Max(Math.Abs(rightBound - result), Math.Abs(result - leftBound));
 
@@ -309,10 +314,11 @@ namespace Validation.Taxonomy.FormulaParser
             var delta2 = rightVal.Threshold;
             
             var result = value1 * value2;
-            // Bounds taken from the products of the lower and upper ends: 10 within 1 times 5
-            // within 1 gives 50 within 16.
-            var leftBound = (value1 - delta1) * (value2 - delta2);
-            var rightBound = (value1 + delta1) * (value2 + delta2);
+            // Bounds taken from the smallest and largest of the four end-point products: 10 within 1
+            // times 5 within 1 gives 50 within 16.
+            var products = new[] { (value1 - delta1) * (value2 - delta2), (value1 - delta1) * (value2 + delta2), (value1 + delta1) * (value2 - delta2), (value1 + delta1) * (value2 + delta2) };
+            var leftBound = products.Min();
+            var rightBound = products.Max();
 
             var delta = Math.Max(Math.Abs(rightBound - result), Math.Abs(result - leftBound));
 
