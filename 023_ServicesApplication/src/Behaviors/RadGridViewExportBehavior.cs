@@ -119,7 +119,7 @@ namespace Services.Application.Behaviors
                 exportStarted = true;
                 Export(output, eventArgs.ExportFormat, mainBusyService);
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (!exportStarted)
                 {
