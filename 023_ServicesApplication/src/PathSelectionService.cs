@@ -155,10 +155,10 @@ namespace Services.Application
                 // mismatch shows a warning.
                 while (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    // EndsWith is case-sensitive here. With an empty filter nothing matches, so no
-                    // file can be accepted. A "*.*" filter yields the extension ".*", which a
-                    // literal EndsWith does not match.
-                    if (expectedExtensions.Any(e => openFileDialog.FileName.EndsWith(e)))
+                    // EndsWith ignores case here. With an empty filter nothing matches, so no
+                    // file can be accepted. A "*.*" filter yields the extension ".*", which
+                    // accepts any file.
+                    if (expectedExtensions.Any(e => e == ".*" || openFileDialog.FileName.EndsWith(e, StringComparison.OrdinalIgnoreCase)))
                     {
                         selectedPath = openFileDialog.FileName;
                         return;
