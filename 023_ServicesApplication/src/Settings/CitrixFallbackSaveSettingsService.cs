@@ -58,8 +58,14 @@ namespace Services.Application.Settings
                 // Started and finished events bracket the fallback so the saga lets the single
                 // Save calls through instead of cancelling them.
                 DomainEvents.Raise(new SaveSettingsStartedEvent());
-                SaveSettingsOneByOne();
-                DomainEvents.Raise(new SaveSettingsFinishedEvent());
+                try
+                {
+                    SaveSettingsOneByOne();
+                }
+                finally
+                {
+                    DomainEvents.Raise(new SaveSettingsFinishedEvent());
+                }
             }
         }
 
