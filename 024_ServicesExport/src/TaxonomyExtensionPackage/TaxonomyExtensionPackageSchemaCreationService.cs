@@ -219,7 +219,9 @@ namespace Services.Export.TaxonomyExtensionPackage
             {
                 Name = StringHelper.Split(node.Name, ":")[1],
                 Id = node.Id,
-                SchemaTypeName = new XmlQualifiedName(StringHelper.Split(node.Type, ":")[1], "http://www.xbrl.org/2003/instance"),
+                SchemaTypeName = new XmlQualifiedName(StringHelper.Split(node.Type, ":")[1],
+                    schema.Namespaces.ToArray().FirstOrDefault(q => q.Name == StringHelper.Split(node.Type, ":")[0])?.Namespace
+                    ?? "http://www.xbrl.org/2003/instance"),
                 SubstitutionGroup =
                     new XmlQualifiedName($"{node.SubstitutionGroup.ToString().ToLower()}",
                         "http://www.xbrl.org/2003/instance"),
