@@ -130,9 +130,8 @@ namespace Excel.Adaptors
                     var sheetName = item.Data.Configuration["SheetName"];
                     if (excelConnection.SheetsInfo.ContainsName(sheetName))
                     {
-                        // GetCellAddressValue swallows its own exceptions and returns an empty
-                        // string. A bad address or a failed read therefore reaches conversion as
-                        // empty text, not as an exception.
+                        // GetCellAddressValue passes its exceptions on, so a bad address or a
+                        // failed read is handled by the catch block below.
                         string srcValue = GetCellAddressValue(openedFile, sheetName, cellAddress);
                         string tagString = item.Tags.FirstOrDefault();
                         string elementName = string.Empty;
@@ -302,22 +301,13 @@ namespace Excel.Adaptors
         /// <returns>Value from the cell address</returns>
         internal string GetCellAddressValue(XlsFile xlsFile, string sheetName, string cellAddress)
         {
-            string returnValue = string.Empty;
             // Any failure, such as an address that cannot be parsed or an unknown sheet name, is
-            // discarded, and an empty string is returned.
-            try
-            {
-                var cellAddressObj = new TCellAddress(cellAddress);
-                // Setting the active sheet changes the workbook's state. Calls that share the same
-                // XlsFile must not overlap.
-                xlsFile.ActiveSheetByName = sheetName;
-                returnValue = FlexCelHelper.GetValue(xlsFile, xlsFile.ActiveSheet, cellAddressObj.Row, cellAddressObj.Col);
-            }
-            catch
-            {
-
-            }
-            return returnValue;
+            // passed on to the caller.
+            var cellAddressObj = new TCellAddress(cellAddress);
+            // Setting the active sheet changes the workbook's state. Calls that share the same
+            // XlsFile must not overlap.
+            xlsFile.ActiveSheetByName = sheetName;
+            return FlexCelHelper.GetValue(xlsFile, xlsFile.ActiveSheet, cellAddressObj.Row, cellAddressObj.Col);
         }
 
         /// <summary>

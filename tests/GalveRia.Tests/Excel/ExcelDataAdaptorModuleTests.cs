@@ -74,13 +74,14 @@ namespace GalveRia.Tests.Excel
         }
 
         [Fact]
-        public void TheAddressAdaptorReadsACellOfANamedSheetAndNothingFromASheetThatIsNotThere()
+        public void TheAddressAdaptorReadsACellOfANamedSheetAndFailsOnASheetThatIsNotThere()
         {
             var workbook = WriteAndOpenWorkbook();
 
             Assert.Equal(new[] { "Balance", "Notes" }, workbook.GetAllUsedSheets().Values);
             Assert.Equal("1250.5", Read<ExcelAddressDataAdaptor>("GetCellAddressValue", workbook, "Balance", "B2"));
-            Assert.Equal(string.Empty, Read<ExcelAddressDataAdaptor>("GetCellAddressValue", workbook, "Cash", "B2"));
+            // A failed read is passed on, so the refresh reports it for the anchor.
+            Assert.ThrowsAny<Exception>(() => Read<ExcelAddressDataAdaptor>("GetCellAddressValue", workbook, "Cash", "B2"));
         }
 
         [Fact]
