@@ -145,7 +145,7 @@ namespace Excel.Adaptors
                 // each group shares one pair of heading positions.
                 var sheetNameItem = ReportVariablesFactory.FromXml(fileItem.Data.Configuration["SheetName"], reportVariables);
                                                                       
-                return new { SheetName = sheetNameItem.Value,
+                return new { SheetName = sheetNameItem?.Value,
                              ColumnLookupRow = fileItem.Data.Configuration["ColumnLookupRow"],
                              RowLookupColumn = fileItem.Data.Configuration["RowLookupColumn"] };
             });
@@ -318,11 +318,11 @@ namespace Excel.Adaptors
                                             AnchorRef = item.Id,
                                             FromValue = !isEnumeration
                                             ? DataService.GetFormatCultureBasedValue(document.FormatCulture, item.Data.Type, item.Data.Value)
-                                            : GetEnumMember(item.Data.Type, item.Data.Value, sTaxonomyId, sElementName, document.IsDPMDocument).Label,
+                                            : GetEnumMember(item.Data.Type, item.Data.Value, sTaxonomyId, sElementName, document.IsDPMDocument)?.Label ?? item.Data.Value,
                                             FromDataObj = item.Data,
                                             ToValue = !isEnumeration ? DataService.GetFormatCultureBasedValue(document.FormatCulture, item.Data.Type, readValue.Value)
                                             : GetEnumMember(item.Data.Type,
-                                                            value, sTaxonomyId, sElementName, document.IsDPMDocument).Label,
+                                                            value, sTaxonomyId, sElementName, document.IsDPMDocument)?.Label ?? value,
                                             ToDataObj = readValue
                                         });
                                     }

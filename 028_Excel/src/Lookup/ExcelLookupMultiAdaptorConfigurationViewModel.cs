@@ -719,7 +719,7 @@ namespace Excel.Lookup
 
                             var adaptorConfigurationValid = true;
 
-                            if (string.IsNullOrEmpty(subItem.Key.SheetName.Value))
+                            if (string.IsNullOrEmpty(subItem.Key.SheetName?.Value))
                             {
                                 foreach (var row in subItem.ToList())
                                 {
