@@ -240,12 +240,16 @@ namespace Excel.Adaptors
 
         private string GetValue(IRatDocument document, bool isEnumerationOrQName, IGenericDataObject itemData, string taxonomyId, string elementName)
         {
-            // For enumeration and QName types the stored value is shown by its enum label. This
-            // throws if no member is found, and inside ProcessItem that exception is handled as an
-            // error for the anchor.
+            // For enumeration and QName types the stored value is shown by its enum label, or
+            // formatted like other values when no member matches.
             if (isEnumerationOrQName)
             {
-                return GetEnumMember(itemData.Type, itemData.Value, taxonomyId, elementName, document.IsDPMDocument).Label;
+                EnumMember enumMember = GetEnumMember(itemData.Type, itemData.Value, taxonomyId, elementName, document.IsDPMDocument);
+
+                if (enumMember != null)
+                {
+                    return enumMember.Label;
+                }
             }
 
             return DataService.GetFormatCultureBasedValue(document.FormatCulture, itemData.Type, itemData.Value);

@@ -594,14 +594,19 @@ namespace Excel.Adaptors
         }
 
         /// <summary>
-        /// Enumeration and QName values show their member label, and this assumes the member lookup
-        /// succeeds.
+        /// Enumeration and QName values show their member label, or the formatted value when no
+        /// member matches.
         /// </summary>
         private string GetFormattedValue(IRatDocument document, IGenericDataObject dataObject, string taxonomyId, string elementName, bool isEnumerationOrQName)
         {
             if (isEnumerationOrQName)
             {
-                return GetEnumMember(dataObject.Type, dataObject.Value, taxonomyId, elementName, document.IsDPMDocument).Label;
+                EnumMember enumMember = GetEnumMember(dataObject.Type, dataObject.Value, taxonomyId, elementName, document.IsDPMDocument);
+
+                if (enumMember != null)
+                {
+                    return enumMember.Label;
+                }
             }
 
             return DataService.GetFormatCultureBasedValue(document.FormatCulture, dataObject.Type, dataObject.Value);
