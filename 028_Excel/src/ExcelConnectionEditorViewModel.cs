@@ -1293,7 +1293,7 @@ namespace Excel
 
                     // When editing, the connection being edited is left out so that keeping its
                     // own name does not count as a duplicate.
-                    var otherConnectionNames = Connections.Where(x => string.IsNullOrEmpty(IdToEdit) || x.UniqueId != IdToEdit).Select(x => x.Name);
+                    var otherConnectionNames = Connections.Where(x => InAddMode || string.IsNullOrEmpty(IdToEdit) || x.UniqueId != IdToEdit).Select(x => x.Name);
 
                     // Names are compared trimmed and case-insensitively, so "Sales" and " sales "
                     // clash.
