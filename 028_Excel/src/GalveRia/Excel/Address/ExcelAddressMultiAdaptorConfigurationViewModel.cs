@@ -118,11 +118,21 @@ namespace Excel.Address
         private void EndTestingAdaptors(IAsyncResult result)
         {
             // EndInvoke must be called on the same delegate instance to complete the asynchronous
-            // call and rethrow any exception raised in BeginTestingAdaptors; IsBusy is only
-            // cleared after that.
-            var delegateClass = ((AsyncResult)result).AsyncDelegate;
-            ((TestTheAdaptors)delegateClass).EndInvoke(result);
-            Dispatcher.Invoke(new Action(() => { IsBusy = false; }), DispatcherPriority.Send);
+            // call and rethrow any exception raised in BeginTestingAdaptors, which is logged here;
+            // IsBusy is always cleared after that.
+            try
+            {
+                var delegateClass = ((AsyncResult)result).AsyncDelegate;
+                ((TestTheAdaptors)delegateClass).EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing adaptors failed", ex);
+            }
+            finally
+            {
+                Dispatcher.Invoke(new Action(() => { IsBusy = false; }), DispatcherPriority.Send);
+            }
         }
 
         /// <summary>
@@ -366,6 +376,11 @@ namespace Excel.Address
         {
             Log.InfoFormat("Entering LoadRows()");
 
+            if (IsLoading)
+            {
+                return;
+            }
+
             Stopwatch stopWatch = new Stopwatch();
             stopWatch.Start();
 
@@ -512,8 +527,7 @@ namespace Excel.Address
             }
             else
             {
-                // Without a document, or while a load is already running, the grid is emptied;
-                // IsLoading is still cleared afterwards.
+                // Without a document the grid is emptied; IsLoading is still cleared afterwards.
                 Rows.Clear();
             }
 
