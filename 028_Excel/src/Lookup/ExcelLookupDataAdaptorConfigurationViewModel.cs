@@ -179,19 +179,19 @@ namespace Excel.Lookup
 
         /// <summary>
         /// Builds the settings remembered for reuse; keys and encodings match ExecuteSaveCommand.
-        /// SelectedConnection is dereferenced without a null check, so this must only run while a
-        /// connection is selected.
+        /// Without a selected connection the stored ConnectionId is null, and a sheet or label not
+        /// chosen yet is stored empty, which reads back as an empty manual entry.
         /// </summary>
         private Dictionary<string, string> GetDataObjectConfigurationClone()
         {
             return new Dictionary<string, string>
             {
-                {"ConnectionId", SelectedConnection.UniqueId},
-                {"SheetName", _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedWorksheetName))},
+                {"ConnectionId", SelectedConnection?.UniqueId},
+                {"SheetName", SelectedWorksheetName == null ? string.Empty : _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedWorksheetName))},
                 {"ColumnLookupRow", NumericColumnLookUpRowValue.ToString()},
-                 {"ColumnLookupText", _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedColumnLookUpText))},
+                 {"ColumnLookupText", SelectedColumnLookUpText == null ? string.Empty : _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedColumnLookUpText))},
                 {"RowLookupColumn", ExcelHelper.GetExcelColumnNumber(NumericRowLookUpColumnValue).ToString()},
-                 {"RowLookupText", _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedRowLookUpText))}
+                 {"RowLookupText", SelectedRowLookUpText == null ? string.Empty : _reportVariablesFactory.ToXml(ConvertToManualDataObject(SelectedRowLookUpText))}
             };
         }
 
@@ -395,10 +395,12 @@ namespace Excel.Lookup
             get { return _numericColumnLookUpRowValue; }
             set
             {
-                // A row number is accepted only while it lies inside the workbook's row count;
-                // with no workbook any value is kept. Out-of-range values are dropped silently,
-                // but the change notification still fires so bound controls revert to the kept
-                // value.
+                // A row number is accepted only while it lies inside the selected sheet's row
+                // count (the active sheet's when the selected one is missing); with no workbook
+                // any value is kept. Out-of-range values are dropped silently, but the change
+                // notification still fires so bound controls revert to the kept value.
+                if (Workbook != null && !SheetNotFound)
+                    Workbook.ActiveSheetByName = SelectedWorksheetName.Value;
                 if (Workbook == null || (Workbook.SheetCount != 0 && value <= Workbook.RowCount))
                     _numericColumnLookUpRowValue = value;
 
