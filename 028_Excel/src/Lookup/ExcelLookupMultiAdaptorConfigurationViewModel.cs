@@ -302,11 +302,17 @@ namespace Excel.Lookup
         {
             // The IAsyncResult from a delegate's BeginInvoke is a remoting AsyncResult, which is
             // how the original delegate is recovered for EndInvoke.
-            var resultObj = (System.Runtime.Remoting.Messaging.AsyncResult)result;
-            var caller = (TestTheAdaptors)resultObj.AsyncDelegate;
-            caller.EndInvoke(result);
-            // IsBusy is cleared only after EndInvoke returns; if EndInvoke rethrows, this line is
-            // not reached.
+            try
+            {
+                var resultObj = (System.Runtime.Remoting.Messaging.AsyncResult)result;
+                var caller = (TestTheAdaptors)resultObj.AsyncDelegate;
+                caller.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing the adaptors failed.", ex);
+            }
+            // IsBusy is cleared after EndInvoke returns or rethrows.
             Dispatcher.Invoke(() => IsBusy = false, System.Windows.Threading.DispatcherPriority.Send);
         }
         #endregion
@@ -464,10 +470,14 @@ namespace Excel.Lookup
             }
             else
             {
+                if (IsLoading)
+                {
+                    return;
+                }
                 Dispatcher.Invoke(() =>
                 {
                     Rows.Clear();
-                    // With no document, or while a load is running, the rows are emptied instead.
+                    // With no document the rows are emptied instead.
                     Rows = new ObservableCollection<ExcelLookupMultiAdaptorRowViewModel> { };
                 });
             }
@@ -668,8 +678,8 @@ namespace Excel.Lookup
                         // A workbook without an active file name counts as an invalid connection,
                         // and its rows are marked Error later.
                         rowConnectionValid = !string.IsNullOrEmpty(openedFile.ActiveFileName);
-                        // Row and column limits come from the workbook's active sheet at this
-                        // point, not from each lookup sheet.
+                        // Row and column limits start from the workbook's active sheet and are
+                        // read again from each lookup sheet once it is made active.
                         max_rows = openedFile.RowCount;
                         max_cols = openedFile.ColCount;
                         for (int i = 1; i <= openedFile.SheetCount; i++)
@@ -772,6 +782,8 @@ namespace Excel.Lookup
                                             // The lookup sheet is made active before values are
                                             // read from it.
                                             openedFile.ActiveSheetByName = subItem.Key.SheetName.Value;
+                                            max_rows = openedFile.RowCount;
+                                            max_cols = openedFile.ColCount;
                                         }
                                         subItem.ToList().ForEach(val => val.NumericColumnLookupRowValid = false);
                                         subItem.ToList().ForEach(val => val.NumericRowLookupColumnValid = false);
@@ -788,11 +800,11 @@ namespace Excel.Lookup
                                             subItem.ToList().ForEach(val => val.NumericRowLookupColumnValid = true);
                                         }
 
-                                        // The rows are found again across all rows of this pass by
+                                        // The rows are found again among the rows of this group by
                                         // sheet, header row and column number, where the column
                                         // number is the index in NumericColumns plus one, so "A"
                                         // is 1.
-                                        rows.Where(ro => ro.SheetName.Value == subItem.Key.SheetName.Value && ro.NumericColumnLookupRow == parsedColumnLookupRow && ExcelLookupMultiAdaptorRowViewModel.NumericColumns.IndexOf(ro.NumericRowLookupColumn) + 1 == parsedRowLookupColumn).ToList().ForEach(row =>
+                                        subItem.Where(ro => ro.SheetName.Value == subItem.Key.SheetName.Value && ro.NumericColumnLookupRow == parsedColumnLookupRow && ExcelLookupMultiAdaptorRowViewModel.NumericColumns.IndexOf(ro.NumericRowLookupColumn) + 1 == parsedRowLookupColumn).ToList().ForEach(row =>
                                         {
                                             numberOfRowsValidated++;
                                             UpdateBusyMessage(numberOfRowsValidated, totalNumberOfRowsToValidate);

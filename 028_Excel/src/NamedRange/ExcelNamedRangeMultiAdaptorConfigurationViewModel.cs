@@ -287,8 +287,15 @@ namespace Excel.NamedRange
             TestTheAdaptors testTheConnections = (TestTheAdaptors)aResult.AsyncDelegate;
 
             // EndInvoke must be called to finish the asynchronous call, and it rethrows any
-            // exception from BeginTestingAdaptors. If it throws, IsBusy is not reset.
-            testTheConnections.EndInvoke(result);
+            // exception from BeginTestingAdaptors, which is logged here; IsBusy is reset either way.
+            try
+            {
+                testTheConnections.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing the adaptors failed.", ex);
+            }
 
             Dispatcher.Invoke(() => IsBusy = false, System.Windows.Threading.DispatcherPriority.Send);
         }
@@ -446,6 +453,10 @@ namespace Excel.NamedRange
             }
             else
             {
+                if (IsLoading)
+                {
+                    return;
+                }
                 Dispatcher.Invoke(() =>
                 {
                     Rows = new ObservableCollection<ExcelNamedRangeMultiAdaptorRowViewModel>();
