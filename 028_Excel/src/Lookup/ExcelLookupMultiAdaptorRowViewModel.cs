@@ -189,9 +189,8 @@ namespace Excel.Lookup
 			}
 			set
 			{
-				// Null from the factory gives null here, not false, so no dirty event is raised in
-				// that case.
-				if (CreateReportVariableBasedOnConfigurationPropertyValue("SheetName")?.Equals(value) == false)
+				// Null from the factory counts as different from any value that is not null.
+				if (!object.Equals(CreateReportVariableBasedOnConfigurationPropertyValue("SheetName"), value))
 				{
 					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
@@ -357,7 +356,7 @@ namespace Excel.Lookup
 			}
 			set
 			{
-				if (CreateReportVariableBasedOnConfigurationPropertyValue("RowLookupText")?.Equals(value) == false)
+				if (!object.Equals(CreateReportVariableBasedOnConfigurationPropertyValue("RowLookupText"), value))
 				{
 					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
@@ -380,7 +379,7 @@ namespace Excel.Lookup
 			}
 			set
 			{
-				if (CreateReportVariableBasedOnConfigurationPropertyValue("ColumnLookupText")?.Equals(value) == false)
+				if (!object.Equals(CreateReportVariableBasedOnConfigurationPropertyValue("ColumnLookupText"), value))
 				{
 					Status = DataAdaptorStatus.Unvalidated;
 					_parent.RaiseSetIsDirtyDocumentEvent();
