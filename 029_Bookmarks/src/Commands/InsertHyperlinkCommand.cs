@@ -63,6 +63,8 @@ internal sealed class InsertHyperlinkCommand : AsyncRelayCommand, IInsertHyperli
         // dialog callback runs between BeginUpdate and EndUpdate only if Raise calls it before
         // returning.
         var subDocument = document.CaretPosition.BeginUpdateDocument();
+        try
+        {
 
         var range = subDocument.CreateRange(document.Selection.Start.ToInt(), document.Selection.Length);
 
@@ -108,8 +110,11 @@ internal sealed class InsertHyperlinkCommand : AsyncRelayCommand, IInsertHyperli
                     selection.Length,
                     insertHyperlinkDialogViewModel.AddressType);
             });
-
-        subDocument.EndUpdate();
+        }
+        finally
+        {
+            document.CaretPosition.EndUpdateDocument(subDocument);
+        }
     }
 
     /// <summary>
