@@ -55,6 +55,7 @@ namespace Bookmarks.Services.Handlers
             }
 
             editor.Document.CaretPosition.MoveToPosition(editor.Document.Selection.Ranges.First.StartPosition);
+            editor.Document.Selection.Clear();
         }
 
         private static bool DoesDocumentContainSelection(IDocumentEditor editor)
