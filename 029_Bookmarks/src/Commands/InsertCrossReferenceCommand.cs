@@ -91,8 +91,12 @@ namespace Bookmarks.Commands
                     var document = _currentDocumentService.CurrentDocument;
                     // The name may belong to a plain bookmark or to a note's annotation range; if
                     // neither is found in the document any more, nothing is inserted.
-                    if (!document.ContentBookmarks.Contains(selectedBookmarkName)
-                        && !document.ContentBookmarks.Contains(NoteNameHelper.ToAnnotationRangeName(selectedBookmarkName)))
+                    if (!document.ContentBookmarks.Contains(selectedBookmarkName))
+                    {
+                        selectedBookmarkName = NoteNameHelper.ToAnnotationRangeName(selectedBookmarkName);
+                    }
+
+                    if (!document.ContentBookmarks.Contains(selectedBookmarkName))
                     {
                         return;
                     }

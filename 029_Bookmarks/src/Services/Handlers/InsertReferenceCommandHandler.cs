@@ -29,10 +29,12 @@ namespace Bookmarks.Services.Handlers
             var currentDocument = _currentDocumentService.CurrentDocument;
             // The name is accepted either as a plain bookmark or as a note name that gets the note
             // prefix; otherwise nothing is inserted.
-            if (!currentDocument.ContentBookmarks.Contains(command.ReferenceName) &&
-                !currentDocument.ContentBookmarks.Contains(NoteNameHelper.ToAnnotationRangeName(command.ReferenceName)))
+            var bookmarkName = currentDocument.ContentBookmarks.Contains(command.ReferenceName)
+                ? command.ReferenceName
+                : NoteNameHelper.ToAnnotationRangeName(command.ReferenceName);
+            if (!currentDocument.ContentBookmarks.Contains(bookmarkName))
                 return;
-            CreateReferenceField(command.ReferenceName, command.ReferenceData);
+            CreateReferenceField(bookmarkName, command.ReferenceData);
         }
         
         private void CreateReferenceField(string bookmarkName, ReferenceData referenceData)
