@@ -36,10 +36,12 @@ namespace Bookmarks.Services.Handlers
 
         public void Execute(RemoveOrphanedBookmarkReferencesCommand command)
         {
-            // The empty list means every reference field counts as orphaned, matching the empty
-            // set the fields service uses.
+            // Names of the bookmarks in all segments, as the fields service takes them; reference
+            // fields to any other name count as orphaned.
             var allOrphanedBookmarkNames = _orphanedBookmarksService
-                .GetAllOrphanedBookmarkNames(Enumerable.Empty<string>());
+                .GetAllOrphanedBookmarkNames(_currentDocumentService.CurrentDocument.DocumentSegments.GetAllSegments()
+                    .SelectMany(s => s.Content.GetAllBookmarks())
+                    .Select(b => b.Name));
 
             // Returning early leaves IsDirty untouched when there is nothing to remove.
             if (allOrphanedBookmarkNames.Any() == false)

@@ -27,9 +27,12 @@ namespace Bookmarks.Services.RemoveOrphanedBookmarks
 
         public void RemoveOrphanedBookmarkFields()
         {
-            // This set is never filled, so every reference field counts as orphaned and is
-            // deleted; filling it with existing bookmark names would keep their fields.
-            var allBookmarckNames = new HashSet<string>();
+            // Names of the bookmarks in all segments; reference fields to any other name
+            // count as orphaned and are deleted.
+            var allBookmarckNames = new HashSet<string>(
+                _currentDocumentService.CurrentDocument.DocumentSegments.GetAllSegments()
+                    .SelectMany(s => s.Content.GetAllBookmarks())
+                    .Select(b => b.Name));
             foreach (var segment in _currentDocumentService.CurrentDocument.DocumentSegments.GetAllSegments())
             {
                 RemoveOrphanedBookmarkFieldsFromSegment(
