@@ -50,8 +50,8 @@ namespace Bookmarks.ViewModels.Commands
         private void DoShowInsertHyperlinkDialog()
         {
             Document model = _currentDocumentEditorService.CurrentDocumentEditor.Document;
-            // The document is in update mode from here until EndUpdate, which runs after Raise
-            // returns.
+            // The document is in update mode from here until EndUpdateDocument, which runs after
+            // Raise returns.
             SubDocument document = model.CaretPosition.BeginUpdateDocument();
             DocumentRange range = document.CreateRange(model.Selection.Start.ToInt(), model.Selection.Length);
             // First looks for a hyperlink inside the selection, then for one that contains the
@@ -83,8 +83,14 @@ namespace Bookmarks.ViewModels.Commands
 
             // Raise takes UpdateHyperlink as its callback. The selection range captured here is
             // what the callback uses to insert the hyperlink.
-            interactionRequest.Raise(confirmationWithParams, UpdateHyperlink);
-            document.EndUpdate();
+            try
+            {
+                interactionRequest.Raise(confirmationWithParams, UpdateHyperlink);
+            }
+            finally
+            {
+                model.CaretPosition.EndUpdateDocument(document);
+            }
 
             void UpdateHyperlink(Confirmation confirmation)
             {
