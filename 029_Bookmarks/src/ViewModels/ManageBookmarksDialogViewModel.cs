@@ -176,6 +176,9 @@ namespace Bookmarks.ViewModels
             // The document is changed first, so the new model is generated from the bookmark that
             // now exists.
             Bookmarks.Add(_bookmarkModelGenerationService.GenerateBookmarkModel(name));
+
+            // Validates again so the name just added now counts as a duplicate.
+            ValidateAllAsync();
         }
 
         private bool CanAddBookmark(string b)
@@ -203,6 +206,9 @@ namespace Bookmarks.ViewModels
             // The bookmark is removed from the document before the list; if none in the list has
             // that name, First throws after the document changed.
             Bookmarks.Remove(Bookmarks.First(b => b.Name == name));
+
+            // Validates again so the name just deleted no longer counts as a duplicate.
+            ValidateAllAsync();
         }
 
         #endregion
