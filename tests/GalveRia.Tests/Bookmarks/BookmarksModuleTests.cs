@@ -1,8 +1,11 @@
 using System.Reflection;
 using System.Runtime.Serialization;
 using Bookmarks;
+using Data;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
+using FluentValidation;
+using Services.Contracts.CurrentDocument;
 using Unity;
 using Xunit;
 
@@ -45,6 +48,26 @@ namespace GalveRia.Tests.Bookmarks
 
             Assert.Equal("Note 3 Revenue  costs 2024", SuggestNoteName(container, "  Note 3: Revenue & costs (2024)  "));
             Assert.Equal(new string('a', 80), SuggestNoteName(container, new string('a', 85)));
+        }
+
+        /// <summary>
+        /// The note dialog's validator as the module's container builds it, over the dialog before
+        /// a note name is set (its view model's base loads WPF, so it is the program's class left
+        /// unconstructed, as the dialog's fields start).
+        /// </summary>
+        [Fact]
+        public void TheNoteDialogReportsAnUnsetNoteNameAsAnError()
+        {
+            var container = StartModule();
+            var bookmarks = JoinedModules.CreateWithServices().Resolve<IContentBookmarkRepository>();
+            container.RegisterInstance<ICurrentDocumentService>(global::GalveRia.Tests.GalveRia.CurrentDocument.Service(
+                global::GalveRia.Tests.GalveRia.CurrentDocument.Document((nameof(RatDocument.ContentBookmarks), bookmarks))));
+            var dialog = FormatterServices.GetUninitializedObject(typeof(BookmarksModule).Assembly.GetType("Bookmarks.ViewModels.InsertNoteNumberDialogViewModel", true));
+            var validator = (IValidator)container.Resolve(typeof(BookmarksModule).Assembly.GetType("Bookmarks.ViewModels.Validators.InsertNoteNumberDialogViewModelValidator", true));
+
+            var result = validator.Validate(new ValidationContext<object>(dialog));
+
+            Assert.Equal("NoteName", Assert.Single(result.Errors).PropertyName);
         }
     }
 }

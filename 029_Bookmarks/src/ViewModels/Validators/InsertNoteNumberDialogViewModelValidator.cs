@@ -44,6 +44,11 @@ namespace Bookmarks.ViewModels.Validators
 
         private bool BeUniqueNoteName(InsertNoteNumberDialogViewModel viewModel, string name)
         {
+            if (name == null)
+            {
+                return true;
+            }
+
             // Builds the stored bookmark name, so "my note" becomes NotePrefix + "my_note";
             // Contains uses the set's own comparer.
             string noteName = NoteNameHelper.NotePrefix + name.Trim().Replace(' ', '_');
