@@ -174,9 +174,9 @@ namespace NetSuite.Controls
 			_linkedListNode = null;
 			_searchFoundValue = 0;
 			string[] s = SplitText(NetSuiteMemberSelectorControlSearchTextBox.Text);
-			// Every item is cast to INetSuiteCacheItem; Items must hold only that type and must
-			// not be null here.
-			foreach (INetSuiteCacheItem i in Items)
+			// Every item is cast to INetSuiteCacheItem; Items must hold only that type, and may
+			// still be unset before the members load.
+			foreach (INetSuiteCacheItem i in Items ?? Enumerable.Empty<object>())
 				FindMatches(s, i, string.Empty);
 
 			NetSuiteMemberSelectorControlSearchTextBox.ResultsText = _linkedList.Count > 0

@@ -160,7 +160,7 @@ namespace OneStream.Controls
 
             var searchList = SplitText(SearchTextBox.Text);
 
-            foreach (var item in Items)
+            foreach (var item in Items ?? Enumerable.Empty<MemberViewModel>())
             {
                 FindMatches(searchList, item, string.Empty);
             }

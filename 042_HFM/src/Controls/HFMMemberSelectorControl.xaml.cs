@@ -289,9 +289,9 @@ namespace HFM.Controls
 
 			var searchText = this.SplitText(this.HFMMemberSelectorControlSearchTextBox.Text);
 
-			// Items is assumed non-null and every item must implement IHFMCacheItem, or the cast
-			// throws.
-			foreach (var item in this.Items)
+			// Items may still be unset before the members load; every item must implement
+			// IHFMCacheItem, or the cast throws.
+			foreach (var item in this.Items ?? Enumerable.Empty<object>())
 			{
 				this.FindMatches(searchText, (IHFMCacheItem)item, string.Empty);
 			}
