@@ -49,14 +49,14 @@ namespace OneStream.Models
 
         /// <summary>
         /// The hypercube is parsed from all the objects together. When DoesSupportBuffer returns
-        /// true, the batch reader is used instead; otherwise the buffer reader answers from the
+        /// false, the batch reader is used instead; otherwise the buffer reader answers from the
         /// parsed hypercube.
         /// </summary>
         private IReadOnlyList<string> BufferedDataCellRetrieval(OneStreamDataConnection connection, IReadOnlyCollection<IGenericDataObject> dataObjects)
         {
             var hypercube = RequestHypercube.Parse(dataObjects, connection);
 
-            if (hypercube.DoesSupportBuffer())
+            if (!hypercube.DoesSupportBuffer())
             {
                 _logger.WarnLow("Has several members in non-filter axis! Redirection to _cellBatchReader.");
 
