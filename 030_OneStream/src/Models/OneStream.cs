@@ -247,7 +247,9 @@ namespace OneStream.Models
 			OneStream.SingleDataAdaptorConfiguration.MemberViewModel point = null;
 			foreach (var part in parts)
 			{
-				point = points.TryGetByDisplayLabel(part);
+				point = string.IsNullOrWhiteSpace(part)
+					? null
+					: points.FirstOrDefault(x => string.Equals(x.MemberInfo.Child, part, System.StringComparison.OrdinalIgnoreCase));
 				// Stops at the first segment that has no match, so a partly matching path returns
 				// null.
 				if (point == null)
