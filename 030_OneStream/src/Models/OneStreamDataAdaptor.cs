@@ -400,8 +400,8 @@ namespace OneStream.Models
                         c.ConnectionType == GetInfo().AdaptorName);
 
                     // When both the old and new connections are known, the old connection is kept
-                    // for metadata lookups; the object is discarded only if the two connections
-                    // differ.
+                    // for metadata lookups; if the two connections differ, the object is discarded
+                    // and the new connection is used instead.
                     if (oldConn != null
                         && actualConn != null)
                     {
@@ -414,10 +414,11 @@ namespace OneStream.Models
                         if (!Equals(connection, actualConnection))
                         {
                             dataObject = null;
+                            connection = actualConnection;
                         }
 
                         // Set even when the object was kept, so the lookup below does not replace
-                        // the old connection chosen here.
+                        // the connection chosen here.
                         diffTags = true;
                     }
                     else
