@@ -409,10 +409,10 @@ namespace OneStream.Models
 
         private IReadOnlyList<IndexedItem<IGenericDataObject>> GetValidDataObjects(IEnumerable<IGenericDataObject> dataObjects)
         {
-            // IndexedItem.Create is applied after filtering; the index it records must be the
+            // IndexedItem.Create is applied before filtering; the index it records must be the
             // object's original position for the batch write-back to line up.
-            return dataObjects.Where(d => DataObjectIsValid(d).IsValid)
-                .Select(IndexedItem.Create)
+            return dataObjects.Select(IndexedItem.Create)
+                .Where(d => DataObjectIsValid(d.Item).IsValid)
                 .ToList();
         }
 
