@@ -262,7 +262,7 @@ namespace Essbase
             Log.InfoFormat("Entering LoadRows()");
 
             // IsLoading doubles as a reentrancy guard: a LoadRows call arriving during a load
-            // takes the else branch and clears tables and connections.
+            // with a document open does nothing.
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
@@ -367,10 +367,10 @@ namespace Essbase
               
                 IsLoading = false;
             }
-            else
+            else if (Document == null)
             {
-                // With no document, or during a load, all tables and connections are dropped and
-                // the selection is cleared so the screen shows nothing stale.
+                // With no document, all tables and connections are dropped and the selection is
+                // cleared so the screen shows nothing stale.
                 IsLoading = true;
                 if (Tables != null)
                 {

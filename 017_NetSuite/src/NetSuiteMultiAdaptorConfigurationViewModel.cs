@@ -308,18 +308,27 @@ namespace NetSuite
 
         /// <summary>
         /// EndInvoke is required to complete the asynchronous call; it rethrows any exception from
-        /// BeginTestingAdaptors, in which case IsBusy is not reset.
+        /// BeginTestingAdaptors, which is logged here; IsBusy is reset either way.
         /// </summary>
         private void EndTestingAdaptors(IAsyncResult result)
         {
-            ((TestTheAdaptors)((AsyncResult)result).AsyncDelegate).EndInvoke(result);
-            
-            this.Dispatcher.Invoke(
-            () =>
+            try
             {
-                this.IsBusy = false;
-            },
-            DispatcherPriority.Send);
+                ((TestTheAdaptors)((AsyncResult)result).AsyncDelegate).EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing adaptors failed.", ex);
+            }
+            finally
+            {
+                this.Dispatcher.Invoke(
+                () =>
+                {
+                    this.IsBusy = false;
+                },
+                DispatcherPriority.Send);
+            }
         }
 
         /// <summary>
@@ -502,7 +511,7 @@ namespace NetSuite
 
                 this.IsLoading = false;
             }
-            else
+            else if (this.Document == null)
             {
                 this.IsLoading = true;
 

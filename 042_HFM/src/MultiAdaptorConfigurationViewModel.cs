@@ -406,7 +406,7 @@ namespace HFM
                 }
                     IsLoading = false;
             }
-            else
+            else if (Document == null)
             {
                 IsLoading = true;
 
@@ -509,11 +509,20 @@ namespace HFM
         {
             System.Runtime.Remoting.Messaging.AsyncResult res = (System.Runtime.Remoting.Messaging.AsyncResult)result;
             TestTheAdaptors action = (TestTheAdaptors)res.AsyncDelegate;
-            // EndInvoke rethrows any exception from the background call, in which case IsBusy is
-            // not reset.
-            action.EndInvoke(result);
-
-            Dispatcher.Invoke(() => { IsBusy = false; }, System.Windows.Threading.DispatcherPriority.Send);
+            // EndInvoke rethrows any exception from the background call, which is logged here;
+            // IsBusy is reset either way.
+            try
+            {
+                action.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing adaptors failed.", ex);
+            }
+            finally
+            {
+                Dispatcher.Invoke(() => { IsBusy = false; }, System.Windows.Threading.DispatcherPriority.Send);
+            }
         }
 
         public IGenericDataObject GetMappedValueDataObjects(IGenericDataObject dataObj, IRatDocument document, HFMConnectionBase connection)

@@ -201,13 +201,23 @@ namespace OneStream.MultiDataAdaptorConfiguration
             IsBusy = true;
 
             // Validation runs on a thread pool thread so the UI stays responsive. IsBusy is
-            // cleared only after it completes. Because this method is async void, exceptions are
-            // not returned to the caller.
-            await Task.Run(() =>
+            // cleared once it ends. Because this method is async void, exceptions are not
+            // returned to the caller; they are logged here.
+            try
             {
-                SelectedTable.ValidateRows();
-            });
-            IsBusy = false;
+                await Task.Run(() =>
+                {
+                    SelectedTable.ValidateRows();
+                });
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Testing adaptors failed.", ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         private void RestoreSelectedConnection()
@@ -346,7 +356,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
 
                 IsLoading = false;
             }
-            else
+            else if (Document == null)
             {
                 IsLoading = true;
                 if (Tables != null)

@@ -216,7 +216,12 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
     public void LoadRows(CancellationToken ct)
     {
         Log.InfoFormat("Entering LoadRows()");
-        if (Document != null && !IsLoading)
+        if (IsLoading)
+        {
+            return;
+        }
+
+        if (Document != null)
         {
             IsLoading = true;
 
@@ -346,7 +351,7 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
         }
         else
         {
-            // With no document, or while another load is running, the grid is cleared.
+            // With no document the grid is cleared.
             Rows = new ObservableCollection<CalculationMultiAdaptorRowViewModel>();
         }
         IsLoading = false;
