@@ -209,11 +209,10 @@ namespace NetSuite
                                     cel =>
                                     cel.Anchor.Id == anchor.Id);
 
-                            if (cell != null)
+                            if (cell != null && anchor.Tags.Any())
                             {
-                                // This assumes the anchor has at least one tag and that the tag is
-                                // found in the document's tag list; First throws on an anchor with
-                                // no tags.
+                                // This assumes the anchor's first tag is found in the document's
+                                // tag list.
                                 IXbrlTag tag =
                                     Document.XbrlTags.Find(anchor.Tags.First());
 

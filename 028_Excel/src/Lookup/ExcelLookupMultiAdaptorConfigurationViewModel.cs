@@ -384,8 +384,8 @@ namespace Excel.Lookup
                         {
                             // For DPM documents the data type, element and taxonomy come from the
                             // anchor's first XBRL tag, and only when the anchor belongs to the
-                            // selected table; otherwise the type stays NotSet.
-                            if (selectedDataCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null)
+                            // selected table and has a tag; otherwise the type stays NotSet.
+                            if (selectedDataCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null && anchor.Tags.Any())
                             {
                                 var finduct = Document.XbrlTags.Find(anchor.Tags.First());
                                 dataType = finduct.DataType;

@@ -362,7 +362,7 @@ namespace Excel.NamedRange
                             // Tag details are taken only when the anchor belongs to a cell of the
                             // selected table. Otherwise the row keeps the string type and empty
                             // taxonomy and element names.
-                            if (cells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null)
+                            if (cells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null && anchor.Tags.Any())
                             {
                                 var tag = Document.XbrlTags.Find(anchor.Tags.First());
                                 type = tag.DataType;

@@ -169,7 +169,7 @@ namespace OneStream.MultiDataAdaptorConfiguration
                     // In DPM documents, type, element and taxonomy come from the first tag only
                     // when the anchor is a cell of the selected table. Otherwise the string
                     // defaults are kept.
-                    if (tableCellByAnchorId.ContainsKey(anchor.Id))
+                    if (tableCellByAnchorId.ContainsKey(anchor.Id) && anchor.Tags.Any())
                     {
                         IXbrlTag xbrlTag = Document.XbrlTags.Find(anchor.Tags.First());
                         dataType = xbrlTag.DataType;

@@ -277,7 +277,7 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
                         // first tag of the anchor; when the anchor has no matching cell these keep
                         // their defaults.
                         ITableDataCellItem cell = tableDataCellItems.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id);
-                        if (cell != null)
+                        if (cell != null && anchor.Tags.Any())
                         {
                             IXbrlTag tag = Document.XbrlTags.Find(anchor.Tags.First());
                             dataType = tag.DataType;

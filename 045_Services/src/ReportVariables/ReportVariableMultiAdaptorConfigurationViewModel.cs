@@ -247,7 +247,7 @@ namespace Services.ReportVariables
                                 // selected-table cell takes its type, element name and taxonomy id
                                 // from its first tag; other anchors keep DataType.NotSet and
                                 // empty strings.
-                                if (tableCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null)
+                                if (tableCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null && anchor.Tags.Any())
                                 {
                                     var item = Document.XbrlTags.Find(anchor.Tags.First());
                                     dataType = item.DataType;

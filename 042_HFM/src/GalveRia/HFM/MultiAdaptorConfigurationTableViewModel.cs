@@ -252,7 +252,7 @@ namespace HFM
                     {
                         var cell = tableDataCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id);
 
-                        if (cell != null)
+                        if (cell != null && anchor.Tags.Any())
                         {
                             var xbrlTag = _parent.Document.XbrlTags.Find(anchor.Tags.First());
                             dataType = xbrlTag.DataType;

@@ -445,9 +445,9 @@ namespace Excel.Address
                     {
                         var cell = tableCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id);
 
-                        // If no table cell matches the anchor, dataType, elementName and
-                        // taxonomyId keep their defaults.
-                        if (cell != null)
+                        // If no table cell matches the anchor, or the cell has no tag, dataType,
+                        // elementName and taxonomyId keep their defaults.
+                        if (cell != null && anchor.Tags.Any())
                         {
                             var xbrlTag = this.Document.XbrlTags.Find(anchor.Tags.First());
                             dataType = xbrlTag.DataType;
