@@ -794,7 +794,7 @@ namespace NetSuite
                                                 var message = string.Format(Resources.NetSuiteDataAdaptorInvalidSelectedMembersMessage, localHfmConnection.Name);
                                                 messages.Add(GetMessageItem(document, item, message));
                                                 statusItem.RegisterError();
-                                                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Unvalidated;
+                                                item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
                                             }
 
                                             if (isLiniarProgressUpdate)

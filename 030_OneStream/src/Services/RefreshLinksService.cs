@@ -424,9 +424,8 @@ namespace OneStream.Services
             string messageText = string.Format(Resources.RefreshLinksInvalidMembersMessage, dataConnection.Name);
             refreshProcessInfo.AddMessage(refreshProcessInfo.Adaptor.GetMessageItem(refreshProcessInfo.Document, item, messageText));
             refreshProcessInfo.StatusItem.RegisterError();
-            // Invalid member mappings reset the status to the enum default rather than
-            // BadReferenceOrWrongConfiguration.
-            item.Data.AdaptorStatus = default(Common.Enums.DataAdaptorStatus);
+            // Invalid member mappings mark the anchor as failed, as the other bad references are.
+            item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
         }
 
         private static void ProcessInvalidValue(OneStreamDataConnection dataConnection, Data.ITagAnchor item, RefreshProcessInfo<OneStreamDataAdaptor> refreshProcessInfo)
