@@ -725,10 +725,17 @@ namespace GalveRia.AddTablesDialog
 
 		private void EndSaveTables(IAsyncResult result)
 		{
-			// EndInvoke rethrows any exception raised in BeginSaveTables. When it throws, the
-			// Dispatcher call below is skipped and IsBusy stays true.
+			// EndInvoke rethrows any exception raised in BeginSaveTables. It is logged here so the
+			// Dispatcher call below still runs and IsBusy is reset.
 			var call = (TableLoader)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate;
-			call.EndInvoke(result);
+			try
+			{
+				call.EndInvoke(result);
+			}
+			catch (Exception ex)
+			{
+				_logger.Error("Saving tables failed: " + ex);
+			}
 
 			// The completion callback runs on a worker thread, so bound state and the close
 			// request are marshalled back to the UI thread.
