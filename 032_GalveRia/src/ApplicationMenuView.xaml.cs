@@ -221,7 +221,10 @@ namespace GalveRia
 				_selectedDomainMemberNode.IsSelected = true;
 				// Set together with _selectedDomainMemberNode in EditDimensionTree_Selected, but
 				// it can be null if no container was found then.
-				_selectedTreeViewItem.IsSelected = true;
+				if (_selectedTreeViewItem != null)
+				{
+					_selectedTreeViewItem.IsSelected = true;
+				}
 			}
 			else
 			{
@@ -289,9 +292,14 @@ namespace GalveRia
 			var pos = document.CaretPosition;
 			var s = pos.BeginUpdateDocument();
 			// If the caret is not inside a cell, the position one character back is tried, so a
-			// caret just after a table still finds it; if neither is in a table, GetTableCell's
-			// result is dereferenced and this throws.
-			var table = ((s.Tables.GetTableCell(pos) ?? s.Tables.GetTableCell(s.CreatePosition(pos.ToInt() - 1))).Table);
+			// caret just after a table still finds it; if neither is in a table, nothing is changed.
+			var cell = s.Tables.GetTableCell(pos) ?? s.Tables.GetTableCell(s.CreatePosition(pos.ToInt() - 1));
+			if (cell == null)
+			{
+				pos.EndUpdateDocument(s);
+				return;
+			}
+			var table = cell.Table;
 			// Only the "Table (i)" style takes the document's configured indentation; every other
 			// style keeps the table's current indent, since applying a style can change it.
 			float ind = item.StyleName == "Table (i)" ? (float)CurrentDocumentService.CurrentDocument.TableSettings.Indentation : table.Indent;
