@@ -479,6 +479,7 @@ namespace GalveRia
 						commonScenarioContent.Add(scenRef);
 					});
 				}
+				EnsureTablesDocumentEditorViewModelNotNull();
 				ApplicationTaxonomy taxonomyToUse2 = (CurrentDocument.IsDPMDocument ? _tdevm.Taxonomy : _taxonomyViewModel.CurrentTaxonomy);
 				foreach (XbrlTagData tag in selectedTags)
 				{
