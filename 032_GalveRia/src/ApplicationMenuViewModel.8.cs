@@ -449,7 +449,7 @@ namespace GalveRia
 		public void SelectDefaultEntity()
 		{
 			if (Entities.Count > 0)
-				CurrentEntity = Entities.Count == 1 ? Entities[0] : Entities.Where(entity => entity.IsDefault).Single();
+				CurrentEntity = Entities.Count == 1 ? Entities[0] : Entities.Where(entity => entity.IsDefault).FirstOrDefault() ?? Entities[0];
 		}
 
 		#endregion
