@@ -33,9 +33,8 @@ namespace GalveRia
 		{
 			var dataTagsPanelViewModel = _container.Resolve<DataTagsPanelViewModel>();
 
-			// The panel's "value updating disabled" flag is passed as the updateValue parameter as
-			// it stands, without inversion.
-			ApplyTag(dataTagsPanelViewModel.SelectedNode, _tablesDocumentEditor.SelectedCellAnchorIds, dataTagsPanelViewModel.IsDataAdaptorValueUpdatingDisabled);
+			// The panel's "value updating disabled" flag is inverted to form the updateValue parameter.
+			ApplyTag(dataTagsPanelViewModel.SelectedNode, _tablesDocumentEditor.SelectedCellAnchorIds, !dataTagsPanelViewModel.IsDataAdaptorValueUpdatingDisabled);
 		}
 		
 		public void ApplyTag(TaxonomyNodeBase taxonomyNode, IEnumerable<string> anchorIds, bool updateValue)

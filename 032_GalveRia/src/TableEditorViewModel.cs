@@ -520,7 +520,7 @@ namespace GalveRia
             var dataTagsPanelViewModel = _container.Resolve<DataTagsPanelViewModel>();
             // The tag comes from the data-tags panel's current node and is applied to the document
             // editor's selection.
-            _tdevm.PerformDropTag(dataTagsPanelViewModel.SelectedNode, _tdevm.SelectedCellAnchorIds, dataTagsPanelViewModel.IsDataAdaptorValueUpdatingDisabled);
+            _tdevm.PerformDropTag(dataTagsPanelViewModel.SelectedNode, _tdevm.SelectedCellAnchorIds, !dataTagsPanelViewModel.IsDataAdaptorValueUpdatingDisabled);
         }
 
         /// <summary>
