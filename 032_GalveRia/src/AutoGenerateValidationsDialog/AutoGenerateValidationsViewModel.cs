@@ -153,6 +153,12 @@ namespace GalveRia.AutoGenerateValidationsDialog
 
         private int CreateCustomValidationRuleNotPerRowOrColumn(ICollection<string> anchorIdsToUseForRule)
         {
+            // A rule needs at least two anchors: one total and one addend.
+            if (anchorIdsToUseForRule.Count < 2)
+            {
+                return 0;
+            }
+
             ICustomValidationRuleViewModel customValidationRuleViewModel = _customValidationRuleFactory.Create();
 
             customValidationRuleViewModel.Name = Name;
@@ -161,13 +167,12 @@ namespace GalveRia.AutoGenerateValidationsDialog
             IExpressionDataBag expressionDataBag = _expressionDataService.GetExpressionData(anchorIdsToUseForRule, _currentDocumentService.CurrentDocument);
             // Removing the total from the shared list also changes the caller's collection, so the
             // sum-all branch must not use this list afterwards; it doesn't, because the two modes
-            // exclude each other. With an empty list, Last or First throws.
+            // exclude each other.
             string anchorIdToRemove = IsLastObjectTheTotal ? anchorIdsToUseForRule.Last() : anchorIdsToUseForRule.First();
 
             anchorIdsToUseForRule.Remove(anchorIdToRemove);
             // Example with ids a, b, c and last as total: "(a+b)-c". With first as total:
-            // "a-(b+c)". With a single id the remaining list is empty, the aggregate yields an
-            // empty string, and the result is ")-a".
+            // "a-(b+c)". The remaining list always holds at least one id.
             string invariantExpression = GenerateInvariantExpressionForAnchorIds(anchorIdsToUseForRule, id => "(" + id, exp => IsLastObjectTheTotal ? exp + ")-" + anchorIdToRemove : anchorIdToRemove + "-" + exp + ")");
 
             customValidationRuleViewModel.RuleExpression = _expressionDataService.ConvertToExpressionWithAnchorNames(invariantExpression, expressionDataBag);
@@ -225,6 +230,7 @@ namespace GalveRia.AutoGenerateValidationsDialog
                     ICustomValidationRuleViewModel customValidationRuleViewModel = _customValidationRuleFactory.Create();
 
                     customValidationRuleViewModel.AnchorIds.AddRange(anchorIdsPerRowOrColumn);
+                    customValidationRuleViewModel.AnchorIds.Add(anchorIdToRemove);
                     customValidationRuleViewModel.Name = GetNewRuleName(Name, IsPerColumn ? "Column" : "Row", rowOrColIndex);
                     customValidationRuleViewModel.IsActive = true;
                     customValidationRuleViewModel.InvariantExpression = invariantExpression;
