@@ -43,7 +43,7 @@ namespace GalveRia.Automation
 
 		public ITextRangeProvider DocumentRange
 		{
-			get { return new RichEditControlTextSelectionAutomationProvider(_owner, null); }
+			get { return new RichEditControlTextSelectionAutomationProvider(_owner, _owner.Document.Range); }
 		}
 
 		void IScrollProvider.Scroll(ScrollAmount horizontalAmount, ScrollAmount verticalAmount)
