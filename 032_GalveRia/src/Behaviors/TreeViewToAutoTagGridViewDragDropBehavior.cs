@@ -178,6 +178,11 @@ namespace GalveRia.Behaviors
 
       private void OnDrop(object sender, DragEventArgs e)
       {
+         // The target row is used by this drop only, whether or not it is taken, since a drop
+         // raises no drag leave.
+         var dropItemIndex = _dropItemIndex;
+         _dropItemIndex = -1;
+
          var gridView = sender as Telerik.Windows.Controls.RadGridView;
 
          var autoTagPaneModel = gridView?.DataContext as AutoTagPaneViewModel;
@@ -202,14 +207,14 @@ namespace GalveRia.Behaviors
 
          // An index outside the list, including the -1 default and a row that has since been
          // removed, falls back to appending a new row.
-         if (_dropItemIndex < 0 || _dropItemIndex >= items.Count)
+         if (dropItemIndex < 0 || dropItemIndex >= items.Count)
          {
             row = autoTagPaneModel.CreateNewRow();
             items.Add(row);
          }
          else
          {
-            row = items[_dropItemIndex];
+            row = items[dropItemIndex];
          }
 
          if (row == null)
@@ -259,8 +264,8 @@ namespace GalveRia.Behaviors
          }
 
          // Labels are compared ignoring case, so "Revenue" and "revenue" count as a duplicate. A
-         // row with a null ReportLabel would throw here.
-         if (!items.Any(r => r.ReportLabel.Equals(dragItem.PrimaryTag.DisplayLabel, System.StringComparison.InvariantCultureIgnoreCase)))
+         // row with a null ReportLabel never matches.
+         if (!items.Any(r => string.Equals(r.ReportLabel, dragItem.PrimaryTag.DisplayLabel, System.StringComparison.InvariantCultureIgnoreCase)))
          {
             if (_dropItemIndex >= 0)
             {
