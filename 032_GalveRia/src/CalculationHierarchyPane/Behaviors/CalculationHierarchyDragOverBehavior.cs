@@ -46,7 +46,7 @@ namespace GalveRia.CalculationHierarchyPane.Behaviors
         private void HandleTreeNodeDragOver(TreeViewDragDropOptions options)
         {
             // Another behavior has already forbidden this drop, so its cue text is kept.
-            if (options.DropAction.HasFlag(DropAction.None)) return;
+            if (options.DropAction == DropAction.None) return;
 
             if (IsDraggingOnEmptySpace(options))
             {

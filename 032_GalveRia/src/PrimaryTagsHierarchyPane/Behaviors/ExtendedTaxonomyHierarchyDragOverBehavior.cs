@@ -44,7 +44,7 @@ namespace GalveRia.PrimaryTagsHierarchyPane.Behaviors
             DomainEvents.Raise(new ChangeExtendedTaxonomyHierarchyDragVisualContentRequestedEvent(e.Data, isEditor: false));
 
             if (!TryGetDragDropOptions(e.Data).Match(out var options) ||
-                options.DropAction.HasFlag(DropAction.None))
+                options.DropAction == DropAction.None)
             {
                 return;
             }

@@ -53,7 +53,7 @@ namespace GalveRia.PrimaryTagsHierarchyPane.Behaviors
 
         private void HandleTreeNodeDrop(TreeViewDragDropOptions options)
         {
-            if (options.DropAction.HasFlag(DropAction.None) ||
+            if (options.DropAction == DropAction.None ||
                 options.DropPosition == DropPosition.None)
             {
                 return;
