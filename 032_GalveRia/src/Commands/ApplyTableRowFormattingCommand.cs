@@ -174,6 +174,7 @@ namespace GalveRia.Commands
 
 				// The cell is added to the selection because ChangeTableCellBorders acts on the
 				// selected cells. Its left and right borders are carried over unchanged.
+				_currentDocumentEditorService.CurrentDocumentEditor.Document.Selection.Clear();
 				_currentDocumentEditorService.CurrentDocumentEditor.Document.Selection.AddTableCellToSelection(cell);
 				_currentDocumentEditorService.CurrentDocumentEditor.ChangeTableCellBorders(new TableCellBorders(cell.Borders.Left, topBorder, cell.Borders.Right, bottomBorder));
 			}
