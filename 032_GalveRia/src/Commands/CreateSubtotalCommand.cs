@@ -321,6 +321,7 @@ namespace GalveRia.Commands
             string subtotalAnchorId;
             IGenericDataObject calculationDataObject = null;
             ITagAnchor subtotalAnchor = null;
+            orderedAnchorIds = orderedAnchorIds.ToList();
             if (isFirstObjectTheTotal)
             {
                 // The total is chosen by position before the subtotal filter runs, so the total
