@@ -77,6 +77,11 @@ namespace GalveRia.Commands
                         var UnAuthorisedExceptionMessage =  string.Format("GalveRia " + GalveRia.Properties.Resources.DeleteFileCommandUnauthorisedExceptionMessage, path);
                         _messageService.ShowError(UnAuthorisedExceptionMessage);
                     }
+                    catch (IOException ex)
+                    {
+                        _log.Error($"An exception during deleting template file '{path}' : {ex}");
+                        _messageService.ShowError(ex.Message);
+                    }
                 }
             }
             else
