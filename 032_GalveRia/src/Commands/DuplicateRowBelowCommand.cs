@@ -39,11 +39,15 @@ namespace GalveRia.Commands
             DuplicateRowBelowDialog.DuplicateRowBelowDialog dlg = _container.Resolve<DuplicateRowBelowDialog.DuplicateRowBelowDialog>();
 
             dlg.Owner = Application.Current.MainWindow;
+            // OK closes the dialog through the view model's close request without setting a
+            // dialog result, so that request is what marks the count as confirmed.
+            bool confirmed = false;
+            dlg.DuplicateRowBelowViewModel.RequestClose += (sender, e) => confirmed = true;
             dlg.ShowDialog();
 
-            // The row expansion runs after the dialog closes whatever way it closed, so the guard
-            // on the expand command is the only check before using the chosen count.
-            if (_avm.ExpandRowUsingCSTCommand.CanExecute(null))
+            // The row expansion runs only when OK confirmed the dialog, and the guard
+            // on the expand command is checked before using the chosen count.
+            if (confirmed && _avm.ExpandRowUsingCSTCommand.CanExecute(null))
             {
                 _avm.ExpandRowUsingCSTCommand.Execute(dlg.DuplicateRowBelowViewModel.NumericUpDownValue);
             }
