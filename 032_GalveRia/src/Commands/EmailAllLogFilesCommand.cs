@@ -134,12 +134,17 @@ namespace GalveRia.Commands
             var zipFile = $@"Log Files ({DateTime.Now:yyyy-MM-dd} {DateTime.Now:HH-mm-ss}).zip";
             var zippedFolderLocation = Path.Combine(tempLocation, zipFile);
 
-            CreateZippedFolder(logFolder, zippedFolderLocation);
-
-            // Reopens in append mode and retakes the lock so logging carries on after zipping; if
-            // zipping throws, this step is skipped.
-            logFile.LockingModel.OpenFile(logFile.File, true, logFile.Encoding);
-            logFile.LockingModel.AcquireLock();
+            try
+            {
+                CreateZippedFolder(logFolder, zippedFolderLocation);
+            }
+            finally
+            {
+                // Reopens in append mode and retakes the lock so logging carries on after zipping,
+                // whether or not zipping succeeded.
+                logFile.LockingModel.OpenFile(logFile.File, true, logFile.Encoding);
+                logFile.LockingModel.AcquireLock();
+            }
 
             return zippedFolderLocation;
         }
