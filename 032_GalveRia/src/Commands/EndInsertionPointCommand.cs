@@ -73,7 +73,15 @@ namespace GalveRia.Commands
                 }
                 else
                 {
-                    ((Span) caretParagraph.Inlines.First).Text += " ";
+                    var firstSpan = caretParagraph.Inlines.First as Span;
+                    if (firstSpan != null)
+                    {
+                        firstSpan.Text += " ";
+                    }
+                    else
+                    {
+                        caretParagraph.Inlines.Add(new Span(" "));
+                    }
                     _currentDocumentEditorService.UpdateEditorLayout();
                     _currentDocumentEditorService.CurrentDocumentEditor.Document.CaretPosition.MoveToCurrentLineEnd();
                 }
