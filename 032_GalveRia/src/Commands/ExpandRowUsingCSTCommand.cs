@@ -107,7 +107,7 @@ namespace GalveRia.Commands
 					cell.EnumerateChildrenOfType<Data.DataTagAnnotationRangeStart>().ToList();
 				if (dataStartTags != null && dataStartTags.Count > 0)
 				{
-					dataStartObjects.AddRange(dataStartTags);
+					dataStartObjects.Add(dataStartTags.First());
 					foreach (Data.DataTagAnnotationRangeStart dob in dataStartTags)
 					{
 						mAnchorInfo.Add(new AnchorInfoInTable(dob.AnchorRef, cell.GridRowIndex, cell.GridColumnIndex));
@@ -153,7 +153,7 @@ namespace GalveRia.Commands
 					{
 						if (tagAnchor.Tags.Any())
 						{
-							xbrlTags.AddRange(_currentDocumentService.CurrentDocument.XbrlTags.GetTags(tagAnchor.Tags));
+							xbrlTags.Add(_currentDocumentService.CurrentDocument.XbrlTags.GetTags(tagAnchor.Tags).FirstOrDefault());
 						}
 						else
 						{
@@ -162,6 +162,10 @@ namespace GalveRia.Commands
 							xb.AnchorRef = tagAnchor.Id;
 							xbrlTags.Add(xb);
 						}
+					}
+					else
+					{
+						xbrlTags.Add(null);
 					}
 				}
 				else
@@ -183,7 +187,9 @@ namespace GalveRia.Commands
 			if (!isDuplicateRow)
 			{
 				IReadOnlyCollection<Data.ITypedDomainItem> typedDomainMembers = _currentDocumentService.CurrentDocument.TypedDomainMembers;
-				foreach (Data.XbrlTagData xt in xbrlTags)
+				// Every tag of every anchor in the row is checked, not only the first tag of each cell
+				// that xbrlTags keeps per column.
+				foreach (Data.XbrlTagData xt in mAnchorInfo.Select(a => _currentDocumentService.CurrentDocument.TagAnchors.TryFind(a.AnchorRef)).Where(a => a != null).SelectMany(a => _currentDocumentService.CurrentDocument.XbrlTags.GetTags(a.Tags)))
 				{
 					if (xt != null)
 					{
@@ -304,10 +310,10 @@ namespace GalveRia.Commands
 							if (sameTaxonomyAndDimension != null && sameTaxonomyAndDimension.Count > 0)
 							{
 								// Expanding gives one row per dimension member. The source row
-								// counts as one of them, so only the member count minus one new
-								// rows are created. With no matching dimension the count stays 0
-								// and the row is left as it is.
-								rowsToCreate = sameTaxonomyAndDimension.First().Members.Count - 1;
+								// is removed afterwards, so one new row is created per member.
+								// With no matching dimension the count stays 0 and the row is
+								// left as it is.
+								rowsToCreate = sameTaxonomyAndDimension.First().Members.Count;
 							}
 
 						}
@@ -505,7 +511,7 @@ namespace GalveRia.Commands
 												TypedTaxonomyViewModel tVm =
 													_customSecondaryTagsViewModel.Taxonomies.Where(tax => tax.UniqueId == actualData.First().TaxonomyId)
 														.Single();
-												if (tVm != null)
+												if (tVm != null && firstTag != null && firstTag.SegmentContent.Union(firstTag.ScenarioContent).Any())
 												{
 													List<TypedDimensionViewModel> sameTaxonomyAndDimension =
 														tVm.TypedDimensions.Where(
@@ -526,9 +532,9 @@ namespace GalveRia.Commands
 														{
 															// The wrap subtracts count only once, so it holds
 															// only while k stays below twice the member count.
-															// Since rowsToCreate is the member count minus one,
-															// each new row gets a different member from the
-															// source row.
+															// Since rowsToCreate is the member count, the new
+															// rows together get every member, the source row's
+															// member included.
 															k = k == count ? 0 : k - count;
 														}
 
