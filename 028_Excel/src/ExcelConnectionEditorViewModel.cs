@@ -1490,11 +1490,11 @@ namespace Excel
         {
             
             // Relative paths are offered only once the document has been saved, for paths already
-            // relative or whose folder contains the document's folder as a substring, so a
-            // subfolder of the document folder qualifies too.
+            // relative or whose folder is the document's folder or lies under it, so a subfolder
+            // of the document folder qualifies too.
             return (Document?.IsSaved ?? false) && ! string.IsNullOrWhiteSpace(connectionPath) &&
                 (! UriHelper.IsAbsolutePath(connectionPath) ||
-                 Path.GetDirectoryName(connectionPath).Contains(Path.GetDirectoryName(Document.FilePath)));
+                 (Path.GetDirectoryName(connectionPath).TrimEnd('\\') + "\\").StartsWith(Path.GetDirectoryName(Document.FilePath).TrimEnd('\\') + "\\", StringComparison.Ordinal));
         }
 
         private string GetAbsolutePathFromRelativePath(string relativePath)

@@ -173,10 +173,10 @@ namespace GalveRia.Commands
 			}
 			catch (Exception e)
 			{
-				// The error is shown and then rethrown. In an async void Execute the rethrow
-				// reaches the synchronization context, which may end the application.
+				// The error is logged and shown. It is not rethrown, since in an async void Execute
+				// the rethrow would reach the synchronization context, which may end the application.
 				this._messageService.ShowError(e.Message);
-				throw;
+				this._logger.Error($"An exception during exporting tables : {e}");
 			}
 			finally
 			{
@@ -303,7 +303,7 @@ namespace GalveRia.Commands
 						// must be saved for its FilePath to be used.
 						if ((this._avm.CurrentDocument?.IsSaved ?? false) &&
 							!string.IsNullOrWhiteSpace(connection.Configuration["Filename"]) &&
-							Path.GetDirectoryName(connection.Configuration["Filename"]).Contains(Path.GetDirectoryName(this._avm.CurrentDocument.FilePath)))
+							(Path.GetDirectoryName(connection.Configuration["Filename"]).TrimEnd('\\') + "\\").StartsWith(Path.GetDirectoryName(this._avm.CurrentDocument.FilePath).TrimEnd('\\') + "\\", StringComparison.Ordinal))
 						{
 							connection.Configuration["Filename"] = connection.Configuration["Filename"]
 								.Remove(0, Path.GetDirectoryName(this._avm.CurrentDocument.FilePath).Length);
