@@ -69,8 +69,9 @@ namespace GalveRia.Commands
             this._avm.SetFocusCommand.Execute("Tag");
             // Selection is deferred until the pane raises TagsPaneLoaded, because its grids may
             // not hold rows until focus has switched to it. The weak subscription keeps the view
-            // model from holding this command alive. A handler is added on every execute and never
-            // removed here.
+            // model from holding this command alive. Any handler from an earlier execute is
+            // removed first, so only one is attached.
+            System.Windows.WeakEventManager<TagsPaneViewModel, EventArgs>.RemoveHandler(this._tvm, "TagsPaneLoaded", this._tvm_TagsPaneLoaded);
             System.Windows.WeakEventManager<TagsPaneViewModel, EventArgs>.AddHandler(this._tvm, "TagsPaneLoaded", this._tvm_TagsPaneLoaded);
         }
 
