@@ -201,7 +201,14 @@ namespace GalveRia.Commands
         /// <param name="result">Given asynchronous result.</param>
         private void EndDataObjectProcessing(IAsyncResult result)
         {
-            ((DataObjectProcessor)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+            try
+            {
+                ((DataObjectProcessor)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("Finding Unmapped Data Objects failed", ex);
+            }
 
             // This callback runs on the worker thread, so the busy indicator and focus change are
             // marshalled to the UI thread.
