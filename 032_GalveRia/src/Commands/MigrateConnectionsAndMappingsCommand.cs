@@ -463,7 +463,16 @@ namespace GalveRia.Commands
          // Standard pattern for delegate BeginInvoke: EndInvoke must be called on the original
          // delegate to get the result and rethrow any worker exception.
          var del = (DataAdaptorMigrator)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate;
-         var anchorsToUpdate = del.EndInvoke(result);
+         List<string> anchorsToUpdate;
+         try
+         {
+            anchorsToUpdate = del.EndInvoke(result);
+         }
+         catch (Exception ex)
+         {
+            Log.Error("Migration of data adaptors failed.", ex);
+            anchorsToUpdate = new List<string>();
+         }
 
          Progress -= MigrateConnectionsAndMappingsCommand_Progress;
 
