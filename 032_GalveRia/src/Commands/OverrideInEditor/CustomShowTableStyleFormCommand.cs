@@ -25,8 +25,8 @@ namespace GalveRia.Commands.OverrideInEditor
         }
 
         /// <summary>
-        /// This overload sets no snapshot processor, so ending a command built through it reaches
-        /// Process on a null field.
+        /// This overload sets no snapshot processor, so ending a command built through it skips
+        /// processing the snapshot.
         /// </summary>
         public CustomShowTableStyleFormCommand(IRichEditControl control, TableStyle style)
             : base(control, style)
@@ -49,7 +49,7 @@ namespace GalveRia.Commands.OverrideInEditor
         /// </summary>
         protected override void NotifyEndCommandExecution(ICommandUIState state)
         {
-            _stylesSnapshotProcessor.Process(Control.Document, _stylesSnapshot);
+            _stylesSnapshotProcessor?.Process(Control.Document, _stylesSnapshot);
             base.NotifyEndCommandExecution(state);
         }
     }
