@@ -64,9 +64,15 @@ namespace GalveRia.Commands
                             var tablePosition = new Telerik.Windows.Documents.DocumentPosition(_avm.CurrentDocument.CurrentSegment.Content.CaretPosition, true);
 
                             var inlines = table.EnumerateChildrenOfType<Telerik.Windows.Documents.Model.Inline>();
-                            // Assumes every cell holds at least one inline with a layout box;
-                            // First throws on a cell with none.
-                            tablePosition.MoveToInline(inlines.First().FirstLayoutBox as Telerik.Windows.Documents.Layout.InlineLayoutBox, 0);
+                            // Assumes the first inline of a cell has a layout box;
+                            // a cell with no inline has no position to compare and is coloured as selected.
+                            var firstInline = inlines.FirstOrDefault();
+                            if (firstInline == null)
+                            {
+                                ApplyCellBackground(table, color);
+                                continue;
+                            }
+                            tablePosition.MoveToInline(firstInline.FirstLayoutBox as Telerik.Windows.Documents.Layout.InlineLayoutBox, 0);
                             tablePosition.MoveToFirstPositionInTableCell();
                             var tablePositionEnd = new Telerik.Windows.Documents.DocumentPosition(tablePosition, true);
                             tablePositionEnd.MoveToLastPositionInTableCell();
@@ -93,7 +99,10 @@ namespace GalveRia.Commands
                 // Goes through the layout box to reach the paragraph model; a child that is not a
                 // paragraph gives null here.
                 var cellParagraph = paragraph.FirstLayoutBox.AssociatedDocumentElement as Telerik.Windows.Documents.Model.Paragraph;
-                cellParagraph.Background = color;
+                if (cellParagraph != null)
+                {
+                    cellParagraph.Background = color;
+                }
             }
         }
     }
