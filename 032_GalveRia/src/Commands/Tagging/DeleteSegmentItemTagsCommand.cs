@@ -50,11 +50,12 @@ namespace GalveRia.Commands.Tagging
 			// still match the state in which CanExecute returned true.
 			var document = _currentDocumentService.CurrentDocument;
 			var tagAnchor = GetTagAnchorAssociatedWithCurrentHierarchyItem(_currentDocumentService.CurrentHierarchyItemId);
+			// Reads the XBRL tags by the anchor's tag list before the repository removal runs,
+			// so the lookup goes by the anchor's state at that point.
+			var xbrlTags = document.XbrlTags.GetTags(tagAnchor.Tags);
 			// The tag list is passed as a read-only copy taken before removal starts.
 			_segmentItemTagRemovalService.RemoveFromRepositories(document, tagAnchor, tagAnchor.Tags.ToReadOnly());
-			// Reads the XBRL tags by the anchor's tag list after the repository removal has run,
-			// so the lookup goes by the anchor's state at that point.
-			_coreToExtensionTaxonomyNodeMappingService.TryRemoveTaxonomyNodes(document.XbrlTags.GetTags(tagAnchor.Tags));
+			_coreToExtensionTaxonomyNodeMappingService.TryRemoveTaxonomyNodes(xbrlTags);
 		}
 
 		[SuppressMessage("Minor Code Smell", "S1067:Expressions should not be too complex",
