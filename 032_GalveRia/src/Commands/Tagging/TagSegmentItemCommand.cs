@@ -140,7 +140,7 @@ namespace GalveRia.Commands.Tagging
 
             // A hierarchy item that is not found among the segments is treated as a folder;
             // tagging a folder needs Inline XBRL support beyond the first version.
-            if (IsFolderSelected(_currentDocumentService.CurrentHierarchyItemId) && !IsInlineXbrlSupportedAboveThanFirstVersion())
+            if (IsFolderSelected(GetSegmentItemId(segmentHierarchyItemId)) && !IsInlineXbrlSupportedAboveThanFirstVersion())
             {
                 _messageService.ShowError(ResourcesText.TagSegmentItemCommandInlineXbrlRequiredVersionErrorMessage);
                 return;
