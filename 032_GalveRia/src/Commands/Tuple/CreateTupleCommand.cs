@@ -127,16 +127,16 @@ namespace GalveRia.Commands.Tuple
 					}
 				}
 
-				_currentDocumentService.CurrentDocument.XbrlTags.SaveChanges();
-				_currentDocumentService.CurrentDocument.XbrlTuples.SaveChanges();
-
 				// The definition orders are packed into a run starting at 1. For example, orders
-				// 3, 7 and 10 become 1, 2 and 3. These new values are set after SaveChanges.
+				// 3, 7 and 10 become 1, 2 and 3. These new values are set before SaveChanges.
 				var orderedTupleItems = tupleList.OrderBy(tag => tag.TupleOrder).ToList();
 				for (var index = 0; index < orderedTupleItems.Count; index++)
 				{
 					orderedTupleItems[index].TupleOrder = index + 1;
 				}
+
+				_currentDocumentService.CurrentDocument.XbrlTags.SaveChanges();
+				_currentDocumentService.CurrentDocument.XbrlTuples.SaveChanges();
 
 				DomainEvents.Raise(new ChangeSelectionRequestedEvent());
 			}
