@@ -312,7 +312,8 @@ namespace GalveRia.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return bool.Parse(value.ToString());
+            bool result = bool.Parse(value.ToString());
+            return InvertValue ? !result : result;
         }
 
         #endregion
