@@ -96,15 +96,18 @@ namespace GalveRia.Converters
             if (!_asString)
             {
                 // For a non-nullable enum the raw value array is returned. For a nullable one a
-                // copy with one extra leading slot is made. That slot holds the enum's default
-                // value, for example 0 followed by the three members of a three-member enum.
+                // copy with one extra leading slot is made. That slot holds null, for example
+                // null followed by the three members of a three-member enum.
                 if (actualEnumType == _enumType)
                 {
                     return enumValues;
                 }
 
-                Array tempArray = Array.CreateInstance(actualEnumType, enumValues.Length + 1);
-                enumValues.CopyTo(tempArray, 1);
+                Array tempArray = Array.CreateInstance(_enumType, enumValues.Length + 1);
+                for (int i = 0; i < enumValues.Length; i++)
+                {
+                    tempArray.SetValue(enumValues.GetValue(i), i + 1);
+                }
 
                 return tempArray;
             }
@@ -119,10 +122,10 @@ namespace GalveRia.Converters
 
             // Each member's Description attribute, when present, replaces its name. Members
             // without one show their ToString name.
-            foreach (object enumValue in Enum.GetValues(_enumType))
+            foreach (object enumValue in enumValues)
             {
                 string description = enumValue.ToString();
-                var members = _enumType.GetField(description).GetCustomAttributes(typeof(DescriptionAttribute), false);
+                var members = actualEnumType.GetField(description).GetCustomAttributes(typeof(DescriptionAttribute), false);
                 if (members.Length > 0)
                 {
                     description = ((DescriptionAttribute)members[0]).Description;
