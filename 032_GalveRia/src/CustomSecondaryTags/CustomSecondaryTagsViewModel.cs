@@ -817,9 +817,9 @@ namespace GalveRia.CustomSecondaryTags
             headersExist = false;
             headerCount = 0;
 
-            // Every sheet is checked, and the last sheet with "Name" in A1 decides the result. The
-            // active sheet stays on the last sheet, which is the one ProcessTemplate then reads.
-            for (int sheet = 1; sheet <= file.SheetCount; sheet++)
+            // Sheets are checked in order until one has "Name" in A1 and matching headers; that
+            // sheet stays active, and it is the one ProcessTemplate then reads.
+            for (int sheet = 1; sheet <= file.SheetCount && !headersExist; sheet++)
             {
                 string sheetName = file.GetSheetName(sheet);
                 file.ActiveSheetByName = sheetName;
