@@ -32,6 +32,8 @@ namespace GalveRia.DataAdaptorConfiguration.Behaviors
         /// </summary>
         private void MergeDataAdaptorDictionaries()
         {
+            if (AssociatedObject == null)
+                return;
             var resourceDictionariesContainer = ServiceLocator.Current.GetInstance<IDataAdaptorResourceDictionariesContainer>();
             AssociatedObject.Resources.MergedDictionaries.Clear();
             AssociatedObject.Resources.MergedDictionaries.AddRange(resourceDictionariesContainer.ResourceDictionaries);
