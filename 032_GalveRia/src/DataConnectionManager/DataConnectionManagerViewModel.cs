@@ -139,7 +139,7 @@ namespace GalveRia.DataConnectionManager
         public void Initialise()
         {
             // Create a Connection View Model for each supported Data Connection
-            _connectionViewModels = new ObservableCollection<IEditConnections>();
+            this.ConnectionViewModels.Clear();
             // Tabs follow the providers' DisplayOrder ascending.
             var orderedConnectionProviderInfos = _dataService.GetAvailableConnectionProviderInfos(_applicationMenuViewModel.CurrentDocument).OrderBy(info => info.DisplayOrder);
             foreach (var providerInfo in orderedConnectionProviderInfos)
@@ -154,7 +154,7 @@ namespace GalveRia.DataConnectionManager
                 editorTypeInstance.Document = _applicationMenuViewModel.CurrentDocument;
                 // Provider and Document are set before LoadConnections, which may depend on both.
                 editorTypeInstance.LoadConnections();
-                // Weak subscriptions let editors be collected after Initialise replaces the
+                // Weak subscriptions let editors be collected after Initialise clears the
                 // collection, without keeping this view model alive.
                 WeakEventManager<IEditConnections, ConnectToServerEventArgs>.AddHandler(editorTypeInstance, "ConnectToServer", this.connEditor_ConnectToServer);
                 WeakEventManager<IEditConnections, RequestCloseEventArgs>.AddHandler(editorTypeInstance, "SavedConnection", this.connEditor_SavedConnection);
