@@ -30,6 +30,7 @@ using Services.Application.Contracts;
 using Services.Application.Contracts.MessageService;
 using Services.Events;
 using System.Windows.Threading;
+using System.Threading;
 using System.Runtime;
 using log4net;
 using GalveRia.Properties;
@@ -73,6 +74,8 @@ namespace GalveRia.DataTagsPanel
         private bool _dataTagsIsPinned;
         private bool _isDataAdaptorValueUpdatingDisabled;
         private bool _isDpm;
+        private readonly object _loadLock = new object();
+        private int _activeLoads;
 
         public event EventHandler<EventArgs> SetSearchText;
         public event EventHandler<ExpandToPrimaryTreeNodeEventArgs> ExpandToDataTagsTreeNode;
@@ -532,22 +535,26 @@ namespace GalveRia.DataTagsPanel
         /// </summary>
         private void BeginLoading(bool refreshData)
         {
+            Interlocked.Increment(ref _activeLoads);
             Dispatcher.Invoke(() =>
             {
                 BusyMessage = Resources.DataTagsPanelViewModelBusyMessage;
                 IsWorking = true;
             }, DispatcherPriority.Send);
 
-            if (_avm.CurrentDocument != null)
+            lock (_loadLock)
             {
-                DataTagsPresentation = _taxonomyService.GetDataTagHierarchy(_avm.CurrentDocument, refreshData);
-                DataTagsPresentation.IsExpanded = false;
-                IsDpm = _avm.CurrentDocument.IsDPMDocument;
-            }
-            else
-            {
-                DataTagsPresentation = new TaxonomyNodeSlim();
-                IsDpm = false;
+                if (_avm.CurrentDocument != null)
+                {
+                    DataTagsPresentation = _taxonomyService.GetDataTagHierarchy(_avm.CurrentDocument, refreshData);
+                    DataTagsPresentation.IsExpanded = false;
+                    IsDpm = _avm.CurrentDocument.IsDPMDocument;
+                }
+                else
+                {
+                    DataTagsPresentation = new TaxonomyNodeSlim();
+                    IsDpm = false;
+                }
             }
         }
 
@@ -568,10 +575,11 @@ namespace GalveRia.DataTagsPanel
             }
             finally
             {
-                // The busy flag is cleared on both success and failure.
+                // The busy flag is cleared on both success and failure once no load remains.
+                Interlocked.Decrement(ref _activeLoads);
                 Dispatcher.Invoke(() =>
                 {
-                    IsWorking = false;
+                    IsWorking = Volatile.Read(ref _activeLoads) > 0;
                 }, DispatcherPriority.Send);
             }
         }
@@ -583,8 +591,8 @@ namespace GalveRia.DataTagsPanel
 #pragma warning restore 219
 
             var requestDelegate = new DataTagsLoader(BeginLoading);
-            // Loading is asynchronous and returns immediately, so overlapping calls can run
-            // BeginLoading concurrently.
+            // Loading is asynchronous and returns immediately; overlapping calls are serialized
+            // inside BeginLoading.
             requestDelegate.BeginInvoke(refreshData, EndLoading, null);
         }
 
