@@ -87,11 +87,11 @@ namespace GalveRia.DpmServices
         private string BuildGetRowQuery()
         {
             // Identifiers escape "]" and literals double "'" so names can be embedded in the SQL
-            // text. The context id is inserted unquoted.
+            // text. The context id is inserted as a quoted literal.
             var query = $"USE [{EscapeIdentifier(_source.Connection.Database)}];" + Environment.NewLine
                       + "SELECT [Row], [Column], [Value]" + Environment.NewLine
                       + $"FROM {GetDataTableName()}" + Environment.NewLine
-                      + $"WHERE [ContextID] = {_source.ContextId}" + Environment.NewLine
+                      + $"WHERE [ContextID] = '{EscapeLiteral(_source.ContextId)}'" + Environment.NewLine
                       + $"AND [Table] = '{EscapeLiteral(_source.TableMapping.SqlTable.Name)}'";
 
             if (_source.TableMapping.SqlTable.ZAxis.Match(out var sheet))
