@@ -84,6 +84,7 @@ namespace GalveRia
                 // The cast throws InvalidCastException for any ICommand that is not this wrapper
                 // type. A null value passes the cast.
                 _showFindReplaceDialogCommand = (RichTextBoxCommandWrapper<ShowFindReplaceDialogCommand>) value;
+                FindAndReplaceDialog.BoundCommand = _showFindReplaceDialogCommand;
                 this.OnPropertyChanged();
             }
         }
@@ -201,8 +202,8 @@ namespace GalveRia
 
             PrintPreviewFile.BoundCommand = new DelegateCommand(ExecutePrintPreviewCommand, CanExecutePrintPreviewCommand);
             // At construction the backing field has not been assigned yet, so this binds whatever
-            // ShowFindReplaceDialogCommand returns then. Setting the property later does not
-            // rebind FindAndReplaceDialog.
+            // ShowFindReplaceDialogCommand returns then. Setting the property later rebinds
+            // FindAndReplaceDialog.
             FindAndReplaceDialog.BoundCommand = ShowFindReplaceDialogCommand;
             // Only changes of the menu view model's property with this name are forwarded, so the
             // binding re-reads ShouldSpellCheckAsYouType.
