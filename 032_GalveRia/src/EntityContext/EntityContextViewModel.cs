@@ -497,6 +497,8 @@ namespace GalveRia.EntityContext
                 // so SelectedCountry must never be set to null. The lookup also needs a current
                 // document, because it reads IsDPMDocument from it.
                 case nameof(SelectedCountry):
+                    if (_schemes == null)
+                        _schemes = new ObservableCollection<EntityScheme>();
                     _schemes.Clear();
                     var taxonomy = _taxonomyService.GetTaxonomyConfiguration(_avm.CurrentDocument.IsDPMDocument);
                     var list = taxonomy.Children.Where(item => item.Label == _selectedCountry.Name)
@@ -839,15 +841,15 @@ namespace GalveRia.EntityContext
                                 _nameValid = true;
                                 break;
                             }
-                            // The flag is overwritten on every iteration, so only the outcome for
-                            // the last entity survives. The returned message, however, is kept
-                            // from any match.
+                            // The loop stops at the first other entity with the same name, so the
+                            // flag stays false and the message is kept.
                             foreach (var item in Entities)
                             {
                                 if (item.Name == _nameEdit.Trim() && item.Id != _editUniqueId)
                                 {
                                     result = Resources.EntityContextViewModelNameToEditAlreadyExistsErrorMessage;
                                     _nameValid = false;
+                                    break;
                                 }
                                 else
                                     _nameValid = true;
