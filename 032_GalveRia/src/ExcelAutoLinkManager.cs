@@ -70,7 +70,7 @@ namespace GalveRia
             // even when no named range adaptor is found.
             _avm.StartUILevelBusyIndicator(Properties.Resources.ExcelDPMNamedRangeAdaptorViewModelBusyMessage, 100);
             // Matching is done on part of the adaptor type name; when no adaptor matches, nothing
-            // is changed and bulk change events are not resumed on this path.
+            // is changed and bulk change events are resumed without a refresh.
             var namedRangeAdaptor = _dataService.GetAvailableAdaptors(_avm.CurrentDocument).
                 FirstOrDefault(adap => adap.TypeName.Contains("ExcelNamedRangeDataAdaptor"));
 
@@ -124,6 +124,10 @@ namespace GalveRia
                 }
 
                 _avm.RaiseSelectedTableChanged();
+            }
+            else
+            {
+                _avm.ResumeBulkChangeEvents();
             }
 
             _avm.EndUILevelBusyIndicator();
