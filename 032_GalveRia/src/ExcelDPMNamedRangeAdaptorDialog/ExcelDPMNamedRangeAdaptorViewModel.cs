@@ -96,9 +96,10 @@ namespace GalveRia.ExcelDPMNamedRangeAdaptorDialog {
                 if (_connections != null) return _connections;
                 if (string.IsNullOrEmpty(_excelConnectionProviderTypeName)) {
                     // DefaultIfEmpty(null).First() gives null when no provider has ConnectionType
-                    // "Excel", and then p.TypeName throws.
+                    // "Excel", and then an empty list is returned, not cached.
                     var p = _dataService.GetAvailableConnectionProviderInfos(_avm.CurrentDocument).Where(
 	                        pro => pro.ConnectionType == "Excel").DefaultIfEmpty(null).First();
+                    if (p == null) return new ObservableCollection<IGenericDataConnection>();
 
                     _excelConnectionProviderTypeName = p.TypeName;
                 }
