@@ -598,8 +598,8 @@ namespace GalveRia.ExplorerPanel
     }
 
     /// <summary>
-    /// Callback of the asynchronous load. EndInvoke rethrows any exception from BeginLoading, and
-    /// that exception is only logged.
+    /// Callback of the asynchronous load. EndInvoke rethrows any exception from BeginLoading; that
+    /// exception is logged and the loading state and busy indicator end as after a load.
     /// </summary>
     private void EndLoading(IAsyncResult result)
     {
@@ -613,6 +613,14 @@ namespace GalveRia.ExplorerPanel
       catch (Exception ex)
       {
         _log.ErrorFormat("Exception thrown during loading Explorer Panel!\n{0}", ex.ToString());
+        if (this.IsLoadingExplorerPanel)
+        {
+          this.IsLoadingExplorerPanel = false;
+          if (_avm.IsBusyLoadingEnterprisePanels == false)
+          {
+            _avm.EndUILevelBusyIndicator();
+          }
+        }
       }
     }
 
