@@ -79,7 +79,7 @@ namespace GalveRia.Handlers
                 case EditTableCommandType.DeleteCells:
                     table.ForEachCell((cell, rowIndex, cellIndex) =>
                     {
-                        if (cell.Index != tableCell.Index || cell.Index + cell.ColumnSpan - 1 != tableCell.Index + tableCell.ColumnSpan)
+                        if (rowIndex != tableCell.Row.Index || cell.Index != tableCell.Index)
                             if (!selectedCells.Contains(cell)) return;
                         RepositionBookmarkInDeletedTable(b => b.Range.Start >= cell.ContentRange.Start && b.Range.End <= cell.ContentRange.End);
                     });
@@ -193,10 +193,11 @@ namespace GalveRia.Handlers
                                 || bookmark.IsSuppressionBookmark())
                             {
                                 var cell = subDocument.TryGetTableCell(bookmark.Range.Start.ToInt());
+                                if (cell == null && !_bookmarkLengthsByName.ContainsKey(bookmark.Name)) continue;
                                 // A suppression bookmark in the last cell of a row moves to the
                                 // start of the next row. Otherwise the end stays fixed and the
                                 // recorded length is restored.
-                                var newStart = bookmark.IsSuppressionBookmark() && cell.Next == null ? cell.Row.Next.Range.Start.ToInt() : bookmark.Range.End.ToInt() - length;
+                                var newStart = bookmark.IsSuppressionBookmark() && cell?.Next == null && cell?.Row.Next != null ? cell.Row.Next.Range.Start.ToInt() : bookmark.Range.End.ToInt() - length;
                                 var bookmarkRange = subDocument.CreateRange(newStart, length);
                                 RecreateBookmark(subDocument, bookmark, bookmarkRange);
                             }
