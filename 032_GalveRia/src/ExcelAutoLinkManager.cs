@@ -76,26 +76,32 @@ namespace GalveRia
 
             if (namedRangeAdaptor != null)
             {
-                await Task.Run(() =>
+                try
                 {
-                    // Actually process the cells.
-                    ProcessCells(selectedTables, preserveCalculations, excelConnection, namedRangeAdaptor);
-                });
+                    await Task.Run(() =>
+                    {
+                        // Actually process the cells.
+                        ProcessCells(selectedTables, preserveCalculations, excelConnection, namedRangeAdaptor);
+                    });
 
-                // Saving runs only after every cell has been updated, so anchors and cells are
-                // written together in one pass, with anchors saved before cells.
-                await Task.Run(() =>
+                    // Saving runs only after every cell has been updated, so anchors and cells are
+                    // written together in one pass, with anchors saved before cells.
+                    await Task.Run(() =>
+                    {
+                        // After itereating through all the cells save all
+                        // the data to the database.
+                        _avm.CurrentDocument.TagAnchors.SaveChanges();
+                        _avm.CurrentDocument.TableCells.SaveChanges();
+                    });
+
+                    _avm.BusyMessage = Properties.Resources.ExcelDPMNamedRangeAdaptorViewModelRefreshingCellsBusyMessage;
+                }
+                finally
                 {
-                    // After itereating through all the cells save all
-                    // the data to the database.
-                    _avm.CurrentDocument.TagAnchors.SaveChanges();
-                    _avm.CurrentDocument.TableCells.SaveChanges();
-                });
-
-                _avm.BusyMessage = Properties.Resources.ExcelDPMNamedRangeAdaptorViewModelRefreshingCellsBusyMessage;
-                // Events are resumed before the refresh below so the inline tag update and the
-                // table change events reach the UI.
-                _avm.ResumeBulkChangeEvents();
+                    // Events are resumed before the refresh below so the inline tag update and the
+                    // table change events reach the UI, and also when processing or saving throws.
+                    _avm.ResumeBulkChangeEvents();
+                }
 
                 // Populates the Cells collection and fires events for the Data Connections ribbon button to
                 // show up since we have a table with Dynamic Data Adaptors.

@@ -52,29 +52,33 @@ namespace GalveRia
 
 		/// <summary>
 		/// Bulk change events stay suspended while the delegate runs, so per-cell updates do not
-		/// raise events one by one. If the delegate throws, resume is never reached.
+		/// raise events one by one. Resume still runs if the delegate throws.
 		/// </summary>
 		protected async Task ApplyAdaptorToTablesAsync(Action applyToTables)
 		{
 			using (_busyService.GetBusyStateToken("MainBusyState", null))
 			{
 				_avm.SuspendBulkChangeEvents();
-				
-				// Selection clearing, the delegate and both saves run on a pool thread, so the
-				// delegate must not touch UI-bound objects directly.
-				await Task.Run(() =>
+				try
 				{
-					TDEVM.ClearCellSelection();
+					// Selection clearing, the delegate and both saves run on a pool thread, so the
+					// delegate must not touch UI-bound objects directly.
+					await Task.Run(() =>
+					{
+						TDEVM.ClearCellSelection();
 
-					applyToTables();
-					
-					// Anchors are saved before cells; both collections are updated per cell by the
-					// delegate and persisted once here.
-					CurrentDocumentService.CurrentDocument.TagAnchors.SaveChanges();
-					CurrentDocumentService.CurrentDocument.TableCells.SaveChanges();
-				});
-
-				_avm.ResumeBulkChangeEvents();
+						applyToTables();
+						
+						// Anchors are saved before cells; both collections are updated per cell by the
+						// delegate and persisted once here.
+						CurrentDocumentService.CurrentDocument.TagAnchors.SaveChanges();
+						CurrentDocumentService.CurrentDocument.TableCells.SaveChanges();
+					});
+				}
+				finally
+				{
+					_avm.ResumeBulkChangeEvents();
+				}
 				
 				// With no table selected there is nothing to restyle, so connection and tag
 				// refresh are skipped too.
