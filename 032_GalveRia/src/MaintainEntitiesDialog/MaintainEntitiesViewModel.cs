@@ -928,7 +928,7 @@ namespace GalveRia.MaintainEntitiesDialog
                 CurrencyId = AddReportingCurrency.Id,
                 ReportingTypeId = Guid.Parse(CurrentSelectedReportingType.Id),
                 OrganisationId = Guid.Parse(CurrentSelectedReportingType.OrganistaionId),
-                TemplateDocumentID = null,
+                TemplateDocumentID = (AddTemplate != null && AddTemplate.Id != Guid.Empty) ? (Guid?)AddTemplate.Id : null,
                 DefaultScale = AddReportingScale.Value,
                 ActiveFromPeriodID = (AddActiveFrom != null) ? (Guid?)AddActiveFrom.Id : null,
                 ActiveToPeriodID = (AddActiveTo != null) ? (Guid?)AddActiveTo.Id : null,
@@ -1153,7 +1153,7 @@ namespace GalveRia.MaintainEntitiesDialog
                     OrganisationId = Guid.Parse(CurrentSelectedReportingType.OrganistaionId),
                     ReportingTypeId = Guid.Parse(CurrentSelectedReportingType.Id),
                     YearEnd = EditYearEnd,
-                    TemplateDocumentID = null
+                    TemplateDocumentID = (EditTemplate != null && EditTemplate.Id != Guid.Empty) ? (Guid?)EditTemplate.Id : null
                 };
                 bool? saved = _enterpriseWindowsService.UpdateReportingEntity(entity);
                 // A null result counts as a failed update, and edit mode stays active.
@@ -1474,7 +1474,7 @@ namespace GalveRia.MaintainEntitiesDialog
                             ? Templates
                                 .Where(te => te.Id == Guid.Empty && te.Name == "None")
                                 .First()
-                            : Templates.First(),
+                            : Templates.FirstOrDefault(te => te.Id == entity.TemplateDocumentID) ?? Templates.First(),
                     TypeOfOrganisation = entity.EntityScheme,
                     YearEnd = entity.YearEnd
                 };
