@@ -715,8 +715,8 @@ namespace GalveRia.OrganisationDialog
         }
 
         /// <summary>
-        /// FormIsValid is pulsed false and then true around the save. BeginInvoke returns at once,
-        /// so the save itself continues on a worker thread after this method ends.
+        /// FormIsValid is set false here and back to true when the save ends. BeginInvoke returns
+        /// at once, so the save itself continues on a worker thread after this method ends.
         /// </summary>
         public void ExecuteSaveAddCommand(object param)
         {
@@ -724,9 +724,6 @@ namespace GalveRia.OrganisationDialog
             OnPropertyChanged("FormIsValid");
 
             new OrganisationSaver(BeginSaveOrganisation).BeginInvoke(EndSaveOrganisation, null);
-
-            _nameValid = true;
-            OnPropertyChanged("FormIsValid");
         }
 
         public bool CanExecuteCancelAddCommand(object param)
@@ -847,9 +844,6 @@ namespace GalveRia.OrganisationDialog
             OnPropertyChanged("FormIsValid");
 
             new OrganisationSaver(BeginSaveOrganisation).BeginInvoke(EndSaveOrganisation, null);
-
-            _nameValid = true;
-            OnPropertyChanged("FormIsValid");
         }
 
         public bool CanExecuteCancelEditCommand(object param)
@@ -1049,14 +1043,29 @@ namespace GalveRia.OrganisationDialog
 
         /// <summary>
         /// Called on the worker thread when the save ends. EndInvoke rethrows any exception from
-        /// SaveOrganisation here, and then StopBusyIndicator does not run.
+        /// SaveOrganisation here, where it is reported as an error. The busy indicator is always
+        /// stopped and the form made valid again.
         /// </summary>
         private void EndSaveOrganisation(IAsyncResult result)
         {
-            ((OrganisationSaver)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+            try
+            {
+                ((OrganisationSaver)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+            }
+            catch (Exception)
+            {
+                _messageService.ShowError(InEditMode
+                    ? GalveRia.Properties.Resources.OrganisationViewModelErrorOccurredWhenUpdatingOrganisationMessage
+                    : GalveRia.Properties.Resources.OrganisationViewModelErrorWhenInsertingOrgansisationIntoDatabaseMessage);
+            }
+            finally
+            {
+                // Stop BusyIndicator
+                StopBusyIndicator();
 
-            // Stop BusyIndicator
-            StopBusyIndicator();
+                _nameValid = true;
+                OnPropertyChanged("FormIsValid");
+            }
         }
 
         private delegate void OrganisationSaver();
