@@ -114,9 +114,9 @@ namespace GalveRia.PeriodContext
         /// </summary>
         public void InitialRowSelected()
         {
-            // The count checked is the document's list, but Periods[0] reads the filtered list. In
-            // a DPM document the filtered list holds only the default instant periods.
-            if (_avm.CurrentDocument != null && _avm.CurrentDocument.Periods.Count > 0)
+            // The count checked is the filtered list that Periods[0] reads. In a DPM document the
+            // filtered list holds only the default instant periods.
+            if (_avm.CurrentDocument != null && Periods.Count > 0)
             {
                 // The first access to Periods here also builds and caches the filtered, sorted
                 // list.
@@ -132,10 +132,10 @@ namespace GalveRia.PeriodContext
                     .StartDate;
                 if (PeriodTypeToEdit == PeriodType.Duration)
                 {
-                    // A duration period is expected to have an end date. If it does not, .Value
-                    // throws InvalidOperationException.
+                    // This is copied as a nullable value, so a Duration period without an end date
+                    // leaves the field null.
                     PeriodToEditEndDate = Periods[0]
-                        .EndDate.Value;
+                        .EndDate;
                 }
                 else
                 {
@@ -487,6 +487,8 @@ namespace GalveRia.PeriodContext
             set
             {
                 _periodTypeToEdit = value;
+                // Changing the type re-raises PeriodToEditEndDate so its validation reruns.
+                OnPropertyChanged("PeriodToEditEndDate");
                 // Raising this runs the PeriodTypeToEdit case in OnPropertyChanged, which
                 // overwrites PeriodRoleToEdit. Assign the role after the type.
                 OnPropertyChanged("PeriodTypeToEdit");
@@ -804,6 +806,8 @@ namespace GalveRia.PeriodContext
                 case "PeriodTypeToEdit":
                     // When editing, an Instant period offers only Depreciation and Period. Setting
                     // the type therefore discards any role assigned earlier.
+                    // End date is editable only for Duration periods.
+                    EndDateIsEnabled = _periodTypeToEdit == PeriodType.Duration;
                     PeriodRoles.Clear();
                     if (_periodTypeToEdit == PeriodType.Instant)
                     {
@@ -1059,8 +1063,8 @@ namespace GalveRia.PeriodContext
         ///   <c>true</c> if this instance [can execute delete] the specified param; otherwise, <c>false</c> .
         /// </returns>
         public bool CanExecuteDelete(object param)
-            => Periods != null && Periods.Count > 0 && GridSelectedItem != null && _avm.CurrentDocument != null
-                                                                               && !_avm.CurrentDocument.IsDPMDocument;
+            => _avm.CurrentDocument != null && !_avm.CurrentDocument.IsDPMDocument
+               && Periods != null && Periods.Count > 0 && GridSelectedItem != null;
 
         /// <summary>
         ///   Executes the delete.
@@ -1172,9 +1176,9 @@ namespace GalveRia.PeriodContext
 
             if (PeriodTypeToEdit == PeriodType.Duration)
             {
-                // For a Duration period without an end date, .Value throws
-                // InvalidOperationException.
-                PeriodToEditEndDate = GridSelectedItem.EndDate.Value;
+                // This is copied as a nullable value, so a Duration period without an end date
+                // leaves the field null.
+                PeriodToEditEndDate = GridSelectedItem.EndDate;
                 EndDateIsEnabled = true;
             }
             else
@@ -1274,9 +1278,9 @@ namespace GalveRia.PeriodContext
 
             if (PeriodTypeToEdit == PeriodType.Duration)
             {
-                // For a Duration period without an end date, .Value throws
-                // InvalidOperationException.
-                PeriodToEditEndDate = GridSelectedItemCopy.EndDate.Value;
+                // This is copied as a nullable value, so a Duration period without an end date
+                // leaves the field null.
+                PeriodToEditEndDate = GridSelectedItemCopy.EndDate;
             }
             GridSelectedItem = GridSelectedItemCopy;
             InEditMode = false;
@@ -1318,8 +1322,8 @@ namespace GalveRia.PeriodContext
                             break;
                         case "PeriodToEditStartDate":
                             {
-                                // _dateValid is shared by the start and end checks, so validating
-                                // one date can reset a failure recorded by the other.
+                                // _dateValid is shared by the start and end checks. The end check
+                                // keeps a start failure, but this check can reset an end failure.
                                 _dateValid = true;
                                 //If it is in DPM mode thing check for not valid dates can be skipped
                                 if (_avm.CurrentDocument.IsDPMDocument)
@@ -1345,14 +1349,15 @@ namespace GalveRia.PeriodContext
                             break;
                         case "PeriodToEditEndDate":
                             {
-                                _dateValid = true;
+                                _dateValid = _avm.CurrentDocument.IsDPMDocument
+                                             || (_IsValidPeriodToEditStartDate && _IsValidDateAndFormatEditStartDate);
                                 //If it is in DPM mode thing check for not valid dates can be skipped
                                 if (_avm.CurrentDocument.IsDPMDocument
-                                    || GridSelectedItem.Type == PeriodType.Instant)
+                                    || PeriodTypeToEdit == PeriodType.Instant)
                                 {
                                     break;
                                 }
-                                if (!_IsValidPeriodToEditEndDate)
+                                if (!_IsValidPeriodToEditEndDate || _periodToEditEndDate == null)
                                 {
                                     _dateValid = false;
                                     error = Properties.Resources.PeriodContextViewModelValidDateErrorMessage;
