@@ -41,7 +41,8 @@ namespace GalveRia.PrimaryTagsHierarchyPane.Behaviors
         }
 
         private static bool IsDraggingNearRoot(TreeViewDragDropOptions options) =>
-            options.DropTargetItem?.DataContext is TaxonomyNode { ParentNode: null };
+            options.DropTargetItem?.DataContext is TaxonomyNode { ParentNode: null }
+            && options.DropPosition != global::Telerik.Windows.Controls.DropPosition.Inside;
 
         /// <summary>
         /// The drop repeats the drag-over check, so a drop that skipped the last drag-over is still
