@@ -467,12 +467,14 @@ namespace RefreshLinks
 
         private async Task ApplyValueChanges(IRatDocument currentDocument)
         {
+            var bulkChangeEventsSuspended = false;
             try
             {
                 var hasVariableRowErrors = false;
                 var tagAnchors = currentDocument.TagAnchors.Items;
                 var originalTablesCount = _valuesActionItems.Count;
                 _avm.SuspendBulkChangeEvents();
+                bulkChangeEventsSuspended = true;
                 // "{0}" is passed back in as an argument, so the result is still a format string.
                 // It carries the total count already formatted, and the current index is filled in
                 // per item below. For example, 1234 is formatted with "N0" as "1,234" in an
@@ -543,6 +545,7 @@ namespace RefreshLinks
                     ErrorOccurredDuringApplyValues = true;
                 }
 
+                bulkChangeEventsSuspended = false;
                 _avm.ResumeBulkChangeEvents();
                 // Only anchor-backed items are reported. Table imports have no AnchorRef, and
                 // duplicate ids are collapsed before the visual refresh.
@@ -565,6 +568,11 @@ namespace RefreshLinks
             catch (Exception ex)
             {
                 Log.Error("Error in RefreshLinks.BeginApplyValueChanges", ex);
+                ErrorOccurredDuringApplyValues = true;
+                if (bulkChangeEventsSuspended)
+                {
+                    _avm.ResumeBulkChangeEvents();
+                }
             }
         }
 
