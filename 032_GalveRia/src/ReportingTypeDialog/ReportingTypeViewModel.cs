@@ -1202,6 +1202,8 @@ namespace GalveRia.ReportingTypeDialog
                         pickedFromCollection.ReportingType.WorkflowId = SelectedWorkflowToEdit.Id;
                         pickedFromCollection.ReportingType.XbrlOutput = IsCheckedXbrlOutputEdit;
                         GridSelectedItem.ReportingType = pickedFromCollection.ReportingType;
+                        _mileStoneSettings.RemoveAll(ms => ms.ReportingTypeId == deadline.ReportingTypeId);
+                        _mileStoneSettings.Add(deadline);
 
                         InEditMode = false;
                         InAddMode = false;
@@ -1234,10 +1236,10 @@ namespace GalveRia.ReportingTypeDialog
         }
         public void ExecuteCancelEditCommand(object param)
         {
-            // Restoring the copy goes through the GridSelectedItem setter. That reloads every Edit
-            // form field from the copy's values, which discards anything typed since
-            // ExecuteEditCommand.
-            GridSelectedItem = GridSelectedItemCopy;
+            // Reselecting the listed row goes through the GridSelectedItem setter. That reloads
+            // every Edit form field from the row's saved values, which discards anything typed
+            // since ExecuteEditCommand.
+            GridSelectedItem = _reportingTypes.First(rt => rt.ReportingType.Id == GridSelectedItemCopy.ReportingType.Id);
             EnableSelection = true;
             InEditMode = false;
             InAddMode = false;
@@ -1263,7 +1265,7 @@ namespace GalveRia.ReportingTypeDialog
 
             // Securities and milestones are cached here for lookups when a row is selected.
             // Securities are refetched on each selection, but milestones are only updated locally
-            // after an add.
+            // after an add or an edit.
             _reportingTypeSecurities = new List<ReportingTypeSecurity>();
             _reportingTypeSecurities.AddRange(_enterpriseService.GetReportingTypeSecurities());
 
