@@ -137,8 +137,8 @@ namespace GalveRia.ReviewReport
             var lastInsertedPosition = InsertFileInfo(document, documentContent, allTags, continuousTagGroupContainer);
             lastInsertedPosition = InsertEntitiesPeriodsUnitsScalesInfo(
                 document, documentContent, allTags, allTagAnchors, continuousTagGroupContainer, lastInsertedPosition);
-            lastInsertedPosition = InsertCustomSecondaryTagsInfoIfExist(
-                document, documentContent, taxonomy.Value, lastInsertedPosition);
+            lastInsertedPosition = taxonomy.HasValue ? InsertCustomSecondaryTagsInfoIfExist(
+                document, documentContent, taxonomy.Value, lastInsertedPosition) : lastInsertedPosition;
             lastInsertedPosition = InsertValidationInfo(documentContent, lastInsertedPosition);
             InsertSpecificTagsInfo(document, taxonomy, tagsWithNegativeValues, documentContent, showXbrlElementNames, lastInsertedPosition);
             InsertTagsInfo(reviewReportTags, documentContent);
