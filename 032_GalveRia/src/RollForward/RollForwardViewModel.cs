@@ -118,15 +118,27 @@ namespace GalveRia.RollForward
             _avm.StartUILevelBusyIndicator(Properties.Resources.RollForwardViewModelExecuteRollForwardBusyMessageDPM, 100);
             _avm.IsRollingForward = true;
             // Report-variable change events stay suppressed through both roll steps and the
-            // reload. Any exception thrown in between leaves suppression on and the busy indicator
-            // running.
+            // reload. An exception thrown in between lifts suppression and clears the busy state
+            // before it propagates.
             _rvService.ShouldSuppressReportVariableChangedEvent = true;
-            await Task.Run(() => _periodRollForwardService.RollForward(ReportStartDate, ReportEndDate));
-            // Variables are reloaded after the periods move and before values roll, so the numeric
-            // step sees the new periods.
-            _rvService.LoadDocument(_currentDocumentService.CurrentDocument);
-            await Task.Run(() => _numericAnchorRollForwardService.RollForward(tagAnchors));
-            _rvService.ShouldSuppressReportVariableChangedEvent = false;
+            try
+            {
+                await Task.Run(() => _periodRollForwardService.RollForward(ReportStartDate, ReportEndDate));
+                // Variables are reloaded after the periods move and before values roll, so the numeric
+                // step sees the new periods.
+                _rvService.LoadDocument(_currentDocumentService.CurrentDocument);
+                await Task.Run(() => _numericAnchorRollForwardService.RollForward(tagAnchors));
+            }
+            catch
+            {
+                _avm.IsRollingForward = false;
+                _avm.EndUILevelBusyIndicator();
+                throw;
+            }
+            finally
+            {
+                _rvService.ShouldSuppressReportVariableChangedEvent = false;
+            }
             _avm.UpdateInlineTags(selectedAnchorOnly: false);
             _avm.ForceUpdateDataTags();
             // Undo history is cleared because the earlier steps refer to the pre-roll document and
