@@ -1068,9 +1068,10 @@ namespace GalveRia
 
                     // The confirmation appears at most once per drop. It appears only when
                     // swapping from an individually configurable adaptor to one that is not. The
-                    // first answer, OK or not, is reused for every remaining cell through
-                    // dataAdaptorResult.
-                    if (originalAdaptorDetails.SupportsIndividualConfiguration && !newAdaptorDetails.SupportsIndividualConfiguration && dataAdaptorResult == null)
+                    // first answer, OK or not, is reused for every remaining cell that needs it
+                    // through dataAdaptorResult.
+                    var requiresConfirmation = originalAdaptorDetails.SupportsIndividualConfiguration && !newAdaptorDetails.SupportsIndividualConfiguration;
+                    if (requiresConfirmation && dataAdaptorResult == null)
                     {
                         var warningMessage = new StringBuilder();
                         warningMessage.AppendLine(string.Format(Properties.Resources.TableDocumentEditorViewModelSetDataAdaptorDetailsMessage1, anchorIds.Count));
@@ -1081,14 +1082,10 @@ namespace GalveRia
 
                         dataAdaptorResult = _messageService.ShowWarningQuestion(warningMessage.ToString()) == MessageBoxResult.OK;
                     }
-                    else
-                    {
-                        dataAdaptorResult = true;
-                    }
 
                     // A declined confirmation leaves the anchor's data unchanged, but the anchor
                     // still appears in the returned AnchorIds.
-                    if (dataAdaptorResult.Value)
+                    if (!requiresConfirmation || dataAdaptorResult.Value)
                     {
                         inlineTagAnchor.Data = dataObject;
                         _avm.CurrentDocument.TagAnchors.Update(inlineTagAnchor);
