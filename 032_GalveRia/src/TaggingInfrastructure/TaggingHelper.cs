@@ -530,9 +530,9 @@ namespace GalveRia.TaggingInfrastructure
         /// <returns></returns>
         internal static DevEx.DocumentPosition GetLastPositionInDocument(DevEx.Document document)
         {
-            // This returns the caret position, not the end of the document. The position created
-            // on the next line is not used.
-            var returnVal = document.CaretPosition;
+            // This returns the end of the document's main range. The position created on the next
+            // line is not used.
+            var returnVal = document.Range.End;
             var position = document.CreatePosition(int.MaxValue);
             return returnVal;
         } 
@@ -920,9 +920,8 @@ namespace GalveRia.TaggingInfrastructure
                     continue;
                 }
 
-                // Substring throws if a name is shorter than truncatedLength, or if the length is
-                // negative because availableLength went below zero.
-                string newName = currZDimName.Substring(0, truncatedLength);
+                // The length is kept between zero and the name's own length.
+                string newName = currZDimName.Substring(0, Math.Max(0, Math.Min(truncatedLength, currZDimName.Length)));
                 string modifiedDimName = GetTruncatedZName(newName, counter);
                 table.Value.UpdateTypedName(i, modifiedDimName);
             }
