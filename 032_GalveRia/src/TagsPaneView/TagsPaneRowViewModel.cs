@@ -597,16 +597,18 @@ namespace GalveRia.TagsPaneView
             // If the displayitem has been updated then we need to update the following bindings on the row
             switch (e.PropertyName)
             {
-                // A new or changed DisplayItem changes every derived label. Unlike
-                // UpdatePrimaryAndSecondaryTagsLabels, this path does not check FindTaxonomyNode
-                // for null.
+                // A new or changed DisplayItem changes every derived label. Like
+                // UpdatePrimaryAndSecondaryTagsLabels, this path keeps the previous BaseBalance
+                // when FindTaxonomyNode returns null.
                 case "DisplayItem":
             
                     OnPropertyChanged(() => ReportTextDataObject);
                     OnPropertyChanged(() => XbrlFootnote);
                     PrimaryTag = TaggingHelper.GetPrimaryTagDisplayValue(DisplayItem, _taxonomyService);
                     SecondaryTags = TaggingHelper.GetSecondaryTagsDisplayValue(DisplayItem, _parent.CurrentDocument, _taxonomyService);
-                    BaseBalance = _parent.FindTaxonomyNode(DisplayItem.ElementName, DisplayItem.TaxonomyId).Balance;
+                    var node = _parent.FindTaxonomyNode(DisplayItem.ElementName, DisplayItem.TaxonomyId);
+                    if (node != null)
+                        BaseBalance = node.Balance;
                     break;
                 case "ReportTextDataObject":
                     // The numeric text is recomputed before Balance is raised, so both reflect the
