@@ -945,15 +945,16 @@ namespace GalveRia.TagsPaneView
 
                 // Same handover as for containers: a running tag load is cancelled only while the
                 // tag rows are detached, otherwise it is awaited. Unlike the container load there
-                // is no interlocked flag, so two callers can both reach this point.
-                if (_loadTagsTask != null && !_loadTagsTask.IsCompleted)
+                // is no interlocked flag, so two callers can both reach this point; each waits
+                // until no tag load runs before it starts its own.
+                while (_loadTagsTask != null && !_loadTagsTask.IsCompleted)
                 {
                     if (_isTagRowsDetached)
                     {
                         _loadTagsCancellationTokenSource.Cancel();
                     }
 
-                    await _loadTagsTask;
+                    await Task.WhenAny(_loadTagsTask);
                 }
 
                 _loadTagsCancellationTokenSource = new CancellationTokenSource();
@@ -1362,7 +1363,7 @@ namespace GalveRia.TagsPaneView
 
                 var tupleNode = GetTaxonomyNode(highestLevelTupleRefNumber);
 
-                if (!string.IsNullOrEmpty(tupleNode.DisplayLabel))
+                if (!string.IsNullOrEmpty(tupleNode?.DisplayLabel))
                 {
                     groupInfo = $" {tupleNode.DisplayLabel} ({groupId}) ";
                 }
