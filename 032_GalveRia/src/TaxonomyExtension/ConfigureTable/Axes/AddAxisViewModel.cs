@@ -158,9 +158,9 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable.Axes
                 axis.ExpandAll();
             }
 
-            // First throws when every axis is already on the hypercube or the taxonomy has none,
-            // leaving the dialog without a list to choose from.
-            SelectedNode = UniqueAxes.First() as DefinitionNode;
+            // No axis is selected when every axis is already on the hypercube or the taxonomy has
+            // none, leaving the dialog without a list to choose from.
+            SelectedNode = UniqueAxes.FirstOrDefault() as DefinitionNode;
         }
 
         /// <summary>
