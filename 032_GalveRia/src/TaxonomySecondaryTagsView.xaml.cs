@@ -153,7 +153,8 @@ namespace GalveRia
                 _selectedDomainMemberNode.IsSelected = true;
                 // _selectedTreeViewItem can be null here when no container was found for the
                 // stored node.
-                _selectedTreeViewItem.IsSelected = true;
+                if (_selectedTreeViewItem != null)
+                    _selectedTreeViewItem.IsSelected = true;
             }
 
             // Space is always marked handled, even when nothing was selected.
