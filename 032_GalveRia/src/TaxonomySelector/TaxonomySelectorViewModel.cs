@@ -131,7 +131,14 @@ namespace GalveRia.TaxonomySelector
 				TaxonomyUpdateRequestType = TaxonomyUpdateRequestType.Load;
 			}
 
+			_documentationPackage?.Close();
 			base.DoConfirm();
+		}
+
+		protected override void DoCancel()
+		{
+			_documentationPackage?.Close();
+			base.DoCancel();
 		}
 
 		protected override bool CanConfirm() => SelectedTaxonomySelectorItem != null &&
@@ -185,6 +192,8 @@ namespace GalveRia.TaxonomySelector
 
 		private void UpdateDocumentation()
 		{
+			var previousDocumentationPackage = _documentationPackage;
+			_documentationPackage = null;
 			// Items that are not taxonomies, and a null selection, clear both the viewer and the
 			// fallback text.
 			if (SelectedTaxonomySelectorItem?.IsTaxonomy ?? false)
@@ -208,15 +217,16 @@ namespace GalveRia.TaxonomySelector
 				Documentation = null;
 				DocumentationSubstitute = null;
 			}
+
+			previousDocumentationPackage?.Close();
 		}
 
-		private static FixedDocumentSequence ReadTaxonomyDocumentation(string path)
+		private FixedDocumentSequence ReadTaxonomyDocumentation(string path)
 		{
-			// The sequence is read before the package is disposed by the using block.
-			using (var xps = new XpsDocument(path, FileAccess.Read))
-			{
-				return xps.GetFixedDocumentSequence();
-			}
+			// The package stays open while its pages are displayed and is closed when the documentation changes
+			// or the dialog ends.
+			_documentationPackage = new XpsDocument(path, FileAccess.Read);
+			return _documentationPackage.GetFixedDocumentSequence();
 		}
 
 		private readonly ICurrentDocumentService _currentDocumentService;
@@ -228,5 +238,6 @@ namespace GalveRia.TaxonomySelector
 
 		private FixedDocumentSequence _documentation;
 		private string _documentationSubstitute;
+		private XpsDocument _documentationPackage;
 	}
 }
