@@ -1251,8 +1251,8 @@ namespace GalveRia
         }
 
         /// <summary>
-        /// Top-level matches are selected when auto-select is on and cleared when it is off, which
-        /// happens during a forced stored refresh. Their descendants are then set from the saved
+        /// Top-level matches are selected when auto-select is on or during a forced stored refresh,
+        /// and cleared otherwise. Their descendants are then set from the saved
         /// list. When no top-level domain matched, every top-level domain's subtree is searched
         /// instead, so saved members that exist only deeper are still restored.
         /// </summary>
@@ -1261,7 +1261,7 @@ namespace GalveRia
         {
             domains.ForEach(doo =>
             {
-                if (this.IsCheckedAutoSelectSecondaryTag)
+                if (this.IsCheckedAutoSelectSecondaryTag || this._shouldForceHypercubesRefreshStoringTheirSelection)
                 {
                     doo.IsSelected = true;
                 }
@@ -1789,11 +1789,27 @@ namespace GalveRia
         private void EndLoadTaxonomy(IAsyncResult result)
         {
             var taxonomyLoaderAsync = (TaxonomyLoaderAsync) ((System.Runtime.Remoting.Messaging.AsyncResult) result).AsyncDelegate;
-            ApplicationTaxonomy taxonomy = taxonomyLoaderAsync.EndInvoke(result);
+            ApplicationTaxonomy taxonomy;
+            try
+            {
+                taxonomy = taxonomyLoaderAsync.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"An exception during loading the taxonomy : {ex}");
+                Dispatcher.BeginInvoke(new Action(() => _avm.EndUILevelBusyIndicator()));
+                return;
+            }
 
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.Initialize(taxonomy, false);
+                // A load the service failed returns null, and no EndLoadingTaxonomy then ends the
+                // busy indicator.
+                if (taxonomy == null)
+                {
+                    _avm.EndUILevelBusyIndicator();
+                }
                 _avm.ForceSelectionChanged();
                 _avm.RaiseAnchorCollectionChanged();
             }));
