@@ -152,7 +152,7 @@ namespace GalveRia.UserGroupAssignmentDialog
         public void ExecuteAddCommand(object param)
         {
             //If the value enterd in the userOrGroupName is already there in the collection show a warning
-            if(UserGroups.Any(us=>us.Name.ToLower()==this.UserOrGroupName.ToLower())==false)
+            if(UserGroups.Any(us=>string.Equals(us.SamAccountName,this.UserOrGroupName,StringComparison.OrdinalIgnoreCase) || string.Equals(us.Name,this.UserOrGroupName,StringComparison.OrdinalIgnoreCase))==false)
             {
                 string ntdomain = GetDomain();
                 //Check if this is a valid user or group
