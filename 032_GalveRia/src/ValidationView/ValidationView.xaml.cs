@@ -61,7 +61,7 @@ namespace GalveRia.ValidationView
         /// </summary>
         private void ExpandCollapseGroups()
         {
-            foreach (var groupItem in groupsCollection)
+            foreach (var groupItem in new List<KeyValuePair<IGroup, bool>>(groupsCollection))
             {
                 if (groupItem.Value)
                 {
