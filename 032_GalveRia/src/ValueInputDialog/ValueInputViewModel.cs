@@ -121,9 +121,9 @@ namespace GalveRia.ValueInputDialog
                 // so the binding keeps the same instance.
                 this._values.Clear();
                 this._values.AddRange(_validationService.GetEnumerationMembers(_typeName, _taxonomyViewModel.TaxonomyId.UniqueId, string.Empty, _taxonomyViewModel.CurrentDocument.IsDPMDocument));
-                // Picks the first member without checking for an empty list; an empty result
-                // throws here. The field is set directly, so no SelectedValue change is raised.
-                this._selectedValue = this._values[0];
+                // Picks the first member, or none when the list is empty. The field is set
+                // directly, so no SelectedValue change is raised.
+                this._selectedValue = this._values.Count > 0 ? this._values[0] : null;
                 OnPropertyChanged("Values");
             }
         }

@@ -1128,7 +1128,8 @@ namespace GalveRia.Commands.Tagging
             valueInputDialog.Owner = Application.Current.MainWindow;
             valueInputDialog.TypeName = overrideData.Type;
             var dialogResult = valueInputDialog.ShowDialog();
-            if (dialogResult != null && dialogResult.Value)
+            // A type without enumeration members leaves nothing selected, and then no value.
+            if (dialogResult != null && dialogResult.Value && valueInputDialog.SelectedValue != null)
             {
                 // The value is copied into a new string so the result does not depend on the
                 // dialog afterwards.
