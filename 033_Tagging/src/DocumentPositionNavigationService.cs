@@ -26,7 +26,7 @@ namespace Tagging
             // overlap that tag.
             if (IsNewPositionInvalid<DataTagAnnotationRangeEnd>(startPosition, oldPosition))
             {
-                startPosition.MoveToNext();
+                startPosition.MoveToPosition(oldPosition);
                 return false;
             }
 
@@ -43,7 +43,7 @@ namespace Tagging
 
             if (IsNewPositionInvalid<DataTagAnnotationRangeStart>(endPosition, oldPosition))
             {
-                endPosition.MoveToPrevious();
+                endPosition.MoveToPosition(oldPosition);
                 return false;
             }
 
