@@ -46,13 +46,15 @@ namespace Tagging
                 .ToReadOnly();
 
         /// <summary>
-        /// ToDictionary throws when two bookmarks name the same anchor.
+        /// When several bookmarks name the same anchor, as a folder's segments in separate contents
+        /// do, their texts are joined in order, as assembly joins such bookmarks in one content.
         /// </summary>
         private static IDictionary<string, string> GetTagBookmarkTextsByTagAnchorId(
             IEnumerable<Document> segmentContents) =>
             segmentContents
                 .SelectMany(sc => sc.Bookmarks.Where(b => b.IsAnchorBookmark()).Select(b =>
                     (tagAnchorId: b.GetTagAnchorId(), formattedXbrlValue: sc.GetText(b.Range))))
-                .ToDictionary(x => x.tagAnchorId, x => x.formattedXbrlValue);
+                .GroupBy(x => x.tagAnchorId)
+                .ToDictionary(g => g.Key, g => string.Concat(g.Select(x => x.formattedXbrlValue)));
     }
 }
