@@ -69,6 +69,10 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
          {
             this.ContextElement = this.ValidHyperCube.ContextElement;
          }
+         else
+         {
+            this.ContextElement = ContextElementType.NotSet;
+         }
       }
 
       private IEnumerable<HypercubeNode> GetHypercubesWithSelectedDimensionMembers()
