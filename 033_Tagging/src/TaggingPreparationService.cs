@@ -258,10 +258,11 @@ namespace Tagging
                 case TaggingOperation.AddTags:
                 case TaggingOperation.ChangeTagAndPeriod:
                     // A description is added only when the selection includes the start of the
-                    // first cell in its starting row. This assumes the selection starts inside a
-                    // table cell; the callers make sure of that.
-                    return selection.Contains(
-                        document.Tables.GetTableCell(selection.NormalizedStart).Row.FirstCell.Range.Start);
+                    // first cell in its starting row. A selection starting outside a table covers
+                    // whole rows from the table's start, so it gets a description.
+                    var startCell = document.Tables.GetTableCell(selection.NormalizedStart);
+                    return startCell == null || selection.Contains(
+                        startCell.Row.FirstCell.Range.Start);
 
                 case TaggingOperation.ReplaceTagValue:
                 default:
@@ -326,7 +327,7 @@ namespace Tagging
                     containers.Add(
                         GetTagDataContainer(document, range.Start, range.End, tagAnchorName, context, ref isCurrentPeriod));
                 }
-                else if (tables[i].Range.End < selection.End)
+                else if (tables[i].Range.End < selection.NormalizedEnd)
                 {
                     containers.Add(
                         GetTagDataContainer(document, tables[i].Range.End, selection.NormalizedEnd, tagAnchorName,
