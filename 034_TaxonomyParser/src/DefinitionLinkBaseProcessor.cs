@@ -168,7 +168,11 @@ namespace TaxonomyParser
 
                     foreach (XElement xLoc in currentDefinitionLink.RawLocators)
                     {
-                        currentDefinitionLink.ProcessedLocators.Add(TryProcessXLinkLocator(baseDir, xLoc));
+                        TaxonomyNode processedLocator = TryProcessXLinkLocator(baseDir, xLoc);
+                        if (processedLocator != null)
+                        {
+                            currentDefinitionLink.ProcessedLocators.Add(processedLocator);
+                        }
                     }
 
                     // Contains relies on DefinitionLink equality; the else branch assumes a match
@@ -226,7 +230,7 @@ namespace TaxonomyParser
                                                        To =
                                                            dLink.ProcessedLocators.FirstOrDefault(
                                                                l => l.LabelId.EndsWith("#" + to))?.LabelId ?? to,
-                                                       Order = arc.Attribute("order") != null ? double.Parse(arc.Attribute("order").Value) : 0,
+                                                       Order = arc.Attribute("order") != null ? double.Parse(arc.Attribute("order").Value, System.Globalization.CultureInfo.InvariantCulture) : 0,
                                                        PreferredLabel =
                                                            arc.Attribute("preferredLabel")?.Value ?? @"http://www.xbrl.org/2003/role/label",
                                                        FromIsRoot = !toNodes.Contains(from),
@@ -404,10 +408,12 @@ namespace TaxonomyParser
                         }
                         else
                         {
-                            // Under the default role roots are added to the synthetic root without
-                            // a duplicate check, so the same root can appear once per arc that
-                            // starts from it.
-                            _definitionRoot.Children.Add(definitionLinkNodesByXbrlId[arc.From]);
+                            // Under the default role roots are added directly to the synthetic
+                            // root, once each.
+                            if (!_definitionRoot.Children.Contains(definitionLinkNodesByXbrlId[arc.From]))
+                            {
+                                _definitionRoot.Children.Add(definitionLinkNodesByXbrlId[arc.From]);
+                            }
                         }
                     }
                 }
