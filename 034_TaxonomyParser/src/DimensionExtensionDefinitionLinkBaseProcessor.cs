@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Globalization;
 using System.IO;
 using TaxonomyData;
 using Prism.Logging;
@@ -177,9 +178,10 @@ namespace TaxonomyParser
                     };
                     // The Except removes nothing on a freshly built link, because
                     // ProcessedLocators starts out as whatever DefinitionLink provides; locators
-                    // that fail to resolve are still added as null entries.
+                    // that fail to resolve are skipped.
                     link.ProcessedLocators.AddRange(
                         link.RawLocators.Select(rl => TryProcessXLinkLocator(relativeDirectoryPath, rl))
+                            .Where(pl => pl != null)
                             .ToList()
                             .Except(link.ProcessedLocators));
                     
@@ -258,7 +260,7 @@ namespace TaxonomyParser
                                     {
                                         From = dLink.ProcessedLocators.FirstOrDefault(l => l.LabelId.EndsWith("#" + from))?.LabelId ?? from,
                                         To = dLink.ProcessedLocators.FirstOrDefault(l => l.LabelId.EndsWith("#" + to))?.LabelId ?? to,
-                                        Order = (arc.Attribute("order") != null) ? double.Parse(arc.Attribute("order").Value) : 0,
+                                        Order = (arc.Attribute("order") != null) ? double.Parse(arc.Attribute("order").Value, CultureInfo.InvariantCulture) : 0,
                                         PreferredLabel = arc.Attribute("preferredLabel")?.Value ?? "http://www.xbrl.org/2003/role/label",
                                         FromIsRoot = !to_locators.Contains(from),
                                         RoleId = dLink.Role,
