@@ -68,7 +68,7 @@ namespace TaxonomyParser
                     // Looks each locator up in the shared index by LabelId, so GetReferencedNodes
                     // must already have run. The indexed instance is stored, not the new one, so
                     // repeated locators in a link collapse into one entry.
-                    foreach (TaxonomyNode processedLocator in newLink.RawLocators.Select(rawLoc => TryProcessXLinkLocator(relativeDirectoryPath, rawLoc)).Where(node => !newLink.ProcessedLocators.Contains(_rawHierarchyNodes[node.LabelId])))
+                    foreach (TaxonomyNode processedLocator in newLink.RawLocators.Select(rawLoc => TryProcessXLinkLocator(relativeDirectoryPath, rawLoc)).Where(node => node != null && !newLink.ProcessedLocators.Contains(_rawHierarchyNodes[node.LabelId])))
                     {
                         newLink.ProcessedLocators.Add(_rawHierarchyNodes[processedLocator.LabelId]);
                     }
@@ -199,7 +199,7 @@ namespace TaxonomyParser
                 foreach (LinkbaseArc arc in presentationLink.Arcs)
                 {
                     // Set when either end is missing from the index but is found through a locator
-                    // Id. Both ends are then looked up by Id in the calls below.
+                    // Id. Each end is looked up by Id below only when it is missing from the index.
                     bool useIdAsKey = false;
                     bool allGood = true;
                     if (!_rawHierarchyNodes.ContainsKey(arc.From))
@@ -242,7 +242,7 @@ namespace TaxonomyParser
                             // Cloned per link, so the same concept in different links does not
                             // share children or parent data. nodeMap keeps one clone per label
                             // within this link.
-                            fromNode = GetRawHierarchyNode(arc.From, useIdAsKey, presentationLink).Clone();
+                            fromNode = GetRawHierarchyNode(arc.From, useIdAsKey && !_rawHierarchyNodes.ContainsKey(arc.From), presentationLink).Clone();
                             nodeMap.Add(arc.From, fromNode);
 
                             if (!taxonomyNodeMap.Keys.Contains(fromNode.UniqueId))
@@ -255,7 +255,7 @@ namespace TaxonomyParser
                         }
                         else
                         {
-                            toNode = GetRawHierarchyNode(arc.To, useIdAsKey, presentationLink).Clone();
+                            toNode = GetRawHierarchyNode(arc.To, useIdAsKey && !_rawHierarchyNodes.ContainsKey(arc.To), presentationLink).Clone();
                             nodeMap.Add(arc.To, toNode);
 
                             if (!taxonomyNodeMap.Keys.Contains(toNode.UniqueId))
