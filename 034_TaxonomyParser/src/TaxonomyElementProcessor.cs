@@ -241,8 +241,11 @@ namespace TaxonomyParser
                         if (schema.TargetNamespace.Alias == ns)
                         {
                             // Get the element declaration
+                            var schemaKeyPrefix = UriHelper.DoesContainProtocol(schema.AbsoluteDirectoryPath)
+                                ? UriHelper.NormalizeSlashes(UriHelper.GetFullUriPath(schema.AbsoluteDirectoryPath, schema.Filename) + "#")
+                                : Path.GetFullPath(Path.Combine(schema.AbsoluteDirectoryPath, schema.Filename)) + "#";
                             XElement sourceElement = (from keyValuePair in taxonomy.RawElementsByFile
-                                                      where keyValuePair.Key.Contains(schema.Filename) && keyValuePair.Value.Attribute("name").Value == nsArray[1]
+                                                      where keyValuePair.Key.StartsWith(schemaKeyPrefix, StringComparison.Ordinal) && keyValuePair.Value.Attribute("name").Value == nsArray[1]
                                                       select keyValuePair.Value).Single();
 
                             // When the element has no type attribute, the base of its inline

@@ -66,6 +66,26 @@ namespace GalveRia.Tests.TaxonomyParser
         }
 
         [Fact]
+        public void A_typed_domain_takes_its_member_from_its_own_schema_when_another_schema_name_ends_with_its_name()
+        {
+            const string Xs = "xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"";
+            Write("core.xsd", $@"<xs:schema {Xs} xmlns:core=""http://example.com/core"" targetNamespace=""http://example.com/core"">
+  <xs:element id=""core_Code"" name=""Code"" type=""xs:string""/>
+  <xs:complexType name=""CodeDomain""><xs:sequence><xs:element ref=""core:Code""/></xs:sequence></xs:complexType>
+</xs:schema>");
+            Write("ext-core.xsd", $@"<xs:schema {Xs} xmlns:ext=""http://example.com/ext"" targetNamespace=""http://example.com/ext"">
+  <xs:import namespace=""http://example.com/core"" schemaLocation=""core.xsd""/>
+  <xs:element id=""ext_Code"" name=""Code"" type=""xs:boolean""/>
+</xs:schema>");
+
+            var taxonomy = new TaxonomyReader(Path.Combine(_folder, "ext-core.xsd"), _folder, TaxonomyType.FreeFormat).LoadTaxonomy();
+            taxonomy.ProcessTaxonomyElements();
+
+            var member = ((XbrlTypedDomainTypeDefinition)taxonomy.Types["core:CodeDomain"]).SequenceMembers.Single();
+            Assert.Equal("System.String", member.Type);
+        }
+
+        [Fact]
         public void A_taxonomy_reads_back_its_linkbases_concepts_types_and_labels()
         {
             var schemaPath = WriteTaxonomy("lab.xml");
