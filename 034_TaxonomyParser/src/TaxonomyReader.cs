@@ -151,6 +151,8 @@ namespace TaxonomyParser
             if (!absolutePathNormalized.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(absolutePathNormalized))
             {
               var referenceDoc = GetXDocument(absolutePath, _taxonomy.TaxonomyFolderPath);
+              if (referenceDoc == null)
+                continue;
               _taxonomy.ReferenceDocuments.Add(absolutePathNormalized, new TaxonomySchema
               {
                 Document = referenceDoc,
@@ -173,6 +175,8 @@ namespace TaxonomyParser
             if (IgnoreSelectUrls(schemeLocation) && !_taxonomy.ReferenceDocuments.ContainsKey(schemeLocation))
             {
               var referenceDoc = GetXDocument(schemeLocation, _taxonomy.TaxonomyFolderPath);
+              if (referenceDoc == null)
+                continue;
               var absoluteDirPath = Path.GetDirectoryName(schemeLocation);
               _taxonomy.ReferenceDocuments.Add(schemeLocation, new TaxonomySchema
               {
@@ -219,6 +223,8 @@ namespace TaxonomyParser
               correctlyFormattedUriLocation = UriHelper.NormalizeSlashes(correctlyFormattedUriLocation);
             }
             taxonomyDocAsString = DownloadFileAsString(correctlyFormattedUriLocation, XDocumentEncoding);
+            if (taxonomyDocAsString == null)
+              return null;
 
             var tempFilePath = GetTempFilePath();
             // Keyed by the unmodified location, so the cache lookup at the top of this method
@@ -435,6 +441,8 @@ namespace TaxonomyParser
             if (!absolutePath.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(absolutePath))
             {
               var linkDoc = GetXDocument(absolutePath, taxonomyFolderPath);
+              if (linkDoc == null)
+                continue;
               _taxonomy.ReferenceDocuments.Add(absolutePath, new TaxonomySchema
               {
                 Document = linkDoc,

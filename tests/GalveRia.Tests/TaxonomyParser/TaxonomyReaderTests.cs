@@ -40,9 +40,9 @@ namespace GalveRia.Tests.TaxonomyParser
         /// Assets and Cash (Cash without a label) under an abstract Balance, in a presentation
         /// and a definition linkbase, and an enumerated type.
         /// </summary>
-        private string WriteTaxonomy(string labelLinkbaseHref)
+        private string WriteTaxonomy(string labelLinkbaseHref, string import = "")
         {
-            Write("t.xsd", $@"<xs:schema xmlns:xs=""http://www.w3.org/2001/XMLSchema"" xmlns:xbrli=""http://www.xbrl.org/2003/instance"" {Head} xmlns:t=""http://example.com/t"" targetNamespace=""http://example.com/t"">
+            Write("t.xsd", $@"<xs:schema xmlns:xs=""http://www.w3.org/2001/XMLSchema"" xmlns:xbrli=""http://www.xbrl.org/2003/instance"" {Head} xmlns:t=""http://example.com/t"" targetNamespace=""http://example.com/t"">{import}
   <xs:annotation><xs:appinfo>{LinkbaseRef(labelLinkbaseHref, "label")}{LinkbaseRef("pre.xml", "presentation")}{LinkbaseRef("def.xml", "definition")}</xs:appinfo></xs:annotation>
   <xs:element id=""t_Balance"" name=""Balance"" type=""xbrli:stringItemType"" substitutionGroup=""xbrli:item"" abstract=""true""/>
   <xs:element id=""t_Assets"" name=""Assets"" type=""xbrli:monetaryItemType"" substitutionGroup=""xbrli:item""/>
@@ -114,6 +114,17 @@ namespace GalveRia.Tests.TaxonomyParser
             var schemaPath = WriteTaxonomy("missing-lab.xml");
 
             Assert.ThrowsAny<Exception>(() => new TaxonomyReader(schemaPath, _folder, TaxonomyType.FreeFormat).LoadTaxonomy());
+        }
+
+        [Fact]
+        public void A_schema_import_that_cannot_be_read_is_left_out_and_the_rest_loads()
+        {
+            var schemaPath = WriteTaxonomy("lab.xml", @"<xs:import namespace=""http://example.com/m"" schemaLocation=""missing.xsd""/>");
+
+            var taxonomy = new TaxonomyReader(schemaPath, _folder, TaxonomyType.FreeFormat).LoadTaxonomy();
+
+            Assert.Equal(new[] { schemaPath }, taxonomy.ReferenceDocuments.Keys);
+            Assert.Equal("lab.xml", Path.GetFileName(taxonomy.LabelLinkBase.Keys.Single()));
         }
     }
 }
