@@ -85,8 +85,8 @@ namespace Controls.TableEditor.Behaviors {
         ///     Get (maybe cached) instance of the grid whose column definitions the <see cref="DataGrid" /> tries to accommodate.
         /// </summary>
         private Grid GetAssociatedGrid() {
-            if (_associatedGrid == null) {
-                // Source must be non-null here. The first Grid found in Source is cached, together
+            if (_associatedGrid == null && Source != null) {
+                // Nothing is looked up until Source is set. The first Grid found in Source is cached, together
                 // with its handlers, for the behavior's lifetime.
                 _associatedGrid = Source.FindChildByType<Grid>();
 
