@@ -37,6 +37,12 @@ namespace Controls.TableEditor.Behaviors {
                 return;
             }
 
+            if (behavior._associatedDataGrid != null) {
+                WeakEventManager<UIElement, EventArgs>.RemoveHandler(behavior._associatedDataGrid, nameof(UIElement.LayoutUpdated), behavior.OnDataGridLayoutUpdated);
+                behavior._associatedDataGrid.LayoutUpdated -= behavior.OnDataGridLayoutUpdated;
+                behavior._associatedDataGrid = null;
+            }
+
             if (source.IsLoaded) {
                 behavior.SynchronizeRowHeights();
             }
@@ -69,19 +75,17 @@ namespace Controls.TableEditor.Behaviors {
                 return;
             }
 
-            // The arguments are passed as (source, target) but the parameters are named (target,
-            // source). The grid found from Source is the one whose RowHeight is set, using the
-            // first row of the associated grid.
-            SynchronizeRowHeights(dataGridSource, dataGridTarget);
+            // The associated grid's RowHeight is set, using the first row of the grid found
+            // from Source.
+            SynchronizeRowHeights(dataGridTarget, dataGridSource);
         }
 
         /// <summary>
         ///     Get the (possibly) cached associated data grid.
         /// </summary>
         private DataGrid GetAssociatedDataGrid() {
-            if (_associatedDataGrid == null) {
-                // Source must be set before this runs, otherwise the lookup on a null Source
-                // throws. Once a grid is found it is cached and never looked up again, even if
+            if (_associatedDataGrid == null && Source != null) {
+                // The lookup waits until Source is set. Once a grid is found it is cached until
                 // Source changes.
                 _associatedDataGrid = Source as DataGrid ?? Source.FindChildByType<DataGrid>();
 
