@@ -57,9 +57,14 @@ namespace Controls.TableEditor.Behaviors
 
         private void OnScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            // Target must be set here; a Target that neither is nor contains a ScrollViewer leaves
-            // this null.
+            // Target may have been cleared since hooking; a Target that neither is nor contains a
+            // ScrollViewer also leaves this null.
             var scrollViewer = GetTargetScrollViewer();
+            if (scrollViewer == null)
+            {
+                return;
+            }
+
             // Only the selected axis is copied; the other offset of the target stays as it is.
             switch (this.SynchronizationMode)
             {
@@ -90,7 +95,7 @@ namespace Controls.TableEditor.Behaviors
             }
 
             // Used when Target wraps its ScrollViewer in its template rather than being one.
-            return this.Target.FindChildByType<ScrollViewer>();
+            return this.Target?.FindChildByType<ScrollViewer>();
         }
 
         /// <summary>
