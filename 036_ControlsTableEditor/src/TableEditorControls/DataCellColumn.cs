@@ -37,7 +37,9 @@ namespace Controls.TableEditor.TableEditorControls {
         /// </summary>
         private void OnCellDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs) {
             var cell = (DataGridCell)sender;
-            var cellRow = (CellRowViewModel)dependencyPropertyChangedEventArgs.NewValue;
+            var cellRow = dependencyPropertyChangedEventArgs.NewValue as CellRowViewModel;
+            if (cellRow == null)
+                return;
 
             // This is only a guard against an index exactly one past the end. Larger display
             // indexes would still throw.

@@ -44,10 +44,11 @@ namespace Controls.TableEditor.TableEditorControls {
         private void OnCellDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var cell = (DataGridCell)sender;
-            var cellRow = (CellRowViewModel)dependencyPropertyChangedEventArgs.NewValue;
+            var cellRow = dependencyPropertyChangedEventArgs.NewValue as CellRowViewModel;
+            if (cellRow == null)
+                return;
 
-            // This uses the same bound as element generation. The new data context must be a row
-            // view model or the cast throws.
+            // This uses the same bound as element generation.
             if (DisplayIndex == cellRow.Cells.Length)
                 return;
 
