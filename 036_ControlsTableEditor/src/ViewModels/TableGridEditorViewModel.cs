@@ -182,6 +182,7 @@ namespace Controls.TableEditor.ViewModels
 			if (typedDimensionCellData == null)
 			{
 				this.TypedDimensionsDescription = string.Empty;
+				this.OnPropertyChanged("TypedDimensionsDescription");
 				return;
 			}
 
@@ -189,6 +190,7 @@ namespace Controls.TableEditor.ViewModels
 			// format.
 			var typedDimensionNames = string.Join(", ", typedDimensionCellData.TypedDimensionIds.Select(tdid => _typedDimensionNameService.GetTypedDimensionName(tdid)));
 			this.TypedDimensionsDescription = string.Format(Properties.Resources.TypedDimensionDescriptionFormat, typedDimensionNames);
+			this.OnPropertyChanged("TypedDimensionsDescription");
 		}
 	}
 }
