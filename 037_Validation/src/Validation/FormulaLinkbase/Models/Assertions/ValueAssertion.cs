@@ -215,7 +215,8 @@ namespace Validation.FormulaLinkbase.Models.Assertions
             return valueCombinations.Where(vc => IsPreconditionSatisfied(evaluator, parsedPrecondition, vc, context))
                 .Select(vc => AssertOnValuesCombination(
                     evaluator, parsedExpression, parameterResolutionResults, vc, context, shouldIgnoreSuccessfulResults))
-                .Choose();
+                .Choose()
+                .ToList();
         }
 
         private IEnumerable<AssertionResult> AssertBasedOnFactVariables(
