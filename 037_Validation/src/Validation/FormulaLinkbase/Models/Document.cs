@@ -152,7 +152,7 @@ namespace Validation.FormulaLinkbase.Models {
         public bool IsTableReported(string tableCode) => HasAnyReportedFact(tableCode);
 
         private IDictionary<string, IXbrlFact> CacheFactsById()
-            => _facts.ToDictionary(x => x.Id, StringComparer.Ordinal);
+            => _factsWithoutDuplicate.ToDictionary(x => x.Id, StringComparer.Ordinal);
 
         public IEnumerable<string> GetDomainMemberNames(string hypercubeRole, string dimensionName, string memberName, XPathAxis axis)
             => _applicationTaxonomy.GetDomainMemberNames(hypercubeRole, dimensionName, memberName, axis);
