@@ -51,12 +51,12 @@ namespace Validation.FormulaLinkbase.Models.Filters
         }
 
         /// <summary>
-        /// For a duration fact with start checking on, the start dates must be equal. In every
-        /// other case the fact's start date is compared with the source's end date.
+        /// For a duration source period with start checking on, the start dates must be equal. In
+        /// every other case the fact's start date is compared with the source's end date.
         /// </summary>
         private bool HasSamePeriod(IXbrlFact fact, XbrlPeriod periodToMatch)
         {
-            return fact.PeriodReference.Type == PeriodType.Duration && _shouldCheckStartBoundary
+            return periodToMatch.Type == PeriodType.Duration && _shouldCheckStartBoundary
                 ? fact.PeriodReference.StartDate == periodToMatch.StartDate
                 : fact.PeriodReference.StartDate == periodToMatch.EndDate;
         }
