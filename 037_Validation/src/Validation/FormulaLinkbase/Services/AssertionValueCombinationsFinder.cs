@@ -196,6 +196,13 @@ namespace Validation.FormulaLinkbase.Services
             IReadOnlyCollection<IReadOnlyList<(string variableName, FactValueBase variableValue)>> valuesForVariables)
         {
             var sequenceCounts = valuesForVariables.Select(vs => vs.Count).Distinct().ToReadOnly();
+            // A variable with no values leaves nothing to test, as with fact variables, so counts
+            // {0} or {0,1} give no combinations.
+            if (sequenceCounts.Contains(0))
+            {
+                yield break;
+            }
+
             // Each variable must supply the same number of values, except that a variable with
             // exactly one value may stand beside longer ones. Counts {3} or {1,3} pass; {2,3} or
             // {1,2,3} throw.
