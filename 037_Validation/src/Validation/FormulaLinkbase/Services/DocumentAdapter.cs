@@ -31,13 +31,13 @@ namespace Validation.FormulaLinkbase.Services
         }
 
         /// <summary>
-        /// Exportable facts are computed once, and the duplicate mapper is built from that same
-        /// filtered set.
+        /// Exportable facts are computed once, and the duplicate mapper is built from all facts
+        /// of the document.
         /// </summary>
         public Document Adapt(IRatDocument document)
         {
             var facts = GetExportableFacts(document);
-            var mapper = CreateDuplicateFactsMapper(facts, document);
+            var mapper = CreateDuplicateFactsMapper(document.XbrlTags.GetAllFacts(), document);
             var reportedFilingIndicators = GetReportedFilingIndicators(document);
             var taxonomy = GetTaxonomy(document);
             return new Document(facts, mapper, reportedFilingIndicators, taxonomy, document, _factValuesService);
