@@ -233,9 +233,9 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
 
         public DateValue RefPeriodStartDate(Document document)
         {
-            // Gives the latest start date of any period, not the earliest. Max throws when the
+            // Gives the earliest start date of any period. Min throws when the
             // report has no periods.
-            return new DateValue(document.GetPeriods().Select(x => x.StartDate).Max());
+            return new DateValue(document.GetPeriods().Select(x => x.StartDate).Min());
         }
 
         public DateValue RefPeriodEndDate(Document document)
