@@ -23,7 +23,7 @@ namespace Validation.FormulaLinkbase.Services
                                                                         FactFilteringContext context, IAssertion assertion)
         {
             var allVariableNames = assertion.FactVariables.Select(v => v.Name).ToReadOnly();
-            var combinationsWithoutFallback = GetCombinations(assertion, factSets, context, allVariableNames, false);
+            var combinationsWithoutFallback = GetCombinations(assertion, factSets, context, allVariableNames, false).ToReadOnly();
             // Must run after the first pass, because that pass records in the context which fact
             // ids were resolved at least once.
             var unusedFactSets = factSets.Select(x => x.GetUnusedFacts(context.FactIdsResolvedForVariableAtLeastOnce)).ToReadOnly();
