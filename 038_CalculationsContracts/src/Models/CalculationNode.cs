@@ -264,11 +264,12 @@ namespace Calculations.Contracts.Models
             var indexOf = parentNodeChildren.IndexOf(this) + 1;
             for (var i = 0; i < Children.Count; i++)
             {
+                Children[i].ParentNode = ParentNode;
                 parentNodeChildren.Insert(indexOf + i, Children[i]);
             }
 
-            // Inserting children fires the parent's Add handler, which re-parents them; removing
-            // this node does not clear its own ParentNode.
+            // The promoted children take this node's parent, which a plain section list does not
+            // set for them; removing this node does not clear its own ParentNode.
             parentNodeChildren.Remove(this);
         }
 
