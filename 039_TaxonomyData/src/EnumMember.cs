@@ -37,7 +37,7 @@ namespace TaxonomyData
 
         /// <summary>
         /// Compares Label and DisplayLabel, not Value, so values hidden by DisplayLabel do not
-        /// count; the hash still uses Value.
+        /// count; the hash uses the same two.
         /// </summary>
         public bool Equals(EnumMember other)
         {
@@ -53,8 +53,8 @@ namespace TaxonomyData
         {
             unchecked
             {
-                // Multiplying by 397 keeps swapped label and value from giving the same hash.
-                return (Label?.GetHashCode() * 397 ?? 0) ^ (Value?.GetHashCode() ?? 0);
+                // Multiplying by 397 keeps swapped label and display label from giving the same hash.
+                return (Label?.GetHashCode() * 397 ?? 0) ^ DisplayLabel.GetHashCode();
             }
         }
 
