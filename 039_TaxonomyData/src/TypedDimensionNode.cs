@@ -184,7 +184,8 @@ namespace TaxonomyData
                 IsAbstract = IsAbstract,
                 IsUsable = IsUsable,
                 Name = Name,
-                Order = Order
+                Order = Order,
+                IsExtension = IsExtension
             };
 
             foreach (var domainNode in Domains.Cast<TypedDomainMemberNode>())
