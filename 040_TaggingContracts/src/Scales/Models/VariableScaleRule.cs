@@ -37,7 +37,7 @@ namespace Tagging.Contracts.Scales.Models
             // 1000000 does not.
             return _from <= absoluteValue &&
                    absoluteValue < _to &&
-                   (_isAnyCondition || _allowedConditions.Any(s => conditionalValue.StartsWith(s)));
+                   (_isAnyCondition || (conditionalValue != null && _allowedConditions.Any(s => conditionalValue.StartsWith(s))));
         }
 
         /// <summary>
