@@ -78,16 +78,24 @@ namespace DocumentSegments.Behaviors
             if (oldDocument is not null)
             {
                 oldDocument.IsLoadedToEditor = false;
+                PropertyChangedEventManager.RemoveHandler(oldDocument, OnCurrentSegmentChanged, nameof(IRatDocument.CurrentSegment));
+
+                // The loaded segment shares the editor's document, so it keeps its own copy
+                // before the editor is reused.
+                if (AssociatedObject is not null && _loadedSegmentId != Guid.Empty
+                    && oldDocument.CurrentSegment?.SegmentId == _loadedSegmentId)
+                {
+                    oldDocument.CurrentSegment.NewContent = DocumentFactory.CloneDocument(AssociatedObject.Document);
+                }
             }
 
-            if (Document is null)
+            _loadedSegmentId = Guid.Empty;
+
+            if (Document is not null)
             {
-                _loadedSegmentId = Guid.Empty;
-                return;
+                // Of the document's properties, only the current segment triggers a reload.
+                PropertyChangedEventManager.AddHandler(Document, OnCurrentSegmentChanged, nameof(IRatDocument.CurrentSegment));
             }
-
-            // Only the current segment property triggers a reload.
-            PropertyChangedEventManager.AddHandler(Document, OnCurrentSegmentChanged, nameof(IRatDocument.CurrentSegment));
         }
 
         private void OnCurrentSegmentChanged(object a, PropertyChangedEventArgs __)
