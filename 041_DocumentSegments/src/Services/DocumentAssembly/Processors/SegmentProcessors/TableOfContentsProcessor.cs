@@ -19,10 +19,11 @@ namespace DocumentSegments.Services.DocumentAssembly.Processors.SegmentProcessor
             }
 
             // \l sets the entry level and \f sets the table identifier. The entry text is placed
-            // inside quotes as given.
+            // inside quotes, with backslashes and quotes escaped.
+            string entryText = segment.TableOfContentsEntry.Replace("\\", "\\\\").Replace("\"", "\\\"");
             document.Fields.Create(
                 segmentContent.Range.Start,
-                $"TC \"{segment.TableOfContentsEntry}\" \\l {segment.TableOfContentsEntryLevel} \\f Default");
+                $"TC \"{entryText}\" \\l {segment.TableOfContentsEntryLevel} \\f Default");
         }
     }
 }
