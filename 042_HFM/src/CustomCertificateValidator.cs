@@ -7,10 +7,10 @@ namespace HFM
     {
         public override void Validate(X509Certificate2 certificate)
         {
-            // A null certificate returns without any check being run.
+            // A null certificate is rejected.
             if (certificate == null)
             {
-                return;
+                throw new System.ArgumentNullException("certificate");
             }
 
             // Validation is left to the standard chain-trust validator.
