@@ -15,13 +15,15 @@ namespace HFM.Data.Hfm11123
 {
 	internal sealed class Hfm11123WebServiceClientProxy : IHfmWebServiceClientProxy
 	{
-		private readonly GalveRiaWebServiceClient _instance;
+		private readonly string _endpoint;
+		private GalveRiaWebServiceClient _instance;
 		private readonly IReadOnlyPolicyRegistry<string> _policyRegistry;
 
 		public Hfm11123WebServiceClientProxy(string endpoint, IReadOnlyPolicyRegistry<string> policyRegistry)
 		{
 			Ensure.That(endpoint, nameof(endpoint)).IsNotNullOrWhiteSpace();
 			Ensure.That(policyRegistry, nameof(policyRegistry)).IsNotNull();
+			_endpoint = endpoint;
 			_instance = new GalveRiaWebServiceClient(endpoint);
 			_policyRegistry = policyRegistry;
 			// The setter replaces the endpoint's ClientCredentials behavior, so only one such
@@ -82,7 +84,20 @@ namespace HFM.Data.Hfm11123
 
 		public void Open()
 		{
-			PerformWithRetry(() => _instance.Open());
+			PerformWithRetry(() =>
+			{
+				// A failed open faults the client, so the retry opens a new one with the same
+				// credentials.
+				if (_instance.State == CommunicationState.Faulted)
+				{
+					var credentials = Credentials;
+					_instance.Abort();
+					_instance = new GalveRiaWebServiceClient(_endpoint);
+					Credentials = credentials;
+				}
+
+				_instance.Open();
+			});
 		}
 
 		public void Abort()

@@ -18,7 +18,8 @@ namespace HFM.Data.Hfm11124
     {
         #region Private Fields
 
-        private readonly HfmWebServiceClient _instance;
+        private readonly string _endpoint;
+        private HfmWebServiceClient _instance;
         private readonly IReadOnlyPolicyRegistry<string> _policyRegistry;
 
         #endregion
@@ -30,6 +31,7 @@ namespace HFM.Data.Hfm11124
             Ensure.That(endpoint, nameof(endpoint)).IsNotNullOrWhiteSpace();
             Ensure.That(policyRegistry, nameof(policyRegistry)).IsNotNull();
 
+            _endpoint = endpoint;
             _instance = new HfmWebServiceClient(endpoint);
             _policyRegistry = policyRegistry;
 
@@ -84,8 +86,17 @@ namespace HFM.Data.Hfm11124
             PerformWithRetry(() =>
             {
                 // Open and warm-up run in one retried action, so a timeout in the warm-up retries
-                // the whole open.
-                _instance.Open();
+                // the whole open. A failed open faults the client, so the retry opens a new one.
+                if (_instance.State == CommunicationState.Faulted)
+                {
+                    _instance.Abort();
+                    _instance = new HfmWebServiceClient(_endpoint);
+                }
+
+                if (_instance.State == CommunicationState.Created)
+                {
+                    _instance.Open();
+                }
 
                 // Warm up the underlying web service, preventing
                 // further requests from timing out.
