@@ -668,24 +668,29 @@ namespace NetSuite
         {
             // If the application is not open there are no trees to restore into. The fetch runs at
             // once, and its validation reports the state.
-            if (ConnectionToPass.ConnectionState != NetSuiteConnectionState.ApplicationOpen)
+            if (ConnectionToPass?.ConnectionState != NetSuiteConnectionState.ApplicationOpen)
             {
                 GetNetSuiteCellDataAsync();
                 return;
             }
             _isInitializing = true;
-            _connectionDefaultClassificationItem = _connectionDefaultDepartmentItem = _connectionDefaultLocationItem = null;
-            LoadAccountFromDataObject();
-            SetupCustomDimensionsPOVFromSavedValues();
-            // The right-hand side runs before the setter, so the fallback getter (mapped or
-            // connection default) has already stored its value when the property is assigned.
-            SelectedEntityItem = LoadValueFromDataObject(EntityItemsCollection, NetSuitePov.Entity, GetMappedEntityItem);
-            SelectedClassificationItem = LoadValueFromDataObject(ClassificationItemsCollection, NetSuitePov.Classification, GetConnectionDefaultClassItem);
-            SelectedDepartmentItem = LoadValueFromDataObject(DepartmentItemsCollection, NetSuitePov.Department, GetConnectionDefaultDepartmentItem);
-            SelectedLocationItem = LoadValueFromDataObject(LocationItemsCollection, NetSuitePov.Location, GetConnectionDefaultLocationItem);
-            LoadCellTextFromDataObject();
-       
-            _isInitializing = false;
+            try
+            {
+                _connectionDefaultClassificationItem = _connectionDefaultDepartmentItem = _connectionDefaultLocationItem = null;
+                LoadAccountFromDataObject();
+                SetupCustomDimensionsPOVFromSavedValues();
+                // The right-hand side runs before the setter, so the fallback getter (mapped or
+                // connection default) has already stored its value when the property is assigned.
+                SelectedEntityItem = LoadValueFromDataObject(EntityItemsCollection, NetSuitePov.Entity, GetMappedEntityItem);
+                SelectedClassificationItem = LoadValueFromDataObject(ClassificationItemsCollection, NetSuitePov.Classification, GetConnectionDefaultClassItem);
+                SelectedDepartmentItem = LoadValueFromDataObject(DepartmentItemsCollection, NetSuitePov.Department, GetConnectionDefaultDepartmentItem);
+                SelectedLocationItem = LoadValueFromDataObject(LocationItemsCollection, NetSuitePov.Location, GetConnectionDefaultLocationItem);
+                LoadCellTextFromDataObject();
+            }
+            finally
+            {
+                _isInitializing = false;
+            }
             // One fetch after setup, with _isInitializing already cleared, replaces the fetches
             // that were suppressed.
             GetNetSuiteCellDataAsync();

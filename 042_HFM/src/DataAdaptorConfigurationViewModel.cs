@@ -444,7 +444,7 @@ namespace HFM
 
 			// When the application is not open the POV is not rebuilt, and the cell read will fail
 			// validation and leave the value empty.
-			if (ConnectionToPass.ConnectionState != HFMConnectionState.ApplicationOpen)
+			if (ConnectionToPass?.ConnectionState != HFMConnectionState.ApplicationOpen)
 			{
 				GetHFMCellData();
 				return;
@@ -452,23 +452,28 @@ namespace HFM
 			// The flag stops GetHFMCellData while each property setter below runs, so the cell is
 			// read once at the end instead of once per dimension.
 			_isInitializing = true;
-			// The account is loaded first because setting SelectedAccountItem selects the top
-			// custom members in OnPropertyChanged. The saved custom members loaded next then
-			// overwrite those defaults.
-			LoadAccoutFromDataObject();
-			SetupCustomDimensionsPOVFromSavedValues();
+			try
+			{
+				// The account is loaded first because setting SelectedAccountItem selects the top
+				// custom members in OnPropertyChanged. The saved custom members loaded next then
+				// overwrite those defaults.
+				LoadAccoutFromDataObject();
+				SetupCustomDimensionsPOVFromSavedValues();
 
-			SelectedEntityItem = LoadValueFromDataObject(EntityItemsCollection, HfmPov.Entity, GetMappedEntityItem);
-			SelectedYearItem = LoadValueFromDataObject(YearItemsCollection, HfmPov.Year, GetMappedYearItem);
-			SelectedPeriodItem = LoadValueFromDataObject(PeriodItemsCollection, HfmPov.Period, GetMappedPeriodItem);
-			SelectedValueItem = LoadValueFromDataObject(ValueItemsCollection, HfmPov.Value, GetMappedValueItem);
-			SelectedScenarioItem = LoadValueFromDataObject(ScenarioItemsCollection, HfmPov.Scenario, GetConnectionDefaultScenarioItem);
-			SelectedViewItem = LoadValueFromDataObject(ViewItemsCollection, HfmPov.View, GetConnectionDefaultViewItem);
-			SelectedIcpItem = LoadValueFromDataObject(IcpItemsCollection, HfmPov.Icp, GetConnectionDefaultIcpItem);
+				SelectedEntityItem = LoadValueFromDataObject(EntityItemsCollection, HfmPov.Entity, GetMappedEntityItem);
+				SelectedYearItem = LoadValueFromDataObject(YearItemsCollection, HfmPov.Year, GetMappedYearItem);
+				SelectedPeriodItem = LoadValueFromDataObject(PeriodItemsCollection, HfmPov.Period, GetMappedPeriodItem);
+				SelectedValueItem = LoadValueFromDataObject(ValueItemsCollection, HfmPov.Value, GetMappedValueItem);
+				SelectedScenarioItem = LoadValueFromDataObject(ScenarioItemsCollection, HfmPov.Scenario, GetConnectionDefaultScenarioItem);
+				SelectedViewItem = LoadValueFromDataObject(ViewItemsCollection, HfmPov.View, GetConnectionDefaultViewItem);
+				SelectedIcpItem = LoadValueFromDataObject(IcpItemsCollection, HfmPov.Icp, GetConnectionDefaultIcpItem);
 
-			LoadCellTextFromDataObject();
-
-			_isInitializing = false;
+				LoadCellTextFromDataObject();
+			}
+			finally
+			{
+				_isInitializing = false;
+			}
 			GetHFMCellData();
 		}
 
