@@ -351,6 +351,9 @@ namespace HFM.DataConnections
         /// <returns></returns>
         public override bool DataObjectIsValid(IGenericDataObject completeDataObject)
         {
+            if (!HasMetaData())
+                return false;
+
             var valid = true;
             var customDimensionPathKeys = new List<string>();
             // Needs loaded metadata. One path key is collected per custom dimension, and each key
