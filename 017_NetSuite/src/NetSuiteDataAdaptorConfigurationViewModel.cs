@@ -254,9 +254,9 @@ namespace NetSuite
 
         public NetSuiteDataConnection GetConnection(IGenericDataConnection conn)
         {
-            // The type test is made on the argument, but the result is always built from
-            // SelectedConnection. Other connection types are converted by the factory.
-            return conn is NetSuiteDataConnection ? (NetSuiteDataConnection)SelectedConnection : _connectionFactory.CreateFrom(SelectedConnection);
+            // The argument is cast when it is already a NetSuiteDataConnection. Other connection
+            // types are converted by the factory.
+            return conn is NetSuiteDataConnection ? (NetSuiteDataConnection)conn : _connectionFactory.CreateFrom(conn);
         }
 
         protected override string GetAdaptorType()

@@ -76,11 +76,10 @@ namespace HFM
         /// <returns></returns>
         public override HFMConnectionBase GetConnection(IGenericDataConnection conn)
         {
-            // Only the runtime type of the argument is checked, but the value returned is always
-            // built from SelectedConnection, never from the argument: it is cast when the argument
+            // Only the runtime type of the argument is checked: the argument is cast when it
             // is already an HFMDataConnection and wrapped in a new one otherwise.
             return conn.GetType() == typeof(HFMDataConnection) ?
-                (HFMConnectionBase)SelectedConnection : CreateConnection(SelectedConnection);
+                (HFMConnectionBase)conn : CreateConnection(conn);
         }
 
         /// <summary>
