@@ -30,7 +30,7 @@ namespace HFM.HFM_11._1._2._3
 
             // Integer division; the remainder goes to chunk 0, whose start is pinned to 0.
             // Example: 10 items in 3 chunks gives step 3 and spans 0-4, 4-7, 7-10.
-            var chunkStep = itemsCount / chunksCount;
+            var chunkStep = chunksCount == 0 ? 0 : itemsCount / chunksCount;
 
             return Enumerable.Range(0, chunksCount)
                 .Select(index => new HfmChunkInfo(index,
