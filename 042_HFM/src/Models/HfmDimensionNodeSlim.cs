@@ -23,7 +23,7 @@ namespace HFM.Models
         #region Properties
 
         /// <summary>
-        /// Computes the path lazily if the constructor did not set it, and then caches it.
+        /// Computed on first use, once the caller has set Type, and then cached.
         /// </summary>
         private string Path => this._path ?? (this._path = this.GetPath());
 
@@ -36,10 +36,6 @@ namespace HFM.Models
         {
             this.DimensionName = dimensionName;
             this.AdaptorInfo = connection.AdaptorInfo;
-
-            // Resolved eagerly, so a node whose Type cannot be mapped fails in the constructor
-            // instead of on the first SetCode call.
-            this._path = GetPath();
         }
 
         #endregion
