@@ -215,9 +215,10 @@ namespace HFM.WebServiceAdaptor
         public IWebServiceAdaptor DeepCopy()
         {
             // The copy keeps the shared metadata but gets its own newly opened client on the same
-            // endpoint, opened with the fixed placeholder credentials rather than the original's.
+            // endpoint, opened with the original's credentials.
             var result = ShallowCopy();
-            result.CreateAndOpenWebServiceClient(_endpoint);
+            var credentials = (Credentials)_webServiceClient.Endpoint.Behaviors.Find<System.ServiceModel.Description.ClientCredentials>();
+            result.CreateAndOpenWebServiceClient(_endpoint, credentials);
             return result;
         }
 
