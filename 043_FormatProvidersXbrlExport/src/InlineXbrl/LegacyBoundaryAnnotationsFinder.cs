@@ -58,7 +58,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             // The end may also be one past EndLogPosition, so a tag that also covers the paragraph
             // mark still counts as ending at this paragraph.
             return _context.TextTypeBookmarksOrderedByEndPosition
-                .SkipWhile(b => b.NormalizedEnd != paragraph.EndLogPosition)
+                .SkipWhile(b => b.NormalizedEnd != paragraph.EndLogPosition && b.NormalizedEnd != paragraph.EndLogPosition + 1)
                 .TakeWhile(b => b.NormalizedEnd == paragraph.EndLogPosition || b.NormalizedEnd == paragraph.EndLogPosition + 1);
         }
     }
