@@ -249,6 +249,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             if (image.RawFormat == OfficeImageFormat.Emf)
             {
                 var element = GetImageElementFromGeneratedHtml(drawingObjectBox);
+                if (element == null) return;
                 var isWaterMark = drawingObjectBox.GetDrawingObjectRun().DrawingObject is ModelWatermark;
                 WriteImage(element.TryGetFloatAttribute("width").HasValue || isWaterMark ? width : Option<float>.None(),
                     element.TryGetFloatAttribute("height").HasValue || isWaterMark ? height : Option<float>.None(),

@@ -95,7 +95,12 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             // comes only from the width and height attributes.
             if (image.RawFormat == OfficeImageFormat.Emf)
             {
-                WriteImage(width, height, GetEmfImageSource(drawingObjectRun), alignment);
+                string source = GetEmfImageSource(drawingObjectRun);
+                if (source != null)
+                {
+                    WriteImage(width, height, source, alignment);
+                }
+
                 return;
             }
 
@@ -126,7 +131,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
 
                 AngleSharp.Dom.IDocument angleSharpDocument = new HtmlParser().ParseDocument(stream);
 
-                return angleSharpDocument.QuerySelector("img").GetAttribute("src");
+                return angleSharpDocument.QuerySelector("img")?.GetAttribute("src");
             }
         }
 
