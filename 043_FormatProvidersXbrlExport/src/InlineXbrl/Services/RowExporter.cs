@@ -185,7 +185,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             }
             if (tableContext.IsFirstRow(tableCellRow))
             {
-                return (cellRowBounds.Height - spacingBefore - rowHeight, true);
+                // The first of several rows has a box from the cell's top to its own bottom, so all
+                // the room above it is the layout's middle offset.
+                return (verticalOffset, true);
             }
             return tableContext.IsLastRow(tableCellRow)
                 ? (0, false)
