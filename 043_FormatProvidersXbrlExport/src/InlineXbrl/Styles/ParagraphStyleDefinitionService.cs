@@ -127,7 +127,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
             // the first two, e.g. tabs at 360 and 720 give 360.
             if (row.IsTabelCellRow && row.Paragraph.IsInList()
                 && (row.Paragraph.FirstLineIndentType != ParagraphFirstLineIndent.Hanging && row.Paragraph.LeftIndent == 0
-                || row.Paragraph.FirstLineIndentType == ParagraphFirstLineIndent.Hanging && row.Paragraph.RightIndent <= 0))
+                || row.Paragraph.FirstLineIndentType == ParagraphFirstLineIndent.Hanging && row.Paragraph.LeftIndent <= 0))
             {
                 var tabs = row.Paragraph.GetTabs().Where(t => t.Alignment == TabAlignmentType.Left).ToList();
                 if (tabs.IsNotEmpty())
