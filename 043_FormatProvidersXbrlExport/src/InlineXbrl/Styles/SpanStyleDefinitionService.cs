@@ -128,7 +128,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
             }
 
             // Skipped when the row carries its own scale, so the text is not scaled twice.
-            if (styleContainer.Scale != 100 && !rowWrapper.Scale.HasValue)
+            if (styleContainer.Scale != 100 && !rowWrapper.Scale.HasValue && !styleContainer.Hidden)
             {
                 var fontInfo = paragraph.DocumentModel.FontCache[styleContainer.FontCacheIndex];
                 var textWidth = TextSizeHelper.CalculateTextWidth(text, fontInfo, paragraph.RightToLeft, _context.ScreenDpi);
