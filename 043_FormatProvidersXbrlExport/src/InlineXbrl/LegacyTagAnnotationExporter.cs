@@ -228,7 +228,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
          // several of its tags.
          var tagsGroupedContainsNotEmptyTags = tagsWithTagGroups.DistinctBy(t => t.group).ToReadOnly();
          var firstInContinuousTagGroup = tagsGroupedContainsNotEmptyTags.Where(t => t.group.IsFirstTag(t.tag)).ToReadOnly();
-         var lastInContinuousTagGroup = tagsGroupedContainsNotEmptyTags.Where(t => t.group.IsLastTag(t.tag)).ToReadOnly();
+         var lastInContinuousTagGroup = tagsGroupedContainsNotEmptyTags.Where(t => t.group.IsLastTag(t.tag) && !t.group.IsFirstTag(t.tag)).ToReadOnly();
          // If one tag is both first and last in its group, it is removed as a first tag and never
          // lands in the middle set.
          var middleInContinuousTagGroup = tagsGroupedContainsNotEmptyTags.Except(firstInContinuousTagGroup).Except(lastInContinuousTagGroup).ToReadOnly();

@@ -266,7 +266,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             IReadOnlyCollection<(IXbrlTag tag, ContinuousTagGroup group)> firstGroups =
                 groups.Where(t => t.group.IsFirstTag(t.tag)).ToReadOnly();
             IReadOnlyCollection<(IXbrlTag tag, ContinuousTagGroup group)> lastGroups =
-                groups.Where(t => t.group.IsLastTag(t.tag)).ToReadOnly();
+                groups.Where(t => t.group.IsLastTag(t.tag) && !t.group.IsFirstTag(t.tag)).ToReadOnly();
             // A group whose tag is both first and last lands only in the first set and is opened,
             // not continued.
             IReadOnlyCollection<(IXbrlTag tag, ContinuousTagGroup group)> innerGroups = groups.Except(firstGroups).Except(lastGroups).ToReadOnly();
