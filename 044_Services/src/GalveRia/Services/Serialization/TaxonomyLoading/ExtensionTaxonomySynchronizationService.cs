@@ -3,6 +3,7 @@ using JetBrains.Annotations;
 using Common.Extensions;
 using Data;
 using Services.Serialization.Contracts.TaxonomyLoading;
+using SuccincT.Options;
 using TaxonomyData;
 
 namespace Services.Serialization.TaxonomyLoading
@@ -103,7 +104,7 @@ namespace Services.Serialization.TaxonomyLoading
             string coreSectionCode;
             return 
                 extensionTaxonomyNode.CoreSectionCode.Match(out coreSectionCode)
-                    ? taxonomy.GetTaxonomyNodesByElementName(extensionTaxonomyNode.Name).First(tn => tn.GetSectionCode() == coreSectionCode)
+                    ? taxonomy.GetTaxonomyNodesByElementName(extensionTaxonomyNode.Name).TryFirst(tn => tn.GetSectionCode() == coreSectionCode)
                     : SuccincT.Options.Option<TaxonomyNode>.None();
         }
     }
