@@ -131,6 +131,19 @@ namespace GalveRia.Tests.Serialization
             Assert.Equal(TaxonomyRegisterResult.Failed, register.Register(notATaxonomy));
         }
 
+        [Fact]
+        public void An_archive_without_a_taxonomy_configuration_is_closed_after_reading()
+        {
+            var path = Path.Combine(_folder.FullName, _taxonomyId + ".taxp");
+            using (var archive = ZipFile.Open(path, ZipArchiveMode.Create))
+            {
+                Write(archive, "TaxonomyMetadata.xml", "<Taxonomy/>");
+            }
+
+            Assert.Null(InvokeRegistered("ITaxonomyConfigurationReader", "TryRead", path));
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+        }
+
         private string CreateRegistry(string rules)
         {
             var path = Path.Combine(_folder.FullName, "TransformationRegistry.xml");

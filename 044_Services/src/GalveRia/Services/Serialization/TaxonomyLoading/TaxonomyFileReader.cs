@@ -11,7 +11,15 @@ namespace Services.Serialization.TaxonomyLoading
             // The archive takes ownership of the file stream; the returned container also holds
             // the archive, so disposing it closes the file.
             var archive = new ZipArchive(File.Open(archivePath, FileMode.Open, FileAccess.Read, FileShare.Read));
-            return ReadFromArchive(archive, taxonomyFileName);
+            try
+            {
+                return ReadFromArchive(archive, taxonomyFileName);
+            }
+            catch
+            {
+                archive.Dispose();
+                throw;
+            }
         }
 
         public StreamContainer ReadFromArchive(Stream archiveStream, string taxonomyFileName)
