@@ -67,6 +67,9 @@ namespace Services.Serialization.TaxonomyLoading
 				.Split(DefaultValueSeparators, StringSplitOptions.RemoveEmptyEntries)
 				.Select(p => p.Trim()) ?? Enumerable.Empty<string>();
 
+		private static IEnumerable<T> EmptyIfNull<T>(IEnumerable<T>? source) =>
+			source ?? Enumerable.Empty<T>();
+
 		/// <summary>
 		/// Projections are lazy, so an unknown selector condition throws only when the selectors
 		/// are enumerated, outside the try in TryDeserializeExtension.
@@ -75,8 +78,8 @@ namespace Services.Serialization.TaxonomyLoading
 			new ExtensionTaxonomy(
 				extension.MainCoreSectionCodeListValue.Into(SplitListValue),
 				extension.ExtensionSectionCodeWithDisabledAutoTaggingListValue.Into(SplitListValue),
-				extension.CoreSectionSelectors.SelectMany(ToSectionCodeSelectorsWithCodes),
-				extension.PresentationNode.SectionNodes.Select(ToSectionContext));
+				EmptyIfNull(extension.CoreSectionSelectors).SelectMany(ToSectionCodeSelectorsWithCodes),
+				EmptyIfNull(extension.PresentationNode?.SectionNodes).Select(ToSectionContext));
 
 		/// <summary>
 		/// Each selector yields two pairs: the Then code when the setting is true and the Else code
@@ -115,7 +118,7 @@ namespace Services.Serialization.TaxonomyLoading
 				sectionNode.MappedCodeIfProfitOrLossCombined.AsStringOption(),
 				sectionNode.CodeIfProfitOrLossCombined.AsStringOption(),
 				sectionNode.UseIfProfitOrLossCombined,
-				sectionNode.Labels.Select(l => (labelValue: l.Value, lang: l.Lang)),
+				EmptyIfNull(sectionNode.Labels).Select(l => (labelValue: l.Value, lang: l.Lang)),
 				sectionNode.TaxonomyNodeReferences.Select(ToTaxonomyNodeReferenceExt),
 				sectionNode.HypercubeReferences.Select(ToHypercubeReferenceExt));
 
