@@ -171,6 +171,17 @@ namespace GalveRia.Tests.Serialization
         }
 
         [Fact]
+        public void A_registry_pattern_with_alternatives_matches_only_whole_values()
+        {
+            var registry = _container.Resolve<ITransformationRuleRegistryReader>().LoadTransformationRuleRegistry(CreateRegistry(@"
+  <XbrlTransformationRule name=""date-year-or-none"" datatype=""Date"" pattern=""[0-9]{4}|none"" lang=""en""/>"));
+
+            var pattern = registry.Rules.Single().ValidValueRegex.Value;
+            Assert.Matches(pattern, "none");
+            Assert.DoesNotMatch(pattern, "2020 x");
+        }
+
+        [Fact]
         public void A_registry_with_a_rule_of_another_data_type_is_refused()
         {
             var path = CreateRegistry(@"<XbrlTransformationRule name=""text"" datatype=""Text""/>");

@@ -52,7 +52,7 @@ namespace Services.Serialization
         /// Anchors the pattern so a value must match it whole, as XML schema patterns do; "[0-9]+"
         /// then rejects "12a" rather than matching its "12".
         /// </summary>
-        private static Regex CreateRegexFromXmlPattern(string pattern) => new Regex("^" + pattern + "$", RegexOptions.Compiled);
+        private static Regex CreateRegexFromXmlPattern(string pattern) => new Regex("^(?:" + pattern + ")$", RegexOptions.Compiled);
 
         /// <summary>
         /// Deferred: rules are parsed only when the sequence is enumerated, so a bad rule element
