@@ -27,8 +27,9 @@ namespace GalveRia.CustomValidation
             // parts leaves a null here and the next line throws.
             var expressionNodeEditor = (ExpressionTextBox)this.ExpressionEditor.Template.FindName("PART_ExpressionNodeEditor", this.ExpressionEditor);
             var internalRadRichTextBox = (RadRichTextBox)expressionNodeEditor.Template.FindName("RichTextBox", expressionNodeEditor);
-            // Subscribed on every Loaded, so loading the view more than once attaches the handler
-            // again.
+            // Detached before it is attached, so loading the view more than once keeps a single
+            // subscription.
+            internalRadRichTextBox.CommandExecuting -= this.radRichTextBox_CommandExecuting;
             internalRadRichTextBox.CommandExecuting += this.radRichTextBox_CommandExecuting;
 
             // Add focus to the name text box

@@ -32,8 +32,9 @@ namespace Services.CalculationAdaptor
             // makes FindName return null and the cast or the next line throw.
             var richTextBoxNodeEditorControl = (ExpressionTextBox)ExpressionEditor.Template.FindName("PART_ExpressionNodeEditor", ExpressionEditor);
             var richTextBoxInput = (RadRichTextBox)richTextBoxNodeEditorControl.Template.FindName("RichTextBox", richTextBoxNodeEditorControl);
-            // The handler is attached on every Loaded event, so a view that is unloaded and loaded
-            // again gets a second subscription.
+            // The handler is detached before it is attached, so a view that is unloaded and loaded
+            // again keeps a single subscription.
+            richTextBoxInput.CommandExecuting -= radRichTextBox_CommandExecuting;
             richTextBoxInput.CommandExecuting += radRichTextBox_CommandExecuting;
         }
 
