@@ -242,13 +242,13 @@ namespace Services.CalculationAdaptor
                     return;
                 }
 
-                // UnformattedValue first keeps the raw calculated result, then takes the culture
-                // formatted text when formatting gives a non-blank result. Blank formatting leaves
-                // the raw value in place, and save stores this value.
+                // UnformattedValue keeps the raw calculated result, and the display text takes the
+                // culture formatted text when formatting gives a non-blank result. Blank formatting
+                // shows the raw value instead, and save stores the raw value.
                 UnformattedValue = value;
                 DataObject.AdaptorLastReadValue =
                      _dataService.GetFormatCultureBasedValue(Document.FormatCulture, DataObject.Type, UnformattedValue);
-                UnformattedValue = !string.IsNullOrWhiteSpace(DataObject.AdaptorLastReadValue)
+                DataObject.AdaptorLastReadValue = !string.IsNullOrWhiteSpace(DataObject.AdaptorLastReadValue)
                     ? DataObject.AdaptorLastReadValue
                     : UnformattedValue;
 
