@@ -59,10 +59,18 @@ namespace Services.CurrencySymbolService
         {
             _logger.Debug($"Entering {nameof(EndLoadSymbols)}()");
 
-            // EndInvoke rethrows any exception raised while loading, which would leave the
-            // dictionary null.
-            var deltaResult = ((SymbolLoader)((AsyncResult)result).AsyncDelegate).EndInvoke(result);
-            _symbolsByCurrencyCode = CreateSymbolsByCurrencyCode(deltaResult);
+            // EndInvoke rethrows any exception raised while loading; it is logged and no symbols are
+            // available.
+            try
+            {
+                var deltaResult = ((SymbolLoader)((AsyncResult)result).AsyncDelegate).EndInvoke(result);
+                _symbolsByCurrencyCode = CreateSymbolsByCurrencyCode(deltaResult);
+            }
+            catch (Exception ex)
+            {
+                _logger.Log($"Failed to load currency symbols: {ex}", Category.Exception, Priority.High);
+                _symbolsByCurrencyCode = new Dictionary<string, IReadOnlyCollection<string>>();
+            }
 
             _logger.Debug($"Exiting {nameof(EndLoadSymbols)}()");
         }
