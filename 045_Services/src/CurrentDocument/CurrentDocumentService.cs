@@ -91,6 +91,7 @@ namespace Services.CurrentDocument
             // A second request before the first load finishes replaces this source, leaving the
             // earlier task never completed.
             _taskCompletionSource = new TaskCompletionSource<bool>();
+            _eventAggregator.GetEvent<ActiveSegmentContentLoadedEvent>().Unsubscribe(FinishTask);
             _eventAggregator.GetEvent<ActiveSegmentContentLoadedEvent>().Subscribe(FinishTask);
             DomainEvents.Raise(new ActiveSegmentChangeRequestedEvent(segmentId));
 

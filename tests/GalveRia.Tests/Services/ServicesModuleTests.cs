@@ -1,10 +1,16 @@
+using System;
+using System.Reflection;
 using Data;
+using Data.DocumentSegments;
+using DocumentSegments.Contracts.Events;
+using Prism.Events;
 using Services;
 using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
 using Services.Contracts;
 using Services.Contracts.ReportVariables;
+using Services.CurrentDocument;
 using Services.Interfaces;
 using Services.ReportVariables;
 using Unity;
@@ -19,7 +25,7 @@ namespace GalveRia.Tests.Services
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
     /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
     /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; value
-    /// parsing and report variables run everywhere.
+    /// parsing, report variables and the current document's segment requests run everywhere.
     /// </summary>
     public class ServicesModuleTests
     {
@@ -117,6 +123,21 @@ namespace GalveRia.Tests.Services
             Assert.Equal("Auditor", readBack.DisplayName);
             Assert.Equal("A & B", readBack.Value);
             Assert.Same(reportName, factory.FromXml(factory.ToXml(new ReportVariable { VariableType = ReportVariableType.ReportName }), new[] { reportName }));
+        }
+
+        [Fact]
+        public void ASecondSegmentRequestedBeforeTheFirstLoadsCompletesWhenASegmentLoads()
+        {
+            var events = new EventAggregator();
+            var service = GalveRia.CurrentDocument.Service(GalveRia.CurrentDocument.Document(
+                (nameof(RatDocument.CurrentSegment), new RaSegmentContent(Guid.NewGuid(), (DevExpress.XtraRichEdit.API.Native.Document)null))));
+            typeof(CurrentDocumentService).GetField("_eventAggregator", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, events);
+
+            service.SetActiveSegmentAsync(Guid.NewGuid());
+            var second = service.SetActiveSegmentAsync(Guid.NewGuid());
+            events.GetEvent<ActiveSegmentContentLoadedEvent>().Publish(null);
+
+            Assert.True(second.IsCompleted);
         }
     }
 }
