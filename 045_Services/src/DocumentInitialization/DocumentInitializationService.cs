@@ -89,10 +89,9 @@ namespace Services.DocumentInitialization
                 return;
             }
             var taxonomyRoot = GetLicensedTaxonomyConfigRoot(document);
-            // Because of short-circuit evaluation, the authority is only checked when the
-            // jurisdiction was already correct. If the jurisdiction changed, the authority keeps
-            // its old value.
-            if (!TryUpdateDefaultJurisdiction(document, taxonomyRoot) && !TryUpdateDefaultAuthority(document, taxonomyRoot))
+            // Both updates always run, so the authority is checked under the jurisdiction that
+            // is stored after the jurisdiction step.
+            if (!TryUpdateDefaultJurisdiction(document, taxonomyRoot) & !TryUpdateDefaultAuthority(document, taxonomyRoot))
             {
                 return;
             }
