@@ -20,9 +20,9 @@ namespace Services
 					encryptedPassword = ew.GetSymmetricData(password, EncryptionOperation.Encrypt);
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				Exception exc = new Exception("Error occurred while encrypting the password.");
+				throw new Exception("Error occurred while encrypting the password.", ex);
 			}
 			return encryptedPassword;
 		}
@@ -43,9 +43,9 @@ namespace Services
 						(encryptedPassword, EncryptionOperation.Decrypt).ReadToEnd();
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				Exception exc = new Exception("Error occurred while decrypting the password.");
+				throw new Exception("Error occurred while decrypting the password.", ex);
 			}
 			return decryptedPassword;
 		}

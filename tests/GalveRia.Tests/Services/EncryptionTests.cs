@@ -10,8 +10,8 @@ namespace GalveRia.Tests.Services
 {
     /// <summary>
     /// The encryption helpers as the container builds them around an encryption key: a connection
-    /// password comes back from its encrypted form, text that is not an encrypted password gives
-    /// nothing, and an encrypted file reads back. The key is drawn for each test.
+    /// password comes back from its encrypted form, text that is not an encrypted password is
+    /// refused with an error, and an encrypted file reads back. The key is drawn for each test.
     /// </summary>
     public class EncryptionTests
     {
@@ -34,9 +34,9 @@ namespace GalveRia.Tests.Services
         }
 
         [Fact]
-        public void TextThatIsNotAnEncryptedPasswordGivesNoPassword()
+        public void TextThatIsNotAnEncryptedPasswordIsRefused()
         {
-            Assert.Equal(string.Empty, EncryptionHelper.GetDecryptedPassword("not an encrypted password", CreateContainer()));
+            Assert.Throws<Exception>(() => EncryptionHelper.GetDecryptedPassword("not an encrypted password", CreateContainer()));
         }
 
         [Fact]
