@@ -61,9 +61,12 @@ namespace Services
                 {
                     foreach (var tableCode in tableCodes)
                     {
-                        // Dictionary.Add throws if two includes map the same table code, so
-                        // overlapping lists or prefixes fail here.
-                        result.Add(tableCode, automaticInclude.Value);
+                        // When two includes map the same table code, the first one in taxonomy
+                        // order wins, as in GetFilingIndicator.
+                        if (!result.ContainsKey(tableCode))
+                        {
+                            result.Add(tableCode, automaticInclude.Value);
+                        }
                     }
                 }
                 else
@@ -73,7 +76,10 @@ namespace Services
 
                     foreach (var tableDefinition in tableDefinitionsWithFilingIndicators)
                     {
-                        result.Add(tableDefinition.TableCode, automaticInclude.Value);
+                        if (!result.ContainsKey(tableDefinition.TableCode))
+                        {
+                            result.Add(tableDefinition.TableCode, automaticInclude.Value);
+                        }
                     }
                 }
             }
