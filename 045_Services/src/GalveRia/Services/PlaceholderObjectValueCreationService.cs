@@ -143,8 +143,10 @@ namespace Services
         private string GetRandomEnumerationValue(string xbrlTypeName, ApplicationTaxonomy taxonomy, string elementName, bool isDpmMode)
         {
             var enumerationMembers = _validationService.GetEnumerationMembers(xbrlTypeName, taxonomy, elementName, isDpmMode);
-            // With one member that member is returned; an empty list throws on index 0.
-            var result = enumerationMembers.Count <= 1 ? enumerationMembers[0].Value : GetNonEmptyRandomEnumerationValue(enumerationMembers);
+            // With one member that member is returned; an empty list gives a placeholder text,
+            // empty in DPM mode.
+            var result = enumerationMembers.Count == 0 ? (isDpmMode ? string.Empty : Resources.PlaceholderObjectCreationServiceDefaultText)
+                : enumerationMembers.Count == 1 ? enumerationMembers[0].Value : GetNonEmptyRandomEnumerationValue(enumerationMembers);
             return result;
         }
 
