@@ -284,7 +284,7 @@ namespace Services.ReportVariables
             var dataObject = tagAnchor?.Data;
             var rvType = type.Substring(3);
             var variable = _rvService.GetReportVariables(false).FirstOrDefault(v => v.DisplayName == rvType);
-            var adaptorResult = GetDataObject(variable);
+            var adaptorResult = variable is null ? GetDataObject(null, string.Empty) : GetDataObject(variable);
             adaptorResult.Type = GetActualTypeName(dataObject, type);
             return adaptorResult;
         }
