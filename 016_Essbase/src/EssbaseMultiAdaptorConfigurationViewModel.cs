@@ -266,6 +266,8 @@ namespace Essbase
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
+                try
+                {
                 AreRowsExcluded = false;
                 InitializeConnections();
                 OnPropertyChanged(()=>IsEnabledConnections);
@@ -365,7 +367,11 @@ namespace Essbase
                     }
                 }
               
-                IsLoading = false;
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
             else if (Document == null)
             {

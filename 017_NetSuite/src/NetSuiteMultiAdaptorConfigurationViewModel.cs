@@ -343,6 +343,8 @@ namespace NetSuite
             if (this.Document != null && !this.IsLoading)
             {
                 this.IsLoading = true;
+                try
+                {
 
                 // Cover the default configuration for the specific adaptor
                 AreRowsExcluded = false;
@@ -509,7 +511,11 @@ namespace NetSuite
                     }
                 }
 
-                this.IsLoading = false;
+                }
+                finally
+                {
+                    this.IsLoading = false;
+                }
             }
             else if (this.Document == null)
             {

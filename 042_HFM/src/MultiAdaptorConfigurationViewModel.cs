@@ -277,6 +277,8 @@ namespace HFM
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
+                try
+                {
 
                 // Reset before GetConnections, which may set it again for a missing connection.
                 AreRowsExcluded = false;
@@ -404,7 +406,11 @@ namespace HFM
                         Tables.Clear();
                     }
                 }
+                }
+                finally
+                {
                     IsLoading = false;
+                }
             }
             else if (Document == null)
             {

@@ -334,11 +334,12 @@ namespace Excel.Lookup
             Log.InfoFormat("Entering LoadRows()");
             var loadRowWatch = new Stopwatch();
             loadRowWatch.Start();
-            // The IsLoading guard stops a second load from running while one is in progress; every
-            // early return below must reset it or loading stays blocked.
+            // The IsLoading guard stops a second load from running while one is in progress.
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
+                try
+                {
                 var functionWatch = new Stopwatch();
                 functionWatch.Start();
                 var selectedDataCells = new List<ITableDataCellItem>();
@@ -467,6 +468,11 @@ namespace Excel.Lookup
                     // order.
                     Rows = new ObservableCollection<ExcelLookupMultiAdaptorRowViewModel>(tempCopyOfRows.OrderBy(row => row.AnchorIndex));
                 });
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
             else
             {

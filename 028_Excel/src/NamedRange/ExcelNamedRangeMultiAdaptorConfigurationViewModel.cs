@@ -310,6 +310,8 @@ namespace Excel.NamedRange
             if ((Document != null) && (!IsLoading))
             {
                 IsLoading = true;
+                try
+                {
 
                 List<ITableDataCellItem> cells = new List<ITableDataCellItem>();
                 List<string> tagRefIds = new List<string>();
@@ -450,6 +452,11 @@ namespace Excel.NamedRange
                     Rows = new ObservableCollection<ExcelNamedRangeMultiAdaptorRowViewModel>(
                         tempCopyOfRows.OrderBy(row => row.AnchorIndex));
                 });
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
             else
             {

@@ -242,6 +242,8 @@ namespace OneStream.MultiDataAdaptorConfiguration
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
+                try
+                {
                 AreRowsExcluded = false;
 
                 InitializeConnections();
@@ -354,7 +356,11 @@ namespace OneStream.MultiDataAdaptorConfiguration
                     }
                 }
 
-                IsLoading = false;
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
             else if (Document == null)
             {

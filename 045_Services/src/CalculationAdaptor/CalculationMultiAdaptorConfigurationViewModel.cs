@@ -224,6 +224,8 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
         if (Document != null)
         {
             IsLoading = true;
+            try
+            {
 
             List<ITableDataCellItem> tableDataCellItems = new List<ITableDataCellItem>();
             List<string> currentSegmentAnchorIds = new List<string>();
@@ -348,6 +350,11 @@ public class CalculationMultiAdaptorConfigurationViewModel : ViewModel, IMultipl
             }
             // Re assign the tempCopy to the viewmodel rows.
             Rows = new ObservableCollection<CalculationMultiAdaptorRowViewModel>(tempCopyOfRows.OrderBy(row => row.AnchorIndex));
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
         else
         {

@@ -191,6 +191,8 @@ namespace Services.ReportVariables
                 if (_document != null && !IsLoading)
                 {
                     IsLoading = true;
+                    try
+                    {
 
                     var tableCells = new List<ITableDataCellItem>();
                     var tagIdRefs = new List<string>();
@@ -322,6 +324,11 @@ namespace Services.ReportVariables
                     // one per row.
                     Rows = new ObservableCollection<ReportVariableMultiAdaptorRowViewModel>(
                         tempCopyOfRows.OrderBy(row => row.AnchorIndex));
+                    }
+                    finally
+                    {
+                        IsLoading = false;
+                    }
                 }
                 else
                 {

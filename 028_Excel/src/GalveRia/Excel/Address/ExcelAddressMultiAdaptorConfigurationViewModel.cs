@@ -388,6 +388,8 @@ namespace Excel.Address
             if (Document != null && !IsLoading)
             {
                 IsLoading = true;
+                try
+                {
 
                 IList<Interfaces.ITableDataCellItem> tableCells = new List<Interfaces.ITableDataCellItem>();
 
@@ -524,6 +526,11 @@ namespace Excel.Address
                     in tempCopyOfRows
                   orderby row.AnchorIndex
                   select row);
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
             else
             {
