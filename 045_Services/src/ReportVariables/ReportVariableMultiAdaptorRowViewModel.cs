@@ -365,7 +365,11 @@ namespace Services.ReportVariables
                             if (DataObject.Value != SelectedVariable.Value)
                             {
                                 LastReadValue = SelectedVariable.Value;
-                                Status = ValidateAndGetDataAdaptorStatus(LastReadValue);
+                                Status = ValidateAndGetDataAdaptorStatus(
+                                    _parent.Document.IsDPMDocument && (DataType == DataType.QName ||
+                                                                      DataType == DataType.Enumeration)
+                                        ? LastReadEnumValue
+                                        : LastReadValue);
                                 if (Status == DataAdaptorStatus.Pass)
                                 {
                                     _lastReadValueValid = true;
