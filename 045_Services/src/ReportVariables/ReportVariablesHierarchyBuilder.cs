@@ -80,9 +80,14 @@ namespace Services.ReportVariables
 		private static void AddItemToGroup(
 			IReportVariable reportVariable, ICollection<IReportVariableHierarchyItem> hierarchy, string groupDisplayName)
 		{
-			// May return null when no group exists and the variable has no icon; Children would
-			// then throw.
+			// May return null when no group exists and the variable has no icon; the variable is
+			// then added ungrouped.
 			var group = TryFindOrCreateReportVariableGroup(hierarchy, groupDisplayName, reportVariable.Icon);
+			if (group == null)
+			{
+				hierarchy.Add(reportVariable);
+				return;
+			}
 
 			group.Children.Add(reportVariable);
 

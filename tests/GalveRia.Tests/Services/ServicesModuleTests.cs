@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Data;
 using Data.DocumentSegments;
@@ -138,6 +139,18 @@ namespace GalveRia.Tests.Services
             events.GetEvent<ActiveSegmentContentLoadedEvent>().Publish(null);
 
             Assert.True(second.IsCompleted);
+        }
+
+        [Fact]
+        public void AnAnnotationWithoutAnIconIsListedWithoutAGroup()
+        {
+            const string builder = "Services.ReportVariables.IReportVariablesHierarchyBuilder";
+            var auditor = new ReportVariable { VariableType = ReportVariableType.UserEntered, DisplayName = "Auditor", Icon = string.Empty };
+
+            var hierarchy = (IEnumerable<IReportVariableHierarchyItem>)JoinedModules.Call(
+                JoinedModules.ResolveInternal(CreateContainer(), builder), builder, "BuildHierarchy", (object)new IReportVariable[] { auditor });
+
+            Assert.Same(auditor, Assert.Single(hierarchy));
         }
     }
 }
