@@ -682,9 +682,8 @@ namespace Services
 				var headerCellDefinition = GetHeaderCell( columnOffset, xHeaderDefinition, true );
 				if ( headerCellDefinition != null )
 				{
-					// GetRowHeaderIndex is applied to a column position here: it compares yIndex -
-					// RowOffset, not the column index, with the span's EndIndex.
-					newCell.Borders = ( ( GetRowHeaderIndex( yIndex ) != headerCellDefinition.EndIndex ) )
+					// Only the last column covered by a multi-column header gets a right border.
+					newCell.Borders = ( ( columnOffset != headerCellDefinition.EndIndex ) )
 						? CellBorders.Top
 						: ( CellBorders.Top | CellBorders.Right );
 
