@@ -127,9 +127,9 @@ namespace Services.Tagging
       if (newTag.FootnoteId.HasValue)
       {
         // The footnote is recreated from its content, not shared with the source tag, and is given
-        // the target segment. It is created with the source tag's Id while the new tag refers to
-        // the footnote.
-        var newFootnote = GetDuplicatedFootnote(tag, segmentId);
+        // the target segment. Its TagId is the new tag's Id, and the new tag refers to the
+        // footnote.
+        var newFootnote = GetDuplicatedFootnote(newTag, segmentId);
         newTag.FootnoteId = newFootnote.Id.Some();
         _document.XbrlFootnotes.Add(newFootnote);
       }
