@@ -55,11 +55,12 @@ namespace Services.TaxonomyExtension {
         }
 
         private static void AddDefinitionNodeAttributesToElement(DefinitionNode definitionNode, XElement element) {
-            // LabelInEnglish is written unconditionally; a null value omits the attribute, since
-            // XAttribute writes nothing for null content, which is why the loader reads it with a
-            // default.
+            // LabelInEnglish is written only when it is not null; a null value omits the attribute,
+            // which is why the loader reads it with a default.
             element.Add(new XAttribute(@"label", definitionNode.DisplayLabel));
-            element.Add(new XAttribute(@"LabelInEnglish", definitionNode.LabelInEnglish));
+            if (definitionNode.LabelInEnglish != null) {
+                element.Add(new XAttribute(@"LabelInEnglish", definitionNode.LabelInEnglish));
+            }
             element.Add(new XAttribute(@"id", definitionNode.Id));
             element.Add(new XAttribute(@"name", definitionNode.Name));
             element.Add(new XAttribute(@"order", definitionNode.Order));
