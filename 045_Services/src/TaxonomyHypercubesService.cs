@@ -194,11 +194,11 @@ namespace Services
                     // Selection runs for every matching dimension node, including repeats after
                     // the first, so all hypercubes sharing the dimension show the member as
                     // selected.
-                    SelectDomainMemberInDimension(dimensionNode.Domains, domainMember);
+                    var isSelectedInNode = SelectDomainMemberInDimension(dimensionNode.Domains, domainMember);
 
-                    // Only the first matching node decides whether the reference is counted. For
-                    // example, a member found in three hypercubes still adds one.
-                    if (wasMemberSelected)
+                    // Only the first node where the member is found decides whether the reference
+                    // is counted. For example, a member found in three hypercubes still adds one.
+                    if (wasMemberSelected || !isSelectedInNode)
                     {
                         continue;
                     }
