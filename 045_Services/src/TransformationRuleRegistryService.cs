@@ -85,9 +85,13 @@ namespace Services
         {
             _log.Debug("Entering EndLoadRegistry()");
 
-            // EndInvoke rethrows any exception raised while loading, here on the callback thread,
-            // so a failed file never adds its version.
+            // The loader gives null for a missing or unreadable file, so a failed file never adds
+            // its version.
             var registry = ((RuleLoader) ((AsyncResult) result).AsyncDelegate).EndInvoke(result);
+            if (registry == null)
+            {
+                return;
+            }
 
             lock (_syncRoot)
             {
