@@ -294,10 +294,10 @@ namespace Services
                     result.IsValid = false;
                     result.ValidationMessage = errorMessage.ToString();
                 }
-                else if (errorMessage.Length == 0)
+                else if (!(isDpmMode && string.IsNullOrEmpty(value)))
                 {
-                    // Restrictions run only when the value parsed as its type, because the range
-                    // checks re-parse it and rely on that.
+                    // Restrictions run only when the value parsed as its type and is not an empty
+                    // DPM value, because the range checks re-parse it and rely on that.
                     ValidateRestrictions(value, typeDefinition, ref errorMessage, ref result);
                     if (errorMessage.Length > 0)
                     {
@@ -388,7 +388,6 @@ namespace Services
 
                     int64Value = (data.ReverseValueSignage ? -1 : 1) * int64Value +
                                  System.Convert.ToInt64(data.RoundingAdjustment
-                                                        * (Math.Pow(10, data.DestinationScale.Value - (data.SourceScale.Value + (long) displayFormat.SignificantDecimals)))
                                                         * (Math.Pow(10, data.DestinationScale.Value - (data.SourceScale.Value + (long) displayFormat.SignificantDecimals))));
 
                     // Filing output drops the sign here; the numeric format string used for it has
@@ -441,8 +440,16 @@ namespace Services
                     if (isXbrlFormattedValue)
                         int32Value = Math.Abs(int32Value);
                   
-                    // This branch does not rescale: the value is formatted as adjusted, without
-                    // the source-to-destination step.
+                    try
+                    {
+                        // As in the Integer branch, a destination factor that converts to 0 shows 0.
+                        int32Value = int32Value * System.Convert.ToInt32(Math.Pow(10, data.SourceScale.Value)) / System.Convert.ToInt32(Math.Pow(10, data.DestinationScale.Value));
+                    }
+                    catch (DivideByZeroException)
+                    {
+                        int32Value = 0;
+                    }
+
                     return int32Value.ToString(formatString, formatProvider);
                 case "System.UInt32":
                     var uInt32Value = (UInt32) value;
@@ -824,7 +831,7 @@ namespace Services
         private void ValidateTag(string culture, IGenericDataObject data, XbrlCustomType type, string elementName, string taxonomyId, ref StringBuilder errorMessage, ref ValidationResult result, bool isDpmMode)
         {
             ValidateForType(culture, type.BaseType, data.Value, type.TypeName, elementName, taxonomyId, ref errorMessage, ref result, isDpmMode);
-            if (errorMessage.Length == 0)
+            if (errorMessage.Length == 0 && !(isDpmMode && string.IsNullOrEmpty(data.Value)))
             {
                 ValidateRestrictions(data.Value, type, ref errorMessage, ref result);
             }

@@ -10,10 +10,13 @@ using Services.Application.Contracts;
 using Services.CalculationAdaptor;
 using Services.Contracts.Data;
 using Services.Contracts;
+using Services.Contracts.Validation;
 using Services.Contracts.ReportVariables;
 using Services.CurrentDocument;
 using Services.Interfaces;
 using Services.ReportVariables;
+using TaxonomyData;
+using TaxonomyData.Enums;
 using Unity;
 using Xunit;
 
@@ -26,7 +29,8 @@ namespace GalveRia.Tests.Services
     /// the licensing service, given a licence it cannot read, reports unlicensed and grants
     /// nothing. Both reach ServicesApplication's MessageService, whose members return WPF's
     /// MessageBoxResult, so Mono can't load it and those tests run on Windows only; value
-    /// parsing, report variables and the current document's segment requests run everywhere.
+    /// parsing, value validation, report variables and the current document's segment requests run
+    /// everywhere.
     /// </summary>
     public class ServicesModuleTests
     {
@@ -100,6 +104,18 @@ namespace GalveRia.Tests.Services
             Assert.Equal(3000000000L, parsing.TryParseInvariantValue("3000000000", "System.Int64"));
             Assert.Equal(true, parsing.TryParseInvariantValue("TRUE", "System.Boolean"));
         }
+
+        [Fact]
+        public void AnEmptyDpmValueIsAcceptedAlthoughItsTypeHasARange()
+        {
+            var validation = CreateContainer().Resolve<IValidationService>();
+            var percentage = new XbrlCustomType { TypeName = "percentItemType", BaseType = "System.Int32" };
+            percentage.Restrictions.Add(new XsdTypeRestriction { Type = XsdTypeRestrictionType.MaxInclusive, Value = "100" });
+
+            Assert.True(validation.ValidateValue("en-GB", string.Empty, percentage, isDpmMode: true).IsValid);
+            Assert.False(validation.ValidateValue("en-GB", "101", percentage, isDpmMode: true).IsValid);
+        }
+
         [Fact]
         public void WithNoDocumentOnlyTheUserEnteredVariableIsOffered()
         {
