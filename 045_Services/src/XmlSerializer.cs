@@ -68,8 +68,8 @@ namespace Services
 
                 while (!(reader.EOF))
                 {
-                    // The reader is advanced only after a non-element node, so an element found by
-                    // MoveToContent is processed without being skipped.
+                    // The reader is advanced only after a node that is not a taxonomyNode element,
+                    // so a taxonomyNode found by MoveToContent is processed without being skipped.
                     if (doRead)
                     {
                         reader.Read();
@@ -109,7 +109,7 @@ namespace Services
                             {
                                 if (reader.NodeType == XmlNodeType.Element)
                                 {
-                                    if (reader.Name == "taxonomyNode")
+                                    while (reader.NodeType == XmlNodeType.Element && reader.Name == "taxonomyNode")
                                     {
                                         // ReadFrom consumes the whole child subtree and leaves the
                                         // reader on the node after it, so the enclosing Read loop
@@ -125,6 +125,10 @@ namespace Services
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            doRead = true;
                         }
                     }
                     else
@@ -684,7 +688,7 @@ namespace Services
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.Name == "DefinitionItem")
+                    while (reader.NodeType == XmlNodeType.Element && reader.Name == "DefinitionItem")
                     {
                         XElement node = XNode.ReadFrom(reader) as XElement;
                         ProcessDefinitionItem(node, ref definition);
