@@ -116,7 +116,7 @@ namespace Common.Behaviors
         {
             object result = string.Empty;
 
-            if (column.Header.GetType() == typeof(TextBlock))
+            if (column.Header?.GetType() == typeof(TextBlock))
             {
                 if (column.Header is TextBlock textBlock)
                 {
