@@ -24,12 +24,18 @@ namespace Common.Behaviors
         protected override void OnAttached()
         {
             SubscribeToGridEvents();
+            if (SelectedItems != null)
+            {
+                VerifyDataSource(SelectedItems);
+                SubscribeToDataSourceEvents();
+                TryTransferFromDataSourceToGrid();
+            }
         }
 
         private static void OnSelectedItemsPropertyChanged(DependencyObject target, DependencyPropertyChangedEventArgs args)
         {
             var behavior = (RadGridViewSelectedItemsBehavior)target;
-            // The property can be set before the behavior is attached; that case is skipped.
+            // The property can be set before the behavior is attached; OnAttached takes that case up.
             if (behavior.SelectedItems == null || behavior.AssociatedObject == null)
             {
                 return;
