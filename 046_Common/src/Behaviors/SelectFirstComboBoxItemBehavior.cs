@@ -22,6 +22,7 @@ namespace Common.Behaviors
         protected override void OnAttached()
         {
             WeakEventManager<RadComboBox, DataTransferEventArgs>.AddHandler(AssociatedObject, "TargetUpdated", OnTargetUpdated);
+            SetSelectedItem();
         }
 
         private void OnTargetUpdated(object a, DataTransferEventArgs args)
@@ -44,7 +45,7 @@ namespace Common.Behaviors
         
         private void SetSelectedItem()
         {
-            if (!IsActive)
+            if (!IsActive || AssociatedObject == null)
             {
                 return;
             }
