@@ -46,7 +46,7 @@ namespace Common.Behaviors
 
         private void UpdateFocus()
         {
-            if (ShouldSetFocus != true)
+            if (ShouldSetFocus != true || AssociatedObject == null)
             {
                 return;
             }
