@@ -50,15 +50,15 @@ namespace Common.Collections
         public void Remove(TValue item)
         {
             // Linear scan by value equality because the key is not recomputed from the item; an
-            // item that is not found leaves a null key and nothing is removed.
-            TKey key = _index.FirstOrDefault(kv => Equals(item, kv.Value)).Key;
+            // item that is not found leaves no key and nothing is removed.
+            List<TKey> keys = _index.Where(kv => Equals(item, kv.Value)).Select(kv => kv.Key).Take(1).ToList();
 
-            if (key == null)
+            if (keys.Count == 0)
             {
                 return;
             }
 
-            _index.Remove(key);
+            _index.Remove(keys[0]);
         }
 
         public void RemoveRange(IEnumerable<TValue> items)
