@@ -109,14 +109,17 @@ namespace Common.Commands
         {
             if (!CanExecute(parameter)) return;
 
+            // A null parameter for a value type T is passed on as default(T), as in CanExecute; a
+            // parameter of the wrong type throws InvalidCastException here.
+            var value = parameter == null ? default(T) : (T)parameter;
+
             if (_execute != null && _execute.IsAlive)
             {
-                // A parameter of the wrong type throws InvalidCastException here.
-                _execute.Execute((T)parameter);
+                _execute.Execute(value);
             }
             if (_asyncExecute != null && _asyncExecute.IsAlive)
             {
-                _asyncExecute.Execute((T)parameter);
+                _asyncExecute.Execute(value);
             }
         }
 

@@ -6,8 +6,9 @@ using Xunit;
 namespace GalveRia.Tests.Common
 {
     /// <summary>
-    /// AsyncRelayCommand runs its asynchronous delegate only while CanExecute allows it, and a
-    /// parameter of the wrong type disables it instead of throwing.
+    /// AsyncRelayCommand runs its asynchronous delegate only while CanExecute allows it, a
+    /// parameter of the wrong type disables it instead of throwing, and a missing parameter runs it
+    /// with the default value.
     /// </summary>
     public class AsyncRelayCommandTests
     {
@@ -33,6 +34,16 @@ namespace GalveRia.Tests.Common
 
             Assert.Equal(new[] { 1 }, _executed);
             Assert.False(command.CanExecute("not a number"));
+        }
+
+        [Fact]
+        public void ExecuteWithoutParameterRunsWithTheDefaultValue()
+        {
+            var command = new AsyncRelayCommand<int>(RecordAsync, CanRecord);
+
+            command.Execute(null);
+
+            Assert.Equal(new[] { 0 }, _executed);
         }
     }
 }
