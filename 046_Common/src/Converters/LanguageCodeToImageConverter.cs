@@ -30,8 +30,8 @@ namespace Common.Converters
                 case "et":
                     return GetFullFlagPath("ee");
                 case "hr":
-                    // hr is mapped to the ba image rather than an hr image.
-                    return GetFullFlagPath("ba");
+                    // hr matches the country code of its flag image.
+                    return GetFullFlagPath("hr");
                 case "sl":
                     return GetFullFlagPath("si");
                 case "sv":
