@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 namespace Common.Converters
 {
     [UsedImplicitly]
-    public class DateTimeWithCultureToStringConverter : MultiValueConverterBase<BooleanOrConverter>
+    public class DateTimeWithCultureToStringConverter : MultiValueConverterBase<DateTimeWithCultureToStringConverter>
     {
         public override Object Convert(Object[] values, Type targetType, Object parameter, CultureInfo culture)
         {

@@ -7,7 +7,7 @@ namespace Common.Converters
     /// Like ValidationErrorToImageConverter, but FalseIsError lets a false value mean failure. For
     /// example, with FalseIsError set, false gives the error icon.
     /// </summary>
-    public class ValidationBooleanToImageConverter : ValueConverterBase<ToVisibilityConverter>
+    public class ValidationBooleanToImageConverter : ValueConverterBase<ValidationBooleanToImageConverter>
     {
         public bool FalseIsError { get; set; }
 
