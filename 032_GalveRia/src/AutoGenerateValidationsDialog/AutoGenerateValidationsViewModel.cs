@@ -213,7 +213,7 @@ namespace GalveRia.AutoGenerateValidationsDialog
                         // Only anchors that are both bookmarked in the cell and part of the
                         // selected monetary objects take part in the rule.
                         IEnumerable<string> IdsInCell = doc.GetFromCurrentSubDocument(sd => sd.Bookmarks.Get(cell.Range).Where(b => b.IsAnchorBookmark())
-                                                                               .Select(b => b.GetTagAnchorId()).Where(id => _selectedMonetaryDataObjects.Any(it => it.Id == id)));
+                                                                               .Select(b => b.GetTagAnchorId()).Where(id => _selectedMonetaryDataObjects.Any(it => it.Id == id)).ToList());
 
                         anchorIdsPerRowOrColumn.AddRange(IdsInCell);
                     }

@@ -132,7 +132,7 @@ namespace GalveRia.Commands
             // table cell. One selection outside a table rejects the whole command.
             return documentContent
                 .GetFromCurrentSubDocument(sd => selections
-                    .Select(s => sd.TryGetTableCell(s.End.ToInt())))
+                    .Select(s => sd.TryGetTableCell(s.End.ToInt())).ToList())
                 .All(c => c != null);
         }
 

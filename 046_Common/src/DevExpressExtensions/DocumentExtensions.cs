@@ -215,6 +215,7 @@ namespace Common.DevExpressExtensions
                 document.GetFromCurrentSubDocument(sd =>
                         document.Selections
                             .Select(sr => sd.TryGetTableCell(sr.End.ToInt())?.Table)
+                            .ToList()
                     )
                     .Where(t => t != null)
                     .Distinct();

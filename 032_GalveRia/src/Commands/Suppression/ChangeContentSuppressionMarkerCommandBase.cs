@@ -62,14 +62,14 @@ namespace GalveRia.Commands.Suppression
             Common.Enums.ContentSuppressionType contentSuppressionType)
         {
             return CurrentDocumentEditorService.CurrentDocumentEditor.Document.GetFromCurrentSubDocument(
-                (sd) => { return GetFirstCellsWithSuppressionBookmarks(sd, contentSuppressionType); });
+                (sd) => { return GetFirstCellsWithSuppressionBookmarks(sd, contentSuppressionType).ToList(); });
         }
 
         protected IEnumerable<TableCell> GetFirstCellsWithoutSuppressionBookmarks(
             Common.Enums.ContentSuppressionType contentSuppressionType)
         {
             return CurrentDocumentEditorService.CurrentDocumentEditor.Document.GetFromCurrentSubDocument(
-                (sd) => { return GetFirstCellsWithoutSuppressionBookmarks(sd, contentSuppressionType); });
+                (sd) => { return GetFirstCellsWithoutSuppressionBookmarks(sd, contentSuppressionType).ToList(); });
         }
 
         /// <summary>
