@@ -90,11 +90,11 @@ namespace Services
         private static IEnumerable<TableCell> GetCoveredColumnCells(
             TableCell cell)
         {
-            // Cells are matched by their index within each row, so with cell.Index 1 and
-            // ColumnSpan 2 the cells at indexes 1 and 2 of every row are covered.
+            // Cells are matched by their table-wide grid column, so with grid column 1 and
+            // ColumnSpan 2 the cells starting in grid columns 1 and 2 of every row are covered.
             return cell.Table.Rows
                 .SelectMany(r => r.Cells)
-                .Where(c => cell.Index <= c.Index && c.Index < cell.Index + cell.ColumnSpan);
+                .Where(c => cell.GetCoveredColumnIndicesInTable().Contains(c.GetColumnIndexInTable()));
         }
 
         private IReadOnlyCollection<string> GetTagAnchorIdsHavingDataType(

@@ -34,9 +34,9 @@ internal sealed class SelectedCellsContext
             // RowSpan comes from the merged-cell properties because the public cell does not
             // expose it.
             _rowIndicesByCell.Add(cell, Enumerable.Range(cell.Row.Index, madeTable.GetMergedCellProperties(cell.GetInnerCell()).RowSpan).ToReadOnly());
-            // Columns are counted by cell index within the row plus the column span, not by the
-            // table-wide grid column.
-            _columnIndicesByCell.Add(cell, Enumerable.Range(cell.Index, cell.ColumnSpan).ToReadOnly());
+            // Columns are counted by the table-wide grid column plus the column span, not by the
+            // cell index within the row.
+            _columnIndicesByCell.Add(cell, cell.GetCoveredColumnIndicesInTable().ToReadOnly());
         }
 
         _cells = cells;
