@@ -91,7 +91,7 @@ namespace Common.Extensions {
             decimal.TryParse(s, style, provider, out var result) ? Option<decimal>.Some(result) : Option<decimal>.None();
 
         public static Option<bool> TryParseBool(this string s) =>
-            string.IsNullOrWhiteSpace(s) ? Option<bool>.None() : bool.Parse(s);
+            !string.IsNullOrWhiteSpace(s) && bool.TryParse(s, out var result) ? Option<bool>.Some(result) : Option<bool>.None();
 
         /// <summary>
         /// Whitespace-only strings count as absent.
