@@ -25,9 +25,9 @@ namespace Common.Helpers
 
             // The items are moved into their places one at a time, so observers see Move events
             // instead of a reset. If the collection holds equal duplicates, IndexOf finds the
-            // first one.
+            // first one that has not yet been placed.
             for (int i = 0; i < sorted.Count; i++)
-                collection.Move(collection.IndexOf(sorted[i]), i);
+                collection.Move(collection.Skip(i).ToList().IndexOf(sorted[i]) + i, i);
         }
 
         private class Comparer<T> : IComparer<T>
