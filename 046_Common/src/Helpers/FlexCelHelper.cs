@@ -522,8 +522,9 @@ namespace Common.Helpers
         /// <param name="columnIndex">The column index</param>
         public static void DeleteColumn(XlsFile xlsFile, int columnIndex)
         {
-            // Only row 1 is given, but NoneRight shifts the later columns left to fill the gap.
-            var cellRange = new TXlsCellRange(1, columnIndex, 1, columnIndex);
+            // Every used row of the column is given, and NoneRight shifts the later columns left to
+            // fill the gap.
+            var cellRange = new TXlsCellRange(1, columnIndex, xlsFile.RowCount, columnIndex);
             xlsFile.DeleteRange(cellRange, TFlxInsertMode.NoneRight);
         }
 
