@@ -169,9 +169,7 @@ namespace Common.Helpers
       //First try to parse it as a GB number i.e. 20151231
 
       //need to use en-GB here to deal with IE-GB being select culture for the above
-      TryParseDate(value, DefaultCulture, out date);
-      
-      return true;
+      return TryParseDate(value, DefaultCulture, out date);
     }
 
     private static bool TryParseInvariantDate(string value, out DateTime date)
