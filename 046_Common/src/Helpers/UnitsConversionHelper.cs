@@ -6,9 +6,8 @@ namespace Common.Helpers
     {
         public static double GetThicknessValueFromInt(int valueToConvert)
         {
-            // Integer division happens before the multiply, so any value below 100 gives 0. For
-            // example, 150 / 100 * 96 is 96, not 144.
-            return (valueToConvert / 100 * 96);
+            // The division is done in double so the fraction is kept: 150 / 100.0 * 96 is 144.
+            return (valueToConvert / 100.0 * 96);
         }
 
         public static double CmToPixels(double valueToConvert)
