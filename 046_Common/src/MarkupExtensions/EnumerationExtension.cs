@@ -38,14 +38,14 @@ namespace Common.MarkupExtensions
                 if (_enumType == value)
                     return;
 
-                // Nullable enums pass the check, but the nullable type itself is stored and later
+                // Nullable enums pass the check, and their underlying enum type is stored and later
                 // handed to Enum.GetValues.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (enumType.IsEnum == false)
                     throw new ArgumentException("Type must be an Enum.");
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 
