@@ -46,7 +46,7 @@ namespace Common
             return (IBulkUpdateManager)obj.GetValue(BulkUpdateManagerProperty);
         }
 
-        public static void SetBulkUpdateManager(DependencyObject obj, bool value)
+        public static void SetBulkUpdateManager(DependencyObject obj, IBulkUpdateManager value)
         {
             obj.SetValue(BulkUpdateManagerProperty, value);
         }
