@@ -58,7 +58,12 @@ namespace Common
                 }
 
                 // Rounds to nearest, even on ties. Example: 1 of 3 gives 33. With a total of 0,
-                // Convert throws OverflowException.
+                // the job is empty and counts as complete.
+                if (_totalItems == 0)
+                {
+                    return 100;
+                }
+
                 return Convert.ToInt32(100d * _completedItems / _totalItems);
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using Common;
 using Common.CustomInjections;
 using Common.Helpers;
 using Common.Properties;
@@ -10,7 +11,8 @@ namespace GalveRia.Tests.Common
 {
     /// <summary>
     /// Rules the parts lean on: Excel column letters, factories that pass a named constructor
-    /// argument, and report-style defaults that new tables parse into their enums.
+    /// argument, report-style defaults that new tables parse into their enums, and progress text
+    /// for an empty job.
     /// </summary>
     public class CommonRulesTests
     {
@@ -55,6 +57,12 @@ namespace GalveRia.Tests.Common
             Assert.True(Enum.IsDefined(typeof(NoteColumnPosition), settings.ReportStyle_NoteColumnPosition));
             Assert.True(Enum.IsDefined(typeof(QuickTableLineStyle), settings.ReportStyle_SubtotalLineStyle));
             Assert.True(Enum.IsDefined(typeof(QuickTableLineStyle), settings.ReportStyle_GrandTotalLineStyle));
+        }
+
+        [Fact]
+        public void ProgressOfAnEmptyJobReadsAsComplete()
+        {
+            Assert.Equal("0 of 0 (100%)", new ProgressReportData("{0} of {1} ({2}%)", 0, 0).Message);
         }
     }
 }
