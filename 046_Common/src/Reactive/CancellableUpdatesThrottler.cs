@@ -56,7 +56,13 @@ namespace Common.Reactive
         private async Task CancelCurrentTask()
         {
             _cancelationTokenSource.Cancel();
-            await _task;
+            try
+            {
+                await _task;
+            }
+            catch (OperationCanceledException)
+            {
+            }
         }
 
         private void StartNewTask(Action<CancellationToken> action)
