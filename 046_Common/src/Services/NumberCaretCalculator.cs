@@ -22,9 +22,11 @@ namespace Common.Services
             else
             {
                 // Caret before the separator: count only integer digits up to the separator and
-                // anchor on the separator in the new text, so decimal digits do not move it.
+                // anchor on the separator in the new text (or its end when it has none), so decimal
+                // digits do not move it.
                 var digitCounter = GetDigitCount(previousText, previousCaretPosition, separatorIndex);
-                return GetStartIndexOfDigits(currentText, currentText.IndexOf(decimalSeparator), digitCounter);
+                var currentSeparatorIndex = currentText.IndexOf(decimalSeparator);
+                return GetStartIndexOfDigits(currentText, currentSeparatorIndex == -1 ? currentText.Length : currentSeparatorIndex, digitCounter);
             }
         }
 
