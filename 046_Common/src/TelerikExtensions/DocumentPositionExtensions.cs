@@ -45,7 +45,7 @@ namespace Common.TelerikExtensions
         /// </summary>
         public static bool IsLessEqualThan(this DocumentPosition a, DocumentPosition b)
         {
-            return a <= b || a <= b.GetPreviousPosition();
+            return a <= b || a.GetPreviousPosition() <= b;
         }
 
         private static DocumentPosition GetPreviousPosition(this DocumentPosition documentPosition)
