@@ -133,7 +133,7 @@ namespace Common.TelerikExtensions
 
         /// <summary>
         /// A range does not break a field when it fully encloses the field, or lies entirely after
-        /// its start, or entirely before its end. Any other overlap counts as a cut.
+        /// its end, or entirely before its start. Any other overlap counts as a cut.
         /// </summary>
         private static bool DoesSelectionRangeNotBreakField(SelectionRange selectionRange,
             DocumentPosition fieldStartPosition, DocumentPosition fieldEndPosition)
@@ -146,14 +146,14 @@ namespace Common.TelerikExtensions
                 return true;
             }
 
-            // These checks use strict comparisons, so a range that shares exactly one boundary
-            // with the field falls through and counts as breaking it.
-            if (selStart > fieldStartPosition && selEnd > fieldEndPosition)
+            // A range that only touches the field, starting at its end or ending at its start,
+            // does not break it.
+            if (selStart >= fieldEndPosition)
             {
                 return true;
             }
 
-            if (selStart < fieldStartPosition && selEnd < fieldEndPosition)
+            if (selEnd <= fieldStartPosition)
             {
                 return true;
             }
