@@ -79,12 +79,12 @@ namespace ValidationRules.Models.Assertions
 
 
         /// <summary>
-        /// An empty list is not written at all. A null list throws here, which can happen after the
-        /// parameterless constructor.
+        /// An empty list is not written at all. A null list is not written either, which can happen
+        /// after the parameterless constructor.
         /// </summary>
         public bool ShouldSerializeVariables()
         {
-            return Variables.Any();
+            return Variables?.Any() ?? false;
         }
 
         /// <summary>
