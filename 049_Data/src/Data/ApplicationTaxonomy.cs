@@ -960,8 +960,7 @@ namespace Data
         /// <summary>
         /// For each table, this records which of each primary item's hypercubes belong to roles
         /// containing the table's hypercube role, ignoring case. Every primary item gets an entry,
-        /// possibly an empty list, so the index lookup in GetHypercubesForNodeFromTableCache
-        /// succeeds for any primary item key.
+        /// possibly an empty list.
         /// </summary>
         private void ProcessTablesPrimaryItemToHypercubeCache()
         {
@@ -999,11 +998,12 @@ namespace Data
 
         private ICollection<HypercubeNode> GetHypercubesForNodeFromTableCache(string nodeId, string hypercubeRole)
         {
-            if (_tablesHypercubeCache.ContainsKey(hypercubeRole))
+            if (_tablesHypercubeCache.ContainsKey(hypercubeRole) &&
+                _tablesHypercubeCache[hypercubeRole].TryGetValue(nodeId, out var hypercubes))
             {
-                // Indexing by nodeId throws KeyNotFoundException for ids that are not primary item
-                // keys. The list is cloned so callers cannot change the cached hypercubes.
-                return _tablesHypercubeCache[hypercubeRole][nodeId].Clone().ToList();
+                // Ids that are not primary item keys fall through to an empty list. The list is
+                // cloned so callers cannot change the cached hypercubes.
+                return hypercubes.Clone().ToList();
             }
 
             return new List<HypercubeNode>();
