@@ -36,6 +36,10 @@ namespace Data
         /// </summary>
         private int _interlockedValue;
 
+        private readonly object _stateLock = new object();
+
+        private int _searchCount;
+
         #endregion
 
         #region Protected Fields
@@ -128,20 +132,22 @@ namespace Data
 
         /// <summary>
         /// Spins until no search or save holds the context, then marks Save. The check and the
-        /// exchange are separate steps, so two callers can both pass the check.
+        /// exchange happen together under a lock, so only one caller can pass the check.
         /// </summary>
         protected virtual void SaveChanges()
         {
             // Return only when data and operation is not used by other resources.
             while (true)
             {
-                if (_interlockedValue == (int) InterlockedValueState.FreeContext)
+                lock (_stateLock)
                 {
-                    break;
+                    if (_interlockedValue == (int) InterlockedValueState.FreeContext)
+                    {
+                        Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.Save);
+                        break;
+                    }
                 }
             }
-
-            Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.Save);
 
             // Order is update, remove, add, so an item both updated and removed in one batch ends
             // up removed.
@@ -218,27 +224,42 @@ namespace Data
         }
 
         /// <summary>
-        /// Spins while a save is running, then marks Search and resets to FreeContext when done. If
-        /// targetMethod throws, the state is never reset and later saves spin indefinitely.
+        /// Spins while a save is running, then marks Search and resets to FreeContext when the last
+        /// running search is done, even if targetMethod throws.
         /// </summary>
         private TResult PerformSearchSafely<TResult>(Func<TResult> targetMethod)
         {
             // Execute this method only when Save operation is not in progress...
             while (true)
             {
-                if (_interlockedValue != (int) InterlockedValueState.Save)
+                lock (_stateLock)
                 {
-                    break;
+                    if (_interlockedValue != (int) InterlockedValueState.Save)
+                    {
+                        // Indicate that search is in progress...
+                        _searchCount++;
+                        Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.Search);
+                        break;
+                    }
                 }
             }
 
-            // Indicate that search is in progress...
-            Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.Search);
-
-            var result = targetMethod();
-
-            // Indicate that search completed...
-            Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.FreeContext);
+            TResult result;
+            try
+            {
+                result = targetMethod();
+            }
+            finally
+            {
+                lock (_stateLock)
+                {
+                    // Indicate that search completed once no other search is running...
+                    if (--_searchCount == 0)
+                    {
+                        Interlocked.Exchange(ref _interlockedValue, (int) InterlockedValueState.FreeContext);
+                    }
+                }
+            }
 
             return result;
         }
