@@ -15,8 +15,8 @@ namespace Data
         #region Data members
 
         /// <summary>
-        /// Names marked for later removal from the document, because they were deleted or moved
-        /// while another segment was active.
+        /// Names marked for later removal from the document, because they were deleted while
+        /// another segment was active.
         /// </summary>
         private readonly ISet<string> _deletedBookmarkNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
@@ -53,9 +53,9 @@ namespace Data
                 }
                 value.Remove(name);
                 Add(name, currentSegmentId);
-                // The moved name is also marked deleted so its old copy is removed from the
-                // document when its former segment is next synchronized.
-                _deletedBookmarkNames.Add(name);
+                // The moved name is live in the current segment, so it must not stay marked
+                // deleted.
+                _deletedBookmarkNames.Remove(name);
                 return;
             }
         }

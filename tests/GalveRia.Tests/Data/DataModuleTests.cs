@@ -9,8 +9,9 @@ namespace GalveRia.Tests.Data
     /// <summary>
     /// Typed domain members as DataModule's factory copies them when a document is copied: the copy
     /// takes the new id, renders the same markup and holds copies of the nested members, so an edit
-    /// of the copy leaves the original as it was. (A whole RatDocument can't be made under Mono:
-    /// its author settings hold a WPF FontFamily.)
+    /// of the copy leaves the original as it was. A bookmark moved into the current segment stays
+    /// an existing bookmark. (A whole RatDocument can't be made under Mono: its author settings
+    /// hold a WPF FontFamily.)
     /// </summary>
     public class DataModuleTests
     {
@@ -33,6 +34,21 @@ namespace GalveRia.Tests.Data
             copy.Items[0].ElementValue = "43";
             Assert.Equal("<scheme><id>42</id></scheme>", original.ToString());
             Assert.False(original.Equals(copy));
+        }
+
+        [Fact]
+        public void ABookmarkMovedIntoTheCurrentSegmentStaysAnExistingBookmark()
+        {
+            var container = new UnityContainer();
+            new DataModule(container).Initialize();
+            var bookmarks = container.Resolve<IContentBookmarkRepository>();
+            var current = Guid.NewGuid();
+            bookmarks.Add("Revenue", Guid.NewGuid());
+
+            bookmarks.MoveBookmark("Revenue", current);
+
+            Assert.Contains("Revenue", bookmarks.GetExistingBookmarks());
+            Assert.Equal(current, bookmarks.GetAssociatedSegmentId("Revenue"));
         }
     }
 }
