@@ -131,7 +131,7 @@ namespace Data
         {
             lock (_itemsLock)
             {
-                Remove(item);
+                Remove(TryFind(item.Id) ?? item);
                 Add(item);
             }
         }
@@ -251,12 +251,12 @@ namespace Data
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>
-        /// Index adds may throw if another item already has the same display name, element value or
-        /// cell code under one key; the item is then in the Id store but only partly indexed.
+        /// An item whose display name, element value or cell code is already held by another item
+        /// under one key is logged and skipped, like a duplicate Id.
         /// </summary>
         private void AddInner(ITypedDomainItem item)
         {
-            if (!_itemsById.ContainsKey(item.Id))
+            if (!_itemsById.ContainsKey(item.Id) && !ClashesWithIndexedItem(item))
             {
                 _itemsById.Add(item.Id, item);
                 AddToIndex(item);
@@ -266,6 +266,19 @@ namespace Data
                 var errorMsg = "Duplicated TypedDomainItem: " + item.Id;
                 Log.ErrorFormat(errorMsg);
             }
+        }
+
+        private bool ClashesWithIndexedItem(ITypedDomainItem item)
+        {
+            var itemKey = GetTypedDomainItemIndexKey(item);
+
+            if (_itemsByDisplayName.TryGetValue(itemKey, out var names) && names.ContainsKey(item.DisplayName))
+                return true;
+
+            if (_itemsByElementValue.TryGetValue(itemKey, out var values) && values.ContainsKey(GetItemElementValue(item)))
+                return true;
+
+            return item.TableCellCodes.Any(c => _itemsByTableIdAndCellCode.TryGetValue(c.TableId, out var cells) && cells.ContainsKey(c.CellCode));
         }
 
         private void RaiseItemsCollectionChanged(NotifyCollectionChangedAction action)
