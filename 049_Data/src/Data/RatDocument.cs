@@ -578,7 +578,7 @@ namespace Data
                     // (start and end) are found, not just the unmatched one.
                     var allMarkers = segment.Content.EnumerateAllChildrenOfType<AnnotationMarkerBase>();
 
-                    foreach (var marker in allMarkers.Where(m => m.AnnotationID == idToRemove))
+                    foreach (var marker in allMarkers.Where(m => m.AnnotationID == idToRemove).ToList())
                     {
                         if (marker.Parent is Block)
                         {
