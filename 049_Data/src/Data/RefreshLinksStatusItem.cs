@@ -273,11 +273,11 @@ namespace Data
 
 		public object Clone()
 		{
-			// ErrorsFound is not copied, so the clone starts with no errors. The three-argument
-			// constructor throws if AdaptorTypeName is blank, so only items built with an adaptor
-			// type can be cloned.
-			return new RefreshLinksStatusItem(this.Name, this.Operation, this.AdaptorTypeName)
+			// ErrorsFound is not copied, so the clone starts with no errors. AdaptorTypeName is
+			// copied as it is, so items built with or without an adaptor type can be cloned.
+			return new RefreshLinksStatusItem(this.Name, this.Operation)
 			{
+				AdaptorTypeName = this.AdaptorTypeName,
 				ChangesFound = this.ChangesFound,
 				PercentageComplete = this.PercentageComplete,
 				Status = this.Status,
