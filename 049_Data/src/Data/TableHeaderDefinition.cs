@@ -59,7 +59,8 @@ namespace Data
             return new TableHeaderDefinition
             {
                 _headerCells = new List<TableHeaderCellDefinition>(HeaderCells.Clone()),
-                HasSpannedCells = HasSpannedCells
+                HasSpannedCells = HasSpannedCells,
+                Label = Label
             };
         }
 
