@@ -6,7 +6,7 @@ namespace Data
 {
 	/// <summary>
 	/// Equality compares the name, the cell code and the constraints as equivalent sets, while the
-	/// hash is built from the ordered string form.
+	/// hash is built from the name only.
 	/// </summary>
 	public class TableZDimensionMember : System.IEquatable<TableZDimensionMember>
 	{
@@ -47,9 +47,9 @@ namespace Data
 
 		public override int GetHashCode()
 		{
-			// Members whose constraints match in a different order are equal but may hash
-			// differently, because ToString keeps the order.
-			return ToString().GetHashCode();
+			// Members whose constraints match in a different order are equal, so the hash
+			// uses only the name, which equal members always share.
+			return Name?.GetHashCode() ?? 0;
 		}
 	}
 }
