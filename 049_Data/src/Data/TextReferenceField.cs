@@ -38,7 +38,13 @@ namespace Data
             // The base fragment is turned into a document so tag annotation ranges can be removed
             // before the result is shown; the referenced text keeps its content but loses its
             // tags.
-            var doc = base.GetResultFragment().ToDocument();
+            var fragment = base.GetResultFragment();
+            if (fragment == null)
+            {
+                return null;
+            }
+
+            var doc = fragment.ToDocument();
             DataTagAnnotationRangeRemovalService.RemoveFromDocument(doc);
             // Removing annotations can leave adjacent spans with identical styles, so they are
             // merged to keep the result compact.
