@@ -175,9 +175,8 @@ namespace Data
             }
 
             // Compares business identity, that is the identifier and the scheme URI, rather than
-            // Id. A null Scheme on either side throws a NullReferenceException even though the
-            // arguments themselves passed the check.
-            return first.EntityIdentifier == second.EntityIdentifier && first.Scheme.SchemeUri == second.Scheme.SchemeUri;
+            // Id. A null Scheme on either side is compared as a null scheme URI.
+            return first.EntityIdentifier == second.EntityIdentifier && first.Scheme?.SchemeUri == second.Scheme?.SchemeUri;
         }
 
         /// <summary>
