@@ -187,7 +187,7 @@ namespace FormatProviders.Xbrl.Export
             _writer.AddXmlAttribute("lang", language);
             // Footnote content goes out as a CDATA section written raw, so markup inside it is not
             // escaped. The CDATA wrapper handles any "]]>" in the content by splitting it.
-            _writer.WriteRawValue(new XCData(footnote.Content).ToString(SaveOptions.DisableFormatting));
+            _writer.WriteRawValue(new XCData(footnote.Content ?? string.Empty).ToString(SaveOptions.DisableFormatting));
             _writer.EndTag();
 
             _writer.StartLinkTag("loc");

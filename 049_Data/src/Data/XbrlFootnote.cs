@@ -96,7 +96,7 @@ namespace Data
             // literally. The segment id is written in the default Guid format, which the factory
             // parses back.
             return new XElement("Footnote",
-                new XCData(this.Content),
+                new XCData(this.Content ?? string.Empty),
                 new XAttribute("id", this.Id),
                 new XAttribute("tagId", this.TagId),
                 new XAttribute("segmentId", this.SegmentId));
