@@ -240,12 +240,12 @@ namespace Data
             Ensure.That(first, "first").IsNotNull();
             Ensure.That(second, "second").IsNotNull();
 
-            // Periods match only when both have an end date. Two instants with null end dates
-            // compare unequal even if their start dates agree. Name, role and category are
+            // Periods match when type, start date and end date agree. Two instants with null end
+            // dates compare equal when their start dates agree. Name, role and category are
             // ignored.
-            if (first.Type == second.Type && first.StartDate == second.StartDate && (first.EndDate.HasValue && second.EndDate.HasValue))
+            if (first.Type == second.Type && first.StartDate == second.StartDate)
             {
-                return first.EndDate.Value == second.EndDate.Value;
+                return first.EndDate == second.EndDate;
             }
 
             return false;

@@ -55,7 +55,7 @@ namespace GalveRia.Tests.Data
         }
 
         [Fact]
-        public void DurationKeepsItsEndAndPeriodsMatchOnlyWithEndDates()
+        public void DurationKeepsItsEndAndInstantsWithTheSameDateMatch()
         {
             var duration = new XbrlPeriod { Type = PeriodType.Duration, StartDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2020, 12, 31) };
             duration.EndDate = null;
@@ -64,7 +64,7 @@ namespace GalveRia.Tests.Data
 
             Assert.Equal(new DateTime(2020, 12, 31), duration.EndDate);
             Assert.True(XbrlPeriod.XbrlEquals(duration, (XbrlPeriod)duration.Clone()));
-            Assert.False(XbrlPeriod.XbrlEquals(instant, sameInstant));
+            Assert.True(XbrlPeriod.XbrlEquals(instant, sameInstant));
         }
 
         [Fact]
