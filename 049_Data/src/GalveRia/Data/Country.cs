@@ -3,8 +3,8 @@ using System;
 namespace Data
 {
     /// <summary>
-    /// Equality compares only Code and Name. The hash also includes IsEea, so two equal countries
-    /// that differ in IsEea get different hashes and will not match in hashed collections.
+    /// Equality compares only Code and Name. The hash likewise uses only Code and Name, so two equal
+    /// countries that differ in IsEea get the same hash and match in hashed collections.
     /// </summary>
     public class Country : ICloneable, IEquatable<Country>
     {
@@ -16,9 +16,9 @@ namespace Data
 
         public override int GetHashCode()
         {
-            // The hash is taken over the concatenated text. For example "France"+"FR"+"False"
-            // gives "FranceFRFalse".
-            return (Name + Code + IsEea).GetHashCode();
+            // The hash is taken over the concatenated text. For example "France"+"FR"
+            // gives "FranceFR".
+            return (Name + Code).GetHashCode();
         }
 
         public override string ToString()
