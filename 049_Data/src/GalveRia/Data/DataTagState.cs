@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Markup;
@@ -54,9 +55,9 @@ namespace Data
             var fontWeight = new XElement("FontWeight", XamlWriter.Save(FontWeight));
             var fontStyle = new XElement("FontStyle", XamlWriter.Save(FontStyle));
             var fontFamily = new XElement("FontFamily", XamlWriter.Save(FontFamily));
-            // FontSize is written with the current culture, and LoadXml parses it back with the
-            // current culture, so a file moved between locales may not load.
-            var fontSize = new XElement("FontSize", FontSize.ToString());
+            // FontSize is written with the invariant culture. LoadXml also accepts the current
+            // culture's format.
+            var fontSize = new XElement("FontSize", FontSize.ToString(CultureInfo.InvariantCulture));
 
             root.Add(tagText);
             root.Add(tagIdRef);
@@ -81,7 +82,11 @@ namespace Data
             FontWeight = ParseXaml<FontWeight>(root.Element("FontWeight").Value);
             FontStyle = ParseXaml<FontStyle>(root.Element("FontStyle").Value);
             FontFamily = ParseXaml<FontFamily>(root.Element("FontFamily").Value);
-            FontSize = double.Parse(root.Element("FontSize").Value);
+            var fontSizeText = root.Element("FontSize").Value;
+            double fontSizeValue;
+            FontSize = double.TryParse(fontSizeText, NumberStyles.Float, CultureInfo.InvariantCulture, out fontSizeValue)
+                ? fontSizeValue
+                : double.Parse(fontSizeText);
         }
 
         /// <summary>
