@@ -122,21 +122,11 @@ namespace Data
         }
 
 	    /// <summary>
-	    /// Combined with XOR, so an identical pair of children cancels out and reordering children
-	    /// does not change the hash.
+	    /// Hashes the rendered XML text with the same comparison that Equals uses.
 	    /// </summary>
 	    public override int GetHashCode()
 		{
-			var result = GetStringPropertyHashCode(ElementName) ^
-						 GetStringPropertyHashCode(ElementValue);
-
-			// Recursive members to include in hash code here:
-			return Items.Aggregate(result, (current, item) => current ^ item.GetHashCode());
-		}
-
-		private int GetStringPropertyHashCode(string property)
-		{
-			return (property ?? string.Empty).GetHashCode();
+			return StringComparer.InvariantCulture.GetHashCode(ToString());
 		}
 	}
 }
