@@ -9,9 +9,10 @@ namespace GalveRia.Tests.Data
     /// <summary>
     /// Typed domain members as DataModule's factory copies them when a document is copied: the copy
     /// takes the new id, renders the same markup and holds copies of the nested members, so an edit
-    /// of the copy leaves the original as it was. A bookmark moved into the current segment stays
-    /// an existing bookmark. (A whole RatDocument can't be made under Mono: its author settings
-    /// hold a WPF FontFamily.)
+    /// of the copy leaves the original as it was. The typed members' repository finds a member by
+    /// its whole key only, and a bookmark moved into the current segment stays an existing
+    /// bookmark. (A whole RatDocument can't be made under Mono: its author settings hold a WPF
+    /// FontFamily.)
     /// </summary>
     public class DataModuleTests
     {
@@ -34,6 +35,17 @@ namespace GalveRia.Tests.Data
             copy.Items[0].ElementValue = "43";
             Assert.Equal("<scheme><id>42</id></scheme>", original.ToString());
             Assert.False(original.Equals(copy));
+        }
+
+        [Fact]
+        public void TypedDomainMembersAreFoundByTheirWholeKeyOnly()
+        {
+            var container = new UnityContainer();
+            new DataModule(container).Initialize();
+            var repository = container.Resolve<ITypedDomainItemsRepository>();
+            repository.Add(new TypedDomainItem { TaxonomyId = "ab", DimensionId = "c", ElementName = "id", ElementValue = "42" });
+
+            Assert.Empty(repository.GetItemsByDimesionAndElementName("a", "bc", "id"));
         }
 
         [Fact]

@@ -30,9 +30,11 @@ namespace Data
 
         public bool Equals(TypedDomainItemKey other)
         {
-            // Compares hash codes of concatenated strings, so ("ab","c","d") equals
-            // ("a","bc","d"), and unequal keys can collide.
-            return other != null && GetType() == other.GetType() && GetHashCode() == other.GetHashCode();
+            // Compares each part separately.
+            return other != null && GetType() == other.GetType()
+                && string.Equals(TaxonomyId, other.TaxonomyId, StringComparison.Ordinal)
+                && string.Equals(DimensionName, other.DimensionName, StringComparison.Ordinal)
+                && string.Equals(ElementName, other.ElementName, StringComparison.Ordinal);
         }
 
         public override int GetHashCode()
