@@ -13,8 +13,7 @@ namespace Services.Presentation.DocumentEditorState
     using EnsureThat;
 
     /// <summary>
-    /// Turns header and footer editing on in the editor only when the current segment, or a segment
-    /// whose type changed, is a section.
+    /// Turns header and footer editing on in the editor only when the current segment is a section.
     /// </summary>
     internal sealed class HeaderFooterStateMonitor :
         IHandles<CurrentDocumentSegmentChangedEvent>,
@@ -49,8 +48,13 @@ namespace Services.Presentation.DocumentEditorState
 
         public void Handle(DocumentSegments.Contracts.Events.SegmentTypeChangedEvent @event)
         {
-            // This event is not filtered, so a type change in a segment other than the current one
-            // still sets the capability from that segment's type.
+            // Only a type change in the current segment of the current document sets the capability.
+            var document = _currentDocumentService.CurrentDocument;
+            if (document is null || document.Id != @event.DocumentId || document.CurrentSegment.SegmentId != @event.SegmentId)
+            {
+                return;
+            }
+
             Handle(@event.SegmentId);
         }
 
