@@ -91,9 +91,8 @@ namespace Services.Presentation.DocumentTables
                 return (WidthType.Auto, Option<float>.None());
             }
 
-            // The available width is taken from the section at the caret, not the section that
-            // holds the table.
-            var section = document.GetSection(document.CaretPosition);
+            // The available width is taken from the section that holds the table.
+            var section = document.GetSection(table.Range.Start);
             // For example, a section width of 600 with margins of 50 and 50 and an indent of 20
             // leaves 480. With a note column of 80 and 3 data columns of 60, the description
             // column gets 480 − 260 = 220.
