@@ -37,6 +37,11 @@ namespace Services.Presentation.Services
         public void Select(IReadOnlyCollection<ScrollSelectionData> selectionItems)
         {
             RichEditControl editor = _newCurrentDocumentEditorService.CurrentDocumentEditor;
+            if (editor == null)
+            {
+                return;
+            }
+
             ClearSelection();
 
             foreach (ScrollSelectionData selectionItem in selectionItems)
