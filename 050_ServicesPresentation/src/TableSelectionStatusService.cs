@@ -39,8 +39,8 @@ namespace Services.Presentation
 
 		private bool AreAllSelectionRangesInsideTable()
 		{
-			// Only each range's end position is tested; the start is not checked.
-			return _currentDocumentEditorService.CurrentDocumentEditor.Document.Selection.Ranges.All(range => range.EndPosition.IsPositionInsideTable);
+			// Both the start and end position of each range are tested.
+			return _currentDocumentEditorService.CurrentDocumentEditor.Document.Selection.Ranges.All(range => range.StartPosition.IsPositionInsideTable && range.EndPosition.IsPositionInsideTable);
 		}
 
 		private bool AreAllSelectionRangesInsideSingleTable()
