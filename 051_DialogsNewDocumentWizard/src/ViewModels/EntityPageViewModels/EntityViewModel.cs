@@ -285,7 +285,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.EntityPageViewModels
 
             SelectedScheme = EntitySchemes
                                  .FirstOrDefault(s => s.SchemeDescription == lastDefaultEntity.Scheme.SchemeDescription)
-                             ?? EntitySchemes.First();
+                             ?? EntitySchemes.FirstOrDefault();
         }
 
         /// <summary>
