@@ -474,14 +474,20 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
 
         private void FillPeriodsIds()
         {
-            // The limit is the number of opening ids only, so the closing and duration lists are
-            // assumed to be at least as long.
+            // The limit is the number of opening ids only. Closing and duration ids are set only
+            // where their lists are long enough.
             int numberOfItemsToInherit = Math.Min(ComparativePeriodsCount + 1, _openingPeriodsIds.Count);
             for (int i = 0; i < numberOfItemsToInherit; i++)
             {
                 Periods[i].PeriodOpeningId = _openingPeriodsIds[i];
-                Periods[i].PeriodClosingId = _closingPeriodsIds[i];
-                Periods[i].PeriodDurationId = _durationPeriodsIds[i];
+                if (i < _closingPeriodsIds.Count)
+                {
+                    Periods[i].PeriodClosingId = _closingPeriodsIds[i];
+                }
+                if (i < _durationPeriodsIds.Count)
+                {
+                    Periods[i].PeriodDurationId = _durationPeriodsIds[i];
+                }
             }
         }
     }
