@@ -140,11 +140,12 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
                 await Task.Delay(300);
                 var documentEditor = _newCurrentDocumentEditorService.CurrentDocumentEditor;
                 documentEditor.CreateNewDocument();
+                var fileType = GetFileType(path);
                 // Undo is disabled during import so the loaded content does not land in the undo
                 // history, then re-enabled before the update block closes.
                 documentEditor.BeginUpdate();
                 documentEditor.DocumentCapabilitiesOptions.Undo = DocumentCapability.Disabled;
-                FromDocument = _documentImportService.TryGetDocument(SelectedDocumentPath, GetFileType(path), documentEditor);
+                FromDocument = _documentImportService.TryGetDocument(SelectedDocumentPath, fileType, documentEditor);
                 documentEditor.DocumentCapabilitiesOptions.Undo = DocumentCapability.Enabled;
                 documentEditor.EndUpdate();
                 if (FromDocument == null)
@@ -311,10 +312,10 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 
         private static SupportedFileType GetFileType(string path)
         {
-            string extension = Path.GetExtension(path);
-            // Any extension ending in "html" maps to HTML, and any starting with ".doc" to Word,
-            // so ".docx" and ".htm"-style variants differ; anything else throws.
-            if (extension.EndsWith("html"))
+            string extension = Path.GetExtension(path).ToLowerInvariant();
+            // Compared case-insensitively, any extension ending in "htm" or "html" maps to HTML,
+            // and any starting with ".doc" to Word; anything else throws.
+            if (extension.EndsWith("html") || extension.EndsWith("htm"))
             {
                 return SupportedFileType.Html;
             }
