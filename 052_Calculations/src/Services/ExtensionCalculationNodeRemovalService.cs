@@ -99,6 +99,6 @@ namespace Calculations.Services
                 ? Option<TaxonomyNode>.None()
                 : taxonomy
                     .GetExtensionTaxonomyNodesByElementName(tag.ElementName)
-                    .First(tn => tn.GetSectionNode().Id == tag.ExtensionSectionNodeId);
+                    .TryFirst(tn => tn.GetSectionNode().Id == tag.ExtensionSectionNodeId);
     }
 }
