@@ -95,13 +95,17 @@ namespace Calculations.Services
                     continue;
                 }
 
-                // The adaptor belongs to the table whose calculations are being removed, not the
-                // table holding each result cell.
-                var tableDataAdaptor = _tableDataAdaptorResolutionService.GetTableDataAdaptor(document, tableReference);
-
+                // The adaptor belongs to the table holding each result cell.
                 foreach (var calculation in calculations)
                 {
-                    RemoveCalculationFromSimpleTable(document, tableDataAdaptor, calculation);
+                    _cellSearchEngine
+                        .TryGetTagAnchorByRcCode(document, calculation.ResultVariable)
+                        .MatchExec(
+                            ta =>
+                            {
+                                var resultTableDataAdaptor = _tableDataAdaptorResolutionService.GetTableDataAdaptor(document, document.TableReferences.FindById(ta.TableReferenceId));
+                                RemovePossibleTaxonomyCalculation(document, resultTableDataAdaptor, ta);
+                            });
                 }
             }
 
