@@ -86,11 +86,34 @@ namespace Calculations.Services
                         return i;
                     }
 
-                    // The same-depth sibling with a lower order means the source belongs right
-                    // after it.
+                    // The same-depth sibling with a lower order means the source belongs after it,
+                    // its descendants and any further lower siblings with theirs.
                     if (sourcePath[depth].Order > usedPath[depth].Order && depth == sourcePath.Count - 1 && sourcePath.Count == usedPath.Count)
                     {
-                        return i + 1;
+                        i++;
+
+                        while (i < usedSection.Calculations.Count)
+                        {
+                            var nextCalculation = _coreCalculationsHierarchyRepository.FindCalculationNodeById(usedSection.Calculations[i].Id);
+
+                            IReadOnlyList<CalculationNode> nextPath;
+
+                            if (!pathsByCalculationId.TryGetValue(nextCalculation.Id, out nextPath))
+                            {
+                                pathsByCalculationId.Add(nextCalculation.Id, nextPath = nextCalculation.GetPath());
+                            }
+
+                            if (nextPath.Count < usedPath.Count
+                                || (depth > 0 && nextPath[depth - 1].Id != usedPath[depth - 1].Id)
+                                || nextPath[depth].Order >= sourcePath[depth].Order)
+                            {
+                                break;
+                            }
+
+                            i++;
+                        }
+
+                        return i;
                     }
 
                     i++;
