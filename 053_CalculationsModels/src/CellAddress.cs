@@ -12,6 +12,7 @@ namespace Calculations.Models
     {
         public CellAddress()
         {
+            SheetCode = string.Empty;
         }
 
         /// <summary>
@@ -36,7 +37,7 @@ namespace Calculations.Models
         public string TableCode { get; set; }
 
         /// <summary>
-        /// An empty SheetCode is the default value, so it is left out of the XML.
+        /// An empty SheetCode is the default value, so it is left out of the XML and read back as empty.
         /// </summary>
         [XmlAttribute, DefaultValue("")]
         public string SheetCode { get; set; }

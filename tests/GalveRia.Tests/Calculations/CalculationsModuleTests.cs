@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 using Calculations;
 using Calculations.Contracts;
 using Calculations.Contracts.Models;
@@ -166,6 +168,17 @@ namespace GalveRia.Tests.Calculations
             Assert.False(Find(At("T1", "", "020", "010")).HasValue);
             Assert.False(Find(At("T2", "", "010", "020")).HasValue);
             Assert.Equal("EUR 010 020", JoinedModules.Call(engine, name, "GetCellCode", "EUR", "010", "020"));
+        }
+
+        [Fact]
+        public void AnAddressWithoutSheetsWrittenToXmlAndReadBackIsTheSameAddress()
+        {
+            var address = new CellAddress("T1", "", "010", 0, "020", 0);
+            var serializer = new XmlSerializer(typeof(CellAddress));
+            var xml = new StringWriter();
+            serializer.Serialize(xml, address);
+
+            Assert.Equal(address, serializer.Deserialize(new StringReader(xml.ToString())));
         }
 
         [WindowsFact]
