@@ -15,6 +15,7 @@ namespace Calculations.Models.Hierarchy
     {
         public Calculation()
         {
+            Children = new List<Calculation>();
         }
 
         /// <summary>
