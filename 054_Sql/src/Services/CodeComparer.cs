@@ -11,7 +11,7 @@ namespace Sql.Services
     {
         public static IComparer<string> Instance { get; } = new CodeComparer();
 
-        private static readonly Regex SplitRegex = new Regex(@"^(.+)(\d+)$", RegexOptions.Compiled);
+        private static readonly Regex SplitRegex = new Regex(@"^(.+?)(\d+)$", RegexOptions.Compiled);
 
         public int Compare(string x, string y)
         {
