@@ -107,10 +107,11 @@ namespace Sql.Services
             {
                 if (!hasUnfoldedHeaders && IsStaticHeaderDefinition(header))
                 {
-                    // A static header with no cell code still takes the next token, so index keeps
-                    // pace with the tokens.
-                    var headerCellCode = header.HeaderCells.Single().CellCode 
-                                         ?? sqlSheetCodeTokens[index++];
+                    // A static header with no cell code falls back to its first label and takes no
+                    // token, so index keeps pace with the tokens.
+                    var staticCell = header.HeaderCells.Single();
+                    var headerCellCode = staticCell.CellCode 
+                                         ?? staticCell.Labels.FirstOrDefault()!;
 
                     sheetCodeList.Add(headerCellCode);
                     continue;
