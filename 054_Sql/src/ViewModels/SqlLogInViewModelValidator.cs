@@ -16,7 +16,7 @@ namespace Sql.ViewModels
                 .Must(BeNotEmptyForNonWindowsAuthentication)
                 .WithMessage(Resources.SqlLogInDialogLoginValidationError);
 
-            RuleFor(vm => vm.Login)
+            RuleFor(vm => vm.Password)
                 .Must(BeNotEmptyForNonWindowsAuthentication)
                 .WithMessage(Resources.SqlLogInDialogPasswordValidationError);
         }
