@@ -92,9 +92,10 @@ namespace Services
         {
             // Cells are matched by their table-wide grid column, so with grid column 1 and
             // ColumnSpan 2 the cells starting in grid columns 1 and 2 of every row are covered.
+            var coveredColumns = cell.GetCoveredColumnIndicesInTable().ToList();
             return cell.Table.Rows
                 .SelectMany(r => r.Cells)
-                .Where(c => cell.GetCoveredColumnIndicesInTable().Contains(c.GetColumnIndexInTable()));
+                .Where(c => coveredColumns.Contains(c.GetColumnIndexInTable()));
         }
 
         private IReadOnlyCollection<string> GetTagAnchorIdsHavingDataType(
