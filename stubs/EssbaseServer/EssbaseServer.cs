@@ -1,5 +1,5 @@
 // Stands in for an Essbase server's web services as the program's web connection calls them
-// (016_Essbase/src/Data/Web/WebConnectionProxy.cs): the query service's execute and queryMember,
+// (src/Essbase/Data/Web/WebConnectionProxy.cs): the query service's execute and queryMember,
 // the datasource service's list and the admin service's ping and perform ("display application",
 // "display database"), all SOAP 1.1 under <connection URL>/QueryService, /DatasourceService and
 // /AdminService (App.config's essbaseAppSettings). What it answers is read from a data file

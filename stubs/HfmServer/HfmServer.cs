@@ -1,5 +1,5 @@
 // Stands in for the HFM 11.1.2.4 web service as the program's client calls it
-// (042_HFM/src/Hfm11124WebService/HfmWebServiceClient.cs, through Data/Hfm11124's proxy):
+// (src/HFM/Hfm11124WebService/HfmWebServiceClient.cs, through Data/Hfm11124's proxy):
 // getClusterNames, getApplicationNames, openApplication, getApplicationMetadata, getCellData,
 // isCustomDimensionMemberValid and closeApplication, SOAP 1.1 at the address of an App.config
 // client endpoint of contract Hfm11124WebService.HfmWebService. What it answers is read from a

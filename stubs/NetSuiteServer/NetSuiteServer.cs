@@ -1,5 +1,5 @@
 // Stands in for NetSuite's REST services as the program's NetSuite client calls them
-// (017_NetSuite/src/DataConnections/NetSuiteDataConnection.cs, WebServiceAdaptor/
+// (src/NetSuite/DataConnections/NetSuiteDataConnection.cs, WebServiceAdaptor/
 // NetSuiteWebServiceAdaptor.cs), each path under the web service URL: GET /roles (user name and
 // password in the Authorization header's nlauth_email and nlauth_signature), GET /access_token
 // (also nlauth_account and nlauth_role), GET /metaData, GET /accounts, POST /getBalance (the

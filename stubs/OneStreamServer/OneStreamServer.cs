@@ -1,5 +1,5 @@
 // Stands in for OneStream's REST API as the program's OneStream client calls it
-// (030_OneStream/src/Services/RestApiService.cs, OneStreamApiService.cs): POSTs to
+// (src/OneStream/Services/RestApiService.cs, OneStreamApiService.cs): POSTs to
 // Authentication/LogonAndReturnCookie, DataProvider/GetAdoDataSetForSqlCommand ("Select * from
 // Cube") and DataProvider/GetAdoDataSetForAdapter (the scenario types, dimension and data cell
 // adapters) under a binding's API URL, each with a bearer token in its Authorization header.
