@@ -2,18 +2,20 @@ using TaxonomyData;
 
 namespace GalveRia.TaxonomyExtension
 {
-  /// <summary>
-  /// The Can methods show an error to the user when they return false; the TryRemove methods do
-  /// nothing when removal is blocked.
-  /// </summary>
-  internal interface IDefinitionNodeManagingService
-  {
-    bool CanUpdateDimensionNode(IDimensionNode dimension);
+    /// <summary>
+    /// Checks whether definition nodes may be changed and attempts to remove them.
+    /// </summary>
+    public interface IDefinitionNodeManagingService
+    {
+        bool CanUpdateDimensionNode(IDimensionNode dimension);
 
-    bool CanUpdateDomainNode(DomainMemberNode domain);
+        bool CanUpdateDomainNode(DomainMemberNode domain);
 
-    void TryRemoveDimensionNode(IDimensionNode dimension);
+        /// <summary>
+        /// The Try prefix suggests removal may be skipped when it is not allowed.
+        /// </summary>
+        void TryRemoveDimensionNode(IDimensionNode dimension);
 
-    void TryRemoveDomainMemberNode(DomainMemberNode domain);
-  }
+        void TryRemoveDomainMemberNode(DomainMemberNode domain);
+    }
 }
