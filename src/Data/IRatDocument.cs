@@ -193,8 +193,8 @@ namespace Data
 
         /// <summary>
         /// Check if current document <see cref="segmentContent"/> is loaded in the content editor
-        /// to avoid press "Close" for each document opened in the background when force closing the app. To
-        /// address defect #2205, we should not call <see cref="EnsureValidDataModel(bool)"/> due to
+        /// to avoid press "Close" for each document opened in the background when force closing the app. We
+        /// should not call <see cref="EnsureValidDataModel(bool)"/> due to
         /// require <see cref="currentSegmentId"/> must not be <see langword="null"/>.
         /// </summary>
         bool IsDocumentLoadedInUi(DevExpress.XtraRichEdit.API.Native.Document segmentContent,

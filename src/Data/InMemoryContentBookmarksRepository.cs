@@ -111,7 +111,7 @@ namespace Data
         #region Methods
 
         /// <summary>
-        /// Issue #78886 -- We should not start checking bookmarks (particularly deleted ones) until the segment (report's section)
+        /// We should not start checking bookmarks (particularly deleted ones) until the segment (report's section)
         /// with such bookmarks is active. Otherwise this can lead to the error cascade. So the bookmarks deleted while another
         /// segment was active are removed from the document when their segment is synchronized.
         /// </summary>
