@@ -824,7 +824,7 @@ namespace Data
         /// </summary>
         public DateTime GetCurrentPeriodClosingStartDate()
         {
-            return Periods.First(p => p.CategoryId == 2 && p.Role == PeriodRole.EndDate && p.IsDefault).StartDate;
+            return Periods.First(p => p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId && p.Role == PeriodRole.EndDate && p.IsDefault).StartDate;
         }
 
         public IEnumerable<ITypedDomainItem> GetTypedDomainItemsByTable(string tableId)

@@ -35,9 +35,9 @@ namespace Data
             CategoryId = new ObservableCollection<int>();
             // 2 is always present and first, so CategoryType defaults to 2 whether or not 1 is
             // added.
-            CategoryId.Add(2);
+            CategoryId.Add(XbrlPeriod.CurrentPeriodCategoryId);
             if (isOnlyCurrentPeriod == false)
-                CategoryId.Add(1);
+                CategoryId.Add(XbrlPeriod.PreviousPeriodCategoryId);
             CategoryType = CategoryId.ElementAt(0);
 
             ColumnType = TypeOfColumn.Monetary;

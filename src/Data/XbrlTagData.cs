@@ -315,13 +315,13 @@ namespace Data
         /// Gets a value indicating whether this instance is previous period.
         /// </summary>
         /// <value><c>true</c> if this instance is previous period; otherwise, <c>false</c>.</value>
-        public bool IsPreviousPeriod => PeriodReference?.CategoryId == 1;
+        public bool IsPreviousPeriod => PeriodReference?.CategoryId == XbrlPeriod.PreviousPeriodCategoryId;
 
         /// <summary>
         /// Gets a value indicating whether this instance is current period.
         /// </summary>
         /// <value><c>true</c> if this instance is current period; otherwise, <c>false</c>.</value>
-        public bool IsCurrentPeriod => PeriodReference?.CategoryId == 2;
+        public bool IsCurrentPeriod => PeriodReference?.CategoryId == XbrlPeriod.CurrentPeriodCategoryId;
 
         public int Precision { get; set; }
 

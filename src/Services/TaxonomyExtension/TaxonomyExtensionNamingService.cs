@@ -62,7 +62,7 @@ namespace Services.TaxonomyExtension
             // Takes the start date of the first default start-role period in category 2; throws
             // when no such period exists.
             return _currentDocumentService.CurrentDocument.Periods
-                .First(p => p.CategoryId == 2
+                .First(p => p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId
                     && p.Role == PeriodRole.StartDate
                     && p.IsDefault)
                 .StartDate;

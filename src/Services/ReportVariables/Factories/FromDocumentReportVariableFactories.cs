@@ -45,7 +45,7 @@ namespace Services.ReportVariables.Factories
         {
             // Single throws if no period or more than one period matches, so the document must
             // hold exactly one default instant period with category id 1.
-            var priorPeriod = document.Periods.Single(p => p.Role == TaxonomyData.PeriodRole.EndDate && p.CategoryId == 1 && p.Type == TaxonomyData.Enums.PeriodType.Instant && p.IsDefault);
+            var priorPeriod = document.Periods.Single(p => p.Role == TaxonomyData.PeriodRole.EndDate && p.CategoryId == XbrlPeriod.PreviousPeriodCategoryId && p.Type == TaxonomyData.Enums.PeriodType.Instant && p.IsDefault);
             reportVariable.DisplayName = Resources.ReportVariableServicePreviousPeriodHeading;
             // An instant period is read through StartDate here; the label style comes from the
             // document's table settings, so headings match table columns.
@@ -94,7 +94,7 @@ namespace Services.ReportVariables.Factories
         {
             // Same exactly-one rule as the prior heading, but for category id 2; Single throws on
             // zero or several matches.
-            var currentPeriod = document.Periods.Single(p => p.Role == TaxonomyData.PeriodRole.EndDate && p.CategoryId == 2 && p.Type == TaxonomyData.Enums.PeriodType.Instant && p.IsDefault);
+            var currentPeriod = document.Periods.Single(p => p.Role == TaxonomyData.PeriodRole.EndDate && p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId && p.Type == TaxonomyData.Enums.PeriodType.Instant && p.IsDefault);
             reportVariable.DisplayName = Resources.ReportVariableServiceCurrentPeriodHeading;
             reportVariable.Value = _dateValueProvider.GetFormattedDate(currentPeriod.StartDate, document.TableSettings.PeriodLabelStyle);
             reportVariable.RootItemID = currentPeriod.Id;
