@@ -159,7 +159,7 @@ namespace Services
             // formatted by the validation service from the data object.
             dataObject.FormattedXbrlValue = (dataType == DataType.Numeric)
                 ? value
-                : _validationService.GetFormattedValue(dataObject, taxonomy, true, elementName, true, (ITagAnchor)null);
+                : _validationService.GetFormattedValue(dataObject, taxonomy, true, elementName, true, null);
         }
     }
 }

@@ -176,9 +176,9 @@ namespace Services.ReportVariables
                     else
                     {
                         anchor.Data.Value = reportVariableMatch.Value;
-                        if (!result.Contains(((IIdentity<string>)anchor).Id))
+                        if (!result.Contains(anchor.Id))
                         {
-                            result.Add(((IIdentity<string>)anchor).Id);
+                            result.Add(anchor.Id);
                         }
                         StartChangeTracking(anchor);
                     }

@@ -26,8 +26,8 @@ namespace Services.Tagging
 
             // Each call replaces the whole snapshot. Only anchors whose range start sits inside a
             // table are kept.
-            _insideTableAnchorIds = ((IEnumerable<IRaSegmentContent>)document.DocumentSegments
-                .GetAllSegments())
+            _insideTableAnchorIds = document.DocumentSegments
+                .GetAllSegments()
                 .SelectMany(s => ((DocumentElement)s.Content).EnumerateChildrenOfType<DataTagAnnotationRangeStart>())
                 .Where(r => r.StartPos().IsPositionInsideTable)
                 .Select(r => r.AnchorRef)

@@ -110,7 +110,7 @@ namespace Services.Tagging
 		private void UpdateFormattedDisplayValue(ITagAnchor inlineTagAnchor, IRatDocument document)
 		{
 			inlineTagAnchor.Data.FormattedDisplayValue = _validationService.GetFormattedValue(inlineTagAnchor.Data,
-				(string)null,
+				null,
 				document.IsDPMDocument,
 				inlineTagAnchor);
 		}

@@ -135,7 +135,7 @@ namespace DocumentManagement.SaveFile.Services
             var placeholderDataObject = _placeholderObjectCreationService.GetPlaceholderObjectWithDefaultValue(
                 new PlaceholderObjectContext(
                     xbrlTypeName,
-                    (ApplicationTaxonomy)null,
+                    null,
                     new CultureInfo(document.FormatCulture),
                     taggingContext,
                     document.AuthorSettings.DateCustomFormat.OrValue(string.Empty),
