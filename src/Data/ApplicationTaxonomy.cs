@@ -230,8 +230,7 @@ namespace Data
                 return CollectionEx.Empty<EnumMember>();
             }
 
-            var enumMember = nodes.First().EnumMembers;
-            return enumMember;
+            return nodes.First().EnumMembers;
         }
 
         public EnumMember TryGetEnumMemberLabelByElementName(string elementName)
@@ -896,8 +895,7 @@ namespace Data
             {
                 // Validations are limited to the combinations of primary items present on each cell
                 // -> this cache is only needed for validation as we don't know about cell combinations yet
-                IDictionary<string, StatisticalCollection<string>> cacheBySectionNodeId = new Dictionary<string, StatisticalCollection<string>>();
-                return cacheBySectionNodeId;
+                return new Dictionary<string, StatisticalCollection<string>>();
             }
 
             return CreateCacheBySectionNodeId(keySelector);

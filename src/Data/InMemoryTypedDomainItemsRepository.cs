@@ -423,8 +423,7 @@ namespace Data
             if (_itemsByDisplayName.TryGetValue(indexKey, out var result))
                 return result;
 
-            var emptyItemList = new Dictionary<string, ITypedDomainItem>();
-            return emptyItemList;
+            return new Dictionary<string, ITypedDomainItem>();
         }
 
         private IDictionary<string, ITypedDomainItem> GetFromItemsByElementValueIndex(string taxonomyId, string dimensionName, string elementName)
@@ -434,8 +433,7 @@ namespace Data
             if (_itemsByElementValue.TryGetValue(indexKey, out var result))
                 return result;
 
-            var emptyItemList = new Dictionary<string, ITypedDomainItem>();
-            return emptyItemList;
+            return new Dictionary<string, ITypedDomainItem>();
         }
 
         private static TypedDomainItemKey GetTypedDomainItemIndexKey(ITypedDomainItem item)
@@ -455,8 +453,7 @@ namespace Data
         {
             if (!_itemsByTableIdAndCellCode.TryGetValue(tableId, out var result))
             {
-                var emptyResult = new Dictionary<string, ITypedDomainItem>();
-                return emptyResult;
+                return new Dictionary<string, ITypedDomainItem>();
             }
 
             return result;

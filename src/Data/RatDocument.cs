@@ -400,12 +400,10 @@ namespace Data
         {
             // Facts without a footnote are dropped by Choose, so the result can be shorter than
             // tagIds.
-            var fc = XbrlTags.GetFacts(tagIds)
+            return XbrlTags.GetFacts(tagIds)
                 .Select(t => t.FootnoteId)
                 .Choose()  // Redirect to nonNull values only.
                 .ToReadOnly(); // As required by Domain Model
-
-            return fc;
         }
 
         public bool IsTagAnchorWithNullData(string anchorId)

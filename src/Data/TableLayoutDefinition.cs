@@ -99,9 +99,7 @@ namespace Data
 					.Concat(new[] { -1 })
 					.Max();
 
-				int numberOfRows = numberOfXHeaderRows + numberOfYHeaderRows;
-
-				return numberOfRows;
+				return numberOfXHeaderRows + numberOfYHeaderRows;
 			}
 		}
 
@@ -150,9 +148,7 @@ namespace Data
 						.SelectMany(hcd => hcd.HeaderCells)
 						.ToList();
 
-					bool isMultiDimensional = headerCells.Any(hc => hc.Constraints.Any());
-
-					return isMultiDimensional;
+					return headerCells.Any(hc => hc.Constraints.Any());
 				}
 
 				return false;

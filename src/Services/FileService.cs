@@ -45,11 +45,9 @@ namespace Services
         {
             // The IsLegacyFile flag alone picks the opening service; both services receive the
             // same settings object unchanged.
-            var file = openFileSettings.IsLegacyFile
+            return openFileSettings.IsLegacyFile
                 ? _legacyDocumentOpeningService.Open(openFileSettings)
                 : _documentOpeningService.Open(openFileSettings);
-
-            return file;
         }
         
         public Document Import(string fileToImport, SupportedFileType fileType)

@@ -429,9 +429,8 @@ namespace Services
 
         private static bool IsClosingPeriod(XbrlPeriod period, int periodCategoryId)
         {
-            XbrlPeriod periodClosing = period;
-            return periodClosing.Type == TaxonomyData.Enums.PeriodType.Duration && periodClosing.Role == PeriodRole.NotApplicable && periodClosing.IsDefault &&
-                   periodClosing.CategoryId == periodCategoryId;
+            return period.Type == TaxonomyData.Enums.PeriodType.Duration && period.Role == PeriodRole.NotApplicable && period.IsDefault &&
+                   period.CategoryId == periodCategoryId;
         }
     }
 }

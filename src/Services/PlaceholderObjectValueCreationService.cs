@@ -145,9 +145,8 @@ namespace Services
             var enumerationMembers = _validationService.GetEnumerationMembers(xbrlTypeName, taxonomy, elementName, isDpmMode);
             // With one member that member is returned; an empty list gives a placeholder text,
             // empty in DPM mode.
-            var result = enumerationMembers.Count == 0 ? (isDpmMode ? string.Empty : Resources.PlaceholderObjectCreationServiceDefaultText)
+            return enumerationMembers.Count == 0 ? (isDpmMode ? string.Empty : Resources.PlaceholderObjectCreationServiceDefaultText)
                 : enumerationMembers.Count == 1 ? enumerationMembers[0].Value : GetNonEmptyRandomEnumerationValue(enumerationMembers);
-            return result;
         }
 
         private string GetNonEmptyRandomEnumerationValue(System.Collections.Generic.IReadOnlyList<EnumMember> enumerationMembers)

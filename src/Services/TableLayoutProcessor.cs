@@ -436,8 +436,7 @@ namespace Services
 				from headerXelement in headersElement.Elements( header )
 				select headerXelement;
 
-			List<XElement> returnValue = headersFromAxis.ToList();
-			return returnValue;
+			return headersFromAxis.ToList();
 		}
 
 		private string GetAxisName( Axis axis )

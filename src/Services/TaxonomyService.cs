@@ -909,8 +909,7 @@ namespace Services
         {
             if (!selectedItem.ValidationPathsByLanguageCode.Any())
             {
-                var toReturn = Common.Collections.CollectionEx.Empty<ValidationEntryPoint>();
-                return toReturn;
+                return Common.Collections.CollectionEx.Empty<ValidationEntryPoint>();
             }
 
             return _xmlService.LoadValidations(selectedItem.AssemblyRef,
@@ -2115,9 +2114,7 @@ namespace Services
                 var path = taxonomySelector.ExtensionPath;
                 var xml = _xmlService.LoadXmlFileAsString(taxonomySelector.AssemblyRef, path);
 
-                var result = _extensionTaxonomyLoadingService.Load(xml);
-
-                return result;
+                return _extensionTaxonomyLoadingService.Load(xml);
             });
         }
 

@@ -276,8 +276,7 @@ namespace Services.CalculationAdaptor
         {
             if (!string.IsNullOrEmpty(enumValueFetchedFromExcel))
             {
-                EnumMember member = _validationService.GetEnumerationMembers(type, taxonomyId, elementName, isDPMdocument).Where(mem => (mem.Label == enumValueFetchedFromExcel.Trim()) || (mem.Value == enumValueFetchedFromExcel.Trim())).FirstOrDefault();
-                return member;
+                return _validationService.GetEnumerationMembers(type, taxonomyId, elementName, isDPMdocument).Where(mem => (mem.Label == enumValueFetchedFromExcel.Trim()) || (mem.Value == enumValueFetchedFromExcel.Trim())).FirstOrDefault();
             }
             return EnumMember.Empty;
         }

@@ -96,8 +96,7 @@ namespace Services.CalculationAdaptor
         {
             // Only the ids that sit in a cycle are returned; sorted, acyclic anchors are ignored
             // here.
-            var ans = this._topologicalSortService.CreateTopologicalSort(document, tagAnchors.Select(ta => ta.Id).ToList());
-            return ans.CycledIds;
+            return this._topologicalSortService.CreateTopologicalSort(document, tagAnchors.Select(ta => ta.Id).ToList()).CycledIds;
         }
     }
 }

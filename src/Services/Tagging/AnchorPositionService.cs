@@ -94,8 +94,7 @@ namespace Services.Tagging
 
     private IList<string> GetAnchorIdsOrderedList(Document segmentContent)
     {
-      var filteredOrderedBookmarks = _anchorEnumerationService.GetAnchorIds(segmentContent);
-      return filteredOrderedBookmarks.ToList();
+      return _anchorEnumerationService.GetAnchorIds(segmentContent).ToList();
     }
 
     private static string GetPadWithLeadingZeroesStringFormat(int maxNumber)

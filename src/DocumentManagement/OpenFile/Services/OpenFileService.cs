@@ -171,8 +171,7 @@ namespace DocumentManagement.OpenFile.Services
             // shows.
             return await Task.Run(() =>
             {
-                Data.IRatDocument doc = _documentService.OpenExistingDocument(filePath, global::Services.RatDocumentDataBundle.WholeDocument, true);
-                return doc; 
+                return _documentService.OpenExistingDocument(filePath, global::Services.RatDocumentDataBundle.WholeDocument, true);
             });
         }
 
