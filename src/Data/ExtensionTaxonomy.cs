@@ -348,11 +348,11 @@ namespace Data
             foreach (var hypercubeReference in sectionContext.HypercubeReferences)
             {
                 var hypercubeNode = taxonomy.GetHypercubeByName(hypercubeReference.Name);
-                var hypercubeRefTemp = new HypercubeReference(hypercubeNode, sectionId);
+                var sectionHypercubeReference = new HypercubeReference(hypercubeNode, sectionId);
 
                 // A hypercube and section pair is defined only once. Repeated references in a
                 // section are skipped.
-                if (!Definition.Hypercubes.ContainsKey(hypercubeRefTemp))
+                if (!Definition.Hypercubes.ContainsKey(sectionHypercubeReference))
                 {
                     var definitionHypercubeNode = hypercubeNode.CloneWithoutChildren();
 
@@ -363,10 +363,10 @@ namespace Data
                         definitionHypercubeNode.Dimensions.Add(taxonomy.GetExtensionDimensionByName(dimensionNode.Name));
                     }
 
-                    definitionHypercubeNode.ReferenceKey = hypercubeRefTemp.ToString();
+                    definitionHypercubeNode.ReferenceKey = sectionHypercubeReference.ToString();
                     definitionHypercubeNode.DisplayLabel = sectionContext.CreateHypercubeDisplayLabel(taxonomy.Language);
 
-                    Definition.Hypercubes.Add(hypercubeRefTemp, definitionHypercubeNode);
+                    Definition.Hypercubes.Add(sectionHypercubeReference, definitionHypercubeNode);
                     taxonomy.AddHypercubeBySectionId(definitionHypercubeNode, sectionId);
                 }
             }

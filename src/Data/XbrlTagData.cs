@@ -539,11 +539,11 @@ namespace Data
                 IEnumerable<BaseDomainMemberReference> dimensionMemberList)
         {
             // Reuses the sequence when it is already a list, so it is enumerated only once.
-            var casted1 = list as IList<BaseDomainMemberReference> ?? list.ToList();
-            var casted2 = dimensionMemberList as IList<BaseDomainMemberReference> ?? dimensionMemberList.ToList();
+            var listItems = list as IList<BaseDomainMemberReference> ?? list.ToList();
+            var dimensionMemberListItems = dimensionMemberList as IList<BaseDomainMemberReference> ?? dimensionMemberList.ToList();
 
             // Lists of different length are never equal, whatever their contents.
-            if (casted1.Count != casted2.Count)
+            if (listItems.Count != dimensionMemberListItems.Count)
             {
                 return false;
             }
@@ -553,9 +553,9 @@ namespace Data
             // Two empty lists are equal. Otherwise every item of the first must be in the second,
             // compared with the element type's own Equals. Duplicates are not counted, so [a, a]
             // matches [a, b].
-            if (casted1.Count > 0)
+            if (listItems.Count > 0)
             {
-                equal = casted1.All(bdmr => casted2.Contains(bdmr));
+                equal = listItems.All(bdmr => dimensionMemberListItems.Contains(bdmr));
             }
 
             return equal;
