@@ -143,7 +143,7 @@ namespace DocumentManagement.OpenFile
         /// <summary>
         /// The command parameter is ignored; only the shared "MainBusyState" decides availability.
         /// </summary>
-        private bool CanOpenFile(string c)
+        private bool CanOpenFile(string initialPath)
         {
             return !_busyService.GetBusyState("MainBusyState").IsBusy;
         }

@@ -133,7 +133,7 @@ namespace DocumentManagement.SaveFile
         /// The parameter is ignored; availability depends only on the busy state and an open
         /// document.
         /// </summary>
-        private bool CanSaveFileAs(DocumentType c) 
+        private bool CanSaveFileAs(DocumentType documentType) 
             => !IsBusy() && _currentDocumentService.CurrentDocument != null;
 
         private static void RequestBackstageClose()
