@@ -253,12 +253,12 @@ namespace Services
             return returnDataObject;
         }
 
-        public bool OpenSingleEdit(string a)
+        public bool OpenSingleEdit(string taxonomyNodeType)
         {
             return false;
         }
 
-        public bool UpdateAfterSingleEdit(string a)
+        public bool UpdateAfterSingleEdit(string taxonomyNodeType)
         {
             return false;
         }

@@ -63,11 +63,11 @@ namespace Services
         /// </summary>
         public IComparable TryParseCulturedOrInvariantValue(string text, string baseType, IFormatProvider formatProvider)
         {
-            var cult = TryParseCulturedValue(text, baseType, formatProvider);
+            var culturedValue = TryParseCulturedValue(text, baseType, formatProvider);
             // The provider must be a DateTimeFormatInfo or NumberFormatInfo; any other type,
             // including a whole CultureInfo, throws when the cultured parse fails, and a null
             // provider throws NullReferenceException.
-            return cult ?? TryParseCulturedValue(text, baseType, GetInvariantFormatProvider(formatProvider));
+            return culturedValue ?? TryParseCulturedValue(text, baseType, GetInvariantFormatProvider(formatProvider));
         }
 
         // FormatProvider must match baseType! (DateTime / numeric)

@@ -151,29 +151,29 @@ namespace Services
         {
             _logger.Debug("Entering LoadGeneratedXml(ExportType, string)");
 
-            string sp = PerformanceHelper.Start(
+            string readPerfToken = PerformanceHelper.Start(
                 $"xmlSerializer.LoadGeneratedXml({exportType.ToString()}) - Get XML document");
             XDocument xDocument;
             using (StreamReader sr = new StreamReader(filePath))
             {
                 xDocument = XDocument.Parse(sr.ReadToEnd());
             }
-            PerformanceHelper.Stop(sp, "");
+            PerformanceHelper.Stop(readPerfToken, "");
 
-            string sp2 = PerformanceHelper.Start(
+            string nodePerfToken = PerformanceHelper.Start(
                 $"xmlSerializer.LoadGeneratedXml({exportType.ToString()}) - GetTaxonomyNodeForXElement");
             // Single() throws unless the document has exactly one top-level taxonomyNode element.
             TaxonomyNode returnValue =
                 GetTaxonomyNodeFromXElement(xDocument.Elements("taxonomyNode").Single(), exportType);
-            PerformanceHelper.Stop(sp2, "");
+            PerformanceHelper.Stop(nodePerfToken, "");
 
-            string sp3 = PerformanceHelper.Start(
+            string namespacesPerfToken = PerformanceHelper.Start(
                 $"xmlSerializer.LoadGeneratedXml({exportType.ToString()}) - GetNamespaceReferencesForXElement");
             // Namespace references are read from the root element only; declarations on
             // descendants are ignored.
             returnValue.NamespaceReferences =
                 GetNamespaceReferencesForXElement(xDocument.Elements("taxonomyNode").Single()).ToList();
-            PerformanceHelper.Stop(sp3, "");
+            PerformanceHelper.Stop(namespacesPerfToken, "");
 
             _logger.Debug("Exiting LoadGeneratedXml(ExportType, string)");
 
@@ -213,11 +213,11 @@ namespace Services
             // this path, unlike the stream path, which processes every DefinitionItem.
             ProcessDefinitionStructure(xDocument.Elements("Definition").Single(), ref returnValue);
 
-            string sp3 = PerformanceHelper.Start(
+            string perfToken = PerformanceHelper.Start(
                 $"xmlSerializer.LoadDimensionDefinitionXml() - GetNamespaceReferencesForXElement");
             returnValue.NamespaceReferences =
                 GetNamespaceReferencesForXElement(xDocument.Elements("Definition").Single()).ToList();
-            PerformanceHelper.Stop(sp3, "");
+            PerformanceHelper.Stop(perfToken, "");
 
             _logger.Debug("Exiting LoadDimensionDefinitionXml()");
 

@@ -278,15 +278,15 @@ namespace Services.CalculationAdaptor
 
                 directDependecies.Add(calculationObject.Id, calculationAcrossIds);
 
-                foreach (string temp in calculationAcrossIds)
+                foreach (string dependencyId in calculationAcrossIds)
                 {
-                    if (!inverseDependencies.TryGetValue(temp, out IList<string> options))
+                    if (!inverseDependencies.TryGetValue(dependencyId, out IList<string> dependentIds))
                     {
-                        options = new List<string>();
-                        inverseDependencies.Add(temp, options);
+                        dependentIds = new List<string>();
+                        inverseDependencies.Add(dependencyId, dependentIds);
                     }
 
-                    options.Add(calculationObject.Id);
+                    dependentIds.Add(calculationObject.Id);
                 }
             }
 
@@ -320,20 +320,20 @@ namespace Services.CalculationAdaptor
         {
             // The rounds remove edges and entries, so they work on a copy to keep the caller's
             // dependencies intact.
-            RuleDependencies temp = ruleDependencies.Clone();
+            RuleDependencies remainingDependencies = ruleDependencies.Clone();
 
             var sortedIds = new List<string>();
             var cycledIds = new List<string>();
 
-            while (temp.DirectDependecies.Any())
+            while (remainingDependencies.DirectDependecies.Any())
             {
-                var idsWithoutDependencies = new List<string>(temp.DirectDependecies.Count);
+                var idsWithoutDependencies = new List<string>(remainingDependencies.DirectDependecies.Count);
                 var idsWithDependencies = new List<string>();
 
                 // find all ids without a direct dependency
                 // the ids with a direct dependency are not sorted due to cycles
                 // whose causing ids will be sort later and thus removed 
-                foreach (KeyValuePair<string, IList<string>> kvp in temp.DirectDependecies)
+                foreach (KeyValuePair<string, IList<string>> kvp in remainingDependencies.DirectDependecies)
                 {
                     if (!kvp.Value.Any())
                     {
@@ -341,7 +341,7 @@ namespace Services.CalculationAdaptor
 
                         // Removing edges while looping lets an id later in this same round, which
                         // depended only on this one, be emitted in this round as well.
-                        RemoveOutboundEdges(kvp.Key, temp);
+                        RemoveOutboundEdges(kvp.Key, remainingDependencies);
                     }
                     else
                     {
@@ -364,7 +364,7 @@ namespace Services.CalculationAdaptor
                 {
                     // Removal waits until after the loop because the dictionary cannot change
                     // while it is being enumerated.
-                    temp.DirectDependecies.Remove(id);
+                    remainingDependencies.DirectDependecies.Remove(id);
                 }
 
                 sortedIds.AddRange(idsWithoutDependencies);

@@ -28,18 +28,18 @@ namespace Services.DimensionMappingService
 
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var d = _container.Resolve<DimensionMappingDialog>();
-                d.Owner = System.Windows.Application.Current.MainWindow;
-                d.WindowTitle = windowTitle;
-                d.DimensionMappingViewModel.IsACustomDimension = isACustomDimension;
-                d.DimensionMappingViewModel.DimensionsInfo = dimensionInfo;
+                var dialog = _container.Resolve<DimensionMappingDialog>();
+                dialog.Owner = System.Windows.Application.Current.MainWindow;
+                dialog.WindowTitle = windowTitle;
+                dialog.DimensionMappingViewModel.IsACustomDimension = isACustomDimension;
+                dialog.DimensionMappingViewModel.DimensionsInfo = dimensionInfo;
                 // IsACustomDimension must be set before Initialise, because it decides whether
                 // rows offer None or Top.
-                d.DimensionMappingViewModel.Initialise(dimensionMappingDialogMessage);
-                bool? dialogResult = d.ShowDialog();
+                dialog.DimensionMappingViewModel.Initialise(dimensionMappingDialogMessage);
+                bool? dialogResult = dialog.ShowDialog();
                 if (dialogResult is true)
                 {
-                    returnValue = d.DimensionMappingViewModel.DimensionsInfo;
+                    returnValue = dialog.DimensionMappingViewModel.DimensionsInfo;
                 }
             }, System.Windows.Threading.DispatcherPriority.Send);
 

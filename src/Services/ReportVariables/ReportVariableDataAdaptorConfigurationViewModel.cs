@@ -308,10 +308,10 @@ namespace Services.ReportVariables
 					}
 					else
 					{
-						var v = _validationService.ValidateValue(this.Document.FormatCulture, this.SelectedVariable.Value, this.DataObject.Type, string.Empty, string.Empty, this.Document.IsDPMDocument);
-						if (!v.IsValid)
+						var validationResult = _validationService.ValidateValue(this.Document.FormatCulture, this.SelectedVariable.Value, this.DataObject.Type, string.Empty, string.Empty, this.Document.IsDPMDocument);
+						if (!validationResult.IsValid)
 						{
-							return v.ValidationMessage;
+							return validationResult.ValidationMessage;
 						}
 
 						this._isValidDataObjectValue = true;

@@ -216,7 +216,7 @@ namespace Services.Tagging
 			foreach (var (name, (rangeStart, rangeLength)) in deletedBookmarkRangesByName)
 			{
 				var deletedBookmarkRange = subDocument.CreateRange(rangeStart, rangeLength);
-				var rangeLength2 = updatedBookmark.Range.Length;
+				var newRangeLength = updatedBookmark.Range.Length;
 				// Example: the old range is 10..15, so selectionEndIndex is 15, and the new value
 				// makes the updated range 10..18. A bookmark at 10..20 becomes 10..23, because 10
 				// + (18 - 15) = 13. A bookmark at 12..20 is moved to 18..20.
@@ -225,14 +225,14 @@ namespace Services.Tagging
 					var startPosition = updatedBookmark.Range.Start;
 					if (deletedBookmarkRange.Start == updatedBookmark.Range.Start)
 					{
-						rangeLength2 = deletedBookmarkRange.Length + (updatedBookmark.Range.End.ToInt() - selectionEndIndex);
+						newRangeLength = deletedBookmarkRange.Length + (updatedBookmark.Range.End.ToInt() - selectionEndIndex);
 					}
 					else if (deletedBookmarkRange.End.ToInt() - updatedBookmark.Range.End.ToInt() > 0)
 					{
-						rangeLength2 = deletedBookmarkRange.End.ToInt() - updatedBookmark.Range.End.ToInt();
+						newRangeLength = deletedBookmarkRange.End.ToInt() - updatedBookmark.Range.End.ToInt();
 						startPosition = updatedBookmark.Range.End;
 					}
-					subDocument.Bookmarks.Create(startPosition, rangeLength2, name);
+					subDocument.Bookmarks.Create(startPosition, newRangeLength, name);
 				}
 				else
 				{
@@ -240,13 +240,13 @@ namespace Services.Tagging
 					// ended, so it grows to 5..18.
 					if (deletedBookmarkRange.End.ToInt() == selectionEndIndex)
 					{
-						rangeLength2 = deletedBookmarkRange.Length + (updatedBookmark.Range.End.ToInt() - selectionEndIndex);
+						newRangeLength = deletedBookmarkRange.Length + (updatedBookmark.Range.End.ToInt() - selectionEndIndex);
 					}
 					else if (updatedBookmark.Range.Start.ToInt() - deletedBookmarkRange.Start.ToInt() > 0)
 					{
-						rangeLength2 = updatedBookmark.Range.Start.ToInt() - deletedBookmarkRange.Start.ToInt();
+						newRangeLength = updatedBookmark.Range.Start.ToInt() - deletedBookmarkRange.Start.ToInt();
 					}
-					subDocument.Bookmarks.Create(deletedBookmarkRange.Start, rangeLength2, name);
+					subDocument.Bookmarks.Create(deletedBookmarkRange.Start, newRangeLength, name);
 				}
 			}
 		}

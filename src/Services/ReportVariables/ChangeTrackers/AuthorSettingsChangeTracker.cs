@@ -82,8 +82,8 @@ namespace Services.ReportVariables.ChangeTrackers
             // Every default currency variable is updated; with none present nothing happens.
             var defaultCurrencyUnitVariables = _reportVariablesContainer.ReportVariables.Where(v => v.VariableType == ReportVariableType.DefaultReportCurrency);
 
-            foreach (var var in defaultCurrencyUnitVariables)
-                var.Value = _currencyValueProvider.GetCurrencyValue(_sourceDocumentContainer.Document.DefaultCurrency, _sourceDocumentContainer.Document);
+            foreach (var variable in defaultCurrencyUnitVariables)
+                variable.Value = _currencyValueProvider.GetCurrencyValue(_sourceDocumentContainer.Document.DefaultCurrency, _sourceDocumentContainer.Document);
         }
 
         private void UpdateDefaultScale()
