@@ -57,11 +57,11 @@ namespace Data
             IRatDocument aliveDocument;
             // Only the first live match is removed; if the same document was added twice, the
             // other entry stays.
-            var weaklyReferencedDocuments = _weaklyReferencedDocuments
+            var weaklyReferencedDocument = _weaklyReferencedDocuments
                     .FirstOrDefault(wrd => wrd.TryGetTarget(out aliveDocument) && aliveDocument.Id == id);
-            if (weaklyReferencedDocuments != null)
+            if (weaklyReferencedDocument != null)
             {
-                _weaklyReferencedDocuments.Remove(weaklyReferencedDocuments);
+                _weaklyReferencedDocuments.Remove(weaklyReferencedDocument);
             }
         }
 

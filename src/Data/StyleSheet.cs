@@ -298,11 +298,11 @@ namespace Data
         {
             if (shouldRemoveStylesNotPresentInStylesheet)
             {
-                var paragraphStylesToRemove = document.TableStyles
+                var tableStylesToRemove = document.TableStyles
                     .ToList()
                     .Where(cs => !_tableStylesByName.ContainsKey(cs.Name));
 
-                foreach (var tableStyle in paragraphStylesToRemove)
+                foreach (var tableStyle in tableStylesToRemove)
                 {
                     // Only table styles already flagged IsDeleted are removed here, unlike the
                     // character and paragraph branches.
