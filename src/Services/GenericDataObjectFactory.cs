@@ -119,11 +119,11 @@ namespace Services
             return returnValue; 
         }
 
-        private static bool ReadIsRoundingAdjustmentEnabled(IGenericDataObject returnValue, XmlTextReader xmlReader)
+        private static bool ReadIsRoundingAdjustmentEnabled(IGenericDataObject dataObject, XmlTextReader xmlReader)
         {
             // Calculation adaptors always report rounding adjustment as enabled, even when the
             // attribute is absent or false.
-            return returnValue.AdaptorType == typeof(CalculationDataAdaptor).FullName || xmlReader.GetAttributeBoolValue("IsRoundingAdjustmentEnabled");
+            return dataObject.AdaptorType == typeof(CalculationDataAdaptor).FullName || xmlReader.GetAttributeBoolValue("IsRoundingAdjustmentEnabled");
         }
 
         private void ReadGenericDataObjectChild(XmlTextReader xmlReader, IGenericDataObject genericDataObject, string culture, string dateCustomFormatString, bool isChangeTrackingRequired)
@@ -262,8 +262,8 @@ namespace Services
 
         private static IScale GetDestinationScale(XmlTextReader xmlReader)
         {
-            var variableTypeAttribute = xmlReader.GetAttributeValue("destinationScaleId");
-            if (variableTypeAttribute == null)
+            var destinationScaleIdAttribute = xmlReader.GetAttributeValue("destinationScaleId");
+            if (destinationScaleIdAttribute == null)
             {
                 return GetScaleFromXml("destinationScale", xmlReader);
             }
@@ -271,7 +271,7 @@ namespace Services
             // A destinationScaleId attribute means the scale is a variable reference; it must be a
             // valid Guid string or the constructor throws. The destinationScale attribute then
             // gives only its value, where 0 is taken if the attribute is missing.
-            return new VariableScaleReference(new Guid(variableTypeAttribute), xmlReader.GetAttributeValue("destinationScaleName")) { Value = xmlReader.GetAttributeIntValue("destinationScale") };
+            return new VariableScaleReference(new Guid(destinationScaleIdAttribute), xmlReader.GetAttributeValue("destinationScaleName")) { Value = xmlReader.GetAttributeIntValue("destinationScale") };
         }
 
         private static IScale GetScaleFromXml(string scaleName, XmlTextReader xmlReader)

@@ -180,7 +180,7 @@ namespace Services
             IEnumerable<BaseDomainMemberReference> domainMembersForSelection,
             ContextElementType contextElementType)
         {
-            var memberSelected = 0;
+            var selectedMemberCount = 0;
             var hypercubesDimensions = GetAllDimensions(hypercubes, contextElementType);
 
             foreach (var domainMember in domainMembersForSelection)
@@ -208,14 +208,14 @@ namespace Services
                     // disabled.
                     if (!IsDefaultDomainMemberForDimension(dimensionNode, domainMember, taxonomy))
                     {
-                        memberSelected++;
+                        selectedMemberCount++;
                     }
 
                     wasMemberSelected = true;
                 }
             }
 
-            return memberSelected;
+            return selectedMemberCount;
         }
 
         private IEnumerable<IDimensionNode> FilterHypercubesDimensionsForMember(

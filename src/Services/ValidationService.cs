@@ -1357,7 +1357,7 @@ namespace Services
                                 break;
                             case DataType.Numeric:
 
-                                var targetDecimalPlaces = overridableDestinationScaleForDisplay ?? data.DestinationScale;
+                                var targetScale = overridableDestinationScaleForDisplay ?? data.DestinationScale;
 
                                 // With no tag the taxonomy id is null, so the base types are used.
                                 // The value comes back at full units (destination factor applied).
@@ -1367,28 +1367,28 @@ namespace Services
                                 // precision, then restored to full units. For example, 1234567
                                 // with scale 3 and 1 significant decimal: 1234.567 * 10 =
                                 // 12345.67, rounded to 12346, then / 10 * 1000 = 1234600.
-                                var targetValue = Convert.ToDecimal(Math.Round(numericValue / Convert.ToDecimal(Math.Pow(10, targetDecimalPlaces.Value)) * Convert.ToDecimal(Math.Pow(10, data.DisplayFormat.SignificantDecimals)), 0, MidpointRounding.AwayFromZero)) / Convert.ToDecimal(Math.Pow(10, data.DisplayFormat.SignificantDecimals)) * Convert.ToDecimal(Math.Pow(10, targetDecimalPlaces.Value));
+                                var targetValue = Convert.ToDecimal(Math.Round(numericValue / Convert.ToDecimal(Math.Pow(10, targetScale.Value)) * Convert.ToDecimal(Math.Pow(10, data.DisplayFormat.SignificantDecimals)), 0, MidpointRounding.AwayFromZero)) / Convert.ToDecimal(Math.Pow(10, data.DisplayFormat.SignificantDecimals)) * Convert.ToDecimal(Math.Pow(10, targetScale.Value));
                                 
                                 int significantDecimalPlaces;
                                 // The number of decimals shown is derived as follows. Scale 3 with
                                 // 1 significant decimal gives 0. Scale -2 with 1 gives 3. Scale 1
                                 // with 2 gives 1.
-                                if (targetDecimalPlaces.Value > data.DisplayFormat.SignificantDecimals) 
+                                if (targetScale.Value > data.DisplayFormat.SignificantDecimals) 
                                 { 
                                     significantDecimalPlaces = 0; 
                                 }
-                                else if (targetDecimalPlaces.Value < 0) 
+                                else if (targetScale.Value < 0) 
                                 { 
-                                    significantDecimalPlaces = Convert.ToInt32(Math.Abs(targetDecimalPlaces.Value) + data.DisplayFormat.SignificantDecimals); 
+                                    significantDecimalPlaces = Convert.ToInt32(Math.Abs(targetScale.Value) + data.DisplayFormat.SignificantDecimals); 
                                 } 
                                 else 
                                  { 
-                                    significantDecimalPlaces = (int)data.DisplayFormat.SignificantDecimals - targetDecimalPlaces.Value; 
+                                    significantDecimalPlaces = (int)data.DisplayFormat.SignificantDecimals - targetScale.Value; 
                                 } 
                                 
                                 // Hundredths is shown as a percentage-like value: times 100 with
                                 // two fewer decimals.
-                                if (targetDecimalPlaces.Equals(Scale.Hundredths))
+                                if (targetScale.Equals(Scale.Hundredths))
                                 {
                                     targetValue = targetValue * 100;
                                     significantDecimalPlaces = significantDecimalPlaces - 2;

@@ -403,12 +403,12 @@ namespace Services.CalculationAdaptor
             DataAdaptorStatus newDataAdaptorStatus = DataAdaptorStatus.Fail;
 
             // Get the ElementName of the first tag of the Anchor.
-            var firstAnchor = Anchor.Tags.DefaultIfEmpty(null).First();
+            var firstTagId = Anchor.Tags.DefaultIfEmpty(null).First();
             string elementName = string.Empty;
             string taxonomyId = string.Empty;
-            if (firstAnchor != null)
+            if (firstTagId != null)
             {
-                var firstXbrlTag = _parent.Document.XbrlTags.Find(firstAnchor);
+                var firstXbrlTag = _parent.Document.XbrlTags.Find(firstTagId);
                 elementName = firstXbrlTag.ElementName;
                 taxonomyId = firstXbrlTag.TaxonomyId;
             }

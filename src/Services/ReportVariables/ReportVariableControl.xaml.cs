@@ -91,14 +91,14 @@ namespace Services.ReportVariables
         /// </summary>
         private void RadTreeView1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var section = true;
+            var isLeafSelected = true;
             if (e.AddedItems.Count > 0)
             {
                 // This is an exact type check, so a subclass of ReportVariableGroup would be
                 // treated as a leaf.
                 if (e.AddedItems[0].GetType() == typeof(ReportVariableGroup))
                 {
-                    section = false;
+                    isLeafSelected = false;
                 }
                 else
                 {
@@ -108,7 +108,7 @@ namespace Services.ReportVariables
                 }
             }
 
-            if (!_executeInitial && section)
+            if (!_executeInitial && isLeafSelected)
             {
                 ReportVariableControl_UserControlGrid_RadComboBox.IsOpen = false;
             }

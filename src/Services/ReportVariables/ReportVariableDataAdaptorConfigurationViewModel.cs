@@ -341,11 +341,11 @@ namespace Services.ReportVariables
 			else if (e.PropertyName == nameof(DataObject))
 			{
 				// Assumes DataObject is not null here; setting it to null throws.
-				var variableXaml = this.DataObject.Configuration["Variable"];
+				var variableXml = this.DataObject.Configuration["Variable"];
 				var reportVariables = _reportVariableService.GetReportVariables(false);
-				SelectedVariable = string.IsNullOrWhiteSpace(variableXaml)
+				SelectedVariable = string.IsNullOrWhiteSpace(variableXml)
 					? reportVariables.FirstOrDefault()
-					: _reportVariablesFactory.FromXml(variableXaml, reportVariables);
+					: _reportVariablesFactory.FromXml(variableXml, reportVariables);
 			}
 			base.OnPropertyChanged(e);
 		}

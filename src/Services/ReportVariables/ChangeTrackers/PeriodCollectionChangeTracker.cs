@@ -34,8 +34,8 @@ namespace Services.ReportVariables.ChangeTrackers
 			{
 				_periodChangeTracker.AttachTo(newItem);
 
-				var newIdentifierReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.PeriodStartDate);
-				ReportVariablesContainer.Add(newIdentifierReportVariable);
+				var newStartDateReportVariable = ReportVariablesFactory.CreateReportVariable(newItem, ReportVariableType.PeriodStartDate);
+				ReportVariablesContainer.Add(newStartDateReportVariable);
 
 				// The period type is read once, when the period is added; a later change of type
 				// does not add or remove the EndDate variable.

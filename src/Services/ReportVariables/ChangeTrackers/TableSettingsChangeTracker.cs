@@ -102,11 +102,11 @@ namespace Services.ReportVariables.ChangeTrackers
         {
             // The scale comes from AuthorSettings.DefaultDestinationScale, not from table
             // settings; only the header text change triggers the refresh.
-            var currencyVariables = _reportVariablesContainer.ReportVariables.Where(variable => variable.VariableType == ReportVariableType.DefaultReportScale);
+            var scaleVariables = _reportVariablesContainer.ReportVariables.Where(variable => variable.VariableType == ReportVariableType.DefaultReportScale);
 
-            foreach (var currencyScaleVariable in currencyVariables)
+            foreach (var scaleVariable in scaleVariables)
             {
-                currencyScaleVariable.Value = _scaleValueProvider.GetScaleValue(_sourceDocumentContainer.Document.AuthorSettings.DefaultDestinationScale, _sourceDocumentContainer.Document);
+                scaleVariable.Value = _scaleValueProvider.GetScaleValue(_sourceDocumentContainer.Document.AuthorSettings.DefaultDestinationScale, _sourceDocumentContainer.Document);
             }
         }
     }
