@@ -50,8 +50,6 @@ namespace Common.DevExpressExtensions
         /// </summary>
         public static IEnumerable<T> GetFromTextBoxes<T>(this SubDocument document, Func<SubDocument, IEnumerable<T>> get)
         {
-            // https://www.devexpress.com/Support/Center/Question/Details/B156050
-
             NativeSubDocument nSub = (NativeSubDocument)document;
             (object drawingObjectFactory, MethodInfo createDrawingObject) = GetDrawingObjectFactoryWithCreateDrawingObject(nSub);
 
@@ -128,9 +126,6 @@ namespace Common.DevExpressExtensions
             }
         }
 
-        /// <summary>
-        /// https://www.devexpress.com/Support/Center/Question/Details/B156050
-        /// </summary>
         private static (object drawingObjectFactory, MethodInfo createDrawingObject) GetDrawingObjectFactoryWithCreateDrawingObject(NativeSubDocument nativeSubDocument)
         {
             // The factory is created for this sub-document with a null second argument; each call

@@ -1,7 +1,7 @@
 namespace Common.Extensions
 {
     /// <summary>
-    /// Written for a gap: 032's formatted tables dialog hands the table settings' WPF colours to
+    /// 032's formatted tables dialog hands the table settings' WPF colours to
     /// code that takes System.Drawing colours.
     /// </summary>
     public static class ColorExtensions
