@@ -62,14 +62,14 @@ namespace Common.Extensions {
             Func<string, StringComparison, int> getSubstringIndex,
             string replacement) {
             // Ordinal search, so culture rules never change where the match is found.
-            var firstOccurrenceIndex = getSubstringIndex(substring, Ordinal);
-            if (firstOccurrenceIndex < 0) {
+            var occurrenceIndex = getSubstringIndex(substring, Ordinal);
+            if (occurrenceIndex < 0) {
                 return source;
             }
 
-            var beforeFirstOccurrence = source.Substring(0, firstOccurrenceIndex);
-            var afterFirstOccurrence = source.Substring(firstOccurrenceIndex + substring.Length);
-            return beforeFirstOccurrence + replacement + afterFirstOccurrence;
+            var beforeOccurrence = source.Substring(0, occurrenceIndex);
+            var afterOccurrence = source.Substring(occurrenceIndex + substring.Length);
+            return beforeOccurrence + replacement + afterOccurrence;
         }
     }
 }

@@ -71,9 +71,9 @@ namespace Common.Layout
             // Last row of the last column of the last area of the earlier page in the same document layout.
             if (Column.Area.Page != Column.Area.Page.DocumentLayout.Pages.First())
             {
-                var documents = Column.Area.Page.DocumentLayout;
+                var documentLayout = Column.Area.Page.DocumentLayout;
                 // Last() throws if the earlier page, area or column has no entries.
-                return documents.Pages[documents.Pages.IndexOf(Column.Area.Page) - 1].Areas.Last()
+                return documentLayout.Pages[documentLayout.Pages.IndexOf(Column.Area.Page) - 1].Areas.Last()
                                 .Columns.Last().Rows.Last();
             }
 
@@ -109,9 +109,9 @@ namespace Common.Layout
             // First row of the first column of the first area of the next page in the same document layout.
             if (Column.Area.Page != Column.Area.Page.DocumentLayout.Pages.Last())
             {
-                var documents = Column.Area.Page.DocumentLayout;
+                var documentLayout = Column.Area.Page.DocumentLayout;
                 // First() throws if the next page, area or column has no entries.
-                return documents.Pages[documents.Pages.IndexOf(Column.Area.Page) + 1].Areas.First()
+                return documentLayout.Pages[documentLayout.Pages.IndexOf(Column.Area.Page) + 1].Areas.First()
                                 .Columns.First().Rows.First();
             }
 

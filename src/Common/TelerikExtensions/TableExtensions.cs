@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Telerik.Windows.Documents.Model;
-using ThreeTuple = System.ValueTuple<Telerik.Windows.Documents.Model.Paragraph, Telerik.Windows.Documents.Model.Paragraph>;
+using ParagraphPair = System.ValueTuple<Telerik.Windows.Documents.Model.Paragraph, Telerik.Windows.Documents.Model.Paragraph>;
 
 namespace Common.TelerikExtensions
 {
@@ -12,9 +12,9 @@ namespace Common.TelerikExtensions
         /// than return null when the table, its first or last row, or its first or last cell is
         /// empty.
         /// </summary>
-        public static ThreeTuple GetBoundaryParagraphs(this Table table)
+        public static ParagraphPair GetBoundaryParagraphs(this Table table)
         {
-            return new ThreeTuple(table.GetFirstTableParagraph(), table.GetLastTableParagraph());
+            return new ParagraphPair(table.GetFirstTableParagraph(), table.GetLastTableParagraph());
         }
 
         public static Paragraph GetFirstTableParagraph(this Table table)
