@@ -209,13 +209,13 @@ namespace Common
                 Type currentType = type;
                 object currentValue = value;
 
-                foreach (string value2 in components)
+                foreach (string component in components)
                 {
 
-                    PropertyInfo pinfo2 = currentType.GetProperty(value2);
-                    if (pinfo2 != null)
+                    PropertyInfo componentProperty = currentType.GetProperty(component);
+                    if (componentProperty != null)
                     {
-                        currentValue = pinfo2.GetValue(currentValue, null);
+                        currentValue = componentProperty.GetValue(currentValue, null);
                         if (currentValue == null)
                             break;
                         currentType = currentValue.GetType();
@@ -268,15 +268,15 @@ namespace Common
                 object currentObject = targetObject;
 
                 PropertyInfo objPinfo = null;
-                foreach (string value2 in components)
+                foreach (string component in components)
                 {
 
-                    objPinfo = currentType.GetProperty(value2);
+                    objPinfo = currentType.GetProperty(component);
                     if (objPinfo != null)
                     {
                         // Looks up the segment by name, so a repeated name such as "A.A" is
                         // matched at its first position.
-                        if (components.ToList().IndexOf(value2) != components.Length - 1)
+                        if (components.ToList().IndexOf(component) != components.Length - 1)
                         {
                             currentObject = objPinfo.GetValue(currentObject, null);
                             currentType = currentObject.GetType();

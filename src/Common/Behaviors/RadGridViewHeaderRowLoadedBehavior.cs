@@ -43,12 +43,12 @@ namespace Common.Behaviors
             // A new context menu takes no theme from the grid, so the grid's theme is copied to
             // keep them matching.
             StyleManager.SetTheme(contextMenu, StyleManager.GetTheme(AssociatedObject));
-            WeakEventManager<RadContextMenu, RoutedEventArgs>.AddHandler(contextMenu, "Opened", СontextMenuOpened);
-            WeakEventManager<RadContextMenu, RoutedEventArgs>.AddHandler(contextMenu, "ItemClick", СontextMenuItemClick);
+            WeakEventManager<RadContextMenu, RoutedEventArgs>.AddHandler(contextMenu, "Opened", ContextMenuOpened);
+            WeakEventManager<RadContextMenu, RoutedEventArgs>.AddHandler(contextMenu, "ItemClick", ContextMenuItemClick);
             RadContextMenu.SetContextMenu(headerRow, contextMenu);
         }
 
-        private void СontextMenuOpened(object sender, RoutedEventArgs e)
+        private void ContextMenuOpened(object sender, RoutedEventArgs e)
         {
             var contextMenu = (RadContextMenu)sender;
             // A null header means the click was not on a header cell, so the menu is closed rather
@@ -131,7 +131,7 @@ namespace Common.Behaviors
             return result;
         }
 
-        private void СontextMenuItemClick(object sender, RoutedEventArgs e)
+        private void ContextMenuItemClick(object sender, RoutedEventArgs e)
         {
             var header = ((RadContextMenu)sender).GetClickedElement<GridViewHeaderCell>();
             var item = ((RadRoutedEventArgs)e).OriginalSource as RadMenuItem;

@@ -25,7 +25,7 @@ namespace Common.Behaviors
             SetSelectedItem();
         }
 
-        private void OnTargetUpdated(object a, DataTransferEventArgs args)
+        private void OnTargetUpdated(object sender, DataTransferEventArgs args)
         {
             // TargetUpdated fires only for bindings with NotifyOnTargetUpdated set; here only
             // ItemsSource updates count.

@@ -505,13 +505,13 @@ namespace Common.DevExpressExtensions
             // The cast needs the section to be the RichEdit NativeSection implementation. Any
             // other Section type throws InvalidCastException.
             var nativeSection = (NativeSection) section;
-            DevExpress.XtraRichEdit.Model.SectionHeaderFooterBase p =
+            DevExpress.XtraRichEdit.Model.SectionHeaderFooterBase headerOrFooter =
                 GetHeaderOrFooter<T>(getHeadersOrFooters(nativeSection), headerFooterType);
             // A null header object for this type gives None, and the callback is not called.
-            if (p == null) return Option<T>.None();
+            if (headerOrFooter == null) return Option<T>.None();
             // The subdocument is built straight from the header's piece table, without
             // BeginUpdateHeader, so this search never creates a header.
-            var nativeSubDocument = nativeSection.Document.GetNativeSubDocument(p.PieceTable,
+            var nativeSubDocument = nativeSection.Document.GetNativeSubDocument(headerOrFooter.PieceTable,
                 nativeSection.InnerSection);
             // The subdocument is released below, so the callback must not keep it or return
             // anything that refers to it.

@@ -63,12 +63,12 @@ namespace Common.DevExpressExtensions
             {
                 var drawingObject = shapeRuns[shapeIndex].DrawingObject;
                 // Note: there is also `public DrawingObject Create(IDrawingObject modelObject)` instance method in NativeDrawingObjectFactory class, but that one is internal for some reason and we therefore cannot use it
-                DrawingObject nd = (DrawingObject)createDrawingObject.Invoke(drawingObjectFactory, new object[] { drawingObject, null });
+                DrawingObject nativeDrawingObject = (DrawingObject)createDrawingObject.Invoke(drawingObjectFactory, new object[] { drawingObject, null });
                 // Drawing objects that are not text boxes, and text boxes without text, are
                 // skipped, so they add nothing to the result.
-                if (nd.Type == ShapeType.TextBox && nd.ShapeFormat.HasText)
+                if (nativeDrawingObject.Type == ShapeType.TextBox && nativeDrawingObject.ShapeFormat.HasText)
                 {
-                    allResults.AddRange(@get(nd.ShapeFormat.TextBox.Document));
+                    allResults.AddRange(@get(nativeDrawingObject.ShapeFormat.TextBox.Document));
                 }
             }
 

@@ -24,7 +24,7 @@ namespace Common.Helpers
         public class CustomNamedRangesProcessor
         {
             private readonly HashSet<CustomNamedRange> _sheetScopedNamedRangesUnsorted = new HashSet<CustomNamedRange>();
-            private readonly HashSet<CustomNamedRange> _workBookScopeNameRangedUnsorted = new HashSet<CustomNamedRange>();
+            private readonly HashSet<CustomNamedRange> _workbookScopedNamedRangesUnsorted = new HashSet<CustomNamedRange>();
 
             public CustomNamedRangesProcessor(XlsFile file)
             {
@@ -80,7 +80,7 @@ namespace Common.Helpers
                 }
                 else
                 {
-                    _workBookScopeNameRangedUnsorted.Add(customRange);
+                    _workbookScopedNamedRangesUnsorted.Add(customRange);
                 }
             }
 
@@ -133,7 +133,7 @@ namespace Common.Helpers
             {
                 // The "Workbook" key is always added, even when there are no workbook names, and
                 // then it holds an empty collection.
-                WorkbookScopedNamedRanges.Add("Workbook", new CustomNamedRangeCollection(_workBookScopeNameRangedUnsorted.OrderBy(range => range.Name)));
+                WorkbookScopedNamedRanges.Add("Workbook", new CustomNamedRangeCollection(_workbookScopedNamedRangesUnsorted.OrderBy(range => range.Name)));
             }
         }
 

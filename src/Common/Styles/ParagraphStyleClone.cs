@@ -99,9 +99,9 @@ namespace Common.Styles
         /// Character background is stored separately from the paragraph background, so setting one
         /// through its interface never changes the other.
         /// </summary>
-        Color? CharacterPropertiesBase.BackColor { get => _backColor1; set => _backColor1 = value; }
+        Color? CharacterPropertiesBase.BackColor { get => _characterBackColor; set => _characterBackColor = value; }
 
-        private Color? _backColor1;
+        private Color? _characterBackColor;
 
         public Color? HighlightColor { get; set; }
 
@@ -174,12 +174,12 @@ namespace Common.Styles
         /// Hands out the same live collection on every call whatever the flag, so edits are made in
         /// place and EndUpdateTabs has nothing to commit.
         /// </summary>
-        public TabInfoCollection BeginUpdateTabs(bool a)
+        public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs)
         {
             return _tabInfoCollection;
         }
 
-        public void EndUpdateTabs(TabInfoCollection a)
+        public void EndUpdateTabs(TabInfoCollection tabs)
         {
         }
 

@@ -68,12 +68,12 @@ namespace Common.Styles
         /// Paragraph and character BackColor are separate explicit implementations with their own
         /// fields, so setting one never changes the other.
         /// </summary>
-        private Color? _backColor1;
+        private Color? _paragraphBackColor;
 
         Color? ParagraphPropertiesBase.BackColor
         {
-            get => _backColor1;
-            set => _backColor1 = value;
+            get => _paragraphBackColor;
+            set => _paragraphBackColor = value;
         }
         public bool? ContextualSpacing { get; set; }
 

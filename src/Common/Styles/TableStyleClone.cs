@@ -89,9 +89,9 @@ namespace Common.Styles
         /// backgrounds are the further distinct properties TableBackgroundColor and
         /// CellBackgroundColor.
         /// </summary>
-        Color? ParagraphPropertiesBase.BackColor { get => _backColor1; set => _backColor1 = value; }
+        Color? ParagraphPropertiesBase.BackColor { get => _paragraphBackColor; set => _paragraphBackColor = value; }
 
-        private Color? _backColor1;
+        private Color? _paragraphBackColor;
 
         public bool? ContextualSpacing { get; set; }
 
