@@ -23,7 +23,7 @@ namespace Common
             {
                 // Uses only the first range, so with several ranges the result is the paragraph
                 // where that range starts.
-                var box = (ParagraphLayoutBox)selection.Ranges.First.StartPosition.GetCurrentParagraphBox();
+                var box = selection.Ranges.First.StartPosition.GetCurrentParagraphBox();
                 if(box != null)
                 {
                     paragraph = box.AssociatedParagraph;
@@ -41,7 +41,7 @@ namespace Common
             {
                 // Uses only the last range, so with several ranges the result is the paragraph
                 // where that range ends.
-                var box = (ParagraphLayoutBox)selection.Ranges.Last.EndPosition.GetCurrentParagraphBox();
+                var box = selection.Ranges.Last.EndPosition.GetCurrentParagraphBox();
                 if(box != null)
                 {
                     paragraph = box.AssociatedParagraph;

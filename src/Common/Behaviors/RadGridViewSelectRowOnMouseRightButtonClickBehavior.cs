@@ -33,7 +33,7 @@ namespace Common.Behaviors
             // The original source is usually an element inside the cell template, so the search
             // walks up to the enclosing GridViewCell. Clicks outside data cells, such as on
             // headers, are ignored.
-            var dataCell = ((DependencyObject)frameworkElement).ParentOfType<GridViewCell>();
+            var dataCell = frameworkElement.ParentOfType<GridViewCell>();
             if (dataCell is null)
             {
                 return;

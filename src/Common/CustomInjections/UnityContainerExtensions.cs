@@ -17,7 +17,7 @@ namespace Common.CustomInjections
         {
             // The lambda captures this container, so each call resolves TInstance with the
             // lifetime that TInstance has there. The Func itself lives as long as the container.
-            container.RegisterInstance<Func<TInterface>>(() => (TInterface)container.Resolve<TInstance>());
+            container.RegisterInstance<Func<TInterface>>(() => container.Resolve<TInstance>());
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace Common.ViewModelInfrastructure
       {
          // The weak subscription keeps the owner collectable even if this tracker is never
          // unsubscribed.
-         WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler((INotifyPropertyChanged)viewModel, "PropertyChanged", ViewModelPropertyChanged);
+         WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(viewModel, "PropertyChanged", ViewModelPropertyChanged);
          _observedViewModel = viewModel;
          // Collections already assigned before subscription would otherwise go unobserved until
          // their property is replaced.
