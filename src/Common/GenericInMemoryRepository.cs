@@ -118,8 +118,7 @@ namespace Common
 
         public virtual bool Contains(TId id)
         {
-            var item = this.TryFind(id);
-            return item != null;
+            return this.TryFind(id) != null;
         }
 
         public bool IsEmpty => !_items.GetItems().Any();

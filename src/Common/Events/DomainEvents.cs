@@ -52,10 +52,9 @@ namespace Common.Events
 
             foreach (var handler in handlers)
             {
-                var h = handler;
                 // Invoke blocks the raising thread until the handler finishes on the UI
                 // dispatcher; this requires a running WPF Application.
-                Application.Current.Dispatcher.Invoke(() => h.Handle(@event));
+                Application.Current.Dispatcher.Invoke(() => handler.Handle(@event));
             }
         }
         private static void InvokeActions<T>(T @event) where T : IDomainEvent

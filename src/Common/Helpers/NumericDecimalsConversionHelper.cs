@@ -29,8 +29,7 @@ namespace Common.Helpers
 
             if (indexOfFirstDecimalSeparator < 0) return 0;
 
-            var numberOfDecimals = (value.Length - indexOfFirstDecimalSeparator) - 1;
-            return numberOfDecimals;
+            return (value.Length - indexOfFirstDecimalSeparator) - 1;
         }
     }
 }

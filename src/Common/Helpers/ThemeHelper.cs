@@ -29,8 +29,7 @@ namespace Common.Helpers
             var assembly = Assembly.Load("Telerik.Windows.Controls, Culture=\"\"");
             // The configured type name has to be a Theme type that this assembly can create with a
             // parameterless constructor. Otherwise the cast fails or the result is null.
-            var applicationTheme = (Theme)assembly.CreateInstance(themeConfiguration.TypeName);
-            return applicationTheme;
+            return (Theme)assembly.CreateInstance(themeConfiguration.TypeName);
         }
 
         public static void SetThemeForMsControls(DependencyObject window, string themeName)
