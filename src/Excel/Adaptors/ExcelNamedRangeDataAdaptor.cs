@@ -449,8 +449,8 @@ namespace Excel.Adaptors
                         foreach (var range in namedRangeCollection.Value)
                         {
                             // Node for each named range
-                            TaxonomyNodeSlim tbbNode = ExcelNamedRangeDataAdaptor.GetNode(excelConnection, range, string.Empty);
-                            nodes.Add(tbbNode);
+                            TaxonomyNodeSlim rangeNode = ExcelNamedRangeDataAdaptor.GetNode(excelConnection, range, string.Empty);
+                            nodes.Add(rangeNode);
                         }
                     }
                     var sheetScopedNamedRanges = excelConnection.SheetScopedNamedRanges;

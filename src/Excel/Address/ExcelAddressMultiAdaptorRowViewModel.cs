@@ -343,12 +343,12 @@ namespace Excel.Address
 		#region Constructor
 		public ExcelAddressMultiAdaptorRowViewModel(ExcelAddressMultiAdaptorConfigurationViewModel parent)
 		{
-			var _unityContainer = ServiceLocator.Current.GetInstance<IUnityContainer>();
+			var unityContainer = ServiceLocator.Current.GetInstance<IUnityContainer>();
 			_parent = parent;
 			// The resolved validation service is not kept; only the data service is stored in a
 			// field.
-			var _validationService = _unityContainer.Resolve<IValidationService>();
-			_dataService = _unityContainer.Resolve<IDataService>();
+			var validationService = unityContainer.Resolve<IValidationService>();
+			_dataService = unityContainer.Resolve<IDataService>();
 
 			// Status of the binding 
 			Status = DataAdaptorStatus.Unvalidated;

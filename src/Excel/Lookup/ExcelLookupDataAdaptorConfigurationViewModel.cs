@@ -446,10 +446,10 @@ namespace Excel.Lookup
             if (DataObject == null || string.IsNullOrEmpty(enumValueFetchedFromExcel))
                 return TaxonomyData.EnumMember.Empty;
 
-            var labels = ValidationService.GetEnumerationMembers(DataObject.Type, TaxonomyId, ElementName,
+            var enumMembers = ValidationService.GetEnumerationMembers(DataObject.Type, TaxonomyId, ElementName,
                 Document.IsDPMDocument);
             return
-                labels.FirstOrDefault(
+                enumMembers.FirstOrDefault(
                     mem =>
                         mem.Label == enumValueFetchedFromExcel.Trim() ||
                         mem.Value == enumValueFetchedFromExcel.Trim());
@@ -511,7 +511,7 @@ namespace Excel.Lookup
                                 StringComparison.CurrentCultureIgnoreCase))
                                 .Select(cell => cell)
                                 .ToList()
-                                .OrderBy(rowIndex => rowIndex.RowIndex)
+                                .OrderBy(cell => cell.RowIndex)
                                 .First()
                                 .RowIndex;
                     }
@@ -538,7 +538,7 @@ namespace Excel.Lookup
                                         StringComparison.CurrentCultureIgnoreCase))
                                 .Select(cell => cell)
                                 .ToList()
-                                .OrderBy(columnIndex => columnIndex.ColumnIndex)
+                                .OrderBy(cell => cell.ColumnIndex)
                                 .First()
                                 .ColumnIndex;
                     }

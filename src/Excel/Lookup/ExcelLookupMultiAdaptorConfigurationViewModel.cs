@@ -132,16 +132,16 @@ namespace Excel.Lookup
 
         public void ExecuteFindAndReplaceCommand(object parameter)
         {
-            var getFindTextTypeParameter = _findAndReplaceDialogService.ShowFindAndReplaceDialog();
+            var findAndReplaceTexts = _findAndReplaceDialogService.ShowFindAndReplaceDialog();
 
             // A null result means the dialog was cancelled; the parameter names which column to
             // edit and must be one of the three cases below, otherwise nothing happens.
-            if (getFindTextTypeParameter != null && parameter != null)
+            if (findAndReplaceTexts != null && parameter != null)
             {
                 // The dialog result is read as a sequence whose first item is the find text and
                 // whose last item is the replacement.
-                string textToFind = getFindTextTypeParameter.First();
-                string textToReplace = getFindTextTypeParameter.Last();
+                string textToFind = findAndReplaceTexts.First();
+                string textToReplace = findAndReplaceTexts.Last();
 
                 string replaceCellType = parameter.ToString();
 
@@ -163,11 +163,11 @@ namespace Excel.Lookup
                                 // The search text is escaped so characters such as "." or "("
                                 // match literally. Counting is per occurrence, so "ab" in "abab"
                                 // adds 2 to the total shown in the confirmation.
-                                int temp = System.Text.RegularExpressions.Regex.Matches(item.SheetName.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
+                                int matchCount = System.Text.RegularExpressions.Regex.Matches(item.SheetName.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
 
-                                if (temp > 0)
+                                if (matchCount > 0)
                                 {
-                                    numberOfValuesToReplace += temp;
+                                    numberOfValuesToReplace += matchCount;
                                     rowsToUpdate.Add(item);
                                 }
                             }
@@ -181,11 +181,11 @@ namespace Excel.Lookup
 
                             if (item.ColumnLookupText.VariableType == ReportVariableType.UserEntered)
                             {
-                                int temp = System.Text.RegularExpressions.Regex.Matches(item.ColumnLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
+                                int matchCount = System.Text.RegularExpressions.Regex.Matches(item.ColumnLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
 
-                                if (temp > 0)
+                                if (matchCount > 0)
                                 {
-                                    numberOfValuesToReplace += temp;
+                                    numberOfValuesToReplace += matchCount;
                                     rowsToUpdate.Add(item);
                                 }
                             }
@@ -199,11 +199,11 @@ namespace Excel.Lookup
 
                             if (item.RowLookupText.VariableType == ReportVariableType.UserEntered)
                             {
-                                int temp = System.Text.RegularExpressions.Regex.Matches(item.RowLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
+                                int matchCount = System.Text.RegularExpressions.Regex.Matches(item.RowLookupText.Value.ToLower(), System.Text.RegularExpressions.Regex.Escape(textToFind.ToLower())).Count;
 
-                                if (temp > 0)
+                                if (matchCount > 0)
                                 {
-                                    numberOfValuesToReplace += temp;
+                                    numberOfValuesToReplace += matchCount;
                                     rowsToUpdate.Add(item);
                                 }
                             }
@@ -343,17 +343,17 @@ namespace Excel.Lookup
                 var functionWatch = new Stopwatch();
                 functionWatch.Start();
                 var selectedDataCells = new List<ITableDataCellItem>();
-                var sectionId = new List<string>();
+                var anchorIds = new List<string>();
                 if (!Document.IsDPMDocument)
-                    sectionId = Document.TagAnchors.GetAnchorsByDocumentSegmentId(Document.CurrentSegment.SegmentId).Select(a => a.Id).ToList();
+                    anchorIds = Document.TagAnchors.GetAnchorsByDocumentSegmentId(Document.CurrentSegment.SegmentId).Select(a => a.Id).ToList();
                 else if (_tdevm.SelectedTable != null)
                 {
-                    sectionId = _tdevm.SelectedTable.Cells.Select(c => c.TagIdRef).ToList();
+                    anchorIds = _tdevm.SelectedTable.Cells.Select(c => c.TagIdRef).ToList();
                     // Cells are sorted by X then Y so the first match for an anchor below is a
                     // stable position.
                     selectedDataCells = _tdevm.SelectedTable.Cells.OrderBy(c => c.CellData.X).ThenBy(c => c.CellData.Y).ToList();
                 }
-                var allTagContainers = Document.TagAnchors.GetAnchorsByAdaptorType(AdaptorType, sectionId);
+                var allTagContainers = Document.TagAnchors.GetAnchorsByAdaptorType(AdaptorType, anchorIds);
                 functionWatch.Stop();
                 Log.DebugFormat("Get all tag containers : {0}ms", functionWatch.ElapsedMilliseconds);
                 functionWatch.Restart();
@@ -388,10 +388,10 @@ namespace Excel.Lookup
                             // selected table and has a tag; otherwise the type stays NotSet.
                             if (selectedDataCells.FirstOrDefault(cel => cel.Anchor.Id == anchor.Id) != null && anchor.Tags.Any())
                             {
-                                var finduct = Document.XbrlTags.Find(anchor.Tags.First());
-                                dataType = finduct.DataType;
-                                elementName = finduct.ElementName;
-                                taxId = finduct.TaxonomyId;
+                                var xbrlTag = Document.XbrlTags.Find(anchor.Tags.First());
+                                dataType = xbrlTag.DataType;
+                                elementName = xbrlTag.ElementName;
+                                taxId = xbrlTag.TaxonomyId;
                             }
                         }
                         else
@@ -838,8 +838,8 @@ namespace Excel.Lookup
                                             // otherwise the row is marked Error.
                                             if (sheetExist && row.NumericColumnLookupRowValid && row.NumericRowLookupColumnValid && row.NumericRowLookUpTextValid && row.NumericColumnLookUpTextValid)
                                             {
-                                                var prov = _excelLookupDataAdaptorFactory();
-                                                var fetchedValue = prov.GetLookupValue(openedFile, cachedListOfColumnCellInfo, cachedListOfRowCellInfo, subItem.Key.SheetName.Value, row.ColumnLookupText.Value, row.RowLookupText.Value);
+                                                var excelLookupDataAdaptor = _excelLookupDataAdaptorFactory();
+                                                var fetchedValue = excelLookupDataAdaptor.GetLookupValue(openedFile, cachedListOfColumnCellInfo, cachedListOfRowCellInfo, subItem.Key.SheetName.Value, row.ColumnLookupText.Value, row.RowLookupText.Value);
                                                 var enumText = string.Empty;
                                                 var valueToStore = string.Empty;
                                                 if (row.DataType == DataType.Enumeration || row.DataType == DataType.Enumeration)

@@ -211,7 +211,7 @@ namespace Excel.NamedRange
 
             if (this.DataObject.AdaptorType == GetAdaptorType())
             {
-                List<IReportVariable> list = _rvService.GetReportVariables(false).ToList();
+                List<IReportVariable> reportVariables = _rvService.GetReportVariables(false).ToList();
 
                 LoadSheetsAndScopes();
                 // An empty "Scope" entry means workbook scope; ExecuteSaveCommand writes an empty
@@ -250,8 +250,8 @@ namespace Excel.NamedRange
                 }
                 // The name and prefix are read without a ContainsKey check, so a saved
                 // configuration of this adaptor type must contain both keys.
-                IReportVariable nameReportVariable = _reportVariablesFactory.FromXml(this.DataObject.Configuration["Name"], list);
-                IReportVariable prefixReportVariable = _reportVariablesFactory.FromXml(this.DataObject.Configuration["Prefix"], list);
+                IReportVariable nameReportVariable = _reportVariablesFactory.FromXml(this.DataObject.Configuration["Name"], reportVariables);
+                IReportVariable prefixReportVariable = _reportVariablesFactory.FromXml(this.DataObject.Configuration["Prefix"], reportVariables);
 
                 // Name and prefix are assigned through their properties. Each assignment notifies
                 // and updates LookUpRange once both are non-null.

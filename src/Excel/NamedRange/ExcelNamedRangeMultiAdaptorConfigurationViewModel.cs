@@ -526,7 +526,7 @@ namespace Excel.NamedRange
                         workbookRanges = group.Key.WorkbookScopedNamedRanges["Workbook"];
                     }
 
-                    foreach (var rowDesiredStatus in group)
+                    foreach (var row in group)
                     {
                         if ((bw != null) && (bw.CancellationPending))
                         {
@@ -540,40 +540,40 @@ namespace Excel.NamedRange
                         {
                             // Each check begins by resetting the row's read state, so results from
                             // a previous check never remain.
-                            rowDesiredStatus.LastReadValue = string.Empty;
-                            rowDesiredStatus.LookupRangeValid = true;
-                            rowDesiredStatus.LastReadValueValid = true;
-                            rowDesiredStatus.ConnectionValid = connectionValid;
-                            rowDesiredStatus.Status = DataAdaptorStatus.Unvalidated;
+                            row.LastReadValue = string.Empty;
+                            row.LookupRangeValid = true;
+                            row.LastReadValueValid = true;
+                            row.ConnectionValid = connectionValid;
+                            row.Status = DataAdaptorStatus.Unvalidated;
 
                             try
                             {
-                                if (rowDesiredStatus.ConnectionValid)
+                                if (row.ConnectionValid)
                                 {
                                     CustomNamedRange range = null;
-                                    rowDesiredStatus.ScopeValid = false;
-                                    var scopeLabel = rowDesiredStatus.DataObject.Configuration.ContainsKey("Scope")
-                                        ? rowDesiredStatus.DataObject.Configuration["Scope"] : string.Empty;
+                                    row.ScopeValid = false;
+                                    var scopeLabel = row.DataObject.Configuration.ContainsKey("Scope")
+                                        ? row.DataObject.Configuration["Scope"] : string.Empty;
                                     // A scope label that is missing from the workbook is kept as
                                     // InvalidScope so it can still be shown. ScopeValid stays
                                     // false, which turns the row red further down.
                                     if (!FlexCelHelper.ScopeExists(excelWorkbook, scopeLabel))
                                     {
-                                        rowDesiredStatus.InvalidScope = new NamedRangeScope
+                                        row.InvalidScope = new NamedRangeScope
                                         {
                                             Scope = ExcelHelper.ExcelScopeType.Sheet,
                                             Label = scopeLabel
                                         };
-                                        rowDesiredStatus.ScopeValid = false;                                     
+                                        row.ScopeValid = false;                                     
                                     }
                                     else
                                     {
-                                        rowDesiredStatus.InvalidScope = null;
-                                        rowDesiredStatus.ScopeValid = true;
+                                        row.InvalidScope = null;
+                                        row.ScopeValid = true;
                                     }
-                                    rowDesiredStatus.SetScopeInternal();
+                                    row.SetScopeInternal();
 
-                                    if (rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook)
+                                    if (row.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook)
                                     {
                                         // Range names are compared without regard to case, and the
                                         // first match wins.
@@ -581,46 +581,46 @@ namespace Excel.NamedRange
                                             workbookRanges.Where(
                                                 r =>
                                                     r.Name.ToLower() ==
-                                                    rowDesiredStatus.LookUpRange.ToLower()).FirstOrDefault();                                        
+                                                    row.LookUpRange.ToLower()).FirstOrDefault();                                        
                                     }
                                     else
                                     {
-                                        worksheetRanges = FlexCelHelper.GetNameRangesInWorkbook(excelWorkbook, group.Key.SheetScopedNamedRanges, rowDesiredStatus.SelectedScope);
+                                        worksheetRanges = FlexCelHelper.GetNameRangesInWorkbook(excelWorkbook, group.Key.SheetScopedNamedRanges, row.SelectedScope);
                                         if (worksheetRanges != null)
                                         {
-                                            range = worksheetRanges.Where(r => r.Name.ToLower() == rowDesiredStatus.LookUpRange.ToLower()).FirstOrDefault();                                            
+                                            range = worksheetRanges.Where(r => r.Name.ToLower() == row.LookUpRange.ToLower()).FirstOrDefault();                                            
                                         }
                                     }
 
                                     // LookupRangeValid is set only when the scope exists. With an
                                     // invalid scope it stays at the true value set earlier, but
                                     // the row still turns red through ScopeValid.
-                                    if (rowDesiredStatus.ScopeValid)
+                                    if (row.ScopeValid)
                                     {
-                                        rowDesiredStatus.LookupRangeValid = range != null;
+                                        row.LookupRangeValid = range != null;
                                     }
 
-                                    if (rowDesiredStatus.ScopeValid && rowDesiredStatus.LookupRangeValid)
+                                    if (row.ScopeValid && row.LookupRangeValid)
                                     {
                                         ExcelNamedRangeDataAdaptor adaptor = _excelNamedRangeDataAdaptorFactory();
 
                                         // The value is read from the same collection the range was
                                         // found in, either workbook or sheet scope.
-                                        string fetchedValue = adaptor.GetNamedRangeValue(range.Name, rowDesiredStatus.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook ? workbookRanges : worksheetRanges);
+                                        string fetchedValue = adaptor.GetNamedRangeValue(range.Name, row.SelectedScope.Scope == ExcelHelper.ExcelScopeType.WorkBook ? workbookRanges : worksheetRanges);
 
                                         string enumLabel = string.Empty;
                                         string enumValue = string.Empty;
                                         // Monetary and enumeration values are matched to an
                                         // enumeration member by label or by value, after trimming.
                                         // When nothing matches, the raw text is used for both.
-                                        if (rowDesiredStatus.DataType == DataType.Numeric || rowDesiredStatus.DataType == DataType.Enumeration)
+                                        if (row.DataType == DataType.Numeric || row.DataType == DataType.Enumeration)
                                         {
                                             EnumMember member = EnumMember.Empty;
                                             if (!string.IsNullOrEmpty(fetchedValue))
                                             {
                                                 member =
-                                                    _validationService.GetEnumerationMembers(rowDesiredStatus.DataObject.Type,
-                                                            rowDesiredStatus.TaxonomyId, rowDesiredStatus.ElementName, Document.IsDPMDocument).Where(
+                                                    _validationService.GetEnumerationMembers(row.DataObject.Type,
+                                                            row.TaxonomyId, row.ElementName, Document.IsDPMDocument).Where(
                                                                 mem => mem.Label == fetchedValue.Trim() || mem.Value == fetchedValue.Trim()).FirstOrDefault();
                                             }
 
@@ -643,58 +643,58 @@ namespace Excel.NamedRange
                                         // An empty integer in a non-DPM document is read as "0" so
                                         // that it validates. In this case LastReadEnumValue is
                                         // left unchanged.
-                                        if (!Document.IsDPMDocument && rowDesiredStatus.DataType == DataType.Numeric &&
+                                        if (!Document.IsDPMDocument && row.DataType == DataType.Numeric &&
                                             string.IsNullOrEmpty(enumValue))
                                         {
-                                            rowDesiredStatus.LastReadValue = "0";
+                                            row.LastReadValue = "0";
     }
     else
     {
-                                            rowDesiredStatus.LastReadEnumValue = enumLabel;
-                                            rowDesiredStatus.LastReadValue = enumValue;
+                                            row.LastReadEnumValue = enumLabel;
+                                            row.LastReadValue = enumValue;
                                         }
 
                                         // The read value is first converted to the document format
                                         // culture. It is then validated against the tag's type,
                                         // element and taxonomy.
-                                        rowDesiredStatus.Status =
+                                        row.Status =
                                             ValidateAndGetDataAdaptorStatus(
                                                 DataService.GetFormatCultureBasedValue(
-                                                    Document.FormatCulture, rowDesiredStatus.DataObject.Type,
-                                                    rowDesiredStatus.LastReadValue), rowDesiredStatus.DataObject.Type,
-                                                rowDesiredStatus.Anchor);
+                                                    Document.FormatCulture, row.DataObject.Type,
+                                                    row.LastReadValue), row.DataObject.Type,
+                                                row.Anchor);
 
-                                        rowDesiredStatus.LastReadValueValid =
-                                            rowDesiredStatus.Status != DataAdaptorStatus.Fail;
+                                        row.LastReadValueValid =
+                                            row.Status != DataAdaptorStatus.Fail;
                                     }
                                     else
                                     {
-                                        rowDesiredStatus.Status = DataAdaptorStatus.Fail;
+                                        row.Status = DataAdaptorStatus.Fail;
                                     }
                                 }
                                 else
                                 {
-                                    rowDesiredStatus.Status = DataAdaptorStatus.Fail;
+                                    row.Status = DataAdaptorStatus.Fail;
                                 }
                             }
                             catch
                             {
-                                rowDesiredStatus.Status = DataAdaptorStatus.Fail;
+                                row.Status = DataAdaptorStatus.Fail;
                             }
                         }
                         else
                         {
-                            rowDesiredStatus.Status = DataAdaptorStatus.Fail;
+                            row.Status = DataAdaptorStatus.Fail;
                         }
                     }
                 }
                 else
                 {
                     // Rows with no connection cannot be read and are always marked red.
-                    foreach (var cellDesiredStatus in group)
+                    foreach (var row in group)
                     {                        
-                        cellDesiredStatus.ConnectionValid = false;
-                        cellDesiredStatus.Status = DataAdaptorStatus.Fail;
+                        row.ConnectionValid = false;
+                        row.Status = DataAdaptorStatus.Fail;
                     }
                 }
             }
@@ -719,12 +719,12 @@ namespace Excel.NamedRange
             ITagAnchor anchor)
         {
             DataAdaptorStatus status = DataAdaptorStatus.Fail;
-            var temp = anchor.Tags.FirstOrDefault();
+            var tagId = anchor.Tags.FirstOrDefault();
             string elementName = string.Empty;
             string taxonomyId = string.Empty;
-            if (temp != null)
+            if (tagId != null)
             {
-                var tag = Document.XbrlTags.Find(temp);
+                var tag = Document.XbrlTags.Find(tagId);
                 elementName = tag.ElementName;
                 taxonomyId = tag.TaxonomyId;
             }

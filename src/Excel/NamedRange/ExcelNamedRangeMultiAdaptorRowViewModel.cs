@@ -259,20 +259,20 @@ namespace Excel.NamedRange
         {
             get
             {
-                var tempList = new ObservableCollection<NamedRangeScope>();
+                var scopes = new ObservableCollection<NamedRangeScope>();
                 {
                     // Scopes are rebuilt on every read from the current connection, and
                     // InvalidScope is appended last so a stored scope that no longer exists can
                     // still be shown and selected.
-                    tempList =  new ObservableCollection<NamedRangeScope>(_parent.GetScopes(this.Connection));
+                    scopes =  new ObservableCollection<NamedRangeScope>(_parent.GetScopes(this.Connection));
 
                     if (InvalidScope != null)
                     {
-                        tempList.Add(InvalidScope);
+                        scopes.Add(InvalidScope);
                     }
                 }
 
-                return tempList;
+                return scopes;
             }
         }
 
