@@ -904,8 +904,7 @@ namespace Excel.Lookup
                 // the empty list; SelectedRowLookUpText is dereferenced without a null check here.
                 if (SelectedRowLookUpText.VariableType != ReportVariableType.DataAdaptorConfigValue) return;
 
-                var manualDataObject = ConvertToManualDataObject(SelectedRowLookUpText);
-                SelectedRowLookUpText = manualDataObject;
+                SelectedRowLookUpText = ConvertToManualDataObject(SelectedRowLookUpText);
             }
         }
 
@@ -989,8 +988,7 @@ namespace Excel.Lookup
             {
                 if (SelectedColumnLookUpText.VariableType != ReportVariableType.DataAdaptorConfigValue) return;
 
-                var manualDataObject = ConvertToManualDataObject(SelectedColumnLookUpText);
-                SelectedColumnLookUpText = manualDataObject;
+                SelectedColumnLookUpText = ConvertToManualDataObject(SelectedColumnLookUpText);
             }
         }
 

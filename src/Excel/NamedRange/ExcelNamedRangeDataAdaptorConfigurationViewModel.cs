@@ -188,9 +188,7 @@ namespace Excel.NamedRange
         {
             if (this.DataObject == null || string.IsNullOrEmpty(enumValueFetchedFromExcel)) return EnumMember.Empty;
 
-            EnumMember enumMember = this.ValidationService.GetEnumerationMembers(this.DataObject.Type, this.TaxonomyId, ElementName, Document.IsDPMDocument).FirstOrDefault(mem => mem.Label == enumValueFetchedFromExcel.Trim() || mem.Value == enumValueFetchedFromExcel.Trim());
-
-            return enumMember;
+            return this.ValidationService.GetEnumerationMembers(this.DataObject.Type, this.TaxonomyId, ElementName, Document.IsDPMDocument).FirstOrDefault(mem => mem.Label == enumValueFetchedFromExcel.Trim() || mem.Value == enumValueFetchedFromExcel.Trim());
         }
 
         protected override string GetAdaptorType()
