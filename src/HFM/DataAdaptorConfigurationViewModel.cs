@@ -373,8 +373,8 @@ namespace HFM
 
 		private IGenericDataObject GetMappedValueDataObjects(IGenericDataObject dataObject)
 		{
-			var dataService = (HFMDataAdaptorBase)DataService.GetAdaptor(dataObject.AdaptorType);
-			return dataService.GetMappedValueDataObjects(dataObject, Document, ConnectionToPass);
+			var hfmDataAdaptor = (HFMDataAdaptorBase)DataService.GetAdaptor(dataObject.AdaptorType);
+			return hfmDataAdaptor.GetMappedValueDataObjects(dataObject, Document, ConnectionToPass);
 		}
 
 		protected override void OnPropertyChanged(PropertyChangedEventArgs e)
@@ -937,9 +937,9 @@ namespace HFM
 					Resources.CellTextItemNotSelectedError).Must(BeValidText).WithMessage(Resources.SelectedCellTextItemNoLongerExistError);
 			}
 
-			private static bool HaveValidConnection(DataAdaptorConfigurationViewModel vm, object a) => vm.IsConnectionValid;
+			private static bool HaveValidConnection(DataAdaptorConfigurationViewModel vm, object value) => vm.IsConnectionValid;
 
-			private static bool HaveValidFetchedValue(DataAdaptorConfigurationViewModel vm, object a)
+			private static bool HaveValidFetchedValue(DataAdaptorConfigurationViewModel vm, object value)
 				=> vm.IsDataAdaptorFetchedValueValid;
 
 			private static bool BeValidAccount(DataAdaptorConfigurationViewModel vm, CustomHFMAccountCacheItem selectedAccountItem)

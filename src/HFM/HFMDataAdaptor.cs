@@ -760,20 +760,20 @@ namespace HFM
                     if (!string.IsNullOrEmpty(mappedValue))
                     {
                         // check for entity name or path
-                        var tempValue = mappedValue.Split(new [] { '.' });
+                        var mappedValueParts = mappedValue.Split(new [] { '.' });
                         var parentEntityLabel = string.Empty;
                         var childEntityLabel = string.Empty;
 
-                        if (tempValue.Count() > 1)
+                        if (mappedValueParts.Count() > 1)
                         {
-                            var parentEntity = hfmConnection.MetaData.Entites.FindByLabel(tempValue[0]);
+                            var parentEntity = hfmConnection.MetaData.Entites.FindByLabel(mappedValueParts[0]);
 
                             if (parentEntity != null)
                             {
                                 parentEntityLabel = parentEntity.Label;
                             }
 
-                            var childtEntity = hfmConnection.MetaData.Entites.FindByLabel(tempValue[1]);
+                            var childtEntity = hfmConnection.MetaData.Entites.FindByLabel(mappedValueParts[1]);
 
                             if (childtEntity != null)
                             {
@@ -782,7 +782,7 @@ namespace HFM
                         }
                         else
                         {
-                            var childtEntity = hfmConnection.MetaData?.Entites.FindByLabel(tempValue[0]);
+                            var childtEntity = hfmConnection.MetaData?.Entites.FindByLabel(mappedValueParts[0]);
 
                             if (childtEntity != null)
                             {

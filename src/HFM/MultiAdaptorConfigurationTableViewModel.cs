@@ -169,7 +169,7 @@ namespace HFM
             if ((Connection.IsCheckFingerPrint() == false) || (Connection.DoesConfigFingerPrintMatched(Connection.FingerPrint)))
             {
                 var tableDataCells = new List<ITableDataCellItem>();
-                var selectedTableDataCells = new List<string>();
+                var anchorIds = new List<string>();
                 IEnumerable<ITagAnchor> tagContainers;
 
                 // For a normal document the candidate anchors are those in the current segment.
@@ -177,7 +177,7 @@ namespace HFM
                 // selected, both lists stay empty.
                 if (Document.IsDPMDocument == false)
                 {
-                    selectedTableDataCells =
+                    anchorIds =
                         Document.TagAnchors.GetAnchorsByDocumentSegmentId(Document.CurrentSegment.SegmentId)
                             .Select(a => a.Id)
                             .ToList();
@@ -186,7 +186,7 @@ namespace HFM
                 {
                     if (_tdevm.SelectedTable != null)
                     {
-                        selectedTableDataCells =
+                        anchorIds =
                             _tdevm.SelectedTable.Cells.Select(c => c.TagIdRef).ToList();
 
                         // The cells are ordered by X and then Y. Only their presence and the
@@ -218,13 +218,13 @@ namespace HFM
                 // such key are left out.
                 if (Connection.IsCheckFingerPrint())
                 {
-                    tagContainers = _parent.Document.TagAnchors.GetAnchorsByAdaptorType(_parent.AdaptorType, selectedTableDataCells)
+                    tagContainers = _parent.Document.TagAnchors.GetAnchorsByAdaptorType(_parent.AdaptorType, anchorIds)
                         .Where(anchor => anchor.Data.Configuration.ContainsKey("ConnectionId")
                         && anchor.Data.Configuration["ConnectionId"] == _connection.UniqueId)
                         .ToList();
                 }
                 else
-                    tagContainers = _parent.Document.TagAnchors.GetAnchorsByAdaptorType(_parent.AdaptorType, selectedTableDataCells).ToList();
+                    tagContainers = _parent.Document.TagAnchors.GetAnchorsByAdaptorType(_parent.AdaptorType, anchorIds).ToList();
 
 
                 // Anchors that already have a row are skipped. Those rows are refreshed in the
@@ -910,7 +910,7 @@ namespace HFM
                     {
                         var columnConfigName = "IcpPath";
                         string pathName = "ICP";
-                        var ic = new GridViewDataColumn()
+                        var icp = new GridViewDataColumn()
                         {
                             UniqueName = columnConfigName,
                             DataMemberBinding = new System.Windows.Data.Binding(columnConfigName) { Mode = System.Windows.Data.BindingMode.OneWay },
@@ -927,7 +927,7 @@ namespace HFM
                             CellEditTemplate = GetCellEditTemplate(columnConfigName),
                             CellStyleSelector = GetCellStyleSelector(columnConfigName)
                         };
-                        icpColumn = ic;
+                        icpColumn = icp;
                     }
                     #endregion
                     #region "Cell Text"
@@ -1230,15 +1230,15 @@ namespace HFM
         /// <summary>
         /// In case of HFMDataConnection Checks for the config finger print is matching
         /// </summary>
-        internal bool IsConnectionChanged(HFMConnectionBase _selectedConnection)
+        internal bool IsConnectionChanged(HFMConnectionBase selectedConnection)
         {
             bool isChanged = false;
 
-            if (_selectedConnection != null)
+            if (selectedConnection != null)
             {
                 if (_connection.IsCheckFingerPrint())
                 {
-                    if (_tableFingerPrint != _selectedConnection.FingerPrint)
+                    if (_tableFingerPrint != selectedConnection.FingerPrint)
                         isChanged = true;
                 }
             }

@@ -321,7 +321,7 @@ namespace HFM.Controls
 
 			var result = System.Text.RegularExpressions.Regex.Matches(str, reg);
 
-			List<String> aux = new List<string>();
+			List<String> terms = new List<string>();
 
 			foreach (var item in result)
 			{
@@ -337,11 +337,11 @@ namespace HFM.Controls
 						candidat = candidat.Substring(1, candidat.Length - 2);
 					}
 
-					aux.Add(candidat);
+					terms.Add(candidat);
 				}
 			}
 
-			return aux.ToArray();
+			return terms.ToArray();
 		}
 
 
@@ -364,17 +364,17 @@ namespace HFM.Controls
 
 			// This separator must agree with the tree's path separator used by GetItemByPath and
 			// BringPathIntoView.
-			var path = "\\";
+			var separator = "\\";
 
 			var myPath = string.IsNullOrEmpty(parentPath)
 							 ? treeItem.DisplayText
-							 : string.Format("{0}{1}{2}", parentPath, path, treeItem.DisplayText);
+							 : string.Format("{0}{1}{2}", parentPath, separator, treeItem.DisplayText);
 
 			var foundLocal = true;
 
-			foreach (var child in searchText)
+			foreach (var term in searchText)
 			{
-				if (!treeItem.DisplayText.ToUpper().Contains(child.ToUpper()))
+				if (!treeItem.DisplayText.ToUpper().Contains(term.ToUpper()))
 				{
 					foundLocal = false;
 				}

@@ -239,8 +239,8 @@ namespace HFM.DataConnections
             // built-in dimensions. The fingerprint sorts this list, but other callers see it as
             // built.
             var dimensionNames = new List<string> {"Account"};
-            var dimensionNamesAndUsNames = GetCustomDimensionNamesAndUniqueNames().Select(info => info.Value);
-            dimensionNames.AddRange(dimensionNamesAndUsNames);
+            var customDimensionUniqueNames = GetCustomDimensionNamesAndUniqueNames().Select(info => info.Value);
+            dimensionNames.AddRange(customDimensionUniqueNames);
             dimensionNames.Add("Entity"); 
             dimensionNames.Add("View");
             dimensionNames.Add("Period");

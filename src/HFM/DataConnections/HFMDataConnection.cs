@@ -245,9 +245,9 @@ namespace HFM.DataConnections
              CustomDimensionMappings.Clear();
              // Each custom unique name maps to itself, because this connection needs no remapping
              // by id. Clearing the mappings first keeps repeated calls from adding duplicate keys.
-             foreach (var cstamUniqueName in HFMConstants.Instance.CustomUniqDimensionsNames)
+             foreach (var customUniqueName in HFMConstants.Instance.CustomUniqDimensionsNames)
              {
-                 CustomDimensionMappings.Add(cstamUniqueName, cstamUniqueName);
+                 CustomDimensionMappings.Add(customUniqueName, customUniqueName);
              }
          }
 

@@ -55,8 +55,8 @@ namespace HFM.Mappers
         {
             // Unrecognised names never reach the throw below, because GetCustomDimensionItemType
             // maps them to Custom1.
-            var i = GetCustomDimensionItemType(customDimensionUniqueName);
-            switch (i)
+            var customItemType = GetCustomDimensionItemType(customDimensionUniqueName);
+            switch (customItemType)
             {
                 case HFMCustomItemType.Custom1:
                     return this._metaData.Custom1;
@@ -67,7 +67,7 @@ namespace HFM.Mappers
                 case HFMCustomItemType.Custom4:
                     return this._metaData.Custom4;
             }
-            throw new ArgumentOutOfRangeException("type", i, null);
+            throw new ArgumentOutOfRangeException("type", customItemType, null);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace HFM.Data.Hfm11124
     internal sealed class Hfm11124IdProvider
     {
         private readonly ApplicationMetadata _metadata;
-        private readonly IReadOnlyDictionary<string, int> _dictionary;
+        private readonly IReadOnlyDictionary<string, int> _dimensionIdByName;
         private readonly IDictionary<string, int> _numericIdByTextId = new Dictionary<string, int>();
 
         public Hfm11124IdProvider(ApplicationMetadata metadata)
@@ -23,7 +23,7 @@ namespace HFM.Data.Hfm11124
             Ensure.That(metadata, nameof(metadata)).IsNotNull();
 
             _metadata = metadata;
-            _dictionary = GetNameToIdDictionary(metadata);
+            _dimensionIdByName = GetNameToIdDictionary(metadata);
         }
 
 
@@ -36,7 +36,7 @@ namespace HFM.Data.Hfm11124
         {
             if (!_numericIdByTextId.TryGetValue(textId, out int id))
             {
-                _numericIdByTextId.Add(textId, id = _dictionary.Count + _numericIdByTextId.Count + 1);
+                _numericIdByTextId.Add(textId, id = _dimensionIdByName.Count + _numericIdByTextId.Count + 1);
             }
 
             return id;
@@ -57,7 +57,7 @@ namespace HFM.Data.Hfm11124
         {
             Ensure.That(dimensionName, nameof(dimensionName)).IsNotNullOrWhiteSpace();
 
-            if (!_dictionary.TryGetValue(dimensionName, out int id))
+            if (!_dimensionIdByName.TryGetValue(dimensionName, out int id))
                 return -1;
 
             return id;

@@ -596,28 +596,28 @@ namespace HFM.HFM_11._1._2._3
                         if (dataObject == null)
                         {
                             var dataType = ValidationService.GetTagDataType(newDataObject.Type);
-                            var updateValue1 = value ?? string.Empty;
-                            var value1 = DataService.GetFormatCultureBasedValue(string.Empty, newDataObject.Type, updateValue1);
+                            var rawValue = value ?? string.Empty;
+                            var formattedValue = DataService.GetFormatCultureBasedValue(string.Empty, newDataObject.Type, rawValue);
                             // An empty numeric value becomes "0", except in DPM documents, where
                             // an empty value is kept as is.
-                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
+                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
                             {
-                                value1 = "0";
+                                formattedValue = "0";
                             }
 
-                            newDataObject.Value = value1;
+                            newDataObject.Value = formattedValue;
                         }
                         else
                         {
                             var dataType = ValidationService.GetTagDataType(dataObject.Type);
-                            var updateValue1 = value ?? string.Empty;
-                            var value1 = DataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, updateValue1);
-                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(value1) && !document.IsDPMDocument)
+                            var rawValue = value ?? string.Empty;
+                            var formattedValue = DataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, rawValue);
+                            if (dataType == DataType.Numeric && string.IsNullOrEmpty(formattedValue) && !document.IsDPMDocument)
                             {
-                                value1 = "0";
+                                formattedValue = "0";
                             }
 
-                            dataObject.Value = value1;
+                            dataObject.Value = formattedValue;
                         }
                     }
                 }
