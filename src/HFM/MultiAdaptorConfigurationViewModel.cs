@@ -187,7 +187,7 @@ namespace HFM
                 // Without a selected table the grid is not searched, so callers get null and must
                 // check for it.
                 if (View != null && SelectedTable != null)
-                    grid = View.FindChildByType<RadGridView>() as RadGridView;
+                    grid = View.FindChildByType<RadGridView>();
 
                 return grid;
             }

@@ -354,7 +354,7 @@ namespace HFM.Controls
 		/// </summary>
 		private bool FindMatches(string[] searchText, IHFMCacheItem item, string parentPath)
 		{
-			var treeItem = (IHFMCacheItem)item;
+			var treeItem = item;
 
 			// Default
 			treeItem.SearchOpacity = 0.4;

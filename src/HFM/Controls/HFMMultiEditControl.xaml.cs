@@ -35,7 +35,7 @@ namespace HFM.Controls
             MultiAdaptorConfigurationViewModel vModel = (this.DataContext as MultiAdaptorConfigurationViewModel);
             if (vModel != null)
             {
-                vModel.View = (UserControl)this;
+                vModel.View = this;
             }
 
         }

@@ -20,7 +20,7 @@ namespace HFM.SetPOVDefaults
       }
       set
       {
-        this.SetValue(SetPOVDefaultsDialog.SetPOVDefaultsViewModelProperty, (object) value);
+        this.SetValue(SetPOVDefaultsDialog.SetPOVDefaultsViewModelProperty, value);
       }
     }
 

@@ -107,7 +107,7 @@ namespace HFM.SetPOVDefaults
         // real change.
         if (!this.SetValue<HFMMemberSelectorControlDisplayItemsTypeEnum>(ref this._scenarioItemDisplayType, value, nameof (ScenarioItemDisplayType)))
           return;
-        SetPOVDefaultsViewModel.SetItemsDisplayType((IEnumerable<object>) this.ScenariosCollection, value);
+        SetPOVDefaultsViewModel.SetItemsDisplayType(this.ScenariosCollection, value);
       }
     }
 
@@ -121,7 +121,7 @@ namespace HFM.SetPOVDefaults
       {
         if (!this.SetValue<HFMMemberSelectorControlDisplayItemsTypeEnum>(ref this._viewItemDisplayType, value, nameof (ViewItemDisplayType)))
           return;
-        SetPOVDefaultsViewModel.SetItemsDisplayType((IEnumerable<object>) this.ViewsCollection, value);
+        SetPOVDefaultsViewModel.SetItemsDisplayType(this.ViewsCollection, value);
       }
     }
 
@@ -135,7 +135,7 @@ namespace HFM.SetPOVDefaults
       {
         if (!this.SetValue<HFMMemberSelectorControlDisplayItemsTypeEnum>(ref this._icpItemDisplayType, value, nameof (IcpItemDisplayType)))
           return;
-        SetPOVDefaultsViewModel.SetItemsDisplayType((IEnumerable<object>) this.IcpsCollection, value);
+        SetPOVDefaultsViewModel.SetItemsDisplayType(this.IcpsCollection, value);
       }
     }
 
@@ -153,8 +153,8 @@ namespace HFM.SetPOVDefaults
       this._messageService = messageService;
       // The OK command is enabled only while FormIsValid is true; the indexer raises FormIsValid
       // changes so the button can be re-evaluated.
-      this.SetPovDefaultsCommand = (ICommand) new RelayCommand(new Action(this.DoSetPovDefaults), new Func<bool>(this.CanSetPovDefauts));
-      this.CancelCommand = (ICommand) new RelayCommand(new Action(this.DoCancel));
+      this.SetPovDefaultsCommand = new RelayCommand(new Action(this.DoSetPovDefaults), new Func<bool>(this.CanSetPovDefauts));
+      this.CancelCommand = new RelayCommand(new Action(this.DoCancel));
     }
 
     public ICommand SetPovDefaultsCommand { get; }
@@ -168,7 +168,7 @@ namespace HFM.SetPOVDefaults
 
     private void DoSetPovDefaults()
     {
-      this.RequestClose.Raise<RequestCloseEventArgs>((object) this, new RequestCloseEventArgs()
+      this.RequestClose.Raise<RequestCloseEventArgs>(this, new RequestCloseEventArgs()
       {
         Value = new bool?(true)
       });
@@ -176,7 +176,7 @@ namespace HFM.SetPOVDefaults
 
     private void DoCancel()
     {
-      this.RequestClose.Raise<RequestCloseEventArgs>((object) this, new RequestCloseEventArgs()
+      this.RequestClose.Raise<RequestCloseEventArgs>(this, new RequestCloseEventArgs()
       {
         Value = new bool?(false)
       });
@@ -190,7 +190,7 @@ namespace HFM.SetPOVDefaults
     {
       get
       {
-        string format = (string) null;
+        string format = null;
         switch (propertyName)
         {
           // A selection counts as unset when it is null or its DisplayText is empty.
@@ -250,18 +250,18 @@ namespace HFM.SetPOVDefaults
         this.ScenariosCollection.AddRange<CustomHFMMetadataCacheItem>(this.GetItems(HFMDimensionType.Scenario));
         // Falls back to the first member when no saved default matches; an empty member list makes
         // First throw, which lands in the catch.
-        this.SelectedScenario = this.TryFindItemFromConfiguration((IEnumerable<object>) this.ScenariosCollection, HfmPov.Scenario) ?? this.ScenariosCollection.First<CustomHFMMetadataCacheItem>();
+        this.SelectedScenario = this.TryFindItemFromConfiguration(this.ScenariosCollection, HfmPov.Scenario) ?? this.ScenariosCollection.First<CustomHFMMetadataCacheItem>();
         this.ViewsCollection.Clear();
         this.ViewsCollection.AddRange<CustomHFMMetadataCacheItem>(this.GetItems(HFMDimensionType.View));
-        this.SelectedView = this.TryFindItemFromConfiguration((IEnumerable<object>) this.ViewsCollection, HfmPov.View) ?? this.ViewsCollection.First<CustomHFMMetadataCacheItem>();
+        this.SelectedView = this.TryFindItemFromConfiguration(this.ViewsCollection, HfmPov.View) ?? this.ViewsCollection.First<CustomHFMMetadataCacheItem>();
         this.IcpsCollection.Clear();
         this.IcpsCollection.AddRange<CustomHFMMetadataCacheItem>(this.GetItems(HFMDimensionType.Icp));
-        this.SelectedIcp = this.TryFindItemFromConfiguration((IEnumerable<object>) this.IcpsCollection, HfmPov.Icp) ?? this.IcpsCollection.First<CustomHFMMetadataCacheItem>();
+        this.SelectedIcp = this.TryFindItemFromConfiguration(this.IcpsCollection, HfmPov.Icp) ?? this.IcpsCollection.First<CustomHFMMetadataCacheItem>();
         return true;
       }
       catch (Exception ex)
       {
-        SetPOVDefaultsViewModel._logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", (object) ex.ToString(), (object) ex.Message, (object) ex.StackTrace);
+        SetPOVDefaultsViewModel._logger.ErrorFormat("Exception : {0}\nMessage : {1}\nStackTrace : {2}", ex.ToString(), ex.Message, ex.StackTrace);
         this._messageService.ShowError(Resources.SetPOVDefaultsViewModelCannotConnectMessage);
         return false;
       }
@@ -271,7 +271,7 @@ namespace HFM.SetPOVDefaults
     {
       // GetTree is called with an empty string as its second argument; every returned element must
       // be a CustomHFMMetadataCacheItem or Cast throws on enumeration.
-      return ((IEnumerable) this.HFMConnection.GetTree(dimension, string.Empty)).Cast<CustomHFMMetadataCacheItem>();
+      return this.HFMConnection.GetTree(dimension, string.Empty).Cast<CustomHFMMetadataCacheItem>();
     }
 
     /// <summary>
@@ -282,8 +282,8 @@ namespace HFM.SetPOVDefaults
     {
       string str = this.HFMConnection.Configuration.TryGetValue<string, string>(pov.Path);
       if (string.IsNullOrWhiteSpace(str))
-        return (CustomHFMMetadataCacheItem) null;
-      return (CustomHFMMetadataCacheItem) this.HFMConnection.GetMetaDataCacheItemFromTree(str, hierarhy, pov.DimensionType, string.Empty);
+        return null;
+      return this.HFMConnection.GetMetaDataCacheItemFromTree(str, hierarhy, pov.DimensionType, string.Empty);
     }
 
     private static void SetItemsDisplayType(IEnumerable<object> items, HFMMemberSelectorControlDisplayItemsTypeEnum displayType)
@@ -311,7 +311,7 @@ namespace HFM.SetPOVDefaults
     {
       get
       {
-        return (string) null;
+        return null;
       }
     }
   }
