@@ -808,8 +808,7 @@ namespace HFM
 			else
 			{
 				var povResult = _cellData as HfmPovResult;
-				var cellTextInfo = SelectedCellTextItem;
-				valueToValidate = UpdateCellTextItemsAndGetSelectedCellTextValue(povResult, cellTextInfo).ActualValue;
+				valueToValidate = UpdateCellTextItemsAndGetSelectedCellTextValue(povResult, SelectedCellTextItem).ActualValue;
 				_explicitlySelectedCellTextItem = false;
 			}
 

@@ -792,8 +792,7 @@ namespace HFM
                 {
                     data.Add(columnName, value);
                     OnPropertyChanged(columnName);
-                    string itemKeyBase = columnName;
-                    OnPropertyChanged(String.Format("{0}DisplayText", itemKeyBase));
+                    OnPropertyChanged(String.Format("{0}DisplayText", columnName));
                 }
                 else
                 {
@@ -803,8 +802,7 @@ namespace HFM
                     {
                         data[columnName] = value;
                         OnPropertyChanged(columnName);
-                        string itemKeyBase = columnName;
-                        OnPropertyChanged(String.Format("{0}DisplayText", itemKeyBase));
+                        OnPropertyChanged(String.Format("{0}DisplayText", columnName));
                     }
                 }
             }

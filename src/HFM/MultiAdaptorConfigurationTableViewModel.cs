@@ -473,9 +473,7 @@ namespace HFM
                 else
                 {
                     var hFMPovResult = cellData as HfmPovResult;
-                    var selectedCell = row.SelectedCellTextItem;
-
-                    var selectedCellTextValue = UpdateCellTextItemsAndGetSelectedCellTextValue(hFMPovResult, row, selectedCell);
+                    var selectedCellTextValue = UpdateCellTextItemsAndGetSelectedCellTextValue(hFMPovResult, row, row.SelectedCellTextItem);
 
                     fetchedValue = selectedCellTextValue.ActualValue;
                 }

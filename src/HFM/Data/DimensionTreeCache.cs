@@ -24,9 +24,7 @@ namespace HFM.Data
 
 			// Under a race the factory may run more than once, but every caller gets the one value
 			// that was stored.
-			var returnResult = _dimensionTreesByType.GetOrAdd(key, t => dimensionTreeFactory(t.Item1, t.Item2));
-
-			return returnResult;
+			return _dimensionTreesByType.GetOrAdd(key, t => dimensionTreeFactory(t.Item1, t.Item2));
 		}
 
 		public void Clear()

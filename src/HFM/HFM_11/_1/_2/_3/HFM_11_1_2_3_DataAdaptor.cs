@@ -281,14 +281,13 @@ namespace HFM.HFM_11._1._2._3
                         // differs from the parsed one. The existing object is kept only if both
                         // connections exist in the document and CheckConnectionEquals reports them
                         // equal.
-                        var document1 = document;
                         var currentConnection =
-                            document1.Connections.Items.FirstOrDefault(
+                            document.Connections.Items.FirstOrDefault(
                                 c =>
                                     c.UniqueId == connectionId &&
                                     c.ConnectionType == GetInfo().AdaptorName);
                         var referringConnection =
-                            document1.Connections.Items.FirstOrDefault(
+                            document.Connections.Items.FirstOrDefault(
                                 c =>
                                     c.UniqueId == dataObject.Configuration["ConnectionId"] &&
                                     c.ConnectionType == GetInfo().AdaptorName);
@@ -338,9 +337,8 @@ namespace HFM.HFM_11._1._2._3
 
                 if (!forceReturnDataObject)
                 {
-                    var document1 = document;
                     var currentConnection =
-                        document1.Connections.Items.FirstOrDefault(
+                        document.Connections.Items.FirstOrDefault(
                             c =>
                                 c.UniqueId == connectionId &&
                                 c.ConnectionType == GetInfo().AdaptorName);

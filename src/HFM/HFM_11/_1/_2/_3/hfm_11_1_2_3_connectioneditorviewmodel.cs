@@ -29,8 +29,7 @@ namespace HFM.HFM_11._1._2._3
       {
          // New connections are stamped with the provider's type name so they are routed back to
          // this provider.
-         var newConn = new HFM_11_1_2_3_DataConnection { ConnectionType = this.Provider.ConnectionTypeName};
-         return newConn;
+         return new HFM_11_1_2_3_DataConnection { ConnectionType = this.Provider.ConnectionTypeName};
       }
 
       public override HFMConnectionBase CreateConnection(IGenericDataConnection connection)
