@@ -253,7 +253,7 @@ namespace Excel.Lookup
                 // Without a workbook the row and column pickers still offer 256 entries; with a
                 // workbook whose selected sheet is missing they offer only 1, so range checks
                 // against these counts stay valid.
-                return Workbook != null ? HasInvalidSheet ? 1 : Workbook.RowCount : 256;
+                return Workbook != null ? HasInvalidSheet ? 1 : Workbook.RowCount : ExcelLookupDataAdaptorConstants.DefaultNumberOfUsedRows;
             }
         }
 
@@ -261,7 +261,7 @@ namespace Excel.Lookup
         {
             get
             {
-                return Workbook != null ? HasInvalidSheet ? 1 : Workbook.ColCount : 256;
+                return Workbook != null ? HasInvalidSheet ? 1 : Workbook.ColCount : ExcelLookupDataAdaptorConstants.DefaultNumberOfUsedColumns;
             }
         }
 

@@ -582,7 +582,7 @@ namespace Excel.Lookup
 		private static IList<string> GetNumericColumns()
 		{
 			// Column names 1 through 256, that is "A" through "IV".
-			return Enumerable.Range(1, 256).Select(ExcelHelper.GetExcelColumnName).ToList();
+			return Enumerable.Range(1, ExcelLookupDataAdaptorConstants.DefaultNumberOfUsedColumns).Select(ExcelHelper.GetExcelColumnName).ToList();
 		}
 
 		private void OnDataObjectValueChanged(object sender, PropertyChangedEventArgs e)
