@@ -7,7 +7,7 @@ namespace Common.Helpers
         /// <summary>
         /// The full range name, prefix included, is kept to at most 40 characters.
         /// </summary>
-        public static readonly int NoteNameMaxLength = 40 - NotePrefix.Length;
+        public static readonly int NoteNameMaxLength = Constants.WordRestrictions.BookmarkNameLength - NotePrefix.Length;
 
         public static string ToAnnotationRangeName(string noteName)
             => NotePrefix + noteName.Replace(' ', '_');
