@@ -10,7 +10,6 @@ using Sql.Services;
 using Sql.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
-using BuiltConnectionType = System.String;
 
 
 namespace Sql
@@ -44,13 +43,13 @@ namespace Sql
         /// Built once from an empty Version, so a single connection type string serves every
         /// connection.
         /// </summary>
-        public static BuiltConnectionType ConnectionType { get; } = GetConnectionType(Version, DataAdaptorType);
+        public static string ConnectionType { get; } = GetConnectionType(Version, DataAdaptorType);
 
         public override string ConnectionTypeName { get { return ConnectionType; } }
 
         public override bool UsesMappings { get { return false; } }
 
-        public static BuiltConnectionType Version { get { return string.Empty; } }
+        public static string Version { get { return string.Empty; } }
 
         /// <summary>
         /// Holds only the empty version, so SupportedConnectionTypes has one entry.
