@@ -223,7 +223,7 @@ namespace Sql.Models
 
         #region Private Methods
 
-        public string GetTypeIcon(string c)
+        public string GetTypeIcon(string typeName)
         {
             return "pack://application:,,,/GalveRia.Sql;component/Images/Sql16.png";
         }
@@ -295,9 +295,9 @@ namespace Sql.Models
             {
                 // Find is expected to return a tag for an id the anchor holds; its result is used
                 // without a null check.
-                var xbrlit = document.XbrlTags.Find(tagId);
-                elementName = xbrlit.ElementName;
-                taxonomyId = xbrlit.TaxonomyId;
+                var xbrlTag = document.XbrlTags.Find(tagId);
+                elementName = xbrlTag.ElementName;
+                taxonomyId = xbrlTag.TaxonomyId;
             }
             return TryGetReadValueDataObject(item.Data.Type, readValue, item.Data, elementName, taxonomyId, document.IsDPMDocument);
         }

@@ -65,7 +65,7 @@ namespace Sql.ViewModels
             }
         }
 
-        protected override void ExecuteSaveCommand(object c)
+        protected override void ExecuteSaveCommand(object parameter)
         {
             AssignConfiguration();
             // For DPM documents with an enumeration or single-value choice type, the last read
