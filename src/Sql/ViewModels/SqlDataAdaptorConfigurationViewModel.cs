@@ -86,7 +86,7 @@ namespace Sql.ViewModels
 
         private void AssignConfiguration()
         {
-            ((IDictionary<string, string>)DataObject.Configuration)["ConnectionId"] = SelectedConnection?.UniqueId ?? string.Empty;
+            DataObject.Configuration["ConnectionId"] = SelectedConnection?.UniqueId ?? string.Empty;
         }
 
         /// <summary>

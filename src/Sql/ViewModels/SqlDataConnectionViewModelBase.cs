@@ -177,8 +177,8 @@ namespace Sql.ViewModels
             connection.Name = Name;
 			connection.Schema = Schema;
             // Applying to all tables runs only when the flag goes from false to true, not on every
-            // save; the cast throws if the connection's flag is null.
-            var changedFromFalseToTrue = !((bool)connection.ShouldUseForAllTables) && ShouldUseForAllTables;
+            // save.
+            var changedFromFalseToTrue = !connection.ShouldUseForAllTables && ShouldUseForAllTables;
             connection.ShouldUseForAllTables = ShouldUseForAllTables;
 		    if (changedFromFalseToTrue)
 		    {
