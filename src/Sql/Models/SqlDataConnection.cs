@@ -445,11 +445,10 @@ namespace Sql.Models
                             continue;
                         }
 
-                        var result = this._sqlFixedTableService.GetValues(
+                        cells[i] = this._sqlFixedTableService.GetValues(
                                              new SqlFixedTableImportContext(this, context, tableMapping),
                                              new[] { dataCell.Anchor })
                                          .Single();
-                        cells[i] = result;
 
                         break;
                     }

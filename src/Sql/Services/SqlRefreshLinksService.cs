@@ -320,15 +320,11 @@ namespace Sql.Services
             {
                 // Empty strings are returned, not nulls, so unmapped items take the set-value path
                 // instead of being counted as failed.
-                IReadOnlyList<string> emptyResults = Enumerable.Repeat(string.Empty, group.ItemCount).ToList();
-
-                return emptyResults;
+                return Enumerable.Repeat(string.Empty, group.ItemCount).ToList();
             }
 
             var context = new SqlFixedTableImportContext(chunk.Connection!, group.ContextId, tableMapping);
-            var values = _sqlFixedTableService.GetValues(context, group.Items!);
-
-            return values;
+            return _sqlFixedTableService.GetValues(context, group.Items!);
         }
 
         protected override RefreshLinksActionItem CreateRefreshLinksItem(SqlDataAdaptor adaptor, ITagAnchor item,

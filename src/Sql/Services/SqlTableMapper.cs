@@ -163,11 +163,9 @@ namespace Sql.Services
                 .Single();
 
             var taxonomy = _taxonomyService.GetTaxonomy(taxonomyId, false);
-            var tableDefinition = taxonomy
+            return taxonomy
                 .TableDefinitions
                 .First(td => td.DefinitionId == tableDefinitionId);
-
-            return tableDefinition;
         }
 
         private static bool IsStaticHeaderDefinition(TableHeaderDefinition headerDefinition)
