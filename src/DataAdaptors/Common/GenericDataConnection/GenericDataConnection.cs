@@ -180,8 +180,7 @@ namespace DataAdaptors.Common.GenericDataConnection
         /// </summary>
         public override bool Equals(object obj)
         {
-            bool equals = obj is GenericDataConnection && Equals(((GenericDataConnection)obj));
-            return equals;
+            return obj is GenericDataConnection && Equals(((GenericDataConnection)obj));
         }
 
         public override int GetHashCode()
@@ -211,8 +210,7 @@ namespace DataAdaptors.Common.GenericDataConnection
         /// </summary>
         public virtual object Clone()
         {
-            IGenericDataConnection connection = _genericDataConnectionFactory.Clone(this);
-            return connection;
+            return _genericDataConnectionFactory.Clone(this);
         }
 
         protected override IVersionable GetVersionable()

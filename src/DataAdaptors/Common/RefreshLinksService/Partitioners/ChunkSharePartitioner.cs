@@ -22,8 +22,7 @@ namespace DataAdaptors.Common.RefreshLinksService.Partitioners
                 preferredCellGroupSize);
 
             var chunker = new ChunkRangePartitioner<TConnection>(normalizedSettings);
-            IReadOnlyCollection<RangeChunkInfo<TConnection>> chunks = chunker.CreateChunks(items.Count);
-            return chunks;
+            return chunker.CreateChunks(items.Count);
         }
     }
 }
