@@ -56,20 +56,16 @@ namespace RefreshLinks.Services
             IEnumerable<IVersionable> currentItemsHash)
         {
             // Added means the Id is current but absent from the old set.
-            var addedItems = currentItemsHash.Except(oldItemsHash, new VersionableItemsComparer())
+            return currentItemsHash.Except(oldItemsHash, new VersionableItemsComparer())
                 .ToReadOnly();
-
-            return addedItems;
         }
 
         private static IReadOnlyCollection<IVersionable> GetRemovedItems(IEnumerable<IVersionable> oldItemsHash,
             IEnumerable<IVersionable> currentItemsHash)
         {
             // Removed means the Id is old but absent from the current set.
-            var removedItems = oldItemsHash.Except(currentItemsHash, new VersionableItemsComparer())
+            return oldItemsHash.Except(currentItemsHash, new VersionableItemsComparer())
                 .ToReadOnly();
-
-            return removedItems;
         }
 
         private static IReadOnlyCollection<IVersionable> GetUpdatedItems(IEnumerable<IVersionable> oldItems,
@@ -78,10 +74,8 @@ namespace RefreshLinks.Services
             // Keyed by Id so each current item finds its old counterpart in constant time.
             var oldItemsById = oldItems.ToDictionary(i => i.Id, i => i);
 
-            var updatedItems = currentItems
+            return currentItems
                 .Where(c => IsTimeStampNewer(c, oldItemsById)).ToReadOnly();
-
-            return updatedItems;
         }
 
         /// <summary>
