@@ -31,12 +31,12 @@ namespace RefreshLinks.Services
 
             // Each step is a lazy Select; nothing touches the repositories until ToReadOnly below
             // enumerates them, and then adds run before removes and updates in that order.
-            var addedRepository = AddItems(versionChangeResult.AddedItems, source, destination);
-            var removedRepository = RemoveItems(versionChangeResult.RemovedItems, destination);
-            var updatedRepository = UpdateItems(versionChangeResult.UpdatedItems, source, destination);
+            var addedResults = AddItems(versionChangeResult.AddedItems, source, destination);
+            var removedResults = RemoveItems(versionChangeResult.RemovedItems, destination);
+            var updatedResults = UpdateItems(versionChangeResult.UpdatedItems, source, destination);
 
             // Results keep the order added, removed, updated, with one entry per change-set item.
-            return addedRepository.Concat(removedRepository).Concat(updatedRepository).ToReadOnly();
+            return addedResults.Concat(removedResults).Concat(updatedResults).ToReadOnly();
         }
 
         private IEnumerable<SynchronizationResultItem> AddItems(IEnumerable<IVersionable> items, TRepository source, TRepository destination)
