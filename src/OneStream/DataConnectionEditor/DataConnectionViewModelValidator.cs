@@ -70,7 +70,7 @@ namespace OneStream.DataConnectionEditor
         /// <summary>
         /// The argument is ignored; this passes whenever at least one scenario type is offered.
         /// </summary>
-        private static bool BeSelectableScenarioType(DataConnectionViewModelBase vm, object a)
+        private static bool BeSelectableScenarioType(DataConnectionViewModelBase vm, object scenarioType)
         {
             return vm.ScenarioTypes.Any();
         }
@@ -78,7 +78,7 @@ namespace OneStream.DataConnectionEditor
         /// <summary>
         /// The argument is ignored; this passes whenever at least one cube is offered.
         /// </summary>
-        private static bool BeSelectableCube(DataConnectionViewModelBase vm, object a)
+        private static bool BeSelectableCube(DataConnectionViewModelBase vm, object cube)
         {
             return vm.Cubes.Any();
         }

@@ -41,8 +41,8 @@ namespace OneStream.Models
         /// </summary>
         private static string GetDataCellRetrievalVariable(OneStreamDataConnection connection, IEnumerable<IGenericDataObject> dataObjects)
         {
-            void AppendMemberScript(StringBuilder buffer, IGenericDataObject dataObject, OneStreamDataConnection b) =>
-                buffer.AppendJoin(":", OneStreamDimension.All.Where(b.HasDimension), dataObject, AppendMemberScriptDimension);
+            void AppendMemberScript(StringBuilder buffer, IGenericDataObject dataObject, OneStreamDataConnection dataConnection) =>
+                buffer.AppendJoin(":", OneStreamDimension.All.Where(dataConnection.HasDimension), dataObject, AppendMemberScriptDimension);
 
             void AppendMemberScriptDimension(StringBuilder buffer, OneStreamDimension dimension, IGenericDataObject dataObject) =>
                 buffer.Append(dimension.ScriptName).Append("#[").Append(dimension.GetLabel(dataObject)).Append("]");

@@ -15,9 +15,9 @@ namespace OneStream.Models
     {
         private readonly IOneStreamApiService _oneStreamApiService;
 
-        public CellBufferReader(IOneStreamApiService restApiService)
+        public CellBufferReader(IOneStreamApiService oneStreamApiService)
         {
-            _oneStreamApiService = restApiService;
+            _oneStreamApiService = oneStreamApiService;
         }
 
         public IReadOnlyList<string> RetrieveDataCells(OneStreamDataConnection connection, RequestHypercube hypercube, IReadOnlyCollection<IGenericDataObject> dataObjects)

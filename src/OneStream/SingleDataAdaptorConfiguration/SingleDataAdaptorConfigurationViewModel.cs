@@ -102,7 +102,7 @@ namespace OneStream.SingleDataAdaptorConfiguration
         /// The configuration is written first, then the last-read value. DPM enum elements store
         /// the enum label in that value.
         /// </summary>
-        protected override void ExecuteSaveCommand(object a)
+        protected override void ExecuteSaveCommand(object parameter)
         {
             AssignConfiguration(DataObject);
 
