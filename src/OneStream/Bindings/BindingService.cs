@@ -154,11 +154,11 @@ namespace OneStream.Bindings
                 {
                     if (binding.AzureAdApiSecret.StartsWith(Base64Prefix) && binding.AzureAdApiSecret.EndsWith(Base64Suffix))
                     {
-                        var str1 = ConvertHelper.FromBase64StringToUtf8(binding.AzureAdApiSecret.Substring(Base64Prefix.Length, binding.AzureAdApiSecret.Length - Base64Prefix.Length - Base64Suffix.Length));
+                        var decodedSecret = ConvertHelper.FromBase64StringToUtf8(binding.AzureAdApiSecret.Substring(Base64Prefix.Length, binding.AzureAdApiSecret.Length - Base64Prefix.Length - Base64Suffix.Length));
 
-                        if (str1.StartsWith(SecretPrefix) && str1.EndsWith(SecretSuffix))
+                        if (decodedSecret.StartsWith(SecretPrefix) && decodedSecret.EndsWith(SecretSuffix))
                         {
-                            binding.AzureAdApiSecret = str1.Substring(SecretPrefix.Length, str1.Length - SecretPrefix.Length - SecretSuffix.Length);
+                            binding.AzureAdApiSecret = decodedSecret.Substring(SecretPrefix.Length, decodedSecret.Length - SecretPrefix.Length - SecretSuffix.Length);
                         }
                     }
                 }

@@ -210,9 +210,9 @@ namespace OneStream.Controls
             // ищем текст в текущей строке
             bool textFound = true;
 
-            foreach (var item1 in searchText)
+            foreach (var text in searchText)
             {
-                if (mvm.DisplayText.ToUpper().Contains(item1.ToUpper()) == false)
+                if (mvm.DisplayText.ToUpper().Contains(text.ToUpper()) == false)
                 {
                     textFound = false;
                 }

@@ -45,8 +45,8 @@ namespace OneStream.Models
                 // upcast to the common member info type.
                 if (dimension == OneStreamDimension.Entity)
                 {
-                    var ud = _oneStreamApiService.GetEntityDimensionMetadata(connection);
-                    return new DimensionMetadata {DimensionTable = ud.DimensionTable.ToList<OneStreamMemberInfo>() };
+                    var entityMetadata = _oneStreamApiService.GetEntityDimensionMetadata(connection);
+                    return new DimensionMetadata {DimensionTable = entityMetadata.DimensionTable.ToList<OneStreamMemberInfo>() };
                 }
 
                 return _oneStreamApiService.GetDimensionMetadata(connection, dimension);
@@ -101,9 +101,9 @@ namespace OneStream.Models
 
             // Top-level nodes get a null Parent, including those attached under a real Root row,
             // so the returned forest has no visible Root.
-            foreach (var _ in root.Children)
+            foreach (var child in root.Children)
             {
-                _.Parent = null;
+                child.Parent = null;
             }
 
             return new OneStreamMemberCache(root.Children);

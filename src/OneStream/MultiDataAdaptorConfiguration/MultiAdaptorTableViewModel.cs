@@ -568,10 +568,10 @@ namespace OneStream.MultiDataAdaptorConfiguration
             var gradientStops = new GradientStopCollection();
             var converter = new System.Windows.Media.ColorConverter();
             // The error style is a light red vertical gradient on the cell background.
-            var c1 = converter.ConvertFromInvariantString("#FFFCDCDC");
-            var c2 = converter.ConvertFromInvariantString("#FFFCC1C1");
-            gradientStops.Add(new GradientStop() { Color = (System.Windows.Media.Color)c1 });
-            gradientStops.Add(new GradientStop((System.Windows.Media.Color)c2, 1));
+            var startColor = converter.ConvertFromInvariantString("#FFFCDCDC");
+            var endColor = converter.ConvertFromInvariantString("#FFFCC1C1");
+            gradientStops.Add(new GradientStop() { Color = (System.Windows.Media.Color)startColor });
+            gradientStops.Add(new GradientStop((System.Windows.Media.Color)endColor, 1));
             var brush = new LinearGradientBrush(gradientStops, new Point(0.5, 0), new Point(0.5, 1));
             var backgroundSetter = new Setter(Control.BackgroundProperty, brush);
 
@@ -588,10 +588,10 @@ namespace OneStream.MultiDataAdaptorConfiguration
         {
             var gradientStops = new GradientStopCollection();
             var converter = new System.Windows.Media.ColorConverter();
-            var c1 = converter.ConvertFromInvariantString("#FFE6E6E6");
-            var c2 = converter.ConvertFromInvariantString("#FFAAAAAA");
-            gradientStops.Add(new GradientStop() { Color = (System.Windows.Media.Color)c1 });
-            gradientStops.Add(new GradientStop((System.Windows.Media.Color)c2, 1));
+            var startColor = converter.ConvertFromInvariantString("#FFE6E6E6");
+            var endColor = converter.ConvertFromInvariantString("#FFAAAAAA");
+            gradientStops.Add(new GradientStop() { Color = (System.Windows.Media.Color)startColor });
+            gradientStops.Add(new GradientStop((System.Windows.Media.Color)endColor, 1));
             var brush = new LinearGradientBrush(gradientStops, new Point(0.5, 0), new Point(0.5, 1));
             var backgroundSetter = new Setter(Control.BackgroundProperty, brush);
             // Disabled cells are greyed and also set IsEnabled to false, so they cannot be edited.
