@@ -90,9 +90,9 @@ namespace OneStream.Services
 		public IReadOnlyList<OneStreamCube> GetCubes(OneStreamDataConnection connection)
 		{
 			// Same query as the ping request, here read back as the list of cubes.
-			var rest = new GetAdoDataSetForSqlCommand("Select * from Cube", "Application");
-			var request = _restApiService.ExecuteRequest<RetrieveCubesResponse>(connection, rest);
-			return request.Data.ResultDataTableName;
+			var request = new GetAdoDataSetForSqlCommand("Select * from Cube", "Application");
+			var response = _restApiService.ExecuteRequest<RetrieveCubesResponse>(connection, request);
+			return response.Data.ResultDataTableName;
 		}
 
 		#region Metadata
@@ -100,8 +100,8 @@ namespace OneStream.Services
 		public IReadOnlyList<string> GetScenarioTypes(OneStreamDataConnection connection)
 		{
 			// The scenario type adapter takes no parameters, hence the empty string.
-			var rest = new GetAdoDataSetForAdapter(ScenarioTypeAdapterName, string.Empty);
-			var scenarioTypes = _restApiService.ExecuteRequest<RetrieveScenarioTypesResponse>(connection, rest).Data;
+			var request = new GetAdoDataSetForAdapter(ScenarioTypeAdapterName, string.Empty);
+			var scenarioTypes = _restApiService.ExecuteRequest<RetrieveScenarioTypesResponse>(connection, request).Data;
 			return scenarioTypes.Table.Select(t => t.ScenarioType).ToList();
 		}
 
@@ -113,22 +113,22 @@ namespace OneStream.Services
 		{
 			// Adapter arguments are comma-separated name=value pairs. Cube, dimension type and
 			// scenario type must all be set on the connection.
-			var rest = new GetAdoDataSetForAdapter(
+			var request = new GetAdoDataSetForAdapter(
 				DimensionAdapterName,
 				$"REST_CubeName={connection.Cube}, " +
 				$"REST_DimType={OneStreamDimension.Entity.Name}, " +
 				$"REST_ScenType={connection.ScenarioType}");
-			return _restApiService.ExecuteRequest<EntityDimensionMetadata>(connection, rest).Data;
+			return _restApiService.ExecuteRequest<EntityDimensionMetadata>(connection, request).Data;
 		}
 		
 		public DimensionMetadata GetDimensionMetadata(OneStreamDataConnection connection, OneStreamDimension dimension)
 		{
-			var rest = new GetAdoDataSetForAdapter(
+			var request = new GetAdoDataSetForAdapter(
 				DimensionAdapterName,
 				$"REST_CubeName={connection.Cube}, " +
 				$"REST_DimType={dimension.Name}, " +
 				$"REST_ScenType={connection.ScenarioType}");
-			return _restApiService.ExecuteRequest<DimensionMetadata>(connection, rest).Data;
+			return _restApiService.ExecuteRequest<DimensionMetadata>(connection, request).Data;
 		}
 
 		/// <summary>
@@ -137,14 +137,14 @@ namespace OneStream.Services
 		/// </summary>
 		public IReadOnlyList<BufferValue> RetrieveBufferValues(OneStreamDataConnection connection, string query)
 		{
-			var rest = new GetAdoDataSetForAdapter(BufferValuesAdapterName, query);
-			return _restApiService.ExecuteRequest<DataCellsRetrievalResponse>(connection, rest).Data.Table;
+			var request = new GetAdoDataSetForAdapter(BufferValuesAdapterName, query);
+			return _restApiService.ExecuteRequest<DataCellsRetrievalResponse>(connection, request).Data.Table;
 		}
 		
 		public IReadOnlyList<CellValue> RetrieveCellValues(OneStreamDataConnection connection, string query)
 		{
-			var rest = new GetAdoDataSetForAdapter(CellValuesAdapterName, query);
-			return _restApiService.ExecuteRequest<ReadValueResponse>(connection, rest).Data.CellTable;
+			var request = new GetAdoDataSetForAdapter(CellValuesAdapterName, query);
+			return _restApiService.ExecuteRequest<ReadValueResponse>(connection, request).Data.CellTable;
 		}
 		#endregion
 	}
