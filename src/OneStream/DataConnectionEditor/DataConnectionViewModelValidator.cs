@@ -54,7 +54,7 @@ namespace OneStream.DataConnectionEditor
         {
             // Excludes the selected connection so editing it under its own name still passes; the
             // trimmed name compares case-insensitively, so "Sales " clashes with "sales".
-            return ((BaseConnectionEditorViewModel<OneStreamDataConnection>)vm.Parent).Connections.Except(((FormBasedConnectionEditorViewModelBase<OneStreamDataConnection>)vm.Parent).SelectedConnection.Yield())
+            return vm.Parent.Connections.Except(vm.Parent.SelectedConnection.Yield())
                 .All(c => !string.Equals(c.Name, value?.Trim(), StringComparison.InvariantCultureIgnoreCase));
         }
 

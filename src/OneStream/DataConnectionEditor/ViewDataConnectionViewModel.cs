@@ -44,7 +44,7 @@ namespace OneStream.DataConnectionEditor
         {
             // Runs after the base constructor, so Parent and the collections are already set when
             // the selected connection is copied in.
-            Initialize(((FormBasedConnectionEditorViewModelBase<OneStreamDataConnection>)Parent).SelectedConnection);
+            Initialize(Parent.SelectedConnection);
         }
 
         protected override Task DoSetPovDefaultsAsync()

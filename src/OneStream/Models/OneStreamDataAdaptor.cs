@@ -409,7 +409,7 @@ namespace OneStream.Models
                         connection = connection ?? _dataConnectionFactory.FromGenericConnection(oldConn);
 
                         var actualConnection = actualConn as OneStreamDataConnection;
-                        actualConnection = actualConnection ?? (OneStreamDataConnection)_dataConnectionFactory.FromGenericConnection(actualConn);
+                        actualConnection = actualConnection ?? _dataConnectionFactory.FromGenericConnection(actualConn);
 
                         if (!Equals(connection, actualConnection))
                         {
@@ -438,7 +438,7 @@ namespace OneStream.Models
                 if (conn != null)
                 {
                     connection = conn as OneStreamDataConnection;
-                    connection = connection ?? (OneStreamDataConnection)_dataConnectionFactory.FromGenericConnection(conn);
+                    connection = connection ?? _dataConnectionFactory.FromGenericConnection(conn);
                 }
             }
 
