@@ -116,10 +116,9 @@ namespace OneStream.DataConnectionEditor
 			{
 				return Enumerable.Empty<KnownServer>();
 			}
-			var items = StringHelper.Split(source, ServerSeparator)
+			return StringHelper.Split(source, ServerSeparator)
 				.Select(KnownServer.Deserialize)
 				.OrderBy(s => s.Name, System.StringComparer.InvariantCultureIgnoreCase);
-			return items;
 		}
 
 		public System.Collections.Generic.IEnumerator<KnownServer> GetEnumerator() => _items.GetEnumerator();

@@ -491,8 +491,7 @@ namespace OneStream.Models
 					}
 
 
-					var valueRead = mapValueObject;
-                    var value = DataService.GetFormatCultureBasedValue(string.Empty, (dataObject ?? result).Type, valueRead);
+                    var value = DataService.GetFormatCultureBasedValue(string.Empty, (dataObject ?? result).Type, mapValueObject);
 
                     // An empty decimal shows as "0" except in DPM documents, where it stays empty.
                     if (templateType == DataType.Numeric && string.IsNullOrEmpty(value) && !document.IsDPMDocument)

@@ -318,8 +318,7 @@ namespace OneStream.Models
                 if (DataObjectIsValid(dataObject).IsValid)
                 {
                     string rawValue = DataCellRetrieval(dataObject);
-                    string formattedValue = TryGetFormattedValue(dataObject, rawValue);
-                    return formattedValue;
+                    return TryGetFormattedValue(dataObject, rawValue);
                 }
             }
             catch (OneStreamMissingAdapterException missingAdapterException)
