@@ -392,7 +392,7 @@ namespace Essbase
         /// </summary>
         private void ValidateResult()
         {
-            // In case of Text data type, WP_994 was failing validation on UOMs, so added this workaround
+            // In case of Text data type, validation was failing on UOMs, so added this workaround
             if (DataObject.Type == "xbrli:stringItemType" && string.IsNullOrEmpty(DataAdaptorFetchedValueFormatted))
             {
                 IsDataAdaptorFetchedValueValid = false;

@@ -15,7 +15,7 @@ namespace Essbase
        /// </summary>
        const string BlankDimension = "_RA_Blank_Dim";
 
-        // #4154 - cache the valid check from getting this from the Essbase cube fails
+        // cache the valid check from getting this from the Essbase cube fails
         // don't persist this so it must be checked each time
         public bool EntityDimValid { get; set; }
         /// <summary>

@@ -274,9 +274,6 @@ namespace Essbase
             return GetParentChildPath( path );
         }
 
-        /// <summary>
-        /// Handler for Bug 4024
-        /// </summary>
         private static string GetParentChildPath( string path )
         {
             var lastSeparatorIndex = path.LastIndexOf( EssbaseHelper.PathSeparator );

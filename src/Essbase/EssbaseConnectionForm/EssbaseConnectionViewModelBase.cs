@@ -341,7 +341,7 @@ namespace Essbase.EssbaseConnectionForm
                      connection.ConnectionMetadataStatus == Enums.EssbaseConnectionStatus.FingerPrintMismatchOnly )
                 {
                     // Note: Indicate we are connected before we load the server names because
-                    //       connecting to the DB and loading all metadata may take a while (or maybe even throw) INT-7127
+                    //       connecting to the DB and loading all metadata may take a while (or maybe even throw)
 
                     IsDisconnected = false;
 

@@ -98,7 +98,7 @@ namespace Essbase.Services
                 return result;
 			}
 
-			//Retry logic from SSSL-3466
+			//Retry logic
 			while (!TryReadEssbaseCells(ref validDataObjects, isPerfect, connection, result))
 			{
 				//loop again
