@@ -117,9 +117,9 @@ namespace Essbase.ConfigureParameters
 		/// <summary>
 		/// Returns the first argument when it differs from the second, otherwise default(T).
 		/// </summary>
-		private static T GetSetting<T>(T currentValue, T userValue)
+		private static T GetSetting<T>(T currentValue, T appValue)
 		{
-			if (!Equals(currentValue, userValue))
+			if (!Equals(currentValue, appValue))
 			{
 				return currentValue;
 			}

@@ -285,10 +285,10 @@ namespace Essbase.Services
 
 		private static void MarkFailedDataObjects(
 			IReadOnlyList<IndexedItem<IGenericDataObject>> validDataObjects,
-			Exception essbaseErrorResponseException,
+			Exception exception,
 			IList<EssbaseCellData> result)
 		{
-			var cellData = CreateErrorCellData(essbaseErrorResponseException);
+			var cellData = CreateErrorCellData(exception);
 
 			foreach (var indexedDataObject in validDataObjects)
 			{

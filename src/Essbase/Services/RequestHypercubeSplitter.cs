@@ -87,9 +87,9 @@ namespace Essbase.Services
 			hypercube.Axes.Aggregate(1, (cells, axis) => cells * axis.MemberCount);
 
 		/// <summary>
-		/// Ceiling division for positive b, e.g. (12 + 5 - 1) / 5 = 3.
+		/// Ceiling division for positive divisor, e.g. (12 + 5 - 1) / 5 = 3.
 		/// </summary>
-		private static int DivideWithCeiling(int a, int b) => (a + b - 1) / b;
+		private static int DivideWithCeiling(int dividend, int divisor) => (dividend + divisor - 1) / divisor;
 
 		private static IReadOnlyList<T> GetSafeRange<T>(List<T> list, int index, int count)
 			=> list.GetRange(index, Math.Min(count, list.Count - index));

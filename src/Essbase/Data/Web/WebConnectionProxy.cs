@@ -88,7 +88,7 @@ namespace Essbase.Data.Web
             PingServer();
         }
 
-        public void Close(bool a)
+        public void Close(bool endSession)
         {
             State = ConnectionState.Closed;
         }
