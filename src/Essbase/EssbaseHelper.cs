@@ -183,9 +183,9 @@ namespace Essbase
                             // makes int.Parse throw and aborts the whole read. The whole text of
                             // DisplayInfo is parsed as the child count.
                             var level = levelElements.Count > 0 ? int.Parse(levelElements.First().Value) : 0;
-                            var chd_CntElements = memberElement.Elements().ToList().Where(el => el.ToString().StartsWith("<DisplayInfo ")).ToList();
-                            var chldCount = chd_CntElements.Count > 0 ? int.Parse(chd_CntElements.First().Value) : 0;
-                            memberInfo.Add(new EssbaseMemberInfo { DisplayLabel = dLabel, Alias = alias, Level = level, ChildNodesCount = chldCount });
+                            var childCountElements = memberElement.Elements().ToList().Where(el => el.ToString().StartsWith("<DisplayInfo ")).ToList();
+                            var childCount = childCountElements.Count > 0 ? int.Parse(childCountElements.First().Value) : 0;
+                            memberInfo.Add(new EssbaseMemberInfo { DisplayLabel = dLabel, Alias = alias, Level = level, ChildNodesCount = childCount });
                         }
                     }
                 }
@@ -653,8 +653,8 @@ namespace Essbase
             // A null label is searched as an empty string. The member's own collection is checked
             // first, and then each child subtree depth-first, so a shallower match wins only
             // within the same branch.
-            string id2 = string.IsNullOrEmpty(parentId) ? string.Empty : parentId;
-            CustomMemberItem foundItem = items.TryGetByDisplayLabel(id2);
+            string idToFind = string.IsNullOrEmpty(parentId) ? string.Empty : parentId;
+            CustomMemberItem foundItem = items.TryGetByDisplayLabel(idToFind);
             if (foundItem != null)
             {
                 return foundItem;

@@ -487,12 +487,12 @@ namespace Essbase.Controls
             {
                 // Decides by type name: clicks whose source is not part of this control close the
                 // drop-down, and so do clicks on inner parts other than the control itself.
-                bool b = e.Source.ToString().Contains("EssbaseMemberSelectorControl");
-                if (!b)
+                bool isSourceInControl = e.Source.ToString().Contains("EssbaseMemberSelectorControl");
+                if (!isSourceInControl)
                 {
                     this.EssbaseMemberSelectorControl_RadDropDownButton.IsOpen = false;
                 }
-                else if (b && e.Source != this.EssbaseMemberSelector_UserControl)
+                else if (isSourceInControl && e.Source != this.EssbaseMemberSelector_UserControl)
                 {
                     this.EssbaseMemberSelectorControl_RadDropDownButton.IsOpen = false;
                 }

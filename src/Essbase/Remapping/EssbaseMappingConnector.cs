@@ -112,24 +112,24 @@ namespace Essbase.Remapping
         private DimensionMappings GetDimensionMappingsRestoredFromAnchor(EssbaseDataConnection oldConnection, IRatDocument document)
         {
             var dimensionsFromAnchor = GetDimensionsFromAnchor(GetAnchorForConnection(document, oldConnection));
-            var finger = oldConnection.GetDimensionsFromFingerPrint();
-            var stuff = GetPovDimensions(oldConnection).ToList();
+            var fingerPrintDimensions = oldConnection.GetDimensionsFromFingerPrint();
+            var povDimensions = GetPovDimensions(oldConnection).ToList();
 
             // Both queues exclude dimensions already named by an anchor, so no fingerprint
             // dimension is assigned twice.
-            var dimsBased = new Queue<string>(finger.Except(dimensionsFromAnchor.Values).Intersect(stuff));
-            var notDimsBased = new Queue<string>(finger.Except(dimensionsFromAnchor.Values).Except(stuff));
+            var povDimensionQueue = new Queue<string>(fingerPrintDimensions.Except(dimensionsFromAnchor.Values).Intersect(povDimensions));
+            var nonPovDimensionQueue = new Queue<string>(fingerPrintDimensions.Except(dimensionsFromAnchor.Values).Except(povDimensions));
 
-            var script = new DimensionMappings();
+            var dimensionMappings = new DimensionMappings();
 
             foreach (var kv in dimensionsFromAnchor)
             {
-                var value = finger.Contains(kv.Value) ? kv.Value : string.IsNullOrWhiteSpace(kv.Value) ? dimsBased.Dequeue() : notDimsBased.Dequeue();
+                var value = fingerPrintDimensions.Contains(kv.Value) ? kv.Value : string.IsNullOrWhiteSpace(kv.Value) ? povDimensionQueue.Dequeue() : nonPovDimensionQueue.Dequeue();
 
-                script.Add(kv.Key, value);
+                dimensionMappings.Add(kv.Key, value);
             }
 
-            return script;
+            return dimensionMappings;
         }
 
         private ITagAnchor GetAnchorForConnection(IRatDocument document, EssbaseDataConnection connection)
