@@ -475,11 +475,11 @@ namespace Essbase
                     // Every cached dimension that is not already a default dimension becomes an
                     // "other" row. The comparison is by reference against each DefaultDimensions
                     // row's DimensionInfo.
-                    var isMappedMember =
+                    var nonDefaultDimensions =
                         ConnectionToPass.DimensionsCache.Where(
                             dim =>
                             !DefaultDimensions.Any(di => di.DimensionInfo == dim));
-                    foreach (var connectionDim in isMappedMember)
+                    foreach (var connectionDim in nonDefaultDimensions)
                     {
                         tempOtherDimensions.Add(
                             new EssbaseDataAdaptorConfigurationRowViewModel(this)

@@ -317,18 +317,17 @@ namespace Essbase
 
         internal List<KeyValuePair<string, string>> GetStaticDimensionMappedKeys()
         {
-            // Despite the variable name below, the result holds the config-key/unique-name pairs
-            // whose dimension is static.
+            // The result holds the config-key/unique-name pairs whose dimension is static.
             var staticDimensions = new HashSet<string>(
                 from dim in DimensionsCache
                 where dim.IsStaticDimension
                 select dim.CustomDimension.Dimension.UniqueName);
 
-            var nonStaticDimensions = from pair in DimensionMappings.UniqueNameByConfigKey
-                                      where staticDimensions.Contains(pair.Value)
-                                      select pair;
+            var staticDimensionMappings = from pair in DimensionMappings.UniqueNameByConfigKey
+                                          where staticDimensions.Contains(pair.Value)
+                                          select pair;
 
-            return nonStaticDimensions.ToList();
+            return staticDimensionMappings.ToList();
         }
 
         internal void ClearData()

@@ -51,10 +51,10 @@ namespace Essbase
 
             // Only the first hierarchy's levels are read. Members of other hierarchies in the
             // dimension are never loaded here.
-            IReadOnlyList<IEssbaseLevel> hiearchyHavingHighestNumberOfLevels =
+            IReadOnlyList<IEssbaseLevel> firstHierarchyLevels =
                 dimension.Hierarchies.First().Levels;
 
-            for (int i = 0; i < hiearchyHavingHighestNumberOfLevels.Count; i++)
+            for (int i = 0; i < firstHierarchyLevels.Count; i++)
             {
                 int startIndex = 0;
                 var returnedMembersCount = chunkSize;
@@ -65,7 +65,7 @@ namespace Essbase
                 // three requests: 500, 500, then 0.
                 while (returnedMembersCount == chunkSize)
                 {
-                    var members = hiearchyHavingHighestNumberOfLevels[i].GetMembers(startIndex, chunkSize);
+                    var members = firstHierarchyLevels[i].GetMembers(startIndex, chunkSize);
                     var membersInfo = GetEssbaseMembers(members);
 
                     List<EssbaseMemberInfo> outputMemberList;
@@ -91,7 +91,7 @@ namespace Essbase
             // Levels are copied from the highest index down to index zero. The result therefore
             // lists the members of the last level in the hierarchy's list first and those of the
             // first level last, and each level keeps its page order.
-            for (int i = hiearchyHavingHighestNumberOfLevels.Count; i > 0; i--)
+            for (int i = firstHierarchyLevels.Count; i > 0; i--)
             {
                 List<EssbaseMemberInfo> outputMemberList;
                 if (listOfDimensionMembers.TryGetValue(i - 1, out outputMemberList))

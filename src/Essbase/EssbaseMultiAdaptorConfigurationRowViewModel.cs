@@ -492,8 +492,8 @@ namespace Essbase
 		{
             CustomMemberItem memberItem = null;
 
-            var currentDimensionUniqueName = configKeyPath.Substring(0, configKeyPath.Length - 5); 
-            var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(currentDimensionUniqueName);
+            var dimensionConfigKey = configKeyPath.Substring(0, configKeyPath.Length - 5); 
+            var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(dimensionConfigKey);
             var dimension = _parent.Connection.DimensionsCache.TryGetByUniqueName(dimensionUniqName);
             if(dimension != null)
             {
@@ -752,19 +752,19 @@ namespace Essbase
         /// </summary>
         internal void SetAllDimensionsMembersValidOrInvalid()
         {
-            var malformedKeys = data.Where(item => item.Key.Contains("Collection")).Select(key => key.Key).ToList();
-            foreach(var malformedKey in malformedKeys)
+            var collectionKeys = data.Where(item => item.Key.Contains("Collection")).Select(key => key.Key).ToList();
+            foreach(var collectionKey in collectionKeys)
             {
-                var key = malformedKey.Substring(0, malformedKey.Length - 10);
+                var key = collectionKey.Substring(0, collectionKey.Length - 10);
                 var memberItem = data[key] as CustomMemberItem;
-                var memberItemCache = new CustomMemberItemCache(data[malformedKey] as IEnumerable<CustomMemberItem> ?? Enumerable.Empty<CustomMemberItem>());
+                var memberItemCache = new CustomMemberItemCache(data[collectionKey] as IEnumerable<CustomMemberItem> ?? Enumerable.Empty<CustomMemberItem>());
                 if (memberItem != null)
                 {
                     var path = memberItem.Path;
                     if (memberItem.MemberInfo.IsMappedMemberItem)
                     {
-                        var currentDimensionUniqueName = key.Substring(0, key.Length - 5);
-                        var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(currentDimensionUniqueName);
+                        var dimensionConfigKey = key.Substring(0, key.Length - 5);
+                        var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(dimensionConfigKey);
                         var dimension = _parent.Connection.DimensionsCache.TryGetByUniqueName(dimensionUniqName);
                         if (dimension != null)
                         {
@@ -791,9 +791,9 @@ namespace Essbase
             }
 
             // now check all static dimensions are they still valid or not
-            foreach (var  (path, dimensionUniqName) in _parent.Connection.GetStaticDimensionMappedKeys())
+            foreach (var  (configKey, dimensionUniqName) in _parent.Connection.GetStaticDimensionMappedKeys())
             {
-                var mappingKey = path + "_Path";
+                var mappingKey = configKey + "_Path";
                 var staticMemberName = data[mappingKey] as string;
                 data[mappingKey + "IsValid"] = IsValidStaticDimensionMember(dimensionUniqName, staticMemberName);
             }

@@ -207,22 +207,22 @@ namespace Essbase.RefreshLinks
             RefreshProcessInfo<EssbaseDataAdaptor> refreshProcessInfo,
             EssbaseConnectionInfo connectionInfo,
             IReadOnlyList<RefreshLinkItem> items,
-            IReadOnlyList<IGenericDataObject> readValueStrings)
+            IReadOnlyList<IGenericDataObject> readValueDataObjects)
         {
-            for (var i = 0; i < readValueStrings.Count; i++)
+            for (var i = 0; i < readValueDataObjects.Count; i++)
             {
-                ITagAnchor dataLabel = items[i].Anchor;
-                IGenericDataObject readValue = readValueStrings[i];
+                ITagAnchor anchor = items[i].Anchor;
+                IGenericDataObject readValue = readValueDataObjects[i];
 
                 // A null data object means no usable value was read; the item gets its own error
                 // message and no action item.
                 if (readValue == null)
                 {
-                    RegisterInvalidValueError(refreshProcessInfo, connectionInfo, dataLabel);
+                    RegisterInvalidValueError(refreshProcessInfo, connectionInfo, anchor);
                     continue;
                 }
 
-                var actionItem = refreshProcessInfo.Adaptor.CreateRefreshLinksItem(dataLabel, readValue, refreshProcessInfo.Document);
+                var actionItem = refreshProcessInfo.Adaptor.CreateRefreshLinksItem(anchor, readValue, refreshProcessInfo.Document);
 
                 // The adaptor may return null when nothing needs changing, and such items are
                 // silently skipped.

@@ -58,9 +58,9 @@ namespace Essbase.Services
 
             var path = connection.GetPathFromDataObjectConfig(hierarchy, dataObject, connection.DimensionMappings);
 
-            // Despite its name, this check passes only when the data object gives no path for the
-            // hierarchy, so an existing path is never overwritten.
-            if (!IsMappedPath(path)) return;
+            // This check passes only when the data object gives no path for the hierarchy, so an
+            // existing path is never overwritten.
+            if (!IsEmptyPath(path)) return;
 
             var mappedValue = _mappingService.GetMappedValue(mappingType, dataObject, connection, document, mappingFinder).AdaptorValue;
             // Each step below stops quietly, leaving the object unmapped for this type, when the
@@ -84,7 +84,7 @@ namespace Essbase.Services
             dataObject.Configuration[configLabelKey] = foundMappedValue.DisplayText;
         }
 
-        private static bool IsMappedPath(string path) => string.IsNullOrEmpty(path);
+        private static bool IsEmptyPath(string path) => string.IsNullOrEmpty(path);
 
         private static EssbaseDimension TryGetMappedDimension(EssbaseDataConnection connection, MappingIdentifierType mappingType)
         {

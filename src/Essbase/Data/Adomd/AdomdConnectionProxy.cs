@@ -14,7 +14,7 @@ namespace Essbase.Data.Adomd
         /// Provider and data source prefix; the endpoint is trimmed and followed by the XMLA path.
         /// </summary>
         private const string DataProviderInfo = "Provider=MSOLAP;Data Source=";
-        private const string Port = "/aps/XMLA";
+        private const string XmlaPath = "/aps/XMLA";
         /// <summary>
         /// User name and password go into the connection string unescaped, so a semicolon or equals
         /// sign in either changes how the string is parsed.
@@ -35,7 +35,7 @@ namespace Essbase.Data.Adomd
             _userName = userName;
             _password = password;
 
-            string connectionString = DataProviderInfo + endpoint.Trim() + Port +
+            string connectionString = DataProviderInfo + endpoint.Trim() + XmlaPath +
                                       string.Format(LogInInfo, userName, password);
 
             Instance = new AdomdConnection(connectionString);
