@@ -268,7 +268,7 @@ namespace Essbase
                 clonedDataObject = adaptor.GetMappedValueDataObject(clonedDataObject, Document, ConnectionToPass);
 
                 // Open the session (if needed, otherwise just return out) before calling get cell data
-                ConnectionToPass.TryOpenSessionIfNeeded(((GenericDataConnection)ConnectionToPass).Configuration["URL"], ConnectionToPass.LoginInfo.Password);
+                ConnectionToPass.TryOpenSessionIfNeeded(ConnectionToPass.Configuration["URL"], ConnectionToPass.LoginInfo.Password);
 
                 var dataValue = ConnectionToPass.GetCellData(clonedDataObject);
                 var fetchedValue = dataValue.Value;
@@ -646,7 +646,7 @@ namespace Essbase
         {
             // The connection configuration maps each mapping type to a dimension unique name. A
             // missing or blank name means the connection has no dimension of that type.
-            if (!((GenericDataConnection)ConnectionToPass).Configuration.TryGetValue(EssbasePov.GetUniqName(mappingType), out var dimensionName))
+            if (!ConnectionToPass.Configuration.TryGetValue(EssbasePov.GetUniqName(mappingType), out var dimensionName))
             {
                 return null;
             }

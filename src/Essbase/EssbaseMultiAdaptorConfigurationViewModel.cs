@@ -51,7 +51,7 @@ namespace Essbase
                 // With no connection selected, a resource text is shown in place of a connection
                 // name.
                 return SelectedConnection != null
-                    ? ((DataAdaptors.Common.GenericDataConnection.GenericDataConnection)SelectedConnection).Name
+                    ? SelectedConnection.Name
                     : Properties.Resources.NoConnectionsAvailableText;
             }
         }
@@ -253,7 +253,7 @@ namespace Essbase
             // Keeps the previous selection when a connection with the same Name still exists,
             // otherwise falls back to the first connection; with no connections the selection
             // becomes null.
-            _selectedConnection = _selectedConnection !=  null ?_connections.FirstOrDefault(c => ((DataAdaptors.Common.GenericDataConnection.GenericDataConnection)c).Name == ((DataAdaptors.Common.GenericDataConnection.GenericDataConnection)_selectedConnection).Name) ?? _connections.FirstOrDefault()
+            _selectedConnection = _selectedConnection !=  null ?_connections.FirstOrDefault(c => c.Name == _selectedConnection.Name) ?? _connections.FirstOrDefault()
                     : _connections.FirstOrDefault();
         }
         

@@ -16,7 +16,7 @@ namespace Essbase.Remapping {
                 // keys are always written and the old value never survives.
                 var newPovDimUniqName = newPovDim?.DimensionUniqueName ?? string.Empty;
                 var newPovDimName = newPovDim?.DimensionName ?? string.Empty;
-                IDictionary<string, string> configuration = ((GenericDataConnection)connection).Configuration;
+                IDictionary<string, string> configuration = connection.Configuration;
 
                 configuration[EssbasePov.GetUniqName(mappingType)] = newPovDimUniqName;
                 configuration[EssbasePov.GetName(mappingType)] = newPovDimName;
