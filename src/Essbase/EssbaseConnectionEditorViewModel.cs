@@ -266,8 +266,7 @@ namespace Essbase
 
          if (!String.IsNullOrWhiteSpace(availableUrls))
          {
-            IEnumerable<string> availableUrlsCollection = availableUrls.Split(',');
-            return availableUrlsCollection;
+            return availableUrls.Split(',');
          }
 
          return Enumerable.Empty<string>();

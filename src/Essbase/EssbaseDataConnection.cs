@@ -704,9 +704,7 @@ namespace Essbase
             // GenerateFingerPrint's sort order, not the cube's dimension order.
             var storedDimensionUniqueNames = fingerPrint.Split(new[] { '~' });
 
-            var uniqueNames = storedDimensionUniqueNames.ToList();
-
-            return uniqueNames;
+            return storedDimensionUniqueNames.ToList();
         }
 
         private string GenerateFingerPrintFromDimensionCache()
@@ -1061,9 +1059,7 @@ namespace Essbase
         {
             // Names are sorted, so the fingerprint ignores dimension order. For example, {"B","A"}
             // gives "A~B". A name containing '~' would not round-trip.
-            var connectionFingerPrint = string.Join("~", dimensionUniqueNames.Order());
-
-            return connectionFingerPrint;
+            return string.Join("~", dimensionUniqueNames.Order());
         }
 
         public override bool Equals(object obj)

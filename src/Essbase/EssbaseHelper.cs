@@ -344,8 +344,7 @@ namespace Essbase
                 return NoLabels;
             }
 
-            IReadOnlyList<string> output = path.Split(PathSeparator);
-            return output;
+            return path.Split(PathSeparator);
         }
 
         /// <summary>

@@ -438,8 +438,7 @@ namespace Essbase
                             }
                             else 
                             {
-                                var currentDimensionUniqueName = pathToLabelKeySubString;
-                                var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(currentDimensionUniqueName);
+                                var dimensionUniqName = _parent.Connection.DimensionMappings.GetUniqueName(pathToLabelKeySubString);
                                 // Static dimensions take plain text; the server-validated path is
                                 // stored when there is one, otherwise the raw text.
                                 var memberPath = GetStaticDimensionMemberPath(dimensionUniqName, value as string);                                
@@ -524,16 +523,14 @@ namespace Essbase
                     data.Add(columnName, value);
 
                     OnPropertyChanged(columnName);
-                    var columnNameWithoutSuffix = columnName;
-                    OnPropertyChanged(string.Format("{0}DisplayText", columnNameWithoutSuffix));
+                    OnPropertyChanged(string.Format("{0}DisplayText", columnName));
                 }
                 else if (data[columnName] != value)
                 {
                     data[columnName] = value;
 
                     OnPropertyChanged(columnName);
-                    var columnNameWithoutSuffix = columnName;
-                    OnPropertyChanged(string.Format("{0}DisplayText", columnNameWithoutSuffix));
+                    OnPropertyChanged(string.Format("{0}DisplayText", columnName));
                 }
             }
 		}

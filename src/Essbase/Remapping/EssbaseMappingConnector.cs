@@ -137,9 +137,7 @@ namespace Essbase.Remapping
             // Only one data object is needed; First throws if the connection has no data object
             // with an anchor.
             var uniqueIdentifiers = _dataService.GetDataObjectIdsUsingThisConnection(document, connection.UniqueId).Take(1);
-            var anchor = document.TagAnchors.GetAnchors(uniqueIdentifiers).First();
-
-            return anchor;
+            return document.TagAnchors.GetAnchors(uniqueIdentifiers).First();
         }
 
         private static IReadOnlyDictionary<string, string> GetDimensionsFromAnchor(ITagAnchor tagAnchor)

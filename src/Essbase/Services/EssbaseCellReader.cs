@@ -250,9 +250,7 @@ namespace Essbase.Services
 				var unformattedValue = string.IsNullOrEmpty(cellValue)
 					? string.Empty
 					: GetInvariantString(value);
-				var formattedValue = _dataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, unformattedValue);
-
-				return formattedValue;
+				return _dataService.GetFormatCultureBasedValue(string.Empty, dataObject.Type, unformattedValue);
 			}
 			catch (Exception)
 			{
