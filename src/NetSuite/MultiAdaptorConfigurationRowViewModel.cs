@@ -38,7 +38,7 @@ namespace NetSuite
         /// <summary>
         /// Throws if Anchor is null or does not implement IIdentity&lt;string&gt;.
         /// </summary>
-        public string AnchorId => ((IIdentity<string>)Anchor).Id;
+        public string AnchorId => Anchor.Id;
 
         internal bool IsLoading { get; set; }
 

@@ -81,7 +81,7 @@ namespace NetSuite
 
         private void RegisterSettings()
         {
-            _applicationSettingsContainer.Register((ApplicationSettingsBase)Settings.Default);
+            _applicationSettingsContainer.Register(Settings.Default);
         }
 
         private void RegisterDataAdaptors()

@@ -157,7 +157,7 @@ namespace NetSuite.NetSuiteLogIn
             // The cached password is cleared first so the attempt uses only the password just
             // typed.
             Connection.ClearCachedPassword();
-            var loginInfo = (UserLoginInfo)Connection.LoginInfo.Clone();
+            var loginInfo = Connection.LoginInfo.Clone();
             loginInfo.UserName = UserName;
             loginInfo.Password = Password;
 

@@ -285,7 +285,7 @@ namespace NetSuite.WebServiceAdaptor
                     // Assigning through the property replaces the cache object and rebuilds the
                     // mapper. The chart of accounts is loaded by a separate request and attached
                     // afterwards.
-                    MetaData = (NetSuiteMetadataCache)JsonConvert.DeserializeObject<NetSuiteMetadataCache>(body); // MetaData now points to a different object !
+                    MetaData = JsonConvert.DeserializeObject<NetSuiteMetadataCache>(body); // MetaData now points to a different object !
                     MetaData.Accounts = GetChartOfAccounts();
                 }
             }
@@ -314,7 +314,7 @@ namespace NetSuite.WebServiceAdaptor
                 if (response.IsSuccessStatusCode)
                 {
                     string body = response.Content.ReadAsStringAsync().Result;
-                    accounts = (List<NetSuiteMetadataCacheItem>)JsonConvert.DeserializeObject<List<NetSuiteMetadataCacheItem>>(body);
+                    accounts = JsonConvert.DeserializeObject<List<NetSuiteMetadataCacheItem>>(body);
                 }
             }
             catch (Exception ex) { this._logger.Error(string.Format("GetChartOfAccounts : {0}", ex)); }
