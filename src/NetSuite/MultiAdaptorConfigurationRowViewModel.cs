@@ -991,8 +991,7 @@ namespace NetSuite
         {
             // A missing key means invalid. bool.Parse on the string form accepts only "True" or
             // "False".
-            var dataObjectIsValid = _data.TryGetValue(dynamicMemberName + "IsValid", out object memberItem) && bool.Parse(memberItem.ToString());
-            return dataObjectIsValid;
+            return _data.TryGetValue(dynamicMemberName + "IsValid", out object memberItem) && bool.Parse(memberItem.ToString());
         }
 
         internal bool AreAllDimensionMembersValid()

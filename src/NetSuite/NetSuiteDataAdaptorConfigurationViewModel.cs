@@ -968,8 +968,7 @@ namespace NetSuite
                 // empty string when the connection has none, is checked against the tree instead.
                 if (string.IsNullOrWhiteSpace(selectedItem?.Path))
                 {
-                    var defaultCachePath = vm.ConnectionToPass.Configuration.TryGetValue(pov.Path, out var defaultPath) ? defaultPath : string.Empty;
-                    selectedItemPath = defaultCachePath;
+                    selectedItemPath = vm.ConnectionToPass.Configuration.TryGetValue(pov.Path, out var defaultPath) ? defaultPath : string.Empty;
                 }
                 else
                     selectedItemPath = selectedItem.Path; 

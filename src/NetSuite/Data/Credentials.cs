@@ -23,7 +23,7 @@ namespace NetSuite.Data
         {
             // Only the user-name credential is filled; other credential kinds stay at their
             // defaults.
-            var x = new ClientCredentials
+            return new ClientCredentials
             {
                 UserName =
                 {
@@ -31,7 +31,6 @@ namespace NetSuite.Data
                     Password = self.Password
                 }
             };
-            return x;
         }
 
         /// <summary>
@@ -40,8 +39,7 @@ namespace NetSuite.Data
         public static explicit operator Credentials(ClientCredentials clientCredentials)
         {
             // Reads only the user-name credential, so any other credential type is lost.
-            var x = new Credentials(clientCredentials.UserName.UserName, clientCredentials.UserName.Password);
-            return x;
+            return new Credentials(clientCredentials.UserName.UserName, clientCredentials.UserName.Password);
         }
     }
 }

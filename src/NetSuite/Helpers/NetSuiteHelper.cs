@@ -661,8 +661,7 @@ namespace NetSuite.Helpers
         /// </summary>
         private static IReadOnlyCollection<INetSuiteMetadataItem> ToProxies(IEnumerable<NetSuiteMetadataCacheItem> cacheItems)
         {
-            IReadOnlyCollection<INetSuiteMetadataItem> metaDataItems = cacheItems.ToReadOnly();
-            return metaDataItems;
+            return cacheItems.ToReadOnly();
         }
 
         /// <summary>
@@ -737,8 +736,7 @@ namespace NetSuite.Helpers
             // Needs at least two labels. The caller guarantees this by handling the single-label
             // case first.
             var parentlabel = labelsCollection[labelsCollection.Count - 2];
-            var parent = getCustomCacheItemFromChildren(items, parentlabel);
-            return parent;
+            return getCustomCacheItemFromChildren(items, parentlabel);
         }
 
         /// <summary>
@@ -757,9 +755,8 @@ namespace NetSuite.Helpers
                 item = customCacheItems
                     .Select(i =>
                         {
-                            var localItem = i;
                             // The cast assumes all children are of the same T as their parent.
-                            return TryGetCustomCacheItemFromChildren(localItem.Children.Cast<T>(), parentLabel);
+                            return TryGetCustomCacheItemFromChildren(i.Children.Cast<T>(), parentLabel);
                         })
                     .FirstOrDefault(foundItem => foundItem != null);
             }
@@ -852,14 +849,12 @@ namespace NetSuite.Helpers
 
         private static IEnumerable<string> FindParentLabel(string label, IReadOnlyCollection<NetSuiteMetadataCacheItem> list)
         {
-            var toReadOnly = list.Where(item => item.Label == label).ToReadOnly();
-            return FindParentInternal(toReadOnly, list);
+            return FindParentInternal(list.Where(item => item.Label == label).ToReadOnly(), list);
         }
 
         private static IEnumerable<string> FindParentByID(int id, IReadOnlyCollection<NetSuiteMetadataCacheItem> list)
         {
-            var enumerable = list.Where(item => item.Id == id);
-            return FindParentInternal(enumerable.ToReadOnly(), list);
+            return FindParentInternal(list.Where(item => item.Id == id).ToReadOnly(), list);
         }
 
         /// <summary>
@@ -880,8 +875,7 @@ namespace NetSuite.Helpers
                 {
                     foreach (var parentId in parentIds)
                     {
-                        var pId = parentId;
-                        var foundItem = list.FirstOrDefault(item => item.Id == pId);
+                        var foundItem = list.FirstOrDefault(item => item.Id == parentId);
                         if (foundItem != null)
                         {
                             // The nearest parent comes first, and its own ancestors are appended
@@ -1001,30 +995,25 @@ namespace NetSuite.Helpers
             // The text comes from the connection-default resource format. The item is invalid and
             // only serves as a placeholder shown with the connection icon.
             string format = string.Format(Resources.NetSuiteDataAdaptorConfigurationViewModelConnectionDefault, val);
-            var returnValue = new CustomNetSuiteMetadataCacheItem(ConnectionImageSource)
+            return new CustomNetSuiteMetadataCacheItem(ConnectionImageSource)
             {
                 MetadataCacheItem = GetInvalidMetaDataItem(format)
             };
-
-            return returnValue;
         }
 
         internal static string GetConnectionDefaultClassItem(IDictionary<string, string> dictionary)
         {
-            string default_class_item = GetConnectionDefaultItem(dictionary, NetSuitePov.Classification);
-            return default_class_item;
+            return GetConnectionDefaultItem(dictionary, NetSuitePov.Classification);
         }
 
         internal static string GetConnectionDefaultDepartmentItem(IDictionary<string, string> dictionary)
         {
-            string default_dept_item = GetConnectionDefaultItem(dictionary, NetSuitePov.Department);
-            return default_dept_item;
+            return GetConnectionDefaultItem(dictionary, NetSuitePov.Department);
         }
 
         internal static string GetConnectionDefaultLocationItem(IDictionary<string, string> dictionary)
         {
-            string default_loc_item = GetConnectionDefaultItem(dictionary, NetSuitePov.Location);
-            return default_loc_item;
+            return GetConnectionDefaultItem(dictionary, NetSuitePov.Location);
         }
 
         /// <summary>
@@ -1051,7 +1040,7 @@ namespace NetSuite.Helpers
         {
             // This order is the display order, with Default first. Names produced from these
             // entries round-trip through GetSecurityAlgorithmSuite.
-            var suiteCollection = new List<SecurityAlgorithmSuite>
+            return new List<SecurityAlgorithmSuite>
             {
                 SecurityAlgorithmSuite.Default,
                 SecurityAlgorithmSuite.Basic128,
@@ -1071,8 +1060,6 @@ namespace NetSuite.Helpers
                 SecurityAlgorithmSuite.TripleDesSha256,
                 SecurityAlgorithmSuite.TripleDesSha256Rsa15
             };
-
-            return suiteCollection;
         }
 
         /// <summary>
@@ -1213,8 +1200,7 @@ namespace NetSuite.Helpers
 
         private static IEnumerable<string> FindParentLabel(string label, IReadOnlyCollection<INetSuiteMetadataItem> list)
         {
-            var toReadOnly = list.Where(item => item.Label == label).ToReadOnly();
-            return FindParentInternal(toReadOnly, list);
+            return FindParentInternal(list.Where(item => item.Label == label).ToReadOnly(), list);
         }
 
         /// <summary>
@@ -1222,14 +1208,12 @@ namespace NetSuite.Helpers
         /// </summary>
         private static bool AreLabelsEqual(string currentLabel, string targetLabel)
         {
-            var stringComparison = StringComparison.OrdinalIgnoreCase;
-            return string.Equals(currentLabel, targetLabel, stringComparison);
+            return string.Equals(currentLabel, targetLabel, StringComparison.OrdinalIgnoreCase);
         }
 
         private static IEnumerable<string> FindParentByID(int id, IReadOnlyCollection<INetSuiteMetadataItem> list)
         {
-            var enumerable = list.Where(item => item.Id == id);
-            return FindParentInternal(enumerable.ToReadOnly(), list);
+            return FindParentInternal(list.Where(item => item.Id == id).ToReadOnly(), list);
         }
 
         private static IEnumerable<string> FindParentInternal(
@@ -1246,8 +1230,7 @@ namespace NetSuite.Helpers
                 {
                     foreach (var parentId in parentIds)
                     {
-                        var pId = parentId;
-                        var foundItem = list.FirstOrDefault(item => item.Id == pId);
+                        var foundItem = list.FirstOrDefault(item => item.Id == parentId);
                         if (foundItem != null)
                         {
                             var labelsPath = new List<string> { foundItem.Label };

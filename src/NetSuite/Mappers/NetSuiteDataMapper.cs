@@ -122,9 +122,7 @@ namespace NetSuite.Mappers
             }
             // Pack URI into the resources of the named assembly, e.g. Account gives
             // .../component/Images/Invoice.png.
-            var source =
-                $@"pack://application:,,,/GalveRia.NetSuite;component/Images/{fileName}";
-            return source;
+            return $@"pack://application:,,,/GalveRia.NetSuite;component/Images/{fileName}";
         }
 
         /// <summary>

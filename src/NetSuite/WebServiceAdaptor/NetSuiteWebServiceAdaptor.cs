@@ -457,9 +457,8 @@ namespace NetSuite.WebServiceAdaptor
         // extracts the item by name
         private static int FindId(IEnumerable<NetSuiteMetadataCacheItem> items, string configurationName, global::Data.IGenericDataObject dataObj)
         {
-            var configuration = dataObj.Configuration;
             // The indexer throws when the cell's configuration has no entry under this name.
-            var label = NetSuiteHelper.GetLabelsFromPath(configuration[configurationName]).LastOrDefault();
+            var label = NetSuiteHelper.GetLabelsFromPath(dataObj.Configuration[configurationName]).LastOrDefault();
             return NetSuiteHelper.TryFindByLabel(items, label)?.Id ?? -1;
         }
 
