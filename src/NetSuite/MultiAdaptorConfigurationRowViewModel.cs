@@ -673,16 +673,16 @@ namespace NetSuite
                         if (item.CustomDisplayItemsType != currentDisplayItem)
                         {
                             string collectionKey = pathKey + "Collection";
-                            ((IEnumerable)this[collectionKey]).Cast<INetSuiteCacheItem>().ToList().ForEach(item1 => item1.CustomDisplayItemsType = item.CustomDisplayItemsType);
+                            ((IEnumerable)this[collectionKey]).Cast<INetSuiteCacheItem>().ToList().ForEach(collectionItem => collectionItem.CustomDisplayItemsType = item.CustomDisplayItemsType);
                             this[displayItemPropertyName] = item.CustomDisplayItemsType;
                         }
                         // Mapped members are stored as empty path and label, so they resolve from
                         // the mapping again the next time the document is loaded.
-                        string value1 = item.IsMappedMemberItem() ? string.Empty : item.Path;
+                        string path = item.IsMappedMemberItem() ? string.Empty : item.Path;
                         string label = item.IsMappedMemberItem() ? string.Empty : item.Label;
                         string dimsionKey = (pathKey).Substring(0, pathKey.Length - 4);
                         DataObject.Configuration[dimsionKey + "Label"] = label;
-                        DataObject.Configuration[pathKey] = value1;
+                        DataObject.Configuration[pathKey] = path;
                         this[pathKey + "DisplayText"] = item.DisplayText;
                     }
                 }

@@ -381,7 +381,7 @@ namespace NetSuite
                 
             if (dataObject != null)
             {
-                if (!dataObject.Configuration.TryGetValue("ConnectionId", out var dcs) || string.IsNullOrEmpty(dcs))
+                if (!dataObject.Configuration.TryGetValue("ConnectionId", out var dataObjectConnectionId) || string.IsNullOrEmpty(dataObjectConnectionId))
                 {
                     dataObject = null;
                 }

@@ -173,11 +173,11 @@ namespace NetSuite.Controls
 			_linkedList = new LinkedList<string>();
 			_linkedListNode = null;
 			_searchFoundValue = 0;
-			string[] s = SplitText(NetSuiteMemberSelectorControlSearchTextBox.Text);
+			string[] texts = SplitText(NetSuiteMemberSelectorControlSearchTextBox.Text);
 			// Every item is cast to INetSuiteCacheItem; Items must hold only that type, and may
 			// still be unset before the members load.
-			foreach (INetSuiteCacheItem i in Items ?? Enumerable.Empty<object>())
-				FindMatches(s, i, string.Empty);
+			foreach (INetSuiteCacheItem item in Items ?? Enumerable.Empty<object>())
+				FindMatches(texts, item, string.Empty);
 
 			NetSuiteMemberSelectorControlSearchTextBox.ResultsText = _linkedList.Count > 0
 				? string.Format(DataAdaptors.Common.Properties.Resources.MemberSelectorControlSearchFoundText, _searchFoundValue, _linkedList.Count)
@@ -192,17 +192,17 @@ namespace NetSuite.Controls
 		private string[] SplitText(string str)
 		{
 			var matches = Regex.Matches(str, "((\"[^\"]*\")|( ?[^ \"]* ?))");
-			List<string> s = new List<string>();
+			List<string> list = new List<string>();
 			foreach (var m in matches)
 			{
-				var c = ((Match)m).Value.Trim();
-				if (!string.IsNullOrEmpty(c))
+				var value = ((Match)m).Value.Trim();
+				if (!string.IsNullOrEmpty(value))
 				{
-					if (c[0] == '"') c = c.Substring(1, c.Length - 2);
-					s.Add(c);
+					if (value[0] == '"') value = value.Substring(1, value.Length - 2);
+					list.Add(value);
 				}
 			}
-			return s.ToArray();
+			return list.ToArray();
 		}
 
 		/// <summary>
@@ -221,9 +221,9 @@ namespace NetSuite.Controls
 			// path would fail if a display text itself contains a backslash.
 			var newPath = string.IsNullOrEmpty(parentPath) ? i.DisplayText : parentPath + splitter + i.DisplayText;
 			bool thisMatched = true;
-			foreach (string s in searchText)
+			foreach (string text in searchText)
 			{
-				if (i.DisplayText.ToUpper().Contains(s.ToUpper())) continue;
+				if (i.DisplayText.ToUpper().Contains(text.ToUpper())) continue;
 				thisMatched = false;
 			}
 			// Parents are added before their children, so the list is in top-down tree order.

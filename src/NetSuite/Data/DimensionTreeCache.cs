@@ -21,10 +21,10 @@ namespace NetSuite.Data
             Ensure.That(dimensionTreeFactory, nameof(dimensionTreeFactory)).IsNotNull();
             // The key uses both parts, so each custom segment gets its own entry; the name may be
             // null for built-in types.
-            var t = Tuple.Create(netSuiteDimensionType, customDimensionUniqueName);
+            var key = Tuple.Create(netSuiteDimensionType, customDimensionUniqueName);
             // Under concurrent callers the factory can run more than once for a key, but only one
             // result is stored and returned.
-            return _dimensionTreesByType.GetOrAdd(t, (tt) => dimensionTreeFactory(tt.Item1, tt.Item2));
+            return _dimensionTreesByType.GetOrAdd(key, (tt) => dimensionTreeFactory(tt.Item1, tt.Item2));
         }
 
         public void Clear()
