@@ -358,9 +358,9 @@ namespace NetSuite
             
             NetSuiteDimensionType? dimensionTypeValue = GetDimensionType(type);
             
-            bool HasCurrentAdaptor(IGenericDataObject it, string ma)
+            bool HasCurrentAdaptor(IGenericDataObject it, string connectionId)
             {
-                return it != null && it.Configuration.ContainsKey("ConnectionId") && it.Configuration["ConnectionId"] == ma;
+                return it != null && it.Configuration.ContainsKey("ConnectionId") && it.Configuration["ConnectionId"] == connectionId;
             }
             
             // The connection id is whatever follows the last '#' in the type name. When the type

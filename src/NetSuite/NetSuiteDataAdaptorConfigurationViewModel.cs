@@ -893,12 +893,12 @@ namespace NetSuite
                     .When(vm => vm.UsesCellText);
             }
 
-            private static bool HaveValidConnection(NetSuiteDataAdaptorConfigurationViewModel vm, object a)
+            private static bool HaveValidConnection(NetSuiteDataAdaptorConfigurationViewModel vm, object connection)
             {
                 return vm.IsConnectionValid;
             }
 
-            private static bool HaveValidFetchedValue(NetSuiteDataAdaptorConfigurationViewModel vm, string a)
+            private static bool HaveValidFetchedValue(NetSuiteDataAdaptorConfigurationViewModel vm, string fetchedValue)
             {
                 return vm.IsDataAdaptorFetchedValueValid;
             }

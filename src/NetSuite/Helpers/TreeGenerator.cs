@@ -11,16 +11,16 @@ namespace NetSuite.Helpers
         /// Generates the tree.
         /// </summary>
         /// <param name="dimensionType">Type of the dimension.</param>
-        /// <param name="toList">To list.</param>
+        /// <param name="collection">The items to build the tree from.</param>
         /// <param name="imageSource">The image source.</param>
         /// <returns></returns>
-        public static List<object> GenerateTree (NetSuiteDimensionType dimensionType, IReadOnlyCollection<object> toList, string imageSource)
+        public static List<object> GenerateTree (NetSuiteDimensionType dimensionType, IReadOnlyCollection<object> collection, string imageSource)
         {
             // Account dimensions are built with the account tree builder, and every other
             // dimension type uses the general one; both results are widened to object lists.
             return dimensionType == NetSuiteDimensionType.Account
-                        ? NetSuiteHelper.GenerateAccountTree(toList, imageSource).ToList<object>()
-                        : NetSuiteHelper.GenerateTree(toList, imageSource).ToList<object>();
+                        ? NetSuiteHelper.GenerateAccountTree(collection, imageSource).ToList<object>()
+                        : NetSuiteHelper.GenerateTree(collection, imageSource).ToList<object>();
         }
     }
 }
