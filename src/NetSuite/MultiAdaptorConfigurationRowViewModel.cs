@@ -733,15 +733,15 @@ namespace NetSuite
             }
             else
             {
-                // Named accountItem, but this holds the mapped entity or the connection-default
-                // class, department or location.
-                var accountItem = GetMappedMemberItem(binder.Name, dimensionType);
-                if (accountItem != null)
+                // This holds the mapped entity or the connection-default class, department or
+                // location.
+                var mappedItem = GetMappedMemberItem(binder.Name, dimensionType);
+                if (mappedItem != null)
                 {
-                    this[binder.Name] = accountItem;
+                    this[binder.Name] = mappedItem;
                     // A restored default is only valid if the connection still has that member.
                     this[binder.Name + "IsValid"] = IsValidMappedMember(dimensionType);
-                    return accountItem;
+                    return mappedItem;
                 }
             }
             return null;
@@ -850,23 +850,23 @@ namespace NetSuite
 
         private CustomNetSuiteMetadataCacheItem GetMappedMemberItem(string configKeyPath, NetSuiteDimensionType dimensionType)
         {
-            CustomNetSuiteMetadataCacheItem accountItem = null;
+            CustomNetSuiteMetadataCacheItem mappedItem = null;
             switch (dimensionType)
             {
                 case NetSuiteDimensionType.Entity:
-                    accountItem = GetMappedEntityItem();
+                    mappedItem = GetMappedEntityItem();
                     break;
                 case NetSuiteDimensionType.Classification:
-                    accountItem = GetConnectionDefaultClassItem();
+                    mappedItem = GetConnectionDefaultClassItem();
                     break;
                 case NetSuiteDimensionType.Department:
-                    accountItem = GetConnectionDefaultDepartmentItem();
+                    mappedItem = GetConnectionDefaultDepartmentItem();
                     break;
                 case NetSuiteDimensionType.Location:
-                    accountItem = GetConnectionDefaultLocationItem();
+                    mappedItem = GetConnectionDefaultLocationItem();
                     break;
             }
-            return accountItem;
+            return mappedItem;
         }
 
         internal void RefreshMembersFromTheDataObjectConfiguration()
@@ -991,7 +991,7 @@ namespace NetSuite
         {
             // A missing key means invalid. bool.Parse on the string form accepts only "True" or
             // "False".
-            return _data.TryGetValue(dynamicMemberName + "IsValid", out object memberItem) && bool.Parse(memberItem.ToString());
+            return _data.TryGetValue(dynamicMemberName + "IsValid", out object isValid) && bool.Parse(isValid.ToString());
         }
 
         internal bool AreAllDimensionMembersValid()

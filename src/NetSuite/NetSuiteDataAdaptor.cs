@@ -376,7 +376,7 @@ namespace NetSuite
                 return dataObject;
             }
 
-            NetSuiteDataConnection hfmConnection = null;
+            NetSuiteDataConnection netSuiteConnection = null;
             bool connectionIdAndDataObjectAreMatching = false;
                 
             if (dataObject != null)
@@ -397,16 +397,16 @@ namespace NetSuite
                         var tagConnection = document.Connections.Items.FirstOrDefault(c => c.UniqueId == dataObject.Configuration["ConnectionId"] && c.ConnectionType == GetInfo().AdaptorName);
                         if (tagConnection != null && localConnection != null)
                         {
-                            hfmConnection = tagConnection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(tagConnection);
-                            var selectedHfmConnection = localConnection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(localConnection);
+                            netSuiteConnection = tagConnection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(tagConnection);
+                            var selectedNetSuiteConnection = localConnection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(localConnection);
     
-                            if (!hfmConnection.CheckConnectionEquals(selectedHfmConnection))
+                            if (!netSuiteConnection.CheckConnectionEquals(selectedNetSuiteConnection))
                             {
                                 dataObject = null;
                             }
     
                             // This is set whenever both connections were found, even if the data
-                            // object was dropped. In that case hfmConnection stays the tag's
+                            // object was dropped. In that case netSuiteConnection stays the tag's
                             // connection and the lookup by the selected id below is skipped.
                             connectionIdAndDataObjectAreMatching = true;
                         }
@@ -425,7 +425,7 @@ namespace NetSuite
                 var connection = document.Connections.Items.FirstOrDefault(c => c.UniqueId == connectionId && NetSuiteConnectionProvider.SupportedConnectionTypes.Contains(c.ConnectionType));
                 if (connection != null)
                 {
-                    hfmConnection = connection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(connection);
+                    netSuiteConnection = connection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(connection);
                 }
             }
 
@@ -454,20 +454,20 @@ namespace NetSuite
                 // Single() throws unless the document has exactly one entity. The mapped value
                 // computed here is not stored.
                 var entity = document.Entities.Single();
-                MappingService.GetMappedValue(MappingIdentifierType.EntityIdentifier, hfmConnection.UniqueId, entity.EntityIdentifier, false);
+                MappingService.GetMappedValue(MappingIdentifierType.EntityIdentifier, netSuiteConnection.UniqueId, entity.EntityIdentifier, false);
 
                 returnDataObject.Configuration[NetSuiteConstants.Instance.EntityPath] = string.Empty;
                 returnDataObject.Configuration[NetSuiteConstants.Instance.DepartmentPath] = string.Empty;
                 returnDataObject.Configuration[NetSuiteConstants.Instance.ClassificationPath] = string.Empty;
                 returnDataObject.Configuration[NetSuiteConstants.Instance.LocationPath] = string.Empty;
 
-                foreach (var (key, _) in hfmConnection.GetCustomDimensionNamesAndUniqueNames())
+                foreach (var (key, _) in netSuiteConnection.GetCustomDimensionNamesAndUniqueNames())
                 {
                     returnDataObject.Configuration[$"{key}Path"] = $"[{key}]";
                 }
             }
             
-            if (hfmConnection != null)
+            if (netSuiteConnection != null)
             {
                 if (dataObject != null && dimensionTypeValue != null)
                 {
@@ -477,11 +477,11 @@ namespace NetSuite
                             // Each dimension path is written only if the last label of the path
                             // resolves in the connection metadata. Otherwise the previous
                             // configuration value is kept.
-                            if (hfmConnection.MetaData.Accounts.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
+                            if (netSuiteConnection.MetaData.Accounts.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
                             {
                                 dataObject.Configuration[NetSuiteConstants.Instance.AccountPath] = pathValue;
                             
-                                foreach (var (key, _) in hfmConnection.GetCustomDimensionNamesAndUniqueNames())
+                                foreach (var (key, _) in netSuiteConnection.GetCustomDimensionNamesAndUniqueNames())
                                 {
                                     dataObject.Configuration[$"{key}Path"] = $"[{key}]";
                                 }
@@ -497,12 +497,12 @@ namespace NetSuite
                             // has exactly this fixed length; a longer prefix or a two-digit
                             // ordinal reads the wrong character or fails to parse.
                             int customIndex = int.Parse(type.Substring(28, 1));
-                            var propName = hfmConnection.MetaData.CustomSegments[customIndex - 1].Label;
+                            var propName = netSuiteConnection.MetaData.CustomSegments[customIndex - 1].Label;
                             dataObject.Configuration[$"{propName}Path"] = pathValue;
                             break;
 
                         case NetSuiteDimensionType.Entity:
-                            if (hfmConnection.MetaData.Entities.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
+                            if (netSuiteConnection.MetaData.Entities.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
                             {
                                 dataObject.Configuration[NetSuiteConstants.Instance.EntityPath] = pathValue;
                             }
@@ -510,7 +510,7 @@ namespace NetSuite
                             break;
 
                         case NetSuiteDimensionType.Department:
-                            if (hfmConnection.MetaData.Departments.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
+                            if (netSuiteConnection.MetaData.Departments.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
                             {
                                 dataObject.Configuration[NetSuiteConstants.Instance.DepartmentPath] = pathValue;
                             }
@@ -518,7 +518,7 @@ namespace NetSuite
                             break;
 
                         case NetSuiteDimensionType.Classification:
-                            if (hfmConnection.MetaData.Classifications.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
+                            if (netSuiteConnection.MetaData.Classifications.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
                             {
                                 dataObject.Configuration[NetSuiteConstants.Instance.ClassificationPath] = pathValue;
                             }
@@ -526,7 +526,7 @@ namespace NetSuite
                             break;
 
                         case NetSuiteDimensionType.Location:
-                            if (hfmConnection.MetaData.Locations.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
+                            if (netSuiteConnection.MetaData.Locations.TryFindByLabel(NetSuiteHelper.GetLabelsFromPath(pathValue).Last()) != null)
                             {
                                 dataObject.Configuration[NetSuiteConstants.Instance.LocationPath] = pathValue;
                             }
@@ -542,7 +542,7 @@ namespace NetSuite
                 {
                     // The value is read from a clone that has defaults filled in, so those
                     // defaults are never written back into the stored configuration.
-                    var formattedValue = (hfmConnection.GetCellData(GetMappedValueDataObjects(dataObject ?? returnDataObject, document, hfmConnection)) as ValueItem)?.FormattedValue;
+                    var formattedValue = (netSuiteConnection.GetCellData(GetMappedValueDataObjects(dataObject ?? returnDataObject, document, netSuiteConnection)) as ValueItem)?.FormattedValue;
                     var valueDataType = ValidationService.GetTagDataType((dataObject ?? returnDataObject).Type);
                     
                     var valueToSet = formattedValue ?? string.Empty;
@@ -687,9 +687,9 @@ namespace NetSuite
 
                 if (connection != null)
                 {
-                    var hfmConnection = connection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(connection);
+                    var netSuiteConnection = connection as NetSuiteDataConnection ?? _connectionFactory.CreateFrom(connection);
 
-                    if (hfmConnection.ConnectionState == NetSuiteConnectionState.ApplicationOpen)
+                    if (netSuiteConnection.ConnectionState == NetSuiteConnectionState.ApplicationOpen)
                     {
                         var tasks = new List<Task>();
                         // There is one chunk, so the only task runs on the original connection.
@@ -710,14 +710,14 @@ namespace NetSuite
                                 // remainder of the integer division.
                                 var chunkEndIndex = !isLastChunk ? chunkStep * (localChunkIndex + 1) : connectionGroupList.Count;
 
-                                var localHfmConnection = isFirstChunk ? hfmConnection : hfmConnection.Clone() as NetSuiteDataConnection;
+                                var localNetSuiteConnection = isFirstChunk ? netSuiteConnection : netSuiteConnection.Clone() as NetSuiteDataConnection;
                                 if (!isFirstChunk)
                                 {
-                                    localHfmConnection.OpenConnectionToServer();
-                                    localHfmConnection.OpenApplication(false);
+                                    localNetSuiteConnection.OpenConnectionToServer();
+                                    localNetSuiteConnection.OpenApplication(false);
                                 }
 
-                                if (localHfmConnection.ConnectionState == NetSuiteConnectionState.ApplicationOpen)
+                                if (localNetSuiteConnection.ConnectionState == NetSuiteConnectionState.ApplicationOpen)
                                 {
                                     for (var itemIndex = chunkStartIndex; itemIndex < chunkEndIndex; itemIndex++)
                                     {
@@ -731,14 +731,14 @@ namespace NetSuite
 
                                         try
                                         {
-                                            var dataObject = GetMappedValueDataObjects(item.Data, document, localHfmConnection);
+                                            var dataObject = GetMappedValueDataObjects(item.Data, document, localNetSuiteConnection);
 
                                             // Items that fail the connection's validity check are
                                             // marked DataNotRead and counted as errors without
                                             // being read.
-                                            if (localHfmConnection.DataObjectIsValid(dataObject))
+                                            if (localNetSuiteConnection.DataObjectIsValid(dataObject))
                                             {
-                                                var value = (localHfmConnection.GetCellData(dataObject) as ValueItem)?.FormattedValue;
+                                                var value = (localNetSuiteConnection.GetCellData(dataObject) as ValueItem)?.FormattedValue;
 
                                                 item.Data.AdaptorLastReadValue = value;
 
@@ -784,14 +784,14 @@ namespace NetSuite
                                                 }
                                                 else
                                                 {
-                                                    var message = string.Format(Resources.NetSuiteDataAdaptorValueNullMessage, localHfmConnection.Name);
+                                                    var message = string.Format(Resources.NetSuiteDataAdaptorValueNullMessage, localNetSuiteConnection.Name);
                                                     messages.Add(GetMessageItem(document, item, message));
                                                     statusItem.RegisterError();
                                                 }
                                             }
                                             else
                                             {
-                                                var message = string.Format(Resources.NetSuiteDataAdaptorInvalidSelectedMembersMessage, localHfmConnection.Name);
+                                                var message = string.Format(Resources.NetSuiteDataAdaptorInvalidSelectedMembersMessage, localNetSuiteConnection.Name);
                                                 messages.Add(GetMessageItem(document, item, message));
                                                 statusItem.RegisterError();
                                                 item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
@@ -819,7 +819,7 @@ namespace NetSuite
                                         }
                                         catch (Exception ex)
                                         {
-                                            var message = string.Format(Resources.NetSuiteDataAdaptorErrorOnFetchingValueMessage, localHfmConnection.Name);
+                                            var message = string.Format(Resources.NetSuiteDataAdaptorErrorOnFetchingValueMessage, localNetSuiteConnection.Name);
                                             messages.Add(GetMessageItem(document, item, message));
                                             statusItem.RegisterError();
                                             item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail;
@@ -832,7 +832,7 @@ namespace NetSuite
                                 }
                                 else
                                 {
-                                    var message = string.Format(Resources.NetSuiteDataAdaptorConnectionNotOpenMessage, localHfmConnection.Name);
+                                    var message = string.Format(Resources.NetSuiteDataAdaptorConnectionNotOpenMessage, localNetSuiteConnection.Name);
                                     messages.Add(GetMessageItem(document, message));
                                     // If a cloned chunk connection fails to open, the whole group
                                     // is marked as a read error. However, only this chunk's items
@@ -848,8 +848,8 @@ namespace NetSuite
 
                                 if (!isFirstChunk)
                                 {
-                                    localHfmConnection.CloseApplication();
-                                    localHfmConnection.CloseConnection();
+                                    localNetSuiteConnection.CloseApplication();
+                                    localNetSuiteConnection.CloseConnection();
                                 }
                             }));
                         }
@@ -858,7 +858,7 @@ namespace NetSuite
                     }
                     else
                     {
-                        var message = String.Format(Resources.NetSuiteDataAdaptorConnectionNotOpenMessage, hfmConnection.Name);
+                        var message = String.Format(Resources.NetSuiteDataAdaptorConnectionNotOpenMessage, netSuiteConnection.Name);
                         messages.Add(GetMessageItem(document, message));
                         connectionGroupList.ForEach(item => item.Data.AdaptorStatus = Common.Enums.DataAdaptorStatus.Fail);
                         statusItem.ErrorsFound += connectionGroupList.Count;

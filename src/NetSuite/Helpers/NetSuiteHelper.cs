@@ -703,8 +703,8 @@ namespace NetSuite.Helpers
 
             if (parentNode != null)
             {
-                List<T> toReadOnly = parentNode.Children.Cast<T>().ToList();
-                T child = tryGetCustomCacheItemFromChildren(toReadOnly, itemLabel);
+                List<T> children = parentNode.Children.Cast<T>().ToList();
+                T child = tryGetCustomCacheItemFromChildren(children, itemLabel);
 
                 if (child != null)
                 {
