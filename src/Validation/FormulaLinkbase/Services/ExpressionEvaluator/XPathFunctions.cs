@@ -284,8 +284,8 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
             }
 
             // Otherwise, we should return denominator corrected value
-            // MR 90307/189 -1.5 = -1
-            // MR 90307/189 -2.5 = -2
+            // -1.5 = -1
+            // -2.5 = -2
             return (value - roundedValue == PointFiveLimitValue) ? roundedValue + 1 : roundedValue;
         }
 

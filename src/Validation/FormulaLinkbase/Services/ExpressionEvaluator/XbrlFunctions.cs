@@ -343,13 +343,13 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
 
         public bool HasLanguage(FactValueBase _)
         {
-            // acss630-34: The xbrl:language tag is not supported
+            // The xbrl:language tag is not supported
             return false;
         }
 
         public bool HasPrecision(FactValueBase _)
         {
-            // acss630-14: The xbrl:precision tag is not supported.
+            // The xbrl:precision tag is not supported.
             return false;
         }
 
@@ -360,10 +360,10 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
 
         public FactValueSet GetBaseAttributes(Document _)
         {
-            // acss630-45: The xbrl:noteId function is not supported.
-            // acss630-46: The xbrl:linkroleId function is not supported.
-            // acss630-47: The xbrl:arcroleId function is not supported.
-            // acss630-49: The xbrl:pseId function is not supported.
+            // The xbrl:noteId function is not supported.
+            // The xbrl:linkroleId function is not supported.
+            // The xbrl:arcroleId function is not supported.
+            // The xbrl:pseId function is not supported.
             return new FactValueSet(Enumerable.Empty<FactValueBase>());
         }
 
