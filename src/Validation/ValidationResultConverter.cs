@@ -174,8 +174,7 @@ namespace Validation
             if (!assertionResult.IsSuccess)
             {
                 // Any severity other than Warning makes a failed assertion an error.
-                var failedRuleValidationResultType = validationResult.Severity != Severity.Warning ? ValidationResultType.FailBlocking : ValidationResultType.FailNonBlocking;
-                return failedRuleValidationResultType;
+                return validationResult.Severity != Severity.Warning ? ValidationResultType.FailBlocking : ValidationResultType.FailNonBlocking;
             }
 
             return ValidationResultType.Pass;

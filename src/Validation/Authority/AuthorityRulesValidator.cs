@@ -56,8 +56,7 @@ namespace Validation.Authority
             // the authority.
             if (!document.IsDPMDocument)
             {
-                var rules = _freeFormatGenericRulesFactory.GetValidationRules(authority);
-                return rules;
+                return _freeFormatGenericRulesFactory.GetValidationRules(authority);
             }
             // For DPM documents, generic rules run only when the whole report is validated;
             // otherwise there are none.
@@ -65,8 +64,7 @@ namespace Validation.Authority
             {
                 return Enumerable.Empty<IAuthorityValidationRule>();
             }
-            var genericRules = _fixedFormatGenericRulesFactory();
-            return genericRules;
+            return _fixedFormatGenericRulesFactory();
         }
         private IEnumerable<IAuthorityValidationRule> GetAuthoritySpecificRules(IRatDocument document, ValidationConfigurationDisplayItem authority)
         {

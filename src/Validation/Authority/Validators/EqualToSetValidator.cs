@@ -49,8 +49,7 @@ namespace Validation.Authority.Validators
 			}
 
 			// Passes when at least one tag carries the configured element name.
-			var containsTagsWithElementName = document.XbrlTags.ContainsTagsWithElementName(Rule.XbrlFieldValue);
-			return containsTagsWithElementName;
+			return document.XbrlTags.ContainsTagsWithElementName(Rule.XbrlFieldValue);
 		}
 
 	}

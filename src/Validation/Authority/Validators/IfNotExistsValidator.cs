@@ -48,8 +48,7 @@ namespace Validation.Authority.Validators
             Func<IAuthorityValidationRule, IAuthorityValidator> ruleValidatorFactory)
             : base(rule, validationService)
         {
-            // ReSharper disable once UnusedVariable
-            var assertNotNull = Ensure.That(ruleValidatorFactory, nameof(ruleValidatorFactory)).IsNotNull();
+            Ensure.That(ruleValidatorFactory, nameof(ruleValidatorFactory)).IsNotNull();
             _ruleValidatorFactory = ruleValidatorFactory;
         }
 

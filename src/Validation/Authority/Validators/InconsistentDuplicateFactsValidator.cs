@@ -271,8 +271,7 @@ namespace Validation.Authority.Validators
 					// Longer text is cut to 50 characters plus "...", so a 60-character value
 					// displays as 53 characters before quoting.
 					var trimmedValue = textValue.Into(TrimIfLongerThanMaxLength);
-					var wrappedValue = trimmedValue.Into(WrapInDoubleQuotes);
-					return wrappedValue;
+					return trimmedValue.Into(WrapInDoubleQuotes);
 				default:
 					// Any new DataType member must be handled here, or the message building
 					// throws.

@@ -40,14 +40,12 @@ namespace Validation.Authority.Validators
       string message = _validationService.ValidateTuple(TupleValidationType.Validation, taxonomyNode, allItemsForTuple, item.TaxonomyId);
       var isValid = string.IsNullOrEmpty(message);
 
-      var validationResult = new AuthorityValidationResult()
+      return new AuthorityValidationResult()
       {
         Category = Rule.Category,
         Message = message,
         PassOrFail = isValid
       };
-
-      return validationResult;
     }
 
     /// <summary>

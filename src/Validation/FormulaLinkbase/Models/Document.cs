@@ -68,8 +68,7 @@ namespace Validation.FormulaLinkbase.Models {
             if (fact is FilingIndicatorFact filingIndicator) {
                 return new StringValue(filingIndicator.XbrlValue, filingIndicator.Id);
             }
-            var factValue = _factValuesService.GetFactValue(fact.Id, _document);
-            return factValue;
+            return _factValuesService.GetFactValue(fact.Id, _document);
         }
 
         public string GetDimensionValueForFact(IXbrlFact fact, string dimension)

@@ -92,8 +92,7 @@ namespace Validation.FormulaLinkbase.Models
         {
             // Throws if the name has not been resolved yet, so callers must ask only for variables
             // bound earlier in this context.
-            var value = _resolvedValuesForVariables.First(x => x.variable.Name == variableName).value;
-            return value;
+            return _resolvedValuesForVariables.First(x => x.variable.Name == variableName).value;
         }
 
         public IEnumerable<(string variableName, FactValueBase factValue)> GetValuesForResolvedVariables(IEnumerable<string> variableNames)
