@@ -74,9 +74,7 @@ namespace FormatProviders.Xbrl.Export
             _ratDocument = document;
             _year = exportSettings.Year;
 
-            var usedPrefixes = ExportDocumentInternal(output, settings, exportSettings.ExtensionPackageFileNameBase, xmlEnvelope);
-
-            return usedPrefixes;
+            return ExportDocumentInternal(output, settings, exportSettings.ExtensionPackageFileNameBase, xmlEnvelope);
         }
 
         /*
@@ -262,8 +260,7 @@ namespace FormatProviders.Xbrl.Export
                 throw new ArgumentException("Namespace reference for namespace with alias '" + nsAlias + "' does not exist in the document.");
             }
 
-            var xbrlElementDetail = new XbrlElementDetail { Alias = ns.Alias, Uri = ns.Uri, Element = reference };
-            return xbrlElementDetail;
+            return new XbrlElementDetail { Alias = ns.Alias, Uri = ns.Uri, Element = reference };
         }
 
         private void WriteNonTupleTags(IEnumerable<IXbrlTag> nonTupleTags, XmlFormatSettings settings)

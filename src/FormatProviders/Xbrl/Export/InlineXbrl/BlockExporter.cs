@@ -170,12 +170,11 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             RowWrapper row,
             object blockContainer)
         {
-            var nonContinuousTagResults = tagBookmarks
+            return tagBookmarks
                 .Select(tb => _tagAnnotationLocationValidator
                     .ValidateThatTagAnnotationWrapsSeveralBlocks(tb, row, blockContainer))
                 .Where(r => r.IsValid)
                 .ToReadOnly();
-            return nonContinuousTagResults;
         }
 
         /// <summary>

@@ -422,10 +422,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         internal static string FindContinuousTagId(Data.IRatDocument document, Data.ITagAnchor tagAnchor)
         {
             // Only the first tag of the anchor is used. An anchor with no tags yields null.
-            var xbrlTagId = tagAnchor.Tags.TryFirst()
+            return tagAnchor.Tags.TryFirst()
                 .FastMap(ti => document.XbrlTags.Find(ti).TaxonomyId)
                 .OrValue(default(string));
-            return xbrlTagId;
         }
     }
 }

@@ -86,8 +86,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Models
 
             // Yields a value only when exactly one distinct non-100 scale exists; all-100 runs or
             // mixed scales give None. For example, scales 100, 80, 80 give 80.
-            var scale = boxes.Select(b => b.GetRun(PieceTable).Scale).Where(s => s != 100).Distinct().TrySingle();
-            return scale;
+            return boxes.Select(b => b.GetRun(PieceTable).Scale).Where(s => s != 100).Distinct().TrySingle();
         }
 
         private float CalculateWidth()

@@ -284,9 +284,8 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             // Boxes are walked in logical (text) order so bookmark positions, which are log
             // positions, can be matched against the running box positions and popped from the
             // stacks in order.
-            foreach (var rowBox in rowWrapper.Row.BoxesLogicalOrder)
+            foreach (var box in rowWrapper.Row.BoxesLogicalOrder)
             {
-                var box = rowBox;
                 var textRunBase = (TextRunBase)box.GetRun(_context.PieceTable);
                 var spanStyleContainer = new TextRunStyleContainer(textRunBase, _context.DocumentModel);
                 // Consecutive boxes with equal styles are merged into one span; the buffered text
