@@ -71,8 +71,7 @@ namespace DocumentSegments.Services
         return _customSuppressionRuleFactory.CreateSuppressIfAllValuesAreZeroRule(anchorIds.ToReadOnly());
       }
 
-      var rule = document.CustomValidationRules.TryFind(segmentItem.SuppressionRule.Id);
-      return rule;
+      return document.CustomValidationRules.TryFind(segmentItem.SuppressionRule.Id);
     }
 
     /// <summary>

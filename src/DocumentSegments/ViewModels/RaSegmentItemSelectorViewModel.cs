@@ -71,14 +71,12 @@ namespace DocumentSegments.ViewModels
 
 		public void Handle(SegmentItemDroppedEvent args)
 		{
-			var segmentId = args.SegmentItemId;
-			ChangeSelectedSegment(segmentId);
+			ChangeSelectedSegment(args.SegmentItemId);
 		}
 
 		public void Handle(ActiveSegmentChangeRequestedEvent args)
 		{
-			var segmentId = args.SegmentItemId;
-			ChangeSelectedSegment(segmentId);
+			ChangeSelectedSegment(args.SegmentItemId);
 		}
 
 		#endregion Public Properties

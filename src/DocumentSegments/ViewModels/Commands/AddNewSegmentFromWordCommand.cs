@@ -147,8 +147,7 @@ namespace DocumentSegments.ViewModels.Commands
 				return await Task.Run(
 					() =>
 					{
-						Document segmentContent = _fileService.Import(path, SupportedFileType.WordDocX);
-						return segmentContent;
+						return _fileService.Import(path, SupportedFileType.WordDocX);
 					});
 			}
 		}

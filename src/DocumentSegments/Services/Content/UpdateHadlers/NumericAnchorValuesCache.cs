@@ -52,11 +52,10 @@ namespace DocumentSegments.Services.Content.UpdateHadlers
             // refresh sets them.
             var anchorsValues = from a in anchors
                                 where _validationService.GetTagDataType(a.Data.Type) == DataType.Numeric
-                                let na = a
                                 select new
                                 {
-                                    AnchorId = na.Id,
-                                    AnchorInformation = new NumericInformation(GetAnchorValue(na, tagsRepository), na.Data.RoundingAdjustment),
+                                    AnchorId = a.Id,
+                                    AnchorInformation = new NumericInformation(GetAnchorValue(a, tagsRepository), a.Data.RoundingAdjustment),
                                 };
 
             // Each call replaces the whole cache. Duplicate anchor ids make ToDictionary throw.

@@ -29,8 +29,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 
         protected virtual IRaSegmentContent Initialize(Document content, IRatDocument sourceDocument)
         {
-            var newContentWithName = CreateRaSegmentContent(content);
-            return newContentWithName;
+            return CreateRaSegmentContent(content);
         }
 
         protected abstract void ProcessImpl(Document content, IRatDocument sourceDocument);

@@ -71,7 +71,7 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
 
     private RaSegment CreateSegment(AddNewRootSegmentWithoutContentCommand command, string defaultName)
     {
-      var result = new RaSegment(command.Id)
+      return new RaSegment(command.Id)
       {
         Name                         = defaultName,
         LinkToPreviousSectionHeader  = command.LinkToPreviousSectionHeader,
@@ -79,7 +79,6 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
         SegmentType                  = command.SegmentType,
         TimeStamp                    = _timeStampGenerator.GenerateTimeStamp()
       };
-      return result;
     }
 
     /// <summary>
@@ -88,7 +87,7 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
     /// </summary>
     private RaSegment CreateHiddenSegment(AddNewRootSegmentWithoutContentCommand command)
     {
-      var result = new RaSegment(command.HiddenSegmentId.Value)
+      return new RaSegment(command.HiddenSegmentId.Value)
       {
         Name = "Hidden",
         SegmentType = SegmentType.Section,        
@@ -96,8 +95,6 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
         IsHidden = true,
         ShouldBeIncludedInHiddenSection = true
       };
-
-      return result;
     }
 
     /// <summary>
