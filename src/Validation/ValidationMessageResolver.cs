@@ -110,7 +110,7 @@ namespace Validation
         private static IEnumerable<ITableDataCellItem> GetCells(string factId, IRatDocument document, FactGroupsContainer duplicatedFactGroupsContainer)
         {
             return GetTags(factId, document, duplicatedFactGroupsContainer)
-                .Select(t => document.TableCells.GetCellByAnchorRef(((IXbrlFact)t).AnchorId));
+                .Select(t => document.TableCells.GetCellByAnchorRef(t.AnchorId));
         }
 
         private static string CreateTableCellReferenceCode(IRatDocument document, ITableDataCellItem cell)

@@ -122,7 +122,7 @@ namespace Validation
             }
 
             // ToDictionary throws if two anchor bookmarks share a tag anchor id.
-            return ((SubDocument)((IDocumentSegmentsContainer)document).DocumentSegments.GetSingleSegmentContentNew()).Bookmarks.Where(b => b.IsAnchorBookmark()).ToDictionary(b => b.GetTagAnchorId(),
+            return ((SubDocument)document.DocumentSegments.GetSingleSegmentContentNew()).Bookmarks.Where(b => b.IsAnchorBookmark()).ToDictionary(b => b.GetTagAnchorId(),
                 b => b.Range.Start.ToInt());
         }
 

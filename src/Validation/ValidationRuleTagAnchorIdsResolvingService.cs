@@ -70,13 +70,13 @@ namespace Validation
                                     .DefaultIfEmpty(GetTag(document, fi)))
                             .CartesianProduct())
                 .CartesianProduct()
-                .Select(tc => (IReadOnlyCollection<ITagAnchor>)tc.Select(t => GetTagAnchor(document, (IXbrlFact)t)).ToReadOnly())
+                .Select(tc => (IReadOnlyCollection<ITagAnchor>)tc.Select(t => GetTagAnchor(document, t)).ToReadOnly())
                 .ToReadOnly();
         }
 
         private static ITagAnchor GetTagAnchor(IRatDocument document, string factId)
         {
-            return GetTagAnchor(document, (IXbrlFact)GetTag(document, factId));
+            return GetTagAnchor(document, GetTag(document, factId));
         }
 
         private static ITagAnchor GetTagAnchor(IRatDocument document, IXbrlFact fact)

@@ -35,7 +35,7 @@ namespace Validation.Authority
         private IAuthorityValidator GetValidator(IAuthorityValidationRule rule) => _ruleValidatorFactory(rule);
 
         private IEnumerable<object> GetEntitiesToValidate(IAuthorityValidationRule rule, IRatDocument document) =>
-            (IEnumerable<object>)(rule.DataSetOverride ?? GetDataSet(document, rule.XbrlItemTypeAndField));
+            rule.DataSetOverride ?? GetDataSet(document, rule.XbrlItemTypeAndField);
 
         internal static IEnumerable<object> GetDataSet(IRatDocument document, ValidationXbrlItemTypeAndField itemType)
         {

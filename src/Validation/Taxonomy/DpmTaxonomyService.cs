@@ -69,7 +69,7 @@ namespace Validation.Taxonomy
 
         private static ITableReference GetContainingTable(IXbrlTag tag, IRatDocument document)
         {            
-            return ((ITablesContainer)document).TableReferences.TryFindById(tag.TableReferenceId);
+            return document.TableReferences.TryFindById(tag.TableReferenceId);
         }
 
         private static string FindBestIndicatorMatchByName(

@@ -44,7 +44,7 @@ namespace Validation.Taxonomy
         {
             // A table that is not multi-dimensional matches whatever sheet is asked for; a
             // multi-dimensional one must match the sheet code or the artificial Z-axis sheet.
-            return ((ITablesContainer)document).TableReferences.FindByTableCode(tableCode)
+            return document.TableReferences.FindByTableCode(tableCode)
                                                                 .FirstOrDefault(table => !table.IsMultiDimensional
                                                                                     || table.SheetCode == sheetCode
                                                                                         || DoesReferTableWithArtificialSheetCode(sheetCode, table));
@@ -62,7 +62,7 @@ namespace Validation.Taxonomy
         private TableCell GetCellFromAnchor(ITableReference table, ITableCellReference cellReference, IRatDocument document)
         {
             // The indexer throws if the table code has no entry in the cell reference cache.
-            IDictionary<string, Data.ITagAnchor> tableCellReferenceCache = ((ITablesContainer)document).TableCellReferenceCache[table.TableCode];
+            IDictionary<string, Data.ITagAnchor> tableCellReferenceCache = document.TableCellReferenceCache[table.TableCode];
 
             // The raw cell code is tried first; if that misses, the code rebuilt from the table's
             // sheet plus the row and column codes is tried.
@@ -70,7 +70,7 @@ namespace Validation.Taxonomy
                 && !TryFindAnchorByCellCode(ResolveTableCellCode(table, cellReference), tableCellReferenceCache, out anchor))
                 return null; // Term does not reference tag in the table
 
-            var cell = ((ITablesContainer)document).TableCells.GetCellByAnchorRef(anchor.Id);
+            var cell = document.TableCells.GetCellByAnchorRef(anchor.Id);
             // The value type combines the cell's data type with the anchor's XBRL type.
             var cellValueType = new TableCellValueType(cell.DataType, anchor.Data.Type);
 

@@ -107,7 +107,7 @@ namespace Validation.FormulaLinkbase.Models {
                 .OrValue((FilingIndicatorFact)null);
 
         public ITagAnchor FindTagAnchor(string factId)
-            => _document.XbrlTags.Find(factId).Into(t => _document.TagAnchors.Find(((IXbrlFact)t).AnchorId));
+            => _document.XbrlTags.Find(factId).Into(t => _document.TagAnchors.Find(t.AnchorId));
 
         public XbrlUnit GetUnit(string unitRef) => _document.Units.First(x => x.Id == unitRef);
 

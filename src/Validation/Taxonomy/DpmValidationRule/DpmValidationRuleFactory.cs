@@ -44,7 +44,7 @@ namespace Validation.Taxonomy.DpmValidationRule
 
             // Only the expression is deep-cloned. Precondition, tables and the other values are
             // passed on from the source rule as they are.
-            return Clone(rule, ((ICloneable)rule.Expression).Clone<FormulaExpression>());
+            return Clone(rule, rule.Expression.Clone<FormulaExpression>());
         }
 
         public IDpmValidationRule Clone(IDpmValidationRule rule, FormulaExpression expression)
@@ -207,7 +207,7 @@ namespace Validation.Taxonomy.DpmValidationRule
 
             if (formulaParts.Length > 1)
             {
-                var filterExpression = _expressionFactory.CreateSingleExpression(((ICloneable)result).Clone<TableCellReference>(), GetFormulaParts(formulaParts.Last()));
+                var filterExpression = _expressionFactory.CreateSingleExpression(result.Clone<TableCellReference>(), GetFormulaParts(formulaParts.Last()));
                 result.Row = TableCellReferenceCode.CreateFilteredSet(filterExpression);
             }
 

@@ -95,7 +95,7 @@ namespace Validation.Taxonomy.DpmValidationRule
         {
             // The scope and every part are cloned, so the copy can be changed without touching
             // this instance.
-            return new FormulaExpression(((ICloneable)Scope).Clone<TableCellReference>(), Formula.Clone());
+            return new FormulaExpression(Scope.Clone<TableCellReference>(), Formula.Clone());
         }
 
         public override string ToString()

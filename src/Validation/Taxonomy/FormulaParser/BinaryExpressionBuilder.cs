@@ -251,7 +251,7 @@ namespace Validation.Taxonomy.FormulaParser
         {
             // Operands may be URL-encoded so that spaces inside a value survive the split on
             // spaces.
-            _operandStack.Push((IExpressionElement)GetOperandValue(Uri.UnescapeDataString(value)));
+            _operandStack.Push(GetOperandValue(Uri.UnescapeDataString(value)));
         }
 
         /// <summary>
