@@ -726,10 +726,10 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
             switch (tabInfo.Leader)
             {
                 case TabLeaderType.Dots:
-                    return (Option<string>)"dotted";
+                    return "dotted";
                 case TabLeaderType.Underline:
                 case TabLeaderType.ThickLine:
-                    return (Option<string>) "solid";
+                    return "solid";
                 default:
                     return Option<string>.None();
             }

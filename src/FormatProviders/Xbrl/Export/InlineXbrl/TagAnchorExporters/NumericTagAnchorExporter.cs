@@ -60,7 +60,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 
         protected override void WriteAttributes(IXbrlTag tag)
         {
-            Writer.AddAttribute("unitRef", ((IXbrlFact)tag).UnitRef);
+            Writer.AddAttribute("unitRef", tag.UnitRef);
             Writer.AddAttribute("decimals", GetNumberOfDecimals(tag.Data));
             Writer.AddAttribute("scale", tag.Data.DestinationScale.Value.ToString());
             WriteFormatAttribute(tag.Data);
@@ -90,7 +90,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 
             // The visible bracket or minus uses the raw sign without the reversal, unlike the sign
             // attribute.
-            if (IsNegativeValue(tag.Data, ((IXbrlDisplayItem)tag).TaxonomyId))
+            if (IsNegativeValue(tag.Data, tag.TaxonomyId))
             {
                 _prefixPostfixWriter.WriteValue(GetStartCharacterForNegativeValue());
             }
@@ -153,7 +153,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
 
         private bool IsNegativeValue(IXbrlTag tag)
         {
-            return IsNegativeValue(tag.Data, ((IXbrlDisplayItem)tag).TaxonomyId) ^ tag.UseReversedSignageConvention;
+            return IsNegativeValue(tag.Data, tag.TaxonomyId) ^ tag.UseReversedSignageConvention;
         }
 
         private bool IsNegativeValue(IGenericDataObject data, string taxonomyId)
