@@ -95,7 +95,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
         /// </summary>
         public float ScreenDpi => Settings.ShouldUseCurrentScreenResolution
             ? DocumentModel.ScreenDpi
-            : 96;
+            : FormatProviders.Xbrl.Constants.ScreenResolutions.Standard;
 
         public Infrastructure.IHtmlWriter Writer { get; }
 

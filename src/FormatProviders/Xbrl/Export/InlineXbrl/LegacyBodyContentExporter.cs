@@ -414,9 +414,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 			if (_context.ListContainersByParagraph[paragraph].Count == 1 && listItem.HasValue)
 			{
 				int level = listItem.Value.GetLevel();
-				sb.AppendProperty("margin-left", 1.ToString(CultureInfo.InvariantCulture) + "em");
+				sb.AppendProperty("margin-left", HtmlHelper.TextDefaultIndentInEm.ToString(CultureInfo.InvariantCulture) + "em");
 				if (level != 0)
-					sb.AppendProperty("padding-left", (40 * level).ToString(CultureInfo.InvariantCulture) + "px");
+					sb.AppendProperty("padding-left", (HtmlHelper.ListDefaultIndentInPx * level).ToString(CultureInfo.InvariantCulture) + "px");
 				else
 					sb.AppendProperty("padding-left", 0.ToString(CultureInfo.InvariantCulture) + "px");
 			}

@@ -118,14 +118,14 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 		private float CalculatePageHeightCorrectionInPx()
 		{
 			// Below 72 DPI no correction is applied.
-			if (_context.ScreenDpi < 72)
+			if (_context.ScreenDpi < Constants.ScreenResolutions.Default)
 			{
 				return 0;
 			}
 
 			// At exactly 72 DPI the page loses 1px; above it the loss grows by 3px per extra 72
 			// DPI, so 144 DPI gives -(1 + 1 * 3) = -4px.
-			return Math.Abs(_context.ScreenDpi - 72) < 0.001 ? -1 : -(1 + ((_context.ScreenDpi / 72) - 1) * 3);
+			return Math.Abs(_context.ScreenDpi - Constants.ScreenResolutions.Default) < 0.001 ? -1 : -(1 + ((_context.ScreenDpi / Constants.ScreenResolutions.Default) - 1) * 3);
 		}
 
 

@@ -79,7 +79,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             StyleHelper.AppendProperty(builder, "position", "absolute");
             // Keeps the border boxes above cell content and backgrounds at the default stacking
             // level.
-            StyleHelper.AppendProperty(builder, "z-index", 2.ToInvariant());
+            StyleHelper.AppendProperty(builder, "z-index", Constants.ZIndex.CellBorder.ToInvariant());
             switch (borderView.BorderType)
             {
                 // Vertical borders come through as the combined Left|Right flag; the start corner

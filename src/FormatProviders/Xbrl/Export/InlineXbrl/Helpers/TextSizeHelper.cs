@@ -24,7 +24,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Helpers
 
             // The measured width is scaled by screenDpi/72, the same as treating it as points.
             // Example: width 36 at 96 dpi gives 36*96/72 = 48.
-            return (float)(formattedText.WidthIncludingTrailingWhitespace * screenDpi / 72.0);
+            return (float)(formattedText.WidthIncludingTrailingWhitespace * screenDpi / Constants.ScreenResolutions.Default);
         }
     }
 }

@@ -115,7 +115,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
                     sd => _blockStyleDefinitionService.AppendWidthAndHeightProperties(sd, rowBounds, 0, 0))
                 : StyleHelper.GetStyleDefinition(
                     sd => _blockStyleDefinitionService.AppendBlockProperties(sd, rowBounds, rowWrapper.Column.Bounds, 0f,
-                        0f, "absolute", 1),
+                        0f, "absolute", Constants.ZIndex.Default),
                     sd => AddTopPropertyForRowIfNeeded(sd, row, rowBounds, rowWrapper.Column.Bounds));
 
             _writer.AddAttribute("style", styleDefinition);
@@ -756,7 +756,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
 
             _writer.StartTag("div");
             _writer.AddAttribute("style", 
-                _blockStyleDefinitionService.GetBlockStyleDefinition(separatorBox.Bounds, row.Bounds, "absolute", 1));
+                _blockStyleDefinitionService.GetBlockStyleDefinition(separatorBox.Bounds, row.Bounds, "absolute", Constants.ZIndex.Default));
             _context.AddCurrentRowBoxIfNeeded(() => new DivBox(separatorBox));
 
             _writer.StartTag("div");

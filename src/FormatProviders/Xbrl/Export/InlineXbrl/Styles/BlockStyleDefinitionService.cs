@@ -42,7 +42,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
                                           float widthCorrectionInPx = 0.0f,
                                           float heightCorrectionInPx = 0.0f,
                                           string position = "absolute",
-                                          int zIndex = 1)
+                                          int zIndex = Constants.ZIndex.Default)
         {
             StyleHelper.AppendProperty(styleDefinition, "position", position);
             StyleHelper.AppendProperty(styleDefinition, "z-index", zIndex.ToString(CultureInfo.InvariantCulture));

@@ -15,7 +15,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
 			Rectangle rect,
 			Rectangle parentRect,
 			string position = "absolute",
-			int zIndex = 1
+			int zIndex = Constants.ZIndex.Default
 		);
 
 		void AppendBlockProperties(
@@ -25,7 +25,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
 			float widthCorrectionInPx = 0f,
 			float heightCorrectionInPx = 0f,
 			string position = "absolute",
-			int zIndex = 1
+			int zIndex = Constants.ZIndex.Default
 		);
 
 		/// <summary>
