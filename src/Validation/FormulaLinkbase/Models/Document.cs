@@ -179,8 +179,8 @@ namespace Validation.FormulaLinkbase.Models {
                 return new[] { (explicitDimension.Dimension + explicitDimension.Member, fact) }.AsEnumerable();
             }
 
-            if (domainMemberReference is ChoiceExplicitDomainMemberReference mdimension) {
-                return mdimension.Members.Select(m => (mdimension.Dimension + m, fact));
+            if (domainMemberReference is ChoiceExplicitDomainMemberReference choiceDimension) {
+                return choiceDimension.Members.Select(m => (choiceDimension.Dimension + m, fact));
             }
 
             // Any other non-typed member reference kind fails loudly rather than being silently

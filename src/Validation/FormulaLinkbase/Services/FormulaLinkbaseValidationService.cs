@@ -71,10 +71,10 @@ namespace Validation.FormulaLinkbase.Services
         public IReadOnlyCollection<ValidationResult> ValidateDocument(IRatDocument document, bool shouldIgnoreSuccessfulResults, Option<string> singleTableToValidate, IProgress<ProgressReportData> progress)
         {
             _logger.Info("Document validation (with help formula linkbase rules) start");
-            var timeLog = ValidateDocumentWithoutLogging(document, shouldIgnoreSuccessfulResults, singleTableToValidate, progress);
+            var validationResults = ValidateDocumentWithoutLogging(document, shouldIgnoreSuccessfulResults, singleTableToValidate, progress);
             _logger.Info("Document validation (with help formula linkbase rules) finish");
 
-            return timeLog!;
+            return validationResults!;
         }
 
         private IReadOnlyCollection<ValidationResult> ValidateDocumentWithoutLogging(IRatDocument document, bool shouldIgnoreSuccessfulResults, Option<string> singleTableToValidate, IProgress<ProgressReportData> progress)
