@@ -111,7 +111,7 @@ namespace Validation.Custom
         private bool AreAllUsedObjectsNulls(IEnumerable<string> usedAnchorIds, IRatDocument document)
         {
             // Anchor ids not found in the document are dropped rather than counted as empty.
-            var descendants =
+            var usedAnchors =
                 usedAnchorIds
                     .Select(anchorId => document.TagAnchors.TryFind(anchorId))
                     .Where(db => db != null)
@@ -119,9 +119,9 @@ namespace Validation.Custom
 
             // With no resolvable anchors this returns false, so a formula with no anchors keeps
             // its real zero.
-            if (descendants.Any())
+            if (usedAnchors.Any())
             {
-                return descendants.All(obj => string.IsNullOrEmpty(obj.Data.Value));
+                return usedAnchors.All(obj => string.IsNullOrEmpty(obj.Data.Value));
             }
 
             return false;

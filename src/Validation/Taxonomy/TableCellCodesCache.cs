@@ -85,8 +85,8 @@ namespace Validation.Taxonomy
 
         private string GetCacheKeyByTableIdsAndAxis(IEnumerable<string> tableIds, Axis axis)
         {
-            string sortedIds = string.Join(",", tableIds);
-            return $"{sortedIds}:{axis}";
+            string joinedIds = string.Join(",", tableIds);
+            return $"{joinedIds}:{axis}";
 		}
 
         private string GetCacheKeyByTableCodeAndAxis(string tableCode, Axis axis, TableCellReferenceCode sheetCode)

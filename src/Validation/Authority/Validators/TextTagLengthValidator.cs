@@ -27,14 +27,14 @@ namespace Validation.Authority.Validators
 
     protected override AuthorityValidationResult ValidateItem(IXbrlTag item, IRatDocument document)
     {
-      var isTagWithinMaximumAnchorLength = IsNonEmptyAnchor(item, document);
+      var isAnchorNonEmpty = IsNonEmptyAnchor(item, document);
       // The fail message is always set, but the base class only keeps results that fail.
       return new AuthorityValidationResult
       {
         AnchorIds = new List<string> { item.AnchorRef },
         Category = Rule.Category,
         Message = string.Format(Properties.Resources.TextTagLengthValidatorFailMessage, _taxonomyTagNameService.GetTagFullName(item, document)),
-        PassOrFail = isTagWithinMaximumAnchorLength
+        PassOrFail = isAnchorNonEmpty
       };
     }
 

@@ -28,7 +28,7 @@ namespace Validation.Taxonomy.FormulaParser
         /// <summary>
         /// Matches empty{x}, an operand that stands for x when a value is absent.
         /// </summary>
-        private readonly string EmptValueyStringPattern = @"empty\{(?<fallbackValue>.*?)\}";
+        private readonly string EmptyValueStringPattern = @"empty\{(?<fallbackValue>.*?)\}";
         private readonly string EmptySumPattern = @"sum\(\s*\)";
 
         private readonly Stack<string> _operatorStack = new Stack<string>();
@@ -277,7 +277,7 @@ namespace Validation.Taxonomy.FormulaParser
         private bool TryProcessEmptyValue(string valueString, out IValueElement result)
         {
             result = null;
-            var match = Regex.Match(valueString, EmptValueyStringPattern, RegexOptions.Compiled);
+            var match = Regex.Match(valueString, EmptyValueStringPattern, RegexOptions.Compiled);
 
             if (!match.Success)
             {
