@@ -508,9 +508,9 @@ namespace FormatProviders.Xbrl.Export
         {
             // The element name must be written as alias:name. Without a colon, indexing [1] throws
             // IndexOutOfRangeException.
-            var tdm = typedDomainItem.ElementName.Split(':');
-            var nsAlias = tdm[0];
-            var name = tdm[1];
+            var elementNameParts = typedDomainItem.ElementName.Split(':');
+            var nsAlias = elementNameParts[0];
+            var name = elementNameParts[1];
 
             var ns = _ratDocument.XmlNamespaces.FirstOrDefault(n => n.Alias == nsAlias);
             if (ns == null)

@@ -382,7 +382,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
                     var tagAnchor = document.TagAnchors.Find(tb.GetTagAnchorId());
                     // The data type depends on both the anchor's data type and the taxonomy id of
                     // its first XBRL tag.
-                    var tagDataType = _validationService.GetTagDataType(tagAnchor.Data.Type, FindContinuousTagId(document, tagAnchor));
+                    var tagDataType = _validationService.GetTagDataType(tagAnchor.Data.Type, FindFirstTagTaxonomyId(document, tagAnchor));
                     return (
                         Tag: tb,
                         DataType: tagDataType);
@@ -419,7 +419,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
                 .ToDictionary(x => x.bookmark.Name, x => x.row);
         }
 
-        internal static string FindContinuousTagId(Data.IRatDocument document, Data.ITagAnchor tagAnchor)
+        internal static string FindFirstTagTaxonomyId(Data.IRatDocument document, Data.ITagAnchor tagAnchor)
         {
             // Only the first tag of the anchor is used. An anchor with no tags yields null.
             return tagAnchor.Tags.TryFirst()

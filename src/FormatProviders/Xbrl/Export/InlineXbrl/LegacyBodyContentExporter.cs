@@ -493,10 +493,10 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
 			// those ends fall after the text.
 			ExportSpan();
 
-			Paragraph nestedParagraph = paragraph.TryGetNextParagraph();
-			if (nestedParagraph != null)
+			Paragraph nextParagraph = paragraph.TryGetNextParagraph();
+			if (nextParagraph != null)
 			{
-				DocumentLogPosition nextParagraphStartPosition = nestedParagraph.LogPosition;
+				DocumentLogPosition nextParagraphStartPosition = nextParagraph.LogPosition;
 				// Tag bookmarks ending exactly where the next paragraph starts are closed here, at
 				// the end of this paragraph, so the range end falls inside this paragraph's
 				// markup. This relies on the list being ordered by end position.

@@ -203,12 +203,12 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
             string spanClassName =
                 string.IsNullOrWhiteSpace(spanClass) ? String.Empty : _context.CssClasses.GetOrAddClassNameByClassDefinition(spanClass, "s");
 
-            Option<TextRunStyleContainer> spanFontSizePt = Option<TextRunStyleContainer>.None();
+            Option<TextRunStyleContainer> spanStyleContainer = Option<TextRunStyleContainer>.None();
             Option<Func<TextRunStyleContainer, string, string>> getCriteriaSpanStyle = Option<Func<TextRunStyleContainer, string, string>>.None();
 
             if (rowWrapper.Match(out RowWrapper rw))
             {
-                spanFontSizePt = textRunDisplayStyleContainer.Some();
+                spanStyleContainer = textRunDisplayStyleContainer.Some();
                 // The box left offset applies only when the tag begins exactly at the row's first
                 // position, i.e. on the row where the tag starts.
                 bool shouldAddBoxLeftOffsetIfNeeded =
@@ -217,7 +217,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl
                     (sc, text) => _spanStyleDefinitionService.GetSpanStyle(rw, sc, text, shouldAddBoxLeftOffsetIfNeeded));
             }
 
-            return new TagSpanStyleContainer(spanClassName, spanFontSizePt, getCriteriaSpanStyle);
+            return new TagSpanStyleContainer(spanClassName, spanStyleContainer, getCriteriaSpanStyle);
         }
 
         private Option<TextRun> TryGetFirstTextRun(Bookmark tagBookmark)

@@ -13,7 +13,7 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Extensions
             // "1,5" fails.
             return element.GetAttribute(name)
                 .ToOption()
-                .FastMap(a => { return float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out float doubleValue) ? (Option<float>)doubleValue : Option<float>.None(); });
+                .FastMap(a => { return float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out float floatValue) ? (Option<float>)floatValue : Option<float>.None(); });
         }
     }
 }

@@ -367,9 +367,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Services
 
                 using (var binaryReader = new BinaryReader(stream))
                 {
-                    var appData = new byte[stream.Length];
-                    binaryReader.Read(appData, 0, appData.Length);
-                    return appData;
+                    var encodedImageData = new byte[stream.Length];
+                    binaryReader.Read(encodedImageData, 0, encodedImageData.Length);
+                    return encodedImageData;
                 }
             }
         }

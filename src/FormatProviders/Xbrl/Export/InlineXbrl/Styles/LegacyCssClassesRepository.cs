@@ -85,9 +85,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
 
 			return className;
 
-			string GetClassName(string b)
+			string GetClassName(string classNamePrefix)
 			{
-				return b + "_" + Guid.NewGuid().ToString().Split('-').First().ToUpper();
+				return classNamePrefix + "_" + Guid.NewGuid().ToString().Split('-').First().ToUpper();
 			}
 		}
 

@@ -112,12 +112,11 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
                 .ToList()
                 .FirstOrDefault(cv =>
                 {
-                    // Despite the variable name, this reads the top border of the other cell.
-                    var bottomBorder = cv.Cell.GetActualTopCellBorder();
+                    var topBorder = cv.Cell.GetActualTopCellBorder();
 
-                    return !bottomBorder.IsMissing() &&
+                    return !topBorder.IsMissing() &&
                            cv.TableViewInfo.GetCellBounds(cv)
-                               .Top + bottomBorder.Width == cellBounds.Top;
+                               .Top + topBorder.Width == cellBounds.Top;
                 });
 
             if (prevCellView != null)

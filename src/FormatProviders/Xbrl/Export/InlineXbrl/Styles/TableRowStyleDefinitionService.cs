@@ -45,10 +45,9 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Styles
                 return;
             }
 
-            // Although named as a width, this holds the row height in points.
-            var widthInPts = _unitConverter.ModelUnitsToPointsF(row.Height.Value);
+            var heightInPts = _unitConverter.ModelUnitsToPointsF(row.Height.Value);
 
-            StyleHelper.AppendProperty(styleDefinition, "height", _htmlStyleHelper.GetHtmlSizeInPoints(widthInPts));
+            StyleHelper.AppendProperty(styleDefinition, "height", _htmlStyleHelper.GetHtmlSizeInPoints(heightInPts));
         }
 
         private static void AddDisplayIfNeeded(StringBuilder styleDefinition, TableRow row)

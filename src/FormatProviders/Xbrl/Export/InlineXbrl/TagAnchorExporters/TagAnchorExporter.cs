@@ -59,16 +59,16 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.TagAnchorExporters
             // Materialized once so the sequence is not enumerated again by First and the two
             // filters in WriteAllTags. An empty input writes nothing and leaves
             // WereStartTagsAlreadyExported unchanged.
-            var taggedNamePartRecords = tags.ToList();
-            if (!taggedNamePartRecords.Any())
+            var tagList = tags.ToList();
+            if (!tagList.Any())
                 return;
 
             // Only the first tag supplies the data object, hidden flag and span style used for the
             // value written in EndExportingTags.
-            var record = taggedNamePartRecords.First();
-            InitializeFromFirstTag(record, spanStyleContainer);
-            WritePrefix(record);
-            WriteAllTags(taggedNamePartRecords, areContinuousTags);
+            var firstTag = tagList.First();
+            InitializeFromFirstTag(firstTag, spanStyleContainer);
+            WritePrefix(firstTag);
+            WriteAllTags(tagList, areContinuousTags);
             WereStartTagsAlreadyExported = true;
         }
 
