@@ -255,7 +255,7 @@ namespace DocumentSegments
         {
             RegisterRaSegmentItemSelectorViewModel();
 
-            RegisterRaSegmentConventViewModelFactory();
+            RegisterRaSegmentContentViewModelFactory();
             RegisterCreateNewSegmentDialogViewModelFactory();
 
             RegisterSegmentHierarchyViewModel();
@@ -292,7 +292,7 @@ namespace DocumentSegments
             _container.RegisterType<IRaSegmentItemSelectorViewModel>(injectionFactory);
         }
 
-        private void RegisterRaSegmentConventViewModelFactory()
+        private void RegisterRaSegmentContentViewModelFactory()
         {
             _container.RegisterType<IRaSegmentContentViewModel, RaSegmentContentViewModel>();
             // The factory lambda resolves and registers through the module's _container and never

@@ -48,9 +48,9 @@ namespace DocumentSegments.Services
             var xamlSerializer = new XamlFormatProvider();
             // FileMode.Create overwrites any earlier file; the relative path resolves against the
             // process working directory.
-            using (var ambrFileStream = new FileStream("AssembledDocument_Debug.xml", FileMode.Create))
+            using (var fileStream = new FileStream("AssembledDocument_Debug.xml", FileMode.Create))
             {
-                xamlSerializer.Export(result.Document.DocumentSegments.GetSingleSegmentContent(), ambrFileStream);
+                xamlSerializer.Export(result.Document.DocumentSegments.GetSingleSegmentContent(), fileStream);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
     internal sealed class DocumentAssemblyPostprocessorFactory : IDocumentAssemblyPostprocessorFactory
     {
         private readonly IUnityContainer _container;
-        private readonly List<IDocumentAssemblyPostprocessor> _preprocessors = new List<IDocumentAssemblyPostprocessor>();
+        private readonly List<IDocumentAssemblyPostprocessor> _postprocessors = new List<IDocumentAssemblyPostprocessor>();
 
         public DocumentAssemblyPostprocessorFactory(IUnityContainer container)
         {
@@ -34,16 +34,16 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 
         public IReadOnlyCollection<IDocumentAssemblyPostprocessor> GetDocumentAssemblyPostprocessors()
         {
-            return _preprocessors.AsReadOnly();
+            return _postprocessors.AsReadOnly();
         }
 
-        private void RegisterPostprocessor<T>(T preprocessor)
+        private void RegisterPostprocessor<T>(T postprocessor)
             where T : class, IDocumentAssemblyPostprocessor
         {
             // A postprocessor that fails to resolve to null throws InvalidOperationException
             // naming the interface, rather than being silently dropped.
-            Ensure.That(preprocessor).IsNotNull(t => t.Custom(p => new System.InvalidOperationException($"Cannot resolve Document Assembly Postprocessor: {typeof(T).Name}")));
-            _preprocessors.Add(preprocessor);
+            Ensure.That(postprocessor).IsNotNull(t => t.Custom(p => new System.InvalidOperationException($"Cannot resolve Document Assembly Postprocessor: {typeof(T).Name}")));
+            _postprocessors.Add(postprocessor);
         }
     }
 }

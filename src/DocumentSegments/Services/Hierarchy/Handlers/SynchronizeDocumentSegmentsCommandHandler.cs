@@ -108,11 +108,11 @@ namespace DocumentSegments.Services.Hierarchy.Handlers
             // The query is lazy, so TryFindSegmentItem runs once per child as the loop enumerates
             // it; the lookup searches the whole target document, so an item found under a
             // different parent counts as reordered and is moved across containers.
-            var commands = sourceContainer.Children
+            var reorderedItems = sourceContainer.Children
                 .Select(si => (SourceItem: si, TargetItem: TryFindSegmentItem(targetDocument, si)))
                 .Where(x => x.TargetItem != null && IsReordered(x.SourceItem, x.TargetItem));
 
-            foreach (var (sourceItem, targetItem) in commands)
+            foreach (var (sourceItem, targetItem) in reorderedItems)
             {
                 try
                 {
