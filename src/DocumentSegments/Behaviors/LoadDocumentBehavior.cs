@@ -98,7 +98,7 @@ namespace DocumentSegments.Behaviors
             }
         }
 
-        private void OnCurrentSegmentChanged(object a, PropertyChangedEventArgs __)
+        private void OnCurrentSegmentChanged(object _, PropertyChangedEventArgs __)
         {
             UpdateDocument();
         }
@@ -165,7 +165,7 @@ namespace DocumentSegments.Behaviors
             RaiseActiveSegmentChangedEvent();
         }
 
-        private void HistoryOnOperationCompleted(object a, EventArgs __)
+        private void HistoryOnOperationCompleted(object _, EventArgs __)
         {
             // Every completed history operation marks the document dirty and reports the loaded
             // segment as changed.

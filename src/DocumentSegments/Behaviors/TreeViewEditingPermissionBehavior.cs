@@ -25,7 +25,7 @@ namespace DocumentSegments.Behaviors
             WeakEventManager<RadTreeView, RadTreeViewItemEditedEventArgs>.AddHandler(AssociatedObject, nameof(AssociatedObject.EditStarted), OnEditStarted);
         }
 
-        private void CancelCurrentEditing(DocumentClosingEvent a)
+        private void CancelCurrentEditing(DocumentClosingEvent _)
         {
             // Cancelling avoids committing a rename against a document that is being closed.
             AssociatedObject.SelectedContainer?.CancelEdit();

@@ -91,7 +91,7 @@ namespace DocumentSegments.ViewModels.Commands
 		/// Async void because it is a command delegate; every failure after the path is chosen must
 		/// be caught here, since nothing awaits this method.
 		/// </summary>
-		private async void DoAddSegmentFromWord(object a)
+		private async void DoAddSegmentFromWord(object _)
 		{
 			string path = _pathSelectionService.TryGetOpenPath(global::Services.Application.Contracts.PathFilter.WordFile);
 
@@ -130,7 +130,7 @@ namespace DocumentSegments.ViewModels.Commands
 		/// Import is allowed only in editor mode, and only when the selected tree item can hold
 		/// children.
 		/// </summary>
-		private bool CanAddSegmentFromWord(object a)
+		private bool CanAddSegmentFromWord(object _)
 		{
 			return _documentEditorState.EditorMode == DocumentEditorMode.Editable
 				&& TreeViewModel.SegmentItemSelector.SelectedItem is IRaSegmentItemContainerViewModel;

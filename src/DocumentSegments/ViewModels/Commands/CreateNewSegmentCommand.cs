@@ -34,12 +34,12 @@ namespace DocumentSegments.ViewModels.Commands
         /// The selected item is cast directly. CanCreateNewSegment ensures it is a container when
         /// the command is enabled.
         /// </summary>
-        private void DoCreateNewSegment(object a)
+        private void DoCreateNewSegment(object _)
         {
             CreateNewSegment((IRaSegmentItemContainerViewModel)TreeViewModel.SegmentItemSelector.SelectedItem);
         }
 
-        private bool CanCreateNewSegment(object a)
+        private bool CanCreateNewSegment(object _)
         {
             // New segments can be created only in segment-edit mode and only inside a container
             // item.
