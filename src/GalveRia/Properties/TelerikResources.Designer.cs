@@ -1,6 +1,6 @@
-// Written for a gap: App's start hands Telerik's LocalizationManager the strings of a
-// TelerikResources resource file that didn't come with the program. TelerikResources.resx holds
-// none, so Telerik's controls keep their own texts.
+// App's start hands Telerik's LocalizationManager the strings of a TelerikResources resource
+// file that didn't come with the program. TelerikResources.resx holds none, so Telerik's
+// controls keep their own texts.
 namespace GalveRia.Properties {
     using System.Resources;
 
