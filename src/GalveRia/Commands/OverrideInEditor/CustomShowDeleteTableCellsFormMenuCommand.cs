@@ -2,7 +2,7 @@ using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Commands.Internal;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 using Services.Contracts.Events;
 using Common.DevExpressExtensions;
 using Common.Events;
@@ -33,7 +33,7 @@ namespace GalveRia.Commands.OverrideInEditor
             // Enabled only when the base allows it and the WPF control reports a selection
             // suitable for table operations.
             state.Enabled = state.Enabled
-                            && (Control as DevregressXpfRichEditCtl)?.IsSelectionSuitableForTableOperations() == true;
+                            && (Control as RichEditControl)?.IsSelectionSuitableForTableOperations() == true;
         }
 
 

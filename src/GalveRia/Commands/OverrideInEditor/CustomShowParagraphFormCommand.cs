@@ -3,7 +3,7 @@ using Common.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 using System.Windows.Controls;
 using System.Windows;
 
@@ -28,8 +28,8 @@ namespace GalveRia.Commands.OverrideInEditor
 
             // This replaces the base Enabled value instead of combining with it; a non-Grid parent
             // or a missing control disables the command.
-            state.Enabled = ((Control as DevregressXpfRichEditCtl)?.Parent as Grid)?.IsVisible == true
-                            && (Control as DevregressXpfRichEditCtl)?.ReadOnly == false;
+            state.Enabled = ((Control as RichEditControl)?.Parent as Grid)?.IsVisible == true
+                            && (Control as RichEditControl)?.ReadOnly == false;
         }
 
 

@@ -8,7 +8,7 @@ using DevExpress.XtraRichEdit.Commands;
 using EnsureThat;
 using Services.Contracts.Events;
 using Services.Presentation.Contracts;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 
 namespace GalveRia.Commands.OverrideInEditor
 {
@@ -67,7 +67,7 @@ namespace GalveRia.Commands.OverrideInEditor
         {
             // Leaves everything as is when the control is not the WPF editor or the selection
             // counts as suitable.
-            if (!(Control is DevregressXpfRichEditCtl control)
+            if (!(Control is RichEditControl control)
                 || control.IsSuitableSelection())
             {
                 return;

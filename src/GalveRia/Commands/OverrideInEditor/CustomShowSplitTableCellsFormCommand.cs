@@ -4,7 +4,7 @@ using Common.Events;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 
 namespace GalveRia.Commands.OverrideInEditor
 {
@@ -27,7 +27,7 @@ namespace GalveRia.Commands.OverrideInEditor
             // Only narrows the base state; any control other than the WPF editor disables the
             // command.
             state.Enabled = state.Enabled
-                            && (Control as DevregressXpfRichEditCtl)?.IsSelectionSuitableForTableOperations() == true;
+                            && (Control as RichEditControl)?.IsSelectionSuitableForTableOperations() == true;
         }
 
 

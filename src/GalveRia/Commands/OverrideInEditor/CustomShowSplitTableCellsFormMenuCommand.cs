@@ -1,4 +1,4 @@
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 using Services.Contracts.Events;
 using Common.DevExpressExtensions;
 using Common.Events;
@@ -29,7 +29,7 @@ namespace GalveRia.Commands.OverrideInEditor
             // Requires both the base state and a selection suitable for table operations on the
             // WPF control.
             state.Enabled = state.Enabled
-                            && (Control as DevregressXpfRichEditCtl)?.IsSelectionSuitableForTableOperations() == true;
+                            && (Control as RichEditControl)?.IsSelectionSuitableForTableOperations() == true;
         }
 
 

@@ -1,6 +1,6 @@
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands.Internal;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 using Services.Contracts.Events;
 using Common.Events;
 using DevExpress.Utils.Commands;

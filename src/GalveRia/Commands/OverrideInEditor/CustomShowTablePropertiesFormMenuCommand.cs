@@ -2,7 +2,7 @@ using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Commands.Internal;
-using DevregressXpfRichEditCtl = DevExpress.Xpf.RichEdit.RichEditControl;
+using RichEditControl = DevExpress.Xpf.RichEdit.RichEditControl;
 using Services.Contracts.Events;
 using Common.Events;
 
