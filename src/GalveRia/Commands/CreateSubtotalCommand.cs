@@ -142,14 +142,14 @@ namespace GalveRia.Commands
             // Only the row that holds each selection's start is scanned. A cell in that row is
             // taken when the selection contains the cell's start position.
             var ecs = documentContent.Selections
-                .SelectMany(s => ((SubDocument)documentContent).Tables.GetTableCell(s.Start).Row.Cells
+                .SelectMany(s => documentContent.Tables.GetTableCell(s.Start).Row.Cells
                     .Where(c => s.Contains(c.Range.Start)));
 
             foreach (var e in ecs)
             {
                 // Only anchor bookmarks inside the cell are read, and their tag anchor ids become
                 // the candidate values.
-                var dataObjectsIdsInThisCell = ((SubDocument)documentContent).Bookmarks.Get(e.Range)
+                var dataObjectsIdsInThisCell = documentContent.Bookmarks.Get(e.Range)
                     .Where(b => b.IsAnchorBookmark())
                     .Select(b => b.GetTagAnchorId());
                 AddNumericDataObjectsInMatrix(e.Row.Index, e.Index, dataObjectsIdsInThisCell);

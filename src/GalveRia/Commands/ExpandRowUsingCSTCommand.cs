@@ -472,7 +472,7 @@ namespace GalveRia.Commands
 										{
 											if (anchor2.First().Data.AdaptorType == "Excel.ExcelAddressDataAdaptor")
 											{
-												string address = anchor2.First().Data.Configuration["CellAddress"] as string;
+												string address = anchor2.First().Data.Configuration["CellAddress"];
 												if (address != null)
 												{
 													string[] combined = Regex.Split(address, @"(?<=\D)(?=\d)|(?<=\d)(?=\D)");

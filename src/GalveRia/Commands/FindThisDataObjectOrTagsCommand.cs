@@ -45,7 +45,7 @@ namespace GalveRia.Commands
         public override bool CanExecute(object parameter)
         {
             var canExecute = false;
-            var ratDocument = this._avm.CurrentDocument as IRatDocument;
+            var ratDocument = this._avm.CurrentDocument;
             if (!this._avm.IsInWindowClosingProcess && ratDocument != null)
             {
                 // The caret may sit just after the end of an annotation, so a miss at the caret is
@@ -77,7 +77,7 @@ namespace GalveRia.Commands
 
         private void _tvm_TagsPaneLoaded(Object sender, EventArgs e)
         {
-            var ratDocument = this._avm.CurrentDocument as IRatDocument;
+            var ratDocument = this._avm.CurrentDocument;
             // Unlike CanExecute, this does not retry one position back, so a caret just past an
             // annotation can yield no annotations and select nothing.
             var annotations = TaggingHelper.GetContainingAnnotations(ratDocument.CurrentSegment.Content, ratDocument.CurrentSegment.Content.CaretPosition);

@@ -87,7 +87,7 @@ namespace GalveRia.Commands
             if (param.Document != null && param.UpdateManualTagsOnly != null)
             {
                 var tagsToUpdate = ImportValues(param.Document, param.UpdateManualTagsOnly.Value);
-                Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     if (tagsToUpdate.Any())
                     {
@@ -98,7 +98,7 @@ namespace GalveRia.Commands
                     {
                         _messageService.ShowInformation(GalveRia.Properties.Resources.ImportValuesCommandNoTagsUpdatedMessage);
                     }
-                }));
+                });
             }
             else
             {
@@ -107,12 +107,12 @@ namespace GalveRia.Commands
 
             // Always runs after either branch so the layout, busy indicator and cursor saved in
             // Execute are restored exactly once.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 _avm.ResumeEditorLayout();
                 _avm.EndUILevelBusyIndicator();
                 _avm.RestoreCursorPosition();
-            }));
+            });
         }
 
         private IReadOnlyCollection<string> ImportValues(IRatDocument targetFile, bool updateManualTagsOnly)

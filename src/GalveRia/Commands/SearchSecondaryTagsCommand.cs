@@ -117,7 +117,7 @@ namespace GalveRia.Commands
                 
                 foreach (var t in tln1.Children)
                 {
-                    var tn = (TaxonomyData.HypercubeNode)t;
+                    var tn = t;
 
                     // Every node starts dimmed and is lifted below only when it or something under
                     // it matches, so leftovers from an earlier search are cleared.

@@ -272,7 +272,7 @@ namespace GalveRia.Commands
                         Dispatcher.Invoke(() =>
                         {
                             _tvm.SetSearchTextInTaxonomyViewer();
-                            _tvm.ClearCommand.Execute((object)null);
+                            _tvm.ClearCommand.Execute(null);
                         }, DispatcherPriority.Send);
                         break;
                     }
@@ -400,7 +400,7 @@ namespace GalveRia.Commands
                 Dispatcher.Invoke(() =>
                 {
                     this._tvm.SetSearchTextInTaxonomyViewer();
-                    this._tvm.ClearCommand.Execute((object)null);
+                    this._tvm.ClearCommand.Execute(null);
                 }, DispatcherPriority.Send);
 
                 _tvm.CollapseTaxonomyView();

@@ -66,7 +66,7 @@ namespace GalveRia.Commands.Clipboard
                 // inside the table, which the auto-fit dialog acts on.
                 editorService.Document.CaretPosition.MoveToPrevious();
 
-                ((ICommand)_showAutoFitDialogCommand).Execute(null);
+                _showAutoFitDialogCommand.Execute(null);
             }
         }
 

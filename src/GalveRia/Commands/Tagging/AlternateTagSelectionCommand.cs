@@ -31,7 +31,7 @@ namespace GalveRia.Commands.Tagging
 
         private void DoAlternateTagSelection()
         {
-            ((ICommand) _tagSelectionCommand).Execute(TaggingOperation.AlternateTag);
+            _tagSelectionCommand.Execute(TaggingOperation.AlternateTag);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace GalveRia.Commands.Tagging
             return (document.Selections.Count > 1 ||
                     document.GetFromCurrentSubDocument(sd => sd.Tables.GetTableCell(document.Selection.Start) !=
                                                              sd.Tables.GetTableCell(document.Selection.End)))
-                   && ((ICommand) _tagSelectionCommand).CanExecute(TaggingOperation.AlternateTag);
+                   && _tagSelectionCommand.CanExecute(TaggingOperation.AlternateTag);
         }
     }
 }

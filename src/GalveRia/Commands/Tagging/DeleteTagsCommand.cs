@@ -32,17 +32,17 @@ namespace GalveRia.Commands.Tagging
       {
          // Only the selection-based command runs, with null items. CanExecute is checked again
          // because the state may have changed since CanDeleteTags ran.
-         if (!((ICommand)_deleteSelectedTagsCommand).CanExecute(null))
+         if (!_deleteSelectedTagsCommand.CanExecute(null))
          {
             return;
          }
-         ((ICommand)_deleteSelectedTagsCommand).Execute(null);
+         _deleteSelectedTagsCommand.Execute(null);
       }
 
       private bool CanDeleteTags()
       {
          // Enabled when either command can run, though execution only uses the selection command.
-         return ((ICommand)_deleteSegmentItemTagsCommand).CanExecute(null) || ((ICommand)_deleteSelectedTagsCommand).CanExecute(null);
+         return _deleteSegmentItemTagsCommand.CanExecute(null) || _deleteSelectedTagsCommand.CanExecute(null);
       }
    }
 }

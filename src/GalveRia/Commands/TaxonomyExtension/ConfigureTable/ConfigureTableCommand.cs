@@ -43,7 +43,7 @@ namespace GalveRia.Commands.TaxonomyExtension.ConfigureTable
                 .Raise(new NotificationWithParams
                 {                   
                     Title = string.Format(GalveRia.Properties.Resources.ConfigureTableDialogTitle,
-                        ((TaxonomyNodeBase) _currentlyTaggingStateService.SelectedSection).DisplayLabel),
+                        _currentlyTaggingStateService.SelectedSection.DisplayLabel),
                     Content = _configureTableViewModelFactory.Invoke(),
                     InteractionParams = new ConfigureTableInteractionParams(_taxonomyViewModel.CurrentTaxonomy)
                 });
