@@ -126,13 +126,13 @@ namespace Controls
 			}
 
 			// scrolling needs to happen first, then selection changed to avoid flicking in/out of edit mode
-			Dispatcher.BeginInvoke((Action)(() => _vm.ChangeSelection(anchorIds)));
+			Dispatcher.BeginInvoke(() => _vm.ChangeSelection(anchorIds));
 		}
 
 		private void MouseLeftButtonUpHandler(object o, MouseButtonEventArgs e)
 		{
 			// click happens, but mouse up may or may not happen on cell, ensure we clear the selection when we didn't hit one
-			Dispatcher.BeginInvoke((Action)(() => { if(_vm != null) _vm.ChangeSelection(new List<string>());}));
+			Dispatcher.BeginInvoke(() => { if(_vm != null) _vm.ChangeSelection(new List<string>());});
 			// Marking the event handled stops the mouse-up from bubbling to parents of this
 			// control.
 			e.Handled = true;
@@ -214,8 +214,8 @@ namespace Controls
 			foreach(var cell in _cells)
 			{
 				var cellData =
-					((ITablesContainer)_currentDocumentService.CurrentDocument).TableCells.GetCellByCellData(_vm.Reference.ReferenceId,
-					                                                                                         cell);
+					_currentDocumentService.CurrentDocument.TableCells.GetCellByCellData(_vm.Reference.ReferenceId,
+					                                                                     cell);
 				var child = new TableVirtualChild(cell, 
 															 cellData,
 															 MaxColumnWidth,

@@ -126,7 +126,7 @@ namespace GalveRia.TagsPaneView
             // Runs synchronously on the dispatcher so that bindings and the dependent
             // notifications raised in ProcessPropertyChanged happen on the UI thread before the
             // parent is told.
-            Dispatcher.Invoke((Action)delegate
+            Dispatcher.Invoke(delegate
                 {
                     ProcessPropertyChanged(e);
                 });

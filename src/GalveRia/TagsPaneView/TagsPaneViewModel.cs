@@ -713,7 +713,7 @@ namespace GalveRia.TagsPaneView
 
         private bool CanExecuteDeleteContainersCommand(object parameter)
         {
-            return ((ICommand)_deleteSelectedTagsCommand).CanExecute(SelectedContainersXbrlDisplayItems.ToList());
+            return _deleteSelectedTagsCommand.CanExecute(SelectedContainersXbrlDisplayItems.ToList());
         }
 
         public void ExecuteDeleteContainersCommand(object parameter)
