@@ -62,7 +62,7 @@ namespace GalveRia.Commands
 
 		#region Public Methods
 
-		public override bool CanExecute(object a)
+		public override bool CanExecute(object parameter)
 		{
 			return _documentEditorState.IsCurrentSegmentEditable && _tableSelectionStatusService.IsCaretPositionInsideTable;
 		}

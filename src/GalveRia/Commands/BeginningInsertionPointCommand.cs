@@ -55,14 +55,14 @@ namespace GalveRia.Commands
 
 		#region Public Methods
 
-		public override bool CanExecute(object a)
+		public override bool CanExecute(object parameter)
 		{
 			// Not offered in the tables or entity views, where paragraph-level text insertion does
 			// not apply.
 			return _documentEditorState.IsCurrentSegmentEditable && _documentEditorTypeService.EditorType != DocumentEditorType.TablesView && _documentEditorTypeService.EditorType != DocumentEditorType.EntityView;
 		}
 
-		public override void Execute(object a)
+		public override void Execute(object parameter)
 		{
 			_logger.Info("Add beginning insertion point space.");
 			var caretParagraph = _currentDocumentEditorService.CurrentDocumentEditor.Document.CaretPosition.GetCurrentParagraphBox().AssociatedParagraph;

@@ -39,14 +39,14 @@ namespace GalveRia.Commands
         /// <summary>
         /// Table and footer editors are excluded, as is any segment that is not editable.
         /// </summary>
-        public override bool CanExecute(object a)
+        public override bool CanExecute(object parameter)
         {
             return _documentEditorState.IsCurrentSegmentEditable &&
                    _documentEditorTypeService.EditorType != DocumentEditorType.TableEditor &&
                     _documentEditorTypeService.EditorType != DocumentEditorType.FooterEditor;
         }
 
-        public override void Execute(object a)
+        public override void Execute(object parameter)
         {
             _logger.Info("Add end insertion point space.");
 

@@ -75,7 +75,7 @@ namespace GalveRia.Commands
           _currentDocumentService = currentDocumentService;
       }
 
-      public override bool CanExecute(object a)
+      public override bool CanExecute(object parameter)
       {
          return !_avm.IsInWindowClosingProcess && _currentDocumentService.CurrentDocument != null
                && !_currentDocumentService.CurrentDocument.TagAnchors.IsEmpty

@@ -123,7 +123,7 @@ namespace GalveRia.Commands
         /// <summary>
         /// Blocked while the main window is closing so the wizard cannot open over a shutdown.
         /// </summary>
-        public bool CanOpenNewDocumentWizard(NewDocumentWizardParameter a) => !_avm.IsInWindowClosingProcess;
+        public bool CanOpenNewDocumentWizard(NewDocumentWizardParameter parameter) => !_avm.IsInWindowClosingProcess;
 
         public async Task DoOpenNewDocumentWizard(NewDocumentWizardParameter newDocParam)
         {

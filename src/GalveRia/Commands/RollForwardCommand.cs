@@ -50,13 +50,13 @@ namespace GalveRia.Commands
             _logger = logger;
         }
 
-        public override bool CanExecute(object a)
+        public override bool CanExecute(object parameter)
         {
             // Disabled while the main window is closing or no document is open.
             return !_avm.IsInWindowClosingProcess && _avm.CurrentDocument != null;
         }
 
-        public override void Execute(object a)
+        public override void Execute(object parameter)
         {
             _logger.Info("Run roll forward.");
             // The licence service notifies the user itself on failure, so this only returns.

@@ -29,7 +29,7 @@ namespace GalveRia.DpmServices
         /// A table with no SQL match parses as unsuccessful, with zero columns and no explicit
         /// dimensions.
         /// </summary>
-        public Models.VariableRowImportTemplateParsingResult Parse(Models.SqlEmptyVariableRowSource a)
+        public Models.VariableRowImportTemplateParsingResult Parse(Models.SqlEmptyVariableRowSource source)
         {
             return new Models.VariableRowImportTemplateParsingResult(
                 false,

@@ -54,12 +54,12 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable
             RemoveDomainCommand = new DelegateCommand(ExecuteRemoveDomain, CanExecuteRemoveDomain);
         }
 
-        private bool CanAddDomainMemberAndSetFocus(object a)
+        private bool CanAddDomainMemberAndSetFocus(object parameter)
         {
             return SelectedAxis != null;
         }
 
-        private void DoAddDomainMemberAndSetFocus(object a)
+        private void DoAddDomainMemberAndSetFocus(object parameter)
         {
             // Adds under the selected member, or under the axis when no member is selected.
             AddDomainMemberCommand.Execute(SelectedParentForDomainMemberNodeAdding);
@@ -220,7 +220,7 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable
         /// Axes is reloaded from the hypercube and the first axis is selected, since the removed
         /// axis may have been the selected one.
         /// </summary>
-        private void ExecuteRemoveAxis(object a)
+        private void ExecuteRemoveAxis(object parameter)
         {
             _definitionNodeRemovingService.TryRemoveDimensionNode(SelectedAxis);
             // Assigning Axes does not move the collection-changed handler, which stays on the
@@ -229,19 +229,19 @@ namespace GalveRia.TaxonomyExtension.ConfigureTable
             SelectedAxis = Axes.FirstOrDefault();
         }
 
-        private bool CanExecuteRemoveAxis(object a)
+        private bool CanExecuteRemoveAxis(object parameter)
         {
             return SelectedAxis != null;
         }
 
-        private void ExecuteRemoveDomain(object a)
+        private void ExecuteRemoveDomain(object parameter)
         {
             _definitionNodeRemovingService.TryRemoveDomainMemberNode(SelectedMember as DomainMemberNode);
             AxisMembers = SelectedAxis?.Domains;
             SelectedMember = AxisMembers?.FirstOrDefault();
         }
 
-        private bool CanExecuteRemoveDomain(object a)
+        private bool CanExecuteRemoveDomain(object parameter)
         {
             // Only extension members can be removed, and never one that is or contains the default
             // member.
