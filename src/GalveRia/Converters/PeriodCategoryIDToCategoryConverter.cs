@@ -33,12 +33,11 @@ namespace GalveRia.Converters
 					List<string> list = new List<string>();
 					foreach (var p in periodCategoryList.ToList())
 					{
-						// Uses literal 1 and 2 for previous and current period, unlike the enum
-						// casts in the single-value branch; other values are skipped.
-						if (p == 1)
+						// Other values are skipped.
+						if (p == (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod)
 							list.Add(Resources.PeriodCategoryPreviousPeriod);
 
-						if (p == 2)
+						if (p == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod)
 							list.Add(Resources.PeriodCategoryCurrentPeriod);
 					}
 					return list;

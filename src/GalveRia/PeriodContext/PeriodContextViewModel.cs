@@ -275,8 +275,8 @@ namespace GalveRia.PeriodContext
         /// <value> The category IDS. </value>
         public List<int> PeriodCategoryIDs => new List<int>
         {
-            1,
-            2
+            XbrlPeriod.PreviousPeriodCategoryId,
+            XbrlPeriod.CurrentPeriodCategoryId
         };
 
         /// <summary>
@@ -642,7 +642,7 @@ namespace GalveRia.PeriodContext
                                                ? new ObservableCollection<XbrlPeriod>(
                                                     _avm.CurrentDocument.Periods.Where(
                                                         p => p.EndDate == null && p.IsDefault
-                                                             && p.CategoryId == 2
+                                                             && p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId
                                                              && p.Role == PeriodRole.Period
                                                              && p.Type == PeriodType.Instant))
                                                : new ObservableCollection<XbrlPeriod>(
@@ -919,7 +919,7 @@ namespace GalveRia.PeriodContext
             // PeriodTypeToAdd was just set to Duration, so this always selects Amortization.
             PeriodRoleToAdd = PeriodTypeToAdd == PeriodType.Instant ? PeriodRole.Depreciation : PeriodRole.Amortization;
             // The default category for a new period is 2.
-            PeriodCategoryToAdd = 2;
+            PeriodCategoryToAdd = XbrlPeriod.CurrentPeriodCategoryId;
             var now = DateTime.Now;
             // The default is the current calendar year. For year Y, the end is 31 Dec Y and the
             // start is 31 Dec Y minus one year plus one day, which is 1 Jan Y.
@@ -1015,7 +1015,7 @@ namespace GalveRia.PeriodContext
             PeriodTypeToAdd = PeriodType.Duration;
             EndDateIsEnabled = true;
             NameToAdd = string.Empty;
-            PeriodCategoryToAdd = 2;
+            PeriodCategoryToAdd = XbrlPeriod.CurrentPeriodCategoryId;
             var now = DateTime.Now;
             PeriodToAddEndDate = new DateTime(now.Year, 12, 31);
             var date = PeriodToAddEndDate;
@@ -1611,7 +1611,7 @@ namespace GalveRia.PeriodContext
                 _avm.CurrentDocument.Periods.FirstOrDefault(
                     p =>
                     p.IsDefault && p.Type == PeriodType.Instant && p.Role == PeriodRole.Period
-                    && p.CategoryId == 2);
+                    && p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId);
 
             // The report date follows the default period's start date, and only when that period
             // was the one just edited.
