@@ -95,7 +95,7 @@ namespace GalveRia.DpmServices
         public void CreateTableOfContentsSheet(ExcelFile file, ExcelTemplateTableOfContents toc)
         {
             // The sheet is selected by name if present, otherwise by position 2.
-            FlexCelHelper.SelectSheetByNameOrIndex(file, "TOC", 2);
+            FlexCelHelper.SelectSheetByNameOrIndex(file, "TOC", ExcelImportTemplateSheets.TocIndex);
             file.SheetName = "TOC";
             file.SetCellFromHtml(1, 3, "<b><font Size='3'>Table of Contents</b></font>");
             file.SetColWidth(3, 50000);
@@ -128,7 +128,7 @@ namespace GalveRia.DpmServices
 
         public void CreateFactListSheet(ExcelFile file)
         {
-            FlexCelHelper.SelectSheetByNameOrIndex(file, "Fact List", 3);
+            FlexCelHelper.SelectSheetByNameOrIndex(file, "Fact List", ExcelImportTemplateSheets.FactListIndex);
             file.SheetName = "Fact List";
             file.SetCellValue(1, 1, "Table");
             file.SetCellValue(1, 2, "Sheet");

@@ -40,7 +40,7 @@ namespace GalveRia.DpmServices
         {
             // Selects the sheet named "Cover Page", falling back to the first sheet, and then
             // renames it so the name is the same whichever one was found.
-            file.SelectSheetByNameOrIndex("Cover Page", 1);
+            file.SelectSheetByNameOrIndex("Cover Page", ExcelImportTemplateSheets.CoverPageIndex);
             file.SheetName = "Cover Page";
 
             SetColumnSizes(file);
