@@ -672,10 +672,10 @@ namespace GalveRia.DpmServices
 
         private bool GetReverseSignageConvention(ITableEditor table)
         {
-            var tables = _currentDocumentService.CurrentDocument.XbrlTags.GetTagsByTableId(table.Reference.ReferenceId).ToList();
+            var tags = _currentDocumentService.CurrentDocument.XbrlTags.GetTagsByTableId(table.Reference.ReferenceId).ToList();
             // The convention of the first tag for the table applies to the whole table; with no
             // tags it is false.
-            return tables.Any() && tables.First().UseReversedSignageConvention;
+            return tags.Any() && tags.First().UseReversedSignageConvention;
         }
 
         private void GenerateRowHeaders(XlsFile file, ITableEditor table, int rowOffset, int columnOffset, int whereToStartInsertingTableColumnIndex, int lastColumnHeaderRowIndex, DpmTablesToExcelExportOptions options)
@@ -854,23 +854,21 @@ namespace GalveRia.DpmServices
             {
                 var rows = rowCodeCoordinates.Select(r => r.RowIndex).Distinct().ToList();
                 var cols = rowCodeCoordinates.Select(r => r.ColumnIndex).Distinct().ToList();
-                // The names are swapped: columns span mergeRowIndex to mergeColumnIndex and rows
-                // span startRowIndex to startColumnIndex.
-                var mergeRowIndex = cols.Min();
-                var mergeColumnIndex = cols.Max();
+                var startColumnIndex = cols.Min();
+                var endColumnIndex = cols.Max();
                 var startRowIndex = rows.Min();
-                var startColumnIndex = rows.Max();
+                var endRowIndex = rows.Max();
 
-                for (var rowIndex = startRowIndex; rowIndex <= startColumnIndex; rowIndex++)
+                for (var rowIndex = startRowIndex; rowIndex <= endRowIndex; rowIndex++)
                 {
                     var columnIndicesWithValue = rcCodeCoordinates.Where(info => info.RowIndex == rowIndex).Select(info => info.ColumnIndex).Distinct().ToList();
-                    for (var columnIndex = mergeRowIndex; columnIndex <= mergeColumnIndex; columnIndex++)
+                    for (var columnIndex = startColumnIndex; columnIndex <= endColumnIndex; columnIndex++)
                     {
                         // Cells that already hold a header value keep their style; only the gaps
                         // inside merged row headers are filled.
                         if (columnIndicesWithValue.Contains(columnIndex)) continue;
                         var border = CellBorders.Left;
-                        if (rowIndex == startColumnIndex)
+                        if (rowIndex == endRowIndex)
                         {
                             border = border | CellBorders.Bottom;
                         }
@@ -996,14 +994,14 @@ namespace GalveRia.DpmServices
                 ApplyStyle(file, noEditableCell.RowIndex, noEditableCell.ColumnIndex, noEditableCell.RowIndex, noEditableCell.ColumnIndex, CellTypeEnum.ColumnHeaderCell, CellBorders.Left | CellBorders.Right, DataType.Metric, TVFlxAlignment.bottom, THFlxAlignment.center, options);
             }
 
-            var labels = colHeaderCells.Select(cell => cell.X).Max();
+            var maxColumnHeaderX = colHeaderCells.Select(cell => cell.X).Max();
 
             // The row after the last header row holds RC codes and marks where row headers and
             // content begin.
             lastColumnHeaderRowIndex = currentRowIndex + 1;
             // Hidden list columns start past the rightmost table column with room for the margin
             // and typed-row columns, so they never overlap visible data.
-            var qNameIndexInitialValue = table.Definition.IsTypedRows ? labels + extraColumnsForVariableRowTable + 3 : labels + 3;
+            var qNameIndexInitialValue = table.Definition.IsTypedRows ? maxColumnHeaderX + extraColumnsForVariableRowTable + 3 : maxColumnHeaderX + 3;
             qNameIndex = qNameIndexInitialValue;
 
             foreach (var rcCoordinate in rcCodeCoordinates)
@@ -1016,9 +1014,9 @@ namespace GalveRia.DpmServices
 
             if (!colHeaderCells.Any(cell => cell.Labels.Any()))
             {
-                for (var numberOfColumns = minX; numberOfColumns <= maxX; numberOfColumns++)
+                for (var columnIndex = minX; columnIndex <= maxX; columnIndex++)
                 {
-                    ApplyStyle(file, lastColumnHeaderRowIndex, numberOfColumns, lastColumnHeaderRowIndex, numberOfColumns, CellTypeEnum.ColumnHeaderCell, CellBorders.Left | CellBorders.Right | CellBorders.Bottom, DataType.Numeric, TVFlxAlignment.bottom, THFlxAlignment.center, options);
+                    ApplyStyle(file, lastColumnHeaderRowIndex, columnIndex, lastColumnHeaderRowIndex, columnIndex, CellTypeEnum.ColumnHeaderCell, CellBorders.Left | CellBorders.Right | CellBorders.Bottom, DataType.Numeric, TVFlxAlignment.bottom, THFlxAlignment.center, options);
                 }
             }
 
@@ -1403,8 +1401,8 @@ namespace GalveRia.DpmServices
 
         private void AddXColumnHeaders(ITableEditor table, List<ExcelHeaderInfo> headers)
         {
-            var labels = table.Definition.Columns - table.Definition.ColumnOffset;
-            for (var i = 0; i < labels; i++)
+            var columnsForX = table.Definition.Columns - table.Definition.ColumnOffset;
+            for (var i = 0; i < columnsForX; i++)
             {
                 // Takes the lowest labelled header cell in the column, so the most specific label
                 // names it.
