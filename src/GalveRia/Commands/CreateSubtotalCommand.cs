@@ -155,20 +155,18 @@ namespace GalveRia.Commands
                 AddNumericDataObjectsInMatrix(e.Row.Index, e.Index, dataObjectsIdsInThisCell);
             }
 
-            // Despite their names, col holds the distinct row indices and row holds the distinct
-            // column indices.
-            var col = _matrix.Select(ci => ci.RowIndex).Distinct().ToList();
-            var row = _matrix.Select(ci => ci.ColumnIndex).Distinct().ToList();
+            var rowIndices = _matrix.Select(ci => ci.RowIndex).Distinct().ToList();
+            var columnIndices = _matrix.Select(ci => ci.ColumnIndex).Distinct().ToList();
 
             // Rows are offered only when values span more than one column. In that case every row
             // index that has a value is offered. For example, values at (0,1), (0,2) and (1,1)
             // give rows {0,1} and columns {1,2}, so both lists are filled.
-            if (row.Count > 1)
-                _processableRowIndices.AddRange(col);
+            if (columnIndices.Count > 1)
+                _processableRowIndices.AddRange(rowIndices);
 
             // Columns are offered only when values span more than one row.
-            if (col.Count > 1)
-                _processableColumnIndices.AddRange(row);
+            if (rowIndices.Count > 1)
+                _processableColumnIndices.AddRange(columnIndices);
 
             // False when every numeric value sits in a single cell, because then no row or column
             // can hold both a total and an addend.

@@ -58,14 +58,14 @@ namespace GalveRia.Commands
             _tableMigrationService = tableMigrationService;
             _taxonomyService = taxonomyService;
 
-            InitializeDelegates(DoMigrateTablesAsync, CanExportTables);
+            InitializeDelegates(DoMigrateTablesAsync, CanMigrateTables);
         }
 
         /// <summary>
         /// Enabled only for a DPM document with no typed domain members and no table references, so
         /// tables are never migrated over existing ones.
         /// </summary>
-        private bool CanExportTables()
+        private bool CanMigrateTables()
         {
             var document = _currentDocumentService.CurrentDocument;
 

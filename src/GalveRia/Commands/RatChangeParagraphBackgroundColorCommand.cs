@@ -57,19 +57,19 @@ namespace GalveRia.Commands
                         // above come from the current segment's selection.
                         var selectedTableCells = _tableSelectionService.GetSelectedTableCells(AssociatedRichTextBox.ActiveDocumentEditor.Document.Selection).ToList();
 
-                        foreach (var table in selectedTableCells)
+                        foreach (var cell in selectedTableCells)
                         {
                             // Built from the caret only to get a position in the same document; it
                             // is moved into the cell next.
                             var tablePosition = new Telerik.Windows.Documents.DocumentPosition(_avm.CurrentDocument.CurrentSegment.Content.CaretPosition, true);
 
-                            var inlines = table.EnumerateChildrenOfType<Telerik.Windows.Documents.Model.Inline>();
+                            var inlines = cell.EnumerateChildrenOfType<Telerik.Windows.Documents.Model.Inline>();
                             // Assumes the first inline of a cell has a layout box;
                             // a cell with no inline has no position to compare and is coloured as selected.
                             var firstInline = inlines.FirstOrDefault();
                             if (firstInline == null)
                             {
-                                ApplyCellBackground(table, color);
+                                ApplyCellBackground(cell, color);
                                 continue;
                             }
                             tablePosition.MoveToInline(firstInline.FirstLayoutBox as Telerik.Windows.Documents.Layout.InlineLayoutBox, 0);
@@ -80,7 +80,7 @@ namespace GalveRia.Commands
                             // If Target is our selected anchor values, change BackColor
                             if (tablePosition >= startPosition && tablePosition <= endPosition && tablePositionEnd >= startPosition && tablePositionEnd <= endPosition)
                             {
-                                ApplyCellBackground(table, color);
+                                ApplyCellBackground(cell, color);
                             }
                         }
                     }
