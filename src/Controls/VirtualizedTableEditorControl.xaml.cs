@@ -616,13 +616,12 @@ namespace Controls
 			if(_verticalSplitterResizing)
 			{
 				var resizePoint = e.GetPosition(controlBorder);
-				// This delta is vertical even though the variable is named deltaX.
-				var deltaX = resizePoint.Y - _verticalSplitterResizeStart.Y;
-				Log.DebugFormat("Moving mouse - deltaX : {0}, Column header height : {1}", deltaX, ColumnHeadersScroll.ActualHeight);
+				var deltaY = resizePoint.Y - _verticalSplitterResizeStart.Y;
+				Log.DebugFormat("Moving mouse - deltaX : {0}, Column header height : {1}", deltaY, ColumnHeadersScroll.ActualHeight);
 				// Column header height is clamped at MinHeight, which is one row height (28).
-				if(ColumnHeadersScroll.ActualHeight + deltaX >= ColumnHeadersScroll.MinHeight)
+				if(ColumnHeadersScroll.ActualHeight + deltaY >= ColumnHeadersScroll.MinHeight)
 				{
-					ColumnHeadersScroll.Height = ColumnHeadersScroll.ActualHeight + deltaX;
+					ColumnHeadersScroll.Height = ColumnHeadersScroll.ActualHeight + deltaY;
 					Log.DebugFormat("Limits check : Add to height : {0}", ColumnHeadersScroll.ActualHeight);
 				}
 				else
