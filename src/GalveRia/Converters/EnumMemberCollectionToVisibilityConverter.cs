@@ -20,16 +20,16 @@ namespace GalveRia.Converters
 		{
 			Visibility visibility = Visibility.Collapsed;
 			IEnumerable<EnumMember> memberCollection = value as IEnumerable<EnumMember>;
-			bool shouldBeVisibleIfCountIsZero = bool.Parse(parameter.ToString());
+			bool shouldBeVisibleIfNotEmpty = bool.Parse(parameter.ToString());
 
 			if (memberCollection != null)
 			{
-				// Despite the flag's name, true shows the element only when the collection has
-				// members, and false only when it is empty.
-				if (shouldBeVisibleIfCountIsZero && memberCollection.Count() > 0)
+				// True shows the element only when the collection has members, and false only when
+				// it is empty.
+				if (shouldBeVisibleIfNotEmpty && memberCollection.Count() > 0)
 					visibility = Visibility.Visible;
 
-				if (!shouldBeVisibleIfCountIsZero && memberCollection.Count() == 0)
+				if (!shouldBeVisibleIfNotEmpty && memberCollection.Count() == 0)
 					visibility = Visibility.Visible;
 			}
 

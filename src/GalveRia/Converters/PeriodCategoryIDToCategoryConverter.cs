@@ -15,11 +15,11 @@ namespace GalveRia.Converters
 				// A single int gives one caption; anything else is treated as a list of ints.
 				if (value.GetType() == typeof(int))
 				{
-					int alignValueInt = int.Parse(value.ToString());
-					if (alignValueInt == (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod)
+					int periodCategoryId = int.Parse(value.ToString());
+					if (periodCategoryId == (int)TaxonomyData.Enums.PeriodCategory.PreviousPeriod)
 						return Resources.PeriodCategoryPreviousPeriod;
 						
-					if (alignValueInt == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod)
+					if (periodCategoryId == (int)TaxonomyData.Enums.PeriodCategory.CurrentPeriod)
 						return Resources.PeriodCategoryCurrentPeriod;
 					
 					return string.Empty;
