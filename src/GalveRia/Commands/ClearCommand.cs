@@ -60,9 +60,9 @@ namespace GalveRia.Commands
             tn.GlowSize = 0;
             tn.GlowColor = Colors.Transparent;
 
-            foreach (TaxonomyNode tn2 in tn.Children)
+            foreach (TaxonomyNode child in tn.Children)
             {
-                ClearOpacity(tn2);
+                ClearOpacity(child);
             }
             _tvm.PrimaryTagsHeaderText = string.Empty;
             _tvm.SearchLinkedList.Clear();

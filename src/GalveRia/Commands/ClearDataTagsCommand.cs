@@ -53,9 +53,9 @@ namespace GalveRia.Commands
 			tn.SearchOpacity = 1.0;
 			tn.GlowSize = 0;
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
-			foreach (var tn1 in tn.Children)
+			foreach (var child in tn.Children)
 			{
-				ClearOpacity(tn1);
+				ClearOpacity(child);
 			}
 			// These resets run once for each visited node. Repeating them is harmless because each
 			// call sets the same empty values.

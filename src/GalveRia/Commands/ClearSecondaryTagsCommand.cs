@@ -77,9 +77,9 @@ namespace GalveRia.Commands
 			tn.SearchOpacity = 1.0;
 			tn.GlowSize = 0;
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
-			foreach (var tn1 in tn.Domains)
+			foreach (var domain in tn.Domains)
 			{
-				var DomainNode = ((TypedDomainMemberNode)tn1);
+				var DomainNode = ((TypedDomainMemberNode)domain);
 				ClearOpacity(DomainNode);
 			}
 		}
@@ -89,9 +89,9 @@ namespace GalveRia.Commands
 			tn.SearchOpacity = 1.0;
 			tn.GlowSize = 0;
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
-			foreach (var tn1 in tn.Children)
+			foreach (var child in tn.Children)
 			{
-				var DomainNode = ((TypedDomainMemberNode)tn1);
+				var DomainNode = ((TypedDomainMemberNode)child);
 				ClearOpacity(DomainNode);
 			}
 		}
@@ -101,9 +101,9 @@ namespace GalveRia.Commands
 			tn.SearchOpacity = 1.0;
 			tn.GlowSize = 0;
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
-			foreach (var tn1 in tn.Domains)
+			foreach (var domain in tn.Domains)
 			{
-				ClearOpacity((DomainMemberNode)tn1);
+				ClearOpacity((DomainMemberNode)domain);
 			}
 		}
 
@@ -112,9 +112,9 @@ namespace GalveRia.Commands
 			tn.SearchOpacity = 1.0;
 			tn.GlowSize = 0;
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
-			foreach (var tn1 in tn.Children)
+			foreach (var child in tn.Children)
 			{
-				ClearOpacity((DomainMemberNode)tn1);
+				ClearOpacity((DomainMemberNode)child);
 			}
 		}
 

@@ -256,7 +256,7 @@ namespace GalveRia.Commands
                                                       .Numerator.Value;
 
             // Marks the default currency as active so it appears in the list the user picks from.
-            _avm.Currencies.Single(var => var.Numerator.Value == defaultSettings.DefaultCurrencyUnit)
+            _avm.Currencies.Single(c => c.Numerator.Value == defaultSettings.DefaultCurrencyUnit)
                           .Numerator.InActiveList = true;
             return defaultSettings;
         }

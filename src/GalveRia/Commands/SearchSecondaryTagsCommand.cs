@@ -109,13 +109,13 @@ namespace GalveRia.Commands
         {
             var retval = false;
 
-            foreach (var tln1 in nodes)
+            foreach (var parentNode in nodes)
             {
                 // The path is reset for every top-level node, so the parentPath argument passed in
                 // is never used.
-                parentPath = tln1.PrimaryTagNode.DisplayLabel;
+                parentPath = parentNode.PrimaryTagNode.DisplayLabel;
                 
-                foreach (var t in tln1.Children)
+                foreach (var t in parentNode.Children)
                 {
                     var tn = t;
 

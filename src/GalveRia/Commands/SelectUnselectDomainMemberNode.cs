@@ -34,10 +34,10 @@ namespace GalveRia.Commands
         public override void Execute(object parameter)
         {
 
-            var node3 = parameter as TaxonomyData.IDomainMemberNode;
-            // node3 may be null when the parameter is not a domain member; the message then has an
-            // empty name.
-            var message = "Select/unselect \"" + node3?.Name + "\" domain member node";
+            var domainMemberNode = parameter as TaxonomyData.IDomainMemberNode;
+            // domainMemberNode may be null when the parameter is not a domain member; the message
+            // then has an empty name.
+            var message = "Select/unselect \"" + domainMemberNode?.Name + "\" domain member node";
 
             // Tags picked in context take priority in the log text over the selected taxonomy
             // node.
@@ -61,17 +61,17 @@ namespace GalveRia.Commands
             // application menu's secondary tags tree is used only while its split button is open.
             if (_avm.CurrentDocument == null)
             {
-                _tvm.SelectTreeViewItem(node3);
+                _tvm.SelectTreeViewItem(domainMemberNode);
             }
             else
             {
                 if (_avm.IsApplicationMenuSecondaryTagsSplitButtonOpen)
                 {
-                    _avm.SelectApplicationMenuSecondaryTagsTreeViewItem(node3);
+                    _avm.SelectApplicationMenuSecondaryTagsTreeViewItem(domainMemberNode);
                 }
                 else
                 {
-                    _tvm.SelectTreeViewItem(node3);
+                    _tvm.SelectTreeViewItem(domainMemberNode);
                 }
             }
         }
