@@ -375,10 +375,10 @@ namespace GalveRia.TagsPaneView
                 // every case, so the view snaps back when the change is refused.
                 if (_parent.IsEnabled && value != null && !value.Equals(_adaptorInfo))
                 {
-                    // tmp records whether an adaptor was already set before this call. The first
-                    // assignment (from the constructor) only stores the adaptor and never rebuilds
-                    // the data object.
-                    var tmp = _adaptorInfo != null;
+                    // hadAdaptorInfo records whether an adaptor was already set before this call.
+                    // The first assignment (from the constructor) only stores the adaptor and never
+                    // rebuilds the data object.
+                    var hadAdaptorInfo = _adaptorInfo != null;
                     // The first adaptor is always stored. After that, a new adaptor is only stored
                     // when changing adaptors is allowed for this anchor, and the old type name is
                     // kept for PostMultiEditProcessing.
@@ -392,7 +392,7 @@ namespace GalveRia.TagsPaneView
                         _adaptorInfo = value;
                     }
 
-                    if (tmp && !ReadOnly_DataAdaptor)
+                    if (hadAdaptorInfo && !ReadOnly_DataAdaptor)
                     {
                         SetDataAdaptor(value.TypeName);
                     }
@@ -1123,8 +1123,8 @@ namespace GalveRia.TagsPaneView
             {
                 if (e.PropertyName == nameof(TagAnchor.Data))
                 {
-                    var timer1 = new Stopwatch();
-                    timer1.Start();
+                    var timer = new Stopwatch();
+                    timer.Start();
                     // The data object is only replaced when the anchor holds a different instance,
                     // to avoid raising a full DataObject refresh for the same object.
                     if (DataObject != TagAnchor.Data)
@@ -1136,8 +1136,8 @@ namespace GalveRia.TagsPaneView
                     // not rebuild the data object again.
                     _adaptorInfo = AvailableAdaptors.Where(info => info.TypeName == DataObject.AdaptorType).Single();
                     OnPropertyChanged(nameof(AdaptorInfo));
-                    timer1.Stop();
-                    Log.DebugFormat("Anchor property code run : {0}ms", timer1.ElapsedMilliseconds);
+                    timer.Stop();
+                    Log.DebugFormat("Anchor property code run : {0}ms", timer.ElapsedMilliseconds);
                 }
 
                 if (e.PropertyName == "LinkDataObjectSettings" || e.PropertyName == "FromTemplate")
@@ -1174,8 +1174,8 @@ namespace GalveRia.TagsPaneView
         {
             Log.DebugFormat("SetDataAdaptor() entered");
 
-            var timer2 = new Stopwatch();
-            timer2.Start();
+            var getDataObjectTimer = new Stopwatch();
+            getDataObjectTimer.Start();
 
             var newDataObject = _parent.DataService.GetDataObject(
                 typeName,
@@ -1184,15 +1184,15 @@ namespace GalveRia.TagsPaneView
 
             _parent.DataObjectScalesService.UpdateDataObjectScaleByAdaptorType(newDataObject, TagAnchor);
 
-            timer2.Stop();
-            Log.DebugFormat("Get new data object : {0}ms", timer2.ElapsedMilliseconds);
+            getDataObjectTimer.Stop();
+            Log.DebugFormat("Get new data object : {0}ms", getDataObjectTimer.ElapsedMilliseconds);
 
             // The old adaptor type must be read before TagAnchor.Data is replaced, because
             // RaiseRefreshAnchorBasedCollections needs both the old and the new type.
             var oldAdaptorType = TagAnchor.Data.AdaptorType;
 
-            var timer3 = new Stopwatch();
-            timer3.Start();
+            var assignDataObjectTimer = new Stopwatch();
+            assignDataObjectTimer.Start();
             TagAnchor.Data = newDataObject;
             // While anchor events are suspended, AnchorPropertyChanged does not pick up the new
             // data object, so it is set here directly.
@@ -1213,8 +1213,8 @@ namespace GalveRia.TagsPaneView
             _avm.RefreshTagVisualStylesInternal(tagAnchorIDs);
             _avm.RaiseRefreshAnchorBasedCollections(typeName, oldAdaptorType);
 
-            timer3.Stop();
-            Log.DebugFormat("Assign new data object to anchor: {0}ms", timer3.ElapsedMilliseconds);
+            assignDataObjectTimer.Stop();
+            Log.DebugFormat("Assign new data object to anchor: {0}ms", assignDataObjectTimer.ElapsedMilliseconds);
             Log.DebugFormat("SetDataAdaptor() exited");
 
             if (_parent.SelectedContainers != null && _parent.SelectedContainers.Count == 1)
