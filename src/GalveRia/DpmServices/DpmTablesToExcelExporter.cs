@@ -111,14 +111,14 @@ namespace GalveRia.DpmServices
                 file.SetCellValue(rowIndex, 1, counter);
                 var htmlFormattedSheetName = "<font color='blue'><u>" + entry.SheetName + "</u></font>";
                 file.SetCellFromHtml(rowIndex, 2, htmlFormattedSheetName);
-                var sc = new THyperLink
+                var hyperLink = new THyperLink
                 {
                     LinkType = THyperLinkType.CurrentWorkbook,
                     Description = entry.SheetName,
                     Hint = "Click here to navigate to this table.",
                     TextMark = "'" + ProcessSheetName(entry.SheetName) + "'!C2",
                 };
-                file.AddHyperLink(new TXlsCellRange(rowIndex, 2, rowIndex, 2), sc);
+                file.AddHyperLink(new TXlsCellRange(rowIndex, 2, rowIndex, 2), hyperLink);
                 file.SetCellValue(rowIndex, 3, entry.TableName);
 
                 counter++;

@@ -735,12 +735,12 @@ namespace GalveRia.DpmServices
 			return processedItemsCounter;
 		}
 
-		private long GenerateKey(int value1, int value2)
+		private long GenerateKey(int x, int y)
 		{
-			// Packs two 32-bit ints into one long key: value1 in the high half, value2 in the low
-			// half. The uint cast stops a negative value2 from sign-extending over the high half.
+			// Packs two 32-bit ints into one long key: x in the high half, y in the low half. The
+			// uint cast stops a negative y from sign-extending over the high half.
 			// For example, (3, 5) gives 3 << 32 | 5 = 12884901893.
-			return (((long)value1) << 32) | (uint) value2;
+			return (((long)x) << 32) | (uint) y;
 		}
 
 		private static List<string> GetRemainingValues(IVariableRowContext context, int startExplicitDimensionColumnIndex, int endHeaderIndex)
