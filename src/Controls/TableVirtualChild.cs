@@ -218,8 +218,8 @@ namespace Controls
             _selectedBorderEffect = new Border { Width = Double.NaN, Height = Double.NaN, BorderThickness = new Thickness(1) };
             // The selection outline follows IsSelected on the cell item, so selection changes in
             // the view model repaint without rebuilding the visual.
-            var b = new Binding("IsSelected") { Source = _bindingData, Converter = new BooleanToSelectionBrushConverter(), Mode = BindingMode.OneWay };
-            _selectedBorderEffect.SetBinding(Border.BorderBrushProperty, b);
+            var borderBrushBinding = new Binding("IsSelected") { Source = _bindingData, Converter = new BooleanToSelectionBrushConverter(), Mode = BindingMode.OneWay };
+            _selectedBorderEffect.SetBinding(Border.BorderBrushProperty, borderBrushBinding);
             Panel.SetZIndex(_selectedBorderEffect, 2);
 
             var textBlock = new TextBlock
