@@ -75,15 +75,15 @@ namespace GalveRia.Converters {
                         TypedDomainMemberReference rv = (TypedDomainMemberReference)segDomainMember;
                         // Typed members are looked up in the document open at conversion time, not
                         // in the tag's own taxonomy.
-                        var nnn = _avm.CurrentDocument.TypedDomainItems.Find(rv.TypedReferenceObjectId);
+                        var typedDomainItem = _avm.CurrentDocument.TypedDomainItems.Find(rv.TypedReferenceObjectId);
                         if (count > 1 && !UseSeparateLines) {
                             outString.Append(", ");
                         }
 
                         if (!UseSeparateLines) {
-                            outString.Append(nnn.DisplayName);
+                            outString.Append(typedDomainItem.DisplayName);
                         } else {
-                            outString.AppendLine(nnn.DisplayName);
+                            outString.AppendLine(typedDomainItem.DisplayName);
                         }
                         
                     }
