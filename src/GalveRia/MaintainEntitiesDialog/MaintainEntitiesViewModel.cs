@@ -1435,10 +1435,10 @@ namespace GalveRia.MaintainEntitiesDialog
                 periods = _enterpriseWindowsService.GetPeriods(CurrentSelectedReportingType.ReportingType.FrequencyId.ToString());
             }
             Templates = new ObservableCollection<DocumentInfo>();
-            var temps = _enterpriseWindowsService.GetTemplates(Guid.Parse(reportingType.Id));
-            temps.ForEach(temp =>
+            var templates = _enterpriseWindowsService.GetTemplates(Guid.Parse(reportingType.Id));
+            templates.ForEach(template =>
             {
-                _templates.Add(temp);
+                _templates.Add(template);
             });
             // "None" has a default Guid Id and is always appended last. Rows with a null template
             // id are matched to it, and AddTemplate falls back to it when no templates exist.
