@@ -363,18 +363,16 @@ namespace GalveRia.DpmServices
 
                 foreach (var (row, yConstraints) in headerIdsToConstraints)
                 {
-                    var indexKy = row;
-                    var yConstraintsForIndex = yConstraints;
                     // Rows are placed by distance from yMax, the summed row span of the leftmost
                     // column headers; a typed row with Y 7 and yMax 3 lands 4 rows below the
                     // header block plus the offset of 2.
-                    var excelRowIndex = lastColumnHeaderRowIndex + 2 + Math.Abs(indexKy - yMax);
+                    var excelRowIndex = lastColumnHeaderRowIndex + 2 + Math.Abs(row - yMax);
                     var colIndex = 2;
 
                     foreach (var typedYconstraint in yTypedDimensionConstraints)
                     {
                         var dimensionName = typedYconstraint.Value;
-                        var domainItemConstraint = yConstraintsForIndex.FirstOrDefault(cons => cons.Type == dimensionName);
+                        var domainItemConstraint = yConstraints.FirstOrDefault(cons => cons.Type == dimensionName);
                         // Matches the row's typed member by dimension and id; with no constraint
                         // for the dimension the comparison is against null and no member is
                         // written.
@@ -404,7 +402,7 @@ namespace GalveRia.DpmServices
                         }
                     }
 
-                    var constraints = yConstraintsForIndex.Where(cons => explicitDimensionsOnY.Keys.Contains(cons.Type)).ToList();
+                    var constraints = yConstraints.Where(cons => explicitDimensionsOnY.Keys.Contains(cons.Type)).ToList();
                     foreach (var constraint in constraints)
                     {
                         var dimInfoForPossibleValues = explicitDimensionsInfo.FirstOrDefault(en => en.Constraint == constraint.Type);

@@ -22,8 +22,7 @@ namespace GalveRia.DpmServices
             var rowName = _rowNames[yIndex];
             var columnName = _columnNames[xIndex];
 
-            var cellName = $"Row = {rowName}, Column = {columnName}";
-            return cellName;
+            return $"Row = {rowName}, Column = {columnName}";
         }
     }
 }

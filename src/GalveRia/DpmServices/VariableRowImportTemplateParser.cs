@@ -131,8 +131,7 @@ namespace GalveRia.DpmServices
         private CellPosition GetCellInfoFromRangeFormula(string formula)
         {
             int indexOfExclamationMark = formula.IndexOf('!');
-            var formulaLength = formula.Length;
-            var headerInfo = formula.Substring(indexOfExclamationMark + 1, formulaLength - (indexOfExclamationMark + 1));
+            var headerInfo = formula.Substring(indexOfExclamationMark + 1, formula.Length - (indexOfExclamationMark + 1));
             var cells = Regex.Split(headerInfo, ":");
 
             if (cells.Length > 1)
