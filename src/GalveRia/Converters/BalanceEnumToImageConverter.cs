@@ -58,8 +58,7 @@ namespace GalveRia.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             string str = (string)value;
-            int num = str.Length;
-            return str.Substring(8, num - 8);
+            return str.Substring(8, str.Length - 8);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

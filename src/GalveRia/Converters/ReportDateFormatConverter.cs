@@ -39,8 +39,7 @@ namespace GalveRia.Converters
                     // An invalid or null report culture throws here; the catch then shows the raw
                     // value instead.
                     CultureInfo oCulture = new CultureInfo(reportCulture);
-                    DateTime oDate = date.Value; 
-                    return oDate.ToString(oCulture.DateTimeFormat.ShortDatePattern, culture);
+                    return date.Value.ToString(oCulture.DateTimeFormat.ShortDatePattern, culture);
                 }
                 catch
                 {
