@@ -52,13 +52,11 @@ namespace GalveRia.Commands
 					// reset.
 					if (t.GetType() == typeof(TypedDimensionNode))
 					{
-						var tn = (t as TypedDimensionNode);
-						ClearOpacity(tn);
+						ClearOpacity(t as TypedDimensionNode);
 					}
 					if (t.GetType() == typeof(DimensionNode))
 					{
-						var tn = (t as DimensionNode);
-						ClearOpacity(tn);
+						ClearOpacity(t as DimensionNode);
 					}
 				});
 			}
@@ -79,8 +77,7 @@ namespace GalveRia.Commands
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
 			foreach (var domain in tn.Domains)
 			{
-				var DomainNode = ((TypedDomainMemberNode)domain);
-				ClearOpacity(DomainNode);
+				ClearOpacity((TypedDomainMemberNode)domain);
 			}
 		}
 
@@ -91,8 +88,7 @@ namespace GalveRia.Commands
 			tn.GlowColor = System.Windows.Media.Colors.Transparent;
 			foreach (var child in tn.Children)
 			{
-				var DomainNode = ((TypedDomainMemberNode)child);
-				ClearOpacity(DomainNode);
+				ClearOpacity((TypedDomainMemberNode)child);
 			}
 		}
 

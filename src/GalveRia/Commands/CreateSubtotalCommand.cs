@@ -423,10 +423,9 @@ namespace GalveRia.Commands
             {
                 // Anchors whose adaptor type is CalculationDataAdaptor are treated as existing
                 // subtotals and removed from the addends.
-                var filteredOrderedIds = _avm.CurrentDocument.TagAnchors.GetAnchors(orderedAnchorIds)
+                return _avm.CurrentDocument.TagAnchors.GetAnchors(orderedAnchorIds)
                     .Where(a => a.Data.AdaptorType != typeof(CalculationDataAdaptor).ToString())
                     .Select(a => a.Id).ToList();
-                return filteredOrderedIds;
             }
 
             return orderedAnchorIds;

@@ -62,9 +62,8 @@ namespace GalveRia.Commands
                 message.AppendLine(string.Format(GalveRia.Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage1, draftEntity .Description));
                 message.AppendLine();
                 message.Append(GalveRia.Properties.Resources.DeleteFileCommandPromptDeleteTemplateMessage2);
-                var MessageBoxResult = _messageService.ShowWarningQuestion(message.ToString(), false);
                 // Only an explicit OK deletes; any other answer leaves the file in place.
-                if (MessageBoxResult == MessageBoxResult.OK)
+                if (_messageService.ShowWarningQuestion(message.ToString(), false) == MessageBoxResult.OK)
                 {
                     try
                     {
@@ -74,8 +73,7 @@ namespace GalveRia.Commands
                     catch (UnauthorizedAccessException ex)
                     {
                         _log.Error($"An exception during deleting template file '{path}' : {ex}");
-                        var UnAuthorisedExceptionMessage =  string.Format("GalveRia " + GalveRia.Properties.Resources.DeleteFileCommandUnauthorisedExceptionMessage, path);
-                        _messageService.ShowError(UnAuthorisedExceptionMessage);
+                        _messageService.ShowError(string.Format("GalveRia " + GalveRia.Properties.Resources.DeleteFileCommandUnauthorisedExceptionMessage, path));
                     }
                     catch (IOException ex)
                     {

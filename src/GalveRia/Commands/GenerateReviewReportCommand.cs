@@ -125,9 +125,8 @@ namespace GalveRia.Commands
 
         private async Task<IRatDocument> TryGetAssembledDocument(IRatDocument document)
         {
-            var result = await _documentExportAssemblyService
+            return await _documentExportAssemblyService
                 .TryAssembleDocumentToExportAsync(document, shouldShowHiddenSectionContent: true);
-            return result;
         }
 
         private void ShowReportReview(IRatDocument assembledDocument, bool isXbrlElementNamesSelected)

@@ -98,14 +98,12 @@ namespace GalveRia.Commands
 		private ConfirmationWithParams CreateConfirmationWithParams()
 		{
 			var parameters = new TaxonomySelectorDialogViewInteractionParams(GetTaxonomySelectorItems());
-			var confirmationWithParams = new ConfirmationWithParams()
+			return new ConfirmationWithParams()
 			{
 				Title = GalveRia.Properties.Resources.TaxonomySelectorDialogCaption,
 				Content = _taxonomySelectorViewModelFactory(),
 				InteractionParams = parameters
 			};
-
-			return confirmationWithParams;
 		}
 
 		private System.Collections.Generic.IEnumerable<TaxonomySelectorItem> GetTaxonomySelectorItems()

@@ -115,10 +115,8 @@ namespace GalveRia.Commands
                 // is never used.
                 parentPath = parentNode.PrimaryTagNode.DisplayLabel;
                 
-                foreach (var t in parentNode.Children)
+                foreach (var tn in parentNode.Children)
                 {
-                    var tn = t;
-
                     // Every node starts dimmed and is lifted below only when it or something under
                     // it matches, so leftovers from an earlier search are cleared.
                     tn.SearchOpacity = .2;

@@ -421,9 +421,8 @@ namespace GalveRia.Commands.OverrideInEditor
             var document = _currentDocumentService.CurrentDocument;
             if (document is null)
                 return null;
-            var segmentType = _segmentHierarchyService.Execute(
+            return _segmentHierarchyService.Execute(
                 new GetSegmentTypeQuery(document.Id, document.CurrentSegment.SegmentId));
-            return segmentType;
         }
         #endregion
     }

@@ -135,8 +135,6 @@ namespace GalveRia.Commands.Tagging
             return;
          }
 
-         var deleteTagDialogOption = tagDeletionTarget;
-
          // Bulk change events are suspended around the prompt. Raise can return before the async
          // callback finishes, so deletion may still run after events are resumed and the busy
          // token is released.
@@ -147,7 +145,7 @@ namespace GalveRia.Commands.Tagging
                new Confirmation
                {
                   Title = Resources.DeleteTagsPromptDialogCaption,
-                  Content = CreateDeleteTagsPromptViewModel(deleteTagDialogOption, container)
+                  Content = CreateDeleteTagsPromptViewModel(tagDeletionTarget, container)
                },
                async confirmation =>
                {

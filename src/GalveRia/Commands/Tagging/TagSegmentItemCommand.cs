@@ -296,8 +296,7 @@ namespace GalveRia.Commands.Tagging
 
         private TaggingContext CreateTaggingContext(XbrlPeriod period)
         {
-            TaggingContext taggingContext = new TaggingContext(period, _reportingSettingsService.CurrentEntity.Id);
-            return taggingContext;
+            return new TaggingContext(period, _reportingSettingsService.CurrentEntity.Id);
         }
 
         private void AddTagAnchorToSegmentItemForChangeTracking(ITagAnchor tagAnchor)

@@ -114,8 +114,7 @@ namespace GalveRia.Commands.Tuple
 					_currentDocumentService.CurrentDocument.XbrlTags.Update(tupleItem);
 				}
 
-				var tupleContainerVm = tupleContainer;
-				foreach (var tupleItem in _currentDocumentService.CurrentDocument.XbrlTuples.GetTuplesByTupleRef(tupleContainerVm.Id))
+				foreach (var tupleItem in _currentDocumentService.CurrentDocument.XbrlTuples.GetTuplesByTupleRef(tupleContainer.Id))
 				{
 					tupleItem.TupleRef = string.Empty;
 					_currentDocumentService.CurrentDocument.XbrlTuples.Update(tupleItem);
