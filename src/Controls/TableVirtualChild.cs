@@ -317,7 +317,7 @@ namespace Controls
                 // The header's tag is a comma-separated list of anchor ids for all data cells
                 // under it. Both the header click and a drop then act on every cell in that column
                 // range.
-                var list = header.Tag = border.Tag = GetTagListFromCellData(_visualData, _definition.CellData, Orientation.Vertical);
+                header.Tag = border.Tag = GetTagListFromCellData(_visualData, _definition.CellData, Orientation.Vertical);
 
                 DragDropManager.AddDragOverHandler(header, OnDragOver);
                 DragDropManager.AddDragOverHandler(border, OnDragOver);
@@ -471,7 +471,7 @@ namespace Controls
 
                 // The row header collects the data cells in its row range, the column header those
                 // in its column range.
-                var list = header.Tag = border.Tag = GetTagListFromCellData(_visualData, _definition.CellData, Orientation.Horizontal);
+                header.Tag = border.Tag = GetTagListFromCellData(_visualData, _definition.CellData, Orientation.Horizontal);
 
                 DragDropManager.AddDragOverHandler(header, OnDragOver);
                 DragDropManager.AddDragOverHandler(border, OnDragOver);
