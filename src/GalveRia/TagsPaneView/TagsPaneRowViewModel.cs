@@ -235,9 +235,8 @@ namespace GalveRia.TagsPaneView
         {
             get
             {
-                var fi = DisplayItem.FootnoteId;
                 // Returns null when the display item has no footnote id.
-                return fi.MatchResult(fi_ => _currentDocumentService.CurrentDocument.XbrlFootnotes.Find(fi_), (IXbrlFootnote)null);
+                return DisplayItem.FootnoteId.MatchResult(fi_ => _currentDocumentService.CurrentDocument.XbrlFootnotes.Find(fi_), (IXbrlFootnote)null);
             }
         }
 

@@ -549,16 +549,12 @@ namespace GalveRia.TagsPaneView
         
         internal IComparable GetUpdatedNumericValue(IGenericDataObject dataObj, string taxonomyId, bool useReversedSignage)
         {
-            var value = _validationService.GetXbrlActualValue(dataObj, taxonomyId, useReversedSignage, useRoundingAdjustment: true, useDestinationScale: true);
-            
-            return value;
+            return _validationService.GetXbrlActualValue(dataObj, taxonomyId, useReversedSignage, useRoundingAdjustment: true, useDestinationScale: true);
         }
         
         internal string GetUpdatedFormattedXBRLValue(IGenericDataObject dataObj, string taxonomyId, bool isXbrlFormattedValue)
         {
-            var value = _validationService.GetFormattedValue(dataObj, taxonomyId, isXbrlFormattedValue, string.Empty, CurrentDocument.IsDPMDocument);
-
-            return value;
+            return _validationService.GetFormattedValue(dataObj, taxonomyId, isXbrlFormattedValue, string.Empty, CurrentDocument.IsDPMDocument);
         }
 
         internal IEnumerable<IScale> GetScales()
@@ -572,9 +568,7 @@ namespace GalveRia.TagsPaneView
             // format. Only those for the requested data type are returned.
             var transformationRules = XbrlTransformationRule.GetXbrlTransformationRules(new CultureInfo(_currentDocumentService.CurrentDocument.FormatCulture), _currentDocumentService.CurrentDocument.AuthorSettings.DateCustomFormat.OrValue(string.Empty));
 
-            var xbrlTransformationRules = transformationRules.Where(rule => rule.DataType == dataType);
-
-            return xbrlTransformationRules;
+            return transformationRules.Where(rule => rule.DataType == dataType);
         }
 
         internal DataType GetDataType(IGenericDataObject DataObject)
@@ -2044,10 +2038,9 @@ namespace GalveRia.TagsPaneView
             get
             {
                 // Without a document the culture falls back to "en-GB".
-                var format = _currentDocumentService.CurrentDocument != null
+                return _currentDocumentService.CurrentDocument != null
                     ? _currentDocumentService.CurrentDocument.FormatCulture
                     : "en-GB";
-                return format;
             }
         }
 
