@@ -236,7 +236,7 @@ namespace GalveRia.TagsPaneView
             get
             {
                 // Returns null when the display item has no footnote id.
-                return DisplayItem.FootnoteId.MatchResult(fi_ => _currentDocumentService.CurrentDocument.XbrlFootnotes.Find(fi_), (IXbrlFootnote)null);
+                return DisplayItem.FootnoteId.MatchResult(footnoteId => _currentDocumentService.CurrentDocument.XbrlFootnotes.Find(footnoteId), (IXbrlFootnote)null);
             }
         }
 
