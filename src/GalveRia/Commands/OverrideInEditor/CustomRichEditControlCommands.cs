@@ -348,7 +348,7 @@ namespace GalveRia.Commands.OverrideInEditor
         private readonly IStylesSnapshotProcessor _stylesSnapshotProcessor;
         private readonly IReportOptionsSnapshotProcessor _reportOptionsSnapshotProcessor;
 
-        #region 將類型為ICurrentDocumentService, IRaSegmentHierarchyService, IStylesSnapshotProcessor, IReportOptionsSnapshotProceso的參數注入
+        #region 將類型為ICurrentDocumentService, IRaSegmentHierarchyService, IStylesSnapshotProcessor, IReportOptionsSnapshotProcessor的參數注入
         public CustomRedoCommand(IRichEditControl control, ICurrentDocumentService currentDocumentService, IRaSegmentHierarchyService segmentHierarchyService, IStylesSnapshotProcessor stylesSnapshotProcessor, IReportOptionsSnapshotProcessor reportOptionsSnapshotProcessor)
             : base(control)
         {
