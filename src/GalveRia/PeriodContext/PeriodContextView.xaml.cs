@@ -68,7 +68,7 @@ namespace GalveRia.PeriodContext
         /// <summary>
         /// Double-clicking the grid does the same as pressing the Edit button.
         /// </summary>
-        private void dataGrid1_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void PeriodContextView_PeriodsGroupBox_RadGridView_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             var pcViewModel = DataContext as PeriodContextViewModel;
 
