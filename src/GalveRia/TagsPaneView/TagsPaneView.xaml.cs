@@ -58,7 +58,7 @@ namespace GalveRia.TagsPaneView
             DispatcherPriority.Background, null);  
         }
 
-        private void RadGridView1_ElementExporting(object sender, GridViewElementExportingEventArgs e)
+        private void TagsPaneView_GridView_ElementExporting(object sender, GridViewElementExportingEventArgs e)
         {
             if (e.Element == ExportElement.HeaderRow || e.Element == ExportElement.FooterRow ||
                 e.Element == ExportElement.GroupFooterRow)
