@@ -94,7 +94,7 @@ namespace GalveRia
                 perfToken = PerformanceHelper.Start("ApplicationMenuViewModel.OnCurrentDocumentChanged() - Fix span issues");
                 if (CurrentDocument.CurrentSegment.Content != null)
                 {
-                    // Fix for GitHub #572 as the editor doesn't seem to apply the tags.
+                    // The editor doesn't seem to apply the tags.
                     foreach (var span in CurrentDocument.CurrentSegment.Content.EnumerateChildrenOfType<Telerik.Windows.Documents.Model.Span>())
                     {
                         // Assigning FlowDirection to itself is deliberate: the write makes the

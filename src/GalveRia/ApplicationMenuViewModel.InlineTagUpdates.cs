@@ -352,7 +352,7 @@ namespace GalveRia
 											// absolute scale.
 											if (XbrliItemTypeNames.IsPercentBased(anchor.Data.Type) && anchor.Data.DestinationScale.Value == Scale.Hundredths.Value)
 											{
-												// Bug 31683: Display percentage values with the "%" notation
+												// Display percentage values with the "%" notation
 												displayValue = _validationService.GetDisplayableValue(CurrentDocument, anchor, CurrentDocument.FormatCulture, false, true);
 											}
 											else
@@ -365,7 +365,7 @@ namespace GalveRia
 											break;
 									}
 
-									// Bug 31683: Display percentage values with the "%" notation
+									// Display percentage values with the "%" notation
 									if (XbrliItemTypeNames.IsPercentBased(anchor.Data.Type) && anchor.Data.DestinationScale.Value == Scale.Hundredths.Value)
 									{
 										if (!string.IsNullOrEmpty(displayValue))

@@ -445,7 +445,7 @@ namespace GalveRia
 				// no balances and stays NotApplicable.
 				if (selectedTags.All(tag => tag.DataType == DataType.Numeric)) //we can't have a debit or credit(balance) flag if there are more then one fact in the selection, all need to have the same balance
 				{
-					if (selectedTags.Select(tag => tag.TaxonomyId).Distinct().Count() == 1) //need to make sure that we do not have a mixture of monetary tags from different taxonomies [1124191] we cannot get the balance for tags if they belong to more than one taxonomy
+					if (selectedTags.Select(tag => tag.TaxonomyId).Distinct().Count() == 1) //need to make sure that we do not have a mixture of monetary tags from different taxonomies, we cannot get the balance for tags if they belong to more than one taxonomy
 					{
 						var balances = new List<BalanceType>();
 						selectedTags.ForEach(tag => //each tag will have a balance associated with it as they are all monetary tags, need to gather and match
@@ -664,7 +664,6 @@ namespace GalveRia
 			catch (Exception ex)
 			{
 				//We do NOT need to handle exceptions here, since a template with a bad path, can simply be ignored, and not added to the list of available templates.
-				//See @897072
 				Logger.Error($"An error occurred when reading templates: {ex}");
 			}
 		}

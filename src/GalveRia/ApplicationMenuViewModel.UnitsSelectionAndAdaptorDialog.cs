@@ -565,7 +565,7 @@ namespace GalveRia
             {
                 var taxonomyTableDefinition = taxonomy.TableDefinitions.First(t => t.DefinitionId == tableReference.DefinitionId);
 
-                // MultiDimensional sheets don't contain a ShortName - Bug 9058
+                // MultiDimensional sheets don't contain a ShortName
                 if (string.IsNullOrEmpty(tableReference.ShortName) && tableReference.IsMultiDimensional)
                 {
                     // The multidimensional sheet name is taken to be the definition's table name,
