@@ -232,10 +232,10 @@ namespace GalveRia
 				// The check is cheap first: a document must be open, it must not be DPM, the caret
 				// must be in a table, and the selection must not be empty. Only then are the
 				// selected cells inspected.
-				var canSave = CurrentDocument != null && !CurrentDocument.IsDPMDocument && _tableSelectionStatusService.IsCaretPositionInsideTable && !CurrentDocument.CurrentSegment.Content.Selection.IsEmpty;
-				if (canSave)
+				var canApplyBorder = CurrentDocument != null && !CurrentDocument.IsDPMDocument && _tableSelectionStatusService.IsCaretPositionInsideTable && !CurrentDocument.CurrentSegment.Content.Selection.IsEmpty;
+				if (canApplyBorder)
 				{
-					canSave = false;
+					canApplyBorder = false;
 					// Applying border is available only when the accual selection belongs to one table and it is not empty.
 					// If the selection is more than one cell we can't apply borders
 					if (Editor.ActiveDocumentEditor.Document.Selection.Ranges.First != null)
@@ -255,12 +255,12 @@ namespace GalveRia
 							// same table object.
 							if (firstCellTable == lastCellTable)
 							{
-								canSave = true;
+								canApplyBorder = true;
 							}
 						}
 					}
 				}
-				return canSave;
+				return canApplyBorder;
 			}
 		}
 
@@ -465,7 +465,7 @@ namespace GalveRia
 		{
 			get
 			{
-				var IsBusy = false;
+				var isBusy = false;
 				// Outside the enterprise edition this is always false, and the explorer panel is
 				// never resolved.
 				if (IsEnterpriseEdition == Visibility.Visible)
@@ -474,9 +474,9 @@ namespace GalveRia
 					{
 						this._explorerViewModel = _container.Resolve<GalveRia.ExplorerPanel.ExplorerPanelViewModel>();
 					}
-					IsBusy = this._explorerViewModel.IsLoadingExplorerPanel;
+					isBusy = this._explorerViewModel.IsLoadingExplorerPanel;
 				}
-				return IsBusy;
+				return isBusy;
 			}
 		}
 		public Visibility IsEnterpriseEdition

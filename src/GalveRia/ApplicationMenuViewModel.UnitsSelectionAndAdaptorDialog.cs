@@ -422,8 +422,8 @@ namespace GalveRia
                             // When the old adaptor did not support individual configuration, the
                             // switch goes ahead without asking; otherwise the user must confirm
                             // overwriting the settings.
-                            var showIndividualConfigrationWarning = oldAdaptor != null && !oldAdaptor.SupportsIndividualConfiguration;
-                            if (!showIndividualConfigrationWarning)
+                            var shouldSwitchAdaptor = oldAdaptor != null && !oldAdaptor.SupportsIndividualConfiguration;
+                            if (!shouldSwitchAdaptor)
                             {
                                 var message = new StringBuilder();
                                 message.AppendLine(Resources.ApplicationMenuViewModelSetDataAdaptorDetailsMessage1);
@@ -433,11 +433,11 @@ namespace GalveRia
                                 message.Append(Resources.ApplicationMenuViewModelSetDataAdaptorDetailsMessage3);
                                 if (_messageService.ShowWarningQuestion(message.ToString(), Resources.ApplicationMenuViewModelOverwriteDataAdaptorSettingsDialogCaption, false) == MessageBoxResult.OK)
                                 {
-                                    showIndividualConfigrationWarning = true;
+                                    shouldSwitchAdaptor = true;
                                 }
                             }
 
-                            if (showIndividualConfigrationWarning && anchor != null)
+                            if (shouldSwitchAdaptor && anchor != null)
                             {
                                 // Without a dialog, the anchor's data object is converted directly
                                 // to the new adaptor type and saved.

@@ -197,8 +197,8 @@ namespace GalveRia
                     var files = directory.GetFiles("index.*");
 
                     var dictionaryFile = files.FirstOrDefault(f => f.Name == "index.dic");
-                    var affinityFile = files.FirstOrDefault(f => f.Name == "index.aff");
-                    if (dictionaryFile != null && affinityFile != null)
+                    var affixFile = files.FirstOrDefault(f => f.Name == "index.aff");
+                    if (dictionaryFile != null && affixFile != null)
                     {
                         // The folder name is taken as the culture name of its dictionary.
                         var culture = new System.Globalization.CultureInfo(directory.Name);
@@ -213,7 +213,7 @@ namespace GalveRia
 
                         try
                         {
-                            var dictionary = new HunspellDictionary(dictionaryFile.FullName, affinityFile.FullName, culture);
+                            var dictionary = new HunspellDictionary(dictionaryFile.FullName, affixFile.FullName, culture);
                             dictionaries.Add(dictionary);
                         }
                         catch (Exception ex)
@@ -569,7 +569,7 @@ namespace GalveRia
 
                 e.Customizations.Add(singleAutoTagPrimaryItem);
 
-                AddBarItemIfNeeded(this.IsReportAutomationModeActive, new BarButtonItem
+                AddBarItemIfNeeded(this.IsNotInReportAutomationMode, new BarButtonItem
                 {
                     Content = Properties.Resources.CustomContextMenuBuilderCreateSubtotal,
                     Command = this._applicationMenuViewModel.CreateSubtotalCommand,
@@ -577,7 +577,7 @@ namespace GalveRia
                     Glyph = new BitmapImage(new Uri("Images/Small/CreateSubtotal.png", UriKind.Relative))
                 }, e);
 
-                AddBarItemIfNeeded(this.IsReportAutomationModeActive, new BarSubItem
+                AddBarItemIfNeeded(this.IsNotInReportAutomationMode, new BarSubItem
                 {
                     Content = Properties.Resources.CustomContextMenuBuilderSuppressContent,
                     IsEnabled = this._documentEditorState.IsCurrentSegmentEditable,
@@ -656,8 +656,8 @@ namespace GalveRia
 
                     // Suggest tags is enabled only with a loaded taxonomy and a selection that is
                     // not just whitespace.
-                    var selection = this._currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
-                    return this._taxonomyViewModel.TaxonomyLoaded && !string.IsNullOrWhiteSpace(selection.GetText(selection.Selection));
+                    var segmentContent = this._currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
+                    return this._taxonomyViewModel.TaxonomyLoaded && !string.IsNullOrWhiteSpace(segmentContent.GetText(segmentContent.Selection));
                 }),
 
                 Glyph = new BitmapImage(new Uri("/Images/Barcode Search.png", UriKind.Relative))
@@ -667,7 +667,7 @@ namespace GalveRia
 
             if (e.MenuType.HasFlag(RichEditMenuType.TextSelection))
             {
-                AddBarItemIfNeeded(this.IsReportAutomationModeActive, new BarSubItem
+                AddBarItemIfNeeded(this.IsNotInReportAutomationMode, new BarSubItem
                 {
                     Content = Properties.Resources.RollForwardContextMenuGroup,
                     IsEnabled = this._documentEditorState.IsCurrentSegmentEditable,
@@ -696,7 +696,7 @@ namespace GalveRia
                 }, e);
             }
 
-            AddBarItemIfNeeded(this.IsReportAutomationModeActive, new BarButtonItem
+            AddBarItemIfNeeded(this.IsNotInReportAutomationMode, new BarButtonItem
             {
                 Content = Properties.Resources.RollForwardClearMenuItem,
                 Command = this._clearRollForwardRelationshipAmongstObjectsCommand.Command,
@@ -718,7 +718,7 @@ namespace GalveRia
                 Glyph = new BitmapImage(new Uri("/Images/Small/SplitDocumentSegment.png", UriKind.Relative))
             });
 
-            AddBarItemIfNeeded(this.IsReportAutomationModeActive, new BarSubItem
+            AddBarItemIfNeeded(this.IsNotInReportAutomationMode, new BarSubItem
             {
                 Content = Properties.Resources.CustomContextMenuBuilderCustomValidationHeader,
                 IsEnabled = !this._documentEditorState.IsCurrentDocumentLinkedToTemplate,
@@ -784,10 +784,10 @@ namespace GalveRia
                     }
 
                     // True only when the drop point lies inside a table of the document.
-                    var dropTargetIsOnMainDocument = editor.Document.Tables.Any(t => t.Range.Contains(currentPos));
+                    var isPositionInsideTable = editor.Document.Tables.Any(t => t.Range.Contains(currentPos));
 
                     var tooltipContent = ((EditorViewModel)this.DataContext).GetDragTooltipContent(
-                        dropTargetIsOnMainDocument,
+                        isPositionInsideTable,
                         this.CtrlModifier,
                         this.AltModifier,
                         payloadData.PrimaryTag);
@@ -997,7 +997,7 @@ namespace GalveRia
             }
         }
 
-        private bool IsReportAutomationModeActive()
+        private bool IsNotInReportAutomationMode()
         {
             return this._applicationMenuViewModel.ApplicationModeState != ApplicationMode.ReportAutomation;
         }

@@ -147,7 +147,7 @@ namespace GalveRia
 
             // One data object is fetched for the adaptor type and its adaptor data is copied into
             // every processed cell.
-            var dataCalculatorGuid = _dataService.GetDataObject(null, namedRangeAdaptor.TypeName);
+            var namedRangeDataObject = _dataService.GetDataObject(null, namedRangeAdaptor.TypeName);
 
             // This total counts every cell in every selected table, including typed row tables and
             // skipped calculation cells, so the percentage can stay below 100 at the end; if the
@@ -178,7 +178,7 @@ namespace GalveRia
                         var singleCellPerformance = PerformanceHelper.Start("XXXXXX-Updating cell");
 
                         var copyAdaptorDataFrom = PerformanceHelper.Start("XXXXXX-Copying adaptor From");
-                        tableCell.Anchor.Data.CopyAdaptorDataFrom(dataCalculatorGuid);
+                        tableCell.Anchor.Data.CopyAdaptorDataFrom(namedRangeDataObject);
                         _dataObjectScalesService.UpdateDataObjectScaleByAdaptorType(tableCell.Anchor.Data, tableCell.Anchor);
                         // The old value is cleared so the cell takes its value from the named
                         // range.

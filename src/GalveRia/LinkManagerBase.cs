@@ -95,21 +95,21 @@ namespace GalveRia
 		}
 
 		/// <summary>
-		/// Despite the local name, this keeps the cells whose adaptor is not the calculation
+		/// This keeps the cells whose adaptor is not the calculation
 		/// adaptor. If every cell is a calculation, the full input is returned rather than an empty
 		/// set.
 		/// </summary>
 		protected IEnumerable<ITableDataCellItem> FilterCalculations(IReadOnlyCollection<ITableDataCellItem> cells)
 		{
-			var calculationCells = cells.Where(c => c.Anchor.Data.AdaptorType != CalculationDataAdaptor.Info.TypeName)
+			var nonCalculationCells = cells.Where(c => c.Anchor.Data.AdaptorType != CalculationDataAdaptor.Info.TypeName)
 				.ToList();
 			
-			if (!calculationCells.Any())
+			if (!nonCalculationCells.Any())
 			{
 				return cells;
 			}
 
-			return calculationCells;
+			return nonCalculationCells;
 		}
 		
 		/// <summary>

@@ -1609,11 +1609,11 @@ namespace GalveRia
             }
             else
             {
-                var manualDataAdaptorInfo = _dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
+                var manualDataObject = _dataService.GetDataObject(null, typeof(ManualDataAdaptor).FullName);
 
-                manualDataAdaptorInfo.Value = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
-                manualDataAdaptorInfo.Type = type;
-                dataObject = manualDataAdaptorInfo;
+                manualDataObject.Value = numericType != NumericTypeEnum.NotSet ? GetConvertedValue(text) : text;
+                manualDataObject.Type = type;
+                dataObject = manualDataObject;
             }
 
             if (!string.IsNullOrEmpty(overrideType))

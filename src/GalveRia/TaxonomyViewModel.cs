@@ -1437,8 +1437,8 @@ namespace GalveRia
                             // EndLoadingTaxonomy. A handler is added on every language change and
                             // never removed here.
                             WeakEventManager<ITaxonomyService, EventArgs>.AddHandler(_taxonomyService, "EndLoadingTaxonomy", _taxonomyService_EndLoadingTaxonomy);
-                            TaxonomyLoaderAsync taxonomyData = BeginLoadTaxonomy;
-                            taxonomyData.BeginInvoke(EndLoadTaxonomy, null);
+                            TaxonomyLoaderAsync taxonomyLoader = BeginLoadTaxonomy;
+                            taxonomyLoader.BeginInvoke(EndLoadTaxonomy, null);
                         }));
                     }
 

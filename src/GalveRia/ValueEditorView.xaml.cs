@@ -77,13 +77,13 @@ namespace GalveRia
         /// <param name="e">The event arguments.</param>
         private void ValueEditorView_UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // This local hides the field and reads the DataContext. A handler is added on each
+            // This local reads the DataContext, not the field. A handler is added on each
             // change that has a current document, so the same instance can end up subscribed more
             // than once.
-            var _avm = this.DataContext as ApplicationMenuViewModel;
+            var viewModel = this.DataContext as ApplicationMenuViewModel;
 
-            if (_avm?.CurrentDocument != null)
-                _avm.CloseTheDataAdaptorsDropDown += avm_CloseTheDataAdaptorsDropDown;
+            if (viewModel?.CurrentDocument != null)
+                viewModel.CloseTheDataAdaptorsDropDown += avm_CloseTheDataAdaptorsDropDown;
         }
         /// <summary>
         /// Focus on the AdaptorType dropdown if the manual adaptor is selected and the 

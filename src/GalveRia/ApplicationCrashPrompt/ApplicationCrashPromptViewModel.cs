@@ -113,12 +113,12 @@ namespace GalveRia.ApplicationCrashPrompt
 
         private static void SendLogFileToHelpdesk(string logFileLocation)
         {
-            var files = new MAPI();
-            files.AddRecipientTo("support@helpdesk.example");
-            files.AddAttachment(logFileLocation);
+            var mail = new MAPI();
+            mail.AddRecipientTo("support@helpdesk.example");
+            mail.AddAttachment(logFileLocation);
             // Opens a mail window for the user to review and send, rather than sending the mail
             // silently.
-            files.SendMailPopup(Resources.ApplicationCrashPromptEmailSubject, Resources.ApplicationCrashPromptEmailBody);
+            mail.SendMailPopup(Resources.ApplicationCrashPromptEmailSubject, Resources.ApplicationCrashPromptEmailBody);
         }
     }
 

@@ -280,8 +280,8 @@ namespace GalveRia.CustomValidation
             duplicatedRule.Name = ItemNameHelper.GetCopyName(CustomValidationRows.Select(row => row.RuleData.Name).ToList(), duplicatedRule.Name);
 
             _currentDocumentService.CurrentDocument.CustomValidationRules.Add(duplicatedRule);
-            var originalRow = new CustomValidationRowViewModel(duplicatedRule, this);
-            CustomValidationRows.Add(originalRow);
+            var duplicatedRow = new CustomValidationRowViewModel(duplicatedRule, this);
+            CustomValidationRows.Add(duplicatedRow);
             OnPropertyChanged(nameof(CustomValidationRows));
 
             _currentDocumentService.CurrentDocument.IsDirty = true;

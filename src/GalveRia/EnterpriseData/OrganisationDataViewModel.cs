@@ -97,14 +97,14 @@ namespace GalveRia.EnterpriseData
 
                 foreach (Enterprise.ServiceData.ReportingType item in Organisation.ReportingTypes)
                 {
-                    ReportingTypeDataViewModel viewModelDocument = new ReportingTypeDataViewModel();
+                    ReportingTypeDataViewModel viewModelReportingType = new ReportingTypeDataViewModel();
 
-                    viewModelDocument.ReportingType = item;
+                    viewModelReportingType.ReportingType = item;
                     // Id is read here and copied as a string, so each child keeps the id the
                     // organisation had when it was built.
-                    viewModelDocument.OrganistaionId = Id;
+                    viewModelReportingType.OrganistaionId = Id;
 
-                    Children.Add(viewModelDocument);
+                    Children.Add(viewModelReportingType);
                 }
             }
         }

@@ -111,15 +111,15 @@ namespace GalveRia.EnterpriseData
 
                 foreach (Enterprise.ServiceData.ReportingPeriod item in ReportingType.ReportingPeriods)
                 {
-                    ReportingPeriodDataViewModel viewModelDocument = new ReportingPeriodDataViewModel();
+                    ReportingPeriodDataViewModel viewModelReportingPeriod = new ReportingPeriodDataViewModel();
 
-                    viewModelDocument.ReportingPeriod = item;
+                    viewModelReportingPeriod.ReportingPeriod = item;
                     // Each child gets a copy of this node's id taken while the children are built.
-                    viewModelDocument.ReportingTypeId = Id;
+                    viewModelReportingPeriod.ReportingTypeId = Id;
                     // ReOpenPeriod is set after ReportingPeriod, so the icon and visibility events
                     // fire once the period is in place.
-                    viewModelDocument.ReOpenPeriod = item.IsReportingPeriodClosed;
-                    Children.Add(viewModelDocument);
+                    viewModelReportingPeriod.ReOpenPeriod = item.IsReportingPeriodClosed;
+                    Children.Add(viewModelReportingPeriod);
                 }
             }
         }

@@ -114,11 +114,11 @@ namespace GalveRia.EntityContext
             get { return _deleteButtonMode; }
             set
             {
-                var enableDeleteButton = value;
+                var enableAddButton = value;
                 // For DPM documents, Add stays disabled no matter what value is passed in.
                 if (_avm.CurrentDocument is not null && _avm.CurrentDocument.IsDPMDocument)
-                    enableDeleteButton = false;
-                _addButtonMode = enableDeleteButton;
+                    enableAddButton = false;
+                _addButtonMode = enableAddButton;
                 _deleteButtonMode = value;
                 OnPropertyChanged(nameof(DeleteButtonMode));
             }
@@ -829,14 +829,14 @@ namespace GalveRia.EntityContext
                             var editName = Entities
                                 .Where(entity => entity.Name == _nameEdit.Trim())
                                 .Select(entity => entity.Name).SingleOrDefault();
-                            var editId = Entities
+                            var editedEntityName = Entities
                                 .Where(entity => entity.Id == _editUniqueId)
                                 .Select(entity => entity.Name).SingleOrDefault();
                             // If the typed name equals the current name of the entity being
                             // edited, the entity is not compared with itself. A name that matches
                             // no entity also lands here whenever the edited entity can't be found
                             // by its id, because both values are then null.
-                            if (editId == editName)
+                            if (editedEntityName == editName)
                             {
                                 _nameValid = true;
                                 break;

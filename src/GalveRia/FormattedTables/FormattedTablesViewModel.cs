@@ -529,8 +529,8 @@ namespace GalveRia.FormattedTables
                                     // First throws if the report variables hold no BaseCurrency
                                     // variable. The same applies to CurrencyScale below and to
                                     // StartDate/EndDate in GetPeriodReportVariable.
-                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportCurrency);
-                                    AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
+                                    var currencyReportVariable = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportCurrency);
+                                    AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, currencyReportVariable, taggingContext);
                                 }
                                 else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Number)
                                 {
@@ -542,8 +542,8 @@ namespace GalveRia.FormattedTables
                             {
                                 if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Monetary)
                                 {
-                                    var drco = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportScale);
-                                    AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, drco, taggingContext);
+                                    var scaleReportVariable = _reportVariables.First(rv => rv.VariableType == ReportVariableType.DefaultReportScale);
+                                    AddTagAnchorIntoHeaderCell(document, cell, paragraph, reportVariableDataAdaptor, scaleReportVariable, taggingContext);
                                 }
                                 else if (typeDataObject.ColumnType == TypeDataObject.TypeOfColumn.Number)
                                 {

@@ -161,11 +161,11 @@ namespace GalveRia.OrganisationDialog
         {
             get
             {
-                ObservableCollection<Enterprise.ServiceData.Organisation> vmo = new ObservableCollection<Enterprise.ServiceData.Organisation>();
-                foreach (Enterprise.ServiceData.Organisation rt in (from rt in _organisations orderby rt.Name select rt).ToList())
-                    vmo.Add(rt);
+                ObservableCollection<Enterprise.ServiceData.Organisation> sortedOrganisations = new ObservableCollection<Enterprise.ServiceData.Organisation>();
+                foreach (Enterprise.ServiceData.Organisation organisation in (from organisation in _organisations orderby organisation.Name select organisation).ToList())
+                    sortedOrganisations.Add(organisation);
 
-                return vmo;
+                return sortedOrganisations;
             }
 
             set
@@ -1178,7 +1178,7 @@ namespace GalveRia.OrganisationDialog
                             {
                                 // The organisation being edited is excluded, so keeping its own
                                 // name is allowed.
-                                if (Organisations.Any(rtVm => rtVm.Name.ToLower() == NameToEdit.ToLower() && rtVm.Id != _gridSelectedItem.Id))
+                                if (Organisations.Any(organisation => organisation.Name.ToLower() == NameToEdit.ToLower() && organisation.Id != _gridSelectedItem.Id))
                                 {
                                     errorMessage = GalveRia.Properties.Resources.OrganisationViewModelNameAlreadyExistsErrorMessage;
                                     _nameValid = false;

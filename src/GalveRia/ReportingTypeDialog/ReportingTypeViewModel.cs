@@ -1137,21 +1137,20 @@ namespace GalveRia.ReportingTypeDialog
             {
                 //Show warning when changing the frequency and if there are Reporting periods already
                 //Reporting periods should not have multiple frequencies
-                var updateFrequencies = false;
+                var isUpdateBlocked = false;
                 // The frequency may only change while the type has no reporting periods. If
                 // periods exist the whole save is refused, not just the frequency change, and the
-                // form stays open. Despite its name, updateFrequencies being true means the update
-                // is blocked.
+                // form stays open.
                 if (GridSelectedItemCopy.ReportingType.FrequencyId != SelectedFrequencyToEdit.Id)
                 {
                     var reportingPeriods = _enterpriseService.GetReportingPeriods(string.Empty, GridSelectedItem.ReportingType.Id.ToString());
                     if (reportingPeriods.Count > 0)
                     {
-                        updateFrequencies = true;
+                        isUpdateBlocked = true;
                         _messageService.ShowWarning(Resources.ReportingTypeViewModelReportingPeriodsExistMessage);
                     }
                 }
-                if (!updateFrequencies)
+                if (!isUpdateBlocked)
                 {
                     //get the list of users from the control
                     List<string> userNames = new List<string>();

@@ -145,14 +145,14 @@ namespace GalveRia.ReviewReport
 
             foreach (var bookmarkWithLenght in bookmarksToRename)
             {
-                var (bookmark, pos) = bookmarkWithLenght;
+                var (bookmark, length) = bookmarkWithLenght;
                 var bookmarkName = bookmark.Name;
                 // The report is inserted ahead of the document start, so bookmarks that began
                 // there would now start at the report; each is recreated at the start of the
                 // section that holds its end, keeping its original length.
                 var sectionWithBookmark = documentContent.Sections.First(s => s.Range.Contains(bookmark.Range.End));
                 documentContent.Bookmarks.Remove(bookmark);
-                documentContent.Bookmarks.Create(sectionWithBookmark.Range.Start, pos, bookmarkName);
+                documentContent.Bookmarks.Create(sectionWithBookmark.Range.Start, length, bookmarkName);
             }
 
             SetBackgroundColorOfAnchorBookmarks(document, documentContent, bookmarkHighlightingMode);

@@ -24,8 +24,7 @@ namespace GalveRia.SecondaryTagging
         }
 
         /// <summary>
-        /// Despite its name, isItemInvalid holds true when the item is valid. The caller gets true
-        /// for an acceptable item, and the message goes out through result.
+        /// The caller gets true for an acceptable item, and the message goes out through result.
         /// </summary>
         public bool ValidateTypedDomainItem(
             ITypedDomainItemsRepository typedDomainItemsListToCheckAgainst, 
@@ -33,14 +32,14 @@ namespace GalveRia.SecondaryTagging
             IReadOnlyCollection<string> allItemsOfTypeStrings,
             ref string result)
         {
-            bool isItemInvalid;
+            bool isItemValid;
 
             if (typedDomainItem.Items.Count == 0)
             {
                 var validationResult = ValidateValue(typedDomainItem.ElementValue, typedDomainItem);
                 result = validationResult.ValidationMessage;
 
-                isItemInvalid = validationResult.IsValid;
+                isItemValid = validationResult.IsValid;
 
                 // The inner checks require an empty ElementValue, yet the outer check requires a
                 // non-empty one, so the inner branches never change the result.
@@ -48,18 +47,18 @@ namespace GalveRia.SecondaryTagging
                 {
                     if (typedDomainItem.MinOccurs > 0 && string.IsNullOrEmpty(typedDomainItem.ElementValue))
                     {
-                        isItemInvalid = false;
+                        isItemValid = false;
                     }
 
                     if (typedDomainItem.MinOccurs == 0 && string.IsNullOrEmpty(typedDomainItem.ElementValue))
                     {
-                        isItemInvalid = true;
+                        isItemValid = true;
                     }
                 }
             }
             else
             {
-                isItemInvalid = ValidateStructure(typedDomainItemsListToCheckAgainst, typedDomainItem);
+                isItemValid = ValidateStructure(typedDomainItemsListToCheckAgainst, typedDomainItem);
             }
 
             // The duplicate check runs only when a list of existing combinations is given. Nested
@@ -86,11 +85,11 @@ namespace GalveRia.SecondaryTagging
                 {
                     // A duplicate replaces any earlier validation message.
                     result = Properties.Resources.TableDocumentEditorViewModelDuplicateCSTMessage;
-                    isItemInvalid = false;
+                    isItemValid = false;
                 }
             }
 
-            return isItemInvalid;
+            return isItemValid;
         }
 
         private ValidationResult ValidateValue(string value, ITypedDomainItem typedDomainItem)
@@ -111,13 +110,13 @@ namespace GalveRia.SecondaryTagging
 
             // Each child is validated recursively. Failing children share one message variable, so
             // only the last message remains.
-            foreach (var duplicatedItem in from duplicate in typedDomainItem.Items
+            foreach (var invalidSubItem in from subItem in typedDomainItem.Items
                                            where !ValidateTypedDomainItem(
                                                typedDomainItemsListToCheckAgainst,
-                                               duplicate,
+                                               subItem,
                                                new List<string>(),
                                                ref validationMessage)
-                                           select duplicate)
+                                           select subItem)
             {
                 isStructureValid = false;
             }

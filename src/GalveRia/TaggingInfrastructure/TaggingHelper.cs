@@ -183,11 +183,11 @@ namespace GalveRia.TaggingInfrastructure
             }
             else
             {
-                var count = referencedPeriods.Select(period => period.CategoryId).Distinct().ToList();
+                var categoryIds = referencedPeriods.Select(period => period.CategoryId).Distinct().ToList();
                 // Any mix of periods or categories keeps the green default.
-                if (!(count.Count > 1 | referencedPeriods.Count > 1))
+                if (!(categoryIds.Count > 1 | referencedPeriods.Count > 1))
                 {
-                    var category = count[0];
+                    var category = categoryIds[0];
                     switch (category)
                     {
                         case 1:

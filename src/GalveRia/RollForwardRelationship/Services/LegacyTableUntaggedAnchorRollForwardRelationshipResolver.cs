@@ -61,8 +61,8 @@ namespace GalveRia.RollForwardRelationship.Services
         {
             var tableInfos = new List<RollForwardUntaggedTable>();
 
-            foreach (var ratDocument in document.DocumentSegments.GetAllSegments().Select(s => s.NewContent))
-                foreach (var table in ratDocument.Tables)
+            foreach (var segmentContent in document.DocumentSegments.GetAllSegments().Select(s => s.NewContent))
+                foreach (var table in segmentContent.Tables)
                 {
                     var tableInfo = new RollForwardUntaggedTable();
                     foreach (var row in table.Rows)

@@ -69,7 +69,7 @@ namespace GalveRia.RollForwardRelationship.Services
                 .Where(p => p.Type == PeriodType.Duration)
                 .OrderBy(p => p.StartDate)
                 .ToList();
-            var compDurationPeriods = periods
+            var comparativeInstantPeriods = periods
                 .Where(p => p.Type == PeriodType.Instant && p.Role == PeriodRole.Comparative)
                 .OrderBy(p => p.StartDate)
                 .ToList();
@@ -79,8 +79,8 @@ namespace GalveRia.RollForwardRelationship.Services
                 baskets.Add(instantPeriods[i].Id, 2 * i);
             for (var i = 0; i < durationPeriods.Count; i++)
                 baskets.Add(durationPeriods[i].Id, 2 * i + 1);
-            for (var i = 0; i < compDurationPeriods.Count; i++)
-                baskets.Add(compDurationPeriods[i].Id, 2 * i + 2);
+            for (var i = 0; i < comparativeInstantPeriods.Count; i++)
+                baskets.Add(comparativeInstantPeriods[i].Id, 2 * i + 2);
             return new PeriodBaskets(baskets);
         }
 

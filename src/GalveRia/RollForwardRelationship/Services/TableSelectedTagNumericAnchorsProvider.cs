@@ -55,10 +55,10 @@ namespace GalveRia.RollForwardRelationship.Services
             foreach (var selectionRange in document.Selections.Cast<NativeDocumentRange>())
             {
                 // A selection that does not start inside a table yields null here and is skipped.
-                var table = selectionRange.NormalizedStart.GetFromSubDocument(sd => sd.Tables.GetTableCell(selectionRange.NormalizedStart)?.Row);
+                var row = selectionRange.NormalizedStart.GetFromSubDocument(sd => sd.Tables.GetTableCell(selectionRange.NormalizedStart)?.Row);
 
-                if (table is not null)
-                    cells.AddRange(table.Cells.Where(c => selectionRange.Contains(c.Range.Start)));
+                if (row is not null)
+                    cells.AddRange(row.Cells.Where(c => selectionRange.Contains(c.Range.Start)));
             }
 
             return cells;
