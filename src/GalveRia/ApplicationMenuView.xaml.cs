@@ -290,30 +290,30 @@ namespace GalveRia
 
 			var document = CurrentDocumentService.CurrentDocument.CurrentSegment.NewContent;
 			var pos = document.CaretPosition;
-			var s = pos.BeginUpdateDocument();
+			var subDocument = pos.BeginUpdateDocument();
 			// If the caret is not inside a cell, the position one character back is tried, so a
 			// caret just after a table still finds it; if neither is in a table, nothing is changed.
-			var cell = s.Tables.GetTableCell(pos) ?? s.Tables.GetTableCell(s.CreatePosition(pos.ToInt() - 1));
+			var cell = subDocument.Tables.GetTableCell(pos) ?? subDocument.Tables.GetTableCell(subDocument.CreatePosition(pos.ToInt() - 1));
 			if (cell == null)
 			{
-				pos.EndUpdateDocument(s);
+				pos.EndUpdateDocument(subDocument);
 				return;
 			}
 			var table = cell.Table;
 			// Only the "Table (i)" style takes the document's configured indentation; every other
 			// style keeps the table's current indent, since applying a style can change it.
-			float ind = item.StyleName == "Table (i)" ? (float)CurrentDocumentService.CurrentDocument.TableSettings.Indentation : table.Indent;
+			float indent = item.StyleName == "Table (i)" ? (float)CurrentDocumentService.CurrentDocument.TableSettings.Indentation : table.Indent;
 			// Style and indent are set inside one update so the table is redrawn once with both
 			// values.
-			s.BeginUpdate();
+			subDocument.BeginUpdate();
 			{
 				table.Style = document.TableStyles[item.StyleName];
-				table.Indent = ind;
+				table.Indent = indent;
 			}
-			s.EndUpdate();
+			subDocument.EndUpdate();
 			// Must pair with BeginUpdateDocument above; skipping it on an early exit would leave
 			// the document in update mode.
-			pos.EndUpdateDocument(s);
+			pos.EndUpdateDocument(subDocument);
 		}
 
 		private void ApplicationMenuView_RibbonControl_OnSelectedPageChanged(object sender, RibbonPropertyChangedEventArgs e)

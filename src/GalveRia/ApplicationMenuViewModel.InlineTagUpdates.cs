@@ -285,7 +285,7 @@ namespace GalveRia
 			Logger.DebugFormat("Entering UpdateInlineTagsInternal(IEnumerable<string> containerIds)");
 			if (document != null)
 			{
-				string t = PerformanceHelper.Start("UpdateInlineTagsInternal(IEnumerable<string> containerIds)");
+				string perfToken = PerformanceHelper.Start("UpdateInlineTagsInternal(IEnumerable<string> containerIds)");
 
 				if (!document.IsDPMDocument)
 				{
@@ -406,7 +406,7 @@ namespace GalveRia
 
 				// The count reflects only the ids that were passed in, not the anchors added
 				// because their calculations changed.
-				PerformanceHelper.Stop(t, $": Updated {containerIds.Count()} tags");
+				PerformanceHelper.Stop(perfToken, $": Updated {containerIds.Count()} tags");
 
 
 			}
@@ -434,8 +434,8 @@ namespace GalveRia
 
 			// The HashSet removes duplicate table ids, so a table with several updated cells has
 			// its anchors gathered only once.
-			HashSet<string> GetTableIds(IRatDocument a, IReadOnlyCollection<string> b) => 
-				new HashSet<string>(a.TableCells.GetCellsByAnchorRefs(b).Select(c => c.TableReferenceId));
+			HashSet<string> GetTableIds(IRatDocument document, IReadOnlyCollection<string> anchorIds) => 
+				new HashSet<string>(document.TableCells.GetCellsByAnchorRefs(anchorIds).Select(c => c.TableReferenceId));
 		}
 
 		private static IReadOnlyCollection<string> GetTableAnchorIds(IRatDocument document, string tableId) => 

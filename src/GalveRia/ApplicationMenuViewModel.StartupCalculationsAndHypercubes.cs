@@ -379,11 +379,11 @@ namespace GalveRia
 			}
 			List<TaxonomyData.HypercubeNode> disabledCubes = new List<TaxonomyData.HypercubeNode>();
 			disabledCubes = TaggingHelper.HypercubeChanged(hypercube, ContextualSelectedTagHypercubes).Where((TaxonomyData.HypercubeNode cube) => !cube.IsEnabled).ToList();
-			foreach (TaxonomyData.HypercubeNode cube2 in ContextualSelectedTagHypercubes)
+			foreach (TaxonomyData.HypercubeNode cube in ContextualSelectedTagHypercubes)
 			{
-				if (disabledCubes.Contains(cube2))
+				if (disabledCubes.Contains(cube))
 				{
-					cube2.IsEnabled = false;
+					cube.IsEnabled = false;
 				}
 			}
 		}
@@ -434,9 +434,9 @@ namespace GalveRia
 				// empty and each tag's cubes are resolved with no members applied.
 				if (useUserSelections)
 				{
-					foreach (XbrlTagData tag2 in selectedTags)
+					foreach (XbrlTagData tag in selectedTags)
 					{
-						foreach (BaseDomainMemberReference segRef in tag2.SegmentContent)
+						foreach (BaseDomainMemberReference segRef in tag.SegmentContent)
 						{
 							if (segmentDomainReferenceCounter.Keys.Contains(segRef))
 							{
@@ -447,7 +447,7 @@ namespace GalveRia
 								segmentDomainReferenceCounter.Add(segRef, 1);
 							}
 						}
-						foreach (BaseDomainMemberReference scenRef in tag2.ScenarioContent)
+						foreach (BaseDomainMemberReference scenRef in tag.ScenarioContent)
 						{
 							if (scenarioDomainReferenceCounter.Keys.Contains(scenRef))
 							{
@@ -480,12 +480,12 @@ namespace GalveRia
 					});
 				}
 				EnsureTablesDocumentEditorViewModelNotNull();
-				ApplicationTaxonomy taxonomyToUse2 = (CurrentDocument.IsDPMDocument ? _tdevm.Taxonomy : _taxonomyViewModel.CurrentTaxonomy);
+				ApplicationTaxonomy taxonomyToUse = (CurrentDocument.IsDPMDocument ? _tdevm.Taxonomy : _taxonomyViewModel.CurrentTaxonomy);
 				foreach (XbrlTagData tag in selectedTags)
 				{
 					// Every selected tag is queried with the same common member lists, so the
 					// cubes it returns reflect only the dimensions all the tags share.
-					_taxonomyViewModel.GetHypercubesForNodeWithSelection(tag, commonSegmentContent, commonScenarioContent, taxonomyToUse2, null).ToList().ForEach(delegate(TaxonomyData.HypercubeNode hc)
+					_taxonomyViewModel.GetHypercubesForNodeWithSelection(tag, commonSegmentContent, commonScenarioContent, taxonomyToUse, null).ToList().ForEach(delegate(TaxonomyData.HypercubeNode hc)
 					{
 						if (hypercubeReferenceCounter.Keys.Contains(hc))
 						{

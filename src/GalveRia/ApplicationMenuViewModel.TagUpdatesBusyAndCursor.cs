@@ -40,7 +40,7 @@ namespace GalveRia
                 CurrentDocument.EnsureValidDataModel(false);
             }
 
-            string tlqStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : LINQ queries completed");
+            string linqQueriesStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : LINQ queries completed");
 
             List<string> anchorIdsCoveringSelection = [];
             
@@ -69,7 +69,7 @@ namespace GalveRia
                 ContextualSelectedTags.Clear();
             }
 
-            PerformanceHelper.Stop(tlqStopWatch);
+            PerformanceHelper.Stop(linqQueriesStopWatch);
 
             // When more anchors are covered than TagSelectionLimit, or the document is a DPM one,
             // the text tags are not resolved. The anchor list then comes from the selected table
@@ -92,14 +92,14 @@ namespace GalveRia
                         // looked up.
                         if (string.IsNullOrEmpty(tagId)) continue;
                         
-                        var t1 = _currentDocumentService.CurrentDocument.XbrlTags.Find(tagId);
-                        if (string.IsNullOrEmpty(t1.TupleRef))
+                        var tag = _currentDocumentService.CurrentDocument.XbrlTags.Find(tagId);
+                        if (string.IsNullOrEmpty(tag.TupleRef))
                         {
                             // Several covered anchors can share a tag or a tuple, so Contains
                             // keeps each item in the staging list only once.
-                            if (!stagingTags.Contains(t1))
+                            if (!stagingTags.Contains(tag))
                             {
-                                stagingTags.Add(t1);
+                                stagingTags.Add(tag);
                             }
                         }
                         else
@@ -107,14 +107,14 @@ namespace GalveRia
                             // A fact inside a tuple is not staged itself. The TupleRef chain is
                             // followed up to the outermost tuple, the one whose own TupleRef is
                             // null or empty, and that tuple is staged.
-                            var t2 = _currentDocumentService.CurrentDocument.XbrlTuples.Find(t1.TupleRef);
-                            while (!string.IsNullOrEmpty(t2.TupleRef))
+                            var tuple = _currentDocumentService.CurrentDocument.XbrlTuples.Find(tag.TupleRef);
+                            while (!string.IsNullOrEmpty(tuple.TupleRef))
                             {
-                                t2 = _currentDocumentService.CurrentDocument.XbrlTuples.Find(t2.TupleRef);
+                                tuple = _currentDocumentService.CurrentDocument.XbrlTuples.Find(tuple.TupleRef);
                             }
-                            if (!stagingTags.Contains(t2))
+                            if (!stagingTags.Contains(tuple))
                             {
-                                stagingTags.Add(t2);
+                                stagingTags.Add(tuple);
                             }
                         }
                     }
@@ -127,15 +127,15 @@ namespace GalveRia
                 _dataTagAnchors.AddRange(_tdevm.SelectedCellAnchorIds);
             }
 
-            var asdStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : Automatic selection completed");
+            var automaticSelectionStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : Automatic selection completed");
             // TagsForEdit and ContextualSelectedTags are filled from the same staging list, so
             // both hold the same items in the same order.
             stagingTags.ForEach(row => _tagsForEdit.Add(row));
-            PerformanceHelper.Stop(asdStopWatch);
+            PerformanceHelper.Stop(automaticSelectionStopWatch);
 
-            var cselStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : Contextual selection completed");
+            var contextualSelectionStopWatch = PerformanceHelper.Start("UpdateTagsUnderCursor() : Contextual selection completed");
             stagingTags.ForEach(row => ContextualSelectedTags.Add(row));
-            PerformanceHelper.Stop(cselStopWatch);
+            PerformanceHelper.Stop(contextualSelectionStopWatch);
 
             OnPropertyChanged("TagsForEdit");
             OnPropertyChanged("TagsSelected");
@@ -642,10 +642,10 @@ namespace GalveRia
                 {
                     // Rules are matched by name only. Anchors whose rule name has no match in the
                     // new set keep their current rule object.
-                    var r = rules.Where(rule => rule.Name == inlineAnchor.Data.DisplayFormat.TransformationRule.Name).FirstOrDefault();
-                    if (r != null)
+                    var matchingRule = rules.Where(rule => rule.Name == inlineAnchor.Data.DisplayFormat.TransformationRule.Name).FirstOrDefault();
+                    if (matchingRule != null)
                     {
-                        inlineAnchor.Data.DisplayFormat.TransformationRule = r;
+                        inlineAnchor.Data.DisplayFormat.TransformationRule = matchingRule;
                     }
                 }
             }
@@ -672,8 +672,8 @@ namespace GalveRia
 
         internal void UpdateOnBreakingTemplateLink(bool fromtemplate)
         {
-            List<string> l = CurrentDocument.CurrentSegment.Content.EnumerateAllChildrenOfType<DataTagAnnotationRangeStart>().Select(startTag => startTag.AnchorRef ).ToList();
-            RefreshTagVisualStylesInternal(l);
+            List<string> anchorRefs = CurrentDocument.CurrentSegment.Content.EnumerateAllChildrenOfType<DataTagAnnotationRangeStart>().Select(startTag => startTag.AnchorRef ).ToList();
+            RefreshTagVisualStylesInternal(anchorRefs);
         }
     }
 }

@@ -429,12 +429,12 @@ namespace GalveRia
             // Every exit path must subscribe again.
             NewEditor.SelectionChanged -= this.NewEditorOnSelectionChanged;
 
-            Bookmark firstRo = document.Bookmarks.Where(b => b.IsAnchorBookmark() && IsReadOnly(b) && b.Range.Contains(caretPosition)).OrderBy(b => b.Range.Start).FirstOrDefault();
+            Bookmark firstReadOnlyBookmark = document.Bookmarks.Where(b => b.IsAnchorBookmark() && IsReadOnly(b) && b.Range.Contains(caretPosition)).OrderBy(b => b.Range.Start).FirstOrDefault();
 
-            if (firstRo != null && firstRo.Range.Contains(caretPosition)  && document.Selection.End > firstRo.Range.Start)
+            if (firstReadOnlyBookmark != null && firstReadOnlyBookmark.Range.Contains(caretPosition)  && document.Selection.End > firstReadOnlyBookmark.Range.Start)
             {
                 // Try prevent overriding of readonly text
-                DocumentRange range = CreateSelectionRangeWithReadonlyBookmark(document, firstRo);
+                DocumentRange range = CreateSelectionRangeWithReadonlyBookmark(document, firstReadOnlyBookmark);
 
                 // If some range already touches the clamped range's start or end, the selections
                 // are left unchanged to avoid adding an overlapping range.

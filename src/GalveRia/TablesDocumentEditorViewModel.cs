@@ -1465,7 +1465,7 @@ namespace GalveRia
             {
                 foreach (var node in item.Children)
                 {
-                    var matchingDefinitionNode = node.Children.FirstOrDefault(node1 => node1.Table.Reference.DefinitionId == reference.DefinitionId);
+                    var matchingDefinitionNode = node.Children.FirstOrDefault(childNode => childNode.Table.Reference.DefinitionId == reference.DefinitionId);
                     if (matchingDefinitionNode != null)
                     {
                         parent = matchingDefinitionNode;

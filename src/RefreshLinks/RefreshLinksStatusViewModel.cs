@@ -407,18 +407,18 @@ namespace RefreshLinks
         {
             Log.Info("Show 'Review Value Changes' Dialog");
 
-            var DialogtutConfig = _container.Resolve<RefreshLinksActionsDialog>();
+            var refreshLinksActionsDialog = _container.Resolve<RefreshLinksActionsDialog>();
 
-            DialogtutConfig.Owner = Application.Current.MainWindow;
-            DialogtutConfig.RefreshLinksActionsViewModel.Actions = new ObservableCollection<RefreshLinksActionItem>(_valuesActionItems);
+            refreshLinksActionsDialog.Owner = Application.Current.MainWindow;
+            refreshLinksActionsDialog.RefreshLinksActionsViewModel.Actions = new ObservableCollection<RefreshLinksActionItem>(_valuesActionItems);
 
-            var dialogResult = DialogtutConfig.ShowDialog();
+            var dialogResult = refreshLinksActionsDialog.ShowDialog();
             if (dialogResult.GetValueOrDefault() == true)
             {
                 var originalCountOfValuesActionItems = _valuesActionItems.Count;
                 // Only the items left processable in the review dialog are kept. They are cloned
                 // so later applying does not share instances with the dialog's list.
-                _valuesActionItems = DialogtutConfig.RefreshLinksActionsViewModel.Actions.Where(item => item.IsProcessable).Select(item => (RefreshLinksActionItem)item.Clone()).ToList();
+                _valuesActionItems = refreshLinksActionsDialog.RefreshLinksActionsViewModel.Actions.Where(item => item.IsProcessable).Select(item => (RefreshLinksActionItem)item.Clone()).ToList();
 
                 Log.InfoFormat("Reviewed and accepted {0} of {1} value change(s)", _valuesActionItems.Count, originalCountOfValuesActionItems);
 

@@ -652,20 +652,20 @@ namespace GalveRia.AddTablesDialog
 			var processedCells = 0;
 			// References with no matching layout definition in the taxonomy are skipped silently
 			// and are not added to the document.
-			foreach (var itr in notAddedTableReferences)
+			foreach (var tableReference in notAddedTableReferences)
 			{
-				var tableLayoutDefinition = TryFindTableLayoutDefinition(itr);
+				var tableLayoutDefinition = TryFindTableLayoutDefinition(tableReference);
 				if (tableLayoutDefinition != null)
 				{
-					_logger.Info("Table '" + itr.Name + "' added to DPM.");
+					_logger.Info("Table '" + tableReference.Name + "' added to DPM.");
 					// The reference is added and saved before tagging, calculations and inline tag
 					// updates, which all work on the table as it stands in the document.
-					ratdoc.TableReferences.Add(itr);
+					ratdoc.TableReferences.Add(tableReference);
 					ratdoc.TableReferences.SaveChanges();
-					CreateTableTaggingProcessor(InitialiseDataPoints).ProcessTable(itr, tableLayoutDefinition, ValidationMode.Other, false);
-					_tableCalculationAddingService.AddCalculationsToTable(ratdoc, itr, false);
+					CreateTableTaggingProcessor(InitialiseDataPoints).ProcessTable(tableReference, tableLayoutDefinition, ValidationMode.Other, false);
+					_tableCalculationAddingService.AddCalculationsToTable(ratdoc, tableReference, false);
 					_avm.UpdateInlineTagsInternal(
-						ratdoc.TagAnchors.GetAnchorsByTableId(itr.ReferenceId).Select(ta => ta.Id), false, true);
+						ratdoc.TagAnchors.GetAnchorsByTableId(tableReference.ReferenceId).Select(ta => ta.Id), false, true);
 					// Counts cells only for tables that were actually added, so tables with no
 					// layout definition count toward neither progress nor the table number shown.
 					processedCells += tableLayoutDefinition.DataCells.Count;

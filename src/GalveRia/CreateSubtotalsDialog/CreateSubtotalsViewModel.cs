@@ -94,10 +94,10 @@ namespace GalveRia.CreateSubtotalsDialog
         /// Sets the dialog defaults from the current document and from which row and column indexes
         /// can be processed. It expects _avm.CurrentDocument to be non-null.
         /// </summary>
-        internal void Initialise(List<int> _processableRoIndexes, List<int> _processableColIndexes)
+        internal void Initialise(List<int> processableRowIndexes, List<int> processableColumnIndexes)
         {
-            _processableRowIndexes = new List<int>(_processableRoIndexes);
-            _processableColumnIndexes = new List<int>(_processableColIndexes);
+            _processableRowIndexes = new List<int>(processableRowIndexes);
+            _processableColumnIndexes = new List<int>(processableColumnIndexes);
             
 
             // DPM documents default to the total being the first object; all other documents

@@ -860,10 +860,10 @@ namespace GalveRia.CustomSecondaryTags
             // loop through the rows
             for (int row = 2; row <= file.RowCount; row++)
             {
-                object object_temp = file.GetCellValue(row, 1);
-                if (headerCount > 1 && object_temp != null)
+                object nameCellValue = file.GetCellValue(row, 1);
+                if (headerCount > 1 && nameCellValue != null)
                 {
-                    name = object_temp.ToString().Trim();
+                    name = nameCellValue.ToString().Trim();
 
                     // If the dimension doesn't contain the typed member, alias, create one.
                     if (!dimension.Members.Any(mem => mem.DisplayName == name))

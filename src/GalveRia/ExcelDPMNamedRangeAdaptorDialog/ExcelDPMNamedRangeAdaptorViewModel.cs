@@ -97,16 +97,16 @@ namespace GalveRia.ExcelDPMNamedRangeAdaptorDialog {
                 if (string.IsNullOrEmpty(_excelConnectionProviderTypeName)) {
                     // DefaultIfEmpty(null).First() gives null when no provider has ConnectionType
                     // "Excel", and then an empty list is returned, not cached.
-                    var p = _dataService.GetAvailableConnectionProviderInfos(_avm.CurrentDocument).Where(
+                    var excelProviderInfo = _dataService.GetAvailableConnectionProviderInfos(_avm.CurrentDocument).Where(
 	                        pro => pro.ConnectionType == "Excel").DefaultIfEmpty(null).First();
-                    if (p == null) return new ObservableCollection<IGenericDataConnection>();
+                    if (excelProviderInfo == null) return new ObservableCollection<IGenericDataConnection>();
 
-                    _excelConnectionProviderTypeName = p.TypeName;
+                    _excelConnectionProviderTypeName = excelProviderInfo.TypeName;
                 }
 
-                IEnumerable<IGenericDataConnection> cp = _dataService.GetAvailableConnections(_avm.CurrentDocument,
+                IEnumerable<IGenericDataConnection> availableConnections = _dataService.GetAvailableConnections(_avm.CurrentDocument,
                                                             _excelConnectionProviderTypeName);
-                _connections = new ObservableCollection<IGenericDataConnection>(cp);
+                _connections = new ObservableCollection<IGenericDataConnection>(availableConnections);
                 // The first connection is preselected so the OK command can run without the user
                 // picking one.
                 _selectedConnection = _connections.Count > 0 ? _connections.First() : null;

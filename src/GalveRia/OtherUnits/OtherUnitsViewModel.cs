@@ -597,9 +597,9 @@ namespace GalveRia.OtherUnits
 
             // If several units have numerator Id "GBP", the last one wins. If none match, the
             // previous value stays.
-            foreach(var xx in Units.Where(unit=>unit.Numerator.Id== "GBP"))
+            foreach(var gbpUnit in Units.Where(unit=>unit.Numerator.Id== "GBP"))
             {
-                NumeratorDescriptionToAdd = xx.Name;
+                NumeratorDescriptionToAdd = gbpUnit.Name;
             }
            
             DenominatorDescriptionToAdd = EnumHelper.GetDescription(MeasureExponentsEnum.None);
