@@ -39,7 +39,7 @@ namespace GalveRia
             vm.SelectSecondaryTagsTreeViewItem += Vm_SelectSecondaryTagsTreeViewItem;
             vm.FocusToFontSize += (a, b) => { FocusFontSize(); };
         }
-		private static void OnRibbonPopupMenuShowing(object a, RibbonPopupMenuShowingEventArgs e)
+		private static void OnRibbonPopupMenuShowing(object sender, RibbonPopupMenuShowingEventArgs e)
 		{
 			// Cancelling suppresses the ribbon's own right-click menu everywhere on this ribbon.
 			e.Cancel = true;

@@ -456,21 +456,21 @@ namespace GalveRia
         }
         #endregion IHandles<CurrentDocumentSegmentChangedEvent> Members
         #region IHandles<SegmentCreatedAndAddedToHierarchyEvent> Members
-        public void Handle(SegmentCreatedAndAddedToHierarchyEvent a)
+        public void Handle(SegmentCreatedAndAddedToHierarchyEvent @event)
         {
             SetFocusCommand.Execute(SetFocusTo.Report);
         }
         #endregion IHandles<SegmentCreatedAndAddedToHierarchyEvent>
 
         #region IHandles<AnchorsCollectionChangedEvent> Members
-        public void Handle(AnchorsCollectionChangedEvent a)
+        public void Handle(AnchorsCollectionChangedEvent @event)
         {
             // Any change to the anchor collection triggers a recalculation.
             UpdateCalculations(true);
         }
         #endregion IHandles<AnchorsCollectionChangedEvent>
         #region IHandles<TagsCollectionChangedEvent> Members
-        public void Handle(TagsCollectionChangedEvent a)
+        public void Handle(TagsCollectionChangedEvent @event)
         {
             NewEditor.Refresh();
         }
@@ -487,7 +487,7 @@ namespace GalveRia
         #endregion
 
         #region IHandles<ResetAdaptorsAndAuthoritiesRequestedEvent> Members
-        public void Handle(ResetAdaptorsAndAuthoritiesRequestedEvent a)
+        public void Handle(ResetAdaptorsAndAuthoritiesRequestedEvent @event)
         {
             // The validation view model is resolved for its side effects only; the instance is not
             // kept.
@@ -500,7 +500,7 @@ namespace GalveRia
         #endregion
 
         #region IHandles<CurrentDocumentChangedEvent> Members
-        public void Handle(CurrentDocumentChangedEvent a)
+        public void Handle(CurrentDocumentChangedEvent @event)
         {
             // Re-raising the CurrentDocument notification runs the same refresh as setting the
             // property.
@@ -510,21 +510,21 @@ namespace GalveRia
 
 
         #region IHandles<ChangeSelectionRequestedEvent> Members
-        public void Handle(ChangeSelectionRequestedEvent a)
+        public void Handle(ChangeSelectionRequestedEvent @event)
         {
             ForceSelectionChanged();
         }
         #endregion IHandles<ChangeSelectionRequestedEvent> Members
 
         #region IHandles<UpdateTagsRequestedEvent> Members
-        public void Handle(UpdateTagsRequestedEvent a)
+        public void Handle(UpdateTagsRequestedEvent @event)
         {
             OnPropertyChanged("ContextualSelectedTag");
         }
         #endregion IHandles<UpdateTagsRequestedEvent> Members
 
         #region IHandles<MigrateInitializedTablesRequestedEvent> Members
-        public void Handle(MigrateInitializedTablesRequestedEvent a)
+        public void Handle(MigrateInitializedTablesRequestedEvent @event)
         {
             MigrateInitializedTablesCommand.Execute(null);
         }
@@ -725,7 +725,7 @@ namespace GalveRia
             Editor.UpdateEditorLayout();
         }
 
-        private void OnEditorLayoutInvalidated(object a)
+        private void OnEditorLayoutInvalidated(object obj)
         {
             if (Editor.ActiveEditorPresenter != null)
             {

@@ -100,19 +100,19 @@ namespace GalveRia
 			}
 		}
 
-		private void DoShowAutoTagPane(object a)
+		private void DoShowAutoTagPane(object parameter)
 		{
 			ShouldHideAutoTagPane = false;
 			DomainEvents.Raise(new FocusChangeRequestedEvent(SetFocusTo.AutoTag));
 		}
 
-		private void DoAddReportLabelsCommand(object a)
+		private void DoAddReportLabelsCommand(object parameter)
 		{
 			ShowAutoTagPaneCommand.Execute(null);
 			AddReportLabelsCommand.Execute(null);
 		}
 
-		private bool CanAddReportLabelsCommand(object a)
+		private bool CanAddReportLabelsCommand(object parameter)
 		{
 			return AddReportLabelsCommand.CanExecute(null);
 		}

@@ -495,7 +495,7 @@ namespace GalveRia
         /// <summary>
         /// Determines whether the command handler can be fired
         /// </summary>
-        private bool CanExecuteSuggestTagsCommand(object a)
+        private bool CanExecuteSuggestTagsCommand(object parameter)
         {
             // The && order matters: the segment lookup runs only after CurrentDocument is non-null
             // and the taxonomy is loaded. The cast assumes the current document always implements
@@ -509,7 +509,7 @@ namespace GalveRia
         /// <summary>
         /// Execute command to show suggested tags
         /// </summary>
-        private void ExecuteSuggestTagsCommand(object a)
+        private void ExecuteSuggestTagsCommand(object parameter)
         {
             // Running the command only moves focus to the suggested tags pane; this builder does
             // not compute the tags itself.

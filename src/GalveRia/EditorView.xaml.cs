@@ -961,20 +961,20 @@ namespace GalveRia
         /// </summary>
         private static bool IsCursorOnMainDocument(LayoutElement element)
         {
-            bool HasFootnoteRelatedParent(LayoutElement a)
+            bool HasFootnoteRelatedParent(LayoutElement layoutElement)
             {
-                return a.GetParentByType<LayoutFootnote>() != null
-                       || a.GetParentByType<LayoutFootnoteSeparator>() != null
-                       || a.GetParentByType<LayoutFootnoteContinuationNotice>() != null
-                       || a.GetParentByType<LayoutFootnoteContinuationSeparator>() != null;
+                return layoutElement.GetParentByType<LayoutFootnote>() != null
+                       || layoutElement.GetParentByType<LayoutFootnoteSeparator>() != null
+                       || layoutElement.GetParentByType<LayoutFootnoteContinuationNotice>() != null
+                       || layoutElement.GetParentByType<LayoutFootnoteContinuationSeparator>() != null;
             }
 
-            bool HasEndnoteRelatedParent(LayoutElement a)
+            bool HasEndnoteRelatedParent(LayoutElement layoutElement)
             {
-                return a.GetParentByType<LayoutEndnote>() != null
-                       || a.GetParentByType<LayoutEndnoteSeparator>() != null
-                       || a.GetParentByType<LayoutEndnoteContinuationNotice>() != null
-                       || a.GetParentByType<LayoutEndnoteContinuationSeparator>() != null;
+                return layoutElement.GetParentByType<LayoutEndnote>() != null
+                       || layoutElement.GetParentByType<LayoutEndnoteSeparator>() != null
+                       || layoutElement.GetParentByType<LayoutEndnoteContinuationNotice>() != null
+                       || layoutElement.GetParentByType<LayoutEndnoteContinuationSeparator>() != null;
             }
 
             return element.Type == LayoutType.CharacterBox

@@ -418,7 +418,7 @@ namespace GalveRia
         /// The custom secondary tags view model is resolved once, but the handler is attached on
         /// every document change, so repeat events add duplicate subscriptions.
         /// </summary>
-        public async void Handle(CurrentDocumentChangedEvent a)
+        public async void Handle(CurrentDocumentChangedEvent @event)
         {
             if (_cstVm == null)
             {
@@ -434,7 +434,7 @@ namespace GalveRia
             DomainEvents.Raise(new DocumentTablesInitializedEvent());
         }
 
-        public void Handle(AddTablesRequestedEvent a)
+        public void Handle(AddTablesRequestedEvent @event)
         {
             if (AddTablesCommand.CanExecute(null))
             {
@@ -442,7 +442,7 @@ namespace GalveRia
             }
         }
 
-        public async void Handle(TableMigrationFinishedEvent a)
+        public async void Handle(TableMigrationFinishedEvent @event)
         {
             await LoadTablesAsync();
         }
@@ -460,7 +460,7 @@ namespace GalveRia
             }
         }
 
-        public void Handle(SelectedTableCellsUpdatedEvent a)
+        public void Handle(SelectedTableCellsUpdatedEvent @event)
         {
             UpdateTableTags();
         }

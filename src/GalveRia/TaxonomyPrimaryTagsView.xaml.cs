@@ -232,7 +232,7 @@ namespace GalveRia
         /// Dropping on the tree itself is never accepted: the cue is reset to NoDrop. Copy is still
         /// reported so the cursor stays the same.
         /// </summary>
-        private static void OnDragOver(object a, Telerik.Windows.DragDrop.DragEventArgs e)
+        private static void OnDragOver(object sender, Telerik.Windows.DragDrop.DragEventArgs e)
         {
             if (DragDropPayloadManager.GetDataFromObject(e.Data, TaxonomyViewDragItem.Key) is TaxonomyViewDragItem item)
             {
@@ -482,12 +482,12 @@ namespace GalveRia
             TaxonomyView_searchTextBox.SelectAll();
         }
 
-        private void UserControl_SizeChanged(object a, SizeChangedEventArgs _)
+        private void UserControl_SizeChanged(object sender, SizeChangedEventArgs _)
         {
             UpdateTaxonomyTreeSizes();
         }
 
-        private void OnTaxonomyHierarchyViewChanged(object a, RoutedEventArgs _)
+        private void OnTaxonomyHierarchyViewChanged(object sender, RoutedEventArgs _)
         {
             UpdateTaxonomyTreeSizes();
         }

@@ -207,7 +207,7 @@ namespace GalveRia
                 }
         }
 
-        private void SetSecondarySearchText(object a, EventArgs __)
+        private void SetSecondarySearchText(object sender, EventArgs __)
         {
             SetSearchText(_tvm.SearchTextSecondaryTree);
         }

@@ -556,12 +556,12 @@ namespace GalveRia.AddTablesDialog
 			return zDimensions;
 		}
 
-		private bool CanExecuteRemoveCommand(object a)
+		private bool CanExecuteRemoveCommand(object parameter)
 		{
 			return (SelectedSelectedTable != null);
 		}
 
-		private void ExecuteRemoveCommand(object a)
+		private void ExecuteRemoveCommand(object parameter)
 		{
 			// The cast requires the selected items to be TableReference instances. Removal is only
 			// from this list; the document changes on save.
@@ -771,12 +771,12 @@ namespace GalveRia.AddTablesDialog
 			return tableReferences.Select(tableReference => tableReference.ReferenceId).ToReadOnly();
 		}
 
-		private static bool CanExecuteCancelCommand(object a)
+		private static bool CanExecuteCancelCommand(object parameter)
 		{
 			return true;
 		}
 
-		private void ExecuteCancelCommand(object a)
+		private void ExecuteCancelCommand(object parameter)
 		{
 			OnRequestClose(false);
 		}

@@ -162,7 +162,7 @@ namespace GalveRia.AutoFitPrompt
         /// selection start, then closes the dialog. The selection must lie inside a table, or
         /// GetTableCell yields nothing to configure.
         /// </summary>
-        private void DoAutoFitTable(object a)
+        private void DoAutoFitTable(object parameter)
         {
             var doc = _currentDocumentService.CurrentDocument.CurrentSegment.NewContent;
             // The selection can run backwards, so the smaller of Start and End is taken to find

@@ -83,7 +83,7 @@ namespace GalveRia.AutoGenerateValidationsDialog
             OkCommand = new DelegateCommand(ExecuteOkCommand, CanExecuteOkCommand);
         }
 
-        public bool CanExecuteOkCommand(object a)
+        public bool CanExecuteOkCommand(object parameter)
         {
             return FormIsValid;
         }
@@ -93,7 +93,7 @@ namespace GalveRia.AutoGenerateValidationsDialog
         /// the sum-all rule is created here, and its count of one replaces the zero that
         /// GetCreatedRulesCount returns in that mode.
         /// </summary>
-        public void ExecuteOkCommand(object a)
+        public void ExecuteOkCommand(object parameter)
         {
             ICollection<string> anchorIdsToUseForRule = GetAnchorIdsToUseForRule();
             int rulesCreatedCount = GetCreatedRulesCount(anchorIdsToUseForRule);

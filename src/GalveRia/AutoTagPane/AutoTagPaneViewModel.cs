@@ -168,7 +168,7 @@ internal sealed class AutoTagPaneViewModel : Common.ViewModelInfrastructure.View
 
     #region Commands
 
-    private void DoDelete(object a)
+    private void DoDelete(object parameter)
     {
         // Removal is confirmed before anything changes; answering No leaves every row untouched.
         var result = _messageService.ShowYesNoWarningQuestion(Properties.Resources
@@ -187,7 +187,7 @@ internal sealed class AutoTagPaneViewModel : Common.ViewModelInfrastructure.View
         }
     }
 
-    private bool CanDelete(object a)
+    private bool CanDelete(object parameter)
     {
         return SelectedRows.IsNotEmpty();
     }
@@ -196,7 +196,7 @@ internal sealed class AutoTagPaneViewModel : Common.ViewModelInfrastructure.View
     /// Counts a row only when its tag actually changes. Rows with no single label match are cleared
     /// and always counted, even if they were already empty.
     /// </summary>
-    private void DoAutoTagSelectedRows(object a)
+    private void DoAutoTagSelectedRows(object parameter)
     {
         var updatedRows = 0;
 
@@ -226,17 +226,17 @@ internal sealed class AutoTagPaneViewModel : Common.ViewModelInfrastructure.View
         _currentDocumentService.CurrentDocument.MakeDirty();
     }
 
-    private bool CanAutoTagSelectedRows(object a)
+    private bool CanAutoTagSelectedRows(object parameter)
     {
         return SelectedRows.IsNotEmpty();
     }
 
-    private void DoExportToExcel(object a)
+    private void DoExportToExcel(object parameter)
     {
         _autoTagPaneExportToExcelService.Export(AutoTagRowsBySectionCode);
     }
 
-    private bool CanExportToExcel(object a)
+    private bool CanExportToExcel(object parameter)
     {
         // Export is blocked while the window is closing and when no document is open.
         if (_applicationMenuViewModel.IsInWindowClosingProcess)

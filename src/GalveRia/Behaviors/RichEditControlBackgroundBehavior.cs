@@ -41,12 +41,12 @@ namespace GalveRia.Behaviors
             DomainEvents.Register<RefreshSegmentItemTaggedStateRequestedEvent>(Handle);
         }
 
-        private void Handle(CurrentDocumentSegmentChangedEvent a)
+        private void Handle(CurrentDocumentSegmentChangedEvent @event)
         {
             Handle();
         }
 
-        private void Handle(RefreshSegmentItemTaggedStateRequestedEvent a)
+        private void Handle(RefreshSegmentItemTaggedStateRequestedEvent @event)
         {
             Handle();
         }

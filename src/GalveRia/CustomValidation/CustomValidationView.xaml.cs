@@ -59,7 +59,7 @@ namespace GalveRia.CustomValidation
             Keyboard.Focus(RulesGridView);
         }
 
-        private void RulesGridView_DataLoaded(object a, EventArgs __)
+        private void RulesGridView_DataLoaded(object sender, EventArgs __)
         {
             if (_isDataLoaded)
             {
@@ -74,7 +74,7 @@ namespace GalveRia.CustomValidation
             _isDataLoaded = true;
         }
 
-        private void RulesGridView_IsVisibleChanged(object a, DependencyPropertyChangedEventArgs e)
+        private void RulesGridView_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // When the grid becomes visible again after its first load, the pane-loaded
             // notification is raised again.

@@ -282,25 +282,25 @@ namespace GalveRia.DataAdaptorConfiguration
 
         #region Events
 
-        public void Handle(CurrentDocumentSegmentChangedEvent a)
+        public void Handle(CurrentDocumentSegmentChangedEvent @event)
         {
             RefreshRows();
         }
 
-        public void Handle(CurrentDocumentChangedEvent a)
+        public void Handle(CurrentDocumentChangedEvent @event)
         {
             Initialize();
             RefreshRows();
         }
 
-        public void Handle(CurrentDocumentChangingEvent a)
+        public void Handle(CurrentDocumentChangingEvent @event)
         {
             // A row load still running for the outgoing document is cancelled before the document
             // changes.
             _cancellableUpdatesThrottler?.CancelRunningTask();
         }
 
-        public void Handle(DataAdaptorsConfigurationChangedEvent a)
+        public void Handle(DataAdaptorsConfigurationChangedEvent @event)
         {
             RefreshRows();
         }

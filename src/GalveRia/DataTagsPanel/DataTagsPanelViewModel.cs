@@ -379,7 +379,7 @@ namespace GalveRia.DataTagsPanel
         public ICommand RefreshPanelCommand { get; }
 
         #region Search text commands
-        private bool CanExecuteNavigateDownCommand(bool a)
+        private bool CanExecuteNavigateDownCommand(bool isUsableTagCommand)
         {
             // Down navigation is disabled once the current position equals the result count. For
             // example, with 5 results, position 5 of 5 stops further moves.
@@ -437,7 +437,7 @@ namespace GalveRia.DataTagsPanel
             }
         }
 
-        private bool CanExecuteNavigateUpCommand(bool a)
+        private bool CanExecuteNavigateUpCommand(bool isUsableTagCommand)
         {
             return (SearchLinkedListNode != null && SearchLinkedListNode.Previous != null);
         }
@@ -482,7 +482,7 @@ namespace GalveRia.DataTagsPanel
 
         #endregion Search text commands
 
-        private bool CanExecuteRefreshPanelCommand(bool a)
+        private bool CanExecuteRefreshPanelCommand(bool refreshData)
         {
             // Refresh is only possible when at least one connection of the current document allows
             // automation panel updates.
@@ -509,7 +509,7 @@ namespace GalveRia.DataTagsPanel
                 IsDataAdaptorValueUpdatingDisabled = args.Document.IsDPMDocument;
             }
         }
-        public void Handle(ReportVariablesChangedEvent a)
+        public void Handle(ReportVariablesChangedEvent @event)
         {
             // Reloads requested while a file is still opening are skipped. This avoids rebuilding
             // the tree during a file load.
@@ -637,7 +637,7 @@ namespace GalveRia.DataTagsPanel
             return tag;
         }
 
-        public void Handle(DataTagsChangedEvent a)
+        public void Handle(DataTagsChangedEvent @event)
         {
             UpdateDataTagsDisplay();
         }

@@ -163,7 +163,7 @@ namespace GalveRia.ExportToExcelDialog
         [UsedImplicitly]
         public event EventHandler<EventArgs> RequestClose;
 
-        private void DoConfirm(object a)
+        private void DoConfirm(object parameter)
         {
             // Callers read IsConfirmed after the dialog closes to tell OK from a plain close.
             IsConfirmed = true;
@@ -174,7 +174,7 @@ namespace GalveRia.ExportToExcelDialog
         /// OK is enabled only when at least one table is selected and there are no validation
         /// errors.
         /// </summary>
-        private bool CanConfirm(object a) => AvailableTables.Any(t => t.IsSelected) && !HasErrors;
+        private bool CanConfirm(object parameter) => AvailableTables.Any(t => t.IsSelected) && !HasErrors;
 
         protected override IValidator GetValidator() => _exportToExcelViewModelValidator;
     }

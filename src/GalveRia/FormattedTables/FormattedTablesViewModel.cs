@@ -291,7 +291,7 @@ namespace GalveRia.FormattedTables
             RequestClose.Raise(this, EventArgs.Empty);
         }
 
-        private void DoInsertFormattedTable(object a)
+        private void DoInsertFormattedTable(object parameter)
         {
             _logger.Info("Insert financial table.");
 
@@ -301,7 +301,7 @@ namespace GalveRia.FormattedTables
             RequestClose.Raise(this, EventArgs.Empty);
         }
 
-        private bool CanInsertFormattedTable(object a)
+        private bool CanInsertFormattedTable(object parameter)
         {
             // The insert command is enabled only while validation reports no errors.
             return !HasErrors;

@@ -23,7 +23,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<ContentSelectionCleanupRequestedEvent> implementation.
-        public void Handle(ContentSelectionCleanupRequestedEvent a)
+        public void Handle(ContentSelectionCleanupRequestedEvent @event)
         {
             // Order matters: the selection is cleared first, then the change is raised, so
             // listeners see the empty selection before the selection objects are cleared.

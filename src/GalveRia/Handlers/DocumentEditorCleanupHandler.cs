@@ -22,7 +22,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<DocumentEditorHeaderFooterEditModeExitRequestedEvent> implementation.
-        public void Handle(DocumentEditorHeaderFooterEditModeExitRequestedEvent a)
+        public void Handle(DocumentEditorHeaderFooterEditModeExitRequestedEvent @event)
         {
             // Runs only when an editor exists and is in header/footer edit mode. A null editor
             // counts as not in that mode.

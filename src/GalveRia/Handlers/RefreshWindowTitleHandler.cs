@@ -23,7 +23,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<SaveCompletedEvent> implementation.
-        public void Handle(SaveCompletedEvent a)
+        public void Handle(SaveCompletedEvent @event)
         {
             // Runs after each completed save, so the title shows the state of the document just
             // saved.

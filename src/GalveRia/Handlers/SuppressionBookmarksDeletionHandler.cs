@@ -35,7 +35,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<CommandThatRequiresSuppressionBookmarksDeletionExecutingEvent> implementation.
-        public void Handle(CommandThatRequiresSuppressionBookmarksDeletionExecutingEvent a)
+        public void Handle(CommandThatRequiresSuppressionBookmarksDeletionExecutingEvent @event)
         {
             // Names from an earlier command are dropped so that only bookmarks touched by this
             // command are removed.
@@ -84,7 +84,7 @@ namespace GalveRia.Handlers
         /// Removes every bookmark whose name was saved before the command ran, in the current
         /// sub-document.
         /// </summary>
-        public void Handle(CommandThatRequiresSuppressionBookmarksDeletionExecutedEvent a)
+        public void Handle(CommandThatRequiresSuppressionBookmarksDeletionExecutedEvent @event)
         {
             // Bookmarks are found again by name because the command may have changed the document
             // since the names were saved.

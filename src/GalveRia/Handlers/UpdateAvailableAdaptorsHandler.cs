@@ -22,7 +22,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<SaveCompletedEvent> implementation.
-        public void Handle(SaveCompletedEvent a)
+        public void Handle(SaveCompletedEvent @event)
         {
             // Runs after every completed save, because the adaptors on offer can depend on what
             // was saved.

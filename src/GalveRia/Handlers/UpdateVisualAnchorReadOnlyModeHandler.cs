@@ -22,7 +22,7 @@ namespace GalveRia.Handlers
         }
 
         // IHandles<SaveCompletedEvent> implementation.
-        public void Handle(SaveCompletedEvent a)
+        public void Handle(SaveCompletedEvent @event)
         {
             // Runs after each completed save, so read-only mode follows the state of the saved
             // document.

@@ -1361,7 +1361,7 @@ namespace GalveRia.ReviewReport
         /// Rows are kept whole on one page; the second parameter is the row index required by the
         /// callback shape.
         /// </summary>
-        private static void UncheckBreakAcrossPagesProperty(TableRow row, int a)
+        private static void UncheckBreakAcrossPagesProperty(TableRow row, int rowIndex)
         {
             row.BreakAcrossPages = false;
         }

@@ -119,7 +119,7 @@ public sealed class DisableTableRulesViewModel : ViewModel
         DomainEvents.Raise(new ChangeSelectionRequestedEvent());
     }
 
-    private void DoClose(object a)
+    private void DoClose(object parameter)
     {
         OnRequestClose(false);
     }

@@ -22,9 +22,9 @@ namespace GalveRia.DataAdaptorConfiguration.Behaviors
             WeakEventManager<FrameworkElement, RoutedEventArgs>.AddHandler(AssociatedObject, nameof(AssociatedObject.Loaded), OnLoaded);
         }
 
-        private void OnDataAdaptorDictionariesLoaded(DataAdaptorResourceDictionariesLoadedEvent a) => MergeDataAdaptorDictionaries();
+        private void OnDataAdaptorDictionariesLoaded(DataAdaptorResourceDictionariesLoadedEvent @event) => MergeDataAdaptorDictionaries();
 
-        private void OnLoaded(object a, RoutedEventArgs __) => MergeDataAdaptorDictionaries();
+        private void OnLoaded(object sender, RoutedEventArgs __) => MergeDataAdaptorDictionaries();
 
         /// <summary>
         /// Replaces all merged dictionaries on the element with the container's current set, so
