@@ -37,9 +37,8 @@ namespace GalveRia
             if (eventArgs.OldSegmentId != null && eventArgs.OldSegmentId != eventArgs.NewSegmentId)
             {
                 // Tags are refreshed only for anchors in the segment that is now current, not for
-                // the whole document. This assumes CurrentDocument implements
-                // IDocumentSegmentsContainer; if it does not, the cast throws.
-                var currentDisplayContentSegmentId = ((IDocumentSegmentsContainer)CurrentDocument).CurrentSegment.SegmentId;
+                // the whole document.
+                var currentDisplayContentSegmentId = CurrentDocument.CurrentSegment.SegmentId;
                 var tagAnchorIds = CurrentDocument.TagAnchors.GetAnchorIdsByDocumentSegmentId(currentDisplayContentSegmentId);
 
                 UpdateInlineTagsInternal(tagAnchorIds, currentDisplayContentSegmentId);
@@ -117,12 +116,11 @@ namespace GalveRia
         }
 
         /// <summary>
-        /// Only the current segment's selections are cleared. Like the segment handler above, this
-        /// relies on CurrentDocument being an IDocumentSegmentsContainer.
+        /// Only the current segment's selections are cleared.
         /// </summary>
         private void ClearSegmentContentSelection()
         {
-            ((IDocumentSegmentsContainer)CurrentDocument).CurrentSegment.NewContent.Selections.Clear();
+            CurrentDocument.CurrentSegment.NewContent.Selections.Clear();
         }
 
         /// <summary>

@@ -332,8 +332,8 @@ namespace GalveRia
                 }
             }
 
-            ((IXbrlFact)virtualTag).ScenarioContent = scenarioReferenceCounter.Keys.Where(key => scenarioReferenceCounter[key] == selectedTags.Count).ToList();
-            ((IXbrlFact)virtualTag).SegmentContent = segmentReferenceCounter.Keys.Where(key => segmentReferenceCounter[key] == selectedTags.Count).ToList();
+            virtualTag.ScenarioContent = scenarioReferenceCounter.Keys.Where(key => scenarioReferenceCounter[key] == selectedTags.Count).ToList();
+            virtualTag.SegmentContent = segmentReferenceCounter.Keys.Where(key => segmentReferenceCounter[key] == selectedTags.Count).ToList();
 
             // The taxonomy is set only when every selected tag agrees on it. A mixed selection, or
             // an empty one, leaves the virtual tag's taxonomy as the factory made it.

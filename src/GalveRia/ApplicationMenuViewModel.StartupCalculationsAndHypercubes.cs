@@ -358,7 +358,7 @@ namespace GalveRia
 		{
 			// Returns early while the window is closing, and also unless the document is based on
 			// a template with a non-empty template path.
-			if (IsInWindowClosingProcess || (CurrentDocument?.IsBasedOnTemplate != true || string.IsNullOrEmpty(((ISupportTemplating)CurrentDocument)?.TemplateReferencePath)))
+			if (IsInWindowClosingProcess || (CurrentDocument?.IsBasedOnTemplate != true || string.IsNullOrEmpty(CurrentDocument?.TemplateReferencePath)))
 			{
 				return;
 			}

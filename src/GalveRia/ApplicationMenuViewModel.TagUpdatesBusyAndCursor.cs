@@ -250,13 +250,13 @@ namespace GalveRia
 
                     ObservableCollection<BaseDomainMemberReference> dimensions = _taxonomyViewModel.GetSelectedDimensionReferences(ContextualSelectedTagHypercubes);
 
-                    ((IXbrlFact)ContextualSelectedTag).SegmentContent = hypercubeScenarioIsValid == true ? dimensions : new ObservableCollection<BaseDomainMemberReference>();
+                    ContextualSelectedTag.SegmentContent = hypercubeScenarioIsValid == true ? dimensions : new ObservableCollection<BaseDomainMemberReference>();
 
                     hypercubeScenarioIsValid =
                         ContextualSelectedTagHypercubes
                             .ValidateMinimumOneCompleteHypercube().ContextElement == ContextElementType.Scenario;
 
-                    ((IXbrlFact)ContextualSelectedTag).ScenarioContent = hypercubeScenarioIsValid == true ? dimensions : new ObservableCollection<BaseDomainMemberReference>();
+                    ContextualSelectedTag.ScenarioContent = hypercubeScenarioIsValid == true ? dimensions : new ObservableCollection<BaseDomainMemberReference>();
                 }
             }
             else
@@ -552,7 +552,7 @@ namespace GalveRia
                 {
                     foreach (IXbrlTag t in CurrentDocument.XbrlTags.GetTagsByAnchorRef(anchorId))
                     {
-                        ((IXbrlFact)t).PeriodReference = period; // avoid a push off into infinity
+                        t.PeriodReference = period; // avoid a push off into infinity
                         CurrentDocument.XbrlTags.Update(t);
                     }
 
@@ -584,7 +584,7 @@ namespace GalveRia
 
             foreach (IXbrlTag t in CurrentDocument.XbrlTags.GetTagsByAnchorRef(anchorId))
             {
-                ((IXbrlFact)t).EntityRef = entityId;
+                t.EntityRef = entityId;
                 // The id and the entity object are both assigned so that they stay consistent.
                 t.EntityReference = entity;
                 CurrentDocument.XbrlTags.Update(t);

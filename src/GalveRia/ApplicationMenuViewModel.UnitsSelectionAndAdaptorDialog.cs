@@ -388,10 +388,8 @@ namespace GalveRia
                                             // because a DPM document takes anchor names from its
                                             // cells.
                                             CurrentDocument.TagAnchors.Update(anchor);
-                                            ((ITransactionalRepository<ITagAnchor, string>)CurrentDocument
-                                                .TagAnchors)
-                                                .SaveChanges();
-                                            ((ITablesContainer)CurrentDocument).TableCells.SaveChanges();
+                                            CurrentDocument.TagAnchors.SaveChanges();
+                                            CurrentDocument.TableCells.SaveChanges();
                                             OnPropertyChanged("ContextualSelectedTagDataObject");
                                             UpdateInlineTags(new List<string> { anchor.Id });
                                             RefreshTagVisualStylesInternal(new List<string> { anchor.Id });
@@ -447,8 +445,8 @@ namespace GalveRia
                                 anchor.Data = newDataObject;
                                 SetAnchorIsReadOnly(anchor);
                                 CurrentDocument.TagAnchors.Update(anchor);
-                                ((ITransactionalRepository<ITagAnchor, string>)CurrentDocument.TagAnchors).SaveChanges();
-                                ((ITablesContainer)CurrentDocument).TableCells.SaveChanges();
+                                CurrentDocument.TagAnchors.SaveChanges();
+                                CurrentDocument.TableCells.SaveChanges();
                                 OnPropertyChanged("ContextualSelectedTagDataObject");
                                 var tagsList = new List<string> { anchor.Id };
                                 UpdateInlineTags(tagsList);
@@ -473,12 +471,12 @@ namespace GalveRia
                 return tagAnchor.Name.OrValue(_tagAnchorNamingService.GetTagAnchorSuggestedName(tagAnchor, document));
             }
 
-            return ((ITablesContainer)document).TableCells.GetCellByAnchorRef(tagAnchor.Id).Position;
+            return document.TableCells.GetCellByAnchorRef(tagAnchor.Id).Position;
         }
 
         private static void StartCurrentAnchorChangeTracking(ITagAnchor anchor)
         {
-            ((IChangeTrackingViewModel)anchor).StartChangeTracking();
+            anchor.StartChangeTracking();
         }
 
         private void SetAnchorIsReadOnly(ITagAnchor anchor)

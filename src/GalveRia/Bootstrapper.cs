@@ -185,7 +185,7 @@ namespace GalveRia
 			{
 				DefaultFont = FontManager.GetRegisteredFonts().Where(ff => ff.FamilyNames.Values.Contains(GalveRia.Properties.Settings.Default.DefaultFontFamily)).DefaultIfEmpty(FontManager.GetRegisteredFonts().First()).First(),
 				DefaultFontSize = GalveRia.Properties.Settings.Default.DefaultFontSize,
-				DefaultSourceDataScale = (IScale)Scale.GetScale(CustomAppSettingsSectionBase<CommonAppSettings>.Current.DefaultSourceScale),
+				DefaultSourceDataScale = Scale.GetScale(CustomAppSettingsSectionBase<CommonAppSettings>.Current.DefaultSourceScale),
 				DefaultCurrencyUnit = GalveRia.Properties.Settings.Default.DefaultCurrencyUnit,
 				DefaultTemplateFolder = Common.Properties.Settings.Default.DefaultTemplateFolder,
 				DefaultFormatCulture = GalveRia.Properties.Settings.Default.DefaultApplicationFormatCulture,

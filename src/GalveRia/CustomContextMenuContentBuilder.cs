@@ -498,12 +498,11 @@ namespace GalveRia
         private bool CanExecuteSuggestTagsCommand(object parameter)
         {
             // The && order matters: the segment lookup runs only after CurrentDocument is non-null
-            // and the taxonomy is loaded. The cast assumes the current document always implements
-            // IDocumentSegmentsContainer. A null CurrentSegment would throw here rather than
+            // and the taxonomy is loaded. A null CurrentSegment would throw here rather than
             // return false.
             return _avm.CurrentDocument != null &&
                 _tvm.TaxonomyLoaded &&
-                ((IDocumentSegmentsContainer)_avm.CurrentDocument).CurrentSegment.Content.Selection.Ranges.First != null;
+                _avm.CurrentDocument.CurrentSegment.Content.Selection.Ranges.First != null;
         }
 
         /// <summary>

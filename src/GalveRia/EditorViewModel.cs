@@ -478,7 +478,7 @@ namespace GalveRia
             // Only bookmarks that IsAnchorBookmark accepts inside the current selections count;
             // their tag anchor ids are collected in selection order, so the first id belongs to
             // the first selection.
-            var modifiedBookmarkList = document.Selections.SelectMany(s => ((DevExpress.XtraRichEdit.API.Native.SubDocument)document).Bookmarks.Get(s).Where(b => b.IsAnchorBookmark())
+            var modifiedBookmarkList = document.Selections.SelectMany(s => document.Bookmarks.Get(s).Where(b => b.IsAnchorBookmark())
                     .Select(b => b.GetTagAnchorId())
             ).ToList();
 

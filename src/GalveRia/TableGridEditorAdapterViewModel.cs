@@ -183,7 +183,7 @@ namespace GalveRia
                 _applicationMenu.CurrentDocument != null &&
                 _applicationMenu.CurrentDocument.IsDPMDocument)
             {
-                Cells = ((Data.ITablesContainer)_applicationMenu.CurrentDocument).TableCells
+                Cells = _applicationMenu.CurrentDocument.TableCells
                     .GetCellsByTableId(Reference.ReferenceId);
             }
         }

@@ -266,7 +266,7 @@ namespace GalveRia
             get
             {
                 // False when no document is open or the document has no table references.
-                return ((ITablesContainer)_currentDocumentService.CurrentDocument)?.TableReferences.IsEmpty() == false;
+                return _currentDocumentService.CurrentDocument?.TableReferences.IsEmpty() == false;
             }
         }
 
@@ -454,7 +454,7 @@ namespace GalveRia
                 return;
             }
 
-            foreach (var tableCell in ((ITablesContainer)_currentDocumentService.CurrentDocument).TableCells.GetCellsByAnchorRefs(@event.ModifiedAnchors))
+            foreach (var tableCell in _currentDocumentService.CurrentDocument.TableCells.GetCellsByAnchorRefs(@event.ModifiedAnchors))
             {
                      tableCell.ForceValueChanged();
             }
@@ -593,7 +593,7 @@ namespace GalveRia
                             var IdChanges = new Dictionary<string, string>();
                             foreach (var existingId in existingIds)
                             {
-                                var cellsOldIdPointsAt = ((ITablesContainer)_avm.CurrentDocument).TableCells.GetCellByAnchorRef(existingId);
+                                var cellsOldIdPointsAt = _avm.CurrentDocument.TableCells.GetCellByAnchorRef(existingId);
                                 var cellWithMatchingCoordinatesInCopyTable = tableToCopyTo.Cells.FirstOrDefault(otherCell => otherCell.DisplayableX == cellsOldIdPointsAt.DisplayableX && otherCell.DisplayableY == cellsOldIdPointsAt.DisplayableY);
                                 // Referenced cells with no counterpart in the target table keep
                                 // their original anchor id, so the rule still points into the
@@ -625,7 +625,7 @@ namespace GalveRia
 
             // Anchors and table cells are saved once after all targets are updated, not per cell.
             _avm.CurrentDocument.TagAnchors.SaveChanges();
-            ((ITablesContainer) _avm.CurrentDocument).TableCells.SaveChanges();
+            _avm.CurrentDocument.TableCells.SaveChanges();
             Log.InfoFormat("Copy adaptors to tables : {0}", string.Join(", ", tableNames));
             _avm.EndUILevelBusyIndicator();
 
@@ -1098,7 +1098,7 @@ namespace GalveRia
                 }
 
                 _avm.CurrentDocument.TagAnchors.SaveChanges();
-                ((ITablesContainer)_avm.CurrentDocument).TableCells.SaveChanges();
+                _avm.CurrentDocument.TableCells.SaveChanges();
                 _avm.ResumeBulkChangeEvents();
 
                 _avm.UpdateInlineTagsInternal(anchorIds, false, true);
@@ -1546,7 +1546,7 @@ namespace GalveRia
 
         private IList<ITableReference> GetOrderedTableReferences()
         {
-            return ((ITablesContainer)_currentDocumentService.CurrentDocument).TableReferences.GetAllTableReferences()
+            return _currentDocumentService.CurrentDocument.TableReferences.GetAllTableReferences()
                                                                                .OrderBy(reference => TaggingHelper.GetTableOrderValue(reference, _taxonomyService))
                                                                                .ToList();
         }

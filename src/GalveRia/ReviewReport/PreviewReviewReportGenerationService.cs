@@ -718,7 +718,7 @@ namespace GalveRia.ReviewReport
         {
             // Only tags whose unit numerator is a currency are counted, grouped by unit name.
             return tags.Where(t => t.UnitReference?.Numerator?.Type == MeasureType.Currency).GroupBy(t => t.UnitReference.Name)
-                .Select((Func<IGrouping<string, IXbrlTag>, (string, int)>)(g => (g.Key, g.Count()))).ToReadOnly();
+                .Select(g => (g.Key, g.Count())).ToReadOnly();
         }
 
         private int CreateScalesTable(IReadOnlyCollection<ITagAnchor> tagAnchors, int startPosition)
@@ -756,7 +756,7 @@ namespace GalveRia.ReviewReport
             return tagAnchors
                 .Where(ta => ta.Data.DestinationScale != null)
                 .GroupBy(ta => ta.Data.DestinationScale.Description, ta => ta.Tags)
-                .Select((Func<IGrouping<string, ObservableCollection<string>>, (string, int)>)(g => (g.Key, g.SelectMany(tc => tc).Count()))).ToReadOnly();
+                .Select(g => (g.Key, g.SelectMany(tc => tc).Count())).ToReadOnly();
         }
 
         private int CreateCustomSecondaryTagsTable(ITypedDomainItem domainItem, int startPosition)

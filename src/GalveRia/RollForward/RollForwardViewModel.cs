@@ -100,7 +100,7 @@ namespace GalveRia.RollForward
             // Validation runs before any change and returns the anchors to roll. The same set is
             // reused later, so the numeric roll covers exactly what was checked.
             var (messageItems, tagAnchors) = _rollForwardValidationService
-                .Validate(((IRepository<ITagAnchor, string>)_currentDocumentService.CurrentDocument.TagAnchors).Items);
+                .Validate(_currentDocumentService.CurrentDocument.TagAnchors.Items);
             _avm.IsRollingForward = false;
             _avm.EndUILevelBusyIndicator();
             if (messageItems.IsNotEmpty())
