@@ -505,8 +505,7 @@ namespace GalveRia
                                          refreshLinks.RefreshLinksStatusViewModel.ErrorOccurredDuringApplyValues;
                     }, System.Windows.Threading.DispatcherPriority.Send);
 
-                var updateUserOrganisationsEvent = new RefreshLinksCompletedEvent(anchors);
-                DomainEvents.Raise(updateUserOrganisationsEvent);
+                DomainEvents.Raise(new RefreshLinksCompletedEvent(anchors));
 
                 // While a file is being opened, the anchor change event and the data tags panel
                 // refresh are skipped; the refresh links completed event is still raised either

@@ -124,8 +124,7 @@ namespace GalveRia
                     var foundConnection = false;
                     foreach (var pro in mappingConnections)
                     {
-                        var input = pro;
-                        if (CurrentDocument.Connections.Items.Any(conn => input.GetSupportedConnectionTypes().Contains(conn.ConnectionType)))
+                        if (CurrentDocument.Connections.Items.Any(conn => pro.GetSupportedConnectionTypes().Contains(conn.ConnectionType)))
                         {
                             foundConnection = true;
                             break;

@@ -286,13 +286,11 @@ namespace GalveRia
                 ProcessForOutsideTheTable(dataType, isCtrlPressed, isAltPressed, ref dragCueTooltipText, ref dragCueAction);
             }
 
-            var result = new TaxonomyDragCueVisualContent
+            return new TaxonomyDragCueVisualContent
             {
                 Action = dragCueAction,
                 DragCueTooltipText = dragCueTooltipText
             };
-
-            return result;
         }
 
         internal TaxonomyDragCueVisualContent GetDragTooltipContent(Telerik.Windows.Documents.DocumentPosition documentPosition, bool isCtrlPressed , bool isAltPressed, TaxonomyNodeBase payload)
@@ -312,13 +310,11 @@ namespace GalveRia
                 ProcessForOutsideTheTable(dataType,isCtrlPressed, isAltPressed,  ref dragCueTooltipText, ref dragCueAction);
             }
 
-            var result = new TaxonomyDragCueVisualContent
+            return new TaxonomyDragCueVisualContent
                 {
                     Action = dragCueAction,
                     DragCueTooltipText = dragCueTooltipText
                 };
-
-            return result;
         }
 
         /// <summary>

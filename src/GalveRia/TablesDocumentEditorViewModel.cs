@@ -851,9 +851,7 @@ namespace GalveRia
 
             _messagePanel.AddMessages(importErrorMessages);
 
-            var res = importErrorMessages.Any(msg => msg.Status == MessageItemStatusEnum.Error);
-
-            return res;
+            return importErrorMessages.Any(msg => msg.Status == MessageItemStatusEnum.Error);
         }
 
         private void FinishProgress()
@@ -1147,9 +1145,7 @@ namespace GalveRia
                 return null;
             }
 
-            var connection = _avm.CurrentDocument.Connections.Items.FirstOrDefault(conn => conn.UniqueId == connectionID);
-
-            return connection;
+            return _avm.CurrentDocument.Connections.Items.FirstOrDefault(conn => conn.UniqueId == connectionID);
         }
 
         /// <summary>
@@ -1722,8 +1718,7 @@ namespace GalveRia
         private IXbrlTag GetFirstTag(string anchorId)
         {
             var xbrlTags = _currentDocumentService.CurrentDocument.XbrlTags.GetTagsByAnchorRef(anchorId);
-            var tag = xbrlTags.First();
-            return tag;
+            return xbrlTags.First();
         }
 
         private IReadOnlyCollection<BaseDomainMemberReference> GetCurrentTableZDimensionMembers()

@@ -1390,8 +1390,7 @@ namespace GalveRia
                     // Setting SearchFoundValue raises "PrimaryTagsHeaderText" as well, which
                     // reformats the header from the new count.
                     SearchFoundValue = SearchLinkedList.ToList().IndexOf(SearchLinkedListNode.Value) + 1;                    
-                    var nodePath = SearchLinkedListNode.Value;
-                    ExpandToPrimaryTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(nodePath.NodePath));
+                    ExpandToPrimaryTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(SearchLinkedListNode.Value.NodePath));
                     break;
                 case nameof(this.SearchLinkedListNodeSecondary):
                     if (SearchLinkedListNodeSecondary == null)
@@ -1399,8 +1398,7 @@ namespace GalveRia
                         break;
                     }
                     SearchFoundValueSecondary = SearchLinkedListSecondary.ToList().IndexOf(SearchLinkedListNodeSecondary.Value) + 1;
-                    var nodePathSecondary = SearchLinkedListNodeSecondary.Value;
-                    ExpandToSecondaryTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(nodePathSecondary.NodePath));
+                    ExpandToSecondaryTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(SearchLinkedListNodeSecondary.Value.NodePath));
                     break;
                 // Writes the backing field directly, not the property, so the text is reformatted
                 // without raising this case again. With an empty or null result list, the old text

@@ -56,8 +56,7 @@ namespace GalveRia
         {
             // ConvertFromString throws on a malformed string; every value here is in #AARRGGBB
             // form, for example #FF1789CB is opaque with red 0x17, green 0x89 and blue 0xCB.
-            var color = (Color) ColorConverter.ConvertFromString(hex);
-            return color;
+            return (Color) ColorConverter.ConvertFromString(hex);
         }
 
         #endregion

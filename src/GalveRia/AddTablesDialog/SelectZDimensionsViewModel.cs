@@ -301,8 +301,7 @@ namespace GalveRia.AddTablesDialog
 
             foreach (var leftMember in left)
             {
-                var leftMemberCopy = leftMember;
-                var matchingMember = right.Where(member => member.Value == leftMemberCopy.Value).FirstOrDefault();
+                var matchingMember = right.Where(member => member.Value == leftMember.Value).FirstOrDefault();
                 areEqual &= (matchingMember != null);
             }
             return areEqual;

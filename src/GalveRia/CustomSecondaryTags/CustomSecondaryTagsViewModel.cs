@@ -1198,8 +1198,7 @@ namespace GalveRia.CustomSecondaryTags
         {
             if (_currentDocumentService.CurrentDocument == null)
             {
-                IReadOnlyList<ITypedDomainItem> emptyTypedDomainItems = new List<ITypedDomainItem>();
-                return emptyTypedDomainItems;
+                return new List<ITypedDomainItem>();
             }
             return _currentDocumentService.CurrentDocument.TypedDomainItems.GetItemsByDimesionAndElementName(taxonomyId, dimensionName, domainElementName);
         }

@@ -113,14 +113,13 @@ namespace GalveRia.DataTagsPanel
 
             Log.InfoFormat("Drag started with tag of type {0} from Data Tags panel", taxonomyNode.Type);
 
-            var payload = new TaxonomyViewDragItem
+            return new TaxonomyViewDragItem
             {
                 PrimaryTag = taxonomyNode,
                 SecondaryTags = string.Empty,
                 TargetPeriod = _avm.GetPeriodReference(taxonomyNode.PeriodType, taxonomyNode.LabelType),
                 UpdateValue = !_dtpvm.IsDataAdaptorValueUpdatingDisabled
             };
-            return payload;
         }
 
         #region -- event handlers --

@@ -603,8 +603,7 @@ namespace GalveRia.DataTagsPanel
         /// <returns></returns>
         internal TaxonomyNodeSlim GetDataTag(string id)
         {
-            var node = DataTagsPresentation;
-            return SearchDataTagsTaxonomyNodeTree(node, id);
+            return SearchDataTagsTaxonomyNodeTree(DataTagsPresentation, id);
         }
 
         private TaxonomyNodeSlim SearchDataTagsTaxonomyNodeTree(
@@ -657,9 +656,7 @@ namespace GalveRia.DataTagsPanel
                             // list, so a duplicate value reports the index of its first
                             // occurrence.
                             SearchFoundValue = SearchLinkedList.ToList().IndexOf(SearchLinkedListNode.Value) + 1;
-                            var x = SearchLinkedListNode.Value;
-
-                            ExpandToDataTagsTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(x.NodePath));
+                            ExpandToDataTagsTreeNode.Raise(this, new ExpandToPrimaryTreeNodeEventArgs(SearchLinkedListNode.Value.NodePath));
                         }
 
                         break;

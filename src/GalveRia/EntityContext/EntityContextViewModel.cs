@@ -1003,8 +1003,7 @@ namespace GalveRia.EntityContext
             var taxonomy = _taxonomyService.GetTaxonomyConfiguration(_avm.CurrentDocument.IsDPMDocument);
             var children = taxonomy.Children;
             var item = children.FirstOrDefault(i => i.Label == countryName);
-            var edit = item?.Schemes;
-            return edit ?? Enumerable.Empty<EntityScheme>();
+            return item?.Schemes ?? Enumerable.Empty<EntityScheme>();
         }
 
         /// <summary>
@@ -1013,8 +1012,7 @@ namespace GalveRia.EntityContext
         /// </summary>
         private EntityScheme TryGetEntityScheme(string schemeUri)
         {
-            var matchingScheme = Schemes.FirstOrDefault(scheme => scheme.SchemeUri == schemeUri);
-            return matchingScheme;
+            return Schemes.FirstOrDefault(scheme => scheme.SchemeUri == schemeUri);
         }
 
         /// <summary>

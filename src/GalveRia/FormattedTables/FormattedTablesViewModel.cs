@@ -398,13 +398,11 @@ namespace GalveRia.FormattedTables
 
         private Table CreateTable(Document document, int headerRowCount, int columnCount)
         {
-            Table table = document.Tables.Create(
+            return document.Tables.Create(
                 document.CaretPosition,
                 headerRowCount + DataRowsNumber,
                 columnCount,
                 AutoFitBehaviorType.FixedColumnWidth);
-
-            return table;
         }
 
         private void ConfigureTable(Document document, Table table)

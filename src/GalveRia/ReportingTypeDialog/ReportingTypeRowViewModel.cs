@@ -43,7 +43,7 @@ namespace GalveRia.ReportingTypeDialog
         {
             // The ReportingType setter runs after _name is set in the initialiser and overwrites
             // it from the new copy, so both end up equal.
-            var clone = new ReportingTypeRowViewModel(Parent)
+            return new ReportingTypeRowViewModel(Parent)
             {
                 _name = _name,
                 ReportingType = new ReportingType
@@ -57,8 +57,6 @@ namespace GalveRia.ReportingTypeDialog
                     NoOfComparitivePeriods = ReportingType.NoOfComparitivePeriods
                 }
             };
-
-            return clone;
         }
 
         #endregion // Clone

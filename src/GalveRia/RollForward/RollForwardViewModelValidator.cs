@@ -16,12 +16,10 @@ namespace GalveRia.RollForward
                 .GreaterThan(x => x.ReportStartDate)
                 .WithMessage(Resources.RollForwardViewModelEndDateMustBeGreaterThanStartDateMessage);
 
-            var minSupportedDateTime = DateTime.MaxValue;
-
             // Keeps the end date more than two years below DateTime.MaxValue, so adding up to two
             // years later cannot overflow.
             reportEndDateRule
-                .LessThan(minSupportedDateTime.AddYears(-2))
+                .LessThan(DateTime.MaxValue.AddYears(-2))
                 .WithMessage(Resources.RollForwardViewModelEndDateInvalid);
 
         }

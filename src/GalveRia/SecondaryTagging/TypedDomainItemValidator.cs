@@ -94,13 +94,11 @@ namespace GalveRia.SecondaryTagging
 
         private ValidationResult ValidateValue(string value, ITypedDomainItem typedDomainItem)
         {
-            var validationResult = _validationService.ValidateValue(
+            return _validationService.ValidateValue(
                 _currentDocumentService.CurrentDocument.FormatCulture,
                 value,
                 typedDomainItem.TypeDefinition,
                 true);
-
-            return validationResult;
         }
 
         private bool ValidateStructure(ITypedDomainItemsRepository typedDomainItemsListToCheckAgainst, ITypedDomainItem typedDomainItem)

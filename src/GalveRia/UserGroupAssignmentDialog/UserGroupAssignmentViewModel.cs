@@ -188,8 +188,7 @@ namespace GalveRia.UserGroupAssignmentDialog
             //IPGlobalProperties returns the machine's DNS/MEtBios domain -
             //The requirement for this implementation is to search for users and usergroups in that domain.
             IPGlobalProperties properties = IPGlobalProperties.GetIPGlobalProperties();
-            string ntdomain = properties.DomainName;
-            return ntdomain;
+            return properties.DomainName;
         }
 
         /// <summary>
