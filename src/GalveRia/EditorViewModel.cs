@@ -485,16 +485,16 @@ namespace GalveRia
 
             // Only the first modified anchor is followed up. With several selections, the others
             // get no adaptor edit, dialog or inline refresh here.
-            var bm = _avm.CurrentDocument.TagAnchors.TryFind(modifiedBookmarkList.First());
+            var tagAnchor = _avm.CurrentDocument.TagAnchors.TryFind(modifiedBookmarkList.First());
 
-            if (bm?.Data == null)
+            if (tagAnchor?.Data == null)
             {
                 return;
             }
 
             // The adaptor is chosen by the anchor's own AdaptorType, not by the dropped payload,
             // so a tag that already had a data source keeps its adaptor.
-            var adaptor = _dataService.GetAdaptor(bm.Data.AdaptorType);
+            var adaptor = _dataService.GetAdaptor(tagAnchor.Data.AdaptorType);
 
             // The edit ends here if OpenSingleEdit returns false. In that case neither the
             // selection refresh nor the dialog nor UpdateAfterSingleEdit runs.
@@ -514,7 +514,7 @@ namespace GalveRia
                 // as moving from manual entry to the anchor's adaptor.
                 _avm.ShowDataAdaptorDialogCommand.Execute(new ShowDataAdaptorDialogParameter
                 {
-                    NewAdaptorType = bm.Data.AdaptorType,
+                    NewAdaptorType = tagAnchor.Data.AdaptorType,
                     OldAdaptorType = typeof(ManualDataAdaptor).FullName
                 });
             }
@@ -528,7 +528,7 @@ namespace GalveRia
 
             // Only the one anchor id is refreshed. The two flag arguments are passed as false and
             // true exactly as here.
-            _avm.UpdateInlineTagsInternal(new List<string> { bm.Id }, false, true);
+            _avm.UpdateInlineTagsInternal(new List<string> { tagAnchor.Id }, false, true);
         }
 
         private bool DoesAdaptorRequireShowingDataAdaptorDialog()

@@ -35,8 +35,8 @@ internal sealed class AutoGenerateSuppressionRuleDialogViewModel : ConfirmationD
     /// </summary>
     public void OnInteractionRequested(IInteractionParams interactionParams)
     {
-        var interactionParamsM = interactionParams as AutoGenerateSuppressionRuleDialogInteractionParams;
-        Name = interactionParamsM?.RuleName;
+        var dialogParams = interactionParams as AutoGenerateSuppressionRuleDialogInteractionParams;
+        Name = dialogParams?.RuleName;
     }
 
     protected override IValidator GetValidator()
