@@ -1,4 +1,4 @@
-// The program's user settings, as the callers in 032_GalveRia read and save them.
+// The program's user settings, as its callers read and save them.
 namespace GalveRia.Properties {
     
     
