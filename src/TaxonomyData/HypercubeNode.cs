@@ -174,9 +174,8 @@ namespace TaxonomyData {
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add) {
                 foreach (IDimensionNode item in e.NewItems) {
                     // Weak subscription through PropertyChangedEventManager, so a dimension does
-                    // not keep this hypercube alive; the cast throws if the item does not
-                    // implement INotifyPropertyChanged.
-                    System.ComponentModel.PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)item, this.ItemPropertyChanged, nameof(IDimensionNode.State));
+                    // not keep this hypercube alive.
+                    System.ComponentModel.PropertyChangedEventManager.AddHandler(item, this.ItemPropertyChanged, nameof(IDimensionNode.State));
                 }
             }
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove) {

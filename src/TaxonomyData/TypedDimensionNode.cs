@@ -276,7 +276,7 @@ namespace TaxonomyData
 
             foreach (var domain in _domains.OfType<TypedDomainMemberNode>())
             {
-                PropertyChangedEventManager.AddHandler((TypedDomainMemberNode)domain, item_PropertyChanged, nameof(TypedDomainMemberNode.IsSelected));
+                PropertyChangedEventManager.AddHandler(domain, item_PropertyChanged, nameof(TypedDomainMemberNode.IsSelected));
             }
 
             WeakEventManager<ObservableCollection<IDomainMemberNode>, NotifyCollectionChangedEventArgs>.AddHandler(Domains, "CollectionChanged", Domains_CollectionChanged);

@@ -101,7 +101,7 @@ namespace TaxonomyParser
                             .Select(element => new
                             {
                                 Element = element,
-                                Id = (string)element.Attribute("id").Value
+                                Id = element.Attribute("id").Value
                             });
                         foreach (var item in processedRoleTypes)
                         {
@@ -234,7 +234,7 @@ namespace TaxonomyParser
                     foreach (var element in resultSequence.Elements(XNameHelper.GetXName(Namespaces.Xsd, "element")))
                     {
                         var sequenceMember = new XbrlTypedDomainItemDefinition();
-                        sequenceMember.ItemName = (string)element.Attribute("ref").Value;
+                        sequenceMember.ItemName = element.Attribute("ref").Value;
                         string[] nsArray = sequenceMember.ItemName.Split(new char[] { ':' });
                         var ns = nsArray[0];
                         // If it's the target naamespace, find the type - else it should have been resolved

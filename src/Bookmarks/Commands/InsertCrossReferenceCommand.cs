@@ -84,7 +84,7 @@ namespace Bookmarks.Commands
 
                     // The view model comes back from the confirmation, so the values read here are
                     // the user's final choice.
-                    var viewModel = (InsertCrossReferenceDialogViewModel)((Notification)confirmation).Content;
+                    var viewModel = (InsertCrossReferenceDialogViewModel)confirmation.Content;
                     var selectedBookmarkName = viewModel.SelectedBookmark.Name;
                     var selectedReferenceData = viewModel.SelectedReferenceData;
 

@@ -29,7 +29,7 @@ namespace Services.Export
 
         public void SetTagDataObject(ITagAnchor tagAnchor, IXbrlTag tag, IRatDocument document)
         {
-            if (((IXbrlFact) tag).XbrlType != tagAnchor.Data.Type)
+            if (tag.XbrlType != tagAnchor.Data.Type)
             {
                 UpdateTagDataObjectXbrlValue(tagAnchor, tag, document);
             }
@@ -52,7 +52,7 @@ namespace Services.Export
             // anchor's; a null format stays null.
             var genericDataObject = _genericDataObjectFactory.Clone(tagAnchor.Data);
             genericDataObject.XbrlExportFormat = (IValueFormatSettings) tagAnchor.Data.XbrlExportFormat?.Clone();
-            genericDataObject.Type = ((IXbrlFact) tag).XbrlType;
+            genericDataObject.Type = tag.XbrlType;
             // The formatted value is recomputed only after Type is set, because it depends on the
             // new type.
             genericDataObject.FormattedXbrlValue = _validationService.GetFormattedValue(genericDataObject, tag.TaxonomyId, true, tag.ElementName, document.IsDPMDocument, tagAnchor);

@@ -50,7 +50,7 @@ namespace Services.Export.DocumentExporters
                 var documentContentServer = document.DocumentSegments.GetSingleSegmentContentNew().GetDocumentServer();
                 if (exportSettings.ShouldShowPrintPreview)
                 {
-                    ((IBasePrintable)documentContentServer).ShowPrintPreviewDialog(_currentDocumentEditorService.CurrentDocumentEditor, GetDocumentTitle(document),
+                    documentContentServer.ShowPrintPreviewDialog(_currentDocumentEditorService.CurrentDocumentEditor, GetDocumentTitle(document),
                         string.Format(Properties.Resources.PrintPreviewFileNamePattern, document.Title));
                 }
                 else

@@ -41,7 +41,7 @@ namespace Services.Presentation.DocumentStyles
             // The cast assumes the current document is always a segments container; any other
             // document type throws InvalidCastException here rather than saving styles against the
             // wrong segment.
-            var segmentId = ((IDocumentSegmentsContainer)_currentDocumentService.CurrentDocument).CurrentSegment.SegmentId;
+            var segmentId = _currentDocumentService.CurrentDocument.CurrentSegment.SegmentId;
  
             var characterStyles = ProcessCharacterStyles(segmentId, document, stylesSnapshot.ClonedCharacterStyles);
             var paragraphStyles = ProcessParagraphStyles(segmentId, document, stylesSnapshot.ClonedParagraphStyles);

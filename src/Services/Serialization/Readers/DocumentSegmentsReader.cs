@@ -28,7 +28,7 @@ namespace Services.Serialization.Readers
 		protected override void ReadImpl(XmlTextReader xmlReader, IRatDocument document)
 		{
 			XElement segmentsElement = ReadElement(xmlReader);
-			((IDocumentSegmentsContainer) document).DocumentSegments.SegmentHierarchy = DeserializeDocumentSegments(string.Concat(segmentsElement.Nodes()));
+			document.DocumentSegments.SegmentHierarchy = DeserializeDocumentSegments(string.Concat(segmentsElement.Nodes()));
 		}
 
 		private IRaSegmentHierarchy DeserializeDocumentSegments(string xml)

@@ -157,7 +157,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
                 }
                 // Announces the first segment of the imported document; this assumes the imported
                 // document has at least one segment.
-                DomainEvents.Raise(new CurrentDocumentSegmentContentDirectlyLoadedEvent(((IDocumentSegmentsContainer)FromDocument).DocumentSegments.GetAllSegments().First().SegmentId));
+                DomainEvents.Raise(new CurrentDocumentSegmentContentDirectlyLoadedEvent(FromDocument.DocumentSegments.GetAllSegments().First().SegmentId));
             }
             // Commands bound to this page re-evaluate their CanExecute after the import finishes.
             CommandManager.InvalidateRequerySuggested();
