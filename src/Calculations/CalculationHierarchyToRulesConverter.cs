@@ -156,9 +156,7 @@ namespace Calculations
             // at least one part, which the RollupType check before ToValidationRule guarantees.
             var firstExpression = allVariables.Skip(1).First().Into(getVariableExpression).Trim('+', ' ');
             var rightPartExpressions = new[] { firstExpression }.Concat(allVariables.Skip(2).Select(getVariableExpression));
-            var rightPartExpression = string.Join(" ", rightPartExpressions);
-
-            return rightPartExpression;
+            return string.Join(" ", rightPartExpressions);
         }
 
         private static IEnumerable<VariableBase> CreateFactVariables(IEnumerable<ExpressionVariable> expressionVariables) => expressionVariables.Select((v, index) =>

@@ -53,13 +53,11 @@ namespace Tagging
             }
 
             // Most decimals wins; ties go to the smallest value by the default ordering.
-            var resultFact = tags
+            return tags
                 .OrderByDescending(x => GetDataObject(x, document)
                     .Into(GetDecimals))
                 .ThenBy(x => GetDataObject(x, document).Into(GetDisplayValue))
                 .First();
-
-            return resultFact;
         }
 
         private static IGenericDataObject GetDataObject(IXbrlTag tag, IRatDocument document) =>

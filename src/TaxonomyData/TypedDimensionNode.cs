@@ -237,9 +237,8 @@ namespace TaxonomyData
         /// </summary>
         public override string ToString()
         {
-            var structuralDiff = Id + DisplayLabel + Name + "::" +
-                                 (Domains.Count > 0 ? Domains[0].ToString() : string.Empty);
-            return structuralDiff;
+            return Id + DisplayLabel + Name + "::" +
+                   (Domains.Count > 0 ? Domains[0].ToString() : string.Empty);
         }
 
         /// <summary>

@@ -256,7 +256,7 @@ namespace TaxonomyParser
                                     // defaults: order 0, closed true, usable true, use "optional",
                                     // priority 0 and contextElement None. When an attribute is
                                     // present, its parse failure throws.
-                                    var arcModel = new DimensionExtensionDefinitionArc
+                                    return new DimensionExtensionDefinitionArc
                                     {
                                         From = dLink.ProcessedLocators.FirstOrDefault(l => l.LabelId.EndsWith("#" + from))?.LabelId ?? from,
                                         To = dLink.ProcessedLocators.FirstOrDefault(l => l.LabelId.EndsWith("#" + to))?.LabelId ?? to,
@@ -272,8 +272,6 @@ namespace TaxonomyParser
                                         Use = arc.Attribute("use") != null ? arc.Attribute("use").Value : "optional",
                                         Priority = arc.Attribute("priority") != null ? int.Parse(arc.Attribute("priority").Value) : 0
                                     };
-
-                                    return arcModel;
                                 }
                         ).ToList();
 

@@ -361,13 +361,11 @@ namespace TaxonomyParser
         {
             // The element must have an inline simpleType with exactly one restriction carrying a
             // base, or Single throws.
-            var trueResult = element.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleType"))
+            return element.Element(XNameHelper.GetXName(Namespaces.Xsd, "simpleType"))
                 .Elements(XNameHelper.GetXName(Namespaces.Xsd, "restriction"))
                 .Where(childElement => childElement.Attribute("base") != null)
                 .Select(childElement => childElement.Attribute("base").Value)
                 .Single();
-
-            return trueResult;
         }
 
         private static string GetDTRBasedIcon(string typeName)

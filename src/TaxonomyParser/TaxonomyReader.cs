@@ -245,9 +245,7 @@ namespace TaxonomyParser
           taxonomyDocAsString = ReplaceSpacesFromTagBoundaries(taxonomyDocAsString);
         }
 
-        var xDocument = XDocument.Parse(taxonomyDocAsString);
-
-        return xDocument;
+        return XDocument.Parse(taxonomyDocAsString);
       }
       catch (Exception e)
       {

@@ -121,9 +121,7 @@ namespace Calculations.Services
 		{
 			if (!tableContext.Definition.IsTypedRows)
 			{
-				var result = new Dictionary<string, int>();
-
-				return result;
+				return new Dictionary<string, int>();
 			}
 
 			return CreateVariableRowTableColumnIndicesByCode(tableContext.Definition);

@@ -131,9 +131,7 @@ namespace FixedFormatTables.Services
 		private static IEnumerable<ITypedDomainItem> GetTypedDimensionMembers(string taxonomyId, TypedDimensionNode dimension, ITypedDomainItemsRepository typedDomainItemsRepository)
 		{
 			// Only the first domain of the dimension is queried.
-			var matchingRecords = typedDomainItemsRepository.GetItemsByDimesionAndElementName(taxonomyId, dimension.Name, dimension.Domains[0].Name);
-
-			return matchingRecords;
+			return typedDomainItemsRepository.GetItemsByDimesionAndElementName(taxonomyId, dimension.Name, dimension.Domains[0].Name);
 		}
 		#endregion
 	}

@@ -333,12 +333,11 @@ namespace Services.Export
         private static TagContext TryGetTagContext(IRatDocument document, IXbrlTag tag)
         {
             // SingleOrDefault throws if two matching contexts already exist in the document.
-            var context = document.Contexts.SingleOrDefault(c =>
+            return document.Contexts.SingleOrDefault(c =>
             c.PeriodRef == tag.PeriodReference.Id
             && c.EntityRef == tag.EntityReference.Id
             && XbrlTagData.CompareDimensionList(c.SegmentContent, tag.SegmentContent)
             && XbrlTagData.CompareDimensionList(c.ScenarioContent, tag.ScenarioContent));
-            return context;
         }
 
         private static TagContext CreateContext(IRatDocument document, IXbrlTag tag)

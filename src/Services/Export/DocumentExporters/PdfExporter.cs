@@ -65,13 +65,12 @@ namespace Services.Export.DocumentExporters
         /// </summary>
         private static PdfExportOptions CreatePdfExportOptions()
         {
-            var options = new PdfExportOptions
+            return new PdfExportOptions
             {
                 ConvertImagesToJpeg = false,
                 ImageQuality = PdfJpegImageQuality.Highest,
                 RasterizationResolution = 144
             };
-            return options;
         }
     }
 }

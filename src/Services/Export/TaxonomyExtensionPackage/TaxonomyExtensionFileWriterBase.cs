@@ -260,8 +260,7 @@ namespace Services.Export.TaxonomyExtensionPackage
 
             // IndexOf compares the node against the list entries; a node missing from its list
             // yields "-1".
-            var duplicatedIndex = duplicatedNodes.IndexOf(node).ToString();
-            return duplicatedIndex;
+            return duplicatedNodes.IndexOf(node).ToString();
         }
 
         protected abstract string GetEntryName(string path);

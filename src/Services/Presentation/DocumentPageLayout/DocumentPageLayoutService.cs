@@ -104,15 +104,12 @@ namespace Services.Presentation.DocumentPageLayout
         {
             var document = FindDocument(documentId);
 
-            var segment = document.DocumentSegments.Find(segmentId);
-            return segment;
+            return document.DocumentSegments.Find(segmentId);
         }
 
         private IRatDocument FindDocument(Guid documentId)
         {
-            var document = _ratDocumentsRepository.Find(documentId);
-
-            return document;
+            return _ratDocumentsRepository.Find(documentId);
         }
     }
 }

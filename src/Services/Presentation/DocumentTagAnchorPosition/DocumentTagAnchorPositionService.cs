@@ -68,11 +68,9 @@ namespace Services.Presentation.DocumentTagAnchorPosition
          if (_currentDocumentService.CurrentDocument == null)
             return null;
 
-         IDocumentTagAnchorPositionService documentTagAnchorPositionServiceImplementation = _currentDocumentService.CurrentDocument.IsDPMDocument ?
+         return _currentDocumentService.CurrentDocument.IsDPMDocument ?
             (IDocumentTagAnchorPositionService) _fixedDocumentTagAnchorPositionService :
             (IDocumentTagAnchorPositionService) _freeDocumentTagAnchorPositionService;
-
-         return documentTagAnchorPositionServiceImplementation;
       }
    }
 }

@@ -90,14 +90,12 @@ namespace Services.Presentation.DocumentTagAnchorPosition
       /// </summary>
       private ITableEditor GetTargetTable(IReadOnlyCollection<string> list)
       {
-         var targetTable =
+         return
             _tablesDocumentEditor
                .Tables
                .Where(table => table.Cells.Any(cell => list.Contains(cell.TagIdRef)))
                .Distinct()
                .FirstOrDefault();
-
-         return targetTable;
       }
    }
 }
