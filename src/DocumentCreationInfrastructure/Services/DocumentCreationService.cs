@@ -452,13 +452,13 @@ namespace DocumentCreationInfrastructure.Services
                 // Presentation group for current instant must use 'current' as  label
                 if (periodIndex == 0)
                 {
-                    period.CategoryId = 2;
+                    period.CategoryId = XbrlPeriod.CurrentPeriodCategoryId;
                 }
 
                 // Presentation group for previous instant must use 'previous' as label
                 if (periodIndex == 1)
                 {
-                    period.CategoryId = 1;
+                    period.CategoryId = XbrlPeriod.PreviousPeriodCategoryId;
                 }
             }
         }

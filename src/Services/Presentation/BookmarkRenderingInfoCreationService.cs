@@ -59,7 +59,7 @@ namespace Services.Presentation
 			return new BookmarkRenderingInfo(
 				new FixedRange(bookmark.Range.Start.ToInt(), bookmark.Range.Length),
 				((NativeDocumentPosition)bookmark.Range.Start).PieceTable,
-				tagAnchor.Data.TaggingContext.Period.CategoryId == 1,
+				tagAnchor.Data.TaggingContext.Period.CategoryId == XbrlPeriod.PreviousPeriodCategoryId,
 				IsReadOnly(document, bookmark),
 				tags.Any(),
 				bookmark.IsAnchorBookmark(),

@@ -62,8 +62,8 @@ namespace Services.Serialization.Readers
                         // Only the exact text "Current Period" maps to 2; any other non-empty text
                         // maps to 1, and an empty value leaves CategoryId untouched.
                         rpePeriod.CategoryId = category == "Current Period"
-                            ? 2
-                            : 1;
+                            ? XbrlPeriod.CurrentPeriodCategoryId
+                            : XbrlPeriod.PreviousPeriodCategoryId;
                     }
                 }
 

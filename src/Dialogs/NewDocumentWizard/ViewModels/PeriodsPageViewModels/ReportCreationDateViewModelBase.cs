@@ -95,7 +95,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
                     p.IsDefault &&
                     p.Type == PeriodType.Instant &&
                     p.Role == PeriodRole.EndDate &&
-                    p.CategoryId == 2);
+                    p.CategoryId == XbrlPeriod.CurrentPeriodCategoryId);
                 if (defaultPeriod != null)
                 {
                     ReportDateContainer.ReportDate = _periodsService.GetReportDateFromTemplateReportDate(defaultPeriod.StartDate);
