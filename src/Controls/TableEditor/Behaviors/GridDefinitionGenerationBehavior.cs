@@ -69,7 +69,7 @@ namespace Controls.TableEditor.Behaviors
             {
                 // the height of a row will be set to "Auto" in XAML at the stage of binding;
                 // however, the implementation is bug-ridden, so we set to an arbitrary fixed value here
-                grid.RowDefinitions.Add(new RowDefinition { MinHeight = 30 });
+                grid.RowDefinitions.Add(new RowDefinition { MinHeight = Constants.MinRowHeight });
             }
         }
 
@@ -95,8 +95,8 @@ namespace Controls.TableEditor.Behaviors
                 // however, the implementation is bug-ridden, so we set to an arbitrary fixed value here
                 grid.ColumnDefinitions.Add(new ColumnDefinition
                                             {
-                                                MinWidth = 15,
-                                                Width = new GridLength(120)
+                                                MinWidth = Constants.MinColumnWidth,
+                                                Width = new GridLength(Constants.DefaultColumnWidth)
                                             });
             }
         }
