@@ -29,7 +29,7 @@ namespace Services.Presentation.DocumentTables
         {
             // 28.34 converts centimetres to points, so 2 cm becomes about 56.68 points. Empty
             // cells are skipped because they have no number to line up.
-            return Execute(cells, document, cell => _cellDecimalTabStopService.Align(cell, decimalTabStopCentimeters * 28.34f), DoesCellHaveContent);
+            return Execute(cells, document, cell => _cellDecimalTabStopService.Align(cell, decimalTabStopCentimeters * Common.Constants.Constants.CentimeterToPointFactor), DoesCellHaveContent);
         }
 
         public Contracts.DocumentTables.TableCellStopUpdateResult Remove(IEnumerable<TableCell> cells, RadDocument document)

@@ -59,7 +59,7 @@ namespace Services.Presentation.DocumentTables
 
             // Restores right alignment and the default right padding of 5.
             SetTextAlignment(editor, RadTextAlignment.Right);
-            SetRightPadding(editor, cell, paddingValue:5);
+            SetRightPadding(editor, cell, paddingValue:DefaultRightPadding);
         }
 
         public void RemoveLeadingTabs(TableCell cell, bool shouldRightAlignCell)
