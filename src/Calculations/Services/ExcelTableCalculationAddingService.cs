@@ -8,6 +8,7 @@ using Calculations.Models;
 using Calculations.Models.Extensions;
 using Calculations.Repositories;
 using Calculations.SearchEngines;
+using Common.Constants;
 using Common.Extensions;
 using Common.Helpers;
 using Data;
@@ -164,7 +165,7 @@ namespace Calculations.Services
 			int firstRowIndex = context.RowStartIndex + context.Definition.RowOffset;
 			// The number of data rows is not known here, so formulas are written into a fixed band
 			// of 500 rows starting at the first data row.
-			int lastRowIndex = firstRowIndex + 500;
+			int lastRowIndex = firstRowIndex + ExcelTemplateConstants.MaxVariableRowCount;
 			string expressionPattern = calculation.CreatePatternFromExpression();
 			IReadOnlyCollection<string> variableColumnNames = GetVariableRowTableExcelColumnNames(calculation.Variables, context, columnIndicesByCode);
 			var dataColumnCodes = calculation.Variables.Select(v => v.CellAddress.ColumnCode.LowercaseFirstChar()).ToList();
