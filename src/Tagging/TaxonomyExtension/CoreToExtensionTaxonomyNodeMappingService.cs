@@ -55,21 +55,21 @@ namespace Tagging.TaxonomyExtension
         {
             if (taxonomyNode == null) return true;
 
-            // Despite its name, this flag is true when the core node does not fit the selected
-            // section and the user answered No.
-            bool shouldContinueAfterWarning = ! CanCoreNodeBeMappedToCurrentSection(taxonomy, taxonomyNode) && 
-                                              ! ShouldContinueTagOperationAfterWarningMessage(taxonomyNode, operation);
+            // This flag is true when the core node does not fit the selected section and the user
+            // answered No.
+            bool shouldStopAfterWarning = ! CanCoreNodeBeMappedToCurrentSection(taxonomy, taxonomyNode) && 
+                                          ! ShouldContinueTagOperationAfterWarningMessage(taxonomyNode, operation);
 
-            if (shouldContinueAfterWarning) return false;
+            if (shouldStopAfterWarning) return false;
 
             TaxonomyNode extensionSection = _currentlyTaggingStateService.SelectedSection;
 
             // The second prompt appears only for an extension node that belongs to a different
             // section and whose label is unique in the selected section.
-            bool shouldContinueAfterSecondWarning = IsAttemptToAddExtensionTaxonomyNodeToAnotherSection(taxonomy, extensionSection, taxonomyNode) && 
-                                                    ! ShouldAddExtensionTaxonomyNodeToAnotherSection(taxonomyNode);
+            bool shouldStopAfterSecondWarning = IsAttemptToAddExtensionTaxonomyNodeToAnotherSection(taxonomy, extensionSection, taxonomyNode) && 
+                                                ! ShouldAddExtensionTaxonomyNodeToAnotherSection(taxonomyNode);
 
-            return ! shouldContinueAfterSecondWarning;
+            return ! shouldStopAfterSecondWarning;
         }
 
         /// <summary>
