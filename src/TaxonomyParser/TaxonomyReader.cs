@@ -170,9 +170,8 @@ namespace TaxonomyParser
             {
               schemeLocation = UriHelper.GetAbsoluteUriPath(taxonomyDir, schemeLocation);
             }
-            // Despite its name, IgnoreSelectUrls returns true for URLs that should be loaded.
             // Schemas on the listed standard hosts are never fetched.
-            if (IgnoreSelectUrls(schemeLocation) && !_taxonomy.ReferenceDocuments.ContainsKey(schemeLocation))
+            if (ShouldLoadUrl(schemeLocation) && !_taxonomy.ReferenceDocuments.ContainsKey(schemeLocation))
             {
               var referenceDoc = GetXDocument(schemeLocation, _taxonomy.TaxonomyFolderPath);
               if (referenceDoc == null)
@@ -324,7 +323,7 @@ namespace TaxonomyParser
     /// Returns false when the location contains any of the standard xbrl.org or w3.org fragments,
     /// which means the location is not loaded.
     /// </summary>
-    private bool IgnoreSelectUrls(string schemaLocation)
+    private bool ShouldLoadUrl(string schemaLocation)
     {
       var retval = true;
       var conditions = new List<string>();
@@ -450,7 +449,7 @@ namespace TaxonomyParser
               ParseImportDirectives(linkDoc, absolutePath);
             }
           }
-          else if (IgnoreSelectUrls(href))
+          else if (ShouldLoadUrl(href))
           {
             if (UriHelper.DoesContainProtocol(linkAbsolutePath) && !UriHelper.DoesContainProtocol(href1))
             {
