@@ -65,10 +65,10 @@ namespace Services.Serialization.TaxonomyLoading
 
         private static void SynchronizeHypercubes(ApplicationTaxonomy taxonomy, ExtensionTaxonomy extensionTaxonomy, TaxonomyNode sectionNode, Data.ExtensionTax.SectionContext sectionContext)
         {
-            // Despite the variable name, the hypercubes come from the extension definition; each
-            // is registered in the core taxonomy under the section id.
-            var coreHypercubes = extensionTaxonomy.Definition.GetHypercubeNodesBySectionId(sectionNode.Id);
-            foreach (var hypercube in coreHypercubes)
+            // The hypercubes come from the extension definition; each is registered in the core
+            // taxonomy under the section id.
+            var extensionHypercubes = extensionTaxonomy.Definition.GetHypercubeNodesBySectionId(sectionNode.Id);
+            foreach (var hypercube in extensionHypercubes)
             {
                 hypercube.DisplayLabel = sectionContext.CreateHypercubeDisplayLabel(taxonomy.Language);
                 taxonomy.AddHypercubeBySectionId(hypercube, sectionNode.Id);

@@ -34,17 +34,17 @@ namespace Services.Serialization.TaxonomyLoading
             taxonomyItemNode.IsDefaultEntryPoint = taxonomyItem.IsDefault;
             
             // The display name prefers short names, for example parent short name "UK" and item
-            // label "Accounts" gives "UK - Accounts". Despite the variable names, the first part
-            // comes from the parent node and the second from this node.
-            var jurisdictionName = string.IsNullOrWhiteSpace(parentItem.ShortName)
+            // label "Accounts" gives "UK - Accounts". The first part comes from the parent group
+            // node and the second from this node.
+            var groupName = string.IsNullOrWhiteSpace(parentItem.ShortName)
                 ? parentItem.Label
                 : parentItem.ShortName;
 
-            var submittingAuthorityName = string.IsNullOrWhiteSpace(taxonomyItemNode.ShortName)
+            var itemName = string.IsNullOrWhiteSpace(taxonomyItemNode.ShortName)
                 ? taxonomyItemNode.Label
                 : taxonomyItemNode.ShortName;
 
-            taxonomyItemNode.DisplayName = jurisdictionName + " - " + submittingAuthorityName;
+            taxonomyItemNode.DisplayName = groupName + " - " + itemName;
 
             if (taxonomyItem.StartDate != null)
             {
