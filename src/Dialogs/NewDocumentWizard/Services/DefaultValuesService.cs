@@ -34,25 +34,25 @@ namespace Dialogs.NewDocumentWizard.Services
         {
             // Keeps only non-divide units whose numerator is a baseline measure; the file is read
             // from Configuration under the application base directory.
-            var licensedMeasures = _xmlSerializationService
+            var unitsLoadedFromXbrl = _xmlSerializationService
                 .LoadMeasures(Path.Combine(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"Configuration\"), @"Measures.xml"))
                 .Select(measure => new XbrlUnit(measure))
                 .Where(u => u.Numerator.Type == MeasureType.Currency && !u.IsDivide)
                 .ToList();
 
-            var licenseedMeasure = licensedMeasures.Where(curr => curr.Numerator.InActiveList);
-            IOrderedEnumerable<XbrlUnit> measureRec = licenseedMeasure.OrderBy(num => num.Numerator.Description);
+            var unitsInUse = unitsLoadedFromXbrl.Where(curr => curr.Numerator.InActiveList);
+            IOrderedEnumerable<XbrlUnit> sortedUnitsInUse = unitsInUse.OrderBy(num => num.Numerator.Description);
 
-            _currencies = measureRec.Select(unit => new CustomCurrency { Currency = unit }).ToList();
+            _currencies = sortedUnitsInUse.Select(unit => new CustomCurrency { Currency = unit }).ToList();
             // A disabled entry with no currency divides the active block from the full list;
             // consumers must tolerate its null Currency.
             _currencies.Add(new CustomCurrency { IsEnabled = false });
 
             // Not filtered by the active list, so every active currency appears twice: once above
             // the separator and again below it.
-            var unlicenseedMeasure = licensedMeasures.OrderBy(curr => curr.Numerator.Description).ToList();
+            var currenciesToBeAdded = unitsLoadedFromXbrl.OrderBy(curr => curr.Numerator.Description).ToList();
 
-            _currencies.AddRange(unlicenseedMeasure.Select(unit => new CustomCurrency { Currency = unit }));
+            _currencies.AddRange(currenciesToBeAdded.Select(unit => new CustomCurrency { Currency = unit }));
         }
 
         #endregion // Constructors
