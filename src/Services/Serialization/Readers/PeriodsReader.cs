@@ -32,7 +32,7 @@ namespace Services.Serialization.Readers
                 // UniqueId, Name, Type, Role, isDefault and StartDate are required; a missing
                 // attribute throws NullReferenceException. The lowercase isDefault spelling must
                 // match the file.
-                var rpePeriod = new XbrlPeriod(periodElement.Attribute("UniqueId").Value)
+                var period = new XbrlPeriod(periodElement.Attribute("UniqueId").Value)
                 {
                     Name = periodElement.Attribute("Name").Value,
                     Type = EnumHelper.ToEnum<PeriodType>(periodElement.Attribute("Type").Value),
@@ -44,14 +44,14 @@ namespace Services.Serialization.Readers
                 // EndDate is optional and is only set when the attribute exists.
                 if (periodElement.Attribute("EndDate") != null)
                 {
-                    rpePeriod.EndDate = _dateTimeReader.GetValue(periodElement, "EndDate");
+                    period.EndDate = _dateTimeReader.GetValue(periodElement, "EndDate");
                 }
 
                 // A numeric CategoryID takes priority over the text Category attribute when both
                 // are present.
                 if (periodElement.Attribute("CategoryID") != null)
                 {
-                    rpePeriod.CategoryId = int.Parse(periodElement.Attribute("CategoryID").Value);
+                    period.CategoryId = int.Parse(periodElement.Attribute("CategoryID").Value);
                 }
                 else if (periodElement.Attribute("Category") != null)
                 {
@@ -61,13 +61,13 @@ namespace Services.Serialization.Readers
                     {
                         // Only the exact text "Current Period" maps to 2; any other non-empty text
                         // maps to 1, and an empty value leaves CategoryId untouched.
-                        rpePeriod.CategoryId = category == "Current Period"
+                        period.CategoryId = category == "Current Period"
                             ? XbrlPeriod.CurrentPeriodCategoryId
                             : XbrlPeriod.PreviousPeriodCategoryId;
                     }
                 }
 
-                document.Periods.Add(rpePeriod);
+                document.Periods.Add(period);
             }
         }
     }
