@@ -106,20 +106,20 @@ namespace Tagging.TaxonomyExtension
                 {
                     // Only explicit axis/member pairs carry dimension and member names; other
                     // references are left as they are.
-                    if (!(domainMemberReference is ExplicitDomainMemberReference timAxisPair))
+                    if (!(domainMemberReference is ExplicitDomainMemberReference axisMemberPair))
                     {
                         continue;
                     }
 
                     // Names absent from the map are not extension nodes and keep their value.
-                    if (newDimensionNodeNamesByOld.TryGetValue(timAxisPair.Dimension, out var newDimensionName))
+                    if (newDimensionNodeNamesByOld.TryGetValue(axisMemberPair.Dimension, out var newDimensionName))
                     {
-                        timAxisPair.Dimension = newDimensionName;
+                        axisMemberPair.Dimension = newDimensionName;
                     }
 
-                    if (newDomainMemberNodeNamesByOld.TryGetValue(timAxisPair.Member, out var newDomainName))
+                    if (newDomainMemberNodeNamesByOld.TryGetValue(axisMemberPair.Member, out var newDomainName))
                     {
-                        timAxisPair.Member = newDomainName;
+                        axisMemberPair.Member = newDomainName;
                     }
                 }
             }
