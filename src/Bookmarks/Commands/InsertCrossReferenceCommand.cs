@@ -121,7 +121,7 @@ namespace Bookmarks.Commands
         /// The parameter is ignored; insertion is allowed only while the current segment is
         /// editable.
         /// </summary>
-        private bool CanInsertCrossReference(bool b)
+        private bool CanInsertCrossReference(bool shouldDisplayNotesByDefault)
         {
             return _documentEditorState.IsCurrentSegmentEditable;
         }

@@ -181,7 +181,7 @@ namespace Bookmarks.ViewModels
             ValidateAllAsync();
         }
 
-        private bool CanAddBookmark(string b)
+        private bool CanAddBookmark(string name)
         {
             return !HasErrors;
         }
