@@ -123,7 +123,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
         /// Any change in the container's errors re-runs validation of this whole view model, so
         /// page-level validity follows the nested date.
         /// </summary>
-        private void OnReportDateContainerErrorsChanged(object c, EventArgs __)
+        private void OnReportDateContainerErrorsChanged(object sender, EventArgs __)
         {
             ValidateAllAsync();
         }

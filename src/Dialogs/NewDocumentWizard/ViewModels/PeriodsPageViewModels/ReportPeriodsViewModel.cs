@@ -207,7 +207,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.PeriodsPageViewModels
             _eventAggregator.GetEvent<IsWizardConfirmedEvent>().Subscribe(OnIsWizardConfirmedEventPublished);
         }
 
-        private void OnPeriodDatesChanged(object c, EventArgs __)
+        private void OnPeriodDatesChanged(object sender, EventArgs __)
         {
             UpdateArePeriodDatesValid();
         }
