@@ -114,26 +114,26 @@ namespace TaxonomyParser
                 {
                     // Materialised once because the same locators are walked twice: first to
                     // rewrite their hrefs, then to turn them into nodes.
-                    var locatorArcs = definitionLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc")).ToList();
-                    foreach (XElement locatorArc in locatorArcs)
+                    var locators = definitionLink.Elements(XNameHelper.GetXName(Namespaces.link, "loc")).ToList();
+                    foreach (XElement locator in locators)
                     {
-                        var hrefaLink = locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
+                        var hrefValue = locator.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value;
                         // An href with no '#' gives -1 here and the Substring call below throws,
                         // so every locator href must carry a fragment.
-                        int idIndex = hrefaLink.IndexOf('#');
-                        var hrefElementname = Path.GetFileName(hrefaLink.Substring(0, idIndex));
-                        var hrefElementId = hrefaLink.Substring(idIndex + 1);
+                        int idIndex = hrefValue.IndexOf('#');
+                        var hrefFileName = Path.GetFileName(hrefValue.Substring(0, idIndex));
+                        var hrefElementId = hrefValue.Substring(idIndex + 1);
 
                         // A same-document href such as "#concept" has an empty file part; it is
                         // rewritten to the linkbase path, e.g. "dir/def.xml#concept", so the
                         // locator pass below resolves it like any other file reference.
-                        if (string.IsNullOrEmpty(hrefElementname))
-                            locatorArc.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value = dLinkBase + "#" + hrefElementId;
+                        if (string.IsNullOrEmpty(hrefFileName))
+                            locator.Attribute(XNameHelper.GetXName(Namespaces.xlink, "href")).Value = dLinkBase + "#" + hrefElementId;
                     }
 
-                    foreach (var locatorArc in locatorArcs)
+                    foreach (var locator in locators)
                     {
-                        var node = TryProcessXLinkLocator(relativeDirectoryPath, locatorArc);
+                        var node = TryProcessXLinkLocator(relativeDirectoryPath, locator);
                         if ((node != null) && !_rawHierarchyNodesByLabelId.ContainsKey(node.LabelId))
                             _rawHierarchyNodesByLabelId.Add(node.LabelId, node);
                     }
@@ -802,7 +802,7 @@ namespace TaxonomyParser
                     }
                     break;
                 case DefinitionArcNodeTargetType.To:
-                    var targetRole = definitionArc.To;
+                    var toLabelId = definitionArc.To;
                     if (!string.IsNullOrEmpty(definitionArc.TargetRole))
                     {
                         // get the appropriate definition link
@@ -834,20 +834,20 @@ namespace TaxonomyParser
                     {
                         // A "to" node already seen in this link is reused, so the same target
                         // keeps one instance unless it is re-parented and cloned.
-                        if (ContainsLabelIdNode(ref definitionLinkNodesByLabelId, dLink, targetRole))
+                        if (ContainsLabelIdNode(ref definitionLinkNodesByLabelId, dLink, toLabelId))
                         {
-                            definitionTargetTaxonomyNode = definitionLinkNodesByLabelId[targetRole];
+                            definitionTargetTaxonomyNode = definitionLinkNodesByLabelId[toLabelId];
                         }
                         else if (definitionArc.Arcrole == DefinitionArcRole.All ||
                                  definitionArc.Arcrole == DefinitionArcRole.NotAll)
                         {
                             // Clone the node so that we can have the same href in multiple places
-                            definitionTargetTaxonomyNode = GetRawHierarchyNode(targetRole, dLink).Clone(false, false);
+                            definitionTargetTaxonomyNode = GetRawHierarchyNode(toLabelId, dLink).Clone(false, false);
                         }
                         else
                         {
                             // Clone the node so that we can have the same href in multiple places
-                            definitionTargetTaxonomyNode = GetRawHierarchyNode(targetRole, dLink).Clone(true, false);
+                            definitionTargetTaxonomyNode = GetRawHierarchyNode(toLabelId, dLink).Clone(true, false);
                         }
                     }
 

@@ -417,11 +417,11 @@ namespace TaxonomyParser
                 try
                 {
                     // Get the locator with given ID
-                    TaxonomyNode localNodeList = pLink.ProcessedLocators.FirstOrDefault(locator => locator.Id == key);
+                    TaxonomyNode locatorNode = pLink.ProcessedLocators.FirstOrDefault(locator => locator.Id == key);
 
                     // Get the entry in taxonomy that wraps the above locator
-                    if (localNodeList != null)
-                        rawNode = _rawHierarchyNodes.Values.FirstOrDefault(node => node.LabelId == localNodeList.LabelId);
+                    if (locatorNode != null)
+                        rawNode = _rawHierarchyNodes.Values.FirstOrDefault(node => node.LabelId == locatorNode.LabelId);
                 }
                 catch (InvalidOperationException)
                 {

@@ -57,12 +57,12 @@ namespace TaxonomyParser
                     string key;
                     if (item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")) != null)
                     {
-                        var xmlns = item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")).Value;
+                        var typedDomainRef = item.Element.Attribute(XNameHelper.GetXName(Namespaces.xbrldt, "typedDomainRef")).Value;
                         // The typedDomainRef value must contain '#'. With no '#', IndexOf gives -1
                         // and Substring throws.
-                        var hashLocation = xmlns.IndexOf('#');
-                        var fileName = Path.GetFileName(xmlns.Substring(0, hashLocation));
-                        var elementId = xmlns.Substring(hashLocation + 1);
+                        var hashLocation = typedDomainRef.IndexOf('#');
+                        var fileName = Path.GetFileName(typedDomainRef.Substring(0, hashLocation));
+                        var elementId = typedDomainRef.Substring(hashLocation + 1);
 
                         // Replace the partial with the full path
                         if (string.IsNullOrEmpty(fileName))
