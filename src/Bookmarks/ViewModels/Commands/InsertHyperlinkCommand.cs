@@ -49,15 +49,15 @@ namespace Bookmarks.ViewModels.Commands
 
         private void DoShowInsertHyperlinkDialog()
         {
-            Document model = _currentDocumentEditorService.CurrentDocumentEditor.Document;
+            Document document = _currentDocumentEditorService.CurrentDocumentEditor.Document;
             // The document is in update mode from here until EndUpdateDocument, which runs after
             // Raise returns.
-            SubDocument document = model.CaretPosition.BeginUpdateDocument();
-            DocumentRange range = document.CreateRange(model.Selection.Start.ToInt(), model.Selection.Length);
+            SubDocument subDocument = document.CaretPosition.BeginUpdateDocument();
+            DocumentRange range = subDocument.CreateRange(document.Selection.Start.ToInt(), document.Selection.Length);
             // First looks for a hyperlink inside the selection, then for one that contains the
             // selection start, such as a caret placed inside a link.
-            Hyperlink enclosingHyperlink = document.Hyperlinks.Get(range).FirstOrDefault()
-                ?? document.Hyperlinks.FirstOrDefault(h => h.Range.Contains(range.Start));
+            Hyperlink enclosingHyperlink = subDocument.Hyperlinks.Get(range).FirstOrDefault()
+                ?? subDocument.Hyperlinks.FirstOrDefault(h => h.Range.Contains(range.Start));
             // When the caret or selection is inside a longer hyperlink, the whole link is edited.
             // For example, a 0-length caret in a 10-character link selects all 10 characters.
             DocumentRange selection = enclosingHyperlink != null && enclosingHyperlink.Range.Length > range.Length
@@ -74,7 +74,7 @@ namespace Bookmarks.ViewModels.Commands
                 Content = _insertHyperlinkDialogViewModelFactory(),
                 InteractionParams = new InsertHyperlinkDialogInteractionParams
                 {
-                    SelectedText = document.GetText(selection),
+                    SelectedText = subDocument.GetText(selection),
                     Address = isExternal ? enclosingHyperlink?.NavigateUri : enclosingHyperlink?.Anchor,
                     TargetFrame = enclosingHyperlink?.Target,
                     AddressType = isExternal ? HyperlinkAddressType.WebPageOrDocument : HyperlinkAddressType.PlaceInDocument
@@ -89,7 +89,7 @@ namespace Bookmarks.ViewModels.Commands
             }
             finally
             {
-                model.CaretPosition.EndUpdateDocument(document);
+                document.CaretPosition.EndUpdateDocument(subDocument);
             }
 
             void UpdateHyperlink(Confirmation confirmation)
