@@ -133,10 +133,10 @@ namespace Tagging
         {
             AutoTagNodeContext = nodeContext;
             DevExpress.XtraRichEdit.API.Native.Document document = _newCurrentDocumentEditorService.CurrentDocumentEditor.Document;
-            TableCell lastNumberCell = document.Tables.GetTableCell(selectionRange.Start);
+            TableCell tableCell = document.Tables.GetTableCell(selectionRange.Start);
             DocumentRange tableRowDocumentRange = document.CreateRange(
-                lastNumberCell.Range.Start,
-                lastNumberCell.Row.LastCell.Range.End.ToInt() - lastNumberCell.Range.Start.ToInt());
+                tableCell.Range.Start,
+                tableCell.Row.LastCell.Range.End.ToInt() - tableCell.Range.Start.ToInt());
 
             document.Selections.Clear();
             document.Selections.Add(tableRowDocumentRange);
