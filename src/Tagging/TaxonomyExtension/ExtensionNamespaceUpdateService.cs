@@ -97,15 +97,13 @@ namespace Tagging.TaxonomyExtension
             // dictionary.
             foreach (var (hypercubeKey, hypercube) in extensionTaxonomy.Definition.Hypercubes.ToList())
             {
-                var reference = hypercubeKey;
-                var node = hypercube;
                 // The key embeds the section role id, so a new key is built and the node's stored
                 // ReferenceKey is kept in step with it. A role id missing from the map throws.
-                var newHypercubeKey = new HypercubeReference(node, newSectionIdsByOld[reference.HypercubeRoleId]);
-                node.ReferenceKey = newHypercubeKey.ToString();
+                var newHypercubeKey = new HypercubeReference(hypercube, newSectionIdsByOld[hypercubeKey.HypercubeRoleId]);
+                hypercube.ReferenceKey = newHypercubeKey.ToString();
 
-                extensionTaxonomy.Definition.Hypercubes.Remove(reference);
-                extensionTaxonomy.Definition.Hypercubes.Add(newHypercubeKey, node);
+                extensionTaxonomy.Definition.Hypercubes.Remove(hypercubeKey);
+                extensionTaxonomy.Definition.Hypercubes.Add(newHypercubeKey, hypercube);
             }
         }
 
