@@ -88,10 +88,10 @@ namespace Services.Export.TaxonomyExtensionPackage
             var splitName = fullName.Split(':');
             // Without an explicit id the locator fragment is "prefix_localName"; for "abc:Revenue"
             // that gives "abc_Revenue". The name must contain a colon or splitName[1] throws.
-            var existingId = string.IsNullOrWhiteSpace(id) ? $"{splitName[0]}_{splitName[1]}" : id;
+            var idValue = string.IsNullOrWhiteSpace(id) ? $"{splitName[0]}_{splitName[1]}" : id;
 
             // Throws KeyNotFoundException if the prefix has no registered schema location.
-            var hrefPath = UsedSchemaLocationsByPrefix[splitName[0]] + "#" + existingId;
+            var hrefPath = UsedSchemaLocationsByPrefix[splitName[0]] + "#" + idValue;
 
             WriteLinkStartElement("loc");
             WriteXLinkAttributeString("type", "locator");
