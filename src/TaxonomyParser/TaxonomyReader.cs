@@ -145,15 +145,14 @@ namespace TaxonomyParser
           if (!UriHelper.DoesContainProtocol(schemeLocationCorrect) & !UriHelper.DoesContainProtocol(taxonomyDir))
           {
             var absolutePath = Path.GetFullPath(Path.Combine(taxonomyDir, schemeLocationCorrect));
-            var absolutePathNormalized = absolutePath;
             // Locations containing ".xml" are skipped here, so only schema-like files join
             // ReferenceDocuments.
-            if (!absolutePathNormalized.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(absolutePathNormalized))
+            if (!absolutePath.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(absolutePath))
             {
               var referenceDoc = GetXDocument(absolutePath, _taxonomy.TaxonomyFolderPath);
               if (referenceDoc == null)
                 continue;
-              _taxonomy.ReferenceDocuments.Add(absolutePathNormalized, new TaxonomySchema
+              _taxonomy.ReferenceDocuments.Add(absolutePath, new TaxonomySchema
               {
                 Document = referenceDoc,
                 AbsoluteDirectoryPath = Path.GetDirectoryName(absolutePath),
