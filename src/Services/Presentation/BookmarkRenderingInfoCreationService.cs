@@ -82,9 +82,9 @@ namespace Services.Presentation
 		/// </summary>
 		private BalanceType GetBalanceMetadataValue(IReadOnlyCollection<IXbrlTag> tags, ITagAnchor anchor)
 		{
-			var nonStringTags = tags.Any(t => t.DataType != DataType.Text);
+			var hasNonStringTags = tags.Any(t => t.DataType != DataType.Text);
 
-			if (!nonStringTags)
+			if (!hasNonStringTags)
 			{
 				return tags
 					.Select(t => _taxonomyService.GetBalanceForTag(anchor.Data, t))

@@ -37,14 +37,14 @@ namespace Services.Presentation.Services
 
             // The first paragraph style is taken as the normal style, so the order of the style
             // collection matters.
-            var normalParagraphStyles = document.ParagraphStyles.First();
+            var normalParagraphStyle = document.ParagraphStyles.First();
             var style = table.Style;
 
             foreach (var paragraph in subDocument.Paragraphs.Get(table.Range))
             {
                 // Paragraphs with their own style or their own spacing are left alone, so explicit
                 // formatting is never overwritten.
-                if (paragraph.Style == normalParagraphStyles && HasDefaultSpacings(paragraph, document))
+                if (paragraph.Style == normalParagraphStyle && HasDefaultSpacings(paragraph, document))
                 {
                     CopySpacingsFromTable(paragraph, style);
                 }
