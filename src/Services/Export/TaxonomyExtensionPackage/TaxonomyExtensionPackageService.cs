@@ -258,14 +258,14 @@ namespace Services.Export.TaxonomyExtensionPackage
             {
                 WriteSectionCalculationsIfNeeded(packageWriter, sectionNode.Id);
 
-                var sectionTags = _sectionTaxonomyNodesBySectionId[sectionNode.Id];
+                var sectionTaxonomyNodes = _sectionTaxonomyNodesBySectionId[sectionNode.Id];
                 // The index fails if a section has reported nodes but no entry for its id among
                 // the tags' ExtensionSectionNodeId values.
-                var dimensionallyQualifiedTaxonomyNodesForCurrentSection =
+                var sectionDimensionallyQualifiedNodeNames =
                     GetDimensionallyQualifiedTagNames(usedPrimaryAndSecondaryItemsBySectionId[sectionNode.Id]);
-                dimensionallyQualifiedNodeNames.AddRange(dimensionallyQualifiedTaxonomyNodesForCurrentSection);
+                dimensionallyQualifiedNodeNames.AddRange(sectionDimensionallyQualifiedNodeNames);
 
-                packageWriter.WritePresentationSectionWithDimensionality(sectionNode, dimensionallyQualifiedTaxonomyNodesForCurrentSection, sectionTags);
+                packageWriter.WritePresentationSectionWithDimensionality(sectionNode, sectionDimensionallyQualifiedNodeNames, sectionTaxonomyNodes);
             }
 
             // Nodes that are dimensionally qualified in any section are left out of the required
