@@ -295,12 +295,12 @@ namespace Services.Serialization.DocumentOpening
                 // The stream is rewound after export, or the load would start reading at the end.
                 ms.Position = 0;
 
-                Document documentNumberDataModel = _documentFactory.CreateDocument();
-                documentNumberDataModel.LoadDocument(ms, DocumentFormat.OpenXml);
+                Document convertedDocument = _documentFactory.CreateDocument();
+                convertedDocument.LoadDocument(ms, DocumentFormat.OpenXml);
 
-                FixDuplicationByNameInCharacterStyles(documentNumberDataModel, styleWarnings);
+                FixDuplicationByNameInCharacterStyles(convertedDocument, styleWarnings);
 
-                return documentNumberDataModel;
+                return convertedDocument;
             }
         }
 

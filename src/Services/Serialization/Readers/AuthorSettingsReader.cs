@@ -103,10 +103,10 @@ namespace Services.Serialization.Readers
 				document.AuthorSettings.IsStatementOfFinancialPositionCurrentNonCurrent = Convert.ToBoolean(isStatementOfFinancialPositionCurrentNonCurrentElement.Value);
 			}
 
-			var shouldAutomateTotalsSubtotalsInAllTables = authorSettingsElement.Element("ShouldAutomateTemplateTotalsAndSubtotals");
-			if (shouldAutomateTotalsSubtotalsInAllTables != null)
+			var shouldAutomateTemplateTotalsAndSubtotalsElement = authorSettingsElement.Element("ShouldAutomateTemplateTotalsAndSubtotals");
+			if (shouldAutomateTemplateTotalsAndSubtotalsElement != null)
 			{
-				document.AuthorSettings.ShouldAutomateTemplateTotalsAndSubtotals = Convert.ToBoolean(shouldAutomateTotalsSubtotalsInAllTables.Value);
+				document.AuthorSettings.ShouldAutomateTemplateTotalsAndSubtotals = Convert.ToBoolean(shouldAutomateTemplateTotalsAndSubtotalsElement.Value);
 			}
 		}
 
