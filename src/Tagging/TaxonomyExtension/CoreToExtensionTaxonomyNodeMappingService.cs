@@ -156,9 +156,9 @@ namespace Tagging.TaxonomyExtension
             {
                 // The extension node is kept while any remaining tag still uses the same element
                 // name in the same extension section.
-                bool deletedTagsWithSameElementNameAndSectionId = AreAllTagsWithSameElementNameAndSectionIdDeletedFromDocument(tag);
+                bool areAllTagsWithSameElementNameAndSectionIdDeleted = AreAllTagsWithSameElementNameAndSectionIdDeletedFromDocument(tag);
 
-                if (deletedTagsWithSameElementNameAndSectionId &&
+                if (areAllTagsWithSameElementNameAndSectionIdDeleted &&
                     TryFindExtensionTaxonomyNode(taxonomy, tag).Match(out TaxonomyNode extensionTaxonomyNode))
                 {
                     RemoveTaxonomyNodeWithParents(taxonomy, extensionTaxonomyNode); 
