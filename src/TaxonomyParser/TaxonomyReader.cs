@@ -30,7 +30,7 @@ namespace TaxonomyParser
     private static readonly ILoggerFacade Logger;
     private static readonly IDictionary<string, string> DownloadedFiles;
     private static readonly Encoding XDocumentEncoding;
-    private static int _nameTempFile;
+    private static int _tempFileCounter;
     private readonly Taxonomy _taxonomy;
     private readonly TaxonomyType _taxonomyType;
 
@@ -307,7 +307,7 @@ namespace TaxonomyParser
     /// </summary>
     private static string GetTempFilePath()
     {
-      return Path.Combine(TempFolderName, (_nameTempFile++).ToString());
+      return Path.Combine(TempFolderName, (_tempFileCounter++).ToString());
     }
 
     private static void CreateFile(string fileName, string information)
