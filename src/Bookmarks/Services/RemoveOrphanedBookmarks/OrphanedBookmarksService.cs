@@ -30,7 +30,7 @@ namespace Bookmarks.Services.RemoveOrphanedBookmarks
         {
             var bookmarkNames = new HashSet<string>(allBookmarkNames);
             return GetSegments()
-                .SelectMany(s => GetOrphanedBookmarkReferenceFieldFromSegment(bookmarkNames, s).Select(rf => rf.BookmarkName))
+                .SelectMany(s => GetOrphanedBookmarkReferenceFieldsFromSegment(bookmarkNames, s).Select(rf => rf.BookmarkName))
                 .ToReadOnly();
         }
 
@@ -53,7 +53,7 @@ namespace Bookmarks.Services.RemoveOrphanedBookmarks
             return _currentDocumentService.CurrentDocument.DocumentSegments.GetAllSegments();
         }
 
-        private IEnumerable<ReferenceField> GetOrphanedBookmarkReferenceFieldFromSegment(
+        private IEnumerable<ReferenceField> GetOrphanedBookmarkReferenceFieldsFromSegment(
             ISet<string> bookmarkNames,
             Data.DocumentSegments.IRaSegmentContent segment)
         {
