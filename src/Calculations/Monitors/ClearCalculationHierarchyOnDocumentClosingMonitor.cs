@@ -23,7 +23,7 @@ namespace Calculations.Monitors {
         /// The extension repository is cleared on every close, whatever it holds. The event
         /// argument is not read.
         /// </summary>
-        public void Handle(DocumentClosingEvent c) {
+        public void Handle(DocumentClosingEvent @event) {
             _extensionCalculationHierarchyRepository.Clear();
         }
     }

@@ -19,7 +19,7 @@ namespace Services.Application.Settings
         /// <summary>
         /// Saving on close goes through the injected service chain.
         /// </summary>
-        public void Handle(ApplicationClosingEvent c)
+        public void Handle(ApplicationClosingEvent @event)
         {
             _saveSettingsService.SaveChanges();
         }

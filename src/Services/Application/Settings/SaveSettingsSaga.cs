@@ -31,17 +31,17 @@ namespace Services.Application.Settings
             AttachSettingsSavingHandler(@event.Settings);
         }
 
-        public void Handle(SaveSettingsStartedEvent c)
+        public void Handle(SaveSettingsStartedEvent @event)
         {
             _isSettingsSavingInProgress = true;
         }
 
-        public void Handle(SaveSettingsFinishedEvent c)
+        public void Handle(SaveSettingsFinishedEvent @event)
         {
             _isSettingsSavingInProgress = false;
         }
 
-        public void Handle(SaveSettingsCancelledEvent c)
+        public void Handle(SaveSettingsCancelledEvent @event)
         {
             _isSettingsSavingInProgress = false;
         }

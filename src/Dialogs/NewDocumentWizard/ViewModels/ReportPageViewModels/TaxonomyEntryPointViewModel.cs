@@ -236,7 +236,7 @@ namespace Dialogs.NewDocumentWizard.ViewModels.ReportPageViewModels
 
         }
 
-        private void OnTaxonomyExtensionImportRequested(Events.TaxonomyExtensionImportRequestedEventArgs c)
+        private void OnTaxonomyExtensionImportRequested(Events.TaxonomyExtensionImportRequestedEventArgs args)
         {
             IsTaxonomyExtensionImportRequested = true;
         }
