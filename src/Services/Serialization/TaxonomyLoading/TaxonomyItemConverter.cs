@@ -131,9 +131,9 @@ namespace Services.Serialization.TaxonomyLoading
             return taxonomyItemNode;
         }
 
-        private static System.Collections.Generic.List<Data.AutomaticInclude> GetAutomaticIncludes(TaxonomyItem xElement)
+        private static System.Collections.Generic.List<Data.AutomaticInclude> GetAutomaticIncludes(TaxonomyItem taxonomyItem)
         {
-            return xElement.AutomaticIncludes.Select(automaticInclude => new Data.AutomaticInclude
+            return taxonomyItem.AutomaticIncludes.Select(automaticInclude => new Data.AutomaticInclude
             {
                 UniqueID = automaticInclude.UniqueID,
                 Type = automaticInclude.Type,
