@@ -28,9 +28,9 @@ namespace Services.Serialization.Readers
     /// </summary>
     protected override void ReadImpl(XmlTextReader xmlReader, Data.IRatDocument document)
     {
-      var taxonomyElement = ReadElement(xmlReader);
+      var unitsElement = ReadElement(xmlReader);
 
-      foreach (var unitElement in taxonomyElement.Elements("Unit"))
+      foreach (var unitElement in unitsElement.Elements("Unit"))
       {
         var unit = new Data.XbrlUnit(unitElement.Attribute("id").Value)
         {
