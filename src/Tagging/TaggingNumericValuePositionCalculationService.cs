@@ -75,9 +75,9 @@ namespace Tagging
                     {
                         _documentPositionNavigationService.MoveToNewStartPosition(newStartPosition);
                         _documentPositionNavigationService.MoveToNewEndPosition(newEndPosition);
-                        var selectedText2 = GetText(newStartPosition, newEndPosition);
+                        var widenedText = GetText(newStartPosition, newEndPosition);
                         if (!CanTextBeParsedIntoNumber(GetText(newStartPosition, newEndPosition), taxonomyId, dataType, formatProvider) &&
-                            !selectedText2.IsDash())
+                            !widenedText.IsDash())
                         {
                             return SelectCurrentWord(startPosition, endPosition);
                         }
