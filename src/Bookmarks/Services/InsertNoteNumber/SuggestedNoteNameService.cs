@@ -77,8 +77,8 @@ namespace Bookmarks.Services.InsertNoteNumber
 
         private static String GetTextOfCurrentParagraph(Document document)
         {
-            Paragraph firstSelectedParagraph = document.Paragraphs.Get(document.CaretPosition);
-            return document.GetText(firstSelectedParagraph.Range);
+            Paragraph currentParagraph = document.Paragraphs.Get(document.CaretPosition);
+            return document.GetText(currentParagraph.Range);
         }
     }
 }
