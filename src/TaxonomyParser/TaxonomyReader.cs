@@ -427,13 +427,13 @@ namespace TaxonomyParser
         var uniqueHrefs = GetUniqueHrefs(linksWithFileReferences);
         foreach (var href in uniqueHrefs)
         {
-          var href1 = href;
-          // href is tested before backslash conversion, while href1 may later be rewritten to an
+          var resolvedHref = href;
+          // href is tested before backslash conversion, while resolvedHref may later be rewritten to an
           // absolute URI.
           if (!UriHelper.DoesContainProtocol(href) & !UriHelper.DoesContainProtocol(linkAbsolutePath))
           {
-            href1 = UriHelper.ReplaceAllSlashesWithDoubleBackslashes(href1);
-            var absolutePath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(linkAbsolutePath), href1));
+            resolvedHref = UriHelper.ReplaceAllSlashesWithDoubleBackslashes(resolvedHref);
+            var absolutePath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(linkAbsolutePath), resolvedHref));
             if (!absolutePath.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(absolutePath))
             {
               var linkDoc = GetXDocument(absolutePath, taxonomyFolderPath);
@@ -450,26 +450,26 @@ namespace TaxonomyParser
           }
           else if (ShouldLoadUrl(href))
           {
-            if (UriHelper.DoesContainProtocol(linkAbsolutePath) && !UriHelper.DoesContainProtocol(href1))
+            if (UriHelper.DoesContainProtocol(linkAbsolutePath) && !UriHelper.DoesContainProtocol(resolvedHref))
             {
               linkAbsolutePath = UriHelper.ReplaceAllDoubleBackslashesWithSlashes(linkAbsolutePath);
               // Keeps the trailing slash so a relative href resolves under the same folder.
               var taxonomyDir = linkAbsolutePath.Substring(0, linkAbsolutePath.LastIndexOf('/') + 1);
-              href1 = UriHelper.GetFullUriPath(taxonomyDir, href1);
+              resolvedHref = UriHelper.GetFullUriPath(taxonomyDir, resolvedHref);
             }
-            // The ".xml" test uses the original href, and the key test uses the resolved href1.
-            if (!href.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(href1))
+            // The ".xml" test uses the original href, and the key test uses resolvedHref.
+            if (!href.Contains(".xml") && !_taxonomy.ReferenceDocuments.ContainsKey(resolvedHref))
             {
-              var linkDoc = GetXDocument(href1, taxonomyFolderPath);
+              var linkDoc = GetXDocument(resolvedHref, taxonomyFolderPath);
               if (linkDoc != null)
               {
-                _taxonomy.ReferenceDocuments.Add(href1, new TaxonomySchema
+                _taxonomy.ReferenceDocuments.Add(resolvedHref, new TaxonomySchema
                 {
                   Document = linkDoc,
-                  AbsoluteDirectoryPath = Path.GetDirectoryName(href1),
-                  Filename = Path.GetFileName(href1)
+                  AbsoluteDirectoryPath = Path.GetDirectoryName(resolvedHref),
+                  Filename = Path.GetFileName(resolvedHref)
                 });
-                ParseImportDirectives(linkDoc, href1);
+                ParseImportDirectives(linkDoc, resolvedHref);
               }
             }
           }
