@@ -1046,7 +1046,7 @@ namespace GalveRia.DpmServices
                 var emptyFormatAdded = file.AddFormat(emptyFormat);
                 // Pre-formats 500 empty rows per column so users can add variable rows that keep
                 // the unlocked and percentage formats under sheet protection.
-                for (var rowVal = nonEditableRowIndex; rowVal <= 500 + nonEditableRowIndex - 1; rowVal++)
+                for (var rowVal = nonEditableRowIndex; rowVal <= ExcelTemplateConstants.MaxVariableRowCount + nonEditableRowIndex - 1; rowVal++)
                 {
                     file.SetCellFormat(rowVal, column, emptyFormatAdded);
                 }
@@ -1058,7 +1058,7 @@ namespace GalveRia.DpmServices
             var faultyFirstBlockedColumnIndex = minX - 1 - columnIndicesBlockStart;
             // In report mode the hidden header row is absent, so the grey block extends one row
             // further to cover the same 500 data rows.
-            var lastRowIndex = options.IsReport ? 500 + blockRowIndex : 500 + blockRowIndex - 1;
+            var lastRowIndex = options.IsReport ? ExcelTemplateConstants.MaxVariableRowCount + blockRowIndex : ExcelTemplateConstants.MaxVariableRowCount + blockRowIndex - 1;
 
             foreach (var columnIndex in blockedColumnIndices)
             {
