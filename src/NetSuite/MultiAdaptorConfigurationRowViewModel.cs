@@ -36,7 +36,7 @@ namespace NetSuite
         #region Properties
 
         /// <summary>
-        /// Throws if Anchor is null or does not implement IIdentity&lt;string&gt;.
+        /// Throws if Anchor is null.
         /// </summary>
         public string AnchorId => Anchor.Id;
 
