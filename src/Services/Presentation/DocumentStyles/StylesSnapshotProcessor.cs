@@ -38,9 +38,6 @@ namespace Services.Presentation.DocumentStyles
         /// </summary>
         public void Process(Document document, StylesSnapshot stylesSnapshot)
         {
-            // The cast assumes the current document is always a segments container; any other
-            // document type throws InvalidCastException here rather than saving styles against the
-            // wrong segment.
             var segmentId = _currentDocumentService.CurrentDocument.CurrentSegment.SegmentId;
  
             var characterStyles = ProcessCharacterStyles(segmentId, document, stylesSnapshot.ClonedCharacterStyles);
