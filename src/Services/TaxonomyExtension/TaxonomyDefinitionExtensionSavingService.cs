@@ -22,7 +22,7 @@ namespace Services.TaxonomyExtension {
                 // The Cast throws when a hypercube holds a dimension that is not a DimensionNode.
                 foreach (var dimension in hypercube.Dimensions.Cast<DimensionNode>()) {
                     var dimensionElement = CreateDimensionElement(dimension);
-                    AddExtensionElementsToRoot(dimensionElement, dimension.Domains);
+                    AddExtensionElementsToParent(dimensionElement, dimension.Domains);
                     hypercubeElement.Add(dimensionElement);
                 }
 
@@ -69,14 +69,14 @@ namespace Services.TaxonomyExtension {
         }
 
         /// <summary>
-        /// Despite the name, domains are added under the given parent, recursing so nesting depth
+        /// Domains are added under the given parent, recursing so nesting depth
         /// is kept as it is in memory.
         /// </summary>
-        private void AddExtensionElementsToRoot(XElement parentElement, IEnumerable<IDomainMemberNode> domains) {
+        private void AddExtensionElementsToParent(XElement parentElement, IEnumerable<IDomainMemberNode> domains) {
             // The Cast throws when a domain or child is not a DomainMemberNode.
             foreach (var domain in domains.Cast<DomainMemberNode>()) {
                 var domainElement = CreateDomainElement(domain);
-                AddExtensionElementsToRoot(domainElement, domain.Children);
+                AddExtensionElementsToParent(domainElement, domain.Children);
                 parentElement.Add(domainElement);
             }
         }
