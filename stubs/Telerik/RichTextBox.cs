@@ -115,7 +115,7 @@ namespace Telerik.Windows.Documents.Model
         public void InsertFragment(DocumentFragment fragment)
         {
             var paragraph = Document.CaretPosition.GetCurrentParagraph();
-            var container = (DocumentElement)paragraph?.Parent ?? FirstSection();
+            var container = paragraph?.Parent ?? FirstSection();
             var anchor = (DocumentElement)paragraph;
             foreach (var block in fragment.Document.EnumerateChildrenOfType<Section>().SelectMany(s => s.Blocks).ToList())
             {
