@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Threading;
 using Calculations;
 using Data;
@@ -14,6 +16,7 @@ using RecentDocuments;
 using Services;
 using Services.Application;
 using Services.Application.Contracts;
+using Services.Contracts;
 using Services.Helpers;
 using Services.Interfaces;
 using Services.Presentation;
@@ -64,6 +67,37 @@ namespace GalveRia.Tests.DocumentManagement
             Assert.Equal(DocumentType.Report, TypeOf(@"C:\Reports\Annual.RAPD"));
             Assert.Equal(DocumentType.Template, TypeOf(@"C:\Reports\Annual.rapt"));
             Assert.Equal(DocumentType.NotSet, TypeOf(@"C:\Reports\Annual.rapd.docx"));
+        }
+
+        /// <summary>Answers every call with the given value and keeps the last call's arguments.</summary>
+        private sealed class Answers : RealProxy
+        {
+            private readonly object _answer;
+            public object[] LastArguments;
+
+            public Answers(Type type, object answer) : base(type) { _answer = answer; }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                LastArguments = call.Args;
+                return new ReturnMessage(_answer, null, 0, null, call);
+            }
+        }
+
+        [Fact]
+        public void Save_as_with_no_target_type_offers_both_document_types_with_the_documents_own_first()
+        {
+            var dialog = new Answers(typeof(IPathSelectionService), string.Empty);
+            var service = Activator.CreateInstance(typeof(DataModule).Assembly.GetType("DocumentManagement.SaveFile.Services.SaveFilePathSelectionService", true),
+                dialog.GetTransparentProxy(), new Answers(typeof(ISuggestedFileNameService), "Annual").GetTransparentProxy());
+            var document = CurrentDocument.Document((nameof(RatDocument.Type), DocumentType.Report));
+
+            JoinedModules.Call(service, "DocumentManagement.SaveFile.Services.ISaveFilePathSelectionService", "GetSaveFilePath", document, DocumentType.NotSet, false);
+
+            // The dialog's first filter, then the whole list it offers.
+            Assert.Equal(PathFilter.ReportFile, dialog.LastArguments[2]);
+            Assert.Equal(PathFilter.ReportFile | PathFilter.TemplateFile | PathFilter.AllFiles, dialog.LastArguments[3]);
         }
 
         [Fact]

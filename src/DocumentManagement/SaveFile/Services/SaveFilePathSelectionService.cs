@@ -77,8 +77,8 @@ namespace DocumentManagement.SaveFile.Services
                 // type.
                 case DocumentType.NotSet:
                     return document.Type == DocumentType.Report
-                        ? (PathFilter.ReportFile, PathFilter.AllFiles)
-                        : (PathFilter.TemplateFile, PathFilter.AllFiles);
+                        ? (PathFilter.ReportFile, PathFilter.ReportFile | PathFilter.TemplateFile | PathFilter.AllFiles)
+                        : (PathFilter.TemplateFile, PathFilter.ReportFile | PathFilter.TemplateFile | PathFilter.AllFiles);
 
                 case DocumentType.Report:
                     return (PathFilter.ReportFile, PathFilter.ReportFile);
