@@ -854,10 +854,10 @@ namespace HFM.HFM_11._1._2._3
         /// <returns>RefreshLinkItem</returns>
         internal RefreshLinksActionItem CreateRefreshLinksItem(ITagAnchor item, IGenericDataObject readValueString, IRatDocument document)
         {
-            // The read value is recorded and the status is set to Deleted before comparing, so
+            // The read value is recorded and the status is set to Pass before comparing, so
             // this happens whether or not an action item is returned.
             item.Data.AdaptorLastReadValue = readValueString.Value;
-            item.Data.AdaptorStatus = DataAdaptorStatus.Fail;
+            item.Data.AdaptorStatus = DataAdaptorStatus.Pass;
 
             // Returns null when the read value equals the stored value, meaning nothing changed.
             // The from and to values are formatted for the document's culture.
