@@ -72,5 +72,24 @@ namespace GalveRia.Tests.HFM
             Assert.Null(item);
             Assert.Equal(DataAdaptorStatus.Pass, data.AdaptorStatus);
         }
+
+        [Fact]
+        public void A_changed_value_read_back_is_offered_as_an_update_of_the_linked_value()
+        {
+            var anchor = Fake<ITagAnchor>();
+            anchor.Data = Fake<IGenericDataObject>();
+            anchor.Data.Value = "1250";
+            var read = Fake<IGenericDataObject>();
+            read.Value = "1300";
+            var adaptor = new HFM_11_1_2_3_DataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(), Fake<IDataService>(), Fake<IMappingService>(),
+                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
+                Fake<ITagAnchorNamingService>(), () => null);
+
+            var item = (RefreshLinksActionItem)typeof(HFM_11_1_2_3_DataAdaptor).GetMethod("CreateRefreshLinksItem", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(adaptor, new object[] { anchor, read, CurrentDocument.Document() });
+
+            Assert.Equal(RefreshLinksAction.UpdateValue, item.Action);
+            Assert.Same(read, item.ToDataObj);
+        }
     }
 }

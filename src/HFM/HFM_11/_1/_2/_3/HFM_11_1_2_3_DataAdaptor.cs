@@ -865,7 +865,7 @@ namespace HFM.HFM_11._1._2._3
             {
                 return new RefreshLinksActionItem
                 {
-                    Action = RefreshLinksAction.BreakLink,
+                    Action = RefreshLinksAction.UpdateValue,
                     Anchor = item,
                     ContainerName = this._tagAnchorNamingService.GetTagAnchorShortName(item, document),
                     FullSegmentName = this.GetFullSegmentName(document.Id, item),
