@@ -431,7 +431,7 @@ namespace NetSuite
 
             // A fresh data object is built only for Account tags. For other dimensions,
             // returnDataObject stays null and only an existing dataObject is updated.
-            var returnDataObject = dimensionTypeValue == NetSuiteDimensionType.Account ? GetDataObject(dataObject, type) : null;
+            var returnDataObject = dimensionTypeValue == NetSuiteDimensionType.Account ? GetDataObject(null, type) : null;
             
             // The path is the text between the first and the last '#'. For
             // "netsuite:AccountHeader#Assets/Cash#42" this gives pathValue "Assets/Cash" and

@@ -53,7 +53,7 @@ namespace GalveRia.Tests.HFM
             }
         }
 
-        private static T Fake<T>(object answer = null) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
+        internal static T Fake<T>(object answer = null) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
 
         [Fact]
         public void A_value_read_back_unchanged_leaves_its_link_passed()
