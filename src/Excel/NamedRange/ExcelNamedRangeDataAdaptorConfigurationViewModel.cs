@@ -264,7 +264,7 @@ namespace Excel.NamedRange
                 }
 
                 if (this.Workbook == null)
-                    this.DataObject.AdaptorStatus = DataAdaptorStatus.Pass;
+                    this.DataObject.AdaptorStatus = DataAdaptorStatus.Fail;
 
                 OnPropertyChanged("SelectedScope");
             }
