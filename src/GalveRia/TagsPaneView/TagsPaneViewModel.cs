@@ -1625,10 +1625,12 @@ namespace GalveRia.TagsPaneView
                 }
                 else
                 {
-                    // Same unbounded 100 ms polling wait for a selected table as in the tag load.
+                    // The same 100 ms polling wait for a selected table as in the tag load, except
+                    // that it also ends once the current document is no longer a DPM one, so the
+                    // load, and the flag it holds, end when the document closes or is replaced.
                     await Task.Run(()=>
                     {
-                        while (_tdevm.SelectedTable == null)
+                        while (_tdevm.SelectedTable == null && _currentDocumentService.CurrentDocument?.IsDPMDocument == true)
                         {
                             Thread.Sleep(100);
                         }
