@@ -633,10 +633,10 @@ namespace GalveRia.TagsPaneView
             {
                 if (DataObject != null && DataObject.DisplayFormat != null)
                 {
-                    // value.Value throws if null is passed while editing is allowed.
+                    // A cleared value is stored as 0, as for the rounding adjustment.
                     if (AreSignificantDecimalsEditable)
                     {
-                        DataObject.DisplayFormat.SignificantDecimals = value.Value;
+                        DataObject.DisplayFormat.SignificantDecimals = value ?? 0;
                     }
                     OnPropertyChanged(nameof(SignificantDecimals));
                 }
