@@ -50,9 +50,9 @@ namespace GalveRia
                 foreach (Bookmark bookmark in document.Bookmarks.Where(b => b.IsAnchorBookmark()))
                 {
                     // An anchor counts as covered when some selection starts before the bookmark's
-                    // end and reaches at least that end. For a bookmark over 10..20, a selection
-                    // 15..20 or 5..25 counts, but 12..18 does not because it stops before the end.
-                    if (document.Selections.Any(s => s.Start < bookmark.Range.End && s.End >= bookmark.Range.End))
+                    // end and reaches at least its start. For a bookmark over 10..20, a caret at 15
+                    // or a selection 12..18 or 5..25 counts, but a caret at 20 does not.
+                    if (document.Selections.Any(s => s.Start < bookmark.Range.End && s.End >= bookmark.Range.Start))
                     {
                         anchorIdsCoveringSelection.Add(bookmark.GetTagAnchorId());
                     }
