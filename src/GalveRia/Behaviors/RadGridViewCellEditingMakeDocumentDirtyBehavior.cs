@@ -33,9 +33,9 @@ namespace GalveRia.Behaviors
 
       private static void MakeCurrentDocumentDirty(object sender, Telerik.Windows.Controls.GridViewCellEditEndedEventArgs e)
       {
-         // This is a reference comparison on objects, so equal boxed values held in different
-         // instances still count as changed. A null current document would throw.
-         if (e.NewData != e.OldData)
+         // The values are compared with Equals, so equal boxed values held in different
+         // instances count as unchanged. A null current document would throw.
+         if (!Equals(e.NewData, e.OldData))
          {
             ServiceLocator.Current.GetInstance<ICurrentDocumentService>().CurrentDocument.IsDirty = true;
          }
