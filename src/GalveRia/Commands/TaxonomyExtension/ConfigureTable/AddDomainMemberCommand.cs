@@ -43,7 +43,7 @@ namespace GalveRia.Commands.TaxonomyExtension.ConfigureTable
             switch (definitionNode)
             {
                 // Under an axis, the first domain added becomes the default and is selected. Later
-                // domains are not defaults, but each one still overwrites the axis default id.
+                // domains are not defaults and leave the axis default id as it was.
                 case DimensionNode dimension:
                     // Names of the sibling domains are passed in, presumably to avoid clashing
                     // names.
@@ -58,9 +58,11 @@ namespace GalveRia.Commands.TaxonomyExtension.ConfigureTable
                     defaultDomainMemberNode.IsSelected = !dimension.Domains.Any();
                     defaultDomainMemberNode.DimensionId = dimension.Name;
                     defaultDomainMemberNode.IsDefault = !dimension.Domains.Any();
-                    // This is set before the add, so it points at the new node even when the node
-                    // is not IsDefault.
-                    dimension.DimensionDefaultMemberId = defaultDomainMemberNode.Id;
+                    // Only a new default becomes the axis default; it is set before the add.
+                    if (defaultDomainMemberNode.IsDefault)
+                    {
+                        dimension.DimensionDefaultMemberId = defaultDomainMemberNode.Id;
+                    }
                     dimension.Domains.Add(defaultDomainMemberNode);
                     TaxonomyViewModel.CurrentTaxonomy.AddExtensionDomain(defaultDomainMemberNode);
                     return true;
