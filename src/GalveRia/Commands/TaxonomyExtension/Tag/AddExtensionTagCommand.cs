@@ -67,8 +67,9 @@ namespace GalveRia.Commands.TaxonomyExtension.Tag
 		protected override bool CanChangeExtensionTag(TaxonomyNode taxonomyNode)
 		{
 			// Besides monetary fact nodes, any abstract node except the section root can serve as
-			// an anchor, since the new node is then appended as its child.
-			return taxonomyNode != null && (base.CanChangeExtensionTag(taxonomyNode) || (taxonomyNode.IsAbstract && !taxonomyNode.Equals(taxonomyNode.GetSectionNode())));
+			// an anchor, since the new node is then appended as its child; both need extension
+			// support.
+			return taxonomyNode != null && (base.CanChangeExtensionTag(taxonomyNode) || (TaxonomyViewModel.IsTaxonomyExtensionSupported && taxonomyNode.IsAbstract && !taxonomyNode.Equals(taxonomyNode.GetSectionNode())));
 		}
 
 		protected override void DoChangeExtensionTag(TaxonomyNode taxonomyNode)

@@ -52,7 +52,8 @@ namespace GalveRia.Commands.TaxonomyExtension.Tag
 
 		protected override bool CanChangeExtensionTag(TaxonomyNode taxonomyNode)
 		{
-			if (taxonomyNode == null)
+			// Like adding and editing, deleting needs extension support.
+			if (taxonomyNode == null || !TaxonomyViewModel.IsTaxonomyExtensionSupported)
 				return false;
 
 			TaxonomyNode sectionNode = taxonomyNode.GetSectionNode();
