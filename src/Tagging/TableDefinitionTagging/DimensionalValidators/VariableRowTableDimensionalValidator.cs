@@ -56,6 +56,10 @@ namespace Tagging.TableDefinitionTagging.DimensionalValidators
          {
             this.ContextElement = this.Taxonomy.Definition.CommonContext;
          }
+         else
+         {
+            this.ContextElement = ContextElementType.NotSet;
+         }
       }
    }
 }
