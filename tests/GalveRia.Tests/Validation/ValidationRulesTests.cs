@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
+using Common.Helpers;
 using Data;
 using Data.Enums;
 using RefreshLinks;
@@ -56,6 +59,34 @@ namespace GalveRia.Tests.Validation
 
             Assert.NotEqual(round.Invoke(null, new object[] { 1200, -2 }), round.Invoke(null, new object[] { 3400, -2 }));
             Assert.Equal(round.Invoke(null, new object[] { 1249, -2 }), round.Invoke(null, new object[] { 1201, -2 }));
+        }
+
+        [Fact]
+        public void ANotEqualToSetRuleBrokenByATagOfTheNamedElementFailsWithTheFailWording()
+        {
+            var container = CreateContainer();
+            var document = ValidationResultsTests.CreateDpmDocument(container);
+            // A tag's constructor starts WPF change tracking, so the tag is made without it.
+            var tag = (XbrlTagData)FormatterServices.GetUninitializedObject(typeof(XbrlTagData));
+            typeof(XbrlTagData).GetField("<Id>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tag, "t1");
+            tag.ElementName = "ex:Assets";
+            document.XbrlTags.Add(tag);
+            document.XbrlTags.SaveChanges();
+            var rule = (IAuthorityValidationRule)Activator.CreateInstance(
+                typeof(ValidationModule).Assembly.GetType("Validation.Authority.Rules.AuthorityValidationRule", true));
+            rule.ConditionType = ValidationConditionType.NotEqualToSet;
+            rule.XbrlItemTypeAndField = ValidationXbrlItemTypeAndField.Tag_ElementName;
+            rule.XbrlFieldValue = "ex:Assets";
+            rule.XbrlReadableName = "Assets";
+
+            const string Engine = "Validation.Authority.IAuthorityValidationRuleEngine";
+            var result = ((IEnumerable)JoinedModules.Call(JoinedModules.ResolveInternal(container, Engine), Engine, "Validate", rule, document))
+                .Cast<object>().Single();
+
+            Assert.False((bool)result.GetType().GetProperty("PassOrFail").GetValue(result));
+            Assert.Equal(string.Format(global::Validation.Properties.Resources.GreaterThanEqualToValidatorFailMessage,
+                    ValidationXbrlItemTypeAndField.Tag_ElementName.GetDescription(), "Assets"),
+                result.GetType().GetProperty("Message").GetValue(result));
         }
 
         [WindowsFact]

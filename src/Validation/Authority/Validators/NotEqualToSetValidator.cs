@@ -57,13 +57,12 @@ namespace Validation.Authority.Validators
         }
 
         /// <summary>
-        /// The fail message is built from the same pass resource as GetValidatorPassMessage, so
-        /// both outcomes read alike.
+        /// The fail message comes from the GreaterThanEqualTo resources too.
         /// </summary>
         protected override string GetValidatorFailMessage()
         {
             return string.Format(
-                Resources.GreaterThanEqualToValidatorPassMessage,
+                Resources.GreaterThanEqualToValidatorFailMessage,
                 Rule.XbrlItemTypeAndField.GetDescription(),
                 Rule.XbrlReadableName);
         }
