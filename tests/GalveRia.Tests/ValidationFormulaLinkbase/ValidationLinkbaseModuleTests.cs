@@ -11,6 +11,7 @@ using Services.Contracts.Events;
 using SuccincT.Options;
 using Unity;
 using Validation.FormulaLinkbase;
+using Validation.FormulaLinkbase.Contracts;
 using ValidationRules.Models;
 using ValidationRules.Models.Assertions;
 using ValidationRules.Models.Filters;
@@ -84,6 +85,28 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
             Assert.Equal("v0010_m", rule.GetType().GetProperty("Id").GetValue(rule));
             Assert.Equal("Assets are not negative", rule.GetType().GetMethod("TryGetDescription").Invoke(rule, new object[] { "en" }));
             Assert.Equal("v0030_m", ((Option<string>) JoinedModules.Call(repository, Repository, "get_DisabledRuleListString")).Value);
+        }
+
+        [Fact]
+        public void ARuleWithoutVariablesWhoseExpressionHoldsGivesASuccessfulResult()
+        {
+            var container = CreateContainer();
+            var rule = new ValidationRule("v0040_m", "Error", new RuleAttribute[0], new RuleAttribute[0], "1 < 2",
+                new ValueAssertion(null, "1 < 2", false, new VariableBase[0], new FilterSet(new FilterBase[0])));
+            container.Resolve<IHandles<FormulaLinkbaseValidationsLoadedEvent>>("UpdateRepositoryOnValidationSourceLoadedMonitor")
+                .Handle(new FormulaLinkbaseValidationsLoadedEvent(Serialize(new global::ValidationRules.Models.Validation(
+                    new[] { new EntryPoint("full", new[] { new Precondition("true", "v0040_m") }) }, new Parameter[0], new[] { rule })), "full", "en"));
+            var loaded = ((IEnumerable<object>) JoinedModules.Call(JoinedModules.ResolveInternal(container, Repository), Repository,
+                "GetRules", (object)new[] { "v0040_m" })).Single();
+            var assertion = loaded.GetType().GetProperty("Assertion").GetValue(loaded);
+            var parameterType = typeof(ValidationLinkbaseModule).Assembly.GetType("Validation.FormulaLinkbase.Models.Parameters.ResolvedParameter", true);
+            var context = Activator.CreateInstance(typeof(ValidationLinkbaseModule).Assembly.GetType("Validation.FormulaLinkbase.Models.FactFilteringContext", true),
+                null, Array.CreateInstance(parameterType, 0));
+
+            var results = (IEnumerable<AssertionResult>) JoinedModules.Call(assertion, "Validation.FormulaLinkbase.Models.Assertions.IAssertion",
+                "Assert", context, false);
+
+            Assert.Equal(AssertionResultType.Success, Assert.Single(results).Result);
         }
 
         [Fact]

@@ -176,9 +176,10 @@ namespace Validation.FormulaLinkbase.Models.Assertions
             bool shouldIgnoreSuccessfulResults)
         {
             var evaluator = new ExpressionEvaluator.ExpressionEvaluator();
-            return evaluator.Evaluate(Expression, context.GetParametersWithValues()) && shouldIgnoreSuccessfulResults
+            var result = evaluator.Evaluate(Expression, context.GetParametersWithValues());
+            return result && shouldIgnoreSuccessfulResults
                 ? Enumerable.Empty<AssertionResult>()
-                : AssertionResult.CreateFailure().Yield();
+                : AssertionResult.Create(result, Enumerable.Empty<Contracts.VariableResolutionResult>(), Option<decimal>.None()).Yield();
         }
 
         private IEnumerable<AssertionResult> AssertBasedOnGeneralVariables(
