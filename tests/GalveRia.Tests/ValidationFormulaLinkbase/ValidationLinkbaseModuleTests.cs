@@ -110,6 +110,16 @@ namespace GalveRia.Tests.ValidationFormulaLinkbase
         }
 
         [Fact]
+        public void AYearMonthDurationCountsItsYearsAndMonths()
+        {
+            var functionsType = typeof(ValidationLinkbaseModule).Assembly.GetType("Validation.FormulaLinkbase.Services.ExpressionEvaluator.XPathFunctions", true);
+
+            var duration = (TimeSpan) functionsType.GetMethod("YearMonthDuration").Invoke(Activator.CreateInstance(functionsType), new object[] { "P1Y2M" });
+
+            Assert.Equal(TimeSpan.FromDays(365 + 2 * 30), duration);
+        }
+
+        [Fact]
         public void RulesLoadedWithoutSourceLeaveTheRepositoryEmpty()
         {
             var container = CreateContainer();

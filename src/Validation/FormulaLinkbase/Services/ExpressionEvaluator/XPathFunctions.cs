@@ -5,6 +5,7 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
     using System.Globalization;
     using System.Linq;
     using System.Text.RegularExpressions;
+    using System.Xml;
     using Common.Extensions;
     using Models.Values;
     using MoreLinq;
@@ -233,10 +234,10 @@ namespace Validation.FormulaLinkbase.Services.ExpressionEvaluator
         }
 
         /// <summary>
-        /// The year-month form is handed to the day-time parser, which has no Y group and no month
-        /// group outside the time part, so only days are read here.
+        /// The year-month form is read by XmlConvert, which counts a year as 365 days and a month as
+        /// 30 days.
         /// </summary>
-        public TimeSpan YearMonthDuration(string durationString) => DayTimeDuration(durationString);
+        public TimeSpan YearMonthDuration(string durationString) => XmlConvert.ToTimeSpan(durationString);
 
         /// <summary>
         /// A null date gives 0 in place of a year, a month or a day.
