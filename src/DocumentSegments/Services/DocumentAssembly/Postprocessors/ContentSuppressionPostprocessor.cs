@@ -79,11 +79,11 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
 
         private void SuppressContent(SubDocument subDocument, Table table, IDictionary<Guid,ICustomValidationRuleViewModel> suppressionRuleById, IRatDocument document)
         {
-            // Kept as a set because overlapping markers or spanned cells can report the same
-            // column more than once, and the count below must be of distinct columns.
+            // Kept as sets because overlapping markers or spanned cells can report the same
+            // column or row more than once, and the counts below must be of distinct ones.
             var columnIndicesToDelete = new HashSet<int>(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.ColumnSuppression, suppressionRuleById, document));
 
-            var rowIndicesToDelete = GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document);
+            var rowIndicesToDelete = new HashSet<int>(GetRowOrColumnIndicesToDelete(subDocument, table, ContentSuppressionType.RowSuppression, suppressionRuleById, document));
 
             // If every grid column or every row is marked, the whole table is removed rather than
             // leaving an empty shell. The column total is the sum of first-row spans, so cells
@@ -95,8 +95,7 @@ namespace DocumentSegments.Services.DocumentAssembly.Postprocessors
             else
             {
                 // Rows are deleted from the highest index down so the remaining indices stay
-                // valid. A row index reported twice would be deleted twice, because these indices
-                // are not deduplicated.
+                // valid.
                 foreach (var index in rowIndicesToDelete.OrderByDescending(r => r))
                 {
                     table.Rows[index].Delete();
