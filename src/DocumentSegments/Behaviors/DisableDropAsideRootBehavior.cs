@@ -29,7 +29,7 @@ namespace DocumentSegments.Behaviors
         private static void OnDragDrop(object sender, Telerik.Windows.DragDrop.DragEventArgs dragEventArgs)
         {
             // Segment item drags carry tree drag options; otherwise the data must be a taxonomy
-            // item, and anything else throws.
+            // item, and anything else, such as files from another application, is refused.
             DragDropHelper
                 .GetDragDropOptions(dragEventArgs.Data)
                 .MatchExec(
@@ -40,7 +40,7 @@ namespace DocumentSegments.Behaviors
                             .GetTaxonomyViewDragItem(dragEventArgs.Data)
                             .MatchExec(
                                 tvdi => HandleTaxonomyItemDragDrop(dragEventArgs, tvdi),
-                                () => { throw new System.InvalidOperationException("Invalid data for drag and drop"); });
+                                () => dragEventArgs.Effects = DragDropEffects.None);
                     }
                 );
         }

@@ -35,8 +35,8 @@ namespace DocumentSegments.Behaviors
 
 
         /// <summary>
-        /// Segment drag data is checked first, then taxonomy data; any other payload throws, so
-        /// every drag source that reaches this tree must supply one of the two.
+        /// Segment drag data is checked first, then taxonomy data; any other payload, such as
+        /// files or text from another application, is refused with no drop effect.
         /// </summary>
         private void OnDragOver(object sender, DragEventArgs e)
         {
@@ -44,7 +44,7 @@ namespace DocumentSegments.Behaviors
                     .MatchExec(HandleSegmentItemDragOver,
                             () => DragDropHelper.GetTaxonomyViewDragItem(e.Data)
                                     .MatchExec(HandleTaxonomyItemDragOver,
-                                            () => { throw new InvalidOperationException("Invalid data for drag and drop"); }));
+                                            () => e.Effects = System.Windows.DragDropEffects.None));
         }
 
 

@@ -102,7 +102,7 @@ namespace DocumentSegments.Behaviors
                 .GetDragDropOptions()
                 .MatchExec(
                     HandleSegmentItemDrop,
-                    () => { throw new System.InvalidOperationException("Invalid data for drag and drop"); }
+                    () => { }
                 );
         }
 
