@@ -115,10 +115,6 @@ namespace DocumentSegments.ViewModels.Commands
 					(IRaSegmentItemContainerViewModel)TreeViewModel.SegmentItemSelector.SelectedItem,
 					GetCreateNewSegmentDialogInteractionParams(segmentContent, path),
 					RaiseSegmentImportedEvent);
-
-				// This is raised right after CreateNewSegment returns, whether or not the dialog
-				// was confirmed; SegmentImportedEvent is raised only through the callback.
-				RaiseCreateNewSegmentEvent();
 			}
 			catch (Exception exception)
 			{
@@ -195,11 +191,6 @@ namespace DocumentSegments.ViewModels.Commands
 		{
 			DomainEvents.Raise(new SegmentImportedEvent(segmentId));
 			return Task.CompletedTask;
-		}
-
-		private static void RaiseCreateNewSegmentEvent()
-		{
-			DomainEvents.Raise(new SegmentCreatedAndAddedToHierarchyEvent());
 		}
 
 		#endregion
