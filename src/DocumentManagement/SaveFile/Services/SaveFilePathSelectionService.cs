@@ -61,7 +61,7 @@ namespace DocumentManagement.SaveFile.Services
         }
 
         /// <summary>
-        /// Returns the filter list and the preselected filter. If the taxonomy supports extensions,
+        /// Returns the preselected filter and the filter list. If the taxonomy supports extensions,
         /// only report files are offered, whatever type was requested.
         /// </summary>
         private static (PathFilter, PathFilter) GetFilters(IRatDocument document, DocumentType documentType, bool doesTaxonomySupportExtension)
