@@ -190,11 +190,11 @@ namespace Excel.Address
                 SelectedWorksheetName = DataObject.Configuration["SheetName"];
                 CellAddress = DataObject.Configuration["CellAddress"];
 
-                // If the base leaves no workbook, the status is forced to Pass. The cell read
-                // then fails inside its try and clears the fetched value.
+                // If the base leaves no workbook, the status is set to Fail, so the last stored
+                // value is shown below instead of a cell read that finds nothing.
                 if (Workbook == null)
                 {
-                    DataObject.AdaptorStatus = DataAdaptorStatus.Pass;
+                    DataObject.AdaptorStatus = DataAdaptorStatus.Fail;
                 }
 
                 // A link whose last read failed is not read again here. Its last stored value is
