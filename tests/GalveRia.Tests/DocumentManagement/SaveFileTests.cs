@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Windows.Threading;
 using Calculations;
 using Data;
@@ -24,6 +22,7 @@ using Tagging;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
+using static GalveRia.Tests.HFM.HfmRefreshLinksTests;
 using CurrentDocument = GalveRia.Tests.GalveRia.CurrentDocument;
 
 namespace GalveRia.Tests.DocumentManagement
@@ -67,22 +66,6 @@ namespace GalveRia.Tests.DocumentManagement
             Assert.Equal(DocumentType.Report, TypeOf(@"C:\Reports\Annual.RAPD"));
             Assert.Equal(DocumentType.Template, TypeOf(@"C:\Reports\Annual.rapt"));
             Assert.Equal(DocumentType.NotSet, TypeOf(@"C:\Reports\Annual.rapd.docx"));
-        }
-
-        /// <summary>Answers every call with the given value and keeps the last call's arguments.</summary>
-        private sealed class Answers : RealProxy
-        {
-            private readonly object _answer;
-            public object[] LastArguments;
-
-            public Answers(Type type, object answer) : base(type) { _answer = answer; }
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                LastArguments = call.Args;
-                return new ReturnMessage(_answer, null, 0, null, call);
-            }
         }
 
         [Fact]

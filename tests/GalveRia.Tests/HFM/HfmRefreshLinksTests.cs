@@ -27,18 +27,21 @@ namespace GalveRia.Tests.HFM
     {
         /// <summary>
         /// Keeps what is set on its properties and gives it back; a property never set, and any
-        /// other call, gets the given answer, or the return type's default.
+        /// other call, gets the given answer, or the return type's default. The last call's
+        /// arguments are kept.
         /// </summary>
-        private sealed class Answers : RealProxy
+        internal sealed class Answers : RealProxy
         {
             private readonly object _answer;
             private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
+            public object[] LastArguments;
 
             public Answers(Type type, object answer) : base(type) { _answer = answer; }
 
             public override IMessage Invoke(IMessage message)
             {
                 var call = (IMethodCallMessage)message;
+                LastArguments = call.Args;
                 var name = call.MethodName.Substring(4);
                 if (call.MethodName.StartsWith("set_"))
                 {
