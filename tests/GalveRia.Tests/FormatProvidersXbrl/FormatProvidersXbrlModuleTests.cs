@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Data.Enums;
+using DevExpress.XtraRichEdit.Model;
 using FormatProviders.Xbrl;
 using FormatProviders.Xbrl.Contracts;
 using Unity;
@@ -12,8 +13,8 @@ namespace GalveRia.Tests.FormatProvidersXbrl
     /// The XBRL exporters as FormatProvidersXbrlModule registers them after the modules the
     /// Bootstrapper lists before it. A document can't be built under Mono (its author settings carry
     /// a WPF FontFamily), so the exporters' own services are followed instead: the text filter
-    /// every fact value goes through and the choice of fact writer by data type. The services are
-    /// internal, so they are named by type name.
+    /// every fact value goes through, the choice of fact writer by data type and the step from one
+    /// paragraph to the next. The services are internal, so they are named by type name.
     /// </summary>
     public class FormatProvidersXbrlModuleTests
     {
@@ -57,6 +58,21 @@ namespace GalveRia.Tests.FormatProvidersXbrl
             Assert.Equal("TextTagAnchorExporter", WriterFor(DataType.QName));
             Assert.Equal("TextTagAnchorExporter", WriterFor(DataType.NotSet));
             Assert.Equal("NumericTagAnchorExporter", WriterFor(DataType.Numeric));
+        }
+
+        [Fact]
+        public void TheSecondToLastParagraphHasTheLastParagraphAsItsNext()
+        {
+            // The paragraph exporter closes the tags that end where the next paragraph starts.
+            var pieceTable = new DocumentModel().MainPieceTable;
+            for (var i = 0; i < 3; i++)
+            {
+                pieceTable.Paragraphs.Add(new Paragraph(pieceTable) { Index = new ParagraphIndex(i) });
+            }
+            var tryGetNextParagraph = Program.GetType("FormatProviders.Xbrl.Export.InlineXbrl.Extensions.ParagraphExtensions", throwOnError: true).GetMethod("TryGetNextParagraph");
+
+            Assert.Same(pieceTable.Paragraphs[2], tryGetNextParagraph.Invoke(null, new object[] { pieceTable.Paragraphs[1] }));
+            Assert.Null(tryGetNextParagraph.Invoke(null, new object[] { pieceTable.Paragraphs[2] }));
         }
     }
 }

@@ -8,9 +8,8 @@ namespace FormatProviders.Xbrl.Export.InlineXbrl.Extensions
         {
             var pieceTable = paragraph.PieceTable;
             var lastParagraphIndex = pieceTable.Paragraphs.Last.Index;
-            // The last paragraph counts as having no successor, so null comes back for both the
-            // second-to-last and the last paragraph.
-            return paragraph.Index + 1 >= lastParagraphIndex
+            // Only the last paragraph has no successor, so null comes back for it alone.
+            return paragraph.Index >= lastParagraphIndex
                 ? null
                 : pieceTable.Paragraphs[paragraph.Index + 1];
         }
