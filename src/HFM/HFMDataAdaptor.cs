@@ -688,8 +688,8 @@ namespace HFM
             // Matching is by case-insensitive prefix, so suffixes such as the custom digit or the
             // '#' parts are ignored. SingleOrDefault throws if two keys are prefixes of the same
             // type string, so new keys must never be prefixes of one another. When nothing
-            // matches, the default pair's Value is null.
-            return TypeToDimensionType.SingleOrDefault(dt => typeName.StartsWith(dt.Key, StringComparison.InvariantCultureIgnoreCase)).Value;
+            // matches, the result is null.
+            return TypeToDimensionType.Where(dt => typeName.StartsWith(dt.Key, StringComparison.InvariantCultureIgnoreCase)).Select(dt => (HFMDimensionType?)dt.Value).SingleOrDefault();
         }
 
         public static HFMCustomItemType? GetCustomItemType(int customDimensionIndex)

@@ -567,7 +567,7 @@ namespace NetSuite
             // This is a prefix match, case-insensitive. SingleOrDefault throws if a type name
             // starts with more than one key; the keys shown are mutually distinct prefixes.
             // Unknown types give a null dimension.
-            return TypeToDimensionType.SingleOrDefault(dt => typeName.StartsWith(dt.Key, StringComparison.InvariantCultureIgnoreCase)).Value;
+            return TypeToDimensionType.Where(dt => typeName.StartsWith(dt.Key, StringComparison.InvariantCultureIgnoreCase)).Select(dt => (NetSuiteDimensionType?)dt.Value).SingleOrDefault();
         }
 
         /// <summary>

@@ -46,5 +46,24 @@ namespace GalveRia.Tests.NetSuite
             Assert.Equal("42", tagged.Configuration["ConnectionId"]);
             Assert.Equal("Group/Sub", tagged.Configuration[NetSuiteConstants.Instance.EntityPath]);
         }
+
+        [Fact]
+        public void Tagging_with_a_type_of_no_known_dimension_leaves_a_link_to_another_connection_as_it_is()
+        {
+            var data = Fake<IGenericDataObject>();
+            data.Configuration = new ObservableDictionary<string, string>();
+            data.Configuration["ConnectionId"] = "7";
+            var anchor = Fake<ITagAnchor>();
+            anchor.Data = data;
+            var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection>());
+            var adaptor = new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(), Fake<IDataService>(), Fake<IMappingService>(),
+                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
+                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+
+            var tagged = adaptor.GetDataTagDataObject("netsuite:RegionHeader#North#42", "North", Fake<IRatDocument>(connections), null, anchor, false);
+
+            Assert.Same(data, tagged);
+            Assert.Equal("7", tagged.Configuration["ConnectionId"]);
+        }
     }
 }
