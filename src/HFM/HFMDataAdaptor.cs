@@ -215,8 +215,9 @@ namespace HFM
                         if (oldGenericConnection != null && currentGenericConnection != null)
                         {
                             // Stored connections may not yet be HFMDataConnection instances, so
-                            // they are wrapped. The old connection is used afterwards, so metadata
-                            // lookups run against the connection the existing data came from.
+                            // they are wrapped. While the existing data is kept, the old connection
+                            // is used afterwards, so metadata lookups run against the connection the
+                            // existing data came from; a dropped object uses the current one.
                             connectionToUse = (oldGenericConnection as HFMDataConnection) ??
                                               new HFMDataConnection(oldGenericConnection);
 
@@ -225,7 +226,10 @@ namespace HFM
 
                             // Check if connection setting are the same
                             if (!connectionToUse.CheckConnectionEquals(compareConnection))
+                            {
                                 returnValue = null;
+                                connectionToUse = compareConnection;
+                            }
 
                             // Found new connection
                             foundConnection = true;

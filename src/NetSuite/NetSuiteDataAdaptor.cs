@@ -403,10 +403,11 @@ namespace NetSuite
                             if (!netSuiteConnection.CheckConnectionEquals(selectedNetSuiteConnection))
                             {
                                 dataObject = null;
+                                netSuiteConnection = selectedNetSuiteConnection;
                             }
     
                             // This is set whenever both connections were found, even if the data
-                            // object was dropped. In that case netSuiteConnection stays the tag's
+                            // object was dropped. In that case netSuiteConnection is the selected
                             // connection and the lookup by the selected id below is skipped.
                             connectionIdAndDataObjectAreMatching = true;
                         }

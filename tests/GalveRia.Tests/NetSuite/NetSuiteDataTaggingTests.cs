@@ -1,12 +1,19 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Common;
 using Common.Collections;
 using Data;
 using Data.Interfaces;
 using DataAdaptors.Common.Contracts;
+using DataAdaptors.Common.GenericDataConnection;
 using DocumentSegments.Contracts;
 using NetSuite;
 using NetSuite.Constants;
+using NetSuite.Data;
+using NetSuite.DataConnections;
+using NetSuite.Mappers;
 using NetSuite.Services;
 using Services.Contracts;
 using Services.Contracts.Data;
@@ -15,6 +22,7 @@ using Services.Contracts.Tagging;
 using Services.Contracts.Validation;
 using Xunit;
 using static GalveRia.Tests.HFM.HfmRefreshLinksTests;
+using CurrentDocument = GalveRia.Tests.GalveRia.CurrentDocument;
 
 namespace GalveRia.Tests.NetSuite
 {
@@ -64,6 +72,42 @@ namespace GalveRia.Tests.NetSuite
 
             Assert.Same(data, tagged);
             Assert.Equal("7", tagged.Configuration["ConnectionId"]);
+        }
+
+        [Fact]
+        public void Tagging_an_account_over_a_link_to_a_connection_with_other_settings_builds_the_new_link_from_the_selected_connection()
+        {
+            NetSuiteDataConnection Connection(string id, string account, string segment)
+            {
+                var connection = (NetSuiteDataConnection)FormatterServices.GetUninitializedObject(typeof(NetSuiteDataConnection));
+                typeof(GenericDataConnection).GetField("<Configuration>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, new ObservableDictionary<string, string>());
+                typeof(GenericDataConnection).GetProperty(nameof(connection.UniqueId)).SetValue(connection, id);
+                connection.ConnectionType = NetSuiteDataAdaptor.Info.AdaptorName;
+                connection.Configuration["AccountName"] = account;
+                connection.Configuration["RoleName"] = "Administrator";
+                connection.MetaData = new NetSuiteMetadataCache { CustomSegments = new List<CustomSegment> { new CustomSegment { Label = segment } } };
+                return connection;
+            }
+
+            var data = Fake<IGenericDataObject>();
+            data.Configuration = new ObservableDictionary<string, string>();
+            data.Configuration["ConnectionId"] = "7";
+            var anchor = Fake<ITagAnchor>();
+            anchor.Data = data;
+            var fresh = Fake<IGenericDataObject>();
+            fresh.Configuration = new ObservableDictionary<string, string>();
+            var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection> { Connection("7", "TSTDRV1", "Region"), Connection("42", "TSTDRV2", "Project") });
+            var document = CurrentDocument.Document(("Connections", connections), ("Entities", new ObservableCollection<XbrlEntity> { new XbrlEntity() }));
+            var adaptor = new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(fresh), Fake<IDataService>(), Fake<IMappingService>(),
+                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
+                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+
+            var tagged = adaptor.GetDataTagDataObject("netsuite:AccountHeader#Assets/Cash#42", "Cash", document, null, anchor, false);
+
+            Assert.Same(fresh, tagged);
+            Assert.Equal("42", tagged.Configuration["ConnectionId"]);
+            Assert.Equal("[Project]", tagged.Configuration["ProjectPath"]);
+            Assert.False(tagged.Configuration.ContainsKey("RegionPath"));
         }
     }
 }

@@ -312,10 +312,11 @@ namespace HFM.HFM_11._1._2._3
                             if (!connection.CheckConnectionEquals(currentHfmConnection))
                             {
                                 dataObject = null;
+                                connection = currentHfmConnection;
                             }
 
-                            // The referring connection is already chosen here, so the lookup below
-                            // must not replace it with the current one.
+                            // The connection is already chosen here (the referring one while the
+                            // data object is kept), so the lookup below must not replace it.
                             forceReturnDataObject = true;
                         }
                         else
