@@ -584,7 +584,7 @@ namespace Essbase
                             if (enumMemberByValue?.Label != null)
                             {
                                 DataAdaptorFetchedEnumValue = enumMemberByValue.Label;
-                                DataAdaptorFetchedValue = DataObject.AdaptorLastReadValue;
+                                DataAdaptorFetchedValue = enumMemberByValue.Value;
                             }
                             else
                             {

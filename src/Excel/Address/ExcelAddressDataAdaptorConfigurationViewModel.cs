@@ -215,7 +215,7 @@ namespace Excel.Address
                             if (enumMember?.Label != null)
                             {
                                 DataAdaptorFetchedEnumValue = enumMember.Label;
-                                DataAdaptorFetchedValue = DataObject.AdaptorLastReadValue;
+                                DataAdaptorFetchedValue = enumMember.Value;
                             }
                             else
                             {

@@ -1277,7 +1277,7 @@ namespace Excel.Lookup
                     if (enumMember != null && enumMember.Label != null)
                     {
                         DataAdaptorFetchedEnumValue = enumMember.Label;
-                        DataAdaptorFetchedValue = DataObject.AdaptorLastReadValue;
+                        DataAdaptorFetchedValue = enumMember.Value;
                     }
                     else
                     {

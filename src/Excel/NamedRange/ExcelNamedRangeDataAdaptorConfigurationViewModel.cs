@@ -283,7 +283,7 @@ namespace Excel.NamedRange
                     if (enumMember?.Label != null)
                     {
                         this.DataAdaptorFetchedEnumValue = enumMember.Label;
-                        this.DataAdaptorFetchedValue = this.DataObject.AdaptorLastReadValue;
+                        this.DataAdaptorFetchedValue = enumMember.Value;
                     }
                     else
                     {
