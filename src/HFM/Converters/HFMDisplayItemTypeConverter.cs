@@ -35,11 +35,14 @@ namespace HFM.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Unchecking any button, or an unknown parameter, yields ShowNameAndDescription.
+            // A checked button with an unknown parameter yields ShowNameAndDescription.
             Enums.HFMMemberSelectorControlDisplayItemsTypeEnum result = Enums.HFMMemberSelectorControlDisplayItemsTypeEnum.ShowNameAndDescription;
 
             int displayItemType = System.Convert.ToInt32(parameter.ToString());
             bool isChecked = System.Convert.ToBoolean(value.ToString());
+            // An unchecked button leaves the source as it is; the checked one sets it.
+            if (!isChecked)
+                return Binding.DoNothing;
 
             switch (displayItemType)
             {
