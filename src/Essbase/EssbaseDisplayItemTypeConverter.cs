@@ -51,12 +51,16 @@ namespace Essbase
         /// <returns>Результат конвертации</returns>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Unless a mapped checked option overrides it, the result is ShowNameAndAlias,
-            // including when a button is unchecked.
+            // Unless a mapped checked option overrides it, the result is ShowNameAndAlias.
             EssbaseMemberSelectorControlDisplayItemsTypeEnum result = EssbaseMemberSelectorControlDisplayItemsTypeEnum.ShowNameAndAlias;
 
             int parameterValue = System.Convert.ToInt32(parameter.ToString());
             bool valueBool = System.Convert.ToBoolean(value.ToString());
+            // An unchecked button leaves the source as it is; the checked one sets it.
+            if (!valueBool)
+            {
+                return Binding.DoNothing;
+            }
             switch (parameterValue)
             {
                 // Parameter 0 stands for ShowName and 1 for ShowNameAndAlias; other parameters
