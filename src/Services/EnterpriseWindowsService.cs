@@ -1145,7 +1145,7 @@ namespace Services
             try
             {
                 GetEnterpriseClient();
-                deleted = this._client.MarkOrganisationDeleted(entityId, isDeleted);
+                deleted = this._client.MarkReportingEntityDeleted(entityId, isDeleted);
             }
             catch (Exception x)
             {
