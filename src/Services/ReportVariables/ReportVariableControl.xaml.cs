@@ -100,12 +100,6 @@ namespace Services.ReportVariables
                 {
                     isLeafSelected = false;
                 }
-                else
-                {
-                    // A leaf selection ends the initial phase before the close check below, so
-                    // even the first real pick closes the drop-down.
-                    _executeInitial = false;
-                }
             }
 
             if (!_executeInitial && isLeafSelected)
