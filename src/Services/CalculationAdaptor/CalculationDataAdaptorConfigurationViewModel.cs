@@ -520,9 +520,9 @@ namespace Services.CalculationAdaptor
                 string.Empty,
                 Document.IsDPMDocument).IsValid)
             {
-                // Enum types store EnumValue, and every other type stores the unformatted
-                // calculated value.
-                var adaptorLastReadValue = DataType == DataType.Enumeration || DataType == DataType.QName ? EnumValue : UnformattedValue;
+                // In DPM documents enum types store EnumValue; otherwise the unformatted
+                // calculated value is stored.
+                var adaptorLastReadValue = Document.IsDPMDocument && (DataType == DataType.Enumeration || DataType == DataType.QName) ? EnumValue : UnformattedValue;
                 if (DataObject.Value != adaptorLastReadValue)
                 {
                     DataObject.Value = adaptorLastReadValue;

@@ -256,9 +256,9 @@ namespace Services.ReportVariables
 			// shown in the view when Save is pressed.
 			if (_isValidDataObjectValue && _validationService.ValidateValue(this.Document.FormatCulture, this.SelectedVariable.Value, this.DataObject.Type, string.Empty, string.Empty, this.Document.IsDPMDocument).IsValid)
 			{
-				// Enum and member fields save the member's Value found during display, not the
-				// variable text itself.
-				var newValue = this.DataType == DataType.Enumeration || this.DataType == DataType.QName ? this.EnumValue : this.SelectedVariable.Value;
+				// In DPM documents enum and member fields save the member's Value found during
+				// display, not the variable text itself.
+				var newValue = this.Document.IsDPMDocument && (this.DataType == DataType.Enumeration || this.DataType == DataType.QName) ? this.EnumValue : this.SelectedVariable.Value;
 				if (this.DataObject.Value != newValue)
 				{
 					this.DataObject.Value = newValue;
