@@ -40,7 +40,7 @@ namespace Common.ViewModelInfrastructure
 
       #region Methods
 
-      private void EnsureTrackerSubscribed()
+      protected void EnsureTrackerSubscribed()
       {
          if (_isTrackerSubscribed)
          {

@@ -20,9 +20,9 @@ namespace Common.ViewModelInfrastructure
             return;
          }
 
-         // Subscribing here lets tracking later start without re-subscribing; the cold base still
-         // sets its flag and subscribes again on first start.
-         SubscribeTracker();
+         // Subscribing here through the cold base sets its flag, so tracking later starts without
+         // re-subscribing.
+         EnsureTrackerSubscribed();
       }
 
       #endregion
