@@ -315,37 +315,45 @@ namespace GalveRia.FormattedTables
             int columnCount = GetColumnCount();
 
             document.BeginUpdate();
+            try
+            {
+                // The executing and executed events bracket the paragraph insert and table creation,
+                // which shift document positions, so anchor bookmarks can be repositioned around that
+                // change.
+                DomainEvents.Raise(new CommandThatRequiresAnchorBookmarkRepositionExecutingEvent());
 
-            // The executing and executed events bracket the paragraph insert and table creation,
-            // which shift document positions, so anchor bookmarks can be repositioned around that
-            // change.
-            DomainEvents.Raise(new CommandThatRequiresAnchorBookmarkRepositionExecutingEvent());
+                // Insert empty paragraph at caret position
+                document.Paragraphs.Insert(document.CaretPosition);
 
-            // Insert empty paragraph at caret position
-            document.Paragraphs.Insert(document.CaretPosition);
+                var table = CreateTable(document, headerRowsTypes.Count, columnCount);
 
-            var table = CreateTable(document, headerRowsTypes.Count, columnCount);
+                DomainEvents.Raise(new CommandThatRequiresAnchorBookmarkRepositionExecutedEvent());
 
-            DomainEvents.Raise(new CommandThatRequiresAnchorBookmarkRepositionExecutedEvent());
+                // The table and document updates nest, and each Begin is matched by an End in reverse
+                // order. The finally blocks end both updates even when an exception is thrown, and
+                // the exception still reaches the caller.
+                table.BeginUpdate();
+                try
+                {
+                    ConfigureTable(document, table);
 
-            // The table and document updates nest, and each Begin is matched by an End in reverse
-            // order. An exception before the Ends leaves both updates open, since there is no
-            // try/finally.
-            table.BeginUpdate();
+                    // Filling runs after ConfigureTable, so cell borders and alignments set while filling
+                    // override whatever the configuration applied.
+                    FillTable(document, table, headerRowsTypes, columnCount);
 
-            ConfigureTable(document, table);
-
-            // Filling runs after ConfigureTable, so cell borders and alignments set while filling
-            // override whatever the configuration applied.
-            FillTable(document, table, headerRowsTypes, columnCount);
-
-            // This runs before EndUpdate and reads the bookmarks created during filling inside the
-            // table range, so it must come after FillTable.
-            UpdateTagAnchorsVisualStateInContent(document, table);
-
-            table.EndUpdate();
-
-            document.EndUpdate();
+                    // This runs before EndUpdate and reads the bookmarks created during filling inside the
+                    // table range, so it must come after FillTable.
+                    UpdateTagAnchorsVisualStateInContent(document, table);
+                }
+                finally
+                {
+                    table.EndUpdate();
+                }
+            }
+            finally
+            {
+                document.EndUpdate();
+            }
         }
 
         private IReadOnlyList<QuickTableHeaderRowType> GetHeaderRowsTypes()
