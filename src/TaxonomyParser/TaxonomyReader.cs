@@ -41,6 +41,8 @@ namespace TaxonomyParser
     public Taxonomy LoadTaxonomy()
     {
       var taxonomyDoc = GetXDocument(_taxonomy.TaxonomyRootSchemaPath, _taxonomy.TaxonomyFolderPath);
+      if (taxonomyDoc == null)
+        throw new InvalidOperationException("Taxonomy schema could not be read: " + _taxonomy.TaxonomyRootSchemaPath);
       _taxonomy.ReferenceDocuments.Add(_taxonomy.TaxonomyRootSchemaPath, new TaxonomySchema
       {
         Document = taxonomyDoc,
@@ -347,8 +349,6 @@ namespace TaxonomyParser
       var schema = taxonomy.Document.Element(XNameHelper.GetXName(Namespaces.Xsd, "schema"));
       if (schema == null)
       {
-        // A null Document, left by a failed load, throws NullReferenceException before this check
-        // runs.
         throw new ArgumentException(@"TaxonomySchema did not contain a schema!");
       }
       var annotation = schema.Element(XNameHelper.GetXName(Namespaces.Xsd, "annotation"));
@@ -393,6 +393,8 @@ namespace TaxonomyParser
         // Protocol locations are fetched by their original form so the download cache key matches.
         // The linkbase is stored under the resolved path.
         var linkbaseDocument = GetXDocument(UriHelper.DoesContainProtocol(linkLocation) ? linkLocation : linkAbsolutePath, taxonomyFolderPath);
+        if (linkbaseDocument == null)
+          throw new InvalidOperationException("Linkbase could not be read: " + linkAbsolutePath);
         AddLinkbaseDocumentToTaxonomy(linkbaseDocument, linkAbsolutePath, type);
         ParseLinkbaseDocumentForImplicitFileLinks(linkbaseDocument, UriHelper.DoesContainProtocol(linkLocation) ? linkLocation : linkAbsolutePath, taxonomyFolderPath, type);
       }

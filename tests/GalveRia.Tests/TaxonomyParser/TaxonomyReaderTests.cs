@@ -117,6 +117,15 @@ namespace GalveRia.Tests.TaxonomyParser
         }
 
         [Fact]
+        public void A_root_schema_that_cannot_be_read_stops_the_load_naming_the_file()
+        {
+            var schemaPath = Path.Combine(_folder, "missing.xsd");
+
+            var error = Assert.Throws<InvalidOperationException>(() => new TaxonomyReader(schemaPath, _folder, TaxonomyType.FreeFormat).LoadTaxonomy());
+            Assert.Contains(schemaPath, error.Message);
+        }
+
+        [Fact]
         public void A_schema_import_that_cannot_be_read_is_left_out_and_the_rest_loads()
         {
             var schemaPath = WriteTaxonomy("lab.xml", @"<xs:import namespace=""http://example.com/m"" schemaLocation=""missing.xsd""/>");
