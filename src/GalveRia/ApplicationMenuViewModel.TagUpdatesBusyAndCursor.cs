@@ -393,8 +393,10 @@ namespace GalveRia
 
         public void ResumeBulkChangeEvents()
         {
-            if (CurrentDocument is not null)
-                CurrentDocument.ResumeTagAnchorEvents();
+            // Without a document there is nothing to resume and no anchors to refresh.
+            if (CurrentDocument is null)
+                return;
+            CurrentDocument.ResumeTagAnchorEvents();
             RaiseAnchorCollectionChanged();
         }
 
