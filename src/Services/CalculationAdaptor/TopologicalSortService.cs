@@ -355,7 +355,6 @@ namespace Services.CalculationAdaptor
                 {
                     // no dependencies removed, ie. there are no new ids that could be sorted
                     // this means there are cycles
-                    sortedIds.Clear();
                     cycledIds.AddRange(idsWithDependencies);
                     break;
                 }
