@@ -116,14 +116,14 @@ namespace Services.CalculationAdaptor
             Dictionary<string, ICustomValidationRuleViewModel> calculationRulesById =
                 GetRulesForCalculationObjects(document, anchorIds);
 
-            // This is taken before the override is added, so anchors that only the override rule
-            // references are not looked up and end up in neither found nor missing anchors.
-            IReadOnlyCollection<string> allAnchorIdsInCalculations =
-                GetAllAnchorIdsInCalculations(calculationRulesById);
-
             // The override replaces or adds the rule for one anchor, so its dependencies, not the
             // stored ones, decide where that anchor is placed.
             AddOverridenRule(calculationRulesById, overrideAnchorId, overrideRule);
+
+            // This is taken after the override is added, so anchors that only the override rule
+            // references are looked up too and end up in found or missing anchors.
+            IReadOnlyCollection<string> allAnchorIdsInCalculations =
+                GetAllAnchorIdsInCalculations(calculationRulesById);
 
             IReadOnlyCollection<string> missingAnchorIds;
 
