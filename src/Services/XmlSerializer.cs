@@ -209,8 +209,8 @@ namespace Services
                 xDocument = XDocument.Parse(sr.ReadToEnd());
             }
 
-            // Only DefinitionItem children that hold at least one PrimaryItem are processed on
-            // this path, unlike the stream path, which processes every DefinitionItem.
+            // Every DefinitionItem child is processed, as on the stream path, so one holding only
+            // Dimension children still gives its dimensions without hypercube.
             ProcessDefinitionStructure(xDocument.Elements("Definition").Single(), ref returnValue);
 
             string perfToken = PerformanceHelper.Start(
@@ -676,7 +676,7 @@ namespace Services
         private static void ProcessDefinitionStructure(XElement definitionRoot, ref DimensionalDefinition definition)
         {
             foreach (var node in definitionRoot.Elements()
-                .Where(node => node.Name == "DefinitionItem" && node.Elements("PrimaryItem").Any()))
+                .Where(node => node.Name == "DefinitionItem"))
             {
                 ProcessDefinitionItem(node, ref definition);
             }
