@@ -32,6 +32,11 @@ namespace GalveRia.Tests.NetSuite
     /// </summary>
     public class NetSuiteDataTaggingTests
     {
+        private static NetSuiteDataAdaptor Adaptor(IGenericDataObject fresh = null) =>
+            new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(fresh), Fake<IDataService>(), Fake<IMappingService>(),
+                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
+                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+
         [Fact]
         public void Tagging_an_account_again_over_a_link_to_the_same_connection_keeps_its_connection_and_dimension_paths()
         {
@@ -44,9 +49,7 @@ namespace GalveRia.Tests.NetSuite
             var fresh = Fake<IGenericDataObject>();
             fresh.Configuration = new ObservableDictionary<string, string>();
             var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection>());
-            var adaptor = new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(fresh), Fake<IDataService>(), Fake<IMappingService>(),
-                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
-                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+            var adaptor = Adaptor(fresh);
 
             var tagged = adaptor.GetDataTagDataObject("netsuite:AccountHeader#Assets/Cash#42", "Cash", Fake<IRatDocument>(connections), null, anchor, false);
 
@@ -64,9 +67,7 @@ namespace GalveRia.Tests.NetSuite
             var anchor = Fake<ITagAnchor>();
             anchor.Data = data;
             var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection>());
-            var adaptor = new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(), Fake<IDataService>(), Fake<IMappingService>(),
-                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
-                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+            var adaptor = Adaptor();
 
             var tagged = adaptor.GetDataTagDataObject("netsuite:RegionHeader#North#42", "North", Fake<IRatDocument>(connections), null, anchor, false);
 
@@ -98,9 +99,7 @@ namespace GalveRia.Tests.NetSuite
             fresh.Configuration = new ObservableDictionary<string, string>();
             var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection> { Connection("7", "TSTDRV1", "Region"), Connection("42", "TSTDRV2", "Project") });
             var document = CurrentDocument.Document(("Connections", connections), ("Entities", new ObservableCollection<XbrlEntity> { new XbrlEntity() }));
-            var adaptor = new NetSuiteDataAdaptor(() => null, () => null, Fake<IGenericDataObjectFactory>(fresh), Fake<IDataService>(), Fake<IMappingService>(),
-                Fake<IValidationService>(), Fake<IRaSegmentHierarchyService>(), Fake<IRatDocumentsRepository>(), Fake<IAnchorPositionService>(),
-                Fake<ITagAnchorNamingService>(), Fake<IConnectionFactory>());
+            var adaptor = Adaptor(fresh);
 
             var tagged = adaptor.GetDataTagDataObject("netsuite:AccountHeader#Assets/Cash#42", "Cash", document, null, anchor, false);
 
