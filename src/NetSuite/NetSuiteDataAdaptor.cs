@@ -645,13 +645,13 @@ namespace NetSuite
                     }
                 }
 
-                // Both Single() calls require exactly one matching period. Otherwise this throws,
-                // even though the results are not used afterwards.
-                var taggingContextPeriodCategory = document.Periods.Where(period => period.Id == returnValue.TaggingContext.PeriodId).Select(period => period.CategoryId).Single();
+                // The results are not used afterwards, so a missing or repeated period gives a
+                // default here rather than throwing.
+                var taggingContextPeriodCategory = document.Periods.Where(period => period.Id == returnValue.TaggingContext.PeriodId).Select(period => period.CategoryId).FirstOrDefault();
                 var taggingContextPeriod = document.Periods.Where(period => period.Type == PeriodType.Duration &&
                                                             period.Role == TaxonomyData.PeriodRole.EndDate &&
                                                             period.IsDefault == true &&
-                                                            period.CategoryId == taggingContextPeriodCategory).Single();
+                                                            period.CategoryId == taggingContextPeriodCategory).FirstOrDefault();
             }
 
             return returnValue;

@@ -20,6 +20,8 @@ using Services.Contracts.Data;
 using Services.Contracts.Mapping;
 using Services.Contracts.Tagging;
 using Services.Contracts.Validation;
+using TaxonomyData;
+using TaxonomyData.Enums;
 using Xunit;
 using static GalveRia.Tests.HFM.HfmRefreshLinksTests;
 using CurrentDocument = GalveRia.Tests.GalveRia.CurrentDocument;
@@ -107,6 +109,34 @@ namespace GalveRia.Tests.NetSuite
             Assert.Equal("42", tagged.Configuration["ConnectionId"]);
             Assert.Equal("[Project]", tagged.Configuration["ProjectPath"]);
             Assert.False(tagged.Configuration.ContainsKey("RegionPath"));
+        }
+
+        [Fact]
+        public void Completing_a_link_in_a_document_whose_periods_are_the_default_opening_closing_and_movement_keeps_its_paths()
+        {
+            var closing = new XbrlPeriod { IsDefault = true, Role = PeriodRole.EndDate, Type = PeriodType.Instant, CategoryId = XbrlPeriod.CurrentPeriodCategoryId };
+            var periods = new ObservableCollection<XbrlPeriod>
+            {
+                new XbrlPeriod { IsDefault = true, Role = PeriodRole.StartDate, Type = PeriodType.Instant, CategoryId = XbrlPeriod.CurrentPeriodCategoryId },
+                closing,
+                new XbrlPeriod { IsDefault = true, Role = PeriodRole.NotApplicable, Type = PeriodType.Duration, CategoryId = XbrlPeriod.CurrentPeriodCategoryId }
+            };
+            var clone = Fake<IGenericDataObject>();
+            clone.Configuration = new ObservableDictionary<string, string>();
+            clone.Configuration[NetSuiteConstants.Instance.AccountPath] = "Assets/Cash";
+            clone.Configuration[NetSuiteConstants.Instance.DepartmentPath] = "Sales";
+            clone.Configuration[NetSuiteConstants.Instance.ClassificationPath] = "Retail";
+            clone.Configuration[NetSuiteConstants.Instance.LocationPath] = "North";
+            clone.Configuration[NetSuiteConstants.Instance.EntityPath] = "Group/Sub";
+            clone.TaggingContext = new TaggingContext(closing, "E1");
+            var connection = (NetSuiteDataConnection)FormatterServices.GetUninitializedObject(typeof(NetSuiteDataConnection));
+            var adaptor = Adaptor(clone);
+
+            var mapped = adaptor.GetMappedValueDataObjects(Fake<IGenericDataObject>(), CurrentDocument.Document(("Periods", periods)), connection);
+
+            Assert.Same(clone, mapped);
+            Assert.Equal("Group/Sub", mapped.Configuration[NetSuiteConstants.Instance.EntityPath]);
+            Assert.Equal("Assets/Cash", mapped.Configuration[NetSuiteConstants.Instance.AccountPath]);
         }
     }
 }
