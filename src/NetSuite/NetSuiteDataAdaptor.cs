@@ -452,9 +452,9 @@ namespace NetSuite
                 returnDataObject.Value = text;
                 returnDataObject.TaggingContext = taggingContext;
 
-                // Single() throws unless the document has exactly one entity. The mapped value
-                // computed here is not stored.
-                var entity = document.Entities.Single();
+                // First() throws only when the document has no entity. The mapped value computed
+                // here is not stored.
+                var entity = document.Entities.First();
                 MappingService.GetMappedValue(MappingIdentifierType.EntityIdentifier, netSuiteConnection.UniqueId, entity.EntityIdentifier, false);
 
                 returnDataObject.Configuration[NetSuiteConstants.Instance.EntityPath] = string.Empty;

@@ -138,5 +138,26 @@ namespace GalveRia.Tests.NetSuite
             Assert.Equal("Group/Sub", mapped.Configuration[NetSuiteConstants.Instance.EntityPath]);
             Assert.Equal("Assets/Cash", mapped.Configuration[NetSuiteConstants.Instance.AccountPath]);
         }
+
+        [Fact]
+        public void Tagging_a_new_account_in_a_document_with_two_entities_builds_its_link()
+        {
+            var connection = (NetSuiteDataConnection)FormatterServices.GetUninitializedObject(typeof(NetSuiteDataConnection));
+            typeof(GenericDataConnection).GetField("<Configuration>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(connection, new ObservableDictionary<string, string>());
+            typeof(GenericDataConnection).GetProperty(nameof(connection.UniqueId)).SetValue(connection, "42");
+            connection.ConnectionType = NetSuiteDataAdaptor.Info.AdaptorName;
+            connection.MetaData = new NetSuiteMetadataCache { CustomSegments = new List<CustomSegment>() };
+            var fresh = Fake<IGenericDataObject>();
+            fresh.Configuration = new ObservableDictionary<string, string>();
+            var connections = Fake<IRepository<IGenericDataConnection>>(new List<IGenericDataConnection> { connection });
+            var document = CurrentDocument.Document(("Connections", connections), ("Entities", new ObservableCollection<XbrlEntity> { new XbrlEntity(), new XbrlEntity() }));
+            var adaptor = Adaptor(fresh);
+
+            var tagged = adaptor.GetDataTagDataObject("netsuite:AccountHeader#Assets/Cash#42", "Cash", document, null, null, false);
+
+            Assert.Same(fresh, tagged);
+            Assert.Equal("42", tagged.Configuration["ConnectionId"]);
+            Assert.Equal("Assets/Cash", tagged.Configuration[NetSuiteConstants.Instance.AccountPath]);
+        }
     }
 }
