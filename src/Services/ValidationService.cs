@@ -382,8 +382,8 @@ namespace Services
             switch (xbrlType.BaseType)
             {
                 case "System.Int64":
-                    // Each numeric branch applies sign reversal and the rounding adjustment first,
-                    // then rescales from the source scale to the destination scale.
+                    // Each signed numeric branch applies sign reversal and the rounding adjustment
+                    // first, then rescales from the source scale to the destination scale.
                     var int64Value = (long) value;
 
                     int64Value = (data.ReverseValueSignage ? -1 : 1) * int64Value +
@@ -479,7 +479,9 @@ namespace Services
                 case "System.Byte":
                     var byteValue = (byte) value;
 
-                    byteValue = System.Convert.ToByte((data.ReverseValueSignage ? System.Convert.ToByte(-1) : System.Convert.ToByte(1)) * byteValue +
+                    // A byte cannot be negative, so, as for the other unsigned types, its sign is
+                    // not reversed.
+                    byteValue = System.Convert.ToByte(byteValue +
                                                         System.Convert.ToByte(data.RoundingAdjustment
                                                          * (Math.Pow(10, data.DestinationScale.Value - (data.SourceScale.Value + (long)displayFormat.SignificantDecimals)))));
 
@@ -699,12 +701,12 @@ namespace Services
                     return useDestinationScale ? uInt16Value : System.Convert.ToUInt16(uInt16Value * destinationScaleFactor);
                 case "System.Byte":
                     var byteValue = (byte)parsedValue;
-                    var byteSign = data.ReverseValueSignage ? System.Convert.ToByte(-1) : System.Convert.ToByte(1);
+                    // A byte cannot be negative, so, as for the other unsigned types, neither sign
+                    // flag reverses it.
+                    var byteSign = System.Convert.ToByte(1);
                     byteValue = System.Convert.ToByte(byteSign * byteValue + System.Convert.ToByte(roundingAdjustment));
                     byteValue = System.Convert.ToByte(byteValue * System.Convert.ToByte(sourceScaleFactor) / System.Convert.ToByte(destinationScaleFactor));
-                    // Converting -1 to byte throws OverflowException, so the reversed-sign path
-                    // always throws for byte.
-                    byteValue *= useReversedSignageConvetion ? System.Convert.ToByte(-1) : System.Convert.ToByte(1);
+                    byteValue *= System.Convert.ToByte(1);
                     return (IComparable)(useDestinationScale ? byteValue : byteValue * destinationScaleFactor);
                 case "System.SByte":
                     var sByteValue = (sbyte)parsedValue;

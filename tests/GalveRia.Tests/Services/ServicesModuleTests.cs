@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Data;
 using Data.DocumentSegments;
+using Data.Interfaces;
 using DocumentSegments.Contracts.Events;
 using Prism.Events;
 using Services;
@@ -12,6 +13,7 @@ using Services.Contracts.Data;
 using Services.Contracts;
 using Services.Contracts.Validation;
 using Services.Contracts.ReportVariables;
+using Services.Contracts.Taxonomy;
 using Services.CurrentDocument;
 using Services.Interfaces;
 using Services.ReportVariables;
@@ -19,6 +21,7 @@ using TaxonomyData;
 using TaxonomyData.Enums;
 using Unity;
 using Xunit;
+using static GalveRia.Tests.HFM.HfmRefreshLinksTests;
 
 namespace GalveRia.Tests.Services
 {
@@ -114,6 +117,25 @@ namespace GalveRia.Tests.Services
 
             Assert.True(validation.ValidateValue("en-GB", string.Empty, percentage, isDpmMode: true).IsValid);
             Assert.False(validation.ValidateValue("en-GB", "101", percentage, isDpmMode: true).IsValid);
+        }
+
+        [Fact]
+        public void AByteValueWithItsSignReversedKeepsItsValueAsTheOtherUnsignedTypesDo()
+        {
+            var container = CreateContainer();
+            var unsignedByte = new XbrlCustomType { TypeName = "xbrli:unsignedByteItemType", BaseType = "System.Byte" };
+            container.RegisterInstance(Fake<ITaxonomyService>(new List<XbrlCustomType> { unsignedByte }));
+            var validation = container.Resolve<IValidationService>();
+            var data = Fake<IGenericDataObject>();
+            data.Type = unsignedByte.TypeName;
+            data.Value = "5";
+            data.SourceScale = Scale.Absolute;
+            data.DestinationScale = Scale.Absolute;
+            data.DisplayFormat = Fake<IValueFormatSettings>();
+            data.ReverseValueSignage = true;
+
+            Assert.Equal(5d, validation.GetXbrlActualValue(data, string.Empty, useReversedSignage: true));
+            Assert.Equal("5", validation.GetFormattedValue(data, string.Empty, isDpmMode: false));
         }
 
         [Fact]
