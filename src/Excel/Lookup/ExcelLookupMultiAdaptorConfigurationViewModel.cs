@@ -555,15 +555,14 @@ namespace Excel.Lookup
                                     // report variables, with no read-in group.
                                     if (sheets.ContainsName(sheetName))
                                     {
-                                        // SheetsAndRowsAndColumns matches none of these checks, so
-                                        // with that type only sheet names are filled and header
-                                        // values are not read.
-                                        if (looktype == LookUpType.OnlyColumn || looktype == LookUpType.BothRowAndColumns)
+                                        // SheetsAndRowsAndColumns reads both header lists, as
+                                        // BothRowAndColumns does.
+                                        if (looktype == LookUpType.OnlyColumn || looktype == LookUpType.BothRowAndColumns || looktype == LookUpType.SheetsAndRowsAndColumns)
                                         {
                                             cachedListOfColumnCellInfo = FlexCelHelper.GetAllColumnCells(openedFile, sheetName, rowLookUpColumn);
                                             columnSearchValues = PopulateLookupValues(false, cachedListOfColumnCellInfo);
                                         }
-                                        if (looktype == LookUpType.OnlyRow || looktype == LookUpType.BothRowAndColumns)
+                                        if (looktype == LookUpType.OnlyRow || looktype == LookUpType.BothRowAndColumns || looktype == LookUpType.SheetsAndRowsAndColumns)
                                         {
                                             cachedListOfRowCellInfo = FlexCelHelper.GetAllRowCells(openedFile, sheetName, columnLookupRow);
                                             rowSearchValues = PopulateLookupValues(false, cachedListOfRowCellInfo);
@@ -579,7 +578,7 @@ namespace Excel.Lookup
                                     {
                                         lookUpRows.ToList().ForEach(ro =>
                                         {
-                                            if (looktype == LookUpType.OnlyColumn || looktype == LookUpType.BothRowAndColumns)
+                                            if (looktype == LookUpType.OnlyColumn || looktype == LookUpType.BothRowAndColumns || looktype == LookUpType.SheetsAndRowsAndColumns)
                                             {
                                                 // The values read down the lookup column become the
                                                 // row choices, and those across the lookup row
@@ -587,7 +586,7 @@ namespace Excel.Lookup
                                                 ro.Rows = columnSearchValues;
                                             }
 
-                                            if (looktype == LookUpType.OnlyRow || looktype == LookUpType.BothRowAndColumns)
+                                            if (looktype == LookUpType.OnlyRow || looktype == LookUpType.BothRowAndColumns || looktype == LookUpType.SheetsAndRowsAndColumns)
                                             {
                                                 ro.Columns = rowSearchValues;
                                             }
@@ -610,8 +609,8 @@ namespace Excel.Lookup
         }
 
         /// <summary>
-        /// SheetsAndRowsAndColumns fills only sheet names; header values need one of the other
-        /// three types.
+        /// SheetsAndRowsAndColumns fills sheet names and both header lists; the other three
+        /// types fill only the header lists that they name.
         /// </summary>
         public enum LookUpType { BothRowAndColumns, OnlyRow, OnlyColumn, SheetsAndRowsAndColumns };
 
