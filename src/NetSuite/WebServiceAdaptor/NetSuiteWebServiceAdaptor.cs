@@ -73,12 +73,12 @@ namespace NetSuite.WebServiceAdaptor
         }
 
         /// <summary>
-        /// Any failure in the request or parsing is logged and the cell gets "0", so an error
-        /// cannot be told apart from a real zero balance.
+        /// Any failure in the request or parsing is logged and the cell comes back empty, as the
+        /// connection gives back a cell it could not read, not as a zero balance.
         /// </summary>
         public object GetCellData(global::Data.IGenericDataObject dataObj, IDictionary<string, string> customDimensionMappings)
         {
-            string actualValue = "0";
+            string actualValue = string.Empty;
             try
             {
                 var search = this.CreateSearch(dataObj);
