@@ -246,7 +246,7 @@ namespace NetSuite.WebServiceAdaptor
                 valueItems.Add(new global::Data.ValueItem
                 {
                     ActualValue = selectedAccountValue.ToString(NumberFormatInfo.InvariantInfo),
-                    FormattedValue = _dataService.GetFormatCultureBasedValue(string.Empty, dataObjs.ElementAt(i).Type, selectedAccountValue.ToString())
+                    FormattedValue = _dataService.GetFormatCultureBasedValue(string.Empty, dataObjs.ElementAt(i).Type, selectedAccountValue.ToString(NumberFormatInfo.InvariantInfo))
                 });
             }
 
