@@ -105,9 +105,6 @@ namespace Data
 
             switch (rvType)
             {
-                case ReportVariableType.Scale:
-                    type = DataType.Numeric;
-                    break;
                 case ReportVariableType.PeriodStartDate:
                 case ReportVariableType.PeriodEndDate:
                     type = DataType.Date;

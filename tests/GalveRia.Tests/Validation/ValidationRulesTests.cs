@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -7,6 +8,7 @@ using Common.Helpers;
 using Data;
 using Data.Enums;
 using RefreshLinks;
+using Services.Interfaces;
 using Tagging;
 using Unity;
 using Validation;
@@ -113,6 +115,40 @@ namespace GalveRia.Tests.Validation
 
             Assert.Equal("A2 - A1 + A3 + A4", withIds);
             Assert.Equal("[Revenue] - [Rev] + [Net Profit] + [Rev 1]", dataService.ConvertToExpressionWithAnchorNames(withIds, data));
+        }
+
+        [Fact]
+        public void AScaleReportVariableGoesIntoTheExpressionDataAsItsHeaderText()
+        {
+            // Every loaded document offers a variable per scale, valued with the table header text.
+            var thousands = new ReportVariable { VariableType = ReportVariableType.Scale, RootItemID = "3", DisplayName = "Thousands", Value = "'000" };
+            var assembly = typeof(ValidationModule).Assembly;
+            var dataService = (IExpressionDataService)Activator.CreateInstance(
+                assembly.GetType("Validation.ExpressionCalculator.ExpressionDataService", true),
+                new ReportVariables(thousands),
+                FormatterServices.GetUninitializedObject(assembly.GetType("Validation.ExpressionCalculator.ExpressionDataFactory", true)));
+
+            var data = dataService.GetReportVariablesExpressionData();
+
+            Assert.Equal("'000", data.GetValueByAnchorName(data.GetNamesByAnchorIdMap()["Thousands"]));
+        }
+
+        private sealed class ReportVariables : IReportVariableService
+        {
+            private readonly IReportVariable[] _variables;
+
+            public ReportVariables(params IReportVariable[] variables) => _variables = variables;
+
+            public bool ShouldSuppressReportVariableChangedEvent { get; set; }
+
+            public IEnumerable<IReportVariable> GetReportVariables(bool includeCustomEntry) => _variables;
+
+            public void LoadDocument(IRatDocument document) => throw new NotSupportedException();
+
+            public IEnumerable<IReportVariableHierarchyItem> GetReportVariablesHierarchy(bool includeCustomEntry) => throw new NotSupportedException();
+
+            public IReadOnlyCollection<string> RefreshReportVariablesDataAdaptors(IEnumerable<IRefreshReportVariablesDataAdaptor> reportVariablesDataAdaptors,
+                IRatDocument document, IReadOnlyCollection<IReportVariable> reportVariablesToRefresh) => throw new NotSupportedException();
         }
     }
 }
