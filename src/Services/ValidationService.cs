@@ -703,10 +703,8 @@ namespace Services
                     var byteValue = (byte)parsedValue;
                     // A byte cannot be negative, so, as for the other unsigned types, neither sign
                     // flag reverses it.
-                    var byteSign = System.Convert.ToByte(1);
-                    byteValue = System.Convert.ToByte(byteSign * byteValue + System.Convert.ToByte(roundingAdjustment));
+                    byteValue = System.Convert.ToByte(byteValue + System.Convert.ToByte(roundingAdjustment));
                     byteValue = System.Convert.ToByte(byteValue * System.Convert.ToByte(sourceScaleFactor) / System.Convert.ToByte(destinationScaleFactor));
-                    byteValue *= System.Convert.ToByte(1);
                     return (IComparable)(useDestinationScale ? byteValue : byteValue * destinationScaleFactor);
                 case "System.SByte":
                     var sByteValue = (sbyte)parsedValue;
